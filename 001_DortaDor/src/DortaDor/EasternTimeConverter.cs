@@ -1,0 +1,82 @@
+using System;
+
+namespace DortaDor
+{
+    /// <summary>
+    /// Shifts times by the US Eastern offset, taking daylight saving time into account
+    /// </summary>
+    internal class EasternTimeConverter
+    {
+        /// <summary>
+        /// Both DST bounds are computed once, from the year of the first time passed in, and then
+        /// reused by every later call.
+        /// </summary>
+        private static DateTime? dstStart;
+        private static DateTime? dstEnd;
+
+        /// <summary>
+        /// Adds 4 hours inside the DST window and 5 hours outside it, after converting the input to
+        /// UTC.
+        /// </summary>
+        public static DateTime GetEstTime(DateTime time)
+        {
+            return Shift(time, 4, 5);
+        }
+
+        /// <summary>
+        /// Applies the same DST window as GetEstTime but subtracts the hours: -4 in summer, -5 in
+        /// winter.
+        /// </summary>
+        public static DateTime EasternToUtc(DateTime time)
+        {
+            return Shift(time, -4, -5);
+        }
+
+        private static DateTime Shift(DateTime time, double summerHours, double winterHours)
+        {
+            if (dstStart == null)
+            {
+                DateTime day = new DateTime(time.Year, 3, 1);
+                int sundays = 0;
+                // The loop stops right after it counts the second Sunday of March, so day ends one
+                // day past that Sunday.
+                while (sundays < 2)
+                {
+                    if (day.DayOfWeek == DayOfWeek.Sunday)
+                    {
+                        sundays++;
+                    }
+                    day = day.AddDays(1);
+                }
+                dstStart = day.ToUniversalTime();
+            }
+            if (dstEnd == null)
+            {
+                DateTime day = new DateTime(time.Year, 11, 1);
+                int saturdays = 0;
+                // The loop stops right after the first Saturday of November, so day ends on the
+                // following day.
+                while (saturdays < 1)
+                {
+                    if (day.DayOfWeek == DayOfWeek.Saturday)
+                    {
+                        saturdays++;
+                    }
+                    day = day.AddDays(1);
+                }
+                dstEnd = day.ToUniversalTime();
+            }
+            time = time.ToUniversalTime();
+            // Both bounds are exclusive, so a time that equals a bound gets the winter offset.
+            if (time > dstStart.Value && time < dstEnd.Value)
+            {
+                time = time.AddHours(summerHours);
+            }
+            else
+            {
+                time = time.AddHours(winterHours);
+            }
+            return time;
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System.Collections;
+using System.Drawing;
+using com.bravoro.zendetro.chart;
+using com.bravoro.zendetro.util;
+using ChartElements;
+
+namespace MarkerPresets {
+	internal class FibonacciArcDrawing : ChartDrawingObject {
+		private bool showFullArc;
+
+		/// <summary>
+		/// Starts with two anchor points at (0,0) and three arc levels in percent: 61.8, 50 and
+		/// 38.2. selectedPoint -1 means no point is selected.
+		/// </summary>
+		public FibonacciArcDrawing(ChartPanel p, int stick) {
+			chart2 = p;
+			points = new double[2][];
+			for (int i = 0; i < 2; i++) {
+				points[i] = new double[2];
+			}
+			stickTo2 = stick;
+			levels = new double[3];
+			levels[0] = 61.8;
+			levels[1] = 50d;
+			levels[2] = 38.2;
+			selectedPoint = -1;
+			showFullArc = false;
+		}
+
+		public override ArrayList Properties {
+			get {
+				// A new list is built on every read, and callBack keeps whichever list it
+				// receives.
+				propertyList2 = ArrayList.Synchronized(new ArrayList());
+				propertyList2.Add(new DynProperty("Visible", IsVisible(), DynProperty.BOOL, "hidden"));
+				propertyList2.Add(new DynProperty("Stick to", stickTo2, 14, "appearance"));
+				propertyList2.Add(new DynProperty("Color", color2, 2, "appearance"));
+				propertyList2.Add(new DynProperty("Style", style, 11, "appearance"));
+				propertyList2.Add(new DynProperty("Width", width, 12, "appearance"));
+				propertyList2.Add(new DynProperty("Show Full Arc", showFullArc, DynProperty.BOOL, "appearance"));
+				propertyList2.Add(new DynProperty("WinNum", winNum2, 0, "hidden"));
+				propertyList2.Add(new DynProperty("CanDr", canDrag2, DynProperty.BOOL, "hidden"));
+				// Names like "X0", "Y1" and "Arc2%" are indexed, and callBack reads back exactly
+				// these names for every point and level.
+				for (int i = 0; i < points.Length; i++) {
+					propertyList2.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
+					propertyList2.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
+				}
+				for (int i = 0; i < levels.Length; i++) {
+					propertyList2.Add(new DynProperty("Arc" + i + "%", levels[i], 1, "General"));
+				}
+				return propertyList2;
+			}
+		}
+
+		public override void callBack(ArrayList prop) {
+			propertyList2 = prop;
+			// Only Visible may be missing. Every other value is cast directly, so a missing or
+			// wrong-typed entry throws.
+			try {
+				SetVisible((bool)DynProperty.getPropValue(propertyList2, "Visible"));
+			} catch {
+			}
+			color2 = (int)DynProperty.getPropValue(propertyList2, "Color");
+			pen = new Pen(Color.FromArgb(color2));
+			style = (int)DynProperty.getPropValue(propertyList2, "Style");
+			width = (int)DynProperty.getPropValue(propertyList2, "Width");
+			stickTo2 = (int)DynProperty.getPropValue(propertyList2, "Stick to");
+			showFullArc = (bool)DynProperty.getPropValue(propertyList2, "Show Full Arc");
+			for (int i = 0; i < levels.Length; i++) {
+				levels[i] = (double)DynProperty.getPropValue(propertyList2, "Arc" + i + "%");
+			}
+			winNum2 = (int)DynProperty.getPropValue(propertyList2, "WinNum");
+			canDrag2 = (bool)DynProperty.getPropValue(propertyList2, "CanDr");
+			for (int i = 0; i < points.Length; i++) {
+				points[i][0] = (double)DynProperty.getPropValue(propertyList2, "X" + i);
+				points[i][1] = (double)DynProperty.getPropValue(propertyList2, "Y" + i);
+			}
+			// Geometry is recomputed only after all values are applied, then the chart repaints.
+			UpdateDrawing();
+			chart2.Refresh();
+		}
+	}
+}

@@ -1,0 +1,132 @@
+using System.Collections;
+using System.Drawing;
+using ChartElements;
+using App.Studies;
+using com.bravoro.zendetro.util;
+using System.Windows.Forms;
+namespace MarkerPresets
+{
+	internal partial class PointSeriesTool:ChartDrawingObject
+	{
+        #region Backing Fields
+		private Brush backgroundBrush;
+		private Color backgroundColor;
+        #endregion
+
+		public bool drawBackground = true;
+
+		/// <summary>
+		/// Number of [x, y] points. Properties and callBack resize points from it.
+		/// </summary>
+		private int pointCount = 3;
+
+		/// <summary>
+		/// Each point starts at [0, 0] and selectedPoint -1 marks that none is selected.
+		/// </summary>
+		public PointSeriesTool(com.bravoro.zendetro.chart.ChartPanel p, int stick, int pCount)
+		{
+			pointCount = pCount;
+
+			chart2 = p;
+			points = new double[pointCount][];
+			for (int i = 0; i < pointCount; i++)
+			{
+				points[i] = new double[2];
+			}
+			stickTo2 = stick;
+			selectedPoint = -1;
+			
+			mq(Color.Red);
+		}
+
+
+		/// <summary>
+		/// Rebuilt on every read. The "X"/"Y" names with their index must match what callBack looks
+		/// up.
+		/// </summary>
+		public override ArrayList Properties
+		{
+			get
+			{
+				propertyList2 = ArrayList.Synchronized(new ArrayList());
+
+				object[] po = new object[2];
+				po[0] = 3;
+				po[1] = 10;
+				propertyList2.Add(new DynProperty("Point count", pointCount, 0, "General", po));
+				propertyList2.Add(new DynProperty("Visible", hh(), 4, "hidden"));
+
+				propertyList2.Add(new DynProperty("Draw background", drawBackground, 4, "appearance"));
+				propertyList2.Add(new DynProperty("Color of background", mq().ToArgb(), 2, "appearance"));
+
+				propertyList2.Add(new DynProperty("Color", color2, 2, "appearance"));
+
+				propertyList2.Add(new DynProperty("WinNum", winNum2, 0, "hidden"));
+				propertyList2.Add(new DynProperty("CanDr", canDrag2, 4, "hidden"));
+				for (int i = 0; i < points.Length; i++)
+				{
+					propertyList2.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
+					propertyList2.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
+				}
+				return propertyList2;
+			}
+		}
+
+
+		/// <summary>
+		/// Reallocates points from the stored count before reading coordinates, so the count must
+		/// be read first.
+		/// </summary>
+		public override void callBack(ArrayList prop)
+		{
+			propertyList2 = prop;
+			pointCount = (int) DynProperty.getPropValue(propertyList2, "Point count");
+
+			points = new double[pointCount][];
+			for (int i = 0; i < pointCount; i++)
+			{
+				points[i] = new double[2];
+			}
+
+
+			propertyList2 = prop;
+			hh((bool) DynProperty.getPropValue(propertyList2, "Visible"));
+			color2 = (int) DynProperty.getPropValue(propertyList2, "Color");
+			// The pen is rebuilt so the restored color takes effect.
+			pen = new Pen(Color.FromArgb(color2));
+
+			drawBackground = (bool) DynProperty.getPropValue(propertyList2, "Draw background");
+			int oc = (int) DynProperty.getPropValue(propertyList2, "Color of background");
+			mq(Color.FromArgb(oc));
+
+			winNum2 = (int) DynProperty.getPropValue(propertyList2, "WinNum");
+			canDrag2 = (bool) DynProperty.getPropValue(propertyList2, "CanDr");
+			double[] tmp = null;
+			int tsize = 10;
+			// When the count grew, the entries for the new points are missing and the lookup
+			// fails. Those points are derived from the last point that was read, offset by tsize.
+			for (int i = 0; i < points.Length; i++)
+			{
+				try
+				{
+					points[i][0] = (double) DynProperty.getPropValue(propertyList2, "X" + i);
+					points[i][1] = (double) DynProperty.getPropValue(propertyList2, "Y" + i);
+				}
+				catch
+				{
+					if (tmp == null)
+					{
+						tmp = App.Studies.ChartState.akv(chart2, points[i - 1][0], points[i - 1][1], winNum2, stickTo2);
+					}
+					double[] m = App.Studies.ChartState.aku(chart2, (int) tmp[0], (int) (tmp[1] + tsize), winNum2, stickTo2);
+					points[i][0] = m[0];
+					points[i][1] = m[1];
+				}
+			}
+
+			__ndbc1b4c900ffe48d575b5da5();
+			// Redraws the chart with the restored state.
+			chart2.Refresh();
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using com.bravoro.zendetro.chart;
+
+namespace MetaStockCodes
+{
+	internal class FibonacciExtension: ChartElements.ChartDrawingObject
+	{
+		public FibonacciExtension (ChartPanel p, int stick)
+		{
+			chart2 = p;
+			// Three anchor points, each held as a pair of doubles.
+			points = new double[3][];
+			for (int i=0;i<3;i++)
+				points[i]=new double[2];
+
+			stickTo2 = stick;
+			isRay = true;
+			// Build up default levels.
+			levels = new double[7];
+			levels[0] = 0;	// 0.0 %
+			levels[1] = .618;	// 61.8 %
+			levels[2] = 1;	// 100.0 %
+			levels[3] = 1.618;	// 161.8 %
+			levels[4] = 2.618;	// 261.8%
+			levels[5] = 4.236;	// 423.6%
+			levels[6] = 6.854;	// 685.4%
+			// Starts at -1, outside the point indexes 0 to 2.
+			selectedPoint = -1;
+		} // FibonacciExtension()
+	} // FibonacciExtension class
+} // MetaStockCodes namespace

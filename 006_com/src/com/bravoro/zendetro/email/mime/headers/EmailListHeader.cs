@@ -1,0 +1,89 @@
+ using System;
+
+namespace com.bravoro.zendetro.email.mime.headers
+{
+	[Serializable]
+	public class EmailListHeader : Header
+	{
+
+		private EmailAddressCollection m_addresses;
+		
+		public EmailListHeader ( string headerName ) : base(headerName)
+		{
+			m_addresses = new EmailAddressCollection();
+		}
+
+		/// <summary>
+		/// This constructor leaves m_addresses null, so Parse or ToString throws until
+		/// EmailAddresses is set.
+		/// </summary>
+		internal EmailListHeader ( string headerName, string headerBody ) :
+
+	base (headerName,headerBody)
+
+{
+
+		}
+
+		public EmailListHeader ( string headerName, EmailAddressCollection headerValue ) :
+			base(headerName)
+		{
+			m_addresses = headerValue;
+		}
+
+		public EmailAddressCollection EmailAddresses
+		{
+			get{ return m_addresses; }
+			set{ m_addresses = value; }
+		}
+
+public override void Parse(){
+	// Splitting on the separator alone also splits a separator that appears inside a quoted
+	// display name.
+	string[] addrList = HeaderBody.Split(new char[] { Message.ListSeparator });
+	
+	foreach( string addr in addrList ){
+		EmailAddress email = new EmailAddress();
+		
+		string working = addr;
+		
+		email.Comments = Parser.ExtractComments(ref working);
+		if(email.Comments != null)
+			email.Comments = Header.Decode(email.Comments);
+		// This unquotes the raw addr and not working, so the comment removal just above has no
+		// effect on the name and address.
+		working = Parser.Unquote(addr).Trim();
+		string[] addrArgs = working.Split("<".ToCharArray());
+		
+		if(addrArgs.Length > 1){
+			if(addrArgs[0].Length > 0)
+				email.Name = Header.Decode(addrArgs[0]);
+			// The address must contain ">" after "<". Without it, LastIndexOf returns -1 and
+			// Substring throws.
+			email.Email = addrArgs[1].Substring(0,addrArgs[1].LastIndexOf(">"));
+		}
+		else{
+			email.Name = null;
+			// With no "<", the whole trimmed entry is taken as the address.
+			email.Email = addrArgs[0];
+		}
+		
+		m_addresses.Add(email);
+	}
+}
+
+		
+		/// <summary>
+		/// Returns null, not an empty string, when the list holds no addresses, so callers can
+		/// leave the header out.
+		/// </summary>
+		public override string ToString()
+		{
+			if(m_addresses.Count > 0 )
+				return string.Format("{0}{1}{2}", HeaderName, Message.HeaderSeparator, m_addresses.ToString());
+			else
+				return null;
+		}
+
+	}
+}

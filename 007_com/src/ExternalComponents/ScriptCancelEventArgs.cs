@@ -1,0 +1,33 @@
+using System.ComponentModel;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+using PTLCompilerServices;
+
+using com.bravoro.zendetro.controls.builder.panels;
+using com.bravoro.zendetro.cash.indicators;
+
+
+namespace ExternalComponents
+{
+    /// <summary>
+    /// Starts not cancelled; the script is held for handlers of ScriptEventHandler.
+    /// </summary>
+    class ScriptCancelEventArgs : CancelEventArgs
+    {
+        List<Testing.ScriptBinding> bindings = new List<Testing.ScriptBinding>();
+        bool isActive;
+        ArrayList items;
+        PTLIndicator script;
+
+        /// <summary>
+        /// Always sets isActive to true; the items list stays null.
+        /// </summary>
+        internal ScriptCancelEventArgs(PTLIndicator script) : base(false)
+        {
+            isActive = true;
+            this.script = script;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+using com.bravoro.zendetro.cache;
+using com.bravoro.zendetro.util;
+
+namespace com.bravoro.zendetro.controls
+{
+    /// <summary>
+    /// Identifies which application owns a workspace.
+    /// </summary>
+    public enum WorkSpaceOwnerApp
+    {
+        ProTraderNetStation,
+        PTLBuilder
+    }
+}

@@ -1,0 +1,15 @@
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.binding;
+using com.bravoro.zendetro.controller;
+
+namespace com.bravoro.zendetro.controls.element
+{
+	/// <summary>
+	/// None means editing has not finished yet.
+	/// </summary>
+	public enum EditingCellResult { None, Cancel, Apply, Remove, Change }
+}

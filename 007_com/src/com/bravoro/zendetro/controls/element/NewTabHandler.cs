@@ -1,0 +1,15 @@
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+using com.bravoro.zendetro.controller;
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.binding;
+
+namespace com.bravoro.zendetro.controls.element
+{
+	/// <summary>
+	/// Raised when a new tab is requested; it carries no arguments.
+	/// </summary>
+	public delegate void NewTabHandler();
+
+}

@@ -1,0 +1,21 @@
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.binding;
+
+using com.bravoro.zendetro.controller;
+
+
+using Crownwood.DotNetMagic.Controls;
+
+using com.bravoro.zendetro.communication.client;
+
+namespace com.bravoro.zendetro.controls.element
+{
+	/// <summary>
+	/// Passes the DotNetMagic tab page, not a Windows Forms TabPage.
+	/// </summary>
+	public delegate void TabRenameHandler( Crownwood.DotNetMagic.Controls.TabPage tb );
+}

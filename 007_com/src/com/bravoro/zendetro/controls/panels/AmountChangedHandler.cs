@@ -1,0 +1,14 @@
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.binding;
+using com.bravoro.zendetro.controller;
+
+namespace com.bravoro.zendetro.controls.panels
+{
+	/// <summary>
+	/// Summary description for AmountChangedHandler.
+	/// </summary>
+	public delegate void AmountChangedHandler( double amount );
+}

@@ -1,0 +1,16 @@
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.binding;
+using com.bravoro.zendetro.controller;
+using com.bravoro.zendetro.cache;
+
+namespace com.bravoro.zendetro.controls.panels
+{
+	/// <summary>
+	/// Passes the newly selected instrument.
+	/// </summary>
+	public delegate void InstrumentChangedHandler( IInstrument instr );
+}

@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+using com.bravoro.zendetro.lib;
+namespace com.bravoro.zendetro.gui.element
+{
+	/// <summary>
+	/// Adds no behaviour of its own to Cell.
+	/// </summary>
+	public class AccountScin : Cell
+	{
+		public AccountScin ():base()
+		{
+         
+		}
+	}
+}

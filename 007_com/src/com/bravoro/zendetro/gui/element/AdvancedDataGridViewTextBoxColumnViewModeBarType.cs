@@ -1,0 +1,41 @@
+using System.ComponentModel;
+
+namespace com.bravoro.zendetro.gui.element
+{
+	/// <summary>
+	/// Selects whether cells are compared as text, numbers or raw data.
+	/// </summary>
+	public enum AdvancedDataGridViewTextBoxColumnSortRule
+	{
+		Text,
+		Numeric,
+		Data
+	}
+
+	/// <summary>
+	/// Bar length is either absolute or relative, and can be relative across the whole column.
+	/// </summary>
+	public enum AdvancedDataGridViewTextBoxColumnViewModeBarType
+	{
+		[Description( "Absolute" )]
+		Absolute,
+		[Description( "Relative" )]
+		Relative,
+		[Description( "Relative by column" )]
+		RelativeColumn
+	}
+
+	/// <summary>
+	/// Number is shown to the user as Count.
+	/// </summary>
+	public enum AdvancedDataGridViewTextBoxColumnTotalType
+	{
+		[Description( "Sum" )]
+		Sum,
+		[Description( "Average" )]
+		Average,
+		[Description( "Count" )]
+		Number
+	}
+
+}

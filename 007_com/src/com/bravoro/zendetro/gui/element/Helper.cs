@@ -1,0 +1,9 @@
+namespace com.bravoro.zendetro.gui.element
+{
+    public class Helper
+    {
+        public Helper()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.bravoro.zendetro.gui.element
+{
+	/// <summary>
+	/// Reports a pips count.
+	/// </summary>
+	public delegate void OnPipsDelegate( object sender, int pips );
+}

@@ -1,0 +1,162 @@
+using System;
+using com.bravoro.zendetro.exceptions;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.util;
+
+namespace DDEVendor.Items
+{
+  /// <summary>
+  /// One configured instrument. It holds the DDE server, the topic and item of the bid and ask
+  /// cells, and the last values as text.
+  /// </summary>
+  public class QuoteItem
+  {
+    private String FSymbol;
+    private String FServer;
+    private String FBid;
+    private String FAsk;
+    private String FHigh;
+    private String FLow;
+    private DateTime FTime;
+    private String FAskCell;
+    private String FBidCell;
+    /// <summary>
+    /// Used by DDEMsgProcessor to merge bid and ask updates that arrive within one second.
+    /// </summary>
+    public bool _isSend = false;
+
+    private String FAskKey;
+    private String FBidKey;
+    private String FAskTopic;
+    private String FBidTopic;
+    private bool FConnected;
+
+    /// <summary>
+    /// Default settings for a new instrument. A cell is written as "topic item", split at the
+    /// single space.
+    /// </summary>
+    static public System.Collections.ArrayList DefaultProps
+    {
+      get
+      {
+        System.Collections.ArrayList result = new System.Collections.ArrayList();
+        result.Add(new DynProperty("Server", "EXCEL", 3, "General"));
+        result.Add(new DynProperty("Bid Cell", "[Workbook1.xls]Sheet1 R3C3", 61, "General"));
+        result.Add(new DynProperty("Ask Cell", "[Workbook1.xls]Sheet1 R3C4", 61, "General"));
+        return result;
+      }
+    }
+
+    public QuoteItem()
+    {
+    }
+
+    /// <summary>
+    /// Settings that are missing or malformed leave the matching fields null; exceptions are
+    /// swallowed.
+    /// </summary>
+    public QuoteItem(String symbol, System.Collections.ArrayList props)
+    {
+      FSymbol = symbol;
+
+      try { Server = (String)DynProperty.getPropValue(props, "Server"); } catch (Exception) { }
+
+      try
+      {
+        String cell = (String)DynProperty.getPropValue(props, "Bid Cell");
+        String[] keys = cell.Split(' ');
+        // Needs exactly one space. A topic containing a space, such as a workbook name with a
+        // space, is skipped.
+        if (keys.Length == 2)
+        {
+          BidTopic = keys[0];
+          BidKey = keys[1];
+        }
+      }
+      catch (Exception) { }
+      try
+      {
+        String cell = (String)DynProperty.getPropValue(props, "Ask Cell");
+        String[] keys = cell.Split(' ');
+        if (keys.Length == 2)
+        {
+          AskTopic = keys[0];
+          AskKey = keys[1];
+        }
+      }
+      catch (Exception) { }
+
+
+    }
+    #region GETTERS AND SETTERS
+
+    public String Server
+    {
+      get { return FServer; }
+      set { FServer = value; }
+    }
+    public String BidKey
+    {
+      get { return FBidKey; }
+      set { FBidKey = value; }
+    }
+
+    public String AskKey
+    {
+      get { return FAskKey; }
+      set { FAskKey = value; }
+    }
+
+    public String BidTopic
+    {
+      get { return FBidTopic; }
+      set { FBidTopic = value; }
+    }
+
+    public String AskTopic
+    {
+      get { return FAskTopic; }
+      set { FAskTopic = value; }
+    }
+
+    public String Symbol
+    {
+      get { return FSymbol; }
+      set { FSymbol = value; }
+    }
+
+    public String Bid
+    {
+      get { return FBid; }
+      set { FBid = value; }
+    }
+
+    public String Ask
+    {
+      get { return FAsk; }
+      set { FAsk = value; }
+    }
+
+    public String High
+    {
+      get { return FHigh; }
+      set { FHigh = value; }
+    }
+
+    public String Low
+    {
+      get { return FLow; }
+      set { FLow = value; }
+    }
+
+    public DateTime Time
+    {
+      get { return FTime; }
+      set { FTime = value; }
+    }
+
+    #endregion
+  }
+
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace VeldeVo.Emulator.Reports
+{
+    public class BaseReport
+    {
+        internal virtual int ReportKey
+        {
+            get
+            {
+                return -1;
+            }
+        }
+
+        protected virtual string XmlHeader
+        {
+            get
+            {
+                return string.Empty;
+            }
+        }
+
+        protected static string GetXmlTableRow(params string[] elements)
+        {
+            string result = "<tr>";
+            foreach (object o in elements)
+            {
+                result += ("<td>" + o.ToString() + "</td>");
+            }
+            return result + "</tr>";
+        }
+
+        protected virtual string[] XmlRowItems(ReportItem record)
+        {
+            string[] result = new string[2];
+            result[0] = record.Account;
+            result[1] = record.Time.ToString();
+            return result;
+        }
+
+        protected internal virtual IList ReportHistory
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        protected virtual List<string> CreateRows(string user, DateTime begin, DateTime end)
+        {
+            List<string> result = new List<string>();
+            foreach (ReportItem item in ReportHistory)
+            {
+                if (item.IsEqual(begin, end, user))
+                {
+                    result.Add(GetXmlTableRow(XmlRowItems(item)));
+                }
+            }
+            return result;
+        }
+
+        protected internal XmlDocument GetReport(Hashtable pTable)
+        {
+            string user = "";
+            DateTime begin, end;
+            if (pTable.ContainsKey("user") && pTable.ContainsKey("begin") && pTable.ContainsKey("end"))
+            {
+                user = ((string)pTable["user"]).ToLower();
+                begin = DateTime.Parse(pTable["begin"].ToString());
+                end = DateTime.Parse(pTable["end"].ToString());
+            }
+            else
+            {
+                return null;
+            }
+
+            List<string> rows = CreateRows(user, begin, end);
+            string xmlString = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + "<garrivik-response>" + "<report>" + "<table>" + "<th>" + XmlHeader + "</th>";
+            for (int i = 0; i < rows.Count; i++)
+            {
+                xmlString += rows[i];
+            }
+            xmlString += "</table>" + "</report>" + "</garrivik-response>";
+            XmlDocument result = new XmlDocument();
+            result.LoadXml(xmlString);
+            return result;
+        }
+
+        protected static Hashtable FExistingReports = new Hashtable();
+
+        internal static XmlDocument GetReport(int key, Hashtable pTable)
+        {
+            BaseReport report = FExistingReports[key] as BaseReport;
+            if (report == null)
+            {
+                return null;
+            }
+
+            return report.GetReport(pTable);
+        }
+
+        internal static void ClearUserRecord(string user)
+        {
+            foreach (BaseReport report in FExistingReports.Values)
+            {
+                ArrayList tmpList = new ArrayList(report.ReportHistory);
+                foreach (ReportItem item in tmpList)
+                {
+                    if (item.IsEqual(DateTime.MinValue, DateTime.MaxValue, user))
+                    {
+                        report.ReportHistory.Remove(item);
+                    }
+                }
+            }
+        }
+    }
+}

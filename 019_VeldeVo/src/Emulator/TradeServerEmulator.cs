@@ -1,0 +1,2175 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using System.IO;
+using System.Xml;
+using System.Runtime.Serialization;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.util;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.cache;
+using VeldeVo.Emulator.Accounts;
+using VeldeVo.Emulator.Trading;
+using VeldeVo.Emulator.Statistics;
+using VeldeVo.Emulator.Records;
+using Account = VeldeVo.Emulator.Accounts.Account;
+
+namespace VeldeVo.Emulator
+{
+    public class TradeServerEmulator : ISingleStream, IQuoteStream, IOrderStream, IHistoryStream, IBaseStream,
+        IMessageListener, ICaller, IDisposable
+    {
+        private string vendorName;
+        public static readonly string EMULATOR_NAME = "EMULATOR";
+        public static readonly string TESTER_NAME = "TESTER";
+        private static string rootNodeName = "ServerProperties";
+        private const string INIT_STR = "__INIT__";
+        private static TradeServerEmulator instance = null;
+        private static TradeServerEmulator testInstance = null;
+        private Dictionary<string, Account> users;
+        private Account currentAccount;
+        private int orderCounter = 0;
+        private Hashtable orders;
+        private Hashtable deletedOrders;
+        private Hashtable positions;
+        private Hashtable closedPositions;
+        private Statistic statistic = null;
+        private Balance balance = null;
+        private Formal formal = null;
+        private Hashtable quotes;
+        private bool blocked = false;
+        private IQuoteStream quoteStream;
+        private Dictionary<string, List<string>> vendorSymbols;
+        private IHistoryStream historyStream;
+        private string failReason = Resources.getResource("connect.connection.ok");
+        private bool connected = false;
+        private event ConnectStateDelegate onConnect;
+        private byte role = 0;
+        private string pin = "0";
+        private string sessionId = "0";
+        private string[] symbols;
+        private string user = TestApplication.DemoUser;
+        private string address = "localhost";
+        private bool useSSL = false;
+        private Hashtable instruments = null;
+        private event ConnectStateDelegate onDisconnect;
+        private int mode;
+        private int timeOut = 50000;
+        private bool enableReconnect = true;
+        private List<IMessageListener> listeners = new List<IMessageListener>();
+        private string usersCategory = "Users";
+
+        protected void Clear()
+        {
+            orders = new Hashtable();
+            deletedOrders = new Hashtable();
+            positions = new Hashtable();
+            closedPositions = new Hashtable();
+            quotes = new Hashtable();
+            balance = new Balance();
+            if (statistic == null)
+            {
+                statistic = new Statistic(currentAccount);
+            }
+            else
+            {
+                statistic.BalanceChanged();
+            }
+            statistic.BalanceChanged();
+            formal = new Formal();
+        }
+
+        /// <summary>
+        /// Creates the Emulator
+        /// </summary>
+        protected TradeServerEmulator()
+        {
+            orderCounter = 0;
+            Clear();
+            users = new Dictionary<string, Account>();
+        }
+
+        /// <summary>
+        /// Verifies if this login name is same as the TESTER Name
+        /// </summary>
+        internal bool IsTesterConnection()
+        {
+            return vendorName == TESTER_NAME;
+        }
+
+        /// <summary>
+        /// Gets the connection name
+        /// </summary>
+        public string VendorName
+        {
+            get { return vendorName; }
+        }
+
+        /// <summary>
+        /// Loads the emulator configuration
+        /// </summary>
+        public void Load()
+        {
+            string fileName = FilesHelper.defDir + "\\" + XmlSaverLoader.FileNameTSE;
+            if (!File.Exists(fileName))
+            {
+                return;
+            }
+            ArrayList tmp = new ArrayList();
+            XmlDocument doc = new XmlDocument();
+            doc.Load(fileName);
+            XmlNode nd = doc.GetElementsByTagName(rootNodeName)[0];
+            if (nd != null)
+            {
+                foreach (XmlNode properties in nd.ChildNodes)
+                {
+                    tmp.Add(new DynProperty(properties));
+                }
+                callBack(tmp);
+            }
+        }
+
+        /// <summary>
+        /// Saves teh emulator properties
+        /// </summary>
+        public void Save()
+        {
+            if (!IsTesterConnection())
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml("<?xml version=\"1.0\"?><!-- \"ProTrader configuration file\" --><prottrader xmlns=\"ProTrader\" />");
+                XmlNode root = doc.GetElementsByTagName("prottrader")[0];
+                root = root.AppendChild(doc.CreateElement("ServerProperties"));
+                ArrayList list = Properties;
+                foreach (DynProperty dynProperty in list)
+                {
+                    if (dynProperty != null)
+                    {
+                        root.AppendChild(doc.ImportNode(dynProperty.ToXml(), true));
+                    }
+                }
+                doc.Save(FilesHelper.defDir + "\\" + XmlSaverLoader.FileNameTSE);
+            }
+        }
+
+        /// <summary>
+        /// Gets the connection object
+        /// </summary>
+        public static TradeServerEmulator Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new TradeServerEmulator();
+                    instance.vendorName = EMULATOR_NAME;
+                    instance.historyStream = new GARRIVIKHistoryOfflineProcessor(instance);
+                    instance.quoteStream = new TradeProcessor();
+                    XmlSaverLoader.BeforeInit += instance.BeforeInit;
+                    instance.Load();
+                }
+                return instance;
+            }
+        }
+
+        /// <summary>
+        /// Gets the test emulator object
+        /// </summary>
+        public static TradeServerEmulator TestInstance
+        {
+            get
+            {
+                if (testInstance == null)
+                {
+                    testInstance = new TradeServerEmulator();
+                    testInstance.vendorName = TESTER_NAME;
+                    TestProcessor procesor = new TestProcessor();
+                    testInstance.historyStream = procesor;
+                    testInstance.quoteStream = procesor;
+                }
+                return testInstance;
+            }
+        }
+
+        private string Object2XML(object obj)
+        {
+            MemoryStream memoryStream = new MemoryStream();
+            System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Serialize(memoryStream, obj);
+            byte[] matches = new byte[memoryStream.Length];
+            memoryStream.Position = 0;
+            memoryStream.Read(matches, 0, (int)memoryStream.Length);
+            return Convert.ToBase64String(matches);
+        }
+
+        private object XML2Object(string xml)
+        {
+            byte[] matches = Convert.FromBase64String(xml);
+            MemoryStream mminstream = new MemoryStream();
+            mminstream.Write(matches, 0, matches.Length);
+            mminstream.Position = 0;
+            System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            return binaryFormatter.Deserialize(mminstream);
+        }
+
+        /// <summary>
+        /// Closes the connection
+        /// </summary>
+        public void Dispose()
+        {
+            if (Connected)
+            {
+                Disconnect();
+            }
+            if (quoteStream != null)
+            {
+                quoteStream.Disconnect();
+            }
+            quoteStream = null;
+            if (historyStream != null)
+            {
+                historyStream.Disconnect();
+            }
+            historyStream = null;
+            if (IsTesterConnection())
+            {
+                testInstance = null;
+            }
+            else
+            {
+                instance = null;
+            }
+        }
+
+        /// <summary>
+        /// Gets the user hashtable
+        /// </summary>
+        internal Dictionary<string, Account> GetUsers()
+        {
+            return users;
+        }
+
+        /// <summary>
+        /// Call back on user reload
+        /// </summary>
+        internal Hashtable OnUserReload()
+        {
+            Hashtable hashtable = new Hashtable();
+            hashtable[INIT_STR] = Account.GetDefaultProperties();
+            foreach (Account value in GetUsers().Values)
+            {
+                hashtable[value.getUserName()] = value.Properties;
+            }
+            return hashtable;
+        }
+
+        /// <summary>
+        /// Reacts on user setting changed
+        /// </summary>
+        internal void OnUserSettingChanged(Hashtable h)
+        {
+            Account account;
+            foreach (string tmp in h.Keys)
+            {
+                if (tmp != INIT_STR)
+                {
+                    if (users.ContainsKey(tmp))
+                    {
+                        users[tmp].callBack((ArrayList)h[tmp]);
+                    }
+                    else
+                    {
+                        account = new Account(tmp, this);
+                        account.callBack((ArrayList)h[tmp]);
+                    }
+                }
+            }
+            ArrayList userNames = new ArrayList(GetUsers().Keys);
+            foreach (string userName in userNames)
+            {
+                if (!h.ContainsKey(userName))
+                {
+                    Remove(users[userName]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the current account
+        /// </summary>
+        private Account CurrentAccount
+        {
+            get { return currentAccount; }
+            set
+            {
+                currentAccount = value;
+                if (statistic != null)
+                {
+                    statistic.AssignAccount(value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Removes the records of the account
+        /// </summary>
+        private void RemoveForAccount(Hashtable table, string login)
+        {
+            ArrayList keys = new ArrayList(table.Keys);
+            foreach (object key in keys)
+            {
+                Hashtable record = table[key] as Hashtable;
+                if (record != null && record.ContainsKey("pAcc") && record["pAcc"].ToString() == login)
+                {
+                    table.Remove(key);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Removes the connection account
+        /// </summary>
+        private void Remove(Account a)
+        {
+            if (!GetUsers().ContainsValue(a))
+            {
+                return;
+            }
+            RemoveForAccount(positions, a.getLogin());
+            RemoveForAccount(orders, a.getLogin());
+            RemoveForAccount(closedPositions, a.getLogin());
+            RemoveForAccount(deletedOrders, a.getLogin());
+            Reports.BaseReport.Remove(a.getUserName());
+            formal.Add(a.getUserName(), "", "User profile \"" + a.getUserName() + "\" removed from the server");
+            foreach (string key in GetUsers().Keys)
+            {
+                if (GetUsers()[key] == a)
+                {
+                    GetUsers().Remove(key);
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the balance
+        /// </summary>
+        internal Balance Balance
+        {
+            get { return balance; }
+        }
+
+        /// <summary>
+        /// Gets the formal log
+        /// </summary>
+        internal Formal Formal
+        {
+            get { return formal; }
+        }
+
+        private void GetBalanceParams()
+        {
+            SendTransfer("_REPORTKEY_reportBalanceReport", balance.GetReport());
+            SendTransfer("_REPORTKEY_reportFormalDialogReport", formal.GetReport());
+        }
+
+        private int GetMultiplier(string symbol)
+        {
+            if (instruments != null && instruments.ContainsKey(symbol))
+            {
+                return ((InstrumentMessage)instruments[symbol]).LotSize;
+            }
+            return 1;
+        }
+
+        /// <summary>
+        /// Quote data processor
+        /// </summary>
+        public void newMessage(Message message)
+        {
+            CallOnMessageSndRcv(MessageType.QUOTE_RX);
+            QuoteMessage msg = message as QuoteMessage;
+            if (msg != null)
+            {
+                if (!quotes.ContainsKey(msg.Symbol))
+                {
+                    quotes[msg.Symbol] = new List<QuoteMessage>();
+                }
+                ((List<QuoteMessage>)quotes[msg.Symbol]).Insert(0, msg);
+                if (!IsBlocked())
+                {
+                    ProccessOrdersOnQuote(msg.Symbol);
+                    ProccessPositionsOnQuote(msg.Symbol);
+                    AddEvent();
+                }
+                SendMessageToVendor(message);
+            }
+        }
+
+        private QuoteMessage GetLastQuote(string symbol)
+        {
+            if (!quotes.ContainsKey(symbol))
+            {
+                return null;
+            }
+            return ((List<QuoteMessage>)quotes[symbol])[0];
+        }
+
+        private bool IsBlocked()
+        {
+            bool result;
+            lock (this)
+            {
+                result = blocked;
+            }
+            return result;
+        }
+
+        private void BlockDataTransfer(bool value)
+        {
+            lock (this)
+            {
+                blocked = value;
+            }
+        }
+
+        /// <summary>
+        /// Quotes data processing
+        /// </summary>
+        private void ProccessOrdersOnQuote(string symbol)
+        {
+            object[] array = new object[orders.Count];
+            orders.Keys.CopyTo(array, 0);
+            bool flag = false;
+            QuoteMessage quoteMessage = GetLastQuote(symbol);
+            if (quoteMessage != null)
+            {
+                foreach (object obj in array)
+                {
+                    Hashtable hashtable = (Hashtable)orders[obj];
+                    string strA = (string)hashtable["bstrSymbol"];
+                    if (!(strA != symbol))
+                    {
+                        if ((DateTime)hashtable["cancelTime"] < DateTime.Now)
+                        {
+                            CancelOrder(obj, hashtable);
+                        }
+                        int num = (int)hashtable["lOrdType"];
+                        bool flag2 = (int)hashtable["lBuySell"] == 10000;
+                        bool flag3 = false;
+                        switch (num)
+                        {
+                            case 10030:
+                            case 10064:
+                                {
+                                    double num2 = (double)hashtable["dPrice"];
+                                    hashtable["condition"] = "limit " + num2;
+                                    flag3 = ((flag2 && quoteMessage.cAsk < num2) || (!flag2 && quoteMessage.cBid > num2));
+                                    break;
+                                }
+                            case 10031:
+                                flag3 = true;
+                                break;
+                            default:
+                                switch (num)
+                                {
+                                    case 10033:
+                                        _ = (double)hashtable["dPrice"];
+                                        break;
+                                    case 10065:
+                                    case 10073:
+                                    case 10032:
+                                        {
+                                            double num3 = (double)hashtable["dPrice"];
+                                            hashtable["condition"] = "stop " + num3;
+                                            hashtable["Event"] = "Delayed order Stop created";
+                                            flag3 = ((flag2 && quoteMessage.cAsk > num3) || (!flag2 && quoteMessage.cBid < num3));
+                                            break;
+                                        }
+                                    case 10071:
+                                    case 10072:
+                                        {
+                                            if (hashtable.ContainsKey("bstrBoundTo") && hashtable["bstrBoundTo"] != null)
+                                            {
+                                                int key = int.Parse(hashtable["bstrBoundTo"].ToString());
+                                                Hashtable hashtable2 = null;
+                                                if (orders.ContainsKey(key))
+                                                {
+                                                    hashtable2 = (Hashtable)orders[key];
+                                                }
+                                                else if (positions.ContainsKey(key))
+                                                {
+                                                    hashtable2 = (Hashtable)positions[key];
+                                                }
+                                                if (hashtable2 != null)
+                                                {
+                                                    double num4 = (double)hashtable2["dPrice"];
+                                                    string text = num == 10072 ? "slPrice" : "tpPrice";
+                                                    hashtable2[text] = Math.Abs(num4 - (double)hashtable["dPrice"]);
+                                                }
+                                            }
+                                            orders.Remove(obj);
+                                            break;
+                                        }
+                                }
+                                break;
+                        }
+                        if (flag3)
+                        {
+                            try
+                            {
+                                SendMessage(20, hashtable);
+                                OpenPosition(hashtable, int.Parse(obj.ToString()));
+                            }
+                            finally
+                            {
+                                orders.Remove(obj);
+                                flag = true;
+                            }
+                        }
+                    }
+                }
+                if (flag)
+                {
+                    AddEvent();
+                    OnVendorMessage(AddBalanceInfo(null));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Quote data processor
+        /// </summary>
+        private void ProccessPositionsOnQuote(string symbol)
+        {
+            object[] array = new object[positions.Count];
+            positions.Keys.CopyTo(array, 0);
+            QuoteMessage quoteMessage = GetLastQuote(symbol);
+            if (quoteMessage != null)
+            {
+                foreach (object key in array)
+                {
+                    Hashtable hashtable = (Hashtable)positions[key];
+                    string strA = (string)hashtable["bstrSymbol"];
+                    if (!(strA != symbol))
+                    {
+                        _ = (int)hashtable["lOrdType"];
+                        bool flag = (int)hashtable["lBuySell"] == 10000;
+                        double num = (double)hashtable["slPrice"];
+                        double num2 = (double)hashtable["tpPrice"];
+                        double num3 = (double)hashtable["dPrice"];
+                        bool flag2 = false;
+                        if (num > 0.0)
+                        {
+                            flag2 = ((flag && quoteMessage.cAsk < num3 - num) || (!flag && quoteMessage.cBid > num3 + num));
+                        }
+                        if (num2 > 0.0 && !flag2)
+                        {
+                            flag2 = ((flag && quoteMessage.cAsk > num3 + num2) || (!flag && quoteMessage.cBid < num3 - num2));
+                        }
+                        if (flag2)
+                        {
+                            ClosePosition(hashtable, key);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Recalculates the floating balance and closes all positions at the loss level
+        /// </summary>
+        private bool AddEvent()
+        {
+            currentAccount.setLive(currentAccount.getCash());
+            try
+            {
+                foreach (Hashtable hashtable in positions.Values)
+                {
+                    currentAccount.setLive(currentAccount.getLive() + ComputeEventTotalLoss(hashtable));
+                }
+            }
+            catch
+            {
+            }
+            bool result;
+            if (currentAccount.getLive() <= currentAccount.getDeposit() / 100.0 * currentAccount.getMaximumLossLevel())
+            {
+                CloseAllPositions();
+                result = true;
+            }
+            else
+            {
+                result = (currentAccount.getCash() != currentAccount.getLive());
+            }
+            return result;
+        }
+
+        private double ComputeEventTotalLoss(Hashtable m)
+        {
+            return ComputeProfit(m, EventParams.All);
+        }
+
+        private double ComputeProfit(Hashtable m, EventParams f)
+        {
+            double num = 0.0;
+            string text = (string)m["bstrSymbol"];
+            QuoteMessage lastQuote = GetLastQuote(text);
+            if (lastQuote != null)
+            {
+                double num2 = (double)m["OrderOpenPrice"];
+                bool flag = (int)m["lBuySell"] == 10000;
+                double num3 = flag ? lastQuote.cBid : lastQuote.cAsk;
+                double num4 = (double)m["lVolume"];
+                if (((byte)f & 1) == 1)
+                {
+                    num += ((flag ? (num3 - num2) : (num2 - num3)) * num4 * GetMultiplier(text));
+                }
+                if (((byte)f & 2) == 2)
+                {
+                    num -= (currentAccount.isFixedCommission() ? currentAccount.getCommission() : (currentAccount.getCommission() * num4));
+                }
+            }
+            return num;
+        }
+
+        private void OpenPosition(Hashtable paramsTable, int Id)
+        {
+            string empty = "";
+            double num = double.Parse(paramsTable["lVolume"].ToString());
+            string text = paramsTable["bstrSymbol"].ToString();
+            paramsTable["OrderSymbol"] = text;
+            QuoteMessage lastQuote = GetLastQuote(text);
+            if (lastQuote.cSize == 0 || num == 0.0)
+            {
+                return;
+            }
+            double num2 = 0.0;
+            switch ((int)paramsTable["lBuySell"])
+            {
+                case 10000:
+                    empty = "buy";
+                    num2 = lastQuote.cAsk;
+                    break;
+                case 10001:
+                    empty = "sell";
+                    num2 = lastQuote.cBid;
+                    break;
+                case 10002:
+                    empty = "sellshort";
+                    num2 = lastQuote.cBid;
+                    break;
+            }
+            num *= GetMultiplier(text);
+            paramsTable["OrderOpenPrice"] = num2;
+            paramsTable["OrderOpenTime"] = lastQuote.cTime.Ticks;
+            positions.Add(Id, paramsTable);
+            SendMessage(17, paramsTable);
+            double num3 = ComputeEventTotalLoss(paramsTable);
+            paramsTable["description"] = empty;
+            paramsTable["descrid"] = Id.ToString();
+            paramsTable["descrprice"] = string.Format("{0:F5}", num2);
+            paramsTable["startprice"] = null;
+            paramsTable["endprice"] = string.Format("{0:F5}", currentAccount.getLive() + num3);
+            paramsTable["descrtime"] = new DateTime((long)paramsTable["OrderOpenTime"]);
+            Hashtable hashtable = new Hashtable();
+            hashtable["positionchange"] = paramsTable;
+            OnVendorMessage(hashtable);
+        }
+
+        private string ClosePosition(Hashtable pMessage, object positionId)
+        {
+            string result = positionId.ToString();
+            Hashtable hashtable = (Hashtable)positions[positionId];
+            if (hashtable == null)
+            {
+                return positionId.ToString();
+            }
+            QuoteMessage lastQuote = GetLastQuote((string)hashtable["bstrSymbol"]);
+            if (lastQuote == null)
+            {
+                return "NO_QUOTES_";
+            }
+            if (lastQuote.cSize == 0)
+            {
+                return "VOLUME_IS_NULL_";
+            }
+            double num = 0.0;
+            int num2 = (int)hashtable["lBuySell"];
+            switch (num2)
+            {
+                case 10000:
+                    num = lastQuote.cBid;
+                    break;
+                case 10001:
+                case 10002:
+                    num = lastQuote.cAsk;
+                    break;
+            }
+            hashtable["OrderClosePrice"] = num;
+            hashtable["OrderCloseTime"] = lastQuote.cTime.Ticks;
+            _ = pMessage["lQuantity"] != null && (double)pMessage["lQuantity"] > -1.0 ? (double)pMessage["lQuantity"] : (double)hashtable["lVolume"];
+            closedPositions[positionId] = hashtable;
+            positions.Remove(positionId);
+            result = positionId.ToString();
+            double num3 = ComputeProfit(hashtable, EventParams.Used);
+            currentAccount.setCash(currentAccount.getCash() + num3);
+            balance.Add(user, "Trading (position " + positionId + ")", num3, currentAccount.getCash());
+            double num4 = ComputeProfit(hashtable, EventParams.Commision);
+            currentAccount.setCash(currentAccount.getCash() + num4);
+            balance.Add(user, "Comission (position " + positionId + ")", num4, currentAccount.getCash());
+            double num5 = num3 + num4;
+            hashtable["OrderProfit"] = num5;
+            SendMessage(18, hashtable);
+            SendMessage(106, hashtable);
+            statistic.AddTrade(num2, num5, currentAccount.getLive());
+            hashtable["description"] = "close";
+            hashtable["descrid"] = positionId.ToString();
+            hashtable["descrprice"] = string.Format("{0:F5}", num);
+            hashtable["startprice"] = string.Format("{0:F5}", num5);
+            hashtable["endprice"] = string.Format("{0:F5}", currentAccount.getLive());
+            hashtable["descrtime"] = new DateTime((long)hashtable["OrderCloseTime"]);
+            Hashtable hashtable2 = new Hashtable();
+            hashtable2["positionchange"] = hashtable;
+            OnVendorMessage(hashtable2);
+            return result;
+        }
+
+        /// <summary>
+        /// Close all opened positions and records to the session
+        /// </summary>
+        private void CloseAllPositions()
+        {
+            object[] array = new object[positions.Count];
+            positions.Keys.CopyTo(array, 0);
+            foreach (object key in array)
+            {
+                ClosePosition(new Hashtable(), key);
+            }
+            OnVendorMessage(AddBalanceInfo(null));
+        }
+
+        /// <summary>
+        /// Hides order in demo emulator
+        /// </summary>
+        private string CancelOrder(object orderId)
+        {
+            orderId = orderId.ToString();
+            if (orders.ContainsKey(orderId))
+            {
+                BlockDataTransfer(true);
+                deletedOrders[orderId] = orders[orderId];
+                orders.Remove(orderId);
+                BlockDataTransfer(false);
+                SendMessage(26, deletedOrders[orderId]);
+                SendMessage(106, deletedOrders[orderId]);
+                return orderId.ToString();
+            }
+            return "ORDER_DOES_NOT_EXISTS_";
+        }
+
+        private string CancelOrder(com.bravoro.zendetro.cache.Account account, object symbol)
+        {
+            if (account == null)
+            {
+                return "ORDER_DOES_NOT_EXISTS_";
+            }
+            BlockDataTransfer(true);
+            bool flag = false;
+            ArrayList array = new ArrayList(orders.Keys);
+            foreach (object key in array)
+            {
+                Hashtable hashtable = (Hashtable)orders[key];
+                if (symbol == null)
+                {
+                    if ((string)hashtable["pAcc"] == account.ToString())
+                    {
+                        CancelOrder(key);
+                        flag = true;
+                    }
+                }
+                else if ((string)hashtable["bstrSymbol"] == (string)symbol && (string)hashtable["pAcc"] == account.ToString())
+                {
+                    CancelOrder(key);
+                    flag = true;
+                }
+            }
+            BlockDataTransfer(false);
+            if (!flag)
+            {
+                return "ORDER_DOES_NOT_EXISTS_";
+            }
+            return "<accepted/>";
+        }
+
+        /// <summary>
+        /// place order
+        /// </summary>
+        /// <returns>order id tag of the order</returns>
+        public string PlaceOrder(Hashtable paramsTable)
+        {
+            com.bravoro.zendetro.cache.Account account = paramsTable["pAcc"] as com.bravoro.zendetro.cache.Account;
+            if (account != null)
+            {
+                paramsTable["pAcc"] = account.ToString();
+                paramsTable["Account.AcctNumber"] = account.AcctNumber;
+            }
+            if (IsTesterConnection())
+            {
+                paramsTable["bstrSymbol"] = "TEST_INSTRUMENT";
+            }
+            string symbol = (string)paramsTable["bstrSymbol"];
+            this.orderCounter++;
+            int num = (int)paramsTable["lTif"];
+            DateTime now = DateTime.Now;
+            switch (num)
+            {
+                case 10008:
+                    now = DateTime.MaxValue;
+                    break;
+                case 10009:
+                    now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 20, 0, 0, 0);
+                    if (DateTime.Now.Hour >= 20)
+                    {
+                        now = now.AddDays(1.0);
+                    }
+                    break;
+                case 10010:
+                    now = now.AddMilliseconds(1.0);
+                    break;
+                case 10011:
+                    now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 16, 0, 0, 0);
+                    if (DateTime.Now.Hour >= 16)
+                    {
+                        now = now.AddDays(1.0);
+                    }
+                    break;
+                case 10012:
+                    now = DateTime.MaxValue;
+                    break;
+                case 10013:
+                    now = now.AddMinutes(4.0);
+                    break;
+            }
+            paramsTable["cancelTime"] = now;
+            paramsTable["OrderId"] = orderCounter;
+            if ((int)paramsTable["lOrdType"] != 10031)
+            {
+                SendMessage(27, paramsTable);
+            }
+            BlockDataTransfer(true);
+            orders[orderCounter.ToString()] = paramsTable;
+            ProccessOrdersOnQuote(symbol);
+            SendMessage(106, paramsTable);
+            BlockDataTransfer(false);
+            return "<order-id>" + orderCounter.ToString() + "</order-id>";
+        }
+
+        /// <summary>
+        /// Cancel order
+        /// </summary>
+        public string CancelOrder(object orderId, Hashtable parameters)
+        {
+            if (orderId != null)
+            {
+                return CancelOrder(orderId);
+            }
+            com.bravoro.zendetro.cache.Account account = parameters["account"] as com.bravoro.zendetro.cache.Account;
+            object symbol = parameters["symbol"];
+            if (IsTesterConnection())
+            {
+                symbol = "TEST_INSTRUMENT";
+            }
+            return CancelOrder(account, symbol);
+        }
+
+        /// <summary>
+        /// Replase demo order
+        /// </summary>
+        public string ReplaceOrder(object orderId, Hashtable parameters)
+        {
+            orderId = orderId.ToString();
+            Hashtable hashtable = null;
+            BlockDataTransfer(true);
+            if (orders.ContainsKey(orderId))
+            {
+                hashtable = (Hashtable)orders[orderId];
+            }
+            else if (orders.ContainsKey(orderId))
+            {
+                hashtable = (Hashtable)positions[orderId];
+            }
+            if (hashtable != null)
+            {
+                hashtable["lVolume"] = hashtable["lQuantity"] = parameters["lQuantity"];
+                hashtable["dPrice"] = parameters["dPrice"];
+                hashtable["lTif"] = parameters["lTif"];
+                hashtable["bstrBoundTo"] = parameters["bstrBoundTo"];
+                SendMessage(27, hashtable);
+                ProccessOrdersOnQuote(hashtable["bstrSymbol"].ToString());
+            }
+            BlockDataTransfer(false);
+            if (hashtable != null)
+            {
+                return orderId.ToString();
+            }
+            return "ORDER_DOES_NOT_EXISTS_";
+        }
+
+        /// <summary>
+        /// Close demo position
+        /// </summary>
+        public string ClosePosition(Hashtable parameters)
+        {
+            string result = "POSITION_WASNT_OPENED_";
+            if (parameters == null)
+            {
+                return result;
+            }
+            BlockDataTransfer(true);
+            if (parameters.ContainsKey("posId"))
+            {
+                int num = int.Parse(parameters["posId"].ToString());
+                if (positions.ContainsKey(num))
+                {
+                    result = ClosePosition((Hashtable)positions[num], num);
+                }
+            }
+            else
+            {
+                if (IsTesterConnection())
+                {
+                    parameters["bstrSymbol"] = parameters["symbol"] = "TEST_INSTRUMENT";
+                }
+                bool flag = false;
+                object[] array = new object[positions.Count];
+                positions.Keys.CopyTo(array, 0);
+                string text = parameters["symbol"] != null ? parameters["symbol"].ToString() : parameters["bstrSymbol"].ToString();
+                string text2 = parameters["account"] != null ? parameters["account"].ToString() : parameters["pAcc"].ToString();
+                foreach (object key in array)
+                {
+                    if (text == ((Hashtable)positions[key])["bstrSymbol"].ToString() && text2 == ((Hashtable)positions[key])["pAcc"].ToString())
+                    {
+                        result = ClosePosition(parameters, key);
+                        flag = !result.EndsWith("_");
+                    }
+                }
+                result = (flag ? "<accepted/>" : "POSITION_WASNT_OPENED_");
+            }
+            BlockDataTransfer(false);
+            return result;
+        }
+
+        /// <summary>
+        /// Returns the report
+        /// </summary>
+        public XmlDocument GetReport(Hashtable paramsTable)
+        {
+            XmlDocument xmlDocument = null;
+            if (paramsTable.ContainsKey("reporttype"))
+            {
+                int id = Convert.ToInt32(paramsTable["reporttype"]);
+                xmlDocument = VeldeVo.Emulator.Reports.BaseReport.Create(id, paramsTable);
+            }
+            return xmlDocument;
+        }
+
+        /// <summary>
+        /// Sends place order request
+        /// </summary>
+        public bool BeginPlaceOrder(Hashtable paramsTable, OrderStreamCallback callBack)
+        {
+            string obj = PlaceOrder(paramsTable);
+            if (callBack != null)
+            {
+                callBack(obj);
+            }
+            return !obj.EndsWith("_");
+        }
+
+        /// <summary>
+        /// Deletes order
+        /// </summary>
+        public bool BeginCancelOrder(object orderId, Hashtable parameters, OrderStreamCallback callBack)
+        {
+            string obj = CancelOrder(orderId, parameters);
+            if (callBack != null)
+            {
+                callBack(obj);
+            }
+            return !obj.EndsWith("_");
+        }
+
+        /// <summary>
+        /// Updates order
+        /// </summary>
+        public bool BeginReplaceOrder(object orderId, Hashtable parameters, OrderStreamCallback callBack)
+        {
+            string obj = ReplaceOrder(orderId, parameters);
+            if (callBack != null)
+            {
+                callBack(obj);
+            }
+            return !obj.EndsWith("_");
+        }
+
+        /// <summary>
+        /// Closes position
+        /// </summary>
+        public bool BeginClosePosition(Hashtable parameters, OrderStreamCallback callBack)
+        {
+            string obj = ClosePosition(parameters);
+            if (callBack != null)
+            {
+                callBack(obj);
+            }
+            return !obj.EndsWith("_");
+        }
+
+        /// <summary>
+        /// Sends report request
+        /// </summary>
+        /// <param name="paramsTable">Report parameters</param>
+        /// <param name="callBack">Callback</param>
+        /// <returns>False if faults</returns>
+        public bool BeginGetReport(Hashtable paramsTable, ReportSreamCallback callBack)
+        {
+            XmlDocument xmlDocument = GetReport(paramsTable);
+            if (callBack != null && xmlDocument != null)
+            {
+                callBack(paramsTable, xmlDocument);
+            }
+            return xmlDocument != null;
+        }
+
+        /// <summary>
+        /// Accepts Broker Dialog
+        /// </summary>
+        public void Submit(BrokerDialogEntry dialog)
+        {
+        }
+
+        /// <summary>
+        /// Reject Broker Dialog
+        /// </summary>
+        public void Refuse(BrokerDialogEntry dialog)
+        {
+        }
+
+        /// <summary>
+        /// Subscribe to Emitreceives quotes
+        /// </summary>
+        public void BeginSubscribe(string symbol, SubcribeCallbackDelegate callBack, object[] services)
+        {
+            quoteStream.BeginSubscribe(symbol, callBack, services);
+        }
+
+        /// <summary>
+        /// Subscribe to receive quote for symbols
+        /// </summary>
+        public void BeginSubscribeGroup(string[] symbols, SubcribeGroupCallbackDelegate callBack, object[] services)
+        {
+            quoteStream.BeginSubscribeGroup(symbols, callBack, services);
+        }
+
+        /// <summary>
+        /// Unsubscribe symbol for Emiter tick processing
+        /// </summary>
+        public void BeginUnsubscribe(string symbol, SubcribeCallbackDelegate callBack, object[] services)
+        {
+            quoteStream.BeginUnsubscribe(symbol, callBack, services);
+        }
+
+        /// <summary>
+        /// Sends subscription request
+        /// </summary>
+        public bool Subscribe(string symbol, object[] services)
+        {
+            return quoteStream.Subscribe(symbol, services);
+        }
+
+        /// <summary>
+        /// Sends subscription request for multi-symbols
+        /// </summary>
+        public bool SubscribeGroup(string[] symbols, object[] services)
+        {
+            return quoteStream.SubscribeGroup(symbols, services);
+        }
+
+        /// <summary>
+        /// Unsubscribes from Emiter tick processing
+        /// </summary>
+        public void UnBeginSubscribeGroup(string[] symbols, SubcribeGroupCallbackDelegate callBack, object[] services)
+        {
+            quoteStream.UnBeginSubscribeGroup(symbols, callBack, services);
+        }
+
+        /// <summary>
+        /// Unsubscribe service for multi-symbols
+        /// </summary>
+        public bool UnSubscribeGroup(string[] symbols, object[] services)
+        {
+            return quoteStream.UnSubscribeGroup(symbols, services);
+        }
+
+        /// <summary>
+        /// Removes symbol from Emiter processing
+        /// </summary>
+        public bool Unsubscribe(string symbol, object[] services)
+        {
+            return quoteStream.Unsubscribe(symbol, services);
+        }
+
+        /// <summary>
+        /// Returns the message for instrument by name
+        /// </summary>
+        public InstrumentMessage GetInstrumentMessage(string symbol)
+        {
+            return quoteStream.GetInstrumentMessage(symbol);
+        }
+
+        internal List<string> GetVendorSymbol(string symbol)
+        {
+            if (!vendorSymbols.ContainsKey(symbol))
+            {
+                return new List<string>();
+            }
+            return vendorSymbols[symbol];
+        }
+
+        /// <summary>
+        /// Loads the saved instruments
+        /// </summary>
+        private Hashtable Init()
+        {
+            MultiDataCache multiDataCache = ((BaseApplication)BaseApplication.TestApplication).MultiDataCache;
+            Hashtable offlineInstrumentMessages = multiDataCache.OfflineInstrumentMessages;
+            Hashtable hashtable = new Hashtable();
+            vendorSymbols = new Dictionary<string, List<string>>();
+            if (offlineInstrumentMessages != null)
+            {
+                foreach (string str in offlineInstrumentMessages.Keys)
+                {
+                    InstrumentMessage im = (InstrumentMessage)offlineInstrumentMessages[str];
+                    string text = MultiDataCache.RemoveVendorName(str);
+                    im.Name = text;
+                    im.VendorName = vendorName;
+                    hashtable[text] = im;
+                    if (!vendorSymbols.ContainsKey(text))
+                    {
+                        vendorSymbols[text] = new List<string>();
+                    }
+                    vendorSymbols[text].Add(str);
+                }
+            }
+            return hashtable;
+        }
+
+        /// <summary>
+        /// Send request to get History
+        /// </summary>
+        public bool BeginGetHistory(string symbol, int historyType, int period, int count, long from, HistoryCallbackDelegate callBack)
+        {
+            return historyStream.BeginGetHistory(symbol, historyType, period, count, from, callBack);
+        }
+
+        /// <summary>
+        /// Returns the array of History
+        /// </summary>
+        public ArrayList GetHistory(string symbol, int historyType, int period, int count, long from, com.bravoro.zendetro.cash.ReloadHistoryParams historyParams)
+        {
+            return historyStream.GetHistory(symbol, historyType, period, count, from, historyParams);
+        }
+
+        public void OnHistoryReload(string symbol, com.bravoro.zendetro.cash.BaseInterval lastInterval)
+        {
+            TradeProcessor tradeProcessor = quoteStream as TradeProcessor;
+            if (tradeProcessor != null)
+            {
+                tradeProcessor.LastHistoryReload(symbol, lastInterval);
+            }
+        }
+
+        /// <summary>
+        /// Called on Check on the Connection
+        /// </summary>
+        protected virtual void CheckUser(Hashtable pTable)
+        {
+            string obj = null;
+            string userName = pTable.ContainsKey("user") ? pTable["user"].ToString() : "";
+            if (GetUsers().ContainsKey(userName))
+            {
+                CurrentAccount = GetUsers()[userName];
+                string accounts = "<accounts>" + currentAccount.getLogin() + "</accounts>";
+                string routes = "<routes>DEFAULT</routes>";
+                obj = accounts + routes + "<instruments></instruments><rules></rules><reports></reports>";
+            }
+            pTable["resultString"] = obj;
+        }
+
+        /// <summary>
+        /// Sends message to vendor
+        /// </summary>
+        public void SendMessageToVendor(Hashtable message)
+        {
+            string text = message.ContainsKey("msgId") ? (string)message["msgId"] : "";
+            if (text == "CHECK_USER")
+            {
+                CheckUser(message);
+                OnVendorMessage(message);
+                return;
+            }
+            if (message.ContainsKey("Report"))
+            {
+                message["Report"] = AddBalanceInfo(message["Report"] as Hashtable);
+            }
+            if (message.ContainsKey("closeall") && (bool)message["closeall"])
+            {
+                CloseAllPositions();
+            }
+            if (message.ContainsKey("tester"))
+            {
+                Clear();
+                currentAccount.callBack((ArrayList)message["tester"]);
+            }
+            if (message.ContainsKey("UpdateInstrument"))
+            {
+                UpdateInstrument(message["UpdateInstrument"] as InstrumentMessage);
+            }
+            if (quoteStream != null)
+            {
+                quoteStream.SendMessageToVendor(message);
+            }
+            if (historyStream != null && quoteStream != historyStream)
+            {
+                historyStream.SendMessageToVendor(message);
+            }
+        }
+
+        private void UpdateInstrument(InstrumentMessage im)
+        {
+            if (im == null)
+            {
+                return;
+            }
+            instruments[im.Name] = im;
+        }
+
+        /// <summary>
+        /// External sending message to vendor
+        /// </summary>
+        public event VendorMessageDelegate VendorMessage;
+
+        protected void OnVendorMessage(Hashtable message)
+        {
+            if (this.VendorMessage != null)
+            {
+                this.VendorMessage(this, message);
+            }
+        }
+
+        private Hashtable AddBalanceInfo(Hashtable report)
+        {
+            Hashtable hashtable = (report == null) ? new Hashtable() : new Hashtable(report);
+            hashtable["Balance"] = currentAccount.getCash();
+            hashtable["FloatingBalance"] = currentAccount.getLive();
+            hashtable["Deposit"] = currentAccount.getDeposit();
+            hashtable["Maximum loss level"] = currentAccount.getDeposit();
+            return hashtable;
+        }
+
+        /// <summary>
+        /// Builds the login parameters hashtable
+        /// </summary>
+        private Hashtable InitHash()
+        {
+            Hashtable hashtable = new Hashtable();
+            hashtable["role"] = 0;
+            hashtable["pin"] = pin;
+            hashtable["sessionId"] = sessionId;
+            hashtable["useSSL"] = useSSL;
+            hashtable["user"] = user;
+            hashtable["address"] = address;
+            hashtable["timeOut"] = timeOut;
+            hashtable["failReason"] = failReason;
+            return hashtable;
+        }
+
+        /// <summary>
+        /// Returns the parameters hashtable
+        /// </summary>
+        public Hashtable GetParameters()
+        {
+            Hashtable hashtable = InitHash();
+            foreach (DynProperty dynProperty in Properties)
+            {
+                hashtable.Add(dynProperty.Name, dynProperty);
+            }
+            if (quoteStream != null)
+            {
+                Hashtable parameters = quoteStream.GetParameters();
+                foreach (object obj in parameters.Keys)
+                {
+                    if (!hashtable.ContainsKey(obj))
+                    {
+                        hashtable[obj] = parameters[obj];
+                    }
+                }
+            }
+            if (historyStream != null && quoteStream != historyStream)
+            {
+                Hashtable parameters2 = historyStream.GetParameters();
+                foreach (object obj2 in parameters2.Keys)
+                {
+                    if (!hashtable.ContainsKey(obj2))
+                    {
+                        hashtable[obj2] = parameters2[obj2];
+                    }
+                }
+            }
+            return hashtable;
+        }
+
+        /// <summary>
+        /// Sets the parameters hashtable
+        /// </summary>
+        public void SetParameters(Hashtable value)
+        {
+            ArrayList arrayList = new ArrayList();
+            foreach (object obj in value.Values)
+            {
+                if (obj is DynProperty)
+                {
+                    arrayList.Add(obj);
+                }
+            }
+            if (arrayList.Count > 0)
+            {
+                callBack(arrayList);
+            }
+            if (quoteStream != null)
+            {
+                quoteStream.SetParameters(value);
+            }
+            if (historyStream != null && quoteStream != historyStream)
+            {
+                historyStream.SetParameters(value);
+            }
+        }
+
+        /// <summary>
+        /// Return the login parameters for the channel
+        /// </summary>
+        public Hashtable GetLoginParameters(int mode)
+        {
+            Hashtable hashtable = InitHash();
+            Hashtable parameters = GetParameters();
+            TradeProcessor tradeProcessor = quoteStream as TradeProcessor;
+            Hashtable hashtable2 = tradeProcessor != null ? tradeProcessor.GetParameters() : new Hashtable();
+            Hashtable parameters2 = historyStream.GetParameters();
+            if (mode == 7 || mode == 2)
+            {
+                foreach (object obj in hashtable2.Keys)
+                {
+                    if (!parameters.ContainsKey(obj))
+                    {
+                        parameters[obj] = hashtable2[obj];
+                    }
+                }
+                foreach (object obj2 in parameters2.Keys)
+                {
+                    if (!parameters.ContainsKey(obj2))
+                    {
+                        parameters[obj2] = parameters2[obj2];
+                    }
+                }
+                return parameters;
+            }
+            if (mode == 1)
+            {
+                foreach (object obj3 in hashtable.Keys)
+                {
+                    if (!hashtable2.ContainsKey(obj3))
+                    {
+                        hashtable2[obj3] = hashtable[obj3];
+                    }
+                }
+                return hashtable2;
+            }
+            if (mode == 4)
+            {
+                foreach (object obj4 in hashtable.Keys)
+                {
+                    if (!parameters2.ContainsKey(obj4))
+                    {
+                        parameters2[obj4] = hashtable[obj4];
+                    }
+                }
+                return parameters2;
+            }
+            return null;
+        }
+
+        private void BeforeInit(object sender, EventArgs e)
+        {
+            List<Connection> activeConnection = BaseApplication.App.ConnectionList.ActiveConnection;
+            if (BaseApplication.App != null && activeConnection.Count > 0 && string.Equals(activeConnection[0].Name, VendorName, StringComparison.OrdinalIgnoreCase))
+            {
+                Hashtable ordersSettings = BaseApplication.App.ConnectionList.ActiveConnection[0].OrdersSettings;
+                DynProperty propertyByName = DynProperty.getPropertyByName(Properties, usersCategory);
+                if (ordersSettings != null)
+                {
+                    ordersSettings[usersCategory] = propertyByName;
+                    ArrayList arrayList = new ArrayList(ordersSettings.Keys);
+                    foreach (object obj in arrayList)
+                    {
+                        if (ordersSettings[obj] is DynProperty && ((DynProperty)ordersSettings[obj]).Group == "Server Parameters")
+                        {
+                            ordersSettings.Remove(obj);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the connection state
+        /// </summary>
+        public bool Connected
+        {
+            get { return connected; }
+            set
+            {
+                if (connected != value)
+                {
+                    if (value && onConnect != null)
+                    {
+                        onConnect(this);
+                    }
+                    connected = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// On connect
+        /// </summary>
+        public event ConnectStateDelegate OnConnect
+        {
+            add
+            {
+                onConnect += value;
+            }
+            remove
+            {
+                if (onConnect != null)
+                    onConnect -= value;
+            }
+        }
+
+        /// <summary>
+        /// Connects to the emulator
+        /// </summary>
+        public bool Connect(Hashtable parameters)
+        {
+            if (Connected)
+            {
+                SetParameters(parameters);
+                return true;
+            }
+            if (parameters.ContainsKey("user"))
+            {
+                this.user = (string)parameters["user"];
+            }
+            if (parameters.ContainsKey("role"))
+            {
+                this.role = Convert.ToByte(parameters["role"]);
+            }
+            if (parameters.ContainsKey("pin"))
+            {
+                this.pin = parameters["pin"].ToString();
+            }
+            if (parameters.ContainsKey("sessionId"))
+            {
+                this.sessionId = parameters["sessionId"].ToString();
+            }
+            if (parameters.ContainsKey("symbols"))
+            {
+                this.symbols = (string[])parameters["symbols"];
+            }
+            if (parameters.ContainsKey("useSSL"))
+            {
+                this.useSSL = (bool)parameters["useSSL"];
+            }
+            if (parameters.ContainsKey("address"))
+            {
+                this.address = (string)parameters["address"];
+            }
+            if (parameters.ContainsKey("timeOut"))
+            {
+                this.timeOut = Convert.ToInt32(parameters["timeOut"]);
+            }
+            Connected = true;
+            SetParameters(parameters);
+            if (GetUsers().ContainsKey(this.user))
+            {
+                CurrentAccount = GetUsers()[this.user];
+            }
+            else if (IsTesterConnection())
+            {
+                CurrentAccount = new Account(this.user, this);
+            }
+            else
+            {
+                if (GetUsers().Count != 0)
+                {
+                    this.failReason = Resources.getResource("userNotFound");
+                    if (Connected)
+                    {
+                        Disconnect();
+                    }
+                    return false;
+                }
+                CurrentAccount = new Account("demo", this);
+                this.user = "demo";
+                List<Connection> activeConnection = BaseApplication.App.ConnectionList.ActiveConnection;
+                Connection connection = (activeConnection.Count > 0) ? activeConnection[0] : null;
+                connection.OrdersUseLoginPwd = true;
+                connection.OrdersLogin = "demo";
+                if (!connection.useOneServer)
+                {
+                    connection.QuotesUseLoginPwd = true;
+                    connection.QuotesLogin = "demo";
+                    connection.HistoryUseLoginPwd = true;
+                    connection.HistoryLogin = "demo";
+                }
+                SetParameters(parameters);
+            }
+            if (quoteStream != null)
+            {
+                quoteStream.Connect(parameters);
+                quoteStream.SetParameters(parameters);
+            }
+            if (historyStream != null && quoteStream != historyStream)
+            {
+                historyStream.Connect(parameters);
+                historyStream.SetParameters(parameters);
+            }
+            quoteStream.AddListener(this);
+            formal.Add(this.user, "", "Trader " + this.user + " enter the system");
+            TradeProcessor tradeProcessor = quoteStream as TradeProcessor;
+            if (tradeProcessor != null)
+            {
+                InstrumentTypeMessage[] types = tradeProcessor.GetTypes().ToArray();
+                SendMessageToVendor(types);
+                InstrumentMessage[] metaData = tradeProcessor.GetMetaData();
+                for (int i = 0; i < metaData.Length; i++)
+                {
+                    InstrumentMessage instrumentMessage = metaData[i];
+                    if (IsForex(instrumentMessage.Name))
+                    {
+                        instrumentMessage.TypeId = 0;
+                    }
+                    else if (IsFutures(instrumentMessage.Name))
+                    {
+                        instrumentMessage.TypeId = 3;
+                    }
+                    else if (IsOption(instrumentMessage.Name))
+                    {
+                        instrumentMessage.TypeId = 2;
+                    }
+                    else
+                    {
+                        instrumentMessage.TypeId = 1;
+                    }
+                }
+                SendMessageToVendor(metaData);
+            }
+            else
+            {
+                instruments = Init();
+                SendMessage(31);
+                SendMessage(2);
+            }
+            SendMessage(44);
+            foreach (Hashtable hashtable in orders.Values)
+            {
+                if (hashtable.ContainsKey("pAcc") && hashtable["pAcc"].ToString() == currentAccount.getLogin())
+                {
+                    SendMessage(27, hashtable);
+                }
+            }
+            foreach (Hashtable hashtable2 in positions.Values)
+            {
+                if (hashtable2.ContainsKey("pAcc") && hashtable2["pAcc"].ToString() == currentAccount.getLogin())
+                {
+                    SendMessage(17, hashtable2);
+                }
+            }
+            GetBalanceParams();
+            SendTransfer("finishblocktransfer", true);
+            return true;
+        }
+
+        /// <summary>
+        /// On Disconnect
+        /// </summary>
+        public event ConnectStateDelegate OnDisconnect
+        {
+            add
+            {
+                onDisconnect += value;
+            }
+            remove
+            {
+                if (onDisconnect != null)
+                    onDisconnect -= value;
+            }
+        }
+
+        public void Disconnect()
+        {
+            formal.Add(this.user, "", "Trader " + this.user + " quit the system");
+            Save();
+            quoteStream.RemoveListener(this);
+            Connected = false;
+        }
+
+        public bool AuthorizationRequired
+        {
+            get { return false; }
+        }
+
+        public int Mode
+        {
+            get
+            {
+                return mode;
+            }
+            set
+            {
+                mode = value;
+            }
+        }
+
+        /// <summary>
+        /// Initializes rule set
+        /// </summary>
+        public void InitRules(RulesSet rs)
+        {
+            if (historyStream != null)
+            {
+                historyStream.InitRules(rs);
+            }
+            if (quoteStream != null && quoteStream != historyStream)
+            {
+                quoteStream.InitRules(rs);
+            }
+            rs.addRule("FUNCTION_MANUAL", "0", false);
+            rs.addRule("FUNCTION_TABLESADMIN", "0", false);
+            rs.addRule("FUNCTION_POSITIONSADMIN", "0", false);
+            rs.addRule("FUNCTION_USERSADMIN", "0", false);
+            rs.addRule("FUNCTION_LOCK", "0", false);
+            rs.addRule("FUNCTION_CONNECTIONSSADMIN", "0", false);
+            rs.addRule("FUNCTION_SETTINGSADMIN", "0", false);
+            rs.addRule("FUNCTION_SERVICESADMIN", "0", false);
+            rs.addRule("FUNCTION_LEVEL2", "0", false);
+            rs.addRule("FUNCTION_LINKING", "0", false);
+            rs.addRule("FUNCTION_ADD_INSTRUMENTS", "0", false);
+            rs.addRule("FUNCTION_TRADING", "1", false);
+            rs.addRule("VALUE_MINIMALLOT", "10", false);
+            rs.addRule("VALUE_MAXIMUMLOT", "1000000", false);
+            rs.addRule("VALUE_LOTSTEP", "10", false);
+            rs.addRule("FUNCTION_CHART", "1", false);
+            rs.addRule("FUNCTION_CHAT", "1", false);
+            rs.addRule("FUNCTION_NEWS", "1", false);
+            rs.addRule("FUNCTION_ALERTS", "1", false);
+            rs.addRule("FUNCTION_QUOTES", "1", false);
+            rs.addRule("FUNCTION_BUILDER", "1", true);
+            rs.addRule("FUNCTION_BASKET", "0", false);
+            rs.addRule("FUNCTION_OPTIONS", "0", false);
+            rs.addRule("FUNCTION_REPORT", "1", true);
+            rs.addRule("FUNCTION_SLTP", "1", false);
+            rs.addRule("FUNCTION_FOREX_MODE", "1", false);
+            rs.addRule("FUNCTION_BINDEDORDERS", "1", false);
+            rs.addRule("FUNCTION_FIXEDLOTFX", "0.0", false);
+            rs.addRule("FUNCTION_EXTENDED_PERIODS", "true", false);
+            rs.addRule("FUNCTION_INSTRUMENT_LOOKUP", "1", false);
+            rs.addRule("FUNCTION_FULLACCOUNTSTRING", "1", true);
+            rs.addRule("FUNCTION_VELBEREL", "0", false);
+        }
+
+        /// <summary>
+        /// Enable Reconnect property
+        /// </summary>
+        public bool EnableReconnect
+        {
+            get
+            {
+                return enableReconnect;
+            }
+            set
+            {
+                enableReconnect = value;
+            }
+        }
+
+        /// <summary>
+        /// Adds listener
+        /// </summary>
+        public void AddListener(IMessageListener listener)
+        {
+            if (!listeners.Contains(listener))
+            {
+                listeners.Add(listener);
+            }
+        }
+
+        /// <summary>
+        /// Removes Listener
+        /// </summary>
+        public void RemoveListener(IMessageListener listener)
+        {
+            if (listeners.Contains(listener))
+            {
+                listeners.Remove(listener);
+            }
+        }
+
+        /// <summary>
+        /// Send message to all listners
+        /// </summary>
+        private void SendMessageToVendor(Message notification)
+        {
+            foreach (IMessageListener listener in listeners)
+            {
+                if (listener != this)
+                {
+                    listener.newMessage(notification);
+                }
+            }
+            CallOnMessageSndRcv(MessageType.MSG_DELIVERED);
+        }
+
+        /// <summary>
+        /// Send messages to listener
+        /// </summary>
+        private void SendMessageToVendor(Message[] notifications)
+        {
+            foreach (Message notification in notifications)
+            {
+                SendMessageToVendor(notification);
+            }
+        }
+
+        private static string GetOrderTypeStr(int orderType)
+        {
+            switch (orderType)
+            {
+                case 10031:
+                    return "Market";
+                case 10030:
+                case 10064:
+                    return "Limit";
+                case 10032:
+                case 10065:
+                case 10073:
+                    return "Stop";
+                default:
+                    return "";
+            }
+        }
+
+        private string GetEvBasedOnSuccess(Hashtable paramsTable)
+        {
+            int id = (int)paramsTable["OrderId"];
+            string strA = id.ToString();
+            int orderType = (int)paramsTable["lOrdType"];
+            if (positions.ContainsKey(id) || closedPositions.ContainsKey(id))
+            {
+                return "Position " + (positions.ContainsKey(id) ? "Opened" : "Closed") + " (" + GetOrderTypeStr(orderType) + ")";
+            }
+            if (orders.ContainsKey(strA) || deletedOrders.ContainsKey(strA))
+            {
+                switch (orderType)
+                {
+                    case 10030:
+                    case 10064:
+                    case 10032:
+                    case 10065:
+                    case 10073:
+                        return "Delayed " + GetOrderTypeStr(orderType) + " Order " + (orders.ContainsKey(strA) ? "Created" : "Removed");
+                }
+            }
+            return "";
+        }
+
+        private bool SendMessage(int wCommand)
+        {
+            return SendMessage(wCommand, null);
+        }
+
+        private bool SendMessage(int wCommand, object data)
+        {
+            Message[] array = new Message[0];
+            switch (wCommand)
+            {
+                case 2:
+                    if (instruments != null)
+                    {
+                        array = new Message[instruments.Count + 1];
+                        int num = 0;
+                        foreach (InstrumentMessage message in instruments.Values)
+                        {
+                            array[num++] = message;
+                        }
+                        InstrumentMessage instrumentMessage = new InstrumentMessage();
+                        instrumentMessage.Name = "TEST_INSTRUMENT";
+                        instrumentMessage.TypeId = 1;
+                        instrumentMessage.LotSize = 1;
+                        instrumentMessage.Precision = 5;
+                        array[num++] = instrumentMessage;
+                    }
+                    break;
+                case 17:
+                    {
+                        if (!(data is Hashtable))
+                        {
+                            return false;
+                        }
+                        Hashtable hashtable = (Hashtable)data;
+                        PositionMessage positionMessage = new PositionMessage();
+                        positionMessage.OperationType = (int)hashtable["lBuySell"];
+                        positionMessage.CloseableShares = positionMessage.Amount = (float)Convert.ToDouble(hashtable["lVolume"]);
+                        positionMessage.Symbol = (string)hashtable["bstrSymbol"];
+                        positionMessage.PositionId = hashtable["OrderId"].ToString();
+                        positionMessage.OpenPrice = (float)((double)hashtable["OrderOpenPrice"]);
+                        positionMessage.OpenTime = new DateTime((long)hashtable["OrderOpenTime"]);
+                        positionMessage.CloseOrderId = "-1";
+                        positionMessage.ClosePrice = -1f;
+                        positionMessage.CloseTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+                        positionMessage.StopLossOrderId = "-1";
+                        positionMessage.StopLossLimit = 0f;
+                        positionMessage.TakeProfitOrderId = "-1";
+                        positionMessage.TakeProfitLimit = 0f;
+                        positionMessage.Account = hashtable["Account.AcctNumber"].ToString();
+                        positionMessage.Swaps = 0f;
+                        if (hashtable.ContainsKey("comment"))
+                        {
+                            positionMessage.Comment = (string)hashtable["comment"];
+                        }
+                        array = new Message[]
+                        {
+                            positionMessage,
+                            currentAccount.CashBalanceMsg
+                        };
+                        break;
+                    }
+                case 18:
+                    {
+                        if (!(data is Hashtable))
+                        {
+                            return false;
+                        }
+                        Hashtable hashtable2 = (Hashtable)data;
+                        ClosePositionMessage closePositionMessage = new ClosePositionMessage();
+                        closePositionMessage.CloseOrderId = closePositionMessage.OpenOrderId = hashtable2["OrderId"].ToString();
+                        closePositionMessage.ClosePrice = (float)((double)hashtable2["OrderClosePrice"]);
+                        closePositionMessage.CloseTime = new DateTime((long)hashtable2["OrderCloseTime"]);
+                        array = new Message[]
+                        {
+                            closePositionMessage,
+                            currentAccount.CashBalanceMsg
+                        };
+                        break;
+                    }
+                case 20:
+                    {
+                        if (!(data is Hashtable))
+                        {
+                            return false;
+                        }
+                        Hashtable hashtable5 = (Hashtable)data;
+                        OrderExecuteMessage orderExecuteMessage = new OrderExecuteMessage();
+                        orderExecuteMessage.Account = hashtable5["pAcc"].ToString();
+                        string str = hashtable5.ContainsKey("bstrBoundTo") ? hashtable5["bstrBoundTo"].ToString() : "-1";
+                        orderExecuteMessage.BoundTo = ((str != "") ? str : "-1");
+                        orderExecuteMessage.DialogId = 19940501;
+                        orderExecuteMessage.OrderId = hashtable5["OrderId"].ToString();
+                        orderExecuteMessage.OrderType = (int)hashtable5["lOrdType"];
+                        orderExecuteMessage.Price = Convert.ToSingle(hashtable5["dPrice"]);
+                        orderExecuteMessage.Token = orderExecuteMessage.OrderId;
+                        array = new Message[]
+                        {
+                            orderExecuteMessage
+                        };
+                        break;
+                    }
+                case 26:
+                case 34:
+                    {
+                        if (!(data is Hashtable))
+                        {
+                            return false;
+                        }
+                        Hashtable hashtable4 = (Hashtable)data;
+                        OrderDialogMessage orderDialogMessage = new OrderDialogMessage();
+                        orderDialogMessage.Code = 26;
+                        orderDialogMessage.DialogId = 19940501;
+                        orderDialogMessage.OrderId = hashtable4["OrderId"].ToString();
+                        orderDialogMessage.Price = Convert.ToSingle(hashtable4["dPrice"]);
+                        orderDialogMessage.BoundToOrderId = (hashtable4.ContainsKey("bstrBoundTo") ? hashtable4["bstrBoundTo"].ToString() : "-1");
+                        orderDialogMessage.OrderType = (int)hashtable4["lOrdType"];
+                        array = new Message[]
+                        {
+                            orderDialogMessage
+                        };
+                        break;
+                    }
+                case 27:
+                    {
+                        if (!(data is Hashtable))
+                        {
+                            return false;
+                        }
+                        Hashtable hashtable3 = (Hashtable)data;
+                        OpenOrderMessage openOrderMessage = new OpenOrderMessage();
+                        openOrderMessage.OrderNumber = hashtable3["OrderId"].ToString();
+                        openOrderMessage.OrderType = (int)hashtable3["lOrdType"];
+                        openOrderMessage.BuySell = (int)hashtable3["lBuySell"];
+                        openOrderMessage.Quantity = Convert.ToSingle(hashtable3["lVolume"]);
+                        openOrderMessage.Symbol = (string)hashtable3["bstrSymbol"];
+                        openOrderMessage.Price = Convert.ToSingle(hashtable3["dPrice"]);
+                        openOrderMessage.TimeInForce = (int)hashtable3["lTif"];
+                        openOrderMessage.BoundToOrderId = (hashtable3.ContainsKey("bstrBoundTo") ? hashtable3["bstrBoundTo"].ToString() : "-1");
+                        QuoteMessage lastQuote = GetLastQuote(openOrderMessage.Symbol);
+                        openOrderMessage.UTCDateTime = ((lastQuote != null) ? lastQuote.cTime : DateTime.Now);
+                        openOrderMessage.Account = hashtable3["Account.AcctNumber"].ToString();
+                        openOrderMessage.Token = "-1";
+                        if (hashtable3.ContainsKey("comment"))
+                        {
+                            openOrderMessage.Comment = (string)hashtable3["comment"];
+                        }
+                        if (hashtable3.ContainsKey("orderGroupID"))
+                        {
+                            openOrderMessage.OrderGroupId = int.Parse(hashtable3["orderGroupID"].ToString());
+                        }
+                        openOrderMessage.Active = true;
+                        array = new Message[]
+                        {
+                            openOrderMessage
+                        };
+                        break;
+                    }
+                case 31:
+                    {
+                        Hashtable offlineInstrumentTypeMessages = ((BaseApplication)BaseApplication.TestApplication).MultiDataCache.OfflineInstrumentTypeMessages;
+                        if (offlineInstrumentTypeMessages != null)
+                        {
+                            array = new Message[offlineInstrumentTypeMessages.Count];
+                            int num2 = 0;
+                            foreach (InstrumentTypeMessage message2 in offlineInstrumentTypeMessages.Values)
+                            {
+                                array[num2++] = message2;
+                            }
+                        }
+                        break;
+                    }
+                case 44:
+                    {
+                        array = new Message[]
+                        {
+                            currentAccount.CashBalanceMsg
+                        };
+                        break;
+                    }
+                case 106:
+                    {
+                        if (!(data is Hashtable))
+                        {
+                            return false;
+                        }
+                        Hashtable hashtable6 = data as Hashtable;
+                        OrderHistoryMessage orderHistoryMessage = new OrderHistoryMessage();
+                        orderHistoryMessage.Account = hashtable6["Account.AcctNumber"].ToString();
+                        orderHistoryMessage.TraderId = orderHistoryMessage.Account;
+                        orderHistoryMessage.BuySell = (int)hashtable6["lBuySell"];
+                        orderHistoryMessage.Date = DateTime.Now;
+                        orderHistoryMessage.UTCDateTime = DateTime.UtcNow;
+                        orderHistoryMessage.DisplayQuantity = Convert.ToInt32(hashtable6["lVolume"]);
+                        orderHistoryMessage.Quantity = (float)orderHistoryMessage.DisplayQuantity;
+                        orderHistoryMessage.Event = GetEvBasedOnSuccess(hashtable6);
+                        orderHistoryMessage.OrderNumber = hashtable6["OrderId"].ToString();
+                        orderHistoryMessage.Token = orderHistoryMessage.OrderNumber;
+                        orderHistoryMessage.OrderType = (int)hashtable6["lOrdType"];
+                        orderHistoryMessage.Price = Convert.ToSingle(hashtable6["dPrice"]);
+                        orderHistoryMessage.Symbol = (string)hashtable6["bstrSymbol"];
+                        orderHistoryMessage.TimeInForce = (int)hashtable6["lTif"];
+                        array = new Message[]
+                        {
+                            orderHistoryMessage
+                        };
+                        break;
+                    }
+                default:
+                    return false;
+            }
+            SendMessageToVendor(array);
+            return true;
+        }
+
+        private void SendTransfer(string param, object value)
+        {
+            com.bravoro.zendetro.xmlmessage.PropertyMessage propertyMessage = new com.bravoro.zendetro.xmlmessage.PropertyMessage();
+            propertyMessage.Name = param;
+            propertyMessage.Value = value.ToString();
+            Message[] notifications = new Message[]
+            {
+                propertyMessage
+            };
+            SendMessageToVendor(notifications);
+        }
+
+        /// <summary>
+        /// On packet transfer event
+        /// </summary>
+        public event MessageSndRcvDelegate OnMessageSndRcv;
+
+        /// <summary>
+        /// Calls on packet transfer event
+        /// </summary>
+        protected void CallOnMessageSndRcv(MessageType messageType)
+        {
+            if (OnMessageSndRcv != null)
+            {
+                OnMessageSndRcv(this, messageType);
+            }
+        }
+
+        public string SendTextMessage(string message, string pin)
+        {
+            return "";
+        }
+
+        public void BeginSendTextMessage(string message, string pin, SendMessageDelegate callBack)
+        {
+        }
+
+        public string SendXmlMessage(string message)
+        {
+            return "";
+        }
+
+        public void BeginSendXmlMessage(string message, SendMessageDelegate callBack)
+        {
+        }
+
+        /// <summary>
+        /// Get or Set the connection reconnect interval
+        /// </summary>
+        public int ReconnectInterval
+        {
+            get
+            {
+                return 0;
+            }
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Verifies if the symbol is forex
+        /// </summary>
+        public bool IsForex(string symbol)
+        {
+            return symbol.Length == 7 && symbol[3] == '/';
+        }
+
+        /// <summary>
+        /// Verifies if the symbol is option
+        /// </summary>
+        public bool IsOption(string symbol)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Verifies if the symbol is Futures
+        /// </summary>
+        public bool IsFutures(string symbol)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Gets the polymorfous properties
+        /// </summary>
+        public ArrayList Properties
+        {
+            get
+            {
+                ArrayList arrayList = new ArrayList();
+                arrayList.Add(new DynProperty(this.usersCategory, OnUserReload(), 52, this.usersCategory));
+                arrayList.Add(new DynProperty("closedPositions", Object2XML(closedPositions), 3, "hidden"));
+                arrayList.Add(new DynProperty("deletedOrders", Object2XML(deletedOrders), 3, "hidden"));
+                arrayList.Add(new DynProperty("orders", Object2XML(orders), 3, "hidden"));
+                arrayList.Add(new DynProperty("position", Object2XML(positions), 3, "hidden"));
+                arrayList.Add(new DynProperty("orderCounter", Object2XML(orderCounter), 3, "hidden"));
+                arrayList.Add(new DynProperty("statisticCollection", Object2XML(statistic.ReportHistory), 3, "hidden"));
+                arrayList.Add(new DynProperty("balanceReport", Object2XML(balance.ReportHistory), 3, "hidden"));
+                arrayList.Add(new DynProperty("formalDialogsReport", Object2XML(formal.ReportHistory), 3, "hidden"));
+                return arrayList;
+            }
+        }
+
+        /// <summary>
+        /// Called on properties chanching call back
+        /// </summary>
+        public void callBack(ArrayList props)
+        {
+            DynProperty propertyByName = DynProperty.getPropertyByName(props, usersCategory);
+            if (propertyByName != null && propertyByName.Value != null && propertyByName.Value is Hashtable)
+            {
+                OnUserSettingChanged((Hashtable)propertyByName.Value);
+            }
+            foreach (DynProperty dynProperty in props)
+            {
+                try
+                {
+                    switch (dynProperty.Name)
+                    {
+                        case "closedPositions":
+                            closedPositions = (Hashtable)XML2Object(dynProperty.Value.ToString());
+                            break;
+                        case "deletedOrders":
+                            deletedOrders = (Hashtable)XML2Object(dynProperty.Value.ToString());
+                            break;
+                        case "orders":
+                            orders = (Hashtable)XML2Object(dynProperty.Value.ToString());
+                            break;
+                        case "position":
+                            positions = (Hashtable)XML2Object(dynProperty.Value.ToString());
+                            break;
+                        case "orderCounter":
+                            orderCounter = (int)XML2Object(dynProperty.Value.ToString());
+                            break;
+                        case "statisticCollection":
+                            statistic = new Statistic(currentAccount, XML2Object(dynProperty.Value.ToString()) as List<TradeMessage>);
+                            break;
+                        case "balanceReport":
+                            balance = new Balance((List<BalanceRecord>)XML2Object(dynProperty.Value.ToString()));
+                            break;
+                        case "formalDialogsReport":
+                            formal = new Formal((List<FormalRecord>)XML2Object(dynProperty.Value.ToString()));
+                            break;
+                    }
+                }
+                catch (SerializationException)
+                {
+                }
+            }
+        }
+    }
+}

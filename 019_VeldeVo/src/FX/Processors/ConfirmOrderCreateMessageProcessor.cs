@@ -1,0 +1,20 @@
+using com.bravoro.com.google.code;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.message.dialog;
+using com.bravoro.zendetro.util;
+
+namespace VeldeVo.FX.Processors
+{
+  public class ConfirmOrderCreateMessageProcessor : OrderDialogMessageProcessor
+   {
+     public ConfirmOrderCreateMessageProcessor( object parentDecoder )
+         : base(parentDecoder)
+      {
+      }
+
+      public override int MessageCode
+      {
+         get { return 19; }
+      }
+  }
+}

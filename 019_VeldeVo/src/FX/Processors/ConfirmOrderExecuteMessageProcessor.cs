@@ -1,0 +1,26 @@
+using com.bravoro.zendetro.bytestransport;
+using com.bravoro.zendetro.bytestransport.encoded;
+using com.bravoro.zendetro.commons.connection;
+using VeldeVo.Emulator.FX.Encoders;
+
+namespace VeldeVo.FX.Processors
+{
+    /// <summary>
+    /// Shares the order dialog processing and only binds it to message code 20.
+    /// </summary>
+    public class ConfirmOrderExecuteMessageProcessor:OrderDialogMessageProcessor
+    {
+        public ConfirmOrderExecuteMessageProcessor(object parentDecoder) : base(parentDecoder)
+        {
+        }
+
+        #region IMessageProcessor Members
+
+        public override int MessageCode
+        {
+            get { return 20; }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,19 @@
+using com.bravoro.zendetro.message;
+
+namespace VeldeVo.FX.Processors
+{
+    public class PingMessageProcessor : FXProcessor
+    {
+        public PingMessageProcessor(IMsgDecoder parentDecoder)
+            : base(parentDecoder)
+        {
+        }
+
+        public override Message[] processMessage(byte[] message)
+        {
+            PingFxMessage pingMessage = new PingFxMessage();
+            ((Message)pingMessage).Code = 10;
+            return new Message[] { pingMessage };
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace VeldeVo.FX.Processors
+{
+    public class RefuseOrderExecuteMessageProcessor : OrderDialogMessageProcessor
+    {
+        public RefuseOrderExecuteMessageProcessor(Object parentDecoder) : base(parentDecoder)
+        {
+        }
+
+        public override int MessageCode { get { return 24; } }
+    }
+}

@@ -1,0 +1,35 @@
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.net;
+using com.bravoro.zendetro.util;
+
+using VeldeVo.PT2.Codecs; 
+using VeldeVo.FX.Bus;
+
+namespace VeldeVo.FX.Processors
+{
+	/// <summary>
+	/// Summary description for RemoveOrderMessageProcessor.
+	/// </summary>
+	public class RemoveOrderMessageProcessor : FXProcessor
+	{
+		public RemoveOrderMessageProcessor(object parentDecoder)
+			:base(parentDecoder)
+		{
+			
+		}
+
+		#region IMessageProcessor Member
+
+		public override Message [] processMessage (byte [] data)
+		{
+			RemoveOrderMessage message = new RemoveOrderMessage ();
+			message.OrderId = ConvertUtil.convertBytesToInt(data,FOffset).ToString();
+			message.DialogId = ConvertUtil.convertBytesToInt(data,4+FOffset);
+
+		
+			return  new Message[]{message};
+		}
+
+		#endregion
+	}
+}

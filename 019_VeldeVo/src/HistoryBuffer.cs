@@ -1,0 +1,8 @@
+using CommonLib.Net;
+
+namespace VeldeVo
+{
+    public class HistoryBuffer : DataBuffer
+    {
+    }
+}

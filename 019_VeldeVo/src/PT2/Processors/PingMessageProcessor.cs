@@ -1,0 +1,37 @@
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.net;
+using com.bravoro.zendetro.util;
+
+using VeldeVo.PT2.Codecs;
+
+namespace VeldeVo.PT2.Processors
+{
+	/// <summary>
+	/// Summary description for PingMessageProcessor.
+	/// </summary>
+	public class PingMessageProcessor : IMessageProcessor 
+	{
+		public PingMessageProcessor()
+		{
+
+		}
+		private object abstract_Decoder;
+
+		#region IMessageProcessor Member
+
+		public object  ParentDecoder {
+			get { return  abstract_Decoder; }
+			set { abstract_Decoder = value; }
+		}
+
+		public Message [] processMessage (byte [] message)
+		{
+			PingMessage pingMessage = new PingMessage();
+
+			pingMessage.Code=255;
+			return  new Message[]{pingMessage};
+		}
+
+		#endregion
+	}
+}

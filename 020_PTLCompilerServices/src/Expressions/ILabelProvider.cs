@@ -1,0 +1,10 @@
+namespace Expressions
+{
+    internal interface ILabelProvider
+    {
+        /// <summary>
+        /// Returns the title text used for this label.
+        /// </summary>
+        string GetTitle();
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+
+namespace PTLCompilerServices.ProjectDescriptors
+{
+    /// <summary>
+    /// Descriptor source
+    /// </summary>
+    [Flags]
+    public enum DescriptorSource
+    {
+        /// <summary>
+        /// None
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Local 
+        /// </summary>
+        Local = 0x1,
+        /// <summary>
+        /// Exportable 
+        /// </summary>
+        Exportable = 0x2,
+        /// <summary>
+        /// System 
+        /// </summary>
+        System = 0x4,
+        /// <summary>
+        /// Platform 
+        /// </summary>
+        Platform = 0x8,
+        /// <summary>
+        /// Referenced
+        /// </summary>
+        Referenced = 0x10,
+        /// <summary>
+        /// Descriptors collection that combines all descriptors collections
+        /// </summary>
+        AllModuleDescriptors =
+            DescriptorSource.Local | DescriptorSource.Exportable,
+        /// <summary>
+        /// AllLanguageDescriptors
+        /// </summary>
+        AllLanguageDescriptors =
+            DescriptorSource.System | DescriptorSource.Platform,
+        /// <summary>
+        /// All
+        /// </summary>
+        All = DescriptorSource.AllModuleDescriptors |
+            DescriptorSource.AllLanguageDescriptors | DescriptorSource.Referenced
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+
+namespace Caching
+{
+  /// <summary>
+  /// Keyed message with a timestamp.
+  /// </summary>
+  internal struct CacheEntry
+  {
+    #region Fields
+    private string _key;
+    private DateTime _time;
+    private string _message;
+    #endregion
+
+    #region Constructors
+
+    internal CacheEntry(string name, string value)
+    {
+      _key = name;
+      _message = value;
+      _time = System.DateTime.UtcNow;
+    }
+
+    internal CacheEntry(string node)
+    {
+      // Expects the three-line layout written by ToString. A message containing '\n' is cut off at
+      // the first line break.
+      string[] strArray = node.Split('\n');
+      _key = strArray[0];
+      // Uses current-culture parsing to match ToString's current-culture format. Text produced
+      // under another culture may not parse.
+      _time = System.DateTime.Parse(strArray[1]);
+      _message = strArray[2];
+    }
+
+    #endregion
+
+    #region Methods
+    public override string ToString()
+    {
+      // The time is written without a Kind marker, so a parsed entry comes back with an
+      // Unspecified kind, not UTC.
+      return _key + "\n" + _time.ToString() + "\n" + _message;
+    }
+    #endregion
+  }
+}

@@ -1,0 +1,12 @@
+namespace PTLRuntime.Shared
+{
+	/// <summary>
+	/// CreatedOK is 0, so any non-zero code means creation failed.
+	/// </summary>
+	public enum ProcessorCreationCodes
+	{
+		CreatedOK = 0,
+		FileNotFound = 1,
+		InvalidFormat = 2
+	}
+}

@@ -1,0 +1,13 @@
+namespace PTLRuntime.Shared
+{
+	/// <summary>
+	/// MQL4 takes 2 implicitly, and EasyLanguage jumps to 10, leaving 3 to 9 unassigned.
+	/// </summary>
+	public enum ProgramLanguage
+	{
+		ProTraderLanguage = 0,
+		MQLII = 1,
+		MQL4,
+		EasyLanguage = 10
+	}
+}

@@ -1,0 +1,9 @@
+namespace PTLRuntime.Shared
+{
+	public enum Sign
+	{
+		Plus = 0,
+		Minus,
+		Unspecified
+	}
+}

@@ -1,0 +1,13 @@
+namespace YHOOVendor
+{
+    /// <summary>
+    /// Chart data kinds.
+    /// </summary>
+    internal enum Period
+    {
+        Day,
+        Week,
+        Month,
+        Dividents
+    }
+}
