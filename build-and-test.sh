@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Builds every project of the solution into bin/ and runs the tests (net48 test host under Mono, display from Xvfb).
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build ProTrader.sln
+log=$(mktemp)
+status=0
+xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
+awk '/^(Passed|Failed)!/ { for (i = 1; i <= NF; i++) { if ($i == "Failed:") f += $(i+1); if ($i == "Passed:") p += $(i+1) } }
+     END { printf "%d passed, %d failed\n", p, f }' "$log"
+rm -f "$log"
+exit $status
