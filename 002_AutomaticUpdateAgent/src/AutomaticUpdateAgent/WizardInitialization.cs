@@ -389,10 +389,10 @@ namespace AutomaticUpdateAgent
             if (!brendingServer.Trim().EndsWith("/zendetro"))
                 brendingServer += "/zendetro";
             ConnectionDescr descr = new ConnectionDescr(updateManager);
-            if (File.Exists(Application.StartupPath + "\\Brending.dll"))
+            if (File.Exists(Application.StartupPath + "\\brending.dll"))
             {
                 UpdateManager.Log("Brending.dll has found.");
-                Assembly assembly = Assembly.LoadFile(Application.StartupPath + "\\Brending.dll");
+                Assembly assembly = Assembly.LoadFile(Application.StartupPath + "\\brending.dll");
                 Type MyResourceMan = null;
                 try
                 {
