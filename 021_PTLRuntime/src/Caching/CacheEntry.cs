@@ -36,6 +36,25 @@ namespace Caching
 
     #endregion
 
+    #region Properties
+    internal string Name
+    {
+      get { return _key; }
+    }
+
+    internal string Value
+    {
+      get { return _message; }
+      // A new value also renews the time stamp.
+      set { _message = value; _time = System.DateTime.UtcNow; }
+    }
+
+    internal DateTime Time
+    {
+      get { return _time; }
+    }
+    #endregion
+
     #region Methods
     public override string ToString()
     {

@@ -7,6 +7,7 @@ namespace PTLRuntime
 	{
 		General = 0,
 		Module,
-		DLL
+		DLL,
+		Pcl
 	}
 }

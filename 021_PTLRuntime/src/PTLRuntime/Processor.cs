@@ -112,7 +112,7 @@ namespace PTLRuntime
 
         internal double GetTimeScale()
         {
-            return platformSystem.jc();
+            return platformSystem.GetEpsilon();
         }
 
         internal void SetTimeScale(double value)
@@ -122,7 +122,7 @@ namespace PTLRuntime
 
         internal double GetTimeOffset()
         {
-            return platformSystem.jd();
+            return platformSystem.GetInfinity();
         }
 
         internal void SetTimeOffset(double value)
@@ -2776,7 +2776,7 @@ namespace PTLRuntime
 
         protected static Hashtable Storage
         {
-            get { return PTLSystem.PTLSystem.jc(); }
+            get { return PTLSystem.PTLSystem.GetStorage(); }
             // Storage is static and shared: it reads and writes the platform system's stored
             // values, not this instance's.
             set { PTLSystem.PTLSystem.ImportStoredValues(value); }

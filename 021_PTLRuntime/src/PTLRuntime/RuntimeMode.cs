@@ -9,6 +9,10 @@ namespace PTLRuntime
 	{
 		rmRunMode = 0,
 		rmTestMode,
-		rmStopMode
+		rmStopMode,
+		// Names the callers use.
+		Trading = rmRunMode,
+		Test = rmTestMode,
+		Tester = rmTestMode
 	}
 }

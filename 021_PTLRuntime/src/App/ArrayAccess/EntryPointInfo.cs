@@ -24,5 +24,26 @@ namespace App.ArrayAccess
     {    }
 
     #endregion
+
+    /// <summary>
+    /// Reads an exported function: the same attributes as an entry point (funcName, segment,
+    /// offset, retValue).
+    /// </summary>
+    internal static EntryPointInfo ho(System.Xml.XmlNode xmlNode)
+    {
+      return new EntryPointInfo(xmlNode.Attributes["funcName"].Value, xmlNode.Attributes["segment"].Value,
+        System.Int32.Parse(xmlNode.Attributes["offset"].Value),
+        (PTLDataTypes)System.Enum.Parse(typeof(PTLDataTypes), xmlNode.Attributes["retValue"].Value, true));
+    }
+
+    /// <summary>
+    /// Qualifies the function name with the module name ("module.func..."), the form other
+    /// modules call it by.
+    /// </summary>
+    internal void ho(string projectName)
+    {
+      if (!string.IsNullOrEmpty(projectName) && !FunctName.StartsWith(projectName + "."))
+        FunctName = projectName + "." + FunctName;
+    }
   }
 }

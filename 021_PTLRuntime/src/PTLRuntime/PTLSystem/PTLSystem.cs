@@ -494,8 +494,8 @@ namespace PTLRuntime.PTLSystem
 
             // Frame 1 holds the values compared against the global frame's current ones. A
             // crossing is a change of order between those two snapshots.
-            Hashtable htParams1 = _mainProcessor.GetLocalFrame(1);
-            Hashtable htParams2 = _mainProcessor.GetGlobalFrame(null);
+            Hashtable htParams1 = _mainProcessor.GetHistory(1);
+            Hashtable htParams2 = _mainProcessor.GetDataStore().cb();
 
             // With no earlier frame there is nothing to compare, so no crossing is reported.
             if (htParams1 == null)
@@ -1949,22 +1949,22 @@ namespace PTLRuntime.PTLSystem
 
         private object get_pdateofcreation(object[] args)
         {
-            return _mainProcessor.DateOfCreation;
+            return _mainProcessor.GetDateOfCreation();
         }
 
         private object get_pexpdate(object[] args)
         {
-            return _mainProcessor.RequiredInterpreterVersion;
+            return _mainProcessor.GetExpirationTicks();
         }
 
         private object get_pistrial(object[] args)
         {
-            return (_mainProcessor.RequiredInterpreterVersion > 0);
+            return (_mainProcessor.GetExpirationTicks() > 0);
         }
 
         private object get_pprocflags(object[] args)
         {
-            return _mainProcessor.RequiredInterpreterVersion;
+            return _mainProcessor.GetExpirationTicks();
         }
 
         private object get_pinputcount(object[] args)
@@ -1983,7 +1983,7 @@ namespace PTLRuntime.PTLSystem
         /// <param name="args">No parameter - Returns long=int value</param>
         private object get_ExecTimeLimit(object[] args)
         {
-            return _mainProcessor.MaxExecutionTimeInSeconds;
+            return _mainProcessor.GetTimeoutMilliseconds();
         }
         
         /// <summary>
@@ -2150,11 +2150,11 @@ namespace PTLRuntime.PTLSystem
         {
             string name = _mainProcessor.ProjectName + "." + (string)args[0];
             int barsAgo = (int)args[1];
-            Hashtable frame = _mainProcessor.GetLocalFrame(barsAgo);
+            Hashtable frame = _mainProcessor.GetHistory(barsAgo);
             // If the requested history frame does not exist, the current frame 0 is read instead.
             // A negative barsAgo gets no such fallback.
             if (frame == null && barsAgo > 0)
-                frame = _mainProcessor.GetLocalFrame(0);
+                frame = _mainProcessor.GetHistory(0);
             if (frame != null)
                 return frame[name];
             return null;
@@ -2169,7 +2169,7 @@ namespace PTLRuntime.PTLSystem
             string name = _mainProcessor.ProjectName + "." + (string)args[0];
             // Writes always go to the newest frame. The result is false only when that frame is
             // missing.
-            Hashtable frame = _mainProcessor.GetLocalFrame(0);
+            Hashtable frame = _mainProcessor.GetHistory(0);
             if (frame != null)
                 frame[name] = args[1];
             return frame != null;
@@ -3157,7 +3157,7 @@ namespace PTLRuntime.PTLSystem
             }
             // The call runs against the top-level owner's data store, passing the arguments
             // without the id, module and name.
-            return Processor.GetDataStore().InvokeUserFunction(_mainProcessor.GetTopOwner(), id, module, funcName, funcArgs);
+            return _mainProcessor.GetDataStore().InvokeUserFunction(_mainProcessor.GetTopOwner(), id, module, funcName, funcArgs);
         }
     }
 }

@@ -10,6 +10,9 @@ namespace PTLRuntime.Shared
 		StepInto,
 		StepOver,
 		StepOut,
-		Stop
+		Stop,
+		// Names the callers use.
+		None = Unselected,
+		Run = NextActiveBreakPoint
 	}
 }

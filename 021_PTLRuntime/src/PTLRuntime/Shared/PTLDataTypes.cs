@@ -15,6 +15,15 @@ namespace PTLRuntime.Shared
 		DateTime,
 		Char,
 		Void,
-		Object
+		Object,
+		// Names the callers use for the same types.
+		Integer = Int,
+		INT_TYPE = Int,
+		Numeric = Double,
+		FLOAT_TYPE = Double,
+		STRING_TYPE = String,
+		BOOL_TYPE = Boolean,
+		COLOR_TYPE = Color,
+		CURRENCY_TYPE = 9
 	}
 }

@@ -8,6 +8,10 @@ namespace PTLRuntime.Shared
 		Internal = 0,
 		Imported,
 		Exported,
-		System
+		System,
+		// Names the compiler uses.
+		PTLStandardFunction = Internal,
+		PTLExtensibleFunction = Exported,
+		PTLRecursiveFunction = 4
 	}
 }

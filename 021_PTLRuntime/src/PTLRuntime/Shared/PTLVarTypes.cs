@@ -12,6 +12,14 @@ namespace PTLRuntime.Shared
 		Local,
 		ParamByVal,
 		ParamByRef,
-		ReturnValue
+		ReturnValue,
+		// Names the compiler uses: passing modes and link kinds.
+		In = ParamByVal,
+		Ref = ParamByRef,
+		Out = ReturnValue,
+		PTLStaticVar = Internal,
+		PTLPublicVar = Exported,
+		PTLExtVar = Input,
+		PTLConstVar = 8
 	}
 }

@@ -7,6 +7,10 @@ namespace PTLRuntime.Shared
 	{
 		CreatedOK = 0,
 		FileNotFound = 1,
-		InvalidFormat = 2
+		InvalidFormat = 2,
+		// Names the callers use for success.
+		Ok = CreatedOK,
+		OK = CreatedOK,
+		NO_ERRORS = CreatedOK
 	}
 }

@@ -9,6 +9,27 @@ namespace PTLRuntime.Shared
 		Indicator = 1,
 		Autobroker = 2,
 		Package = 3,
-		Empty = 4
+		Empty = 4,
+		// Names the callers use for the same kinds.
+		STRATEGY = Strategy,
+		strategy = Strategy,
+		ptStrategy = Strategy,
+		TradingStrategy = Strategy,
+		StrategyProject = Strategy,
+		Trader = Strategy,
+		Experter = Strategy,
+		INDICATOR = Indicator,
+		indicator = Indicator,
+		ptIndicator = Indicator,
+		AUTOBROKER = Autobroker,
+		ptAutoBroker = Autobroker,
+		Broker = Autobroker,
+		undefined = Empty,
+		Include = 5,
+		Library = Include,
+		Script,
+		Bios,
+		ELanguage,
+		User
 	}
 }
