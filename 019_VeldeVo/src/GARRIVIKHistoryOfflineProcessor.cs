@@ -15,7 +15,7 @@ namespace VeldeVo
     /// one quote per space-separated part, and the object is its own enumerator, so only one pass
     /// is active at a time.
     /// </summary>
-    class GARRIVIKHistoryOfflineProcessor : VeldeVo.Emulator.GARRIVIKHistoryOfflineProcessor, IQuoteStream, IEnumerable, IEnumerator
+    class TestProcessor : VeldeVo.Emulator.GARRIVIKHistoryOfflineProcessor, IQuoteStream, IEnumerable, IEnumerator
     {
         private TradeServerEmulator server;
         private ArrayList history;
@@ -70,7 +70,7 @@ namespace VeldeVo
             return retVal;
         }
 
-        internal GARRIVIKHistoryOfflineProcessor() : base(TradeServerEmulator.TestInstance)
+        internal TestProcessor() : base(TradeServerEmulator.TestInstance)
         {
             server = TradeServerEmulator.TestInstance;
             history = null;
@@ -271,9 +271,9 @@ namespace VeldeVo
             // being divided by the divisor.
             for(int i = 0; i < prlen; i++)
             {
-                ask += interval[(PriceType)schema[i], FieldType.ftClose];
-                bid += interval[(PriceType)schema[i], FieldType.ftOpen];
-                price = interval[(PriceType)schema[i], FieldType.ftHigh];
+                ask += (float)interval[(PriceType)schema[i], FieldType.ftClose];
+                bid += (float)interval[(PriceType)schema[i], FieldType.ftOpen];
+                price = (float)interval[(PriceType)schema[i], FieldType.ftHigh];
             }
 
             return GenerateQuote(interval, symbol, type, ask /divisor, bid / divisor, price / divisor, quoteTime, quoteVolume,

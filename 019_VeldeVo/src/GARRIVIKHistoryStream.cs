@@ -9,13 +9,14 @@ using CommonLib.Net;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.commons.message.xml.dialog;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
 using com.bravoro.zendetro.util;
 using VeldeVo.FX.Processors;
 using VeldeVo.PT2.Processors;
-using StreamRate=com.bravoro.zendetro.message.StreamRate;
+using PingMessageProcessor = VeldeVo.PT2.Processors.PingMessageProcessor;
+using InstrumentMessageProcessor = VeldeVo.FX.Processors.InstrumentMessageProcessor;
+using Utils = com.bravoro.zendetro.util.Utils;
 
 namespace VeldeVo
 {

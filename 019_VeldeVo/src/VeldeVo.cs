@@ -4,18 +4,15 @@ using System.Linq;
 using com.bravoro.zendetro.commons.connection;
 using System.Collections;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.message.factory;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using System.Threading;
-using com.bravoro.zendetro.simple;
-using com.bravoro.zendetro.RuleAttributes;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cash;
 
 namespace VeldeVo
 {
-    class VeldeVo : IQuoteStream
+    class TradeProcessor : IQuoteStream
     {
         private BaseITSContainer fItsContainer;
         Thread thread;
@@ -24,7 +21,7 @@ namespace VeldeVo
         private Hashtable fSubscriptions = new Hashtable();
         ArrayList listeners = new ArrayList();
         private Hashtable prices = new Hashtable();
-        public VeldeVo()
+        public TradeProcessor()
         {
             fItsContainer = new BaseITSContainer(this);
         }
@@ -124,7 +121,7 @@ namespace VeldeVo
             return symbol + '$' + service;
         }
 
-        internal List<InstrumentTypeMessage> GetInstrumentTypes()
+        internal List<InstrumentTypeMessage> GetTypes()
         {
             return fItsContainer.GetInstrumentTypeMessages();
         }
@@ -527,7 +524,7 @@ namespace VeldeVo
             get { return "QUOTE EMULATOR"; }
         }
 
-        public InstrumentMessage[] GetInstruments()
+        public InstrumentMessage[] GetMetaData()
         {
             InstrumentMessage[] res;
             lock (fSymbols)
@@ -547,7 +544,7 @@ namespace VeldeVo
         private ConnectStateDelegate fDisconnect;
         private MessageSndRcvDelegate fMessageSndRcv;
 
-        public void DistributeBrokerPrice(string symb, BaseInterval item)
+        public void LastHistoryReload(string symb, BaseInterval item)
         {
             double newPrice = item.BidClosePrice;
             if (newPrice == 0) newPrice = item.LastPriceClosePrice;

@@ -159,7 +159,7 @@ namespace CommonLib
                         }
                         catch (Exception e)
                         {
-                            Utils.log("error in BufferedProcessor.ProcessLoop()" + e.Message);
+                            com.bravoro.zendetro.util.Utils.log("error in BufferedProcessor.ProcessLoop()" + e.Message);
                         }
                     }
                     state = TH_LEFT_PROC;

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using RemotingObjects;
-using com.bravoro.zendetro.application;
 using com.bravoro.zendetro.message;
 
 namespace RemotingObjects

@@ -66,6 +66,5 @@ namespace RemotingObjects
 		}
 	}
 
-	public delegate void QuoteEvent(string symbol, decimal bid, decimal ask, decimal lastPrice, long time);
-	public delegate void NotifyEvent(int code,NotifyEventArgs args);
+	// QuoteEvent and NotifyEvent are declared once, in Remoting.cs.
 }

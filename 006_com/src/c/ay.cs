@@ -55,7 +55,7 @@ namespace c
 		internal Int32 marker;
 		internal Int32 nowrap;
 		internal Int32 wbits;
-		internal j.ak blocks;
+		internal CommonLib.DataCompression.Zlib.InflateBlocks blocks;
 		/// <summary>
 		/// Single-element array so the value can be handed on and written back by callees.
 		/// </summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.util;
 using System.Windows.Forms;
 using com.bravoro.zendetro;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using com.bravoro.zendetro.util;
 using System.Xml;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 
 namespace Alerts
 {

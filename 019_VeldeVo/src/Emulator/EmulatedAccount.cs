@@ -3,9 +3,9 @@ using com.bravoro.zendetro.util;
 using System;
 using System.Collections;
 
-namespace VeldeVo.Emulator
+namespace VeldeVo.Emulator.Accounts
 {
-	internal class EmulatedAccount : ICaller
+	internal class Account : ICaller
 	{
 		private string login;
 		private string pin;
@@ -29,8 +29,8 @@ namespace VeldeVo.Emulator
 		internal double Commission {get {return this.commission;} set {this.commission = value;}}
 		internal bool CommissionByLot {get {return commissionByLot;} set {this.commissionByLot = value;}}
 		internal int MaxLossLevel {get {return maxLossLevel;} set {this.maxLossLevel = value;}}
-		internal EmulatedAccount(string login, VeldeVo.Emulator.TradeServerEmulator owner) : this(login, "0", (byte)0, owner) {}
-		internal EmulatedAccount(string login, string pin, byte role, VeldeVo.Emulator.TradeServerEmulator owner)
+		internal Account(string login, VeldeVo.Emulator.TradeServerEmulator owner) : this(login, "0", (byte)0, owner) {}
+		internal Account(string login, string pin, byte role, VeldeVo.Emulator.TradeServerEmulator owner)
 		{
 			this.commissionByLot = true;
 			this.login = login;
@@ -40,9 +40,9 @@ namespace VeldeVo.Emulator
 
 			callBack(DefaultProperties);
 
-			owner.Accounts[login] = this;
+			owner.GetUsers()[login] = this;
 		}
-		internal AccountStatusMessage AccountStatus
+		internal AccountStatusMessage CashBalanceMsg
 		{
 			get
 			{
@@ -78,7 +78,7 @@ namespace VeldeVo.Emulator
 				dp.DecimalPlaces = 2;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[3], !this.commissionByLot, 60, "appearance", "Lot", "Deal");
+				dp = new DynProperty(propertyNames[3], !this.commissionByLot, 60, "appearance", new object[] {"Lot", "Deal"});
 				dp.SortIndex=3;
 				myList.Add(dp);
 
@@ -107,7 +107,7 @@ namespace VeldeVo.Emulator
 				dp.DecimalPlaces = 2;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[3], false, 60, "appearance", "Lot", "Deal");
+				dp = new DynProperty(propertyNames[3], false, 60, "appearance", new object[] {"Lot", "Deal"});
 				dp.SortIndex=3;
 				myList.Add(dp);
 
@@ -119,6 +119,17 @@ namespace VeldeVo.Emulator
 				return myList;
 			}
 		}
+		internal static ArrayList GetDefaultProperties() {return DefaultProperties;}
+		internal string getLogin() {return login;}
+		internal string getUserName() {return login;}
+		internal double getCash() {return balance;}
+		internal void setCash(double value) {balance = value;}
+		internal double getLive() {return equity;}
+		internal void setLive(double value) {equity = value;}
+		internal double getDeposit() {return settingsBalance;}
+		internal int getMaximumLossLevel() {return maxLossLevel;}
+		internal bool isFixedCommission() {return !commissionByLot;}
+		internal double getCommission() {return commission;}
 		public void callBack(ArrayList props)
 		{
 			DynProperty dp = DynProperty.getPropertyByName(props, propertyNames[0]);
@@ -130,7 +141,7 @@ namespace VeldeVo.Emulator
 				if(delta != 0.0d)
 				{
 					if(owner.Connected)
-						owner.Sender.SendBalanceChange(this.login, "Money was "+ (delta > 0 ? "added to" : "removed from") +" balance", delta, this.balance);
+						owner.Balance.AccumulateIn(this.login, "Money was "+ (delta > 0 ? "added to" : "removed from") +" balance", delta, this.balance);
 					
 					this.balance += delta;
 					this.equity+= delta;

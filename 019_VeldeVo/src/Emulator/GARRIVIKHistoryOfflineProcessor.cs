@@ -6,6 +6,7 @@ using System.Threading;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
+using com.bravoro.zendetro;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
@@ -499,7 +500,7 @@ namespace VeldeVo.Emulator
 
             if (dataParam.rawData != null && dataParam.historyCallback != null)
             {
-                dataParam.historyCallback(dataParam.rawData);
+                dataParam.historyCallback((ArrayList)dataParam.rawData);
             }
         }
 

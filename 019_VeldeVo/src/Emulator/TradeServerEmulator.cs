@@ -12,8 +12,12 @@ using com.bravoro.zendetro.cache;
 using VeldeVo.Emulator.Accounts;
 using VeldeVo.Emulator.Trading;
 using VeldeVo.Emulator.Statistics;
-using VeldeVo.Emulator.Records;
 using Account = VeldeVo.Emulator.Accounts.Account;
+using Balance = net.bravoro.demoprof.ReportParts.LedgerReport;
+using BalanceRecord = net.bravoro.demoprof.ReportItems.LedgerReportItem;
+using Formal = VeldeVo.Emulator.Reports.Messages.Report;
+using FormalRecord = VeldeVo.Emulator.Reports.Messages.Row;
+using TradeMessage = VeldeVo.Emulator.Reports.SampleReportRows;
 
 namespace VeldeVo.Emulator
 {
@@ -59,6 +63,15 @@ namespace VeldeVo.Emulator
         private bool enableReconnect = true;
         private List<IMessageListener> listeners = new List<IMessageListener>();
         private string usersCategory = "Users";
+        private bool isBeingDestroyed = false;
+
+        /// <summary>
+        /// True once Dispose has begun; the history loader then stops calling back.
+        /// </summary>
+        internal bool IsBeingDestroyed
+        {
+            get { return isBeingDestroyed; }
+        }
 
         protected void Clear()
         {
@@ -218,6 +231,7 @@ namespace VeldeVo.Emulator
         /// </summary>
         public void Dispose()
         {
+            isBeingDestroyed = true;
             if (Connected)
             {
                 Disconnect();
@@ -1129,7 +1143,7 @@ namespace VeldeVo.Emulator
             return quoteStream.GetInstrumentMessage(symbol);
         }
 
-        internal List<string> GetVendorSymbol(string symbol)
+        internal List<string> SeachInstrument(string symbol)
         {
             if (!vendorSymbols.ContainsKey(symbol))
             {

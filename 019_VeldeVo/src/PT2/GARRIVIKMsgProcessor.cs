@@ -5,15 +5,11 @@ using System.Timers;
 
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.RcpHelper;
 using com.bravoro.zendetro.message.dialog;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.exceptions;
 
-using com.bravoro.com.google.code;
-using com.bravoro.com.google.code.Delegates;
 using com.bravoro.zendetro;
 using VeldeVo.PT2.Processors;
 

@@ -4,8 +4,6 @@ using com.bravoro.zendetro;
 using VELBEREL.Senders;
 using CommonLib;
 using CommonLib.Export;
-using VELBEREL.Senders.Connections;
-using VELBEREL.Senders._1._0;
 namespace CommonLib.Export {
 	/// <summary>
 	/// Sends quotes to every configured receiver connection; the connection list is locked for each
@@ -44,7 +42,7 @@ namespace CommonLib.Export {
 		}
 
 		public void AddConnection(string address, int port) {
-			ConnectionATQ atq = new ConnectionATQ();
+			TomcatSenderConnection atq = new TomcatSenderConnection();
 			atq.Address = address;
 			atq.Port = port;
 			// New connections take the current AutoReconnect setting and start out enabled.
@@ -69,7 +67,7 @@ namespace CommonLib.Export {
 				lock(FConnections) {
 					for(int i=0; i<FConnections.Count; i++) {
 						ISenderConnection sc = FConnections[i];
-						if(sc.State == SenderComponentState.Connected) {
+						if(sc.State == SenderConnectionState.Connected) {
 							return true;
 						}
 					}
@@ -108,7 +106,7 @@ namespace CommonLib.Export {
 						ISenderConnection sc = FConnections[i];
 						// Only receivers connected at this moment get the message, and the others
 						// miss it with no retry here.
-						if(sc.State == SenderComponentState.Connected) {
+						if(sc.State == SenderConnectionState.Connected) {
 							sc.SetMessageContainer(message);
 						}
 					}

@@ -8,7 +8,7 @@ using System.Net;
 
 namespace VELBEREL.Senders
 {
-	internal class TomcatSenderConnection 	: SenderConnection
+	internal partial class TomcatSenderConnection 	: SenderConnection
 	{
 		private Socket sk = null;
 		private string address = "localhost"; 

@@ -15,6 +15,24 @@ namespace VeldeVo.Emulator.Reports
             }
         }
 
+        protected internal virtual int ReportCode
+        {
+            get
+            {
+                return GetReportId();
+            }
+        }
+
+        internal virtual int GetReportId()
+        {
+            return ReportKey;
+        }
+
+        internal int GetReport()
+        {
+            return ReportCode;
+        }
+
         protected virtual string XmlHeader
         {
             get
@@ -91,7 +109,7 @@ namespace VeldeVo.Emulator.Reports
 
         protected static Hashtable FExistingReports = new Hashtable();
 
-        internal static XmlDocument GetReport(int key, Hashtable pTable)
+        internal static XmlDocument Create(int key, Hashtable pTable)
         {
             BaseReport report = FExistingReports[key] as BaseReport;
             if (report == null)
@@ -102,7 +120,7 @@ namespace VeldeVo.Emulator.Reports
             return report.GetReport(pTable);
         }
 
-        internal static void ClearUserRecord(string user)
+        internal static void Remove(string user)
         {
             foreach (BaseReport report in FExistingReports.Values)
             {

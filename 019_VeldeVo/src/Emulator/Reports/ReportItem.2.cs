@@ -1,5 +1,5 @@
 using System;
-using com.bravoro.zendetro.TestApplication;
+using static com.bravoro.zendetro.TestApplication;
 using VeldeVo.Emulator.FX;
 
 namespace VeldeVo.Emulator.Reports

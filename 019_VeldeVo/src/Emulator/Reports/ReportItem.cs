@@ -16,6 +16,9 @@ namespace VeldeVo.Emulator.Reports
             this.createdDate = createdDate;
         }        
 
+        internal string Account { get { return login; } }
+        internal DateTime Time { get { return createdDate; } }
+
         protected internal virtual bool IsEqual(DateTime startDate, DateTime endDate, string login)
         {
             return createdDate >= startDate && createdDate <= endDate && this.login.ToLower() == login;

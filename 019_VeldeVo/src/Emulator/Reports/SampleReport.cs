@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using com.bravoro.zendetro.util;
-using VeldeVo.Emulator.DataModel;
 
 namespace VeldeVo.Emulator.Reports
 {

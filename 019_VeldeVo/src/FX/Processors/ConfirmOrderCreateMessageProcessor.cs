@@ -1,4 +1,3 @@
-using com.bravoro.com.google.code;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
 using com.bravoro.zendetro.util;

@@ -1,7 +1,4 @@
-using com.bravoro.zendetro.bytestransport;
-using com.bravoro.zendetro.bytestransport.encoded;
 using com.bravoro.zendetro.commons.connection;
-using VeldeVo.Emulator.FX.Encoders;
 
 namespace VeldeVo.FX.Processors
 {

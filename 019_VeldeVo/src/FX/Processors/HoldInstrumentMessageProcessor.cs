@@ -24,7 +24,7 @@ namespace VeldeVo.FX.Processors
                 num = ConvertUtil.convertBytesToInt(data, offset);
             else
                 num = data[offset];
-            message.Symbol = ParentDecoder.GetSymbolById(num);
+            message.Symbol = ((IMsgDecoder)ParentDecoder).GetSymbolById(num);
             return new Message[] { message };
         }
     }

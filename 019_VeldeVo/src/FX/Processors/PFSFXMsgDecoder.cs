@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.decoder;
 using com.bravoro.zendetro.util;
 using VeldeVo.PT2.Processors;
 

@@ -1,6 +1,5 @@
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.decoder;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using VeldeVo;

@@ -1,5 +1,4 @@
 using System;
-using com.bravoro.zendetro.commons.message.xml;
 using com.bravoro.zendetro.message;
 
 namespace VeldeVo.FX.Processors

@@ -1,9 +1,6 @@
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.net;
 using com.bravoro.zendetro.util;
 
-using VeldeVo.PT2.Codecs; 
-using VeldeVo.FX.Bus;
 
 namespace VeldeVo.FX.Processors
 {

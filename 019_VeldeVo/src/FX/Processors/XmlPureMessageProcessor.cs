@@ -1,8 +1,5 @@
-using VeldeVo.PT2.Codecs;
-using VeldeVo.FX.Bus;
 
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.business;
 using com.bravoro.zendetro.util;
 using System.Text;
 

@@ -5,6 +5,8 @@ using com.bravoro.zendetro.util;
 
 namespace VeldeVo.PT2.Components
 {
+	using Emulator = VeldeVo.TradeProcessor;
+
 	/// <summary>
 	/// generator class
 	/// </summary>
@@ -14,10 +16,10 @@ namespace VeldeVo.PT2.Components
 		private const int PROP_DECIMAL = 1;
 		private const int PROP_BOOLEAN = 4;
 
-		private double target; // price level the quotes drift to
+		protected double target; // price level the quotes drift to
 		private Quote1Message quote; // Quote1Message type
 		private Quote3Message trade; // trade data
-		private long nextTimeUpdate;
+		protected long nextTimeUpdate;
 		private Emulator parent;
 		private bool fixedSpread;
 		/// <summary>
@@ -222,7 +224,7 @@ namespace VeldeVo.PT2.Components
 			}
 		}
 
-		private void nextVolatility()
+		protected void nextVolatility()
 		{
 			// next target
 			double nextTarget = randomizePriceChange(target, volatility);

@@ -2,7 +2,6 @@ using com.bravoro.zendetro;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
 using System.Collections;
-using com.bravoro.zendetro.simple;
 using VeldeVo.FX.Processors;
 
 namespace VeldeVo.PT2.Processors

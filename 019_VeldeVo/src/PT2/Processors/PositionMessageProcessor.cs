@@ -1,11 +1,8 @@
 using System;
 
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.net;
 using com.bravoro.zendetro.util;
 
-using VeldeVo.PT2.MessageAssistor;
-using VeldeVo.PT2.Codecs;
 
 namespace VeldeVo.PT2.Processors 
 {

@@ -1,7 +1,6 @@
 using System;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.message.factory;
 
 namespace VeldeVo.PT2.Processors
 {
@@ -12,7 +11,7 @@ namespace VeldeVo.PT2.Processors
         {
         }
 
-        public IMsgDecoder ParentDecoder
+        public object ParentDecoder
         {
             get
             {
@@ -20,7 +19,7 @@ namespace VeldeVo.PT2.Processors
             }
             set
             {
-                this.parentDecoder = value;
+                this.parentDecoder = (IMsgDecoder)value;
             }
         }
 

@@ -1,7 +1,6 @@
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.message.factory;
 
 namespace VeldeVo.PT2.Processors
 {
@@ -12,7 +11,7 @@ namespace VeldeVo.PT2.Processors
 		{
 		}
 
-        public IMsgDecoder ParentDecoder
+        public object ParentDecoder
         {
             get
             {
@@ -20,7 +19,7 @@ namespace VeldeVo.PT2.Processors
             }
             set
             {
-                parentDecoder = value;
+                parentDecoder = (IMsgDecoder)value;
             }
         }
 

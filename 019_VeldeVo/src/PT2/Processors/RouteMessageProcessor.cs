@@ -1,4 +1,3 @@
-using com.bravoro.zendetro.commons.simple;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 

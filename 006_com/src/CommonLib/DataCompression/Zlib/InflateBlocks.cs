@@ -1,5 +1,5 @@
 namespace CommonLib.DataCompression.Zlib {
-    internal sealed class InflateBlocks {
+    internal sealed partial class InflateBlocks {
 
         /// <summary>
         /// The hufts table holds Many*3 ints, which is three per Huffman table entry.

@@ -4,19 +4,11 @@ using System.Reflection;
 using System.Collections;
 using System.Windows.Forms;
 using System.IO;
+using System.Threading;
 using com.bravoro.zendetro.cash;
-using com.bravoro.zendetro.buttons;
 using com.bravoro.zendetro.util;
-using com.bravoro.windows.forms ;
-using com.bravoro.zendetro.layout;
-using com.bravoro.zendetro.menu;
-using com.bravoro.zendetro.action;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.controller;
-using com.bravoro.zendetro.connection;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.widget;
-using com.bravoro.zendetro.windows;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.commons;
 
@@ -204,7 +196,7 @@ namespace com.bravoro.zendetro  {
         /// <summary>
         /// Names used as they stand; aar subscribes and aas unsubscribes on a quote stream.
         /// </summary>
-        private ab subscriptionHelper = new ab();
+        private QuoteSubscriptionManager subscriptionHelper = new QuoteSubscriptionManager();
 
         private ConnectionList cHelper = new ConnectionList();
 
@@ -242,7 +234,7 @@ namespace com.bravoro.zendetro  {
             // attached.
             cHelper = new ConnectionList();
             cHelper.OnMessage += new NewMessageDelegate(this.newMessage);
-            cHelper.dko(new VendorMessageDelegate(this.RecieveMessageFromVendor));
+            cHelper.AddVendorMessageHandler(new VendorMessageDelegate(this.RecieveMessageFromVendor));
             cHelper.OnMsgSendReceived += new MessageConnectionSndRcvDelegate(this.sndRcvMsg);
             cHelper.OnAfterConnecting += new ConnectionResultDelegate(this.cHelper_OnAfterConnecting);
             cHelper.OnBeforeConnecting += new ConnectionResultDelegate(this.cHelper_OnBeforeConnecting);

@@ -9,12 +9,12 @@ using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message.dialog;
 using CommonLib;
-using com.bravoro.zendetro.message.fx;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.cash.alerts;
 using com.bravoro.zendetro.commons.chart;
 using com.bravoro.zendetro.xmlmessage;
+using Utils = com.bravoro.zendetro.util.Utils;
 namespace com.bravoro.zendetro
 {
     /// <summary>
@@ -990,7 +990,7 @@ namespace com.bravoro.zendetro
                 for (int i = 0; i < orders.Count; i++)
                 {
                     Order order = (Order)orders.GeByIndex(i);
-                    if (order.isTP() == true || order.isSL() == true)
+                    if (order.isSlTp() == true || order.isSLTP() == true)
                         count++;
                 }
                 return count;
@@ -2344,7 +2344,7 @@ namespace com.bravoro.zendetro
         /// OnAddTextMessageDelegate event handler. 
         /// </summary>
         public event OnAddTextMessageDelegate OnAddTextMessageEvent;
-        private AccountSource accListener = null;
+        private AccountSource accListener = 0;
 
         /// <summary>
         /// Get acounts received source.

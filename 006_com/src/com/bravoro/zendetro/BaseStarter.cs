@@ -1,8 +1,3 @@
-using com.bravoro.zendetro.common.messagecode;
-using com.bravoro.zendetro.utils;
-using com.bravoro.zendetro.converter;
-using com.bravoro.zendetro.protocol;
-using com.bravoro.zendetro.streamHandler;
 using com.bravoro.zendetro.gui;
 
 namespace com.bravoro.zendetro {

@@ -3,7 +3,6 @@ using System.Collections;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash.alerts;
-using com.bravoro.zendetro.exceptions;
 using com.bravoro.zendetro.message;
 
 using com.bravoro.zendetro.util;

@@ -11,8 +11,8 @@ using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.xmlmessage;
-using instrum;
 using com.bravoro.zendetro.commons.connection;
+using Message = com.bravoro.zendetro.message.Message;
 
 namespace com.bravoro.zendetro{
 	public partial class QuoteCache: CommonLib.BufferedProcessor , IQuoteListenerController{
@@ -276,7 +276,7 @@ namespace com.bravoro.zendetro{
             IIndicator indicator = iBuildInIndicator.CreateIndicator(name, from, args);
             if (indicator != null)
             {
-                ((iBuildInIndicator)indicator).Data = data;
+                ((iBuildInIndicator)indicator).UpdateSrc(data);
                 string symbol = Utils.defaultSymbol;
                 int period = 1;
                 indicator.Symbol = symbol;

@@ -9,9 +9,8 @@ namespace com.bravoro.zendetro
     using com.bravoro.zendetro.util;
     using CommonLib;
     using PTLRuntime;
-    using Tester;
     using com.bravoro.zendetro.message.dialog;
-    using com.bravoro.zendetro.click;
+    using Utils = com.bravoro.zendetro.util.Utils;
 
     /// <summary>
     /// Application object used when the program runs in test mode.

@@ -29,7 +29,7 @@ namespace com.bravoro.zendetro
             timer = new System.Threading.Timer(new System.Threading.TimerCallback(aar), null, 0, TIMER_INTERVAL_MILLIS);
         }
 
-        internal class SubscriptionCollection
+        internal partial class SubscriptionCollection
         {
             internal SubscriptionCollection(bool isSubscrCollection)
             {
@@ -41,7 +41,7 @@ namespace com.bravoro.zendetro
             Dictionary<IQuoteStream, StreamSubscriptions> streams;
         }
 
-        internal class StreamSubscriptions
+        internal partial class StreamSubscriptions
         {
             internal StreamSubscriptions() 
             {

@@ -18,7 +18,7 @@ namespace VeldeVo.Emulator.Reports.Messages
         /// </summary>
         protected internal override bool IsEqual(DateTime startDate, DateTime endDate, string login)
         {
-            return time >= startDate && time <= endDate 
+            return Time >= startDate && Time <= endDate 
                 && (Sender.ToLower() == login || Recipient.ToLower() == login);
         }
 
@@ -86,7 +86,7 @@ namespace VeldeVo.Emulator.Reports.Messages
             {
                 // Cell order must follow XmlHeader: time, sender, recipient, message. Items that
                 // are not a Row give no cells.
-                return new[] { row.time.ToString(), row.Sender, row.Recipient, row.Message };
+                return new[] { row.Time.ToString(), row.Sender, row.Recipient, row.Message };
             }
             return new string[0];
         }
@@ -95,6 +95,11 @@ namespace VeldeVo.Emulator.Reports.Messages
         {
             // Stamped with local time, which is what IsEqual compares against.
             rowList.Add(new Row(DateTime.Now, sender, recipient, message));
+        }
+
+        internal void Add(string sender, string recipient, string message)
+        {
+            AddMessage(sender, recipient, message);
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using com.bravoro.zendetro.commons.message.xml.dialog;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections; 
 using System.Security;
 
-using com.bravoro.zendetro.business;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.orderdialog;
 using com.bravoro.zendetro.util;
 namespace VeldeVo.FX.Processors.Dialog
 {

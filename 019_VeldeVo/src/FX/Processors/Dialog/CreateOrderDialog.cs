@@ -2,10 +2,8 @@ using System;
 
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.message.order;
 
 using VeldeVo;
-using VeldeVo.Sessions;
 using System.Collections;
 
 namespace VeldeVo.FX.Processors.Dialog

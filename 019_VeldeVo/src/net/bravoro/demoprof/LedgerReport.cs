@@ -96,6 +96,14 @@ namespace net.bravoro.demoprof
             {
                 fHistory.Add(new ReportItems.LedgerReportItem(login, DateTime.Now, fHistory.Count+1, operDescription, (float)balanceDx, (float)(balance+balanceDx)));
             }
+
+            /// <summary>
+            /// The emulator's form: it passes the balance after the change.
+            /// </summary>
+            internal void Add(string login, string operDescription, double balanceDx, double balanceAfter)
+            {
+                AccumulateIn(login, operDescription, balanceDx, balanceAfter - balanceDx);
+            }
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 
 namespace com.bravoro.zendetro.chart
 {

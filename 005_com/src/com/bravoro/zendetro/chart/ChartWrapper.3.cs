@@ -11,7 +11,7 @@ using com.bravoro.zendetro.chart.graph.tools;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using ChartElements;
 using Protocol;
 

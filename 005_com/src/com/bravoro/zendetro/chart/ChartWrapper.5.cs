@@ -7,7 +7,7 @@ using Magic;
 using System.Collections;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.cache;
 using PTLRuntime.Shared;
 using PTLRuntime.Editor.Projectbar;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.io;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 
@@ -443,9 +442,9 @@ namespace com.bravoro.zendetro.cache
 		/// </summary>
 		public string formatPrice(double value)
 		{
-			float num = Utils.bot((float)value, currencyMinChange, true);
+			float num = Utils.RoundToStep((float)value, currencyMinChange, true);
 
-			return Instrument.afa(num, decimalPlaces) + " " + BaseCurrency;
+			return Instrument.formatDouble(num, decimalPlaces) + " " + BaseCurrency;
 		}
 
 		/// <summary>
@@ -453,9 +452,9 @@ namespace com.bravoro.zendetro.cache
 		/// </summary>
 		public string formatPrice1(double value)
 		{
-			float num = Utils.bot((float)value, currencyMinChange, true);
+			float num = Utils.RoundToStep((float)value, currencyMinChange, true);
 
-			return Instrument.afa(num, decimalPlaces);
+			return Instrument.formatDouble(num, decimalPlaces);
 		}
 
 		public void FillAccount(AccountStatusMessage mess)

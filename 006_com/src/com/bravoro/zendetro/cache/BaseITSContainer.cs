@@ -1,6 +1,4 @@
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.commons.logging;
-using com.bravoro.zendetro.commons.manager;
 using com.bravoro.zendetro.message;
 using System;
 using System.Collections;

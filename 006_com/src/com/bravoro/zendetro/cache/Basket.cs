@@ -505,12 +505,12 @@ namespace com.bravoro.zendetro.cache
 						if ((winInd == 0) || (winInd == percOnVal.Length - 1))
 						{
 							best = specISum/(perc[winInd]*totPerUnit);
-							best = (float) Utils.bot((decimal) best, (decimal) amountIncrement, true);
+							best = (float) Utils.RoundToStep((decimal) best, (decimal) amountIncrement, true);
 						}
 						else
 						{
 							best = LocateBestQuantity(specISum, percOnVal[winInd - 1], percOnVal[winInd], perc[winInd]*totPerUnit);
-							best = (float) Utils.bot((decimal) best, (decimal) amountIncrement, true);
+							best = (float) Utils.RoundToStep((decimal) best, (decimal) amountIncrement, true);
 						}
 						basketOrder.SetQuantity(best);
 						break;

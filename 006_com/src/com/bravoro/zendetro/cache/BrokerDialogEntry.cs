@@ -29,6 +29,27 @@ namespace com.bravoro.zendetro.cache
     public const int STATE_FINISHED = 10;
     public const int STATE_INTERRUPTED = 9;
 
+    /// <summary>
+    /// The states under the names the data cache sets them by: a client close of an open dialog
+    /// interrupts it, a second close finishes it.
+    /// </summary>
+    public const int D_STATE_CREATED = STATE_DIALOG_CREATED;
+    public const int D_STATE_PRICE_REQ = STATE_PRICE_REQUESTED;
+    public const int D_STATE_EXECUTE = STATE_EXECUTE_REQUESTED;
+    public const int D_STATE_CREATE = STATE_CREATE_REQUESTED;
+    public const int D_STATE_DELETE = STATE_REMOVE_REQUESTED;
+    public const int D_STATE_CLOSE_REQ = STATE_INTERRUPTED;
+    public const int D_STATE_DIALOG_CLOSED = STATE_FINISHED;
+
+    /// <summary>
+    /// Type of a requested trade: 1 closes a position (0 opens one).
+    /// </summary>
+    public const int TYPE_CLOSE = 1;
+    /// <summary>
+    /// Special: 1 marks a request the server raised for a margin call.
+    /// </summary>
+    public const int SPECIAL_MARGIN_CALL = 1;
+
     private IOrderStream _stream;
     public IOrderStream OrderStream
     {

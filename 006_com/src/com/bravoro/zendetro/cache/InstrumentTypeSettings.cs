@@ -1,5 +1,4 @@
 using System;
-using com.bravoro.xml;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons;
 using com.bravoro.zendetro.commons.connection;

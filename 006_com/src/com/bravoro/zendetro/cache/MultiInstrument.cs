@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.gui;
-using com.bravoro.zendetro.streamHandler;
 
 namespace com.bravoro.zendetro.cache
 {
@@ -84,7 +83,7 @@ namespace com.bravoro.zendetro.cache
             lock (instruments)
             {
                 for (int i=0;i<instruments.Count;i++)
-                    instruments[i].DataCache.QuoteController.removeListener(instruments[i].Name, instruments[i], 1);
+                    instruments[i].DataCache.QuoteController.removeListener(instruments[i].Name, (IQuoteListener)instruments[i], 1);
                 Clear();
                 // Symbols that the multi cache cannot resolve are skipped, so instruments.Count
                 // can end up below Count.
@@ -117,7 +116,7 @@ namespace com.bravoro.zendetro.cache
                 for (int i = 0; i < instruments.Count; i++)
                     if (!instruments[i].IsSubscribed())
                     {
-                        instruments[i].DataCache.QuoteController.addListener(instruments[i].Name, instruments[i], 1);
+                        instruments[i].DataCache.QuoteController.addListener(instruments[i].Name, (IQuoteListener)instruments[i], 1);
                     }
                     
             }
@@ -270,7 +269,7 @@ namespace com.bravoro.zendetro.cache
         public String formatOptionPrice(float price)
         {
             if (mainInstrument == null)
-                return Instrument.afa(price, 5);
+                return Instrument.formatDouble(price, 5);
             else
                 return mainInstrument.formatPrice(price);
 
@@ -279,14 +278,14 @@ namespace com.bravoro.zendetro.cache
         public String formatPrice(int price)
         {
             if (mainInstrument == null)
-                return Instrument.afa(price, 5);
+                return Instrument.formatDouble(price, 5);
             else
                 return mainInstrument.formatPrice(price);
         }
         public String formatPrice(long price)
         {
             if (mainInstrument == null)
-                return Instrument.afa(price, 5);
+                return Instrument.formatDouble(price, 5);
             else
                 return mainInstrument.formatPrice(price);
         }
@@ -294,7 +293,7 @@ namespace com.bravoro.zendetro.cache
         public String formatPrice(float price)
         {
             if (mainInstrument == null)
-                return Instrument.afa(price, 5);
+                return Instrument.formatDouble(price, 5);
             else
                 return mainInstrument.formatPrice(price);
         }
@@ -1108,7 +1107,7 @@ namespace com.bravoro.zendetro.cache
                 data[k][2] = arr[k].LastPice;
             }
 
-            double[] res = MultiCashItem.bla(data, this);
+            double[] res = MultiCashItem.GetArray(data, this);
             Quote1Message quote = new Quote1Message();
             // Non-price fields come from the triggering quote, or from the first member when there
             // is none. Only prices and the symbol are overwritten below.

@@ -6,6 +6,27 @@ namespace com.bravoro.zendetro.cache {
 	/// keeps its close and open prices current.
 	/// </summary>
 	public class Order : DataCacheBusinessObject, com.bravoro.zendetro.message.IQuoteListener, System.IDisposable {
+		/// <summary>
+		/// Side codes (BuySell): buy, sell, and a market (sell short) close.
+		/// </summary>
+		public const int T_OPEN_POS_BUY = 10000;
+		public const int T_OPEN_POS_SELL = 10001;
+		public const int T_OPEN_POS_MARKET = 10002;
+		/// <summary>
+		/// Order types (OrderType): limit (take profit on a bound order), stop market (stop loss)
+		/// and market.
+		/// </summary>
+		public const int T_LIMIT_ORDER = 10030;
+		public const int T_STOP_ORDER = 10032;
+		public const int T_OPEN_POS_ORDER = 10031;
+		/// <summary>
+		/// Times in force, tried in this order when a route is picked: day, day+ and good till
+		/// cancel.
+		/// </summary>
+		public const int T_DAILY = 10011;
+		public const int T_OPEN_POSITIONS = 10009;
+		public const int T_GTC = 10008;
+
 		public Account FAccount;
 		public string FConstOrderNumber = "";
 		protected com.bravoro.zendetro.message.IQuoteListenerController FQuoteController;
@@ -433,7 +454,7 @@ namespace com.bravoro.zendetro.cache {
 						return;
 					}
 					if (!crossInstrument.IsSubscribed() && DataCache.QuoteController != null)
-						DataCache.QuoteController.addListener(crossInstrument.Name, crossInstrument, 1);
+						DataCache.QuoteController.addListener(crossInstrument.Name, (com.bravoro.zendetro.message.IQuoteListener)crossInstrument, 1);
 				}
 				// Then try the inverse pair Base/Exp2 and take 1/ask; an ask of 0 gives infinity.
 				// If neither pair is quoted, fCrossPrice stays 1.
@@ -444,7 +465,7 @@ namespace com.bravoro.zendetro.cache {
 						return;
 					}
 					if (!crossInstrument.IsSubscribed() && DataCache.QuoteController != null)
-						DataCache.QuoteController.addListener(crossInstrument.Name, crossInstrument, 1);
+						DataCache.QuoteController.addListener(crossInstrument.Name, (com.bravoro.zendetro.message.IQuoteListener)crossInstrument, 1);
 				}
 			}
 		}

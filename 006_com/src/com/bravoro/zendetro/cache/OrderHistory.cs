@@ -1,4 +1,3 @@
-using com.bravoro.zendetro.language;
 using System;
 
 namespace com.bravoro.zendetro.cache

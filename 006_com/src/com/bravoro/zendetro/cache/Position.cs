@@ -1,8 +1,8 @@
 using System;
 using CommonLib;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.commons.utils;
 using com.bravoro.zendetro.util;
+using Utils = CommonLib.Utils;
 
 namespace com.bravoro.zendetro.cache
 {
@@ -12,6 +12,14 @@ namespace com.bravoro.zendetro.cache
 	/// </summary>
 	public class Position : Order
 	{
+		/// <summary>
+		/// Option kinds (the PutCall of a quote), as in PutOrCall: options, then bets.
+		/// </summary>
+		public const int CALL_OPTION = 0;
+		public const int PUT_OPTION = 1;
+		public const int LONG_CALL_OPTION = 2;
+		public const int LONG_PUT_OPTION = 3;
+
 		private float _Commission;
 		private System.DateTime _OpenTime;
 		private string _CloseOrderId;

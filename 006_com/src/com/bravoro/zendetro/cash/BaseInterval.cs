@@ -1050,8 +1050,8 @@ namespace com.bravoro.zendetro.cash {
 		/// is created.
 		/// </summary>
 		static BaseInterval() {
-			PRICE_TYPE_COUNT=Enum.GetValues(typeof(PriceType)).Length; 
-			PRICE_FIELD_COUNT=Enum.GetValues(typeof(FieldType)).Length; 
+			PRICE_TYPE_COUNT=System.Linq.Enumerable.Count(System.Linq.Enumerable.Distinct((PriceType[])Enum.GetValues(typeof(PriceType)))); 
+			PRICE_FIELD_COUNT=System.Linq.Enumerable.Count(System.Linq.Enumerable.Distinct((FieldType[])Enum.GetValues(typeof(FieldType)))); 
 		}
 
 		public override string ToString() {

@@ -23,7 +23,7 @@ namespace com.bravoro.zendetro.cash
         protected long FStartTime;
         private int removedCount;
         protected int FCount;
-        private k.bo quoteProcessed;
+        private QuoteCallbacks.CashQuoteHandler quoteProcessed;
         private ExpandEventDelegate historyExpanded;
         private bool importedData;
         private QuoteCache parent;
@@ -164,7 +164,7 @@ namespace com.bravoro.zendetro.cash
             {
                 if (this.Parent != null)
                 {
-                    this.Parent.__n4bf5122f344554c53bde2ebb(this);
+                    this.Parent.CallBeforeLoad(this);
                     object[] args = (object[])a;
                     ArrayList data = null;
                     int count = 0;
@@ -229,7 +229,7 @@ namespace com.bravoro.zendetro.cash
                 }
                 if (this.Parent != null)
                 {
-                    this.Parent.__ndbc1b4c900ffe48d575b5da5(this);
+                    this.Parent.CallAfterLoad(this);
                 }
             }
             catch
@@ -1696,17 +1696,17 @@ namespace com.bravoro.zendetro.cash
                 this.removedCount++;
             }
         }
-        internal event k.bo QuoteProcessed
+        internal event QuoteCallbacks.CashQuoteHandler QuoteProcessed
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.quoteProcessed = (k.bo)System.Delegate.Combine(this.quoteProcessed, value);
+                this.quoteProcessed = (QuoteCallbacks.CashQuoteHandler)System.Delegate.Combine(this.quoteProcessed, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.quoteProcessed = (k.bo)System.Delegate.Remove(this.quoteProcessed, value);
+                this.quoteProcessed = (QuoteCallbacks.CashQuoteHandler)System.Delegate.Remove(this.quoteProcessed, value);
             }
         }
         protected void OnQuoteProcessed(QuoteMessage quoteMessage)

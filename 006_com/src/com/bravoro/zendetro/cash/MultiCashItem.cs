@@ -130,7 +130,7 @@ namespace com.bravoro.zendetro.cash {
 			lock(FCashItemArray) {
 				for(int i=0; i<FCashItemArray.Count; i++) {
 					FCashItemArray[i].QuoteProcessed -= OnQuoteProcessed;
-					FCashItemArray[i].HistoryReload -= OnExpanded;
+					FCashItemArray[i].HistoryReloaded -= OnExpanded;
 				}
 				FCashItemArray.Clear();
 			}
@@ -221,14 +221,14 @@ namespace com.bravoro.zendetro.cash {
 					FCashItemArray.Insert(index, newCI);
 				}
 				newCI.QuoteProcessed += OnQuoteProcessed;
-				newCI.HistoryReload += OnExpanded;
+				newCI.HistoryReloaded += OnExpanded;
 				return true;
 			}
 		}
 		public bool RemoveCachItem(CashItem newCI) {
 			if(FCashItemArray.Contains(newCI)) {
 				newCI.QuoteProcessed -= OnQuoteProcessed;
-				newCI.HistoryReload -= OnExpanded;
+				newCI.HistoryReloaded -= OnExpanded;
 				lock(FCashItemArray) {
 					FCashItemArray.Remove(newCI);
 				}
@@ -310,10 +310,10 @@ namespace com.bravoro.zendetro.cash {
 			}
 			double[][] array = new double[baseIntervalArray.Length][];
 			for(int i=0; i<baseIntervalArray.Length; i++) {
-				array[i] = baseIntervalArray[i].ToArray();
+				array[i] = baseIntervalArray[i].GetArray();
 			}
 			double[] values = GetArray(array, this.Operation, this.Weights, this.Multiplier, this.Summand);
-			return BaseInterval.Copy(intervalPrototype, values);
+			return BaseInterval.ToInterval(new BaseInterval(intervalPrototype), values);
 		}
 
 		/// <summary>
@@ -477,7 +477,7 @@ namespace com.bravoro.zendetro.cash {
 				}				
 				OnHistoryReload();
 				if(Parent != null) {
-					Parent.RaiseMultiCashItemReloaded(this);
+					Parent.CallAfterLoad(this);
 				}
 				LoadedItemArgs e = new LoadedItemArgs(this);
 				// Queued callbacks run once and are then cleared.

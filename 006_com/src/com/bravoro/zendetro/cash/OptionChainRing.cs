@@ -57,8 +57,8 @@ namespace com.bravoro.zendetro.cash
 		/// </summary>
 		public void Update(Quote4Message option)
 		{
-			if(option.PutCall == Quote4Message.PUT) OptionPut = option;
-			if(option.PutCall == Quote4Message.CALL) OptionCall = option;
+			if(option.PutCall == Quote4Message.OPTION_PUT_VANILLA) OptionPut = option;
+			if(option.PutCall == Quote4Message.OPTION_CALL_VANILLA) OptionCall = option;
 		}
 		/// <summary>
 		/// Both quote objects are created in the constructor and never replaced, so this normally
@@ -71,20 +71,20 @@ namespace com.bravoro.zendetro.cash
 				if(OptionPut != null && OptionCall != null) 
 				{
 					int[] result = new int[2];
-					result[0] = Quote4Message.PUT;
-					result[1] = Quote4Message.CALL;
+					result[0] = Quote4Message.OPTION_PUT_VANILLA;
+					result[1] = Quote4Message.OPTION_CALL_VANILLA;
 					return result;
 				}
 				if(OptionPut != null) 
 				{
 					int[] result = new int[1];
-					result[0] = Quote4Message.PUT;
+					result[0] = Quote4Message.OPTION_PUT_VANILLA;
 					return result;
 				}
 				if(OptionCall != null) 
 				{
 					int[] result = new int[1];
-					result[0] = Quote4Message.CALL;
+					result[0] = Quote4Message.OPTION_CALL_VANILLA;
 					return result;
 				}
 				return new int[0];

@@ -1,4 +1,5 @@
 using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.cash.indicators;
 namespace com.bravoro.zendetro.cash
 {
     /// <summary>

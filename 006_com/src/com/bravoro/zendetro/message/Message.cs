@@ -99,6 +99,37 @@ namespace com.bravoro.zendetro.message
 
 		public const int CODE_RULE = 501;
 		public const int CODE_MESSAGE_BOX = 502;
+
+		/// <summary>
+		/// The names the data cache dispatches on, each the code its message class sets.
+		/// </summary>
+		public const int MSG_ORDER_ROUTE          = CODE_ROUTE;
+		public const int MSG_INSTRUMENT           = CODE_INSTRUMENT;
+		public const int MSG_INSTR_TYPE           = CODE_INSTRUMENT_TYPE;
+		public const int MSG_USR_GROUP            = CODE_USER_GROUP;
+		public const int MSG_ACCOUNT_VIEW         = CODE_ACCOUNTSTATUS;
+		public const int MSG_ACCOUNT_BALANCE      = CODE_BALANCE;
+		public const int MSG_DIALOG_LOCK          = CODE_LOCKUSER;
+		public const int MSG_REMOVE               = CODE_REMOVE_ORDER;
+		public const int MSG_PRICE_REQ            = CODE_PRICEREQUEST;
+		public const int MSG_CREATE               = CODE_XML_CREATE;
+		public const int MSG_ORDER_EXECUTE        = CODE_ORDER_EXECUTE_REQUEST;
+		public const int MSG_DIALOG_CREATED       = CODE_NEWDIALOGCREATED;
+		public const int MSG_DIALOG_CLOSED        = CODE_CLOSEDIALOG;
+		public const int MSG_EXECUTE_REQ          = CODE_XML_EXECUTE;
+		public const int MSG_DIALOG_LOCKED        = CODE_LOCKDIALOG;
+		public const int MSG_OPEN_ORDER           = CODE_OPENORDER;
+		public const int MSG_ORDER_CANCEL_REFUSED = CODE_REFUSE_CANCEL_ORDER;
+		public const int MSG_CREATE_REF           = CODE_REFUSE_ORDER_CREATE;
+		public const int MSG_ORDER_EXECUTE_REF    = CODE_REFUSE_ORDER_EXECUTE;
+		public const int MSG_POSITION             = CODE_OPENPOSITION;
+		public const int MSG_EXECUTE              = CODE_ORDER_EXECUTE;
+		public const int MSG_REMOVE_POS           = CODE_CANCEL_ORDER;
+		public const int MSG_POS_CLOSE            = CODE_CLOSEPOSITION;
+		public const int MSG_INSTR_LOCK           = CODE_LOCKINSTRUMENT;
+		public const int MSG_INSTR_HOLD           = CODE_HOLDINSTRUMENT;
+		public const int MSG_ORDER_HISTORY        = CODE_ORDER_HISTORY;
+		public const int MSG_ALERT                = CODE_MESSAGE_BOX;
 		#endregion
 
 		private int _Code;

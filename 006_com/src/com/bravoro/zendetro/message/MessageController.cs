@@ -6,6 +6,7 @@ namespace com.bravoro.zendetro.message
     using System.Collections.Generic;
     using System.Windows.Forms;
     using CommonLib;
+    using Utils = com.bravoro.zendetro.util.Utils;
 
     /// <summary>
     /// Queues incoming messages and hands each one to the data cache on the worker thread and to

@@ -5,6 +5,11 @@ namespace com.bravoro.zendetro.message
 	[Serializable]
 	public class Quote1Message : QuoteMessage
 	{
+		/// <summary>
+		/// The quote service (and Type) this message carries; subscriptions are made per service.
+		/// </summary>
+		public const int Service = QUOTE_LEVEL1;
+
 		public virtual Single Bid
 		{
 			get{return this.bid;}

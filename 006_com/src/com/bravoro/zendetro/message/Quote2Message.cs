@@ -4,6 +4,11 @@ namespace com.bravoro.zendetro.message
 	[Serializable]
 	public class Quote2Message : QuoteMessage
 	{
+		/// <summary>
+		/// The quote service (and Type) this message carries; subscriptions are made per service.
+		/// </summary>
+		public const int Service = QUOTE_LEVEL2;
+
         /// <summary>
         /// Each level-2 mode has a positive value and a *_START value that is its negation.
         /// </summary>

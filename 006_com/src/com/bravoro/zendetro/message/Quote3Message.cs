@@ -10,6 +10,11 @@ namespace com.bravoro.zendetro.message
     [Serializable]
     public class Quote3Message : QuoteMessage
     {
+		/// <summary>
+		/// The quote service (and Type) this message carries; subscriptions are made per service.
+		/// </summary>
+		public const int Service = QUOTE_TRADES;
+
         private string crtUId = "";
         public string Route
         {

@@ -9,6 +9,11 @@ namespace com.bravoro.zendetro.message
 	[Serializable]
 	public class Quote4Message : QuoteMessage
 	{
+		/// <summary>
+		/// The quote service (and Type) this message carries; subscriptions are made per service.
+		/// </summary>
+		public const int Service = QUOTE_OPTIONS;
+
 		public const int OPTION_CALL_VANILLA = 0;
 		public const int OPTION_PUT_VANILLA = 1;
 		public const int OPTION_CALL_BINARY = 2;

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Collections;
 using System.Reflection;
-using Commons;
 using System.Windows.Forms;
 
 namespace com.bravoro.zendetro.util
 {
-public class Const
+public partial class Const
     {
         private static MultiDataCache multiDataCache = null;
         public static MultiDataCache MultiDataCache
@@ -890,7 +889,7 @@ public class Const
             if(config_value != null && config_value != "")
                 return config_value;
 
-            string analysisURL = (string)ImageLists.GetObjectFromConst(brendName, "getAnalysisURL", BindingFlags.InvokeMethod, new object[] { login });
+            string analysisURL = (string)ImageLists.GetObjectFromConst(brendName, "analysisURL", BindingFlags.GetProperty, null);
             if (analysisURL == null)
                 return com.bravoro.zendetro.client.builtin.Const.getAnalysisURL(login);
             return analysisURL;
@@ -916,7 +915,7 @@ public class Const
             if(config_value != null && config_value != "")
                 return config_value;
 
-            string calenderURL = (string)ImageLists.GetObjectFromConst(brendName, "getCalenderURL", BindingFlags.InvokeMethod, new object[] { login });
+            string calenderURL = (string)ImageLists.GetObjectFromConst(brendName, "calenderURL", BindingFlags.GetProperty, null);
             if (calenderURL == null)
                 return com.bravoro.zendetro.client.builtin.Const.getCalenderURL(login);
             return calenderURL;

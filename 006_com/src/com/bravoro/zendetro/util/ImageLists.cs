@@ -6,8 +6,6 @@ using System.IO;
 using System.Collections;
 
 using com.bravoro.zendetro.message;
-using Eco.Acceptor.AcceptorProxy;
-using Eco.Load;
 
 namespace com.bravoro.zendetro.util
 {

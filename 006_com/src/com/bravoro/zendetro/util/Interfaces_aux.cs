@@ -30,7 +30,18 @@ namespace com.bravoro.zendetro.util
         Remove,
         Clear,
         Change,
-        Sort
+        Sort,
+        Added,
+        Removed,
+        Changed,
+        Cleared,
+        AllChanged,
+        Enable,
+        Update,
+        Insert,
+        Delete,
+        delete,
+        modify
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace com.bravoro.zendetro.util
         {
             double result = 0;
             int errno = 0;
-            Integrator.autogk61integrator(-50, value, 0.000001, 10000, out result, out errno, new NormSDistWrapper());
+            Integrator.autogk61integrator(-50, value, 0.000001, 10000, ref result, ref errno, new NormSDistWrapper());
             return result;
         }
         /// <summary>

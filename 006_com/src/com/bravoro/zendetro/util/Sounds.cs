@@ -3,9 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Collections;
 using System.Collections.Generic;
-using com.bravoro.zendetro.dataflow;
 using com.bravoro.zendetro.message.dialog;
-using com.bravoro.zendetro.message.order.execution;
 
 
 namespace com.bravoro.zendetro.util
@@ -46,7 +44,6 @@ namespace com.bravoro.zendetro
 	using CommonLib;
 	using com.bravoro.zendetro.cache;
 	using com.bravoro.zendetro.util;
-	using com.bravoro.zendetro.message.order;
 	using PTLRuntime;
 
 	/// <summary>
@@ -624,7 +621,7 @@ namespace com.bravoro.zendetro
                             if (text6.StartsWith("VALUE"))
                             {
                                 single1 = 0f;
-                                if (Utils.TryParseFloat(text7, out single1))
+                                if (CommonLib.Utils.TryParseFloat(text7, ref single1))
                                 {
                                     this.rules[text6] = single1;
                                 }

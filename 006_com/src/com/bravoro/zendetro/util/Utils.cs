@@ -11,15 +11,10 @@ using System.Xml;
 using System.Text;
 
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.rrocklib;
 using System.Threading;
 using System.Runtime.InteropServices;
-using com.bravoro.zendetro.cache.impl;
 using com.bravoro.zendetro.client.builtin;
 using com.bravoro.zendetro.controls.element;
-using com.bravoro.zendetro.messages.response;
-using com.bravoro.zendetro.cache.impl.history;
-using com.bravoro.zendetro.cache.quote;
 using com.bravoro.zendetro.cash.indicators;
 using System.Xml.Serialization;
 using System.Globalization;
@@ -1783,7 +1778,7 @@ namespace com.bravoro.zendetro.util
 				return;
 			}
 			BaseApplication.App.MultiDataCache.SendEventMessage("", "", message);
-			PlatformExecution.SubmitBatchOperation(message);
+			PlatformExecution.OnAlertEvent(message);
 		}
 
 		/// <summary>

@@ -107,7 +107,7 @@ namespace com.bravoro.zendetro.util {
         public static void transVertical(Control control) {
             // Nothing changes unless the current resources report a right-to-left language, so
             // calling this for left-to-right cultures does nothing.
-            if (com.bravoro.zendetro.cash.Resources.isRightToLeft()) {
+            if (com.bravoro.zendetro.util.Resources.isRightToLeft()) {
                 control.RightToLeft = RightToLeft.Yes;
                 foreach (Control c in control.Controls) {
                     // Dock sides are swapped first. Anchors are only mirrored for controls that
@@ -140,7 +140,7 @@ namespace com.bravoro.zendetro.util {
         public static void transVerticalX(Control control) {
             // Unlike transVertical, this version never changes Dock and does not mirror a plain
             // Left or Right anchor. It also moves the control before changing its anchor.
-            if (com.bravoro.zendetro.cash.Resources.isRightToLeft()) {
+            if (com.bravoro.zendetro.util.Resources.isRightToLeft()) {
                 control.RightToLeft = RightToLeft.Yes;
                 foreach (Control c in control.Controls) {
                     c.Location = new Point(control.Width - c.Location.X - c.Size.Width, c.Location.Y);

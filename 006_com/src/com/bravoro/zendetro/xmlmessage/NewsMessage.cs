@@ -1,3 +1,4 @@
+using com.bravoro.zendetro.message;
 namespace com.bravoro.zendetro.xmlmessage
 {
 	/**<summary>

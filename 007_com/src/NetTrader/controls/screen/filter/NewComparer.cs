@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using com.bravoro.zendetro.util.XmlSaverLoader; 
+using static com.bravoro.zendetro.util.XmlSaverLoader; 
 
 namespace NetTrader.controls.screen.filter
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.Utils;
+using static com.bravoro.zendetro.util.Utils;
 
 namespace com.bravoro.zendetro.cache
 {

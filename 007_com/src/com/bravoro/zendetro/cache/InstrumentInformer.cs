@@ -3,7 +3,7 @@ using System.Collections;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.BaseApplication;
+using static com.bravoro.zendetro.BaseApplication;
 using CommonLib.Export;
 
 namespace com.bravoro.zendetro.cache
@@ -199,7 +199,7 @@ namespace com.bravoro.zendetro.cache
 			if (column == 1)
 			{
 				dynPropType = (int)DynPropertyType.COMBOBOX;
-				variants = App.MultiDataCache.getSortedInstrumNamesWithIndexes();
+				variants = BaseApplication.App.MultiDataCache.getSortedInstrumNamesWithIndexes();
 				autoApply = false;
 				return true;
 			}

@@ -19,7 +19,7 @@ using com.bravoro.zendetro.outgoing;
 using com.bravoro.zendetro.gui.report;
 using com.csm.gui.common;
 using VELBERELRemoteClientSide;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using Crownwood.DotNetMagic.Forms;
 using com.bravoro.zendetro.gui.oe.orderEntrye;
 using com.bravoro.zendetro.controls.dimensions;

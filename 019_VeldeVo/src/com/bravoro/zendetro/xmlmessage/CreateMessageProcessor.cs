@@ -2,6 +2,7 @@ using System ;
 using CommonLib ;
 using com.bravoro.zendetro.message;
 using VeldeVo;
+using FX = VeldeVo.FX;
 
 namespace com.bravoro.zendetro.xmlmessage
 {

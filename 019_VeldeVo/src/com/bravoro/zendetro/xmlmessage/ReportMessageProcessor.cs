@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO.Compression;
 using System.Xml;
-using com.bravoro.zendetro.exceptions;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
 using com.bravoro.zendetro.util;
@@ -131,7 +130,7 @@ namespace com.bravoro.zendetro.xmlmessage
                     else if ( key.IndexOf( "price" ) > -1 )
                     {
                        float val = 0.0f;
-                       CommonLib.Utils.TryParseFloat( Convert.ToString( array1[1] ), out val );
+                       CommonLib.Utils.TryParseFloat( Convert.ToString( array1[1] ), ref val );
                        m.Price = val;
                     }
                     else if ( key.IndexOf( "instrument" ) > -1 )
@@ -141,7 +140,7 @@ namespace com.bravoro.zendetro.xmlmessage
                     else if ( key.IndexOf( "amount" ) > -1 )
                     {
                        float val = 0.0f;
-                       CommonLib.Utils.TryParseFloat( Convert.ToString( array1[1] ), out val );
+                       CommonLib.Utils.TryParseFloat( Convert.ToString( array1[1] ), ref val );
                        m.Quantity = val;
                        m.DisplayQuantity = (int)val;
                     }

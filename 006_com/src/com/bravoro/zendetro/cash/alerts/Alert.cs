@@ -676,3 +676,11 @@ namespace com.bravoro.zendetro.cash.alerts
 		#endregion
 	}
 }
+
+namespace com.bravoro.zendetro.cash.alerts
+{
+	/// <summary>
+	/// Handler of a triggered alert.
+	/// </summary>
+	public delegate void OnAlertDelegate(Alert alert);
+}

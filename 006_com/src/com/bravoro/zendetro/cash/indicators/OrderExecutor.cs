@@ -7,7 +7,6 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.xmlmessage;
-using PTLRuntime.PTLCollections;
 using PTLRuntime.PTLSystem;
 
 namespace com.bravoro.zendetro.cash.indicators
@@ -101,7 +100,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamClosePosition, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.CloseOrderSend, DumpTable(pTable));
                 return OrderStreamCopy.BeginClosePosition(pTable, callBack);
             }
             else
@@ -124,7 +123,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamClosePosition, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.CloseOrderSend, DumpTable(pTable));
                 return OrderStreamCopy.ClosePosition(pTable);
             }
             else
@@ -391,7 +390,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamReplaceOrder, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.ReplaceOrderSend, DumpTable(pTable));
                 return OrderStreamCopy.ReplaceOrder(orderId, pTable);
             }
             else
@@ -411,7 +410,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamReplaceOrder, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.ReplaceOrderSend, DumpTable(pTable));
                 OrderStreamCopy.BeginReplaceOrder(orderId, pTable, callBack);
                 return true;
             }
@@ -464,7 +463,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamCancelOrder, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.RemoveOrderSend, DumpTable(pTable));
                 return OrderStreamCopy.BeginCancelOrder(orderId, pTable, callBack);
             }
             else
@@ -536,7 +535,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamCancelOrder, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.RemoveOrderSend, DumpTable(pTable));
                 return OrderStreamCopy.CancelOrder(orderId, pTable);
             }
             else
@@ -676,7 +675,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamSubmitOrder, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OpenOrderSend, DumpTable(pTable));
                 return OrderStreamCopy.BeginPlaceOrder(pTable, callBack);
             }
             else
@@ -694,7 +693,7 @@ namespace com.bravoro.zendetro.cash.indicators
             IOrderStream OrderStreamCopy = OrderStream;
             if (OrderStreamCopy != null && OrderStreamCopy.Connected)
             {
-                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OrderStreamSubmitOrder, DumpTable(pTable));
+                _vendorController.SendEventMessage(_vendorController.VendorName, ReportMessageType.OpenOrderSend, DumpTable(pTable));
                 return OrderStreamCopy.PlaceOrder(pTable);
             }
             else

@@ -3,19 +3,9 @@ namespace com.bravoro.zendetro.cash.indicators
     using System;
     using System.Drawing;
     using System.Diagnostics;
-    using com.bravoro.datasource;
-    using com.bravoro.quote;
-    using com.bravoro.zendetro.trader;
-    using com.bravoro.util;
-    using com.bravoro.lib;
     using PTLRuntime;
     using PTLRuntime.Shared;
-    using PTLRuntime.Shared.Configuration;
-    using PTLRuntime.Shared.Declare;
     using PTLRuntime.Shared.Interfaces;
-    using PTLRuntime.Compiler;
-    using com.bravoro.zendetro.cash.compilingenv;
-    using PTLRuntime.Shared.Components;
 
     public partial class PTLIndicator : PTLRuntime.Processor, IIndicator, PTLRuntime.Shared.Interfaces.IOrder, IDoubleMatrix, com.bravoro.zendetro.util.ICaller
     {
@@ -105,21 +95,21 @@ namespace com.bravoro.zendetro.cash.indicators
             this.delegateTable["get_platform.LastPriceTrueRange".GetHashCode()] = new InvokeDelegate(delegate(object[] args) { return (object)this.Parent.GetTrueRange(this.Data[0].Length - 1, FieldType.LastPrice); });
 
             // Array delegate
-            this.delegateTable["get_platform.O.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetOAt);
-            this.delegateTable["get_platform.Open.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetOpenAt);
-            this.delegateTable["get_platform.C.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetCAt);
-            this.delegateTable["get_platform.Close.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetCloseAt);
-            this.delegateTable["get_platform.H.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetHAt);
-            this.delegateTable["get_platform.High.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetHighAt);
-            this.delegateTable["get_platform.L.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetLAt);
-            this.delegateTable["get_platform.Low.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetLowAt);
-            this.delegateTable["get_platform.V.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetVAt);
-            this.delegateTable["get_platform.Volume.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetVolumeAt);
-            this.delegateTable["get_platform.Medium.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetMediumAt);
-            this.delegateTable["get_platform.Typical.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetTypicalAt);
-            this.delegateTable["get_platform.Weighted.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetWeightedAt);
-            this.delegateTable["get_platform.Range.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetRangeAt);
-            this.delegateTable["get_platform.TrueRange.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetTrueRangeAt);
+            this.delegateTable["get_platform.O.Int".GetHashCode()] = new InvokeDelegate(this.CallGetOpen);
+            this.delegateTable["get_platform.Open.Int".GetHashCode()] = new InvokeDelegate(this.CallGetOpenAlt);
+            this.delegateTable["get_platform.C.Int".GetHashCode()] = new InvokeDelegate(this.CallGetClose);
+            this.delegateTable["get_platform.Close.Int".GetHashCode()] = new InvokeDelegate(this.CallGetCloseAlt);
+            this.delegateTable["get_platform.H.Int".GetHashCode()] = new InvokeDelegate(this.CallGetHigh);
+            this.delegateTable["get_platform.High.Int".GetHashCode()] = new InvokeDelegate(this.CallGetHighAlt);
+            this.delegateTable["get_platform.L.Int".GetHashCode()] = new InvokeDelegate(this.CallGetLow);
+            this.delegateTable["get_platform.Low.Int".GetHashCode()] = new InvokeDelegate(this.CallGetLowAlt);
+            this.delegateTable["get_platform.V.Int".GetHashCode()] = new InvokeDelegate(this.CallGetVolume);
+            this.delegateTable["get_platform.Volume.Int".GetHashCode()] = new InvokeDelegate(this.CallGetVolumeAlt);
+            this.delegateTable["get_platform.Medium.Int".GetHashCode()] = new InvokeDelegate(this.CallGetMedium);
+            this.delegateTable["get_platform.Typical.Int".GetHashCode()] = new InvokeDelegate(this.CallGetTypical);
+            this.delegateTable["get_platform.Weighted.Int".GetHashCode()] = new InvokeDelegate(this.CallGetWeighted);
+            this.delegateTable["get_platform.Range.Int".GetHashCode()] = new InvokeDelegate(this.CallGetRange);
+            this.delegateTable["get_platform.TrueRange.Int".GetHashCode()] = new InvokeDelegate(this.CallGetTrueRange);
 
             this.delegateTable["get_platform.BidOpen.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetBidOpenAt);
             this.delegateTable["get_platform.BidClose.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetBidCloseAt);
@@ -170,88 +160,88 @@ namespace com.bravoro.zendetro.cash.indicators
             // The overloads are told apart only by the type list in the key, so the order of these
             // lines does not matter. Changing a handler's parameter count without changing its key
             // would break the callers of that overload.
-            this.delegateTable["platform.GetPrice.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPrice5Args);
-            this.delegateTable["platform.GetPrice.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPrice4Args);
-            this.delegateTable["platform.GetPrice.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPrice2Args);
-            this.delegateTable["platform.GetPrice.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPrice1Arg);
+            this.delegateTable["platform.GetPrice.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolPriceByField);
+            this.delegateTable["platform.GetPrice.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolPrice);
+            this.delegateTable["platform.GetPrice.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetPriceAtShift);
+            this.delegateTable["platform.GetPrice.Int".GetHashCode()] = new InvokeDelegate(this.CallGetPrice);
 
             // Object delegate
             this.delegateTable["platform.IsEmpty.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIsEmpty);
             // Price with two and with three int indices are distinct keys and distinct handlers.
-            this.delegateTable["get_platform.Price.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPriceIndexed2);
-            this.delegateTable["get_platform.Price.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPriceIndexed3);
-            this.delegateTable["get_platform.PriceTime".GetHashCode()] = new InvokeDelegate(this.InvokeGetPriceTime);
-            this.delegateTable["get_platform.Time".GetHashCode()] = new InvokeDelegate(this.InvokeGetTime);
-            this.delegateTable["get_platform.T.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetTAt);
-            this.delegateTable["get_platform.Time.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetTimeAt);
+            this.delegateTable["get_platform.Price.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetCurrentPrice);
+            this.delegateTable["get_platform.Price.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetPriceByFieldAtShift);
+            this.delegateTable["get_platform.PriceTime".GetHashCode()] = new InvokeDelegate(this.CallGetOpenTimeAlt);
+            this.delegateTable["get_platform.Time".GetHashCode()] = new InvokeDelegate(this.CallGetOpenTime);
+            this.delegateTable["get_platform.T.Int".GetHashCode()] = new InvokeDelegate(this.CallGetOpenTimeAtShift);
+            this.delegateTable["get_platform.Time.Int".GetHashCode()] = new InvokeDelegate(this.CallGetOpenTimeAtShiftAlt);
             // Returns the bar count of the first data series as a boxed double, not an int, so
             // callers must unbox it as double. With 250 bars loaded it returns 250.0.
             this.delegateTable["get_platform.Bars".GetHashCode()] = new InvokeDelegate(delegate(object[] args) { return (double)this.Data[0].Length; });
-            this.delegateTable["get_platform.BarsCount".GetHashCode()] = new InvokeDelegate(this.InvokeGetBarsCount);
-            this.delegateTable["get_platform.Count".GetHashCode()] = new InvokeDelegate(this.InvokeGetCount);
+            this.delegateTable["get_platform.BarsCount".GetHashCode()] = new InvokeDelegate(this.CallGetBarCount);
+            this.delegateTable["get_platform.Count".GetHashCode()] = new InvokeDelegate(this.CallGetBarsAlias);
 
             // Names starting with "_mql4_" or "_mql2_" are the MQL-compatible entry points. They
             // keep their own argument conventions, such as a symbol string first for MQL4 and
             // all-double arguments for MQL2, and sit beside the native names rather than replacing
             // them.
             this.delegateTable["platform._mql4_IndicatorCounted".GetHashCode()] = new InvokeDelegate(this.InvokeIndicatorCounted);
-            this.delegateTable["platform.BarsCount.String.Int".GetHashCode()] = new InvokeDelegate(this.InvokeBarsCountForSymbol);
-            this.delegateTable["platform.iBarShift.String.Int.DateTime.Bool".GetHashCode()] = new InvokeDelegate(this.InvokeIBarShift);
-            this.delegateTable["platform._mql4_iHighest.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IHighest);
-            this.delegateTable["platform._mql4_iLowest.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ILowest);
-            this.delegateTable["platform._mql4_iClose.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IClose);
-            this.delegateTable["platform._mql4_iHigh.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IHigh);
-            this.delegateTable["platform._mql4_iLow.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ILow);
-            this.delegateTable["platform._mql4_iOpen.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IOpen);
-            this.delegateTable["platform._mql4_iTime.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ITime);
-            this.delegateTable["platform._mql4_iVolume.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IVolume);
+            this.delegateTable["platform.BarsCount.String.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolBarCount);
+            this.delegateTable["platform.iBarShift.String.Int.DateTime.Bool".GetHashCode()] = new InvokeDelegate(this.CallFindBarIndex);
+            this.delegateTable["platform._mql4_iHighest.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallFindHighestIndex);
+            this.delegateTable["platform._mql4_iLowest.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallFindLowestIndex);
+            this.delegateTable["platform._mql4_iClose.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolClose);
+            this.delegateTable["platform._mql4_iHigh.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolHigh);
+            this.delegateTable["platform._mql4_iLow.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolLow);
+            this.delegateTable["platform._mql4_iOpen.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolOpen);
+            this.delegateTable["platform._mql4_iTime.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolOpenTime);
+            this.delegateTable["platform._mql4_iVolume.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolVolume);
 
             // GetValue with one int and GetValue with two ints map to different handlers
             // (InvokeGetValue and InvokeGetLineValue). The same holds for the SetValue pair, so
             // the argument count decides whether a line number is involved.
-            this.delegateTable["platform.GetValue.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetValue);
-            this.delegateTable["platform._mql2_SetIndexValue.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2SetIndexValue);
-            this.delegateTable["platform._mql2_SetIndexValue2.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2SetIndexValue2);
-            this.delegateTable["platform.SetValue.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeSetValue);
-            this.delegateTable["platform.GetValue.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetLineValue);
-            this.delegateTable["platform._mql2_GetIndexValue.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2GetIndexValue);
-            this.delegateTable["platform._mql2_GetIndexValue2.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2GetIndexValue2);
-            this.delegateTable["platform.SetValue.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeSetLineValue);
-            this.delegateTable["platform._mql4_SetIndexBuffer.Int.ref1.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql4SetIndexBuffer);
+            this.delegateTable["platform.GetValue.Int".GetHashCode()] = new InvokeDelegate(this.CallGetLineValue);
+            this.delegateTable["platform._mql2_SetIndexValue.Double.Double".GetHashCode()] = new InvokeDelegate(this.CallSetFirstBufferValue);
+            this.delegateTable["platform._mql2_SetIndexValue2.Double.Double".GetHashCode()] = new InvokeDelegate(this.CallSetSecondBufferValue);
+            this.delegateTable["platform.SetValue.Int.Double".GetHashCode()] = new InvokeDelegate(this.CallSetLineValue);
+            this.delegateTable["platform.GetValue.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetLineValueAtShift);
+            this.delegateTable["platform._mql2_GetIndexValue.Double".GetHashCode()] = new InvokeDelegate(this.CallGetFirstBufferValue);
+            this.delegateTable["platform._mql2_GetIndexValue2.Double".GetHashCode()] = new InvokeDelegate(this.CallGetSecondBufferValue);
+            this.delegateTable["platform.SetValue.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.CallSetLineValueAtShift);
+            this.delegateTable["platform._mql4_SetIndexBuffer.Int.ref1.Double".GetHashCode()] = new InvokeDelegate(this.CallBindLineArray);
 
             // Line delegate
-            this.delegateTable["get_platform.LinesCount".GetHashCode()] = new InvokeDelegate(this.InvokeGetLinesCount);
-            this.delegateTable["get_platform.Visible.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetVisible);
+            this.delegateTable["get_platform.LinesCount".GetHashCode()] = new InvokeDelegate(this.CallGetLineCount);
+            this.delegateTable["get_platform.Visible.Int".GetHashCode()] = new InvokeDelegate(this.CallGetLineVisible);
             // args[0] goes straight into LineWidth as the line index, so it must lie within the
             // range of lines that LineWidth holds. It must also be a boxed int.
             this.delegateTable["get_platform.LineWidth.Int".GetHashCode()] = new InvokeDelegate(delegate(object[] args) { return (object)this.LineWidth[(int)args[0]]; });
-            this.delegateTable["get_platform.LineColor.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetLineColor);
-            this.delegateTable["get_platform.LineStyle.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetLineStyle);
+            this.delegateTable["get_platform.LineColor.Int".GetHashCode()] = new InvokeDelegate(this.CallGetLineColor);
+            this.delegateTable["get_platform.LineStyle.Int".GetHashCode()] = new InvokeDelegate(this.CallGetLineStyle);
             this.delegateTable["get_platform.YFactor.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetYFactor);
             this.delegateTable["set_platform.YFactor.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeSetYFactor);
             this.delegateTable["get_platform.TimeShift.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetTimeShift);
             this.delegateTable["set_platform.TimeShift.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeSetTimeShift);
-            this.delegateTable["set_platform.Visible.Int.Boolean".GetHashCode()] = new InvokeDelegate(this.InvokeSetVisible);
-            this.delegateTable["set_platform.LineWidth.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeSetLineWidth);
-            this.delegateTable["set_platform.LineColor.Int.Color".GetHashCode()] = new InvokeDelegate(this.InvokeSetLineColor);
-            this.delegateTable["set_platform.LineStyle.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeSetLineStyle);
+            this.delegateTable["set_platform.Visible.Int.Boolean".GetHashCode()] = new InvokeDelegate(this.CallSetLineVisible);
+            this.delegateTable["set_platform.LineWidth.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallSetLineWidth);
+            this.delegateTable["set_platform.LineColor.Int.Color".GetHashCode()] = new InvokeDelegate(this.CallSetLineColor);
+            this.delegateTable["set_platform.LineStyle.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallSetLineStyle);
 
             // Trade delegate
-            this.delegateTable["get_platform.Symbol".GetHashCode()] = new InvokeDelegate(this.InvokeGetSymbol);
-            this.delegateTable["get_platform.Period".GetHashCode()] = new InvokeDelegate(this.InvokeGetPeriod);
-            this.delegateTable["get_platform.Mode".GetHashCode()] = new InvokeDelegate(this.InvokeGetMode);
-            this.delegateTable["get_platform.Amount".GetHashCode()] = new InvokeDelegate(this.InvokeGetAmount);
-            this.delegateTable["get_platform.TradesType".GetHashCode()] = new InvokeDelegate(this.InvokeGetTradesType);
-            this.delegateTable["get_platform.Account".GetHashCode()] = new InvokeDelegate(this.InvokeGetAccount);
-            this.delegateTable["get_platform.Route".GetHashCode()] = new InvokeDelegate(this.InvokeGetRoute);
-            this.delegateTable["get_platform.TradeRoundClock".GetHashCode()] = new InvokeDelegate(this.InvokeGetTradeRoundClock);
-            this.delegateTable["get_platform.StartTime".GetHashCode()] = new InvokeDelegate(this.InvokeGetStartTime);
-            this.delegateTable["get_platform.StopTime".GetHashCode()] = new InvokeDelegate(this.InvokeGetStopTime);
-            this.delegateTable["get_platform.Wins".GetHashCode()] = new InvokeDelegate(this.InvokeGetWins);
-            this.delegateTable["get_platform.Losses".GetHashCode()] = new InvokeDelegate(this.InvokeGetLosses);
-            this.delegateTable["get_platform.PL".GetHashCode()] = new InvokeDelegate(this.InvokeGetPL);
-            this.delegateTable["platform.IsBusy".GetHashCode()] = new InvokeDelegate(this.InvokeIsBusy);
-            this.delegateTable["platform.WaitForUnLock".GetHashCode()] = new InvokeDelegate(this.InvokeWaitForUnLock);
+            this.delegateTable["get_platform.Symbol".GetHashCode()] = new InvokeDelegate(this.CallGetSymbol);
+            this.delegateTable["get_platform.Period".GetHashCode()] = new InvokeDelegate(this.CallGetPeriod);
+            this.delegateTable["get_platform.Mode".GetHashCode()] = new InvokeDelegate(this.CallGetEnabled);
+            this.delegateTable["get_platform.Amount".GetHashCode()] = new InvokeDelegate(this.CallGetAmount);
+            this.delegateTable["get_platform.TradesType".GetHashCode()] = new InvokeDelegate(this.CallGetDirection);
+            this.delegateTable["get_platform.Account".GetHashCode()] = new InvokeDelegate(this.CallGetAccount);
+            this.delegateTable["get_platform.Route".GetHashCode()] = new InvokeDelegate(this.CallGetRoute);
+            this.delegateTable["get_platform.TradeRoundClock".GetHashCode()] = new InvokeDelegate(this.CallGetTradeRoundClock);
+            this.delegateTable["get_platform.StartTime".GetHashCode()] = new InvokeDelegate(this.CallGetStartTime);
+            this.delegateTable["get_platform.StopTime".GetHashCode()] = new InvokeDelegate(this.CallGetEndTime);
+            this.delegateTable["get_platform.Wins".GetHashCode()] = new InvokeDelegate(this.CallGetWins);
+            this.delegateTable["get_platform.Losses".GetHashCode()] = new InvokeDelegate(this.CallGetLoss);
+            this.delegateTable["get_platform.PL".GetHashCode()] = new InvokeDelegate(this.CallGetPL);
+            this.delegateTable["platform.IsBusy".GetHashCode()] = new InvokeDelegate(this.CallGetBusy);
+            this.delegateTable["platform.WaitForUnLock".GetHashCode()] = new InvokeDelegate(this.CallWait);
 
             // MA Delegate
             this.delegateTable["get_platform.Array.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetArray);
@@ -260,17 +250,17 @@ namespace com.bravoro.zendetro.cash.indicators
             this.delegateTable["set_platform.Array.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeSetArrayAt);
 
             // Market Cloud
-            this.delegateTable["platform.ClearVector.Int".GetHashCode()] = new InvokeDelegate(this.InvokeClearVector);
-            this.delegateTable["platform.SetCloud.Int.Int.Double.Double.Color.Color.Int".GetHashCode()] = new InvokeDelegate(this.InvokeSetCloud);
-            this.delegateTable["platform.SetCloud.Int.Int.Int.Double.Color.Int".GetHashCode()] = new InvokeDelegate(this.InvokeSetCloudEx);
+            this.delegateTable["platform.ClearVector.Int".GetHashCode()] = new InvokeDelegate(this.CallLineAction);
+            this.delegateTable["platform.SetCloud.Int.Int.Double.Double.Color.Color.Int".GetHashCode()] = new InvokeDelegate(this.CallSetRangeAtShift);
+            this.delegateTable["platform.SetCloud.Int.Int.Int.Double.Color.Int".GetHashCode()] = new InvokeDelegate(this.CallSetPointAtShift);
 
             // Chart Objects (Indicator)
-            this.delegateTable["platform.iAC.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIAC);
-            this.delegateTable["platform.iAD.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIAD);
-            this.delegateTable["platform.iADX.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIADX);
-            this.delegateTable["platform.iADX.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIADX4);
-            this.delegateTable["platform.iADXEx.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIADXEx);
-            this.delegateTable["platform.iADXEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIADXEx5);
+            this.delegateTable["platform.iAC.Int".GetHashCode()] = new InvokeDelegate(this.CallIAC);
+            this.delegateTable["platform.iAD.Int".GetHashCode()] = new InvokeDelegate(this.CallIAD);
+            this.delegateTable["platform.iADX.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIADX);
+            this.delegateTable["platform.iADX.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIADXWithPrice);
+            this.delegateTable["platform.iADXEx.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIADXEx);
+            this.delegateTable["platform.iADXEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIADXExFull);
             // The ten ints are split by position. The first eight are passed as the indicator
             // parameter array. args[8] and args[9] go to CalculateIndicator as separate values in
             // the num5 and num4 slots, and num6 is always 0. The symbol and period always come
@@ -287,29 +277,29 @@ namespace com.bravoro.zendetro.cash.indicators
                 double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { args[0], args[1], args[2], args[3], args[4], args[5], args[6], args[7] });
                 return ((object)result);
             });
-            this.delegateTable["platform.iAO.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIAO);
-            this.delegateTable["platform.iATR.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIATR);
-            this.delegateTable["platform.iATR.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIATR3);
-            this.delegateTable["platform.iBands.Int.Double.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIBands);
-            this.delegateTable["platform.iBands.Int.Double.Int.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeIBands6);
-            this.delegateTable["platform.iBandsEx.Int.Double.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIBandsEx);
-            this.delegateTable["platform.iBandsEx.Int.Double.Int.Int.Int.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeIBandsEx8);
-            this.delegateTable["platform.iBearsPower.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIBearsPower);
-            this.delegateTable["platform.iBullsPower.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIBullsPower);
-            this.delegateTable["platform.iBWMFI.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIBWMFI);
-            this.delegateTable["platform.iCCI.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeICCI);
-            this.delegateTable["platform.iCCI.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeICCI3);
-            this.delegateTable["platform.iCCIEx.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeICCIEx);
-            this.delegateTable["platform.iCCIEx.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeICCIEx4);
-            this.delegateTable["platform.iDeMarker.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIDeMarker);
-            this.delegateTable["platform.iEnvelopes.Int.Int.Double.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIEnvelopes);
-            this.delegateTable["platform.iForce.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIForce);
-            this.delegateTable["platform.iFractals.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIFractals);
-            this.delegateTable["platform.iGator.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIGator);
-            this.delegateTable["platform.iIchimoku.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIIchimoku);
-            this.delegateTable["platform.iMA.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIMA);
-            this.delegateTable["platform.iMAEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIMAEx);
-            this.delegateTable["platform.iMACD.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIMACD);
+            this.delegateTable["platform.iAO.Int".GetHashCode()] = new InvokeDelegate(this.CallIAO);
+            this.delegateTable["platform.iATR.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIATR);
+            this.delegateTable["platform.iATR.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIATRWithPrice);
+            this.delegateTable["platform.iBands.Int.Double.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIBands);
+            this.delegateTable["platform.iBands.Int.Double.Int.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.CallIBandsFull);
+            this.delegateTable["platform.iBandsEx.Int.Double.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIBandsEx);
+            this.delegateTable["platform.iBandsEx.Int.Double.Int.Int.Int.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.CallIBandsExFull);
+            this.delegateTable["platform.iBearsPower.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIBearsPower);
+            this.delegateTable["platform.iBullsPower.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIBullsPower);
+            this.delegateTable["platform.iBWMFI.Int".GetHashCode()] = new InvokeDelegate(this.CallIBWMFI);
+            this.delegateTable["platform.iCCI.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallICCI);
+            this.delegateTable["platform.iCCI.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallICCIWithPrice);
+            this.delegateTable["platform.iCCIEx.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallICCIEx);
+            this.delegateTable["platform.iCCIEx.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallICCIExWithPrice);
+            this.delegateTable["platform.iDeMarker.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIDeMarker);
+            this.delegateTable["platform.iEnvelopes.Int.Int.Double.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIEnvelopes);
+            this.delegateTable["platform.iForce.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIForce);
+            this.delegateTable["platform.iFractals.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIFractals);
+            this.delegateTable["platform.iGator.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIGator);
+            this.delegateTable["platform.iIchimoku.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIIchimoku);
+            this.delegateTable["platform.iMA.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIMA);
+            this.delegateTable["platform.iMAEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIMAEx);
+            this.delegateTable["platform.iMACD.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIMACD);
             // Same split as iAlligator, for six ints. args[0] to args[3] are the parameters,
             // args[4] and args[5] fill the num5 and num4 slots, and num6 is 0. The symbol and
             // period are this instance's own.
@@ -324,46 +314,46 @@ namespace com.bravoro.zendetro.cash.indicators
                 double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { args[0], args[1], args[2], args[3] });
                 return ((object)result);
             });
-            this.delegateTable["platform.iMFI.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIMFI);
-            this.delegateTable["platform.iMom.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIMom);
-            this.delegateTable["platform.iMomEx.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIMomEx);
-            this.delegateTable["platform.iOBV.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIOBV);
-            this.delegateTable["platform.iOsMA.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIOsMA);
-            this.delegateTable["platform.iRSI.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIRSI);
-            this.delegateTable["platform.iRSI.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIRSI3);
-            this.delegateTable["platform.iRSIEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIRSIEx);
-            this.delegateTable["platform.iRSIEx.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIRSIEx7);
-            this.delegateTable["platform.iRVI.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIRVI);
-            this.delegateTable["platform.iRVI.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIRVI4);
-            this.delegateTable["platform.iSAR.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeISAR);
-            this.delegateTable["platform.iSAR.Double.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeISAR4);
-            this.delegateTable["platform.iSTO.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeISTO);
-            this.delegateTable["platform.iWPR.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeIWPR);
+            this.delegateTable["platform.iMFI.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIMFI);
+            this.delegateTable["platform.iMom.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iMomRaw);
+            this.delegateTable["platform.iMomEx.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iMomExRaw);
+            this.delegateTable["platform.iOBV.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iOBV);
+            this.delegateTable["platform.iOsMA.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iOsMA);
+            this.delegateTable["platform.iRSI.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iRSI);
+            this.delegateTable["platform.iRSI.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iRSIExt);
+            this.delegateTable["platform.iRSIEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iRSIEx);
+            this.delegateTable["platform.iRSIEx.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iRSIExExt);
+            this.delegateTable["platform.iRVI.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iRVI);
+            this.delegateTable["platform.iRVI.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iRVIExt);
+            this.delegateTable["platform.iSAR.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.__iSAR);
+            this.delegateTable["platform.iSAR.Double.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.__iSARExt);
+            this.delegateTable["platform.iSTO.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iSTO);
+            this.delegateTable["platform.iWPR.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iWPR);
 
             // Chart Indicator Object (Indicator)
-            this.delegateTable["platform._mql2_iAC.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IAC);
-            this.delegateTable["platform._mql4_iAC.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IAC);
-            this.delegateTable["platform._mql2_iAD.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IAD);
-            this.delegateTable["platform._mql4_iAD.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IAD);
-            this.delegateTable["platform._mql2_iADX.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IADX);
-            this.delegateTable["platform._mql2_iADXEx.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IADXEx);
+            this.delegateTable["platform._mql2_iAC.Double".GetHashCode()] = new InvokeDelegate(this.__iAC);
+            this.delegateTable["platform._mql4_iAC.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iACBySymbol);
+            this.delegateTable["platform._mql2_iAD.Double".GetHashCode()] = new InvokeDelegate(this.__iAD);
+            this.delegateTable["platform._mql4_iAD.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iADBySymbol);
+            this.delegateTable["platform._mql2_iADX.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iADX);
+            this.delegateTable["platform._mql2_iADXEx.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iADXEx);
             this.delegateTable["platform._mql4_iADX.String.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IADX);
-            this.delegateTable["platform._mql2_iAlligator.Double.Double.Double.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IAlligator);
-            this.delegateTable["platform._mql4_iAlligator.String.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IAlligator);
-            this.delegateTable["platform._mql2_iAO.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IAO);
-            this.delegateTable["platform._mql4_iAO.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IAO);
-            this.delegateTable["platform._mql2_iATR.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IATR);
-            this.delegateTable["platform._mql4_iATR.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IATR);
-            this.delegateTable["platform._mql2_iBands.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IBands);
-            this.delegateTable["platform._mql2_iBandsEx.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IBandsEx);
-            this.delegateTable["platform._mql4_iBands.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IBands);
-            this.delegateTable["platform._mql2_iBearsPower.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IBearsPower);
-            this.delegateTable["platform._mql4_iBearsPower.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IBearsPower);
-            this.delegateTable["platform._mql2_iBullsPower.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IBullsPower);
-            this.delegateTable["platform._mql4_iBullsPower.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IBullsPower);
-            this.delegateTable["platform._mql2_iBWMFI.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IBWMFI);
-            this.delegateTable["platform._mql4_iBWMFI.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IBWMFI);
-            this.delegateTable["platform._mql2_iCCI.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ICCI);
+            this.delegateTable["platform._mql2_iAlligator.Double.Double.Double.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iAlligator);
+            this.delegateTable["platform._mql4_iAlligator.String.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iAlligatorBySymbol);
+            this.delegateTable["platform._mql2_iAO.Double".GetHashCode()] = new InvokeDelegate(this.__iAO);
+            this.delegateTable["platform._mql4_iAO.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iAOBySymbol);
+            this.delegateTable["platform._mql2_iATR.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iATR);
+            this.delegateTable["platform._mql4_iATR.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iATRBySymbol);
+            this.delegateTable["platform._mql2_iBands.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iBands);
+            this.delegateTable["platform._mql2_iBandsEx.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iBandsEx);
+            this.delegateTable["platform._mql4_iBands.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iBandsExBySymbol);
+            this.delegateTable["platform._mql2_iBearsPower.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iBearsPower);
+            this.delegateTable["platform._mql4_iBearsPower.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iBearsPowerBySymbol);
+            this.delegateTable["platform._mql2_iBullsPower.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iBullsPower);
+            this.delegateTable["platform._mql4_iBullsPower.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iBullsPowerBySymbol);
+            this.delegateTable["platform._mql2_iBWMFI.Double".GetHashCode()] = new InvokeDelegate(this.__iBWMFI);
+            this.delegateTable["platform._mql4_iBWMFI.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iBWMFIBySymbol);
+            this.delegateTable["platform._mql2_iCCI.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iCCI);
             // MQL4 form routed to the "iCCIEx" calculation. An empty symbol string means this
             // instance's symbol, and a timeframe of 0 means this instance's period. Any other
             // timeframe is passed on reduced by one, so 5 becomes 4. args[2] and args[3] are the
@@ -381,29 +371,29 @@ namespace com.bravoro.zendetro.cash.indicators
                 double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { (object)((int)args[2]), (object)((int)args[3]) });
                 return ((object)result);
             });
-            this.delegateTable["platform._mql2_iCCIEx.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ICCIEx);
-            this.delegateTable["platform._mql2_iDeMarker.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IDeMarker);
-            this.delegateTable["platform._mql4_iDeMarker.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IDeMarker);
-            this.delegateTable["platform._mql2_iEnvelopes.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IEnvelopes);
-            this.delegateTable["platform._mql2_iForce.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IForce);
-            this.delegateTable["platform._mql4_iForce.String.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IForce);
-            this.delegateTable["platform._mql2_iFractals.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IFractals);
-            this.delegateTable["platform._mql4_iFractals.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IFractals);
-            this.delegateTable["platform._mql2_iGator.Double.Double.Double.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IGator);
-            this.delegateTable["platform._mql4_iGator.String.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IGator);
-            this.delegateTable["platform._mql2_iIchimoku.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IIchimoku);
-            this.delegateTable["platform._mql4_iIchimoku.String.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IIchimoku);
-            this.delegateTable["platform._mql2_iMA.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IMA);
-            this.delegateTable["platform._mql4_iMA.String.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IMA);
-            this.delegateTable["platform._mql2_iMAEx.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IMAEx);
-            this.delegateTable["platform._mql2_iMACD.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IMACD);
-            this.delegateTable["platform._mql4_iMACD.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IMACD);
-            this.delegateTable["platform._mql2_iMACDEx.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IMACDEx);
-            this.delegateTable["platform._mql2_iMFI.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IMFI);
-            this.delegateTable["platform._mql4_iMFI.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IMFI);
-            this.delegateTable["platform._mql2_iMom.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IMom);
-            this.delegateTable["platform._mql2_iMomEx.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IMomEx);
-            this.delegateTable["platform._mql4_iMomentum.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IMomentum);
+            this.delegateTable["platform._mql2_iCCIEx.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iCCIEx);
+            this.delegateTable["platform._mql2_iDeMarker.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iDeMarker);
+            this.delegateTable["platform._mql4_iDeMarker.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iDeMarkerBySymbol);
+            this.delegateTable["platform._mql2_iEnvelopes.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iEnvelopes);
+            this.delegateTable["platform._mql2_iForce.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iForce);
+            this.delegateTable["platform._mql4_iForce.String.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iForceBySymbol);
+            this.delegateTable["platform._mql2_iFractals.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iFractals);
+            this.delegateTable["platform._mql4_iFractals.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iFractalsBySymbol);
+            this.delegateTable["platform._mql2_iGator.Double.Double.Double.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iGator);
+            this.delegateTable["platform._mql4_iGator.String.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iGatorBySymbol);
+            this.delegateTable["platform._mql2_iIchimoku.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iIchimoku);
+            this.delegateTable["platform._mql4_iIchimoku.String.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iIchimokuBySymbol);
+            this.delegateTable["platform._mql2_iMA.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMA);
+            this.delegateTable["platform._mql4_iMA.String.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iMAExBySymbol);
+            this.delegateTable["platform._mql2_iMAEx.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMAEx);
+            this.delegateTable["platform._mql2_iMACD.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMACD);
+            this.delegateTable["platform._mql4_iMACD.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iMACDExBySymbol);
+            this.delegateTable["platform._mql2_iMACDEx.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMACDEx);
+            this.delegateTable["platform._mql2_iMFI.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMFI);
+            this.delegateTable["platform._mql4_iMFI.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iMFIBySymbol);
+            this.delegateTable["platform._mql2_iMom.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMom);
+            this.delegateTable["platform._mql2_iMomEx.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMomEx);
+            this.delegateTable["platform._mql4_iMomentum.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nu);
             // MQL2 scripts pass every number as a double. Each value is unboxed as double first
             // and then cast to int, which truncates toward zero: 14.0 becomes 14 and 2.9 becomes
             // 2. Unboxing a boxed int directly as double would throw, so the callers of this
@@ -420,51 +410,51 @@ namespace com.bravoro.zendetro.cash.indicators
                 double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { (object)(int)((double)args[0]) });
                 return ((object)result);
             });
-            this.delegateTable["platform._mql4_iOBV.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IOBV);
-            this.delegateTable["platform._mql2_iOsMA.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IOsMA);
-            this.delegateTable["platform._mql4_iOsMA.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IOsMA);
-            this.delegateTable["platform._mql2_iRSI.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IRSI);
-            this.delegateTable["platform._mql2_iRSIEx.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IRSIEx);
-            this.delegateTable["platform._mql2_iRVI.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IRVI);
-            this.delegateTable["platform._mql4_iRVI.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IRVI);
-            this.delegateTable["platform._mql2_iSAR.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ISAR);
-            this.delegateTable["platform._mql4_iSAR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ISAR);
-            this.delegateTable["platform._mql2_iSTO.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ISTO);
-            this.delegateTable["platform._mql4_iStochastic.String.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IStochastic);
-            this.delegateTable["platform._mql2_iWPR.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IWPR);
-            this.delegateTable["platform._mql4_iWPR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IWPR);
+            this.delegateTable["platform._mql4_iOBV.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.ns);
+            this.delegateTable["platform._mql2_iOsMA.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nr);
+            this.delegateTable["platform._mql4_iOsMA.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nq);
+            this.delegateTable["platform._mql2_iRSI.Double.Double".GetHashCode()] = new InvokeDelegate(this.np);
+            this.delegateTable["platform._mql2_iRSIEx.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.no);
+            this.delegateTable["platform._mql2_iRVI.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nn);
+            this.delegateTable["platform._mql4_iRVI.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nm);
+            this.delegateTable["platform._mql2_iSAR.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nl);
+            this.delegateTable["platform._mql4_iSAR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nk);
+            this.delegateTable["platform._mql2_iSTO.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nj);
+            this.delegateTable["platform._mql4_iStochastic.String.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.ni);
+            this.delegateTable["platform._mql2_iWPR.Double.Double".GetHashCode()] = new InvokeDelegate(this.nh);
+            this.delegateTable["platform._mql4_iWPR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.ng);
 
             // Custom Indicator
-            this.delegateTable["platform._mql4_iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ICustom);
-            this.delegateTable["platform.iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeICustom);
-            this.delegateTable["platform.iCustomOnArray.ref1.Double.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeICustomOnArray);
+            this.delegateTable["platform._mql4_iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.nf);
+            this.delegateTable["platform.iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.ne);
+            this.delegateTable["platform.iCustomOnArray.ref1.Double.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.nd);
 
             // Order delegate
 
             // MQL 4
-            this.delegateTable["platform.OpenOrderLimit.String.Int.String.String.Double.Double.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderLimit);
+            this.delegateTable["platform.OpenOrderLimit.String.Int.String.String.Double.Double.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.nc);
             this.delegateTable["platform.OpenOrderLimit.String.Int.String.String.Double.Double.Int.Int.Double.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderLimitExpiring);
-            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderMarket);
-            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderMarketExpiring);
-            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimitExpiring);
-            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimit);
-            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimitEx);
-            this.delegateTable["platform.OpenOrderStopLimitTTO.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimitTTO);
-            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopMarket);
-            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopMarketExpiring);
-            this.delegateTable["platform.OpenOrderStopTTO.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopTTO);
-            this.delegateTable["platform.OpenOrderStopTrailed.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopTrailed);
-            this.delegateTable["platform.OpenOrderReserveTTO.String.Int.String.String.Double.Int.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderReserveTTO);
-            this.delegateTable["platform.OpenOrderReserve.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderReserve);
-            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderDiscret);
-            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderDiscretEx);
-            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderTrailStop);
-            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderTrailStopExpiring);
-            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderPegged);
-            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderPeggedEx);
-            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderVWAP);
-            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean.DateTime.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderVWAPTimed);
-            this.delegateTable["platform.OpenOrderStraddle.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStraddle);
+            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.na);
+            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.mz);
+            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.my);
+            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mx);
+            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.mw);
+            this.delegateTable["platform.OpenOrderStopLimitTTO.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mv);
+            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.mu);
+            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.mt);
+            this.delegateTable["platform.OpenOrderStopTTO.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.mr);
+            this.delegateTable["platform.OpenOrderStopTrailed.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mq);
+            this.delegateTable["platform.OpenOrderReserveTTO.String.Int.String.String.Double.Int.Double.Int".GetHashCode()] = new InvokeDelegate(this.mp);
+            this.delegateTable["platform.OpenOrderReserve.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.mo);
+            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mn);
+            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.mm);
+            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.mk);
+            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.ml);
+            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.mj);
+            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int.Int".GetHashCode()] = new InvokeDelegate(this.mi);
+            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean".GetHashCode()] = new InvokeDelegate(this.mh);
+            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean.DateTime.DateTime".GetHashCode()] = new InvokeDelegate(this.mg);
+            this.delegateTable["platform.OpenOrderStraddle.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.mf);
             // Raises the BeforeOpenOrder script event before the order goes to the executor, so
             // handlers of that event always run ahead of placement. The account is looked up by id
             // on every call rather than cached, so a change to the account value takes effect on
@@ -474,39 +464,39 @@ namespace com.bravoro.zendetro.cash.indicators
                 Strategy stra = (object)this as Strategy;
                 stra.raiseException(enumExportScriptName.BeforeOpenOrder, new string[0]);
                 com.bravoro.zendetro.cache.Account acc = stra.AccountValue.DataCache.GetAccountById(stra.Account);
-                int b = acc.DataCache.OrderExecutor.OpenOrderStrangle(stra, (string)args[0], (int)args[1], (string)args[2], (string)args[3], (double)args[4], (int)args[5]);
+                bool b = acc.DataCache.OrderExecutor.OpenOrderStrangle(stra, (string)args[0], (int)args[1], (string)args[2], (string)args[3], (double)args[4], (int)args[5]);
                 return (object)b;
             });
-            this.delegateTable["platform.CancelOrder.String".GetHashCode()] = new InvokeDelegate(this.InvokeCancelOrder);
-            this.delegateTable["platform.CancelOrderBySymbol.String".GetHashCode()] = new InvokeDelegate(this.InvokeCancelOrderBySymbol);
-            this.delegateTable["platform.CancelOrderByAccount.String".GetHashCode()] = new InvokeDelegate(this.InvokeCancelOrderByAccount);
-            this.delegateTable["platform.ChangeOrder.String.Int.Int.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeChangeOrder);
-            this.delegateTable["platform.ClosePosition.String.String".GetHashCode()] = new InvokeDelegate(this.InvokeClosePosition);
-            this.delegateTable["platform.ClosePosition.String.String.Int".GetHashCode()] = new InvokeDelegate(this.InvokeClosePositionEx);
+            this.delegateTable["platform.CancelOrder.String".GetHashCode()] = new InvokeDelegate(this.md);
+            this.delegateTable["platform.CancelOrderBySymbol.String".GetHashCode()] = new InvokeDelegate(this.mc);
+            this.delegateTable["platform.CancelOrderByAccount.String".GetHashCode()] = new InvokeDelegate(this.mb);
+            this.delegateTable["platform.ChangeOrder.String.Int.Int.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.ma);
+            this.delegateTable["platform.ClosePosition.String.String".GetHashCode()] = new InvokeDelegate(this.ly);
+            this.delegateTable["platform.ClosePosition.String.String.Int".GetHashCode()] = new InvokeDelegate(this.lz);
 
             // MQL 2
-            this.delegateTable["platform._mql2_CloseOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2CloseOrder);
-            this.delegateTable["platform._mql2_DeleteOrder.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2DeleteOrder);
-            this.delegateTable["platform._mql2_ModifyOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ModifyOrder);
-            this.delegateTable["platform._mql2_SetOrder.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2SetOrder);
+            this.delegateTable["platform._mql2_CloseOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.lx);
+            this.delegateTable["platform._mql2_DeleteOrder.Double".GetHashCode()] = new InvokeDelegate(this.lw);
+            this.delegateTable["platform._mql2_ModifyOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.lv);
+            this.delegateTable["platform._mql2_SetOrder.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.lu);
 
             // MQL 2/4
-            this.delegateTable["platform.GetInstrumentPoint.String".GetHashCode()] = new InvokeDelegate(this.InvokeGetInstrumentPoint);
-            this.delegateTable["platform._mql2_MarketInfo.String.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2MarketInfo);
+            this.delegateTable["platform.GetInstrumentPoint.String".GetHashCode()] = new InvokeDelegate(this.MinDeltaBinding);
+            this.delegateTable["platform._mql2_MarketInfo.String.Double".GetHashCode()] = new InvokeDelegate(this.QuoteValueBinding);
             this.delegateTable["platform._mql2_OrdStr.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2OrdStr);
             this.delegateTable["platform._mql2_OrderValueStr.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2OrderValueStr);
             this.delegateTable["platform._mql2_Ord.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2Ord);
             this.delegateTable["platform._mql2_OrderValue.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2OrderValue);
             // MQL 4
-            this.delegateTable["platform.OrderClose.Int.Double.Double.Int.Color".GetHashCode()] = new InvokeDelegate(this.InvokeOrderClose);
-            this.delegateTable["platform._mql4_OrderClose.Int.Double.Double.Int.Color".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderClose);
-            this.delegateTable["platform.OrderCloseBy.Int.Int.Color".GetHashCode()] = new InvokeDelegate(this.InvokeOrderCloseBy);
-            this.delegateTable["platform._mql4_OrderCloseBy.Int.Int.Color".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderCloseBy);
-            this.delegateTable["platform.OrderDelete.Int.Color".GetHashCode()] = new InvokeDelegate(this.InvokeOrderDelete);
-            this.delegateTable["platform._mql4_OrderDelete.Int.Color".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderDelete);
-            this.delegateTable["platform.OrderModify.Int.Double.Double.Double.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.InvokeOrderModify);
-            this.delegateTable["platform._mql4_OrderModify.Int.Double.Double.Double.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderModify);
-            this.delegateTable["platform.OrderSend.String.Int.Double.Double.Int.Double.Double.String.Int.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.InvokeOrderSend);
+            this.delegateTable["platform.OrderClose.Int.Double.Double.Int.Color".GetHashCode()] = new InvokeDelegate(this.OrderCloseBinding);
+            this.delegateTable["platform._mql4_OrderClose.Int.Double.Double.Int.Color".GetHashCode()] = new InvokeDelegate(this.OrderCloseValue);
+            this.delegateTable["platform.OrderCloseBy.Int.Int.Color".GetHashCode()] = new InvokeDelegate(this.OrderCloseByBinding);
+            this.delegateTable["platform._mql4_OrderCloseBy.Int.Int.Color".GetHashCode()] = new InvokeDelegate(this.OrderCloseByValue);
+            this.delegateTable["platform.OrderDelete.Int.Color".GetHashCode()] = new InvokeDelegate(this.OrderDeleteBinding);
+            this.delegateTable["platform._mql4_OrderDelete.Int.Color".GetHashCode()] = new InvokeDelegate(this.OrderDeleteValue);
+            this.delegateTable["platform.OrderModify.Int.Double.Double.Double.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.OrderModifyBinding);
+            this.delegateTable["platform._mql4_OrderModify.Int.Double.Double.Double.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.OrderModifyValue);
+            this.delegateTable["platform.OrderSend.String.Int.Double.Double.Int.Double.Double.String.Int.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.OrderSendBinding);
             // Unlike the strangle entry above, this overload checks Busy first. While the strategy
             // is busy it returns -1 at once, without resetting the busy state, raising
             // BeforeOpenOrder or contacting the executor, so callers must treat -1 as "not sent".
@@ -532,94 +522,94 @@ namespace com.bravoro.zendetro.cash.indicators
                     return (object)-1;
                 }
             });
-            this.delegateTable["platform._mql4_OrderSend.String.Int.Double.Double.Int.Double.Double.String.Int.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderSend);
-            this.delegateTable["platform.OrderSelect.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOrderSelect);
-            this.delegateTable["platform._mql4_OrderSelect.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderSelect);
-            this.delegateTable["platform.OrderClosePrice".GetHashCode()] = new InvokeDelegate(this.InvokeOrderClosePrice);
-            this.delegateTable["platform._mql4_OrderClosePrice".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderClosePrice);
-            this.delegateTable["platform.OrderCloseTime".GetHashCode()] = new InvokeDelegate(this.InvokeOrderCloseTime);
-            this.delegateTable["platform._mql4_OrderCloseTime".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderCloseTime);
-            this.delegateTable["platform.OrderComment".GetHashCode()] = new InvokeDelegate(this.InvokeOrderComment);
-            this.delegateTable["platform._mql4_OrderComment".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderComment);
-            this.delegateTable["platform.OrderCommission".GetHashCode()] = new InvokeDelegate(this.InvokeOrderCommission);
-            this.delegateTable["platform._mql4_OrderCommission".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderCommission);
-            this.delegateTable["platform.OrderExpiration".GetHashCode()] = new InvokeDelegate(this.InvokeOrderExpiration);
-            this.delegateTable["platform._mql4_OrderExpiration".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderExpiration);
-            this.delegateTable["platform.OrderLots".GetHashCode()] = new InvokeDelegate(this.InvokeOrderLots);
-            this.delegateTable["platform._mql4_OrderLots".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderLots);
-            this.delegateTable["platform.OrderMagicNumber".GetHashCode()] = new InvokeDelegate(this.InvokeOrderMagicNumber);
-            this.delegateTable["platform._mql4_OrderMagicNumber".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderMagicNumber);
-            this.delegateTable["platform.OrderOpenPrice".GetHashCode()] = new InvokeDelegate(this.InvokeOrderOpenPrice);
-            this.delegateTable["platform._mql4_OrderOpenPrice".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderOpenPrice);
-            this.delegateTable["platform.OrderOpenTime".GetHashCode()] = new InvokeDelegate(this.InvokeOrderOpenTime);
-            this.delegateTable["platform._mql4_OrderOpenTime".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderOpenTime);
-            this.delegateTable["platform.OrderProfit".GetHashCode()] = new InvokeDelegate(this.InvokeOrderProfit);
-            this.delegateTable["platform._mql4_OrderProfit".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderProfit);
-            this.delegateTable["platform.OrdersHistoryTotal".GetHashCode()] = new InvokeDelegate(this.InvokeOrdersHistoryTotal);
-            this.delegateTable["platform._mql4_OrdersHistoryTotal".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrdersHistoryTotal);
-            this.delegateTable["platform.OrderStopLoss".GetHashCode()] = new InvokeDelegate(this.InvokeOrderStopLoss);
-            this.delegateTable["platform._mql4_OrderStopLoss".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderStopLoss);
-            this.delegateTable["platform.OrdersTotal".GetHashCode()] = new InvokeDelegate(this.InvokeOrdersTotal);
-            this.delegateTable["platform._mql4_OrdersTotal".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrdersTotal);
-            this.delegateTable["platform.OrderSwap".GetHashCode()] = new InvokeDelegate(this.InvokeOrderSwap);
-            this.delegateTable["platform._mql4_OrderSwap".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderSwap);
-            this.delegateTable["platform.OrderSymbol".GetHashCode()] = new InvokeDelegate(this.InvokeOrderSymbol);
-            this.delegateTable["platform._mql4_OrderSymbol".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderSymbol);
-            this.delegateTable["platform.OrderTakeProfit".GetHashCode()] = new InvokeDelegate(this.InvokeOrderTakeProfit);
-            this.delegateTable["platform._mql4_OrderTakeProfit".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderTakeProfit);
-            this.delegateTable["platform.OrderTicket".GetHashCode()] = new InvokeDelegate(this.InvokeOrderTicket);
-            this.delegateTable["platform._mql4_OrderTicket".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderTicket);
-            this.delegateTable["platform.OrderType".GetHashCode()] = new InvokeDelegate(this.InvokeOrderType);
+            this.delegateTable["platform._mql4_OrderSend.String.Int.Double.Double.Int.Double.Double.String.Int.DateTime.Color".GetHashCode()] = new InvokeDelegate(this.OrderSendValue);
+            this.delegateTable["platform.OrderSelect.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.BusyCheckBinding1);
+            this.delegateTable["platform._mql4_OrderSelect.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.BusyCheckBinding2);
+            this.delegateTable["platform.OrderClosePrice".GetHashCode()] = new InvokeDelegate(this.ZeroBinding1);
+            this.delegateTable["platform._mql4_OrderClosePrice".GetHashCode()] = new InvokeDelegate(this.ZeroBinding2);
+            this.delegateTable["platform.OrderCloseTime".GetHashCode()] = new InvokeDelegate(this.NullBinding1);
+            this.delegateTable["platform._mql4_OrderCloseTime".GetHashCode()] = new InvokeDelegate(this.NullBinding2);
+            this.delegateTable["platform.OrderComment".GetHashCode()] = new InvokeDelegate(this.NullBinding3);
+            this.delegateTable["platform._mql4_OrderComment".GetHashCode()] = new InvokeDelegate(this.NullBinding4);
+            this.delegateTable["platform.OrderCommission".GetHashCode()] = new InvokeDelegate(this.ZeroBinding3);
+            this.delegateTable["platform._mql4_OrderCommission".GetHashCode()] = new InvokeDelegate(this.ZeroBinding4);
+            this.delegateTable["platform.OrderExpiration".GetHashCode()] = new InvokeDelegate(this.NullBinding5);
+            this.delegateTable["platform._mql4_OrderExpiration".GetHashCode()] = new InvokeDelegate(this.NullBinding6);
+            this.delegateTable["platform.OrderLots".GetHashCode()] = new InvokeDelegate(this.ZeroBinding5);
+            this.delegateTable["platform._mql4_OrderLots".GetHashCode()] = new InvokeDelegate(this.ZeroBinding6);
+            this.delegateTable["platform.OrderMagicNumber".GetHashCode()] = new InvokeDelegate(this.NullBinding7);
+            this.delegateTable["platform._mql4_OrderMagicNumber".GetHashCode()] = new InvokeDelegate(this.NullBinding8);
+            this.delegateTable["platform.OrderOpenPrice".GetHashCode()] = new InvokeDelegate(this.ZeroBinding7);
+            this.delegateTable["platform._mql4_OrderOpenPrice".GetHashCode()] = new InvokeDelegate(this.ZeroBinding8);
+            this.delegateTable["platform.OrderOpenTime".GetHashCode()] = new InvokeDelegate(this.NullBinding9);
+            this.delegateTable["platform._mql4_OrderOpenTime".GetHashCode()] = new InvokeDelegate(this.NullBinding10);
+            this.delegateTable["platform.OrderProfit".GetHashCode()] = new InvokeDelegate(this.ZeroBinding9);
+            this.delegateTable["platform._mql4_OrderProfit".GetHashCode()] = new InvokeDelegate(this.ZeroBinding10);
+            this.delegateTable["platform.OrdersHistoryTotal".GetHashCode()] = new InvokeDelegate(this.IntZeroBinding);
+            this.delegateTable["platform._mql4_OrdersHistoryTotal".GetHashCode()] = new InvokeDelegate(this.NullChainBinding);
+            this.delegateTable["platform.OrderStopLoss".GetHashCode()] = new InvokeDelegate(this.FalseBinding1);
+            this.delegateTable["platform._mql4_OrderStopLoss".GetHashCode()] = new InvokeDelegate(this.FalseBinding2);
+            this.delegateTable["platform.OrdersTotal".GetHashCode()] = new InvokeDelegate(this.FalseBinding3);
+            this.delegateTable["platform._mql4_OrdersTotal".GetHashCode()] = new InvokeDelegate(this.FalseBinding4);
+            this.delegateTable["platform.OrderSwap".GetHashCode()] = new InvokeDelegate(this.FalseBinding5);
+            this.delegateTable["platform._mql4_OrderSwap".GetHashCode()] = new InvokeDelegate(this.FalseBinding6);
+            this.delegateTable["platform.OrderSymbol".GetHashCode()] = new InvokeDelegate(this.FalseBinding7);
+            this.delegateTable["platform._mql4_OrderSymbol".GetHashCode()] = new InvokeDelegate(this.FalseBinding8);
+            this.delegateTable["platform.OrderTakeProfit".GetHashCode()] = new InvokeDelegate(this.FalseBinding9);
+            this.delegateTable["platform._mql4_OrderTakeProfit".GetHashCode()] = new InvokeDelegate(this.FalseBinding10);
+            this.delegateTable["platform.OrderTicket".GetHashCode()] = new InvokeDelegate(this.FalseBinding11);
+            this.delegateTable["platform._mql4_OrderTicket".GetHashCode()] = new InvokeDelegate(this.FalseBinding12);
+            this.delegateTable["platform.OrderType".GetHashCode()] = new InvokeDelegate(this.FalseBinding13);
             // The MQL4 name is served by the same InvokeOrderType method as the plain name, so
             // both signatures always return the same result.
-            this.delegateTable["platform._mql4_OrderType".GetHashCode()] = new InvokeDelegate(delegate(object[] args) { return InvokeOrderType(args); });
-            this.delegateTable["platform.OrderPrint".GetHashCode()] = new InvokeDelegate(this.InvokeOrderPrint);
-            this.delegateTable["platform._mql4_OrderPrint".GetHashCode()] = new InvokeDelegate(this.InvokeMql4OrderPrint);
+            this.delegateTable["platform._mql4_OrderType".GetHashCode()] = new InvokeDelegate(delegate(object[] args) { return FalseBinding13(args); });
+            this.delegateTable["platform.OrderPrint".GetHashCode()] = new InvokeDelegate(this.FalseBinding14);
+            this.delegateTable["platform._mql4_OrderPrint".GetHashCode()] = new InvokeDelegate(this.FalseBinding15);
 
             // OpenEasyOrder and CloseEasyOrder differ by a leading string argument in the close
             // form.
-            this.delegateTable["platform.OpenEasyOrder.Boolean.Int.String.Double.Boolean.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenEasyOrder);
-            this.delegateTable["platform.CloseEasyOrder.String.Boolean.Int.String.Double.Boolean.Double".GetHashCode()] = new InvokeDelegate(this.InvokeCloseEasyOrder);
+            this.delegateTable["platform.OpenEasyOrder.Boolean.Int.String.Double.Boolean.Double".GetHashCode()] = new InvokeDelegate(this.OpenEasyOrderBinding);
+            this.delegateTable["platform.CloseEasyOrder.String.Boolean.Int.String.Double.Boolean.Double".GetHashCode()] = new InvokeDelegate(this.CloseEasyOrderBinding);
 
             // common functions
-            this.delegateTable["platform.GetPrevHighest.DateTime.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPrevHighest);
-            this.delegateTable["platform.GetPrevLowest.DateTime.Int".GetHashCode()] = new InvokeDelegate(this.InvokeGetPrevLowest);
-            this.delegateTable["platform.MarketPosition.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMarketPosition);
+            this.delegateTable["platform.GetPrevHighest.DateTime.Int".GetHashCode()] = new InvokeDelegate(this.HighPriceAtTimeBinding);
+            this.delegateTable["platform.GetPrevLowest.DateTime.Int".GetHashCode()] = new InvokeDelegate(this.LowPriceAtTimeBinding);
+            this.delegateTable["platform.MarketPosition.Int".GetHashCode()] = new InvokeDelegate(this.BuySellSignalBinding);
             // Object functions
-            this.delegateTable["platform._mql4_ObjectCreate.String.Int.Int.DateTime.Double.DateTime.Double.DateTime.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectCreate);
-            this.delegateTable["platform._mql4_ObjectDelete.String".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectDelete);
-            this.delegateTable["platform._mql4_ObjectDescription.String".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectDescription);
-            this.delegateTable["platform._mql4_ObjectFind.String".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectFind);
-            this.delegateTable["platform._mql4_ObjectGet.String.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectGet);
-            this.delegateTable["platform._mql4_ObjectGetFiboDescription.String.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectGetFiboDescription);
-            this.delegateTable["platform._mql4_ObjectGetShiftByValue.String.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectGetShiftByValue);
-            this.delegateTable["platform._mql4_ObjectGetValueByShift.String.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectGetValueByShift);
-            this.delegateTable["platform._mql4_ObjectMove.String.Int.DateTime.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectMove);
-            this.delegateTable["platform._mql4_ObjectName.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectName);
-            this.delegateTable["platform._mql4_ObjectsDeleteAll.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectsDeleteAll);
-            this.delegateTable["platform._mql4_ObjectSet.String.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectSet);
-            this.delegateTable["platform._mql4_ObjectSetFiboDescription.String.Int.String".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectSetFiboDescription);
-            this.delegateTable["platform._mql4_ObjectSetText.String.String.Int.String.Color".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectSetText);
-            this.delegateTable["platform._mql4_ObjectsRedraw".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectsRedraw);
-            this.delegateTable["platform._mql4_ObjectsTotal.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ObjectsTotal);
+            this.delegateTable["platform._mql4_ObjectCreate.String.Int.Int.DateTime.Double.DateTime.Double.DateTime.Double".GetHashCode()] = new InvokeDelegate(this.ObjectCreateBinding);
+            this.delegateTable["platform._mql4_ObjectDelete.String".GetHashCode()] = new InvokeDelegate(this.ObjectDeleteBinding);
+            this.delegateTable["platform._mql4_ObjectDescription.String".GetHashCode()] = new InvokeDelegate(this.ObjectDescriptionBinding);
+            this.delegateTable["platform._mql4_ObjectFind.String".GetHashCode()] = new InvokeDelegate(this.ObjectFindBinding);
+            this.delegateTable["platform._mql4_ObjectGet.String.Int".GetHashCode()] = new InvokeDelegate(this.ObjectGetBinding);
+            this.delegateTable["platform._mql4_ObjectGetFiboDescription.String.Int".GetHashCode()] = new InvokeDelegate(this.ObjectGetFiboDescriptionBinding);
+            this.delegateTable["platform._mql4_ObjectGetShiftByValue.String.Double".GetHashCode()] = new InvokeDelegate(this.ObjectGetShiftByValueBinding);
+            this.delegateTable["platform._mql4_ObjectGetValueByShift.String.Int".GetHashCode()] = new InvokeDelegate(this.ObjectGetValueByShiftBinding);
+            this.delegateTable["platform._mql4_ObjectMove.String.Int.DateTime.Double".GetHashCode()] = new InvokeDelegate(this.ObjectMoveBinding);
+            this.delegateTable["platform._mql4_ObjectName.Int".GetHashCode()] = new InvokeDelegate(this.ObjectNameBinding);
+            this.delegateTable["platform._mql4_ObjectsDeleteAll.Int.Int".GetHashCode()] = new InvokeDelegate(this.ObjectsDeleteAllBinding);
+            this.delegateTable["platform._mql4_ObjectSet.String.Int.Double".GetHashCode()] = new InvokeDelegate(this.ObjectSetBinding);
+            this.delegateTable["platform._mql4_ObjectSetFiboDescription.String.Int.String".GetHashCode()] = new InvokeDelegate(this.ObjectSetFiboDescriptionBinding);
+            this.delegateTable["platform._mql4_ObjectSetText.String.String.Int.String.Color".GetHashCode()] = new InvokeDelegate(this.ObjectSetTextBinding);
+            this.delegateTable["platform._mql4_ObjectsRedraw".GetHashCode()] = new InvokeDelegate(this.NullBinding12);
+            this.delegateTable["platform._mql4_ObjectsTotal.Int".GetHashCode()] = new InvokeDelegate(this.ObjectsTotalBinding);
             // Only the first chart object is consulted. When there are no chart objects, the
             // handler returns null rather than a number, so callers must allow a null result.
-            this.delegateTable["platform._mql4_ObjectType.String".GetHashCode()] = new InvokeDelegate(delegate(object[] args) { if (this.chartObjects.Count > 0) return (object)this.chartObjects[0].ObjectType((string)args[0]); return null; });
+            this.delegateTable["platform._mql4_ObjectType.String".GetHashCode()] = new InvokeDelegate(delegate(object[] args) { if (this.SupportedCharts.Count > 0) return (object)this.SupportedCharts[0].ObjectType((string)args[0]); return null; });
             // Custom Indicator Object (Indicator)
-            this.delegateTable["platform._mql2_Symbol".GetHashCode()] = new InvokeDelegate(this.InvokeMql2Symbol);
-            this.delegateTable["platform._mql4_Symbol".GetHashCode()] = new InvokeDelegate(this.InvokeMql4Symbol);
-            this.delegateTable["platform._mql2_Period".GetHashCode()] = new InvokeDelegate(this.InvokeMql2Period);
-            this.delegateTable["platform._mql4_Period".GetHashCode()] = new InvokeDelegate(this.InvokeMql4Period);
-            this.delegateTable["platform._mql2_IsTradeAllowed".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IsTradeAllowed);
-            this.delegateTable["platform._mql4_IsTradeAllowed".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IsTradeAllowed);
-            this.delegateTable["platform._mql4_AccountBalance".GetHashCode()] = new InvokeDelegate(this.InvokeMql4AccountBalance);
-            this.delegateTable["platform._mql4_AccountFreeMargin".GetHashCode()] = new InvokeDelegate(this.InvokeMql4AccountFreeMargin);
-            this.delegateTable["platform._mql4_AccountFreeMarginCheck".GetHashCode()] = new InvokeDelegate(this.InvokeMql4AccountFreeMarginCheck);
+            this.delegateTable["platform._mql2_Symbol".GetHashCode()] = new InvokeDelegate(this.SymbolBinding);
+            this.delegateTable["platform._mql4_Symbol".GetHashCode()] = new InvokeDelegate(this.SymbolValue);
+            this.delegateTable["platform._mql2_Period".GetHashCode()] = new InvokeDelegate(this.PeriodBinding);
+            this.delegateTable["platform._mql4_Period".GetHashCode()] = new InvokeDelegate(this.BasePeriodBinding);
+            this.delegateTable["platform._mql2_IsTradeAllowed".GetHashCode()] = new InvokeDelegate(this.TradeAllowedBinding);
+            this.delegateTable["platform._mql4_IsTradeAllowed".GetHashCode()] = new InvokeDelegate(this.TradeAllowedValue);
+            this.delegateTable["platform._mql4_AccountBalance".GetHashCode()] = new InvokeDelegate(this.FalseBinding16);
+            this.delegateTable["platform._mql4_AccountFreeMargin".GetHashCode()] = new InvokeDelegate(this.FalseBinding17);
+            this.delegateTable["platform._mql4_AccountFreeMarginCheck".GetHashCode()] = new InvokeDelegate(this.FalseBinding18);
             this.delegateTable["platform._mql4_Comment.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeMql4Comment);
             this.delegateTable["platform._mql4_Print.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeMql4Print);
-            this.delegateTable["platform._mql4_GetLastError".GetHashCode()] = new InvokeDelegate(this.InvokeMql4GetLastError);
-            this.delegateTable["platform.LastTime".GetHashCode()] = new InvokeDelegate(this.InvokeLastTime);
-            this.delegateTable["platform._mql4_MarketInfo.String.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4MarketInfo);
+            this.delegateTable["platform._mql4_GetLastError".GetHashCode()] = new InvokeDelegate(this.NullBinding11);
+            this.delegateTable["platform.LastTime".GetHashCode()] = new InvokeDelegate(this.CurrentTimeBinding);
+            this.delegateTable["platform._mql4_MarketInfo.String.Int".GetHashCode()] = new InvokeDelegate(this.MarketInfoBinding);
 
             // The account values come in get/set pairs. Neither key lists an argument type, so the
             // setter's value is not part of its signature. TotalTrades, Point and Digits have only
@@ -641,8 +631,8 @@ namespace com.bravoro.zendetro.cash.indicators
             this.delegateTable["get_platform.TotalProfit".GetHashCode()] = new InvokeDelegate(this.InvokeGetTotalProfit);
             this.delegateTable["set_platform.TotalProfit".GetHashCode()] = new InvokeDelegate(this.InvokeSetTotalProfit);
             this.delegateTable["get_platform.TotalTrades".GetHashCode()] = new InvokeDelegate(this.InvokeGetTotalTrades);
-            this.delegateTable["get_platform.Point".GetHashCode()] = new InvokeDelegate(this.InvokeGetPoint);
-            this.delegateTable["get_platform.Digits".GetHashCode()] = new InvokeDelegate(this.InvokeGetDigits);
+            this.delegateTable["get_platform.Point".GetHashCode()] = new InvokeDelegate(this.PointBinding);
+            this.delegateTable["get_platform.Digits".GetHashCode()] = new InvokeDelegate(this.DigitsBinding);
         }
     }
 }

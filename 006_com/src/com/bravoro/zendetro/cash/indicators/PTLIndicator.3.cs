@@ -4,17 +4,11 @@ using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.cache.database;
 using System.Drawing;
-using CashDataProvider=com.bravoro.zendetro.cache.CashDataProvider;
 using com.bravoro.zendetro.cash;
 using PTLRuntime;
-using PTLRuntime.Engine;
 using PTLRuntime.PTLSystem;
 using PTLRuntime.Shared;
-using Environment = PTLRuntime.Engine.Environment;
-using PTLRuntime.PTLSystem.Gui;
-using g = PTLRuntime.Shared.BaseDeclarations;
 
 namespace com.bravoro.zendetro.cash.indicators
 {
@@ -331,7 +325,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		public override void Dispose()
 		{
 			Complete();
-			hc.Dispose();
+			execution.Dispose();
 			Parent = null;
 			base.Dispose();
 		}
@@ -583,8 +577,8 @@ namespace com.bravoro.zendetro.cash.indicators
 		{
 			// Read queries consult only the first graph-object provider and return null when there
 			// is none. Write operations go to every provider.
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectsTotal((int)args[0]);
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectsTotal((int)args[0]);
 			else
 				return null;
 		}
@@ -598,7 +592,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		{
 			bool result = false;
 			// The result is true if any provider reports success.
-			foreach(IGraphObjectProvider elem in fz)
+			foreach(IGraphObjectProvider elem in SupportedCharts)
 				result |= elem.ObjectSetText(
 				                           (string)args[0],
 				                           (string)args[1],
@@ -611,7 +605,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		private object ObjectSetFiboDescriptionBinding(object[] args)
 		{
 			bool result = false;
-			foreach(IGraphObjectProvider elem in fz)
+			foreach(IGraphObjectProvider elem in SupportedCharts)
 				result |= elem.ObjectSetFiboDescription(
 				                                      (string)args[0],
 				                                      (int)args[1],
@@ -622,7 +616,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		private object ObjectSetBinding(object[] args)
 		{
 			bool result = false;
-			foreach(IGraphObjectProvider elem in fz)
+			foreach(IGraphObjectProvider elem in SupportedCharts)
 				result |= elem.ObjectSet(
 				                       (string)args[0],
 				                       (int)args[1],
@@ -634,9 +628,9 @@ namespace com.bravoro.zendetro.cash.indicators
 		{
 			int result = 0;
 			// Providers are visited from last to first. Each call overwrites result, so the value
-			// returned is the count from fz[0].
-			for (int i=fz.Count-1; i>=0;i--)
-				result = ((IGraphObjectProvider)fz[i]).ObjectsDeleteAll(
+			// returned is the count from SupportedCharts[0].
+			for (int i=SupportedCharts.Count-1; i>=0;i--)
+				result = ((IGraphObjectProvider)SupportedCharts[i]).ObjectsDeleteAll(
 				                         (int)args[0],
 				                          (int)args[1]);
 			return result;
@@ -644,8 +638,8 @@ namespace com.bravoro.zendetro.cash.indicators
 		
 		private object ObjectNameBinding(object[] args)
 		{
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectName((int)args[0]);
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectName((int)args[0]);
 			else
 				return null;
 		}
@@ -653,7 +647,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		private object ObjectMoveBinding(object[] args)
 		{
 			bool result = false;
-			foreach(IGraphObjectProvider elem in fz)
+			foreach(IGraphObjectProvider elem in SupportedCharts)
 				result |= elem.ObjectMove(
 				                        (string)args[0],
 				                        (int)args[1],
@@ -664,8 +658,8 @@ namespace com.bravoro.zendetro.cash.indicators
 		
 		private object ObjectGetValueByShiftBinding(object[] args)
 		{
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectGetValueByShift(
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectGetValueByShift(
 				                                                         (string)args[0],
 				                                                         (int)args[1]);
 			else
@@ -674,8 +668,8 @@ namespace com.bravoro.zendetro.cash.indicators
 		
 		private object ObjectGetShiftByValueBinding(object[] args)
 		{
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectGetShiftByValue(
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectGetShiftByValue(
 				                                                         (string)args[0],
 				                                                         (int)args[1]);
 			else
@@ -684,8 +678,8 @@ namespace com.bravoro.zendetro.cash.indicators
 		
 		private object ObjectGetFiboDescriptionBinding(object[] args)
 		{
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectGetFiboDesciption(
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectGetFiboDesciption(
 				                                                           (string)args[0],
 				                                                           (int)args[1]);
 			else
@@ -694,8 +688,8 @@ namespace com.bravoro.zendetro.cash.indicators
 		
 		private object ObjectGetBinding(object[] args)
 		{
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectGet(
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectGet(
 				                                             (string)args[0],
 				                                             (int)args[1]);
 			else
@@ -704,16 +698,16 @@ namespace com.bravoro.zendetro.cash.indicators
 		
 		private object ObjectFindBinding(object[] args)
 		{
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectFind((string)args[0]);
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectFind((string)args[0]);
 			else
 				return null;
 		}
 		
 		private object ObjectDescriptionBinding(object[] args)
 		{
-			if(fz.Count > 0)
-				return ((IGraphObjectProvider)fz[0]).ObjectDescription((string)args[0]);
+			if(SupportedCharts.Count > 0)
+				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectDescription((string)args[0]);
 			else
 				return null;		
 		}
@@ -721,7 +715,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		private object ObjectDeleteBinding(object[] args)
 		{
 			bool result = false;
-			foreach(IGraphObjectProvider elem in fz)
+			foreach(IGraphObjectProvider elem in SupportedCharts)
 				result |= elem.ObjectDelete((string)args[0]);
 			return result;
 		}
@@ -729,7 +723,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		private object ObjectCreateBinding(object[] args)
 		{
 			bool result = false;
-			foreach(IGraphObjectProvider elem in fz)
+			foreach(IGraphObjectProvider elem in SupportedCharts)
 				result |= elem.ObjectCreate(
 				                          (string)args[0],
 				                          (int)args[1],
@@ -785,7 +779,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if (!st.Busy)
 			{
 				st.ResetBusy();
-				st.Invoke(g.aa.BeforeClosePosition, new string[]{ });
+				st.raiseException(enumExportScriptName.BeforeClosePosition, new string[]{ });
 				com.bravoro.zendetro.cache.Account account = st.AccountValue.DataCache.GetAccountById(st.Account);
 				account.DataCache.OrderExecutor.CloseEasyOrder(
 				                                     st,
@@ -809,7 +803,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if (!st.Busy)
 			{
 				st.ResetBusy();
-				st.Invoke(g.aa.BeforeOpenOrder, new string[]{ });
+				st.raiseException(enumExportScriptName.BeforeOpenOrder, new string[]{ });
 				// The signal for the current bar is recorded before the order is sent: +1 for buy,
 				// -1 for sell. It is kept even if the order later fails.
 				Strategy.BuySellList[this.Data[0].Length-1] = (bool)args[0]?1:-1;
@@ -1038,7 +1032,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if (!st.Busy)
 			{
 				st.ResetBusy();
-				st.Invoke(g.aa.BeforeOpenOrder, new string[]{ });
+				st.raiseException(enumExportScriptName.BeforeOpenOrder, new string[]{ });
 				com.bravoro.zendetro.cache.Account account = st.AccountValue.DataCache.GetAccountById(st.Account);
 				// A send refused because the strategy is Busy returns -1. Otherwise the executor's
 				// result is passed through.
@@ -1053,7 +1047,7 @@ namespace com.bravoro.zendetro.cash.indicators
 				                                     (double)args[6],
 				                                     (string)args[7],
 				                                     (int)args[8],
-				                                     PTLRuntime.PTLSystem.Convert.DateTimeToTime((DateTime)args[9]),
+				                                     (long)PTLRuntime.PTLSystem.Convert.DateTimeToTime((DateTime)args[9]),
 				                                     st.OrderStreamCallback);
 				return result;
 			}
@@ -1072,7 +1066,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if (!st.Busy)
 			{
 				st.ResetBusy();
-				st.Invoke(g.aa.BeforeModifyOrder, new string[]{ });
+				st.raiseException(enumExportScriptName.BeforeModifyOrder, new string[]{ });
 				com.bravoro.zendetro.cache.Account account = st.AccountValue.DataCache.GetAccountById(st.Account);
 
                 // The expiration is passed as DateTime ticks, while OrderSend converts its
@@ -1101,7 +1095,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if (!st.Busy)
 			{
 				st.ResetBusy();
-				st.Invoke(g.aa.BeforeCancelOrder, new string[]{ });
+				st.raiseException(enumExportScriptName.BeforeCancelOrder, new string[]{ });
 				com.bravoro.zendetro.cache.Account account = st.AccountValue.DataCache.GetAccountById(st.Account);
 
 				return account.DataCache.OrderExecutor.CancelMQL4Order(
@@ -1124,7 +1118,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if (!st.Busy)
 			{
 				st.ResetBusy();
-				st.Invoke(g.aa.BeforeClosePosition, new string[]{ });
+				st.raiseException(enumExportScriptName.BeforeClosePosition, new string[]{ });
 				com.bravoro.zendetro.cache.Account account = st.AccountValue.DataCache.GetAccountById(st.Account);
 				
 				// The first position is closed and then the second. && short-circuits, so a failed
@@ -1153,7 +1147,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if (!st.Busy)
 			{
 				st.ResetBusy();
-				st.Invoke(g.aa.BeforeClosePosition, new string[]{ });
+				st.raiseException(enumExportScriptName.BeforeClosePosition, new string[]{ });
 				com.bravoro.zendetro.cache.Account account = st.AccountValue.DataCache.GetAccountById(st.Account);
 				
 				// A close refused because the strategy is Busy returns false and calls neither the

@@ -12,13 +12,10 @@ using com.bravoro.zendetro;
 
 using com.bravoro.zendetro.cash;
 
-using com.bravoro.zendetro.sql;
 
-using com.bravoro.zendetro.cash.lowbudget;
 
 using com.bravoro.zendetro.util;
 
-using com.bravoro.zendetro.cash.plugins;
 
 using com.bravoro.zendetro.cash.indicators;
 

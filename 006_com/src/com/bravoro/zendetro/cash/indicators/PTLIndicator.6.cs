@@ -222,17 +222,17 @@ namespace com.bravoro.zendetro.cash.indicators
 			// The bar index counts from the oldest bar, while scripts count back from the newest.
 			// With 100 bars, shift 0 maps to index 99 and shift 3 to index 96. A shift equal to or
 			// above the bar count gives a negative index.
-			this.hi((int)args[0], Data[0].Length - 1 - (int)args[1], (int)args[2], (double)args[3], (int)args[4], (int)args[5]);
+			this.SetDynCloudValue((int)args[0], (int)args[2], Data[0].Length - 1 - (int)args[1], (double)args[3], (int)args[4], (int)args[5]);
 			return null;
 		}
 		private object CallSetRangeAtShift(object[] args)
 		{
-			this.hi((int)args[0], Data[0].Length - 1 - (int)args[1], (double)args[2], (double)args[3], (int)args[4], (int)args[5], (int)args[6]);
+			this.SetDynCloudValue((int)args[0], Data[0].Length - 1 - (int)args[1], (double)args[2], (double)args[3], (int)args[4], (int)args[5], (int)args[6]);
 			return null;
 		}
 		private object CallLineAction(object[] args)
 		{
-			elf((int)args[0]);
+			SetDynEmpty((int)args[0]);
 			return null;
 		}
 		private object CallSetLineValueAtShift(object[] args)
@@ -492,7 +492,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		{
 			// An empty symbol falls back to gu, not Symbol as in the other lookups. A missing
 			// series reports zero bars instead of throwing.
-			CashItem cashItem = Parent.Parent[(string)args[0] == "" ? gu : (string)args[0], (int)args[1], Parent.IsCustom];
+			CashItem cashItem = Parent.Parent[(string)args[0] == "" ? Symbol : (string)args[0], (int)args[1], Parent.IsCustom];
 			return cashItem != null ? cashItem.Count : 0;
 		}
 		private object CallGetBarCount(object[] args)

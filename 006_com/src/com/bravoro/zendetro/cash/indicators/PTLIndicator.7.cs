@@ -365,7 +365,7 @@ namespace com.bravoro.zendetro.cash.indicators
         /// </summary>
         object SendMailFunction(object[] args)
         {
-            com.bravoro.zendetro.util.Mailer.BeginSend(new string[] { (string)args[0] }, (string)args[1], (string)args[2], null, null);
+            com.bravoro.zendetro.util.Mailer.BeginSend(new string[] { (string)args[0] }, (string)args[1], (string)args[2], (string)null, null);
             // Script functions must return an object, so side-effect functions return null.
             return null;
         }

@@ -40,13 +40,13 @@
 	  protected IndexedHashtable FIndicators = new IndexedHashtable();
 	  protected Hashtable FOnArrayIndicators = new Hashtable();
 	  private Hashtable FCloudBuffer = new Hashtable();
-	  private Dictionary<int, PTLRuntime.Shared.InvokeDelegate> metodListHash = new Dictionary<int, PTLRuntime.Shared.InvokeDelegate>();
+	  private Dictionary<int, PTLRuntime.Shared.InvokeDelegate> delegateTable = new Dictionary<int, PTLRuntime.Shared.InvokeDelegate>();
 
 public PTLIndicator()
 		  : base()
 	  {
 		  FUninitReason = UninitializeReasonType.Default;
-		  InitializePTLTypeInfo();
+		  InitializeDelegates();
 		  execution = new PlatformExecution();
 	  }
 
@@ -117,7 +117,7 @@ public PTLIndicator()
 
 		private List<IChartProvider> FChartProviders = new List<IChartProvider>();
 
-		internal virtual List<IChartProvider> ChartProviders
+		internal virtual List<IChartProvider> SupportedCharts
 		{
 			get
 			{
@@ -303,7 +303,7 @@ public PTLIndicator()
 				  FPriceMultiplier[i] = 1.0;
 				  // Every ResVector shares the same shift and multiplier arrays, so editing
 				  // TimeShift or PriceMultiplier elements takes effect on the line data directly.
-				  this.FData[i] = new com.bravoro.zendetro.cash.indicators.ResVector(i, FDataShifts, FPriceMultiplier);
+				  this.FData[i] = new com.bravoro.zendetro.ResVector(i, FDataShifts, FPriceMultiplier);
 				  // column color and style
 				  FColors[i] = Color.Red.ToArgb();
 				  FStyles[i] = (int) DashStyle.Solid;
@@ -618,8 +618,8 @@ public PTLIndicator()
 			  QuoteCache qc = FParent != null ? FParent.Parent : null;
 			  if (qc != null)
 			  {
-				  execution.Bind(qc.ParentMultiCache);
-				  execution.Bind(qc.VendorName);
+				  execution.MultiDataCache = qc.ParentMultiCache;
+				  execution.Vendor = qc.VendorName;
 			  }
 		  }
 	  }
@@ -789,7 +789,7 @@ public PTLIndicator()
 
 	  public virtual void Refresh(int count)
 	  {
-		  execution.ResetCache();
+		  execution.ResetHistoryCache();
 		  // RefreshLocked stays true for the whole rebuild so callers can tell that the data is
 		  // being recomputed; an exception escaping NextBar or Init would leave it set.
 		  FRefreshLocked = true;
@@ -1161,16 +1161,16 @@ public PTLIndicator()
 	  /// delegate returns null instead of throwing, which is why Init converts a missing result to
 	  /// false.
 	  /// </summary>
-	  private object Invoke(string methodName, object[] args)
+	  private object InvokeOrder(string methodName, object[] args)
 	  {
 		  int hashCode = methodName.GetHashCode();
-		  if (!metodListHash.ContainsKey(hashCode))
+		  if (!delegateTable.ContainsKey(hashCode))
 		  {
 			  return null;
 		  }
 		  else
 		  {
-			  PTLRuntime.Shared.InvokeDelegate _delegate = (PTLRuntime.Shared.InvokeDelegate)metodListHash[hashCode];
+			  PTLRuntime.Shared.InvokeDelegate _delegate = (PTLRuntime.Shared.InvokeDelegate)delegateTable[hashCode];
 			  return _delegate(args);
 		  }
 	  }
@@ -1179,17 +1179,17 @@ public PTLIndicator()
 	  {
 		  // Property access from the runtime is routed to script members named "get_" or "set_"
 		  // plus the key.
-		  return this.Invoke(("get_" + key), null);
+		  return this.InvokeOrder(("get_" + key), null);
 	  }
 
 	  public void SetProperty(PTLRuntime.Processor sender, string key, object value)
 	  {
-		  this.Invoke(("set_" + key), new object[] { value } );
+		  this.InvokeOrder(("set_" + key), new object[] { value } );
 	  }
 
 	  public object Invoke(PTLRuntime.Processor sender, string orderName, object[] args)
 	  {
-		  return this.Invoke(orderName, args);
+		  return this.InvokeOrder(orderName, args);
 	  }
 #endregion
 }

@@ -12,17 +12,12 @@ using PTLRuntime.PTLSystem;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.cash;
-using com.bravoro.zendetro.db.GUI;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.cash.instruments;
 using System.Drawing;
-using com.bravoro.zendetro.pack;
 using com.bravoro.zendetro.gui.panel;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using com.bravoro.zendetro.report;
-using com.bravoro.zendetro.report.content;
 using System.Text.RegularExpressions;
 
 namespace com.bravoro.zendetro.cash.indicators
@@ -132,7 +127,7 @@ namespace com.bravoro.zendetro.cash.indicators
             this.selectedOrders = new Dictionary<Strategy, Object[]>();
             // functionsXml and dataareaXml are static and passed by reference, so each new
             // instance feeds the same shared documents.
-            this.invokers = XMLDescriptorAttribute.CreateDescriptors(this, ref functionsXml, ref dataareaXml);
+            this.invokers = XMLDescriptorAttribute.CreateDescriptors(this, out functionsXml, out dataareaXml);
 
             this.app = BaseApplication.App;
             this.historyCache = new Hashtable();
@@ -274,7 +269,7 @@ namespace com.bravoro.zendetro.cash.indicators
             for (int i = 0; i < args.Length; i++)
                 str = str + args[i].ToString() + " ";
 
-            foreach (IGraphObjectProvider igop in this.indicator.GraphObjectProvider)
+            foreach (IGraphObjectProvider igop in this.indicator.SupportedCharts)
             {
                 // Each call recreates and rewrites one object named "comment_tool", so only the
                 // latest comment is shown.
@@ -431,7 +426,7 @@ namespace com.bravoro.zendetro.cash.indicators
 
             // Other series are cached per symbol and period until ResetHistoryCache runs; a null
             // from the quote cache is retried on the next call.
-            String key = QuoteCache.GetHistoryKey(name, period);
+            String key = QuoteCache.GetKey(name, period);
 
             CashItem item = (CashItem)this.historyCache[key];
             if (item == null)
@@ -519,9 +514,9 @@ namespace com.bravoro.zendetro.cash.indicators
                 switch ((PriceType)args[3])
                 {
                     case PriceType.Close:
-                        return item.EOTime(idx, true);
+                        return item.GetCloseTime(idx);
                     case PriceType.Open:
-                        return item.SOTime(idx, true);
+                        return item.GetOpenTime(idx);
                 }
             }
 
@@ -713,7 +708,7 @@ namespace com.bravoro.zendetro.cash.indicators
 @"<variable name=""Refreshing"" type=""Boolean"" value=""False"" struct=""Scalar"" size=""0"" comment=""Group: Parameters; Type: Indicator; Gets true when indicator is refreshed now;"" />")]
         private Object getRefreshing(Object[] args)
         {
-            return this.indicator.IsCalculating;
+            return this.indicator.RefreshLocked;
         }
 
         [XMLDescriptorAttribute(@"<variable name=""Mode"" type=""Int"" value=""0"" struct=""Scalar"" size=""0"" comment=""Group: Parameters; Type: Strategy; Gets the current state of strategy;"" />")]
@@ -822,13 +817,13 @@ namespace com.bravoro.zendetro.cash.indicators
         {
             // Offsets for the temporary array are taken from the indicator bar count rather than
             // the buffer length.
-            return this.indicator.Array((Int32)args[0], this.indicator.Count - 1 - (Int32)args[1]);
+            return this.indicator.GetDynValue((Int32)args[0], this.indicator.Count - 1 - (Int32)args[1]);
         }
 
         [XMLDescriptorAttribute(@"<variable name=""Array"" set=""True"" type=""Double"" size=""2"" />")]
         private Object set_array(Object[] args)
         {
-            this.indicator.Array((Int32)args[0], this.indicator.Count - 1 - (Int32)args[1], (Double)args[2]);
+            this.indicator.SetDynValue((Int32)args[0], this.indicator.Count - 1 - (Int32)args[1], (Double)args[2]);
             return null;
         }
 
@@ -844,7 +839,7 @@ namespace com.bravoro.zendetro.cash.indicators
         private Object setcloud(Object[] args)
         {
             Int32 color1 = PTLRuntime.PTLSystem.Convert.FromRGB((Int32)args[4]);
-            this.indicator.SetCloud((Int32)args[0], this.indicator.Count - 1 - (Int32)args[1], (Int32)args[2], (Double)args[3], color1, (Int32)args[5]);
+            this.indicator.SetDynCloudValue((Int32)args[0], (Int32)args[2], this.indicator.Count - 1 - (Int32)args[1], (Double)args[3], color1, (Int32)args[5]);
             return null;
         }
 
@@ -862,7 +857,7 @@ namespace com.bravoro.zendetro.cash.indicators
         {
             Int32 color1 = PTLRuntime.PTLSystem.Convert.FromRGB((Int32)args[4]);
             Int32 color2 = PTLRuntime.PTLSystem.Convert.FromRGB((Int32)args[5]);
-            this.indicator.SetCloud((Int32)args[0], this.indicator.Count - 1 - (Int32)args[1], (Double)args[2], (Double)args[3], color1, color2, (Int32)args[6]);
+            this.indicator.SetDynCloudValue((Int32)args[0], this.indicator.Count - 1 - (Int32)args[1], (Double)args[2], (Double)args[3], color1, color2, (Int32)args[6]);
             return null;
         }
 
@@ -872,7 +867,7 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object clearVector(Object[] args)
         {
-            this.indicator.ClearVector((Int32)args[0]);
+            this.indicator.SetDynEmpty((Int32)args[0]);
             return null;
         }
 
@@ -893,7 +888,7 @@ namespace com.bravoro.zendetro.cash.indicators
                 list = ((ResVector)this.indicator.Data[index]).Vector.List;
             else
             {
-                ExpandDoubleVector vect = this.indicator.RealDataBuf(index - this.indicator.Data.Length);
+                ExpandDoubleVector vect = this.indicator.GetDynBuffer(index - this.indicator.Data.Length);
                 list = vect.List;
             }
             return proxy.SetArray(list, true);
@@ -953,7 +948,7 @@ namespace com.bravoro.zendetro.cash.indicators
                     args = tmp;
                 }
                 // 5 is where custom parameters start in the name-first layout.
-                return this.indicator.MAcallXX((String)args[0], this.FixSymbol((String)args[1]), (Int32)args[2], (Int32)args[3], (Int32)args[4], 5, args);
+                return this.indicator.CalculateIndicator((String)args[0], this.FixSymbol((String)args[1]), (Int32)args[2], (Int32)args[3], (Int32)args[4], 5, args);
             }
             return 0d;
         }
@@ -968,7 +963,7 @@ namespace com.bravoro.zendetro.cash.indicators
   </function>")]
         private Object iCustomOnArray(Object[] args)
         {
-            return this.indicator.MAcallXX((IReferenceProxy)args[0], (Int32)args[1], (String)args[2], (Int32)args[3], (Int32)args[4], 5, args);
+            return this.indicator.iIndicatorEx((IReferenceProxy)args[0], (Int32)args[1], (String)args[2], (Int32)args[3], (Int32)args[4], 5, args);
         }
 
         #endregion
@@ -998,7 +993,7 @@ namespace com.bravoro.zendetro.cash.indicators
   </function>")]
         private Object submitOrder(Object[] args)
         {
-            return this.dataCache.OrderExecutor.submitOrder(this.strategy, this.FixSymbol((String)args[0]), (Int32)args[1], (Double)args[2], (Double)args[3], (Double)args[4], (Int32)args[5], (Int32)args[6],
+            return this.dataCache.OrderExecutor.SubmitOrder(this.strategy, this.FixSymbol((String)args[0]), (Int32)args[1], (Double)args[2], (Double)args[3], (Double)args[4], (Int32)args[5], (Int32)args[6],
                 (String)args[7], (String)args[8], (Int64)args[9], (String)args[10], (String)args[11], (Double)args[12], (Double)args[13], (Double)args[14], (Int32)args[15], (Int32)args[16], (Boolean)args[17]);
         }
 
@@ -1010,7 +1005,7 @@ namespace com.bravoro.zendetro.cash.indicators
   </function>")]
         private Object cancelOrder(Object[] args)
         {
-            return this.dataCache.OrderExecutor.cancelOrder(this.strategy, (String)args[0], this.FixSymbol((String)args[1]), (String)args[2]);
+            return this.dataCache.OrderExecutor.CancelOrder(this.strategy, (String)args[0], this.FixSymbol((String)args[1]), (String)args[2]);
         }
 
         [XMLDescriptorAttribute(
@@ -1022,7 +1017,7 @@ namespace com.bravoro.zendetro.cash.indicators
   </function>")]
         private Object closePosition(Object[] args)
         {
-            String res = this.dataCache.OrderExecutor.closePosition(this.strategy, (String)args[0], (Double)args[1], this.FixSymbol((String)args[2]), (String)args[3]);
+            String res = this.dataCache.OrderExecutor.CloseOrder(this.strategy, (String)args[0], (Double)args[1], this.FixSymbol((String)args[2]), (String)args[3]);
             // Success is a non-null, non-empty result string from the executor.
             return res != null && res != "";
         }
@@ -1039,7 +1034,7 @@ namespace com.bravoro.zendetro.cash.indicators
   </function>")]
         private Object replaceOrder(Object[] args)
         {
-            Boolean res = this.dataCache.OrderExecutor.replaceOrder(this.strategy, (String)args[0], (Double)args[1], (Int32)args[2], (Double)args[3], (Double)args[4], (Double)args[5], (String)args[6]);
+            Boolean res = this.dataCache.OrderExecutor.ModifyOrder(this.strategy, (String)args[0], (Double)args[1], (Int32)args[2], (Double)args[3], (Double)args[4], (Double)args[5], (String)args[6]);
             return res;
         }
 
@@ -1060,7 +1055,7 @@ namespace com.bravoro.zendetro.cash.indicators
             Boolean res = false;
             // The command is applied to every attached provider, and the result is true when any
             // of them succeeds.
-            foreach (IGraphObjectProvider igop in this.indicator.GraphObjectProvider)
+            foreach (IGraphObjectProvider igop in this.indicator.SupportedCharts)
                 res |= igop.ObjectCreate((String)args[0], (Int32)args[1], (Int32)args[2], (Int64)args[3], (Double)args[4], (Int64)args[5], (Double)args[6], (Int64)args[7], (Double)args[8]);
 
             return res;
@@ -1073,7 +1068,7 @@ namespace com.bravoro.zendetro.cash.indicators
         private Object objectDelete(Object[] args)
         {
             Boolean res = false;
-            foreach (IGraphObjectProvider igop in this.indicator.GraphObjectProvider)
+            foreach (IGraphObjectProvider igop in this.indicator.SupportedCharts)
                 res |= igop.ObjectDelete((String)args[0]);
             return res;
         }
@@ -1085,9 +1080,9 @@ namespace com.bravoro.zendetro.cash.indicators
         private Object objectDescription(Object[] args)
         {
             // Queries read only the first provider and return null when none is attached.
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectDescription((String)args[0]);
+                return this.indicator.SupportedCharts[0].ObjectDescription((String)args[0]);
             }
             return null;
         }
@@ -1098,9 +1093,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object objectFind(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectFind((String)args[0]);
+                return this.indicator.SupportedCharts[0].ObjectFind((String)args[0]);
             }
             return null;
         }
@@ -1112,9 +1107,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object objectGet(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectGet((String)args[0], (Int32)args[1]);
+                return this.indicator.SupportedCharts[0].ObjectGet((String)args[0], (Int32)args[1]);
             }
             return null;
         }
@@ -1126,9 +1121,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object objectGetFiboDescription(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectGetFiboDesciption((String)args[0], (Int32)args[1]);
+                return this.indicator.SupportedCharts[0].ObjectGetFiboDesciption((String)args[0], (Int32)args[1]);
             }
             return null;
         }
@@ -1140,9 +1135,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object objectGetShiftByValue(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectGetShiftByValue((String)args[0], (Int32)args[1]);
+                return this.indicator.SupportedCharts[0].ObjectGetShiftByValue((String)args[0], (Int32)args[1]);
             }
             return null;
         }
@@ -1154,9 +1149,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object ObjectGetValueByShift(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectGetValueByShift((String)args[0], (Int32)args[1]);
+                return this.indicator.SupportedCharts[0].ObjectGetValueByShift((String)args[0], (Int32)args[1]);
             }
             return null;
         }
@@ -1171,7 +1166,7 @@ namespace com.bravoro.zendetro.cash.indicators
         private Object objectMove(Object[] args)
         {
             Boolean res = false;
-            foreach (IGraphObjectProvider igop in this.indicator.GraphObjectProvider)
+            foreach (IGraphObjectProvider igop in this.indicator.SupportedCharts)
                 res |= igop.ObjectMove((String)args[0], (Int32)args[1], (Int64)args[2], (Double)args[3]);
 
             return res;
@@ -1183,9 +1178,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object objectName(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectName((Int32)args[0]);
+                return this.indicator.SupportedCharts[0].ObjectName((Int32)args[0]);
             }
             return null;
         }
@@ -1200,8 +1195,8 @@ namespace com.bravoro.zendetro.cash.indicators
             Int32 res = 0;
             // Only the result from the last provider visited, index 0, is returned; earlier counts
             // are overwritten.
-            for (Int32 i = this.indicator.GraphObjectProvider.Count - 1; i >= 0; i--)
-                res = this.indicator.GraphObjectProvider[i].ObjectsDeleteAll((Int32)args[0], (Int32)args[1]);
+            for (Int32 i = this.indicator.SupportedCharts.Count - 1; i >= 0; i--)
+                res = this.indicator.SupportedCharts[i].ObjectsDeleteAll((Int32)args[0], (Int32)args[1]);
             return res;
         }
 
@@ -1224,7 +1219,7 @@ namespace com.bravoro.zendetro.cash.indicators
             if (args[2] is Int64)
                 args[2] = (Double)(Int64)args[2];
             Boolean res = false;
-            foreach (IGraphObjectProvider igop in this.indicator.GraphObjectProvider)
+            foreach (IGraphObjectProvider igop in this.indicator.SupportedCharts)
                 res |= igop.ObjectSet((String)args[0], (Int32)args[1], (Double)args[2]);
 
             return res;
@@ -1239,7 +1234,7 @@ namespace com.bravoro.zendetro.cash.indicators
         private Object objectSetFiboDescription(Object[] args)
         {
             Boolean res = false;
-            foreach (IGraphObjectProvider igop in this.indicator.GraphObjectProvider)
+            foreach (IGraphObjectProvider igop in this.indicator.SupportedCharts)
                 res |= igop.ObjectSetFiboDescription((String)args[0], (Int32)args[1], (String)args[2]);
 
             return res;
@@ -1257,7 +1252,7 @@ namespace com.bravoro.zendetro.cash.indicators
         {
             Boolean res = false;
             Int32 color = PTLRuntime.PTLSystem.Convert.FromRGB((Int32)args[4]);
-            foreach (IGraphObjectProvider igop in this.indicator.GraphObjectProvider)
+            foreach (IGraphObjectProvider igop in this.indicator.SupportedCharts)
                 res |= igop.ObjectSetText((String)args[0], (String)args[1], (Int32)args[2], (String)args[3], color);
 
             return res;
@@ -1269,9 +1264,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object objectTotal(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectsTotal((Int32)args[0]);
+                return this.indicator.SupportedCharts[0].ObjectsTotal((Int32)args[0]);
             }
             return null;
         }
@@ -1282,9 +1277,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	</function>")]
         private Object objectType(Object[] args)
         {
-            if (this.indicator.GraphObjectProvider.Count > 0)
+            if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.GraphObjectProvider[0].ObjectType((String)args[0]);
+                return this.indicator.SupportedCharts[0].ObjectType((String)args[0]);
             }
             return null;
         }
@@ -1390,7 +1385,7 @@ namespace com.bravoro.zendetro.cash.indicators
         private Object OrderMagicNumber(Object[] args)
         {
             Order order = this.SelectedOrder;
-            return (order != null) ? (Object)this.strategy.GetMagicNumber(order.OrderNumber) : 0;
+            return (order != null) ? (Object)this.strategy.GetMagic(order.OrderNumber) : 0;
         }
 
         [XMLDescriptorAttribute(
@@ -1424,7 +1419,7 @@ namespace com.bravoro.zendetro.cash.indicators
 @"	<function name=""OrdersHistoryTotal"" type=""Int"" openParams=""False"" comment=""Group: Trading; Type: Strategy,Autobroker; Returns the number of closed orders in the account history loaded into the terminal;"" />")]
         private Object OrdersHistoryTotal(Object[] args)
         {
-            return this.dataCache.FinalOrders.Length;
+            return this.dataCache.GetHistory().Length;
         }
 
         [XMLDescriptorAttribute(
@@ -2042,7 +2037,7 @@ namespace com.bravoro.zendetro.cash.indicators
             Int32 period = (Int32)args[1];
             // Every graph provider is treated as a chart provider; the first one matching symbol
             // and period that is also a WinForms control gives its handle, otherwise 0.
-            foreach (IChartProvider ichart in this.indicator.GraphObjectProvider)
+            foreach (IChartProvider ichart in this.indicator.SupportedCharts)
             {
                 if (ichart.Symbol == symbol && ichart.Period == period)
                 {

@@ -153,7 +153,7 @@ namespace com.bravoro.zendetro.cash.indicators
           start += _orderIdXmlTagPrefix.Length; 
       
       string orderIdStr = responce.Substring(start, end-start);
-      return Utils.ParseStringId(orderIdStr);
+      return CommonLib.Utils.ParseStringId(orderIdStr);
     }
     /// <summary>
     /// Parses the last stored answer under the same lock that OnTaskQueueExecutor writes it under.
@@ -262,6 +262,81 @@ namespace com.bravoro.zendetro.cash.indicators
     {
       base.OnException(breakPoint, ex);
       SendStrategyEventAccountInfo(StrategyEvents.OnException, new string[] { ex.Message });
+    }
+
+    /// <summary>
+    /// Raises a script event before an order action: the event is logged like the other strategy
+    /// events and the script's entry point of the same name, when it has one, is run with args.
+    /// </summary>
+    internal void raiseException(enumExportScriptName scriptEvent, string[] args)
+    {
+      string name = scriptEvent.ToString();
+      StrategyEvents strategyEvent;
+      if (Enum.TryParse(name, out strategyEvent))
+        SendStrategyEventAccountInfo(strategyEvent, args);
+      if (IsInvokatible(name))
+        Invoke(name, (object[])args);
+    }
+
+    internal void zq(enumExportScriptName scriptEvent)
+    {
+      raiseException(scriptEvent, new string[0]);
+    }
+
+    /// <summary>
+    /// Comment the strategy's orders carry, by which their positions are found again (the strategy id).
+    /// </summary>
+    internal string Comment()
+    {
+      return Id.ToString();
+    }
+
+    /// <summary>
+    /// Links an order sent by the strategy to it (an order of its own group).
+    /// </summary>
+    internal void ArchiveOrder(string id)
+    {
+      SetOrderId(id);
+    }
+
+    /// <summary>
+    /// Links an order sent by the strategy to it under the script's magic number.
+    /// </summary>
+    internal void ArchiveExpertOrder(string id, int magic)
+    {
+      SetMagic(id, magic);
+    }
+
+    /// <summary>
+    /// The ticket returned to the script for the orders one call sent: the first id, to which the
+    /// others are linked.
+    /// </summary>
+    internal string Response(List<string> ids)
+    {
+      return SetOrderIds(ids);
+    }
+
+    /// <summary>
+    /// Reports a failed order request as a trade error of the strategy.
+    /// </summary>
+    internal void Response(StrategyResponseType type, string message)
+    {
+      if (type == StrategyResponseType.OrderError)
+        SendStrategyEventAccountInfo(StrategyEvents.OnTradeError, new string[] { message });
+    }
+
+    /// <summary>
+    /// The order ids a script ticket stands for: each comma- or semicolon-separated ticket with the
+    /// orders linked to it.
+    /// </summary>
+    internal List<string> ParseTickets(string tickets)
+    {
+      List<string> res = new List<string>();
+      foreach (string ticket in tickets.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (string id in GetOrderIds(ticket.Trim()))
+          if (!res.Contains(id))
+            res.Add(id);
+      return res;
     }
 
     #endregion

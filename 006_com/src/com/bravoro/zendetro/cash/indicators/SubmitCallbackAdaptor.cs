@@ -3,7 +3,6 @@ using System.Runtime.Remoting;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.xmlmessage;
 using com.bravoro.zendetro.cash.alerts;
-using com.bravoro.zendetro.xmlmessage.Types;
 using com.bravoro.zendetro.cache;
 namespace com.bravoro.zendetro.cash.indicators
 {

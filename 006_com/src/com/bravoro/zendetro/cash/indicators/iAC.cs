@@ -56,7 +56,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			FAO.OnQuote(callBound);
 			// AC = current AO minus the 5-bar SMA of the AO series. Example: AO 0.8 with an
 			// average of 0.5 gives 0.3.
-			SetValue(FAO.GetValue() - CommonLib.BaseMath.SMA(FAO.Data[0], 5, 0, false));
+			SetValue(FAO.GetValue() - BaseMath.SMA(FAO.Data[0], 5, 0, false));
 		}
 	}
 }

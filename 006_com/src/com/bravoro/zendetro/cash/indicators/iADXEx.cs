@@ -1,5 +1,4 @@
 using System;
-using com.bravoro.zendetro.collections;
 
 namespace com.bravoro.zendetro.cash.indicators
 {

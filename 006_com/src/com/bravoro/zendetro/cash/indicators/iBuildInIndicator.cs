@@ -431,6 +431,32 @@ namespace com.bravoro.zendetro.cash.indicators
             }
         }
 
+        /// <summary>
+        /// The source array the indicator is calculated on (calc on array); overridden by
+        /// indicators that pass it on to an inner indicator.
+        /// </summary>
+        internal virtual double[] GetValues()
+        {
+            return this.SysPropertyvalues;
+        }
+
+        internal virtual void SetValues(double[] values)
+        {
+            this.SysPropertyvalues = values;
+        }
+
+        /// <summary>
+        /// The source series last handed over by UpdateSrc, kept as a copy so that a later
+        /// series can be compared with it.
+        /// </summary>
+        internal double[] oldseriessrc = new double[0];
+
+        internal void UpdateSrc(double[] src)
+        {
+            this.oldseriessrc = (double[])src.Clone();
+            this.SetValues(src);
+        }
+
         public static IIndicator CreateIndicator(String name, int from, object[] parameters)
         {
 

@@ -133,18 +133,18 @@ namespace com.bravoro.zendetro.cash.indicators
         }
 
         #region 安全合约专用方法
-        internal override double[] __n4bf5122f344554c53bde2ebb()
+        internal override double[] GetValues()
         {
-            return base.__n4bf5122f344554c53bde2ebb();
+            return base.GetValues();
         }
         /// <summary>
         /// The same array is passed on to the inner average so both are given identical input.
         /// </summary>
-        internal override void __ndbc1b4c900ffe48d575b5da5(double[] eSpecifyQTYInc)
+        internal override void SetValues(double[] eSpecifyQTYInc)
         {
-            base.__ndbc1b4c900ffe48d575b5da5(eSpecifyQTYInc);
+            base.SetValues(eSpecifyQTYInc);
 
-            yMaThis.__ndbc1b4c900ffe48d575b5da5(eSpecifyQTYInc);
+            yMaThis.SetValues(eSpecifyQTYInc);
         }
         #endregion
     }

@@ -108,16 +108,16 @@ namespace com.bravoro.zendetro.cash.indicators
             }
         }
 
-        internal override double[] GetData()
+        internal override double[] GetValues()
         {
-            return base.GetData();
+            return base.GetValues();
         }
 
-        internal override void SetData(double[] data)
+        internal override void SetValues(double[] data)
         {
-            base.SetData(data);
+            base.SetValues(data);
             // The same data goes to the inner average as well.
-            ma.SetData(data);
+            ma.SetValues(data);
         }
     }
 }

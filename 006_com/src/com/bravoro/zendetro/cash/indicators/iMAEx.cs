@@ -43,7 +43,7 @@ namespace com.bravoro.zendetro.cash.indicators
             this.period = period;
             this.method = method;
             this.PriceType = priceType;
-            this.Data[0].Shift = maShift;
+            ((ExpandDoubleVector)this.Data[0]).Shift = maShift;
         }
         /// <summary>
         /// Request the name

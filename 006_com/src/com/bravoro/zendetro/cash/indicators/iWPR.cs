@@ -1,5 +1,4 @@
 using System;
-using com.bravoro.zendetro.commons.types;
 
 namespace com.bravoro.zendetro.cash.indicators
 {

@@ -6,15 +6,15 @@ using System.Threading;
 using System.Xml;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.XmlSaverLoader;
-using MessageType = com.bravoro.zendetro.util.Streaming.MessageType;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
+using MessageType = com.bravoro.zendetro.commons.connection.MessageType;
 using PTLRuntime.Shared;
 
 #endregion
 
 namespace com.bravoro.zendetro.commons.connection
 {
-	public delegate void MessageConnectionSndRcvDelegate(object sender, MessageType messageType);
+	public delegate void MessageConnectionSndRcvDelegate(Connection sender, MessageType messageType);
 
 	public class Connection: IMessageListener, IDisposable
 	{
@@ -1090,7 +1090,7 @@ namespace com.bravoro.zendetro.commons.connection
 
 		private void VendorMessageEvent (object sender, Hashtable setting) {
 			if (ParentList != null) {
-				ParentList.DoOnFonVendorMsg(this, setting);
+				ParentList.RaiseVendorMessage(this, setting);
 			}			
 		}
 
@@ -1223,6 +1223,23 @@ namespace com.bravoro.zendetro.commons.connection
 			fpQ = DISCONNECTED;
 			fpH = DISCONNECTED;
 			this.Dispose();
+		}
+
+		/// <summary>
+		/// True when the stream has a login of its own that differs from the one it would
+		/// otherwise share: quotes and history against the order login, orders against the
+		/// connection login.
+		/// </summary>
+		public bool IsQuotesLoginDifferForDir {
+			get { return QuotesUseLoginPwd && !string.IsNullOrEmpty(QuotesLogin) && QuotesLogin != OrdersLogin; }
+		}
+
+		public bool IsHistoryLoginDifferForDir {
+			get { return HistoryUseLoginPwd && !string.IsNullOrEmpty(HistoryLogin) && HistoryLogin != OrdersLogin; }
+		}
+
+		public bool IsOrdersLoginDifferForDir {
+			get { return OrdersUseLoginPwd && !string.IsNullOrEmpty(OrdersLogin) && OrdersLogin != login; }
 		}
 
 		public virtual string QuotesServerLogin

@@ -447,3 +447,11 @@ namespace com.bravoro.zendetro.controls.element
 
 	}
 }
+
+namespace com.bravoro.zendetro.controls.element
+{
+	/// <summary>
+	/// Receives the button a non-modal message box was closed with.
+	/// </summary>
+	public delegate void DialogResultHandler(System.Windows.Forms.DialogResult result);
+}

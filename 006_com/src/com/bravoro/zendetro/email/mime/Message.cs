@@ -223,13 +223,13 @@ namespace com.bravoro.zendetro.email.mime
 				{
 					throw new MethodAccessException(string.Format("Message is of {0} type.",this.ContentType.MediaType.ToString()));
 				}
-				if(this.MessageParts[-1].PartBody==null)
+				if(this.MessageParts[-1].body==null)
 				{
 					return null;
 				}
 				// The same ContentType.Encoding is used here and in the setter, so text
 				// round-trips only while that encoding is unchanged.
-				return this.ContentType.Encoding.GetString(this.MessageParts[-1].PartBody);
+				return this.ContentType.Encoding.GetString(this.MessageParts[-1].body);
 			}
 			set
 			{
@@ -239,7 +239,7 @@ namespace com.bravoro.zendetro.email.mime
 				}
 				// Encoding.GetBytes throws ArgumentNullException for a null string, so Body cannot
 				// be set to null.
-				this.MessageParts[-1].PartBody = this.ContentType.Encoding.GetBytes(value);
+				this.MessageParts[-1].body = this.ContentType.Encoding.GetBytes(value);
 			}
 		}
 
@@ -313,7 +313,7 @@ namespace com.bravoro.zendetro.email.mime
 				{
 					// Every call offers all parts to the cached collection again, so the result
 					// reflects the current MessageParts.
-					this.MessageParts[i]._Attach(_attachments); 
+					this.MessageParts[i].AddAttachment(_attachments); 
 				}
 				return _attachments;
 			}

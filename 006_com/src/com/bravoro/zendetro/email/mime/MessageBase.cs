@@ -155,8 +155,8 @@ namespace com.bravoro.zendetro.email.mime {
 				
 				// If a part has no body, tmp still holds the bytes written last, the part's
 				// headers, so they are written a second time.
-				if (MessageParts[i].bis != null)
-					tmp = MessageBase.Encode(MessageParts[i].ContentTransferEncoding, MessageParts[i].bis);
+				if (MessageParts[i].body != null)
+					tmp = MessageBase.Encode(MessageParts[i].ContentTransferEncoding, MessageParts[i].body);
 					
 				if (tmp != null)
 				{

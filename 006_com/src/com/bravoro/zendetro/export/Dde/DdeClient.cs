@@ -223,7 +223,7 @@ internal sealed partial class DdeClient : System.IDisposable {
 		  throw new DdeException( msg );
 		} // if ()
 	
-		conversation = new DdeConversation(this.conversationHandle, service, topic);
+		conversation = new DdeConversation(new DdeConversationImpl(this.conversationHandle, service, topic));
 		// The client is registered only after a successful connect, so a throwing constructor
 		// leaves nothing registered with the context.
 		this.context.RegisterClient( this );

@@ -31,7 +31,7 @@ namespace com.bravoro.zendetro.export.Dde {
             // A nonzero result or a zero instance ID both count as failure, and the constructor
             // throws.
             if (result != 0u || instanceId == 0u) {
-                string message = Resources.GetString("Exception.InitializeFailed");
+                string message = DdeResources.GetString("Exception.InitializeFailed");
                 throw new DdeException(message);
             }
         }
@@ -61,7 +61,7 @@ namespace com.bravoro.zendetro.export.Dde {
 		/// <summary>
 		/// Table of weakly referenced objects.
 		/// </summary>
-        private sealed class WeakReferenceTable : IEnumerable {
+        private sealed partial class WeakReferenceTable : IEnumerable {
             private IDictionary table = new Hashtable();
 
             public WeakReferenceTable() {

@@ -163,7 +163,7 @@ namespace com.bravoro.zendetro.export.Dde
             // Names of up to 255 characters are accepted.
             if (service.Length>255)
 			{
-				string sError = DdeResources.adh("Exception.StringParameterInvalid");
+				string sError = DdeResources.GetString("Exception.StringParameterInvalid");
 
 				throw new System.ArgumentException(sError, "service");
 			}
@@ -196,7 +196,7 @@ namespace com.bravoro.zendetro.export.Dde
                 Ddeml.DdeFreeStringHandle(idInst, hszService);
                 // throw an exception
 
-                string sError = DdeResources.adh("Exception.RegisterFailed");
+                string sError = DdeResources.GetString("Exception.RegisterFailed");
 				// The message template's "${service}" placeholder is replaced with the requested
 				// name.
 				sError = sError.Replace("${service}", this.service);

@@ -20,6 +20,10 @@ namespace com.bravoro.zendetro.export.Dde
 			// only fails on lookup, with MissingManifestResourceException.
 			_manager = new ResourceManager("dataLayer.Dde.Ddeml.DdemlResource", asse);
 		} //End static DdeResources()
+
+		internal static string GetString(string name) {
+			return _manager.GetString(name);
+		}
 	} //End class DdeResources
 
 	/// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using com.bravoro.zendetro.BaseApplication;
+using static com.bravoro.zendetro.BaseApplication;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.Properties;
 using com.bravoro.zendetro.util;
@@ -460,12 +460,12 @@ namespace com.bravoro.zendetro.controls.element
             }
             // Customer name and address come from the shared cache rather than from the
             // parameters; empty parts still leave the joining spaces.
-            if ((App.MultiDataCache.DCache != null))
+            if ((BaseApplication.App.MultiDataCache.DCache != null))
             {
-                this.zipText.Text = App.MultiDataCache.DCache.City + " " + App.MultiDataCache.DCache.State + " " + App.MultiDataCache.DCache.Zip;
-                this.addressText.Text = App.MultiDataCache.DCache.Streetaddress;
-                this.countryText.Text = App.MultiDataCache.DCache.Country;
-                this.nameText.Text = App.MultiDataCache.DCache.FirstName + " " + App.MultiDataCache.DCache.Middlename + " " + App.MultiDataCache.DCache.LastName;
+                this.zipText.Text = BaseApplication.App.MultiDataCache.DCache.City + " " + BaseApplication.App.MultiDataCache.DCache.State + " " + BaseApplication.App.MultiDataCache.DCache.Zip;
+                this.addressText.Text = BaseApplication.App.MultiDataCache.DCache.Streetaddress;
+                this.countryText.Text = BaseApplication.App.MultiDataCache.DCache.Country;
+                this.nameText.Text = BaseApplication.App.MultiDataCache.DCache.FirstName + " " + BaseApplication.App.MultiDataCache.DCache.Middlename + " " + BaseApplication.App.MultiDataCache.DCache.LastName;
             }
             if (param.ContainsKey("crated"))
             {

@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 using System.Collections;
 using Crownwood.DotNetMagic.Docking;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;

@@ -7,7 +7,7 @@ using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using Crownwood.DotNetMagic.Docking;
 using PTLRuntime;
 using System;

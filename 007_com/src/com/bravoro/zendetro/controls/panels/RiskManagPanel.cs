@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.bean;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.Utils;
+using static com.bravoro.zendetro.util.Utils;
 
 namespace com.bravoro.zendetro.controls.panels
 {

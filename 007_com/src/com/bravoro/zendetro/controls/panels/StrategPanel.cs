@@ -15,7 +15,7 @@ using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.events;
 using com.bravoro.zendetro.controls.table.setupscreen;
 using com.bravoro.zendetro.gui.element.chart;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 
 
 namespace com.bravoro.zendetro.controls.panels

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using System.Windows.Forms;
-using com.bravoro.zendetro.BaseApplication;
+using static com.bravoro.zendetro.BaseApplication;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.ActionEntity;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.util.setting;
@@ -426,9 +426,9 @@ namespace com.bravoro.zendetro.gui.element {
     using com.bravoro.zendetro.connection.protocol;
     using com.bravoro.zendetro.message;
     using com.bravoro.zendetro.util;
-    using com.bravoro.zendetro.util.XmlSaverLoader;
+    using static com.bravoro.zendetro.util.XmlSaverLoader;
     using com.bravoro.zendetro.xmlmessage;
-    using com.bravoro.zendetro.BaseApplication;
+    using static com.bravoro.zendetro.BaseApplication;
     using com.bravoro.zendetro.util.setting;
     using com.bravoro.zendetro.commons.connection;
 
@@ -824,8 +824,8 @@ namespace com.bravoro.zendetro.gui.element {
         public override void Action(ApplicationPanelNew panel) {
             // The dialog opens only when the cache exists and has positions; otherwise the key
             // does nothing. The flag false selects positions.
-            if (App.MultiDataCache.DCache != null && App.MultiDataCache.DCache.PositionsCount > 0) {
-                ClosePosScr.ShowForm(App.MultiDataCache.DCache, null, false);
+            if (BaseApplication.App.MultiDataCache.DCache != null && BaseApplication.App.MultiDataCache.DCache.PositionsCount > 0) {
+                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, null, false);
             }
         }
 
@@ -850,8 +850,8 @@ namespace com.bravoro.zendetro.gui.element {
         public override void Action(ApplicationPanelNew panel) {
             // The same dialog as closing positions, with true to select orders; it opens only when
             // there are orders.
-            if (App.MultiDataCache.DCache != null && App.MultiDataCache.DCache.OrdersCount > 0) {
-                ClosePosScr.ShowForm(App.MultiDataCache.DCache, null, true);
+            if (BaseApplication.App.MultiDataCache.DCache != null && BaseApplication.App.MultiDataCache.DCache.OrdersCount > 0) {
+                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, null, true);
             }
         }
 
@@ -907,7 +907,7 @@ namespace com.bravoro.zendetro.gui.element {
 				this.orderEntry.TpOffset = (double) this.paramTable["tpPrice"];
                 // Data is prepared before submitting, and both run inside the try, so a failure in
                 // either is only logged.
-                orderEntry.PrepareData(null, App.Settings);
+                orderEntry.PrepareData(null, BaseApplication.App.Settings);
                 orderEntry.SubmitOrder();
 			} catch(Exception) {
 				this.SendMessageToEventLog("Error occured during placing order. Order is not placed!");
@@ -1039,8 +1039,8 @@ namespace com.bravoro.zendetro.gui.element {
         /// happens on the UI thread.
         /// </summary>
         private void ProcessOrdersMessage(String message) {
-            if (App.MainGUIInvoker != null && App.MainGUIInvoker.InvokeRequired) {
-                App.MainGUIInvoker.Invoke(new OrderStreamCallback(ProcessOrdersMessage), new Object[] { message });
+            if (BaseApplication.App.MainGUIInvoker != null && BaseApplication.App.MainGUIInvoker.InvokeRequired) {
+                BaseApplication.App.MainGUIInvoker.Invoke(new OrderStreamCallback(ProcessOrdersMessage), new Object[] { message });
                 return;
             }
             if (message != null){
@@ -1082,14 +1082,14 @@ namespace com.bravoro.zendetro.gui.element {
             message.Data = new String[1][];
             message.Data[0] = new String[1];
             message.Data[0][0] = text;
-            App.MultiDataCache.newMessage(null, message);
+            BaseApplication.App.MultiDataCache.newMessage(null, message);
         }
 
         /// <summary>
         /// A single order entry is shared by every call of this action, and fields set by a
         /// previous Action call carry over to the next one.
         /// </summary>
-        private OrderEntryBase orderEntry = new OrderEntryBase(App.MultiDataCache, App.Settings);
+        private OrderEntryBase orderEntry = new OrderEntryBase(BaseApplication.App.MultiDataCache, BaseApplication.App.Settings);
 
 
     }

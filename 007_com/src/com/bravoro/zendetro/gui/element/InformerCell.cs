@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.element;
-using com.bravoro.zendetro.BaseApplication;
+using static com.bravoro.zendetro.BaseApplication;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.PropTableMgr;
 
@@ -552,7 +552,7 @@ namespace com.bravoro.zendetro.gui.element
                 }
 
                 AutoCompleteStringCollection AutoCompleteEntryies = new AutoCompleteStringCollection();
-                AutoCompleteEntryies.AddRange(App.MultiDataCache.getSortedInstrumNames());
+                AutoCompleteEntryies.AddRange(BaseApplication.App.MultiDataCache.getSortedInstrumNames());
                 entry.AutoCompleteMode = AutoCompleteMode.Suggest;
                 entry.AutoCompleteSource = AutoCompleteSource.CustomSource;
                 entry.AutoCompleteCustomSource = AutoCompleteEntryies;
@@ -624,10 +624,10 @@ namespace com.bravoro.zendetro.gui.element
 
                     // A known name replaces the placeholder with a new Infor item. An unknown name
                     // returns early, which leaves the editor open so the user can correct it.
-                    if (App.MultiDataCache.CheckInstrumentAvailable(txt))
+                    if (BaseApplication.App.MultiDataCache.CheckInstrumentAvailable(txt))
                     {
                         OnRemoveItem();
-                        item = new Infor(App.MultiDataCache.getInstrumentByName(txt), App, null, App.Settings);
+                        item = new Infor(BaseApplication.App.MultiDataCache.getInstrumentByName(txt), BaseApplication.App, null, BaseApplication.App.Settings);
                         OnAddItem(item);
                     }
                     else

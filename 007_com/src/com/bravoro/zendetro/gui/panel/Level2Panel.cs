@@ -10,9 +10,9 @@ using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.cash;
 
 using com.bravoro.zendetro.gui;
-using com.bravoro.zendetro.util.Const;
+using static com.bravoro.zendetro.util.Const;
 using Crownwood.DotNetMagic.Controls;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 
 namespace com.bravoro.zendetro.gui.panel {
     /// <summary>

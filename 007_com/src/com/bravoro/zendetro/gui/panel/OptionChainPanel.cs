@@ -9,7 +9,7 @@ using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.BaseApplication;
+using static com.bravoro.zendetro.BaseApplication;
 using Crownwood.DotNetMagic.Controls;
 
 namespace com.bravoro.zendetro.gui.panel
@@ -690,8 +690,8 @@ namespace com.bravoro.zendetro.gui.panel
 
             // Assumes App.MultiDataCache is a MultiDataCache. Otherwise m is null and the next
             // line throws.
-            MultiDataCache m = App.MultiDataCache as MultiDataCache;
-            dt = Utils.getLocalTime(dt, App.Settings, m.DCache);
+            MultiDataCache m = BaseApplication.App.MultiDataCache as MultiDataCache;
+            dt = Utils.getLocalTime(dt, BaseApplication.App.Settings, m.DCache);
 
             ((TagInfo)row.Cells[9].Tag).FormatedValue = dt.ToLongTimeString();
             ((TagInfo)row.Cells[10].Tag).FormatedValue = dt.ToShortDateString();

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.screen;

@@ -10,7 +10,7 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.gui.control;
 using System.Xml;
 using System.Text;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.controls.screen;
 
 

@@ -139,7 +139,7 @@ namespace com.bravoro.zendetro.email.mime.headers
 		{
 			// Written in RFC 1123 form; the stored zone text is not included.
 			return this.HeaderName + 
-				Message.ValueSeparator + 
+				Message.HeaderDelimiter + 
 				this.date.ToString("r");
 		}
 	}

@@ -40,7 +40,7 @@ namespace com.bravoro.zendetro.email.mime.headers
 public override void Parse(){
 	// Splitting on the separator alone also splits a separator that appears inside a quoted
 	// display name.
-	string[] addrList = HeaderBody.Split(new char[] { Message.ListSeparator });
+	string[] addrList = HeaderBody.Split(new char[] { Message.AddressSeparator });
 	
 	foreach( string addr in addrList ){
 		EmailAddress email = new EmailAddress();
@@ -80,7 +80,7 @@ public override void Parse(){
 		public override string ToString()
 		{
 			if(m_addresses.Count > 0 )
-				return string.Format("{0}{1}{2}", HeaderName, Message.HeaderSeparator, m_addresses.ToString());
+				return string.Format("{0}{1}{2}", HeaderName, Message.HeaderDelimiter, m_addresses.ToString());
 			else
 				return null;
 		}

@@ -45,7 +45,7 @@ namespace com.bravoro.zendetro.email.mime.headers
                 if (headerS != null)
                 {
                     buffer.Append(headerS);
-                    buffer.Append(Message.HEADER_DELIMITER);
+                    buffer.Append(Message.LineBreakChars);
                 }
             }
             return buffer.ToString();
@@ -65,7 +65,7 @@ namespace com.bravoro.zendetro.email.mime.headers
         // headers are delimitered one from another with Message.HEADER_DELIMITER
         public void SetHeaders(String headerData)
         {
-            String[] headers = headerData.Split(Message.HEADER_DELIMITER);
+            String[] headers = headerData.Split(Message.LineBreakChars);
             Header cHeader = null;
             foreach (String header in headers)
             {

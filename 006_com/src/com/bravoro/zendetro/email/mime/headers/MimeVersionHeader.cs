@@ -89,7 +89,7 @@ namespace com.bravoro.zendetro.email.mime.headers
 		{
 			StringBuilder buf=new StringBuilder();
 			buf.Append(HeaderName);
-			buf.Append(Message.HeaderSeparator);
+			buf.Append(Message.HeaderDelimiter);
 			buf.Append(major);
 			buf.Append(".");
 			buf.Append(minor);

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using App.HashtableConverters;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.XmlSaverLoader;
+using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.cash;

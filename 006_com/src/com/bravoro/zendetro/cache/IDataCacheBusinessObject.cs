@@ -1,0 +1,7 @@
+namespace com.bravoro.zendetro.cache
+{
+	public interface IDataCacheBusinessObject
+	{
+		BaseDataCache DataCache { get; }
+	}
+}

@@ -1,0 +1,4 @@
+namespace com.bravoro.zendetro.cash
+{
+	public delegate void ExpandEventDelegate(object sender, int oldLength, int newLength);
+}

@@ -1,0 +1,8 @@
+namespace com.bravoro.zendetro.cash
+{
+	public enum Level2Type
+	{
+		Asks,
+		Bids,
+	}
+}

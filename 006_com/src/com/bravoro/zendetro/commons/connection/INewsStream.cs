@@ -1,0 +1,6 @@
+namespace com.bravoro.zendetro.commons.connection
+{
+	public interface INewsStream : IBaseStream
+	{
+	}
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Threading;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using Xunit;
+
+namespace ProTrader.Tests.Core
+{
+    /// <summary>
+    /// The application's start-up chain (BaseApplication.InitMultiAppBase) with one connection whose
+    /// quote and history streams come from the in-test vendor (Vendor.VendorServices below), loaded
+    /// as a plug-in from a "*vendor*.dll" copy of this assembly.
+    /// </summary>
+    [Collection("VendorServices")]
+    public class CoreCacheTests
+    {
+        private const string Feed = "COREFEED";
+
+        private static Connection Connect(out BaseApplication app)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "protrader-core-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(typeof(CoreCacheTests).Assembly.Location, Path.Combine(dir, "CoreFeedVendor.dll"));
+            VendorServices.LoadVendors(dir);
+
+            app = new BaseApplication();
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = Feed;
+            conn.OrdersVendor = Feed;
+            conn.ShowOrders = false;
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            Assert.Null(app.ConnectionList.StartConnect(Feed, false));
+            return conn;
+        }
+
+        [Fact]
+        public void InstrumentAndQuoteFromTheFeedReachTheCache()
+        {
+            BaseApplication app;
+            Connection conn = Connect(out app);
+            IMessageListener feed = (IMessageListener)conn.QuoteStream;
+
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = "EUR/USD";
+            feed.newMessage(im);
+            Quote1Message quote = new Quote1Message("EUR/USD");
+            quote.Bid = 1.25f;
+            quote.Ask = 1.5f;
+            feed.newMessage(quote);
+
+            IInstrument instr = app.MultiDataCache.getInstrumentByName("EUR/USD");
+            Assert.NotNull(instr);
+            Assert.Same(app.MultiDataCache.GetDataCache(Feed), instr.DataCache);
+            Quote1Message last = null;
+            for (int i = 0; i < 100 && (last = instr.LastQuote) == null; i++)
+                Thread.Sleep(50);
+            Assert.NotNull(last);
+            Assert.Equal(1.5f, last.Ask);
+        }
+
+        [Fact]
+        public void RuleSentByTheVendorAllowsOnlyItsFunction()
+        {
+            BaseApplication app;
+            Connection conn = Connect(out app);
+            Assert.False(app.MultiDataCache.isAllowed("FUNCTION_CHART", null));
+
+            Hashtable request = new Hashtable();
+            request["msgId"] = "RULES";
+            conn.QuoteStream.SendMessageToVendor(request);
+
+            Assert.True(app.MultiDataCache.isAllowed("FUNCTION_CHART", null));
+            Assert.False(app.MultiDataCache.isAllowed("FUNCTION_NEWS", null));
+        }
+    }
+}
+
+namespace Vendor
+{
+    /// <summary>
+    /// The in-test vendor plug-in, found by VendorServices.LoadVendors under its fixed type name.
+    /// </summary>
+    public static class VendorServices
+    {
+        public static string[] VendorNames { get { return new string[] { "COREFEED" }; } }
+        public static string Name { get { return "COREFEED"; } }
+        public static IQuoteStream GetQuoteStream(string name) { return new CoreFeedStream(); }
+        public static IHistoryStream GetHistoryStream(string name) { return new CoreFeedStream(); }
+        public static IOrderStream GetOrderStream(string name) { return null; }
+        public static Hashtable GetQuoteLoginParameters(string name) { return new Hashtable(); }
+        public static Hashtable GetHistoryLoginParameters(string name) { return new Hashtable(); }
+        public static Hashtable GetOrderLoginParameters(string name) { return new Hashtable(); }
+    }
+
+    /// <summary>
+    /// Quote and history stream of the in-test feed: a message given to it goes to its listeners,
+    /// and a "RULES" request is answered with the rules table (FUNCTION_CHART on).
+    /// </summary>
+    public class CoreFeedStream : IQuoteStream, IHistoryStream, IMessageListener
+    {
+        private readonly ArrayList listeners = new ArrayList();
+        private bool connected;
+
+        public bool Connect(Hashtable parameters) { connected = true; return true; }
+        public void Disconnect() { connected = false; }
+        public bool Connected { get { return connected; } }
+        public bool EnableReconnect { get; set; }
+        public int ReconnectInterval { get; set; }
+        public int Mode { get; set; }
+        public string VendorName { get { return "COREFEED"; } }
+        public Hashtable GetParameters() { return new Hashtable(); }
+        public void SetParameters(Hashtable pTable) { }
+        public void InitRules(RulesSet rs) { }
+        public bool IsForex(string symbol) { return true; }
+        public bool IsOption(string symbol) { return false; }
+        public bool IsFutures(string symbol) { return false; }
+        public event ConnectStateDelegate OnConnect;
+        public event ConnectStateDelegate OnDisconnect;
+        public event MessageSndRcvDelegate OnMessageSndRcv;
+        public event VendorMessageDelegate VendorMessage;
+
+        public void SendMessageToVendor(Hashtable message)
+        {
+            if ((string)message["msgId"] != "RULES" || VendorMessage == null)
+                return;
+            Hashtable rules = new Hashtable();
+            rules["FUNCTION_CHART"] = "1";
+            Hashtable answer = new Hashtable();
+            answer["rulesTable"] = rules;
+            VendorMessage(this, answer);
+        }
+
+        public void AddListener(IMessageListener listener) { listeners.Add(listener); }
+        public void RemoveListener(IMessageListener listener) { listeners.Remove(listener); }
+
+        public void newMessage(Message message)
+        {
+            foreach (IMessageListener listener in listeners.ToArray())
+                listener.newMessage(message);
+        }
+
+        public string SendTextMessage(string message, string pin) { return ""; }
+        public void BeginSendTextMessage(string message, string pin, SendMessageDelegate callBack) { }
+        public string SendXmlMessage(string message) { return ""; }
+        public void BeginSendXmlMessage(string message, SendMessageDelegate callBack) { }
+        public bool Subscribe(string symbol, object[] services) { return true; }
+        public bool Unsubscribe(string symbol, object[] services) { return true; }
+        public bool SubscribeGroup(string[] symbols, object[] services) { return true; }
+        public bool UnSubscribeGroup(string[] symbols, object[] services) { return true; }
+        public void BeginSubscribe(string symbol, SubcribeCallbackDelegate callBack, object[] services) { }
+        public void BeginUnsubscribe(string symbol, SubcribeCallbackDelegate callBack, object[] services) { }
+        public void BeginSubscribeGroup(string[] symbols, SubcribeGroupCallbackDelegate callBack, object[] services) { }
+        public void UnBeginSubscribeGroup(string[] symbols, SubcribeGroupCallbackDelegate callBack, object[] services) { }
+        public InstrumentMessage GetInstrumentMessage(string symbol) { return null; }
+        public ArrayList GetHistory(string symbol, int historyType, int period, int count, long from, com.bravoro.zendetro.cash.ReloadHistoryParams historyParams) { return new ArrayList(); }
+        public bool BeginGetHistory(string symbol, int historyType, int period, int count, long from, HistoryCallbackDelegate callBack) { return false; }
+        public void Dispose() { connected = false; }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections;
+using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.cash.indicators;
+using Xunit;
+
+namespace ProTrader.Tests.Indicators
+{
+    public class BuiltInIndicatorTests
+    {
+        [Fact]
+        public void SimpleMovingAverageFollowsTheClosesOfTheLoadedBars()
+        {
+            // The moving average as the indicator factory makes it for "iMA" (period 3, simple).
+            IIndicator ma = iBuildInIndicator.CreateIndicator("iMA", 0, new object[] { 3, 0 });
+            CashItem item = new CashItem("EURUSD", 1, 1, null, false);
+            item.AddInd(ma);
+
+            // One-minute bars: time, open, close, high, low, volume.
+            ArrayList data = new ArrayList();
+            DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
+            double[] closes = { 1, 2, 3, 4, 5, 6 };
+            for (int i = 0; i < closes.Length; i++)
+                data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + 1, closes[i] - 1, 10 }, 1, 0));
+            // Loading history recalculates the indicators the bar series holds.
+            item.Reload(data, 1, false, 0);
+
+            iBuildInIndicator bi = (iBuildInIndicator)ma;
+            Assert.Equal(6, ma.Count);
+            Assert.Equal(5.0, bi.GetValue(0), 9);   // (4 + 5 + 6) / 3
+            Assert.Equal(4.0, bi.GetValue(1), 9);
+            Assert.Equal(3.0, bi.GetValue(2), 9);
+            // With no more bars than the period the average is not computed.
+            Assert.Equal(0.0, bi.GetValue(3), 9);
+        }
+    }
+}
