@@ -93,7 +93,7 @@ namespace Vendor
                 System.Collections.Hashtable Init = new System.Collections.Hashtable();
 
                 // Instrument settings start from the quote item defaults under the "__INIT__" key.
-                System.Collections.Hashtable DynProps = DDEVendor.Items.QuoteItem.DefaultProps;
+                System.Collections.ArrayList DynProps = DDEVendor.Items.QuoteItem.DefaultProps;
                 
                 Init["__INIT__"] = DynProps;
 

@@ -8,6 +8,16 @@ namespace FinanceClient
     class HttpUtils
     {
         /// <summary>
+        /// The finance services' base address: when the FINANCE_SERVICES_URL setting is given (for
+        /// example http://127.0.0.1:8080), it takes the place of the scheme and host of each request.
+        /// </summary>
+        internal static string ServiceUrl(string url)
+        {
+            string baseAddress = Environment.GetEnvironmentVariable("FINANCE_SERVICES_URL");
+            return string.IsNullOrEmpty(baseAddress) ? url : baseAddress.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
+
+        /// <summary>
         /// Each querys entry must be a full "Name: value" header line. A body is written only for
         /// POST. A failed GetResponse yields an empty string, but errors while writing the body
         /// propagate.
@@ -15,7 +25,7 @@ namespace FinanceClient
         public static string SendRequest(string urlBase, string[] querys, string postdata, string method)
         {
             //Set a param
-            WebRequest request = WebRequest.Create(urlBase);
+            WebRequest request = WebRequest.Create(ServiceUrl(urlBase));
             request.Method = method;
             request.ContentType = "application/x-www-form-urlencoded";
             for (int i = 0; i < querys.Length; i++)

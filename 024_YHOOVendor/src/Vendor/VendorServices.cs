@@ -85,10 +85,10 @@ namespace Vendor
         private static com.bravoro.zendetro.commons.connection.ISingleStream GetStream(string name)
         {
             if (name == YAHOOName)
-                return new YahooStocks.YahooStocks();
+                return new @abstract.YahooFinanceStream();
             else if (name == GoogleName)
             {
-                return new YahooStocks.YahooFeed();
+                return new YHOOVendor.YahooFeed();
             }
             return null;
         }

@@ -14,7 +14,7 @@ namespace YHOOVendor
             ht["user"] = "tester@mail.example";
             ht["password"] = "PASSWORD_PLACEHOLDER";
             v.Connect(ht);
-            v.Subscribe("EUR/USD", 1);
+            v.Subscribe("EUR/USD", new object[] { 1 });
         }
     }
 }

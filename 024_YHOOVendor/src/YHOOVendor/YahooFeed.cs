@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.commons.chart;
 using com.bravoro.zendetro.xmlmessage;
+using YahooStocks;
 using Message = com.bravoro.zendetro.message.Message;
 
 namespace YHOOVendor
@@ -11,7 +12,7 @@ namespace YHOOVendor
     /// Vendor client whose downloader is always a GoogleStockSource, set in the constructor;
     /// symbolParser depends on that cast.
     /// </summary>
-    class YahooFeed : VendorClient
+    class YahooFeed : @abstract.YahooFinanceStream
     {
         internal YahooFeed()
         {

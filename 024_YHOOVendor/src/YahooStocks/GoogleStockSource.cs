@@ -5,12 +5,11 @@ using System.Data;
 using System.Collections;
 using System.Globalization;
 
-using com.bravoro.zendetro.commons.attributes;
-using wrappers = com.bravoro.zendetro.wrappers;
 using com.bravoro.zendetro.xmlmessage;
 using com.bravoro.zendetro.util;
 
 using FinanceClient;
+using YHOOVendor;
 
 namespace YahooStocks
 {

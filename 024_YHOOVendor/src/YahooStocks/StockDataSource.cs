@@ -6,14 +6,12 @@ using System.Collections;
 using System.Threading;
 using System.Data;
 using System.Timers;
-using wrappers = com.bravoro.zendetro.wrappers;
 
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.commons.order;
 using com.bravoro.zendetro.xmlmessage;
-using com.bravoro.zendetro.commons.attributes;
+using YHOOVendor;
 
 namespace YahooStocks
 {
@@ -80,7 +78,7 @@ namespace YahooStocks
             WebClient c = new WebClient();
             try
             {
-                responseFromServer = c.DownloadString(url);
+                responseFromServer = c.DownloadString(FinanceClient.HttpUtils.ServiceUrl(url));
             }
             catch (WebException) { }
             finally

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.commons.convertors;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using System.Threading;
@@ -9,7 +8,6 @@ using System.Collections;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons.chart;
-using PackageComponents;
 using System.Data;
 using System.Net.NetworkInformation;
 using com.bravoro.zendetro;
@@ -17,7 +15,7 @@ using System.Xml;
 using com.bravoro.zendetro.xmlmessage;
 using YahooStocks;
 using FinanceClient;
-using @base;
+using YHOOVendor;
 
 namespace @abstract
 {
@@ -144,7 +142,7 @@ namespace @abstract
         {
             // Advertises the day, week and month periods in minutes, the same values GetHistory
             // accepts.
-            NotifyListeners(new AllowedPeriods(
+            RaiseVendorMessage(new AllowedPeriods(
                 new int[]{1440,
                 10080,
                 43200}).AllowedPeriodsTable());
@@ -164,7 +162,7 @@ namespace @abstract
             // Parameters are read before the timer is created, so a quotesDelay value only takes
             // effect at the next Connect.
             SetParameters(parameters);
-            NotifyListeners(ITSContainer.GetTypeSettings());
+            RaiseVendorMessage(ITSContainer.GetTypeSettings());
             List<InstrumentTypeMessage> insts = ITSContainer.GetInstrumentTypeMessages();
             foreach (InstrumentTypeMessage i in insts)
             {
@@ -390,16 +388,16 @@ namespace @abstract
                     {
                         QuoteBook s = this.symbols[symbols[i]];
                         s.Update(quotes.Rows[i]);
-                        // A book can pass both checks in one poll, in which case its quote goes
-                        // out twice.
-                        if (s.NotifyQuote())
+                        // A book can pass both checks in one poll; then its quote and its trade
+                        // both go out.
+                        if (s.isEmptyQuote1)
                         {
-                            NotifyListeners(s.GetQuote());
+                            NotifyListeners(s.Quote1);
                             RaiseMessageSndRcv(MessageType.CLEAN);
                         }
-                        if (s.IsTradeChanged())
+                        if (s.IsTradeChanged)
                         {
-                            NotifyListeners(s.GetQuote());
+                            NotifyListeners(s.Quote3);
                             RaiseMessageSndRcv(MessageType.CLEAN);
                         }
                     }
@@ -423,7 +421,7 @@ namespace @abstract
                 else
                 {
                     QuoteBook s = this.symbols[symbol];
-                    if (s.containsPeriod(period))
+                    if (s.Contains(period))
                     {
                         return false;
                     }
@@ -448,12 +446,12 @@ namespace @abstract
                 if (this.symbols.ContainsKey(symbol))
                 {
                     QuoteBook s = this.symbols[symbol];
-                    if (s.containsPeriod(period))
+                    if (s.Contains(period))
                     {
                         s.Unwatch(period);
                         // A book with no periods left is removed so that later polls stop
                         // requesting it.
-                        if (s.IsEmpty())
+                        if (s.IsEmpty)
                         {
                             this.symbols.Remove(symbol);
                         }

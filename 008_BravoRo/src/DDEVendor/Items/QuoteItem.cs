@@ -1,5 +1,4 @@
 using System;
-using com.bravoro.zendetro.exceptions;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.util;
