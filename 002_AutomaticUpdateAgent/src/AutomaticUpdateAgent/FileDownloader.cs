@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
+using com.bravoro.zendetro.util;
 
 namespace AutomaticUpdateAgent
 {

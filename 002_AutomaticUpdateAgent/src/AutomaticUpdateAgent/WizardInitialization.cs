@@ -10,6 +10,8 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
 using AutomaticUpdateAgent.Properties;
+using com.bravoro.zendetro.util;
+using Resources = com.bravoro.zendetro.util.Resources;
 
 namespace AutomaticUpdateAgent
 {
