@@ -126,6 +126,62 @@ namespace TTVendor
         #region Connection Interface
 
         /// <summary>
+        /// Opens the price and order sessions with the login from VendorServices (the user is the
+        /// SenderCompID of both) and waits for both logons. On failure it returns false and leaves
+        /// the reason in parameters["failReason"].
+        /// </summary>
+        public virtual bool Connect(Hashtable parameters)
+        {
+            bool result = false;
+            try
+            {
+                FUser = (string)parameters["user"];
+                FPassword = (string)parameters["password"];
+                string orderTargetId = parameters.ContainsKey("OrderTargetCompId") ? (string)((com.bravoro.zendetro.util.DynProperty)parameters["OrderTargetCompId"]).Value : "PSORDER";
+                string priceTargetId = parameters.ContainsKey("PriceTargetCompId") ? (string)((com.bravoro.zendetro.util.DynProperty)parameters["PriceTargetCompId"]).Value : "PSPRICE";
+                string orderAddress = parameters.ContainsKey("Orders") ? (string)((com.bravoro.zendetro.util.DynProperty)parameters["Orders"]).Value : "203.0.113.60:10603";
+                string priceAddress = parameters.ContainsKey("Price") ? (string)((com.bravoro.zendetro.util.DynProperty)parameters["Price"]).Value : "203.0.113.60:10604";
+                FRule80A = parameters.ContainsKey("Rule80A") ? (string)((com.bravoro.zendetro.util.DynProperty)parameters["Rule80A"]).Value : "A";
+                FCustomerOrFirm = parameters.ContainsKey("CustomerOrFirm") ? (string)((com.bravoro.zendetro.util.DynProperty)parameters["CustomerOrFirm"]).Value : "0";
+
+                result = InitTT(FUser, FUser, priceTargetId, orderTargetId,
+                    priceAddress.Split(':')[0], int.Parse(priceAddress.Split(':')[1]),
+                    orderAddress.Split(':')[0], int.Parse(orderAddress.Split(':')[1]), false);
+            }
+            catch (Exception)
+            {
+                result = false;
+            }
+
+            if (!result)
+            {
+                parameters["failReason"] = "Cannot initialize the API by the given parameters.";
+                return false;
+            }
+            int timeOut = parameters.ContainsKey("timeOut") ? (int)parameters["timeOut"] : 10000;
+            if (!com.bravoro.zendetro.SeparateThread.Wait(250, timeOut / 250, WaitForLoginResult))
+            {
+                parameters["failReason"] = "Time out.";
+                return false;
+            }
+            if (!Connected)
+            {
+                string failReason = "Unknown Error.";
+                lock (FSessions)
+                {
+                    foreach (Session session in FSessions.Values)
+                        if (!session.Connected)
+                            failReason = session.LastLoginError;
+                }
+                parameters["failReason"] = failReason;
+                return false;
+            }
+            StartTranfert();
+            CallOnConnect();
+            return true;
+        }
+
+        /// <summary>
         /// The sessions are disposed and the map is cleared without taking the FSessions lock. The
         /// disconnect event fires even if nothing was connected.
         /// </summary>

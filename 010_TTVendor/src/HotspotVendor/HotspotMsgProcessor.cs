@@ -6,8 +6,6 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
 using QuickFix;
-using Order = com.bravoro.zendetro.message.OrderMessage;
-using Token = com.bravoro.zendetro.message.OrderDetailsMessage;
 using TTVendor;
 using QFields=QuickFix.Fields;
 using Session = TTVendor.Session;
@@ -16,7 +14,6 @@ using Message = QuickFix.Message;
 using QBFX42=QuickFix42.MarketDataSnapshotFullRefresh;
 
 using HotSpotFXVendor;
-using abc=com.bravoro.zendetro.commons.connection.IOrderStreamCallBack;
 
 
 namespace HotspotVendor

@@ -1,4 +1,5 @@
 using System.Collections;
+using com.bravoro.zendetro;
 using com.bravoro.zendetro.util;
 
 namespace Vendor

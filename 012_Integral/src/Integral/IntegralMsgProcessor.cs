@@ -7,7 +7,6 @@ using com.bravoro.zendetro.commons;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.ui;
 using com.bravoro.zendetro.util;
 
 using QuickFix;

@@ -1,0 +1,222 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.util;
+using Xunit;
+
+namespace ProTrader.Tests.FixVendors
+{
+    /// <summary>
+    /// The stand-in FIX counterparty (stubs/FixAcceptor, QuickFIXn.Core, run with dotnet) on
+    /// 127.0.0.1, with the sessions of the TT, Hotspot FXi and Integral FX plug-ins.
+    /// </summary>
+    public sealed class FixAcceptorFixture : IDisposable
+    {
+        public const string Password = "secret";
+        public readonly string Dir = Path.GetDirectoryName(new Uri(typeof(FixAcceptorFixture).Assembly.CodeBase).LocalPath);
+        public readonly string Address;
+        private readonly Process _process;
+
+        public FixAcceptorFixture()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Address = "127.0.0.1:" + port;
+
+            string tt = Path.Combine(Dir, "FIX42-TT.xml"), hs = Path.Combine(Dir, "FIX42-HSFX.xml"), i = Path.Combine(Dir, "FIX42-I.xml");
+            string[] sessions = {
+                "FIX.4.2:PSPRICE:trader1:" + tt, "FIX.4.2:PSORDER:trader1:" + tt,
+                "FIX.4.2:PSPRICE:trader2:" + tt, "FIX.4.2:PSORDER:trader2:" + tt,
+                "FIX.4.2:HSFX-FIX-BRIDGE:DATA-FIX-BRAVORO:" + hs,
+                "FIX.4.3:demo.client.fxgrid.integral.com:quote.demo.dev.example:" + i,
+                "FIX.4.3:demo.client.fxgrid.integral.com:order.demo.dev.example:" + i };
+            ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + FindAcceptor() + "\" " + port + " " + Password + " \"" + string.Join("\" \"", sessions) + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardInput = true;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
+            _process = Process.Start(psi);
+            string line = null;
+            Thread reader = new Thread(() => line = _process.StandardOutput.ReadLine());
+            reader.Start();
+            reader.Join(30000);
+            Assert.True(line == "READY", "the FIX acceptor did not start: " + (line == null ? _process.StandardError.ReadToEnd() : line));
+        }
+
+        /// <summary>bin/FixAcceptor/FixAcceptor.dll of the build this test assembly belongs to.</summary>
+        private string FindAcceptor()
+        {
+            for (DirectoryInfo d = new DirectoryInfo(Dir); d != null; d = d.Parent)
+                foreach (string candidate in new[] { Path.Combine(d.FullName, "FixAcceptor", "FixAcceptor.dll"), Path.Combine(d.FullName, "bin", "FixAcceptor", "FixAcceptor.dll") })
+                    if (File.Exists(candidate))
+                        return candidate;
+            throw new FileNotFoundException("FixAcceptor.dll");
+        }
+
+        public void Dispose()
+        {
+            _process.StandardInput.Close();
+            if (!_process.WaitForExit(5000))
+                _process.Kill();
+        }
+    }
+
+    [Collection("VendorServices")]
+    public class FixVendorTests : IClassFixture<FixAcceptorFixture>
+    {
+        private readonly FixAcceptorFixture _acceptor;
+
+        public FixVendorTests(FixAcceptorFixture acceptor)
+        {
+            _acceptor = acceptor;
+            VendorServices.LoadVendors(acceptor.Dir);
+        }
+
+        private class Listener : IMessageListener
+        {
+            public readonly List<Message> Messages = new List<Message>();
+
+            public void newMessage(Message message)
+            {
+                lock (Messages)
+                {
+                    Messages.Add(message);
+                    Monitor.PulseAll(Messages);
+                }
+            }
+
+            public T WaitFor<T>(Predicate<T> match) where T : Message
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(10);
+                lock (Messages)
+                    while (true)
+                    {
+                        T found = (T)Messages.Find(m => m is T && match((T)m));
+                        if (found != null || DateTime.UtcNow > end)
+                            return found;
+                        Monitor.Wait(Messages, 200);
+                    }
+            }
+        }
+
+        private static void Set(Hashtable parameters, string key, object value)
+        {
+            ((DynProperty)parameters[key]).Value = value;
+        }
+
+        private Hashtable TTLogin(string user, string password)
+        {
+            Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
+            parameters["user"] = user;
+            parameters["password"] = password;
+            Set(parameters, "Price", _acceptor.Address);
+            Set(parameters, "Orders", _acceptor.Address);
+            return parameters;
+        }
+
+        [Fact]
+        public void TTQuoteAndOrderExecutionReport()
+        {
+            IQuoteStream stream = VendorServices.GetQuoteStream("TT");
+            Listener listener = new Listener();
+            stream.AddListener(listener);
+            Hashtable parameters = TTLogin("trader1", FixAcceptorFixture.Password);
+            try
+            {
+                Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+                stream.Subscribe("ABC", new object[] { 1 });
+                Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0);
+                Assert.NotNull(quote);
+                Assert.Equal(100.25f, quote.Bid);
+                Assert.Equal(100.5f, quote.Ask);
+
+                Hashtable order = new Hashtable();
+                order["bstrSymbol"] = "ABC";
+                order["bstrMarket"] = "XCHG";
+                order["pAcc"] = "acc1";
+                order["lBuySell"] = 10000;
+                order["lVolume"] = 3;
+                order["dPrice"] = 100.0;
+                order["lOrdType"] = 10030;
+                order["lTif"] = 10011;
+                Assert.Equal("", ((IOrderStream)stream).PlaceOrder(order));
+                OpenOrderMessage report = listener.WaitFor<OpenOrderMessage>(o => o.Symbol == "ABC");
+                Assert.NotNull(report);
+                Assert.StartsWith("ORD", report.OrderNumber);
+                Assert.Equal(3, report.Quantity);
+                Assert.Equal(10000, report.BuySell);
+            }
+            finally
+            {
+                stream.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void RejectedLogonIsAFailedConnect()
+        {
+            IQuoteStream stream = VendorServices.GetQuoteStream("TT");
+            Hashtable parameters = TTLogin("trader2", "wrong");
+            Assert.False(stream.Connect(parameters));
+            Assert.Contains("Invalid password", (string)parameters["failReason"]);
+        }
+
+        [Fact]
+        public void HotspotQuote()
+        {
+            IQuoteStream stream = VendorServices.GetQuoteStream("Hotspot FXi");
+            Listener listener = new Listener();
+            stream.AddListener(listener);
+            Hashtable parameters = VendorServices.GetQuoteLoginParameters("Hotspot FXi");
+            Set(parameters, "Price", _acceptor.Address);
+            Set(parameters, "PricePassword", FixAcceptorFixture.Password);
+            try
+            {
+                Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+                stream.Subscribe("EUR/USD", new object[] { 1 });
+                Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD");
+                Assert.NotNull(quote);
+                Assert.Equal(new[] { 100.25f, 100.5f }, new[] { Math.Min(quote.Bid, quote.Ask), Math.Max(quote.Bid, quote.Ask) });
+            }
+            finally
+            {
+                stream.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void IntegralQuote()
+        {
+            IQuoteStream stream = VendorServices.GetQuoteStream("Integral FX");
+            Listener listener = new Listener();
+            stream.AddListener(listener);
+            Hashtable parameters = VendorServices.GetQuoteLoginParameters("Integral FX");
+            parameters["user"] = "trader3";
+            parameters["password"] = FixAcceptorFixture.Password;
+            parameters["address"] = _acceptor.Address;
+            try
+            {
+                Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+                stream.Subscribe("EUR/USD", new object[] { 1 });
+                Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD");
+                Assert.NotNull(quote);
+                Assert.Equal(100.25f, quote.Bid);
+                Assert.Equal(100.5f, quote.Ask);
+            }
+            finally
+            {
+                stream.Disconnect();
+            }
+        }
+    }
+}
