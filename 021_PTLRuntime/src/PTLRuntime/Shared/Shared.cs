@@ -406,7 +406,7 @@ namespace PTLRuntime.Shared {
             return creationDate;
         }
         public static string GetLoadFolder(LoadFolderType LoadFolderType) {
-            string path = System.Reflection.Assembly.GetEntryAssembly().Location;
+            string path = (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).Location;
             path = System.IO.Path.GetDirectoryName(path)+"\\";
 			
             switch (LoadFolderType)

@@ -7,37 +7,39 @@ namespace com.bravoro.zendetro
 {
     /// <summary>
     /// Collects the quote subscriptions and unsubscriptions the application asks for and sends
-    /// them to each quote stream in groups on the next timer tick (aar/aas queue, the timer
-    /// flushes). A request cancels a pending opposite request for the same symbol and service on
-    /// the same stream.
+    /// them to each quote stream as one group call on the next timer tick (aar/aas queue, the
+    /// timer flushes). A request cancels a pending opposite request for the same symbol and
+    /// service on the same stream.
     /// </summary>
     partial class QuoteSubscriptionManager
     {
-        /// <summary>Queues a subscription of the symbols to the services on the stream.</summary>
+        /// <summary>Queues a subscription of each symbol to its service on the stream.</summary>
         internal void aar(IQuoteStream stream, string[] symbols, int[] services)
         {
             Queue(stream, symbols, services, subscribeCollection, unsubscribeCollection);
         }
 
-        /// <summary>Queues an unsubscription of the symbols from the services on the stream.</summary>
+        /// <summary>Queues an unsubscription of each symbol from its service on the stream.</summary>
         internal void aas(IQuoteStream stream, string[] symbols, int[] services)
         {
             Queue(stream, symbols, services, unsubscribeCollection, subscribeCollection);
         }
 
+        /// <summary>
+        /// symbols[i] goes with services[i], as the quote caches pass them (one service for all
+        /// symbols when only one is given).
+        /// </summary>
         private void Queue(IQuoteStream stream, string[] symbols, int[] services, SubscriptionCollection into, SubscriptionCollection opposite)
         {
-            if (stream == null || symbols == null || services == null)
+            if (stream == null || symbols == null || services == null || services.Length == 0)
                 return;
             lock (this)
             {
-                foreach (string symbol in symbols)
+                for (int i = 0; i < symbols.Length; i++)
                 {
-                    foreach (int service in services)
-                    {
-                        if (!opposite.Remove(stream, symbol, service))
-                            into.Add(stream, symbol, service);
-                    }
+                    int service = services[Math.Min(i, services.Length - 1)];
+                    if (!opposite.Remove(stream, symbols[i], service))
+                        into.Add(stream, symbols[i], service);
                 }
             }
         }
@@ -62,23 +64,23 @@ namespace com.bravoro.zendetro
         {
             foreach (KeyValuePair<IQuoteStream, StreamSubscriptions> pair in streams)
             {
-                // Symbols asking for the same services go out in one group.
-                foreach (KeyValuePair<int[], List<string>> group in pair.Value.GroupByServices())
+                // One call per stream: the symbols with, in services[0], the int[] of their
+                // services in the same order (a symbol with two services appears twice).
+                string[] symbols;
+                int[] services;
+                pair.Value.GetPairs(out symbols, out services);
+                if (symbols.Length == 0)
+                    continue;
+                try
                 {
-                    object[] services = new object[group.Key.Length];
-                    for (int i = 0; i < services.Length; i++)
-                        services[i] = group.Key[i];
-                    try
-                    {
-                        if (subscribe)
-                            pair.Key.SubscribeGroup(group.Value.ToArray(), services);
-                        else
-                            pair.Key.UnSubscribeGroup(group.Value.ToArray(), services);
-                    }
-                    catch (Exception ex)
-                    {
-                        Utils.log("QuoteSubscriptionManager::" + (subscribe ? "Subscribe" : "Unsubscribe") + ". Message: {0}", ex.Message);
-                    }
+                    if (subscribe)
+                        pair.Key.SubscribeGroup(symbols, new object[] { services });
+                    else
+                        pair.Key.UnSubscribeGroup(symbols, new object[] { services });
+                }
+                catch (Exception ex)
+                {
+                    Utils.log("QuoteSubscriptionManager::" + (subscribe ? "Subscribe" : "Unsubscribe") + ". Message: {0}", ex.Message);
                 }
             }
         }
@@ -151,26 +153,21 @@ namespace com.bravoro.zendetro
                 return true;
             }
 
-            /// <summary>The symbols grouped by their (sorted) services.</summary>
-            internal List<KeyValuePair<int[], List<string>>> GroupByServices()
+            /// <summary>Every pending symbol and service as two parallel arrays.</summary>
+            internal void GetPairs(out string[] symbolList, out int[] serviceList)
             {
-                Dictionary<string, KeyValuePair<int[], List<string>>> groups = new Dictionary<string, KeyValuePair<int[], List<string>>>();
-                List<KeyValuePair<int[], List<string>>> result = new List<KeyValuePair<int[], List<string>>>();
+                List<string> syms = new List<string>();
+                List<int> servs = new List<int>();
                 foreach (KeyValuePair<String, List<Int32>> pair in symbols)
                 {
-                    List<Int32> sorted = new List<Int32>(pair.Value);
-                    sorted.Sort();
-                    string key = string.Join(",", sorted.ConvertAll<string>(delegate(int s) { return s.ToString(); }).ToArray());
-                    KeyValuePair<int[], List<string>> group;
-                    if (!groups.TryGetValue(key, out group))
+                    foreach (int service in pair.Value)
                     {
-                        group = new KeyValuePair<int[], List<string>>(sorted.ToArray(), new List<string>());
-                        groups[key] = group;
-                        result.Add(group);
+                        syms.Add(pair.Key);
+                        servs.Add(service);
                     }
-                    group.Value.Add(pair.Key);
                 }
-                return result;
+                symbolList = syms.ToArray();
+                serviceList = servs.ToArray();
             }
         }
     }

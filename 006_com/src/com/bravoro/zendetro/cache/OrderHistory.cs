@@ -7,6 +7,9 @@ namespace com.bravoro.zendetro.cache
 	/// </summary>
 	public class OrderHistory : DataCacheBusinessObject
 	{
+		/// <summary>Order types of the stop-loss and take-profit entries (Const.VALUE_SLTP_STOP / VALUE_SLTP_LIMIT).</summary>
+		public const int TYPE_SL_ORDER = com.bravoro.zendetro.util.Const.VALUE_SLTP_STOP;
+		public const int TYPE_TP_ORDER = com.bravoro.zendetro.util.Const.VALUE_SLTP_LIMIT;
         #region Class methods
 
         /// <summary>

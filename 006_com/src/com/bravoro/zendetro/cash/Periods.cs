@@ -431,6 +431,20 @@ namespace com.bravoro.zendetro.cash
             }
         }
 
+        /// <summary>
+        /// Inverse of getTicName: the period whose name is the given text; an unknown name gives MIN.
+        /// </summary>
+        public static int getTicByName(string name, bool isCustom)
+        {
+            int[] tics = new int[] { TIC, MIN, MIN5, MIN15, MIN30, HOUR, HOUR4, DAY, WEEK, MONTH, YEAR };
+            foreach (int tic in tics)
+            {
+                if (getTicName(tic, isCustom) == name || getTicNameShort(tic, isCustom) == name)
+                    return tic;
+            }
+            return MIN;
+        }
+
         public static bool IsIntraday(int period)
         {
             // Intraday means more than one tick and less than a day; tick counts (negative) and

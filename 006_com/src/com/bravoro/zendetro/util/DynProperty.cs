@@ -23,6 +23,8 @@ namespace com.bravoro.zendetro.util
 		/// stops saved files from loading as that type.
 		/// </summary>
 		public const int UNKNOWN = -1;
+		// Names the chart library (005) uses for the type codes below.
+		public const int typeInt = INTEGER, typeDouble = DOUBLE, typeFloat = DOUBLE, typeColor = COLOR, typeBoolean = BOOLEAN, BOOL = BOOLEAN, typeFont = FONT, typeStyle = CSSTYLE, typeWidth = LINEWIDTH;
 		public const int INTEGER = 0;
 		public const int DOUBLE = 1;
 		public const int COLOR = 2;

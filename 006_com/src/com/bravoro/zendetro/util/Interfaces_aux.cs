@@ -291,7 +291,22 @@ namespace com.bravoro.zendetro.util
         All,
         Indicator,
         Strategy,
-        Autobrocker
+        Autobrocker,
+        // Used by the chart library (005): script lookups and generated-script requests.
+        AddToChart,
+        StrategyLookup,
+        UpdateChartOnly,
+        CODE,
+        // Names the screens library (007) uses for the same modes.
+        ScriptLookupUndefined = All,
+        ScriptLookupIndicatorOnly = Indicator,
+        ScriptLookupStrategyOnly = Strategy,
+        ScriptLookupAutoBrokerOnly = Autobrocker,
+        Autobrokers = Autobrocker,
+        SCRIPT = All,
+        INDICATORS = AddToChart,
+        STRATEGIES = StrategyLookup,
+        ORDERS = UpdateChartOnly
     }
 
     public delegate void StringHandler(string s);

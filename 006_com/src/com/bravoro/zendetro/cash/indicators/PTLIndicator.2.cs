@@ -26,7 +26,7 @@ namespace com.bravoro.zendetro.cash.indicators
 
             this.delegateTable["platform.Alert.String".GetHashCode()] = new InvokeDelegate(this.InvokeAlert);
 
-            this.delegateTable["platformPlaySoundString".GetHashCode()] = new InvokeDelegate(this.InvokePlaySound);
+            this.delegateTable["platform.PlaySound.String".GetHashCode()] = new InvokeDelegate(this.InvokePlaySound);
             this.delegateTable["platform.SendEmail.String.String.String".GetHashCode()] = new InvokeDelegate(this.InvokeSendEmail);
 
             // The "Price" and the shorter forms of the same quote, such as PriceBid and Bid, are

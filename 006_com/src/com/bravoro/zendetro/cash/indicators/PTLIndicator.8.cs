@@ -526,8 +526,8 @@ namespace com.bravoro.zendetro.cash.indicators
 
 		private object InvokeSetYFactor(object[] args)
 		{
-			// Setters take the value first and the line index second, like the other line setters.
-			this.PriceMultiplier[(int)args[1]] = (double)args[0];
+			// The line index comes first and the value last, in the order of the key's types.
+			this.PriceMultiplier[(int)args[0]] = (double)args[1];
 			return null;
 		}
 
@@ -538,7 +538,7 @@ namespace com.bravoro.zendetro.cash.indicators
 
 		private object InvokeSetTimeShift(object[] args)
 		{
-			this.TimeShift[(int)args[1]] = (int)args[0];
+			this.TimeShift[(int)args[0]] = (int)args[1];
 			return null;
 		}
 

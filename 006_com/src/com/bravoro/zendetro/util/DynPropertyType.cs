@@ -1,6 +1,4 @@
-using com.bravoro.zendetro.util;
-
-namespace com.bravoro.zendetro
+namespace com.bravoro.zendetro.util
 {
 	/// <summary>
 	/// Names for the DynProperty type codes (util.DynProperty constants) as the property lists

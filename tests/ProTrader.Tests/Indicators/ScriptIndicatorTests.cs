@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.Xml;
+using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.cash.indicators;
+using PTLRuntime;
+using PTLRuntime.Shared;
+using Xunit;
+
+namespace ProTrader.Tests.Indicators
+{
+    public class ScriptIndicatorTests
+    {
+        // A compiled script indicator: OnQuote() { SetValue(0, Close[0] * 2); } through the
+        // platform functions of the indicator itself (no platform execution).
+        const string Module = @"<module>
+  <generalInfo><projectName>Dbl</projectName><projectType>Indicator</projectType><usePlatformExecution>false</usePlatformExecution></generalInfo>
+  <dataSegment />
+  <codeSegment codeSegmentName='Dbl.OnQuote'>
+    <codeItem order='0' opCode='1' op1='0' type1='Int' />
+    <codeItem order='1' opCode='1' op1='0' type1='Int' />
+    <codeItem order='2' opCode='1545' op1='get_platform.Close.Int' op2='False' type2='Boolean' op3='1' type3='Int' />
+    <codeItem order='3' opCode='1' op1='2' type1='Double' />
+    <codeItem order='4' opCode='139' />
+    <codeItem order='5' opCode='1545' op1='platform.SetValue.Int.Double' op2='False' type2='Boolean' op3='2' type3='Int' />
+    <codeItem order='6' opCode='1540' op1='False' type1='Boolean' op2='0' type2='Int' />
+  </codeSegment>
+  <entryPoints>
+    <entryPoint funcName='OnQuote' segment='Dbl.OnQuote' offset='0' retValue='Void' />
+  </entryPoints>
+  <runtimeOptions arraybase='0' />
+</module>";
+
+        [Fact]
+        public void ScriptOnQuoteWritesItsLineFromTheBarCloses()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(Module);
+            Processor proc = new PTLIndicator();
+            Assert.Equal(ProcessorCreationCodes.CreatedOK, Processor.CreateFromXml("Dbl.xml", doc, ref proc));
+            PTLIndicator indicator = (PTLIndicator)proc;
+            indicator.LinesCount = 1;
+
+            CashItem item = new CashItem("EURUSD", 1, 1, null, false);
+            item.AddInd(indicator);
+            ArrayList data = new ArrayList();
+            DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
+            double[] closes = { 1.5, 2, 3.25 };
+            for (int i = 0; i < closes.Length; i++)
+                data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + 1, closes[i] - 1, 10 }, 1, 0));
+            // Loading history refreshes the indicator: one OnQuote run of the script per bar.
+            item.Reload(data, 1, false, 0);
+
+            Assert.Equal(3, indicator.Count);
+            Assert.Equal(3.0, indicator.Data[0][0], 9);
+            Assert.Equal(4.0, indicator.Data[0][1], 9);
+            Assert.Equal(6.5, indicator.Data[0][2], 9);
+        }
+    }
+}
