@@ -8,7 +8,7 @@ namespace CodeGeneration
 	/// <summary>
 	/// State shared by the steps of one compilation.
 	/// </summary>
-	internal class CompilationContext
+	internal partial class CompilationContext
 	{
 		/// <summary>
 		/// Messages start empty; the other parts are set through setters after construction, as

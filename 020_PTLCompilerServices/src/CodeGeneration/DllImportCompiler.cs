@@ -7,7 +7,7 @@ namespace CodeGeneration
 	/// <summary>
 	/// Compiler of modules that import functions from native libraries.
 	/// </summary>
-	internal class DllImportCompiler : StopWordFilter
+	internal partial class DllImportCompiler : StopWordFilter
 	{
 		private string _dllImportDirectory;
 		private List<string> _importedFunctions;

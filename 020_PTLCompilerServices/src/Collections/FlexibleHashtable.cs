@@ -22,6 +22,14 @@ namespace Collections
             this.ignoredText = "";
         }
 
+        /// <summary>
+        /// Text removed from string keys before they are looked up.
+        /// </summary>
+        internal void AddIgnored(string text)
+        {
+            ignoredText = text;
+        }
+
         public override bool ContainsKey(object key)
         {
             string realKey = key as string;

@@ -6,7 +6,7 @@ namespace Collections
 	/// <summary>
 	/// Lookup of scope words kept both as an ordered list and as a table.
 	/// </summary>
-	internal class ScopeTable
+	internal partial class ScopeTable
 	{
 		private Tokenizer _tokenizer;
 		private ArrayList _list = new ArrayList();

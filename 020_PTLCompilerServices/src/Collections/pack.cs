@@ -30,7 +30,7 @@ namespace Metadata {
 	}
 
 	/// <summary>Шаблоны преобразования типов для языков</summary>
-	internal class ConversionTable {
+	internal partial class ConversionTable {
 		private static Hashtable s_table;
 
 		static ConversionTable() {

@@ -22,5 +22,32 @@ namespace Compilation
 			_value = value;
 			_comment = comment;
 		}
+
+		/// <summary>
+		/// Reads an exported constant of a compiled module ("expConst" entry).
+		/// </summary>
+		internal static SymbolEntry jp(System.Xml.XmlNode node)
+		{
+			PTLDataTypes dataType = DescriptorBases.DescriptorBase.ParseType(node.Attributes["dataType"].Value);
+			return new SymbolEntry(node.Attributes["fullName"].Value, dataType,
+				DescriptorBases.DescriptorBase.ParseValue(node.Attributes["value"].Value, dataType),
+				node.Attributes["comment"] != null ? node.Attributes["comment"].Value : "");
+		}
+
+		/// <summary>
+		/// The constant's descriptor, named without its module.
+		/// </summary>
+		internal DescriptorBases.DescriptorBase yr()
+		{
+			DescriptorBases.Constant2 constant = new DescriptorBases.Constant2();
+			int dot = _fullName.LastIndexOf('.');
+			constant.Name = dot >= 0 ? _fullName.Substring(dot + 1) : _fullName;
+			constant.SetModule(dot >= 0 ? _fullName.Substring(0, dot) : "");
+			constant.DataType = _dataType;
+			constant.Value = _value;
+			constant.Comment = _comment ?? "";
+			constant.LinkType = PTLVarTypes.PTLPublicVar;
+			return constant;
+		}
 	}
 }

@@ -7,7 +7,7 @@ namespace DescriptorBases
     /// Common state for descriptors shown in the editor: name, owning module, link type and text
     /// position.
     /// </summary>
-    internal abstract class DescriptorBase : IDescriptor, IDescribable
+    internal abstract partial class DescriptorBase : IDescriptor, IDescribable
     {
         #region IDescriptor Members
 

@@ -8,7 +8,7 @@ using Metadata;
 
 namespace Execution
 {
-	internal class CodeGenerator : ICompileStep
+	internal partial class CodeGenerator : ICompileStep
 	{
 		private SyntaxRules _rules;
 		private DescriptorCollection _globals;

@@ -8,7 +8,7 @@ namespace Expressions
 	/// Translates expressions; the "el." prefix is registered as ignored so qualified names reach
 	/// the translator without it.
 	/// </summary>
-	internal class ExpressionTranslator : TranslatorBase
+	internal partial class ExpressionTranslator : TranslatorBase
 	{
 
 		/// <summary>

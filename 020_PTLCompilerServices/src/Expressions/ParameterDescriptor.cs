@@ -2,6 +2,7 @@ using System;
 using PTLRuntime.Shared;
 using DescriptorBases;
 using Execution;
+using PTLCompilerServices.Code.Descriptors;
 
 namespace Expressions
 {

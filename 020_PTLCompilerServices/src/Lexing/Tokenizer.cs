@@ -6,7 +6,7 @@ namespace Lexing
 	/// <summary>
 	/// Splits source text into words, symbols and numbers.
 	/// </summary>
-	internal class Tokenizer
+	internal partial class Tokenizer
 	{
 		internal const int KindNone = 0;
 		internal const int KindWord = 1;

@@ -98,5 +98,19 @@ namespace Metadata
 		/// Built once when the class is first used, so the table is filled only once per process.
 		/// </summary>
 		private static ErrorMessageTable _instance = new ErrorMessageTable();
+
+		/// <summary>
+		/// OK and Warning are the results that are not errors.
+		/// </summary>
+		internal static bool IsError(CompileResult result)
+		{
+			return result != CompileResult.OK && result != CompileResult.Warning;
+		}
+
+		internal static string GetMessage(CompileResult result)
+		{
+			object text = _instance._messages[result];
+			return text != null ? (string)text : result.ToString();
+		}
 	}
 }

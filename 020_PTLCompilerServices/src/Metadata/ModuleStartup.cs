@@ -3,7 +3,7 @@ namespace Metadata
     /// <summary>
     /// Has no members apart from an empty constructor.
     /// </summary>
-    internal class ModuleStartup
+    internal partial class ModuleStartup
     {
         public ModuleStartup()
         {

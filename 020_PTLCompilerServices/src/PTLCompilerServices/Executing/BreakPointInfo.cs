@@ -61,7 +61,7 @@ namespace PTLCompilerServices.Executing
         internal BreakPointInfo(SourceLines clines, string funcName)
         {
             // Fills lexem first, then line, from the source lines' current position.
-            clines.RealToVirtual(out _lexemMark, out _lineMark);
+            clines.RealToVirtual(ref _lexemMark, ref _lineMark);
             _funcName = funcName;
         }
         /// <summary>

@@ -73,12 +73,9 @@ namespace PTLCompilerServices.Languages
         }
 
 
-        internal string FileTitle
+        internal string FileTitle()
         {
-            get
-            {
-                return System.IO.Path.GetFileNameWithoutExtension(corePath);
-            }
+            return System.IO.Path.GetFileNameWithoutExtension(corePath);
         }
         PTLCompilerServices.ProjectDescriptors.Module core;
         public PTLCompilerServices.ProjectDescriptors.Module GetCore(PTLCompilerServices.ProjectDescriptors.Solution solution)
@@ -97,6 +94,23 @@ namespace PTLCompilerServices.Languages
         internal bool UsePlatformExecution
         {
             get { return usePlatformExecution; }
+        }
+
+        /// <summary>
+        /// Whether modules of the language run with the platform's function tables.
+        /// </summary>
+        internal bool UsesPlatformExecution()
+        {
+            return usePlatformExecution;
+        }
+
+        /// <summary>
+        /// Drops the loaded function and data tables, so the next SetUsePlatformExecution loads
+        /// them again (the executors' documents may have been set since).
+        /// </summary>
+        internal void Reset()
+        {
+            PlatFuncs = null;
         }
 
         internal void SetUsePlatformExecution(bool value)

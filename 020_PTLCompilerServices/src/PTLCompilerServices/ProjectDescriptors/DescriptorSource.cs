@@ -46,6 +46,18 @@ namespace PTLCompilerServices.ProjectDescriptors
         /// All
         /// </summary>
         All = DescriptorSource.AllModuleDescriptors |
-            DescriptorSource.AllLanguageDescriptors | DescriptorSource.Referenced
+            DescriptorSource.AllLanguageDescriptors | DescriptorSource.Referenced,
+        /// <summary>
+        /// Every descriptor (the editor's completion list)
+        /// </summary>
+        AllDescriptors = DescriptorSource.All,
+        /// <summary>
+        /// The library a language's core module exports
+        /// </summary>
+        Core = DescriptorSource.Exportable,
+        /// <summary>
+        /// The module's own descriptors (the editor's member list)
+        /// </summary>
+        FromIntellisense = DescriptorSource.AllModuleDescriptors
     }
 }

@@ -291,7 +291,7 @@ namespace PTLCompilerServices.ProjectDescriptors
 
             // The output directory is stored in abstract form so that the project can move;
             // LoadFromFile resolves it back.
-            string sOutDir = FParent != null ? FParent.BaseInformation().GetAbstractPath(OutputDirectory) : OutputDirectory;
+            string sOutDir = FParent != null ? FParent.Settings.GetAbstractPath(OutputDirectory) : OutputDirectory;
             module.AppendChild(metaData.ImportNode(SharedHelper.GetXmlElement("output", sOutDir), true));
 
             XmlNode refs = metaData.ImportNode(SharedHelper.GetXmlElement("references", ""), true);
@@ -350,7 +350,7 @@ namespace PTLCompilerServices.ProjectDescriptors
                 path += ".pcm";
             }
 
-            return FParent.BaseInformation().GetRealPath("[%PROGRAM%]\\" + path);
+            return FParent.Settings.GetRealPath("[%PROGRAM%]\\" + path);
         }
 
         internal override bool LoadFromFile(string fullPath)
@@ -432,7 +432,7 @@ namespace PTLCompilerServices.ProjectDescriptors
                                 // Output paths are stored in an abstract form relative to the
                                 // solution and resolved here; without a parent the stored text is
                                 // used as it is.
-                                string outDir = FParent == null ? node.InnerText : FParent.BaseInformation().GetRealPath(node.InnerText);
+                                string outDir = FParent == null ? node.InnerText : FParent.Settings.GetRealPath(node.InnerText);
                                 ((IEditableInformation)this).OutputDirectory = outDir;
                                 break;
                             case "references":
@@ -637,7 +637,7 @@ namespace PTLCompilerServices.ProjectDescriptors
 
                                     if (FParent != null && FParent.BaseInformation() != null)
                                     {
-                                        FOutputDir = FParent.BaseInformation().GetOutputDirectory(ModuleType);
+                                        FOutputDir = FParent.Settings.GetOutputDirectory(ModuleType);
                                     }
                                 }
                             }
@@ -1415,8 +1415,8 @@ namespace PTLCompilerServices.ProjectDescriptors
                     // Referenced descriptors are grouped per module name, with variables merged
                     // into the constants group; compilingPhase2 hands both groups to the compiled
                     // program.
-                    functionDescriptors[module.Name] = GetDescriptors(publics, DescriptorType.Function);
-                    constantDescriptors[module.Name] = GetDescriptors(publics, DescriptorType.Constant);
+                    functionDescriptors[module.Name] = (DescriptorCollection)GetDescriptors(publics, DescriptorType.Function);
+                    constantDescriptors[module.Name] = (DescriptorCollection)GetDescriptors(publics, DescriptorType.Constant);
                     constantDescriptors[module.Name].AddRange(GetDescriptors(publics, DescriptorType.Variable));
                 }
             }

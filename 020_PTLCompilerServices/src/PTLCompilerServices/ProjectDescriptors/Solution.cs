@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using PTLCompilerServices.Languages;
 using System.Xml;
-using PTLCompilerServices.Code.Parser;
-using PTLLexerParser.Syntax.Exressions;
 using System.Reflection;
 using PTLRuntime;
 using PTLRuntime.Shared;
@@ -12,8 +10,6 @@ using System.Collections.Generic;
 using PTLCompilerServices.Code.Descriptors;
 using System.Collections;
 using PTLCompilerServices.ProjectDescriptors.Interfaces;
-using PTLRuntime.Messaging;
-using PTLCompilerServices.ProjectDescriptors.Information;
 using DescriptorBases;
 using CodeGeneration;
 using Compilation;
@@ -52,8 +48,8 @@ namespace PTLCompilerServices.ProjectDescriptors {
     }
 
     /// <summary>Информация о имени проекта, компаниии и системе комментирования кода</summary>
-    internal IBaseInformation BaseInformation {
-      get { return m_baseInfomation; }
+    internal IBaseInformation BaseInformation() {
+      return m_baseInfomation;
     }
 
     #region Загрузка/Сохранение проекта

@@ -140,10 +140,15 @@ namespace PTLRuntime.Shared
               XMLDescriptorAttribute attribute = attributes[ix] as XMLDescriptorAttribute;
               if (attribute != null)
               {
-                if (!_descriptorCache.ContainsKey(attribute._xmlDescriptor))
-                  _descriptorCache[attribute._xmlDescriptor] = attribute.GetFunctionKey(moduleName);
+                string functionKey;
+                // Binders can be built on several threads at once (tests run in parallel).
+                lock (_descriptorCache)
+                {
+                  if (!_descriptorCache.ContainsKey(attribute._xmlDescriptor))
+                    _descriptorCache[attribute._xmlDescriptor] = attribute.GetFunctionKey(moduleName);
 
-                string functionKey = _descriptorCache[attribute._xmlDescriptor];
+                  functionKey = _descriptorCache[attribute._xmlDescriptor];
+                }
                 // Entries are keyed by the string hash, so two keys with the same hash overwrite
                 // each other, with the later one kept.
                 dictEntryPoints[functionKey.GetHashCode()] = invoker;

@@ -180,6 +180,22 @@ namespace PTLCompilerServices.Code.Descriptors
             return _descrList.IndexOf((IDescriptor)descr);
         }
 
+        /// <summary>
+        /// Descriptor at the position, as the indexer gives it.
+        /// </summary>
+        internal DescriptorBase GetItem(int num)
+        {
+            return this[num];
+        }
+
+        /// <summary>
+        /// Descriptor with the key, or null.
+        /// </summary>
+        internal DescriptorBase FindByKey(string key)
+        {
+            return this[key];
+        }
+
         #endregion
         #region Text deserialization
         /// <summary>

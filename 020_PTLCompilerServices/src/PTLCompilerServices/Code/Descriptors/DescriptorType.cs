@@ -26,7 +26,11 @@ namespace PTLCompilerServices.Code.Descriptors
         /// <summary>
         /// Fact parameter 
         /// </summary>
-        FactParameter
+        FactParameter,
+        /// <summary>
+        /// Constant (the name the editor uses)
+        /// </summary>
+        Const = Constant
     }
 
     /// <summary>
