@@ -1,0 +1,357 @@
+// Stand-in for the PFSX FX server read by 018 (PFSXVendor) through VeldeVo.FX.PFSFXMsgProcessor:
+// POST /zendetro/control takes the <garrivik-request> XML (session-start/-end, subscribe,
+// unsubscribe, create dialog, create order, remove-order, close-dialog, ping) and answers it;
+// GET /zendetro/history2?getid=1&i=<id>&p=<period code>&max=<n> gives bar records;
+// GET /zendetro/data?sid= is the binary push channel (code byte, 2-byte length, payload) with the
+// instruments (2), quotes (1) of the subscribed instruments and the order confirmations (19/23/26)
+// in the layout the FX decoders read. It listens on 127.0.0.1 only; prices are made up.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Xml;
+
+namespace FXServer
+{
+    public class FXServer : IDisposable
+    {
+        /// <summary>The instruments the stand-in trades (id = index + 1) and their base prices.</summary>
+        public static readonly string[] Instruments = { "EUR/USD", "GBP/USD" };
+        static readonly float[] Prices = { 1.3050f, 1.6120f };
+
+        class Session
+        {
+            public string Id;
+            public Stream Data;
+            public readonly HashSet<int> Subscribed = new HashSet<int>();
+        }
+
+        readonly TcpListener listener;
+        readonly string user, password;
+        readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
+        readonly Timer quoteTimer;
+        int nextId = 100, tick;
+
+        /// <summary>Starts listening on 127.0.0.1 at the given port (0 picks a free one).</summary>
+        public FXServer(int port, string user, string password)
+        {
+            this.user = user;
+            this.password = password;
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            new Thread(Accept) { IsBackground = true }.Start();
+            quoteTimer = new Timer(delegate { PushQuotes(); }, null, 200, 200);
+        }
+
+        public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+
+        /// <summary>The value of the vendor's "address" setting.</summary>
+        public string Address { get { return "127.0.0.1:" + Port; } }
+
+        public void Dispose()
+        {
+            quoteTimer.Dispose();
+            listener.Stop();
+            lock (sessions)
+                foreach (Session s in sessions.Values)
+                    if (s.Data != null) s.Data.Close();
+        }
+
+        static void Main(string[] args)
+        {
+            using (FXServer server = new FXServer(args.Length > 0 ? int.Parse(args[0]) : 8480, args.Length > 1 ? args[1] : "demo", args.Length > 2 ? args[2] : "demo"))
+            {
+                Console.WriteLine("FX server stand-in on " + server.Address + "; Enter stops it.");
+                Console.ReadLine();
+            }
+        }
+
+        void Accept()
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    new Thread(delegate () { Handle(client); }) { IsBackground = true }.Start();
+                }
+            }
+            catch (Exception) { }
+        }
+
+        static string ReadLine(Stream stream)
+        {
+            StringBuilder line = new StringBuilder();
+            int b;
+            while ((b = stream.ReadByte()) != -1 && b != '\n')
+                if (b != '\r') line.Append((char)b);
+            return line.ToString();
+        }
+
+        void Handle(TcpClient client)
+        {
+            NetworkStream stream = client.GetStream();
+            bool keepOpen = false;
+            try
+            {
+                string[] requestLine = ReadLine(stream).Split(' ');
+                int length = 0;
+                bool expectContinue = false;
+                string header;
+                while ((header = ReadLine(stream)).Length > 0)
+                {
+                    if (header.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                        length = int.Parse(header.Substring(15).Trim());
+                    if (header.StartsWith("Expect:", StringComparison.OrdinalIgnoreCase) && header.IndexOf("100-continue", StringComparison.OrdinalIgnoreCase) >= 0)
+                        expectContinue = true;
+                }
+                if (expectContinue)
+                    Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+                byte[] body = new byte[length];
+                for (int read = 0; read < length;)
+                {
+                    int n = stream.Read(body, read, length - read);
+                    if (n <= 0) break;
+                    read += n;
+                }
+                string path = requestLine.Length > 1 ? requestLine[1] : "";
+                if (requestLine[0] == "POST" && path.StartsWith("/zendetro/control"))
+                    Reply(stream, "200 OK", Control(Encoding.UTF8.GetString(body)));
+                else if (requestLine[0] == "GET" && path.StartsWith("/zendetro/history2?"))
+                    History(stream, path);
+                else if (requestLine[0] == "GET" && path.StartsWith("/zendetro/data?sid="))
+                    keepOpen = OpenData(stream, Uri.UnescapeDataString(path.Substring(19)));
+                else
+                    Reply(stream, "404 Not Found", "");
+            }
+            catch (Exception) { }
+            if (!keepOpen)
+                client.Close();
+        }
+
+        static void Write(Stream stream, byte[] data)
+        {
+            stream.Write(data, 0, data.Length);
+            stream.Flush();
+        }
+
+        static void Reply(Stream stream, string status, string body)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(body);
+            Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: text/xml; charset=utf-8\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n"));
+            Write(stream, data);
+        }
+
+        static string Response(string content)
+        {
+            return "<?xml version=\"1.0\" encoding=\"UTF-8\"?><garrivik-response>" + content + "</garrivik-response>";
+        }
+
+        static string Error(int code, string text)
+        {
+            return Response("<error code=\"" + code + "\">" + text + "</error>");
+        }
+
+        string Control(string xml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            XmlElement root = doc.DocumentElement;
+            XmlElement request = root.FirstChild as XmlElement;
+            if (request == null)
+                return Error(0, "Empty request");
+            if (request.Name == "session-start")
+            {
+                if (request["username"].InnerText != user || request["password"].InnerText != password)
+                    return Error(1, "Invalid login or password");
+                Session created = new Session { Id = Guid.NewGuid().ToString("N") };
+                lock (sessions) sessions[created.Id] = created;
+                return Response("<session-started sessionid=\"" + created.Id + "\" pin=\"7\" role=\"0\" firstName=\"" + user + "\"/>");
+            }
+            Session session;
+            lock (sessions)
+                if (!sessions.TryGetValue(root.GetAttribute("sessionid"), out session))
+                    return Error(2, "Session not found");
+            int dialogId;
+            int.TryParse(root.GetAttribute("dialogid"), out dialogId);
+            switch (request.Name)
+            {
+                case "session-end":
+                    lock (sessions) sessions.Remove(session.Id);
+                    lock (session)
+                        if (session.Data != null) { session.Data.Close(); session.Data = null; }
+                    return Response("<accepted/>");
+                case "subscribe":
+                case "unsubscribe":
+                    foreach (XmlNode id in request.SelectNodes("instrumentid"))
+                        lock (session)
+                            if (request.Name == "subscribe") session.Subscribed.Add(int.Parse(id.InnerText.Trim()));
+                            else session.Subscribed.Remove(int.Parse(id.InnerText.Trim()));
+                    return Response("<accepted/>");
+                case "create":
+                    XmlElement item = (XmlElement)request.FirstChild;
+                    int newId = Interlocked.Increment(ref nextId);
+                    if (item.Name == "dialog")
+                        return Response("<dialog-id>" + newId + "</dialog-id>");
+                    if (item.Name != "order")
+                        return Error(0, "Unknown object");
+                    double amount;
+                    double.TryParse(item.GetAttribute("amount"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out amount);
+                    float price;
+                    float.TryParse(item.GetAttribute("price"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out price);
+                    byte orderType;
+                    byte.TryParse(item.GetAttribute("ordertype"), out orderType);
+                    // A wrong amount is refused (23) with the server's comment; else confirmed (19).
+                    if (amount <= 0)
+                        Push(session, Frame(23, Int(dialogId), Int(newId), Float(price), Int(-1), new byte[] { orderType }, Str("Wrong amount")));
+                    else
+                        Push(session, Frame(19, Int(dialogId), Int(newId), Float(price), Int(-1), new byte[] { orderType }));
+                    return Response("<accepted><order-id>" + newId + "</order-id></accepted>");
+                case "remove-order":
+                    int orderId;
+                    int.TryParse(request["orderid"].InnerText, out orderId);
+                    Push(session, Frame(26, Int(dialogId), Int(orderId), Float(0)));
+                    return Response("<accepted><order-id>" + orderId + "</order-id></accepted>");
+                case "close-dialog":
+                case "ping":
+                    return Response("<accepted/>");
+            }
+            return Error(0, "Unknown request " + request.Name);
+        }
+
+        /// <summary>Minutes of the server's period codes (0 1m, 1 5m, 2 15m, 9 30m, 3 1h, 10 4h, 4 day).</summary>
+        static readonly Dictionary<int, int> PeriodMinutes = new Dictionary<int, int> { { 0, 1 }, { 1, 5 }, { 2, 15 }, { 9, 30 }, { 3, 60 }, { 10, 240 }, { 4, 1440 } };
+
+        /// <summary>
+        /// A 4-byte big-endian length, then max 28-byte records newest first: time (ms since 1970),
+        /// open, close, high, low, volume.
+        /// </summary>
+        static void History(Stream stream, string path)
+        {
+            Dictionary<string, string> query = new Dictionary<string, string>();
+            foreach (string pair in path.Substring(path.IndexOf('?') + 1).Split('&'))
+                query[pair.Split('=')[0]] = Uri.UnescapeDataString(pair.Substring(pair.IndexOf('=') + 1));
+            int id = int.Parse(query["i"]), count = int.Parse(query["max"]), minutes;
+            if (id < 1 || id > Instruments.Length)
+                count = 0;
+            if (!PeriodMinutes.TryGetValue(int.Parse(query["p"]), out minutes))
+                minutes = 1;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 60000 * 60000;
+            MemoryStream body = new MemoryStream();
+            body.Write(new byte[] { (byte)(count * 28 >> 24), (byte)(count * 28 >> 16), (byte)(count * 28 >> 8), (byte)(count * 28) }, 0, 4);
+            for (int k = 0; k < count; k++)
+            {
+                float open = Prices[id - 1] + 0.0001f * (k % 7), close = open + 0.0002f;
+                foreach (byte[] part in new[] { BitConverter.GetBytes(now - k * minutes * 60000L), Float(open), Float(close), Float(close + 0.0003f), Float(open - 0.0003f), Float(100f) })
+                    body.Write(part, 0, part.Length);
+            }
+            Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/octet-stream\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+            Write(stream, body.ToArray());
+        }
+
+        bool OpenData(Stream stream, string sid)
+        {
+            Session session;
+            lock (sessions)
+                sessions.TryGetValue(sid, out session);
+            if (session == null)
+            {
+                Reply(stream, "404 Not Found", "");
+                return false;
+            }
+            Write(stream, Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: application/octet-stream\r\n\r\n"));
+            lock (session)
+            {
+                session.Data = stream;
+                for (int i = 0; i < Instruments.Length; i++)
+                    Write(stream, InstrumentFrame(i));
+            }
+            return true;
+        }
+
+        void Push(Session session, byte[] frame)
+        {
+            lock (session)
+            {
+                try
+                {
+                    if (session.Data != null) Write(session.Data, frame);
+                }
+                catch (Exception) { session.Data = null; }
+            }
+        }
+
+        void PushQuotes()
+        {
+            List<Session> list;
+            lock (sessions) list = new List<Session>(sessions.Values);
+            int t = Interlocked.Increment(ref tick);
+            foreach (Session session in list)
+            {
+                int[] ids;
+                lock (session) { ids = new int[session.Subscribed.Count]; session.Subscribed.CopyTo(ids); }
+                foreach (int id in ids)
+                    if (id >= 1 && id <= Instruments.Length)
+                        Push(session, QuoteFrame(id - 1, t));
+            }
+        }
+
+        static byte[] Int(int value) { return BitConverter.GetBytes(value); }
+        static byte[] Float(float value) { return BitConverter.GetBytes(value); }
+        static byte[] Str(string text) { byte[] b = Encoding.ASCII.GetBytes(text); byte[] r = new byte[b.Length + 1]; r[0] = (byte)b.Length; b.CopyTo(r, 1); return r; }
+
+        /// <summary>code, payload length (2 bytes, little-endian), payload.</summary>
+        static byte[] Frame(byte code, params byte[][] parts)
+        {
+            MemoryStream payload = new MemoryStream();
+            foreach (byte[] part in parts) payload.Write(part, 0, part.Length);
+            byte[] frame = new byte[payload.Length + 3];
+            frame[0] = code;
+            frame[1] = (byte)(payload.Length & 0xFF);
+            frame[2] = (byte)(payload.Length >> 8);
+            payload.ToArray().CopyTo(frame, 3);
+            return frame;
+        }
+
+        /// <summary>
+        /// Id, lot, point size, precision, name (32-byte field), two 16-byte expiry fields, type
+        /// (1 forex), open/high/low/close/volume.
+        /// </summary>
+        static byte[] InstrumentFrame(int index)
+        {
+            byte[] p = new byte[98];
+            p[0] = (byte)(index + 1);
+            Int(100000).CopyTo(p, 1);
+            Float(0.0001f).CopyTo(p, 5);
+            p[9] = 4;
+            byte[] name = Encoding.ASCII.GetBytes(Instruments[index]);
+            p[10] = (byte)name.Length;
+            name.CopyTo(p, 11);
+            p[77] = 1;
+            float price = Prices[index];
+            Float(price).CopyTo(p, 78);
+            Float(price * 1.01f).CopyTo(p, 82);
+            Float(price * 0.99f).CopyTo(p, 86);
+            Float(price).CopyTo(p, 90);
+            Float(1000f).CopyTo(p, 94);
+            return Frame(2, p);
+        }
+
+        /// <summary>
+        /// The long quote layout: prices and the time, then symbol, sizes, market and option
+        /// fields, and the instrument id last.
+        /// </summary>
+        static byte[] QuoteFrame(int index, int t)
+        {
+            float bid = Prices[index] + 0.0001f * (t % 10), ask = bid + 0.0002f;
+            return Frame(1, new byte[] { (byte)(index + 1), 0, 0 }, Float(bid), Float(ask), Float(Prices[index] * 1.01f), Float(Prices[index] * 0.99f),
+                Float(bid), Float(bid - Prices[index]), Float(0f), Float(1f), Float(t), Float(0f),
+                BitConverter.GetBytes(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()),
+                Str(Instruments[index]), Int(1), Int(1), Float(Prices[index]), Float(Prices[index]), Str("FX"), Str(""),
+                Int(0), Float(1f), new byte[] { 0 }, Int(0), Int(0), Str(""), Int(index + 1));
+        }
+    }
+}

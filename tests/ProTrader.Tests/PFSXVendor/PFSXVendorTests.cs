@@ -1,0 +1,130 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using Xunit;
+
+namespace ProTrader.Tests.PFSXVendor
+{
+    /// <summary>
+    /// The "PFSX I" plug-in, found by the plug-in loader in the build's output folder, against the
+    /// stand-in FX server on 127.0.0.1 (its "address" setting points there).
+    /// </summary>
+    [Collection("VendorServices")]
+    public class PFSXVendorTests : IMessageListener, IDisposable
+    {
+        const string Vendor = "PFSX I";
+        readonly List<Message> messages = new List<Message>();
+        readonly FXServer.FXServer server = new FXServer.FXServer(0, "trader", "secret");
+
+        public PFSXVendorTests()
+        {
+            VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(PFSXVendorTests).Assembly.CodeBase).LocalPath));
+        }
+
+        public void Dispose() { server.Dispose(); }
+
+        void IMessageListener.newMessage(Message message) { lock (messages) messages.Add(message); }
+
+        Hashtable Login(Hashtable parameters, string password)
+        {
+            parameters["address"] = server.Address;
+            parameters["user"] = "trader";
+            parameters["password"] = password;
+            parameters["timeOut"] = "5000";
+            return parameters;
+        }
+
+        T WaitFor<T>(Func<T, bool> match) where T : Message
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                lock (messages)
+                {
+                    T found = messages.OfType<T>().FirstOrDefault(match);
+                    if (found != null) return found;
+                }
+                Thread.Sleep(50);
+            }
+            throw new TimeoutException(typeof(T).Name);
+        }
+
+        static T Bounded<T>(Func<T> call)
+        {
+            Task<T> task = Task.Run(call);
+            Assert.True(task.Wait(TimeSpan.FromSeconds(15)), "no answer in time");
+            return task.Result;
+        }
+
+        [Fact]
+        public void LogsInGetsInstrumentsAndQuotesAndPlacesAnOrder()
+        {
+            IQuoteStream quotes = VendorServices.GetQuoteStream(Vendor);
+            IOrderStream orders = VendorServices.GetOrderStream(Vendor);
+            quotes.AddListener(this);
+            orders.AddListener(this);
+            Assert.True(orders.Connect(Login(VendorServices.GetOrderLoginParameters(Vendor), "secret")));
+            Assert.True(quotes.Connect(Login(VendorServices.GetQuoteLoginParameters(Vendor), "secret")));
+            try
+            {
+                InstrumentMessage instrument = WaitFor<InstrumentMessage>(m => m.Name == "GBP/USD");
+                Assert.Equal(4, instrument.Precision);
+                Assert.Equal(100000, instrument.LotSize);
+
+                Assert.True(quotes.Subscribe("EUR/USD", new object[] { 1 }));
+                Quote1Message quote = WaitFor<Quote1Message>(m => m.Symbol == "EUR/USD");
+                Assert.InRange(quote.Bid, 1.3049, 1.3061);
+                Assert.True(quote.Ask > quote.Bid);
+
+                Hashtable order = new Hashtable { { "bstrSymbol", "EUR/USD" }, { "lBuySell", 10000 }, { "lVolume", 10000.0 },
+                                                  { "dPrice", 1.30 }, { "lOrdType", 10030 }, { "lTif", 10008 } };
+                Assert.Matches("<accepted><order-id>\\d+</order-id></accepted>", Bounded(() => orders.PlaceOrder(order)));
+                // The server refuses an order of no amount, and its comment comes back.
+                order["lVolume"] = 0.0;
+                Assert.Matches("<error code=\"23\">Wrong amount \\(orderid=\\d+\\)</error>", Bounded(() => orders.PlaceOrder(order)));
+            }
+            finally
+            {
+                quotes.Disconnect();
+                orders.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void HourBarsOldestFirst()
+        {
+            IHistoryStream history = VendorServices.GetHistoryStream(Vendor);
+            Assert.True(history.Connect(Login(VendorServices.GetHistoryLoginParameters(Vendor), "secret")));
+            try
+            {
+                // The instrument ids come on the push channel right after the logon that ends Connect.
+                ArrayList list = null;
+                for (int i = 0; i < 40 && (list = Bounded(() => history.GetHistory("GBP/USD", 0, Periods.HOUR, 12, 0, null))) == null; i++)
+                    Thread.Sleep(50);
+                BaseInterval[] bars = list.Cast<BaseInterval>().ToArray();
+                Assert.Equal(12, bars.Length);
+                for (int i = 1; i < bars.Length; i++)
+                    Assert.Equal(TimeSpan.FromHours(1), bars[i].LeftTime - bars[i - 1].LeftTime);
+                Assert.InRange(bars[0].Close, 1.6115, 1.6135);
+            }
+            finally { history.Disconnect(); }
+        }
+
+        [Fact]
+        public void WrongPasswordIsRefusedByTheServer()
+        {
+            IOrderStream orders = VendorServices.GetOrderStream(Vendor);
+            Hashtable parameters = Login(VendorServices.GetOrderLoginParameters(Vendor), "wrong");
+            Assert.False(orders.Connect(parameters));
+            Assert.Equal("Invalid login or password", parameters["failReason"]);
+            Assert.False(orders.Connected);
+        }
+    }
+}
