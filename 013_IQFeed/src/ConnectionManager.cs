@@ -3,6 +3,7 @@ using System.Net.Sockets;
 using CommonLib;
 using CommonLib.Net;
 using com.bravoro.zendetro.util;
+using Utils = com.bravoro.zendetro.util.Utils;
 
 /// <summary>
 /// Owns the four feed connections and a raw socket, and reconnects each stream when its

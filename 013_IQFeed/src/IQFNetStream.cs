@@ -5,6 +5,7 @@ using CommonLib;
 using CommonLib.Net;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
+using Utils = com.bravoro.zendetro.util.Utils;
 
 /// <summary>
 /// Network stream that logs each operation and splits incoming text into newline-terminated
@@ -45,7 +46,7 @@ internal class IQFNetStream : NetworkStream {
 	public override bool Connect(String address, int port)
 	{
 		Utils.log("IQFNetStream.Connect({0}, {1})", address == null ? "null":address, port);
-		SetState(ConnectState.CONNECTING);
+		SetState(ConnectState.Connecting);
 		try 
 		{
 			return base.Connect(address, port);

@@ -7,6 +7,8 @@ namespace IQFVendor {
     using com.bravoro.zendetro.message;
     using com.bravoro.zendetro.xmlmessage;
     using CommonLib;
+    using IQFeed;
+    using IQFeed.Quotes;
     using IQFeed.Reference;
     using System;
     using System.Collections;
@@ -20,7 +22,7 @@ namespace IQFVendor {
     {
         private List<com.bravoro.zendetro.message.IMessageListener> _listeners = new List<com.bravoro.zendetro.message.IMessageListener>();
         private ConnectionManager _stream;
-        private StatusCallback _statusCallback;
+        private FeedCallback _statusCallback;
         private bool _reconnect;
         private object lockObj = new object();
         private int _timeZone;
@@ -46,7 +48,7 @@ namespace IQFVendor {
 
         public IQFMsgProcessor(string name, int mode) : base("IQFMsgProcessor::" + name)
         {
-            this._statusCallback = new StatusCallback(this.OnConnectionStatus);
+            this._statusCallback = new FeedCallback(this.OnConnectionStatus);
             this._messageBuffer = new MessageProcessor(name);
             this._lookupBuffer = new NotifyingMessageProcessor(name);
             this._lookupBuffer.AddMessageCompletedHandler(new EventHandler(this.OnLookupCompleted));
@@ -114,9 +116,9 @@ namespace IQFVendor {
             string userName = (string) parameters["user"];
             string password = (string) parameters["password"];
 
-            NativeMethods.SetCallback(_statusCallback);
-            NativeMethods.EstablishCalcOSConnection(userName, password);
-            NativeMethods.EstablishLighthouseProductConnection(0, "YOUR_PRODUCT_ID", "2.0", "2.0");
+            NativeMethods.SetCallbackFunction(_statusCallback);
+            NativeMethods.SetAutoLogin(userName, password);
+            NativeMethods.RegisterClientApp(0, "YOUR_PRODUCT_ID", "2.0", "2.0");
             string serverAddress = "";
             // These are the default ports in the order ConnectionManager.Connect expects them.
             // They are overridden only by a port list in the address parameter.
@@ -132,7 +134,7 @@ namespace IQFVendor {
                 {
                     // News streaming is switched on only after a successful connect. Its headlines
                     // arrive as 'N' messages.
-                    this._stream.GetTCPSocket().Write("S,NEWSON\n");
+                    this._stream.GetLevel1Stream().Write("S,NEWSON\n");
                 }
             }
             else
@@ -183,12 +185,12 @@ namespace IQFVendor {
             // callers cannot interleave in the receive loop.
             lock (lockObj)
             {
-                if (_stream.GetTCPSocket() != null)
+                if (_stream.GetSocket() != null)
                 {
                     UTF8Encoding c = (UTF8Encoding) Encoding.UTF8;
                     try
                     {
-                        _stream.GetTCPSocket().Send(c.GetBytes(message));
+                        _stream.GetSocket().Send(c.GetBytes(message));
                         this.MessageSndRcv(MessageType.OUT);
                     }
                     catch (Exception)
@@ -207,7 +209,7 @@ namespace IQFVendor {
                         // is returned as the reply.
                         do
                         {
-                            bytes = _stream.GetTCPSocket().Receive(response);
+                            bytes = _stream.GetSocket().Receive(response);
                             if (bytes > 0)
                             {
                                 resp += c.GetString(response, 0, bytes);
@@ -274,7 +276,7 @@ namespace IQFVendor {
             var word = strs[1];
             if (_symbolsTable.ContainsKey(word))
             {
-                _symbolsTable[word].ApplyFundamentalFields(strs);
+                _symbolsTable[word].parseSummaryMessage(strs);
             }
         }
 
@@ -450,7 +452,7 @@ namespace IQFVendor {
                 // An empty reply flagged SYNTAX leaves the head lookup in place and resends it.
                 // Any other reply completes it and removes it from the head. This assumes replies
                 // arrive in the same order as the requests in _pendingLookups.
-                if (data == "" && _lookupBuffer.GetErrorText() == "SYNTAX")
+                if (data == "" && _lookupBuffer.GetErrorText == "SYNTAX")
                 {
                     this.MessageSndRcv(MessageType.OUT);
                     _stream.GetOptionsStream().Write(string.Format(lookupStr, _pendingLookups[0]));
@@ -505,7 +507,7 @@ namespace IQFVendor {
                         // Each contract is subscribed as service 8 before Init. The subscription
                         // creates the QuoteBuilder that the next line indexes.
                         this.SubscribeInternal(symbol, 8);
-                        this._symbolsTable[symbol].Init(str2, time.Month, time.Year, ptype, strikePrice);
+                        this._symbolsTable[symbol].setOptionParams(str2, time.Month, time.Year, ptype, strikePrice);
 
                         if (!_optionChains.ContainsKey(str2))
                         {
@@ -829,7 +831,7 @@ namespace IQFVendor {
             {
                 // Service 2 goes to the level 2 stream; every other service goes to the main TCP
                 // socket.
-                DataStream stream2 = (stream == 2) ? this._stream.GetLevel2Stream() : this._stream.GetTCPSocket();
+                IQFNetStream stream2 = (stream == 2) ? this._stream.GetLevel2Stream() : this._stream.GetLevel1Stream();
                 stream2.Write(cmd);
             }
         }
@@ -865,7 +867,7 @@ namespace IQFVendor {
             if (!this._symbolsTable.ContainsKey(symbol))
             {
                 var sym = new QuoteBuilder(symbol);
-                sym.AddListener(new QuoteMessageHandler(this.OnQuote));
+                sym.addDataListener(new DataHandler(this.OnQuote));
                 lock (this._symbolsTable)
                 {
                     this._symbolsTable[symbol] = sym;
@@ -877,7 +879,7 @@ namespace IQFVendor {
             {
                 // The subscribe command is sent only when this call actually switches the leg from
                 // inactive to active, so repeated subscriptions produce one "w" command.
-                if (!sym0.IsLegActive(service) && sym0.ActivateLeg(service))
+                if (!sym0.IsLegActive(service) && sym0.subscribe(service))
                 {
                     this.SendCommand(service, string.Format("w{0}\r\n", symbol));
                     this.MessageSndRcv(MessageType.OUT);
@@ -929,9 +931,9 @@ namespace IQFVendor {
                 // The remove command is sent only if a leg was actually deactivated. The builder
                 // is dropped once no legs remain, even when nothing was sent.
                 bool flag = sym.IsLegActive(service) ? sym.DeactivateLeg(service) : false;
-                if (sym.IsEmpty())
+                if (sym.DataTypesCountZero)
                 {
-                    sym.RemoveListener(new QuoteMessageHandler(this.OnQuote));
+                    sym.RemoveListener(new DataHandler(this.OnQuote));
                     lock (this._symbolsTable)
                     {
                         this._symbolsTable.Remove(symbol);
@@ -1155,7 +1157,7 @@ namespace IQFVendor {
                 // The shared buffer is cleared before the request so no leftover from an earlier
                 // reply is parsed as these bars. This is only sound because the whole exchange
                 // runs under lock(this).
-                _messageBuffer.Clear();
+                _messageBuffer.reset();
                 string request = this.BuildRequest(symbol, period, count);
                 if (request == "")
                 {

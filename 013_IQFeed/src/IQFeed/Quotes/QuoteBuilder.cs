@@ -157,7 +157,7 @@ namespace IQFeed.Quotes
         internal void parseSummaryMessage(string[] tokens)
         {
             string type = tokens[2];
-            type = ReferenceLookup.GetExchangeName(type);
+            type = MarketMap.GetExchangeName(type);
 
             string type2 = tokens[24];
             _msgQuote1.Market = type;
@@ -318,7 +318,7 @@ namespace IQFeed.Quotes
             int source = 0;
             // A numeric source code is mapped to a market name; anything that is not numeric is
             // passed through as it is.
-            _msgQuote2.Source = (Int32.TryParse(tokens[11], out source) ? ReferenceLookup.GetMarketName(source) : tokens[11]);
+            _msgQuote2.Source = (Int32.TryParse(tokens[11], out source) ? MarketMap.GetMarketName(source) : tokens[11]);
             //Bid
             float bid = (float)com.bravoro.zendetro.util.Utils.ParseDouble(tokens[4]);
             //Ask
