@@ -17,6 +17,7 @@ using com.bravoro.zendetro.xmlmessage;
 using com.bravoro.zendetro.cash;
 using Brokerage.Bars;
 using Message = com.bravoro.zendetro.message.Message;
+using ProcessMarketData = com.bravoro.zendetro.commons.connection.executeCommand;
 
 namespace IBVendor
 {
@@ -217,7 +218,7 @@ namespace IBVendor
 						host = host.Trim();
 						// Loopback names are passed as an empty host.
 						if (host == "localhost" || host == "127.0.0.1") host = "";
-						m_nClientId = parameters.ContainsKey("ClientId") ? (int)parameters["ClientId"] : 0;
+						m_nClientId = parameters.ContainsKey("ClientId") ? (int)((com.bravoro.zendetro.util.DynProperty)parameters["ClientId"]).Value : 0;
 
 						MessageSndRcv(MessageType.INCOMING);
 

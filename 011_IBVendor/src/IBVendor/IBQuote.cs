@@ -6,7 +6,7 @@ namespace IBVendor
     /// Keeps the latest quote message for each service of one subscription; null means that service
     /// is not subscribed.
     /// </summary>
-    class IBQuote
+    class RequestData
     {
         private Quote1Message quote1 = null;
         internal Quote1Message Quote1 { get { return quote1; } }

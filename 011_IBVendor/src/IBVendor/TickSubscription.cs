@@ -18,6 +18,11 @@ namespace IBVendor
             get { return tickId; }
         }
 
+        internal int TickerId
+        {
+            get { return Id; }
+        }
+
         internal TWSLib.IContract Contract
         {
             get { return contract; }
@@ -27,6 +32,11 @@ namespace IBVendor
         {
             // Returns a copy, so callers cannot change the service list through it.
             get { return services.ToArray(); }
+        }
+
+        internal int[] ServicesList
+        {
+            get { return Services; }
         }
 
         internal TickSubscription(int tickId, TWSLib.IContract contract)
@@ -45,6 +55,11 @@ namespace IBVendor
         internal bool Contain(int service)
         {
             return services.Contains(service);
+        }
+
+        internal bool IsSubscribed(int service)
+        {
+            return Contain(service);
         }
 
         /// <summary>

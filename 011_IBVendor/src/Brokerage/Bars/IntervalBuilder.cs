@@ -51,6 +51,25 @@ namespace Brokerage.Bars
             set { customNonbasis = value; }
         }
 
+        // Request ids of the trades, bid and ask requests, under the names the processor uses.
+        internal int Context
+        {
+            get { return CustomMode; }
+            set { CustomMode = value; }
+        }
+
+        internal int BidContext
+        {
+            get { return CustomNonbasis; }
+            set { CustomNonbasis = value; }
+        }
+
+        internal int AskContext
+        {
+            get { return CustomBasis; }
+            set { CustomBasis = value; }
+        }
+
         private bool finishedTrades;
         private bool finishedBidsAsks;
         private bool finishedMidpoint;
@@ -68,6 +87,16 @@ namespace Brokerage.Bars
                 else
                     return (finishedBidsAsks && finishedMidpoint);
             }
+        }
+
+        internal bool IsRequestComplete
+        {
+            get { return Finished; }
+        }
+
+        internal bool HasRequests
+        {
+            get { return !Finished; }
         }
 
         private bool gotData;
@@ -176,6 +205,12 @@ namespace Brokerage.Bars
             }
         }
 
+        internal void ProcessHistoryData(int reqId, double open, double close, double high, double low, int volume, string date)
+        {
+            // Set fills slots 1-4 in the order given; BaseInterval reads them as open, close, high, low.
+            Set(reqId, open, close, high, low, volume, date);
+        }
+
         /// <summary>
         /// convert string to time
         /// </summary>
@@ -220,6 +255,11 @@ namespace Brokerage.Bars
             string str = new string('0', length);
             str += value.ToString();
             return str.Substring(str.Length - length);
+        }
+
+        internal static string FromDateTime(DateTime time)
+        {
+            return ToString(time);
         }
 
         internal static string ToString(DateTime time)

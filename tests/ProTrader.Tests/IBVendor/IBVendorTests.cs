@@ -1,0 +1,159 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Application = System.Windows.Forms.Application;
+using AxTWSLib;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
+using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using Xunit;
+
+namespace ProTrader.Tests.IBVendor
+{
+    /// <summary>
+    /// The Interactive Brokers plug-in, found by the plug-in loader in the build's output folder, with
+    /// the stand-in TWS control (stubs/TWS) in its hidden form. As in the terminal, the plug-in is
+    /// loaded on an STA thread that runs a message loop (the control's events and the vendor's
+    /// subscription queue run on it); here a background one, so the run ends with the tests.
+    /// </summary>
+    [Collection("VendorServices")]
+    public class IBVendorTests : IMessageListener
+    {
+        const string Vendor = "InteractiveBrokers";
+        static readonly object Gate = new object();
+        static Thread ui;
+        readonly List<Message> messages = new List<Message>();
+
+        public IBVendorTests()
+        {
+            string dir = Path.GetDirectoryName(new Uri(typeof(IBVendorTests).Assembly.CodeBase).LocalPath);
+            lock (Gate)
+                if (ui == null)
+                {
+                    ManualResetEvent loaded = new ManualResetEvent(false);
+                    ui = new Thread(() =>
+                    {
+                        // The thread's message queue must exist before the plug-in starts its timers.
+                        Application.DoEvents();
+                        VendorServices.LoadVendors(dir);
+                        // The plug-in makes its processor once per process, on the thread that first
+                        // loads it, which may be another test's; cleared, it is made anew here.
+                        Type services = VendorServices.GetQuoteStream(Vendor).GetType().Assembly.GetType("Vendor.VendorServices");
+                        services.GetField("ibProcessor", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                        VendorServices.GetQuoteStream(Vendor);
+                        loaded.Set();
+                        Application.Run();
+                    });
+                    ui.SetApartmentState(ApartmentState.STA);
+                    ui.IsBackground = true;
+                    ui.Start();
+                    Assert.True(loaded.WaitOne(30000));
+                }
+            VendorServices.LoadVendors(dir);
+        }
+
+        void IMessageListener.newMessage(Message message) { lock (messages) messages.Add(message); }
+
+        static T WaitFor<T>(Func<T> get) where T : class
+        {
+            T found = null;
+            for (DateTime end = DateTime.Now.AddSeconds(15); (found = get()) == null && DateTime.Now < end; )
+                Thread.Sleep(50);
+            return found;
+        }
+
+        T Received<T>(Func<T, bool> match) where T : Message
+        {
+            return WaitFor(() => { lock (messages) return messages.OfType<T>().FirstOrDefault(match); });
+        }
+
+        static Connection NewConnection(out BaseApplication app)
+        {
+            app = new BaseApplication();
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = "IB";
+            conn.OrdersVendor = Vendor;
+            conn.OrdersServerURL = "127.0.0.1:7496";
+            conn.OrdersSettings = VendorServices.GetOrderLoginParameters(Vendor);
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            return conn;
+        }
+
+        [Fact]
+        public void QuotesHistoryAndAnOrderThroughTheCore()
+        {
+            BaseApplication app;
+            Connection conn = NewConnection(out app);
+            Assert.Null(app.ConnectionList.StartConnect("IB", false));
+            IOrderStream stream = conn.OrderStream;
+            try
+            {
+                stream.AddListener(this);
+                Assert.True(conn.QuoteStream.Subscribe("ABC", new object[] { 1 }));
+
+                // The stand-in's ticks arrive in the core's cache as the instrument's quotes.
+                IInstrument abc = WaitFor(() => app.MultiDataCache.getInstrumentByName("ABC"));
+                Assert.NotNull(abc);
+                Quote1Message quote = WaitFor(() => abc.LastQuote != null && abc.LastQuote.Ask > 0 ? abc.LastQuote : null);
+                Assert.NotNull(quote);
+                Assert.True(quote.Bid > 0 && quote.Bid < quote.Ask);
+
+                // Twelve 5-minute bars: the request covers 60 minutes.
+                ArrayList bars = conn.HistoryStream.GetHistory("ABC", 0, 5, 12, 0, null);
+                Assert.Equal(12, bars.Count);
+                BaseInterval[] list = bars.Cast<BaseInterval>().ToArray();
+                Assert.All(list, b => Assert.True(b.Low <= b.Open && b.Open <= b.High && b.Close > 0));
+                Assert.Equal(TimeSpan.FromMinutes(5), list[1].LeftTime - list[0].LeftTime);
+
+                // A market buy: submitted, executed into a position, then removed as filled.
+                Account account = WaitFor(() => app.MultiDataCache.GetAccountByNumber(AxTws.AccountName));
+                Assert.NotNull(account);
+                Hashtable order = new Hashtable { { "bstrSymbol", "ABC" }, { "lBuySell", 10000 }, { "lVolume", 10 },
+                    { "lOrdType", 10031 }, { "lTif", 10011 }, { "pAcc", account } };
+                string reply = conn.OrderStream.PlaceOrder(order);
+                Assert.Contains("order-created", reply);
+                OpenOrderMessage open = Received<OpenOrderMessage>(o => o.Symbol == "ABC");
+                Assert.NotNull(open);
+                Assert.Contains("token=\"" + open.Token + "\"", reply);
+                Assert.Equal(10, open.Quantity);
+                Assert.NotNull(Received<PositionMessage>(p => p.OpenOrderId == open.Token && p.Amount == 10));
+                Assert.NotNull(Received<RemoveOrderMessage>(r => r.Token == open.Token));
+
+                // An order for a symbol the processor does not know is refused at once.
+                order["bstrSymbol"] = "NOSUCH";
+                Assert.Contains("Unknown symbol", conn.OrderStream.PlaceOrder(order));
+            }
+            finally
+            {
+                app.ConnectionList.DisconnectAll();
+            }
+            Assert.False(stream.Connected);
+        }
+
+        [Fact]
+        public void RefusedConnectIsAFailedConnect()
+        {
+            BaseApplication app;
+            Connection conn = NewConnection(out app);
+            AxTws.RefuseConnect = true;
+            try
+            {
+                Assert.Equal("IB", app.ConnectionList.StartConnect("IB", false));
+                Assert.Equal("Please, start TWS first", conn.TradesLastError);
+            }
+            finally
+            {
+                AxTws.RefuseConnect = false;
+                app.ConnectionList.DisconnectAll();
+            }
+        }
+    }
+}
