@@ -1,6 +1,5 @@
 using System.Drawing;
 using com.bravoro.zendetro.chart;
-using com.bravoro.zendetro.chart.graph.tools.ta;
 using com.bravoro.zendetro.util;
 
 namespace Alerts

@@ -6,13 +6,11 @@ using com.bravoro.zendetro;
 
 using com.bravoro.zendetro.chart;
 
-using com.bravoro.zendetro.properties;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.format;
 
 namespace Indicators
 {
-	internal class AngleIndicator:TrendLine
+	internal partial class AngleIndicator:TrendLine
 	{
 		private double angle;
         

@@ -8,7 +8,7 @@ using com.bravoro.zendetro.util;
 
 namespace MarkerPresets
 {
-    internal class AlertLine : ChartDrawingObject, IAlertTool
+    internal partial class AlertLine : ChartDrawingObject, IAlertTool
     {
         public int xText = -1;
         public string alertId = "";

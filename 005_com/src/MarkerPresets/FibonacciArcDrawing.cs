@@ -5,7 +5,7 @@ using com.bravoro.zendetro.util;
 using ChartElements;
 
 namespace MarkerPresets {
-	internal class FibonacciArcDrawing : ChartDrawingObject {
+	internal partial class FibonacciArcDrawing : ChartDrawingObject {
 		private bool showFullArc;
 
 		/// <summary>

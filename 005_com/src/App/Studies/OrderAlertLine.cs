@@ -1,16 +1,12 @@
 using System;
 
-using com.bravoro.progress;
 using Protocol;
 using ChartElements;
 using MarkerPresets;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.chart;
-using com.bravoro.zendetro.chart.method;
 using com.bravoro.zendetro.controls.element;
-using PTLRuntime.Geometric.Width;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.network.message.report;
 
 namespace App.Studies
 {

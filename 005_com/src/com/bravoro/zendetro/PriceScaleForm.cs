@@ -6,7 +6,7 @@ namespace com.bravoro.zendetro
 	using PFNumeric = controls.element.PFNumeric;
 
 	using RelativeCalculationType = chart.RelativeCalculationType;
-	using ChartPriceScaleType = chart.ChartPriceScaleType;
+	using ChartPriceScaleType = chart.GraphicType;
 	using IInstrument = cache.IInstrument;
 
 

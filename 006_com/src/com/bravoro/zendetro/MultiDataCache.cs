@@ -787,7 +787,7 @@ namespace com.bravoro.zendetro
             }
         }
 
-        public bool isAllowed(string name, Hashtable specRuleSet)
+        public bool isAllowed(string name, Hashtable specRuleSet = null)
         {
             return ActiveRules.isAllowed(name, specRuleSet);
         }
@@ -1080,10 +1080,18 @@ namespace com.bravoro.zendetro
         /// </summary>
         public string[] getSortedInstrumNames()
         {
+            return getSortedInstrumNames(null);
+        }
+
+        /// <summary>
+        /// Only the instruments of this type (all when null), as BaseDataCache.getSortedInstrumNames.
+        /// </summary>
+        public string[] getSortedInstrumNames(string instrType)
+        {
             List<string> result = new List<string>();
             bool single = IsSingleConnection;
             foreach (BaseDataCache dc in AllCaches)
-                foreach (string name in dc.getSortedInstrumNames())
+                foreach (string name in dc.getSortedInstrumNames(instrType))
                     result.Add(single ? name : name + "(" + dc.VendorName + ")");
             return result.ToArray();
         }
@@ -1391,6 +1399,21 @@ namespace com.bravoro.zendetro
         public List<Strategy> Strategies
         {
             get { lock (FStrategies) { return new List<Strategy>(FStrategies); } }
+        }
+
+        /// <summary>
+        /// The strategies running on a symbol (the chart library shows them on the symbol's chart).
+        /// </summary>
+        public List<Strategy> GetStrategiesBySymbol(string symbol)
+        {
+            List<Strategy> list = new List<Strategy>();
+            lock (FStrategies)
+            {
+                foreach (Strategy s in FStrategies)
+                    if (s != null && s.Symbol == symbol)
+                        list.Add(s);
+            }
+            return list;
         }
 
         /// <summary>

@@ -1315,7 +1315,7 @@ namespace com.bravoro.zendetro{
         /// "f5". That keeps this key equal to the one GetOptionKey(Quote4Message) builds from an
         /// incoming quote.
         /// </summary>
-        public static string GetOptionKey(string symbol, int service, object[] extendedParams)
+        public static string GetOptionKey(string symbol, int service, params object[] extendedParams)
         {
             DateTime expDate = (DateTime)extendedParams[1];
             string str = extendedParams[2].ToString();

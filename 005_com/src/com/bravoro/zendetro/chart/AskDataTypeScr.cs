@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.chart.screen;
 
 

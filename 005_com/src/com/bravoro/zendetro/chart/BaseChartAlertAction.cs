@@ -1,8 +1,6 @@
 using System;
 using System.Xml;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.controller;
-using com.bravoro.zendetro.shared;
 using System.Collections;
 
 namespace com.bravoro.zendetro.chart {

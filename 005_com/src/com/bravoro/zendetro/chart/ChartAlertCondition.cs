@@ -8,6 +8,7 @@ using Protocol;
 
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.cash;
+using CrossState = com.bravoro.zendetro.chart.PointRelation;
 
 namespace com.bravoro.zendetro.chart
 {	

@@ -56,7 +56,7 @@ namespace com.bravoro.zendetro.chart
 	internal struct RelationInfo
 	{
 		public PointRelation Relation;
-		public AlertPoint Point;
+		public CheckPoint Point;
 	} // RelationInfo
 
 	/// <summary>
@@ -72,7 +72,8 @@ namespace com.bravoro.zendetro.chart
 		CrossAbove = 1, 	// Some object crosses another in upward direction
 		CrossBelove = 2, 	// conversely
 		More = 3, 			// Value of object 1 is greater that value of an object 2
-		Less = 4 			// lower
+		Less = 4, 			// lower
+		Custom = 5			// written by the user as a script
 	}
 
 	/// <summary>

@@ -3,7 +3,6 @@ using com.bravoro.zendetro.util;
 using System.Collections.Generic;
 namespace com.bravoro.zendetro.chart
 {
-    [System.Reflection.DefaultMember("Item")]
     internal partial class ChartDataMatrix : IDoubleMatrix, System.IDisposable
     {
         private ChartPanel m_ChartUI;
@@ -59,14 +58,18 @@ namespace com.bravoro.zendetro.chart
         /// <summary>
         /// Indexer getter; an index outside 0 to the line count minus one throws.
         /// </summary>
-        [System.Runtime.CompilerServices.SpecialName]
-        public IDoubleVector get_Item(int index)
+        public IDoubleVector this[int index]
+        {
+            get { return GetItem(index); }
+            set { SetItem(index, value); }
+        }
+
+        private IDoubleVector GetItem(int index)
         {
             return m_Datas[index];
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
-        public void set_Item(int index, IDoubleVector value)
+        private void SetItem(int index, IDoubleVector value)
         {
             return;
         }

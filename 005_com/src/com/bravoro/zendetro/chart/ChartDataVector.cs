@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.bravoro.zendetro.util;
 namespace com.bravoro.zendetro.chart
 {
-    [System.Reflection.DefaultMember("Item")]
     internal partial class ChartDataVector : IDoubleVector, System.IDisposable
     {
         private ChartPanel m_ChartUI;
@@ -34,8 +33,13 @@ namespace com.bravoro.zendetro.chart
             this.dataExtender = dataExtender;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
-        public double get_Item(int index)
+        public double this[int index]
+        {
+            get { return GetItem(index); }
+            set { SetItem(index, value); }
+        }
+
+        private double GetItem(int index)
         {
 
             com.bravoro.zendetro.cash.CashItem cash = m_CashItem == null ? m_ChartUI.GetCashItem() : m_CashItem;
@@ -86,8 +90,7 @@ namespace com.bravoro.zendetro.chart
                 return 0;
             }
         }
-        [System.Runtime.CompilerServices.SpecialName]
-        public void set_Item(int index, double value)
+        private void SetItem(int index, double value)
         {
             overrides[index] = value;
         }

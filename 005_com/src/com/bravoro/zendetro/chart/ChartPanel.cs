@@ -865,7 +865,7 @@ namespace com.bravoro.zendetro.chart
             }
             if (IsScript(scriptName))
             {
-                ChartHost.RemoveScript(GetCashItem());
+                ChartHost.RemoveScript(GetCashItem().Symbol);
             }
             ChartData first = null;
             foreach (ChartData data in SeriesMap.Values)
@@ -1050,7 +1050,7 @@ namespace com.bravoro.zendetro.chart
                 // equal the last bar; any exception that follows is swallowed by the catch below.
                 double step = (float)(grid.GetHeight() - grid.TickLength - 3 * grid.LabelHeight) / (grid.GetVisibleBars() - grid.GetLastBar());
                 double value = ProMath.getV(bottom, top, grid.GetVisibleBars(), grid.GetLastBar(), MousePosition.Y, step, grid.YZoom);
-                PriceFormat = DataCache.formatPrice(value, GetCashItem());
+                PriceFormat = DataCache.formatPrice((float)value, GetCashItem());
                 RefreshCursorInfo();
                 // Cursor, drawing and order handling run only in a positive mouse mode. The price
                 // readout above updates in every mode.

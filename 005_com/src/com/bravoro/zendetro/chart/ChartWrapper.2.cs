@@ -9,11 +9,8 @@ using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.trading;
 using com.bravoro.zendetro.controls;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.controls.elem.dialog;
-using com.bravoro.zendetro.config;
 using PTLRuntime.Shared;
 
 namespace com.bravoro.zendetro.chart
@@ -36,15 +33,15 @@ namespace com.bravoro.zendetro.chart
         ToolStripMenuItem drawMenuItem;
         ToolStripMenuItem objectMenuItem;
         ToolStripMenuItem intervalMenu;
-        ToolStripMenuItem instrPM;
-        ToolStripMenuItem periodMenu;
+        public ToolStripMenuItem instrPM;
+        public ToolStripMenuItem periodMenu;
         ToolStripMenuItem alertMenuItem;
-        ToolStripMenuItem indicatorsItem;
-        ToolStripMenuItem strategiesItem;
+        public ToolStripMenuItem indicatorsItem;
+        public ToolStripMenuItem strategiesItem;
         ToolStripContainer toolStripContainer;
-        ToolStripMenuItem setOrderItem;
-        ChartAlertControl chartAlertControl;
-        ChartAlertManager chartAlertManager;
+        public ToolStripMenuItem setOrderItem;
+        public ChartAlertControl chartAlertControl;
+        public ChartAlertManager chartAlertManager;
         /// <summary>
         /// Entry order must match what actionPerformedTool expects when it tells the clicked item
         /// apart, so add or reorder entries with care.
@@ -69,7 +66,7 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
 
         string chartKey;
         string chartName = "";
-        int FPeriod = 1;
+        public int FPeriod = 1;
         List<string> pendingObjectNames = new List<string>();
 
         public ChartWrapper(string instrumentName, MultiDataCache quoteListenerController, IPanelContext context)
@@ -91,7 +88,7 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
             chart.AddChangingChartName(new ChangeChartNameDelegate(NotifyChartChanged));
             chart.AddEventInterval(new System.EventHandler(OnPropertiesClicked));
             chart.AddChartNameChangedHandler(new ChartWrapper.AmountCahngedHandler(RaiseAmountChanged));
-            chart.AddChartNameChangedHandler(new ScriptHandler(AddIndicatorToChart));
+            chart.AddChartNameChangedHandler(new ScriptHandler(IndicatorManager_ScriptChanged));
             chart.AddChartNameChangedHandler(new System.EventHandler(UpdateToggleText));
 
             quoteListenerController.StrategyEdit += new EditCollectDelegate(StrategyEditor);

@@ -465,7 +465,7 @@ namespace com.bravoro.zendetro.chart
                 .Checked = chart.ShowCross;
             ((ToolStripButton) GraphMiscPanel.Items[
                 GraphMiscPanel.Items.IndexOfKey("chart.tool.showind")])
-                .Checked = ((ChartDrawingObject) chart.MyInstrument).CheckIndicatorShow();
+                .Checked = ((ChartDrawingObject) chart.SettingsSource).CheckIndicatorShow();
             ToolStripDropDownItem tt =
                 (ToolStripDropDownItem)
                 GraphMiscPanel.Items[GraphMiscPanel.Items.IndexOfKey("chart.tool.graphType")];

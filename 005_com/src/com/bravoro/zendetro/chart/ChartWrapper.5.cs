@@ -3,25 +3,17 @@ using System.Windows.Forms;
 using System.Threading;
 
 using System.Xml;
-using Magic;
 using System.Collections;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
 using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.cache;
 using PTLRuntime.Shared;
-using PTLRuntime.Editor.Projectbar;
 using System.Collections.Generic;
 using Crownwood.DotNetMagic.Controls;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.cash;
-using com.bravoro.zendetro.chart.trading;
 using com.bravoro.zendetro.chart.screen;
-using com.bravoro.zendetro.trading;
-using com.bravoro.zendetro.chart.dynprop;
-using com.bravoro.zendetro.chart.screen.time;
-using com.bravoro.zendetro.chart.model;
-using com.bravoro.zendetro.cash.order;
 using App.Studies.Stick;
 using Protocol;
 
@@ -164,6 +156,11 @@ namespace com.bravoro.zendetro.chart {
 		}
 
 		protected override void Dispose(bool disposing) {
+			// From the finalizer (at process exit) the controls are left alone: they belong to the UI thread.
+			if (!disposing) {
+				base.Dispose(disposing);
+				return;
+			}
 			// Handlers are removed before the chart is disposed, so no callback reaches a disposed
 			// control.
 			if (null != dataCache) {
@@ -190,10 +187,10 @@ namespace com.bravoro.zendetro.chart {
 					}
 				}
 				wws = null;
-				chart.ChartSymbolChanged -= new ChangeChartNameDelegate(RefreshSafe);
+				chart.ChartSymbolChanged -= new ChangeChartNameDelegate(NotifyChartChanged);
 				chart.PropertiesClick -= new EventHandler(OnPropertiesClicked);
 				chart.ChartAmountChanged -= new ChartWrapper.AmountCahngedHandler(RaiseAmountChanged);
-				chart.ChartScriptAdded -= new ScriptHandler(AddScriptInternal);
+				chart.ChartScriptAdded -= new ScriptHandler(IndicatorManager_ScriptChanged);
 				chart.ChartTypeChanged -= new EventHandler(UpdateToggleText);
 				chart.OnPlotChanged -= new EventHandler(OnDataChanged);
 				chart.KeyDown -= new KeyEventHandler(this.keyDowned);
@@ -584,7 +581,7 @@ namespace com.bravoro.zendetro.chart {
 			if (chart != null && chart.CashItem != null) {
 				type = chart.CashItem.ItemType;
 			} else {
-				IInstrument ii = (CurrentDataCache() != null) ? CurrentDataCache().getInstrumentByName(symbol) : null;
+				IInstrument ii = (CurrentDataCache != null) ? CurrentDataCache.getInstrumentByName(symbol) : null;
 				if (ii != null) {
 					type = ii.HistoryType;
 				}
@@ -615,8 +612,8 @@ namespace com.bravoro.zendetro.chart {
 				int type = GetBarTypeForSymbol(newInstrument);
 				dataCache.addListener(newInstrument, this, type);
 				chart.ClearOverlays();
-				if (CurrentDataCache() != null) {
-					List<Strategy> sts = CurrentDataCache().ParentMultiCache.GetStrategiesBySymbol(newInstrument);
+				if (CurrentDataCache != null) {
+					List<Strategy> sts = CurrentDataCache.ParentMultiCache.GetStrategiesBySymbol(newInstrument);
 					for (int i = 0; i < sts.Count; i++) {
 						chart.AddStrategy(sts[i]);
 					}
@@ -625,7 +622,7 @@ namespace com.bravoro.zendetro.chart {
 		}
 
 		public void UpdateHistory() {
-			List<TradeHistoryItem> history = CurrentDataCache().GetTradeHistory(this.getSymbol());
+			List<TradeHistoryItem> history = CurrentDataCache.GetTradeHistory(this.getSymbol());
 			UpdateHistory(history);
 			BeginLoadTradeHistory(CashItem);
 		}
@@ -633,7 +630,7 @@ namespace com.bravoro.zendetro.chart {
 		public void UpdateHistory(List<TradeHistoryItem> history) {
 			foreach (TradeHistoryItem item in history) {
 				if (allowedAccountsList == null || allowedAccountsList.Count == 0 || allowedAccountsList.Contains(item.Account)) {
-					addTradeClosed(TradeMarker.createSelectedDevice(item, CurrentDataCache(), BaseApplication.App.Settings));
+					addTradeClosed(TradeMarker.createSelectedDevice(item, CurrentDataCache, BaseApplication.App.Settings));
 				}
 			}
 		}
@@ -802,7 +799,7 @@ namespace com.bravoro.zendetro.chart {
 				ele.Attributes["showToolbars"].Value = ShowToolbars.ToString();
 
 				ele.AppendChild(chart.createWindows());
-				ele.AppendChild(createStrategiesXML());
+				ele.AppendChild(chart.createStrategiesXML());
 				ele.AppendChild(chartAlertManager.XmlSettings);
 				return ele;
 			}

@@ -15,7 +15,6 @@ using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.chart.screen;
 using PTLRuntime;
 using PTLRuntime.Shared;
-using Magic;
 using App.Studies;
 using App.Studies.Stick;
 using ChartElements;
@@ -69,9 +68,9 @@ namespace com.bravoro.zendetro.chart
             }
             else if (s.Equals("chart.tool.showind"))
             {
-                ((ChartDrawingObject)chart.MainIndicator).ShowMainIndicator = !((ChartDrawingObject)chart.MainIndicator).ShowMainIndicator;
+                ((ChartDrawingObject)chart.SettingsSource).ShowMainIndicator = !((ChartDrawingObject)chart.SettingsSource).ShowMainIndicator;
                 chart.Refresh();
-                SetToolbarButtonChecked("chart.tool.showind", ((ChartDrawingObject)chart.MainIndicator).ShowMainIndicator);
+                SetToolbarButtonChecked("chart.tool.showind", ((ChartDrawingObject)chart.SettingsSource).ShowMainIndicator);
             }
             else if (s.Equals("chart.tool.refresh"))
             {
@@ -229,7 +228,7 @@ namespace com.bravoro.zendetro.chart
                 ArrayList defProperties = FilesHelper.getDefProperties(indicatorMenuItem.GetPropertiesKey(2));
                 if (defProperties != null)
                 {
-                    ArrayList current_props = indicatorMenuItem.get_Properties();
+                    ArrayList current_props = indicatorMenuItem.Properties;
                     foreach (DynProperty prop in current_props)
                     {
                         DynProperty d = DynProperty.getPropertyByName(defProperties, prop.Name);
@@ -485,7 +484,7 @@ namespace com.bravoro.zendetro.chart
                     bool o = AddIndicatorToChart(item);
                     // The properties are read after the add, so the caller gets the values the
                     // script was actually added with.
-                    props = item.get_Properties();
+                    props = item.Properties;
                     return o;
                 }
                 return false;
@@ -803,15 +802,15 @@ namespace com.bravoro.zendetro.chart
             }
             else if (text.Equals(Resources.getResource("chart.tool.showind")))
             {
-                ((ChartDrawingObject)chart.MainIndicator).ShowMainIndicator = !((ChartDrawingObject)chart.MainIndicator).ShowMainIndicator;
+                ((ChartDrawingObject)chart.SettingsSource).ShowMainIndicator = !((ChartDrawingObject)chart.SettingsSource).ShowMainIndicator;
                 // The scale is reset only when the main series is turned back on, so it fits the
                 // current data.
-                if (((ChartDrawingObject)chart.MainIndicator).ShowMainIndicator)
+                if (((ChartDrawingObject)chart.SettingsSource).ShowMainIndicator)
                 {
                     chart.MainIndicator.ResetScale();
                 }
                 chart.Refresh();
-                SetToolbarButtonChecked("chart.tool.showind", ((ChartDrawingObject)chart.MainIndicator).ShowMainIndicator);
+                SetToolbarButtonChecked("chart.tool.showind", ((ChartDrawingObject)chart.SettingsSource).ShowMainIndicator);
             }
             else if (text.Equals(Resources.getResource("chart.view.show_set_zero")))
             {
@@ -962,7 +961,7 @@ namespace com.bravoro.zendetro.chart
             }
             else if (text.Equals(Resources.getResource("chart.view.colors")))
             {
-                panelContext.editProperties(chart.PropertyProviderMain.get_Properties(), (ICaller)chart.PropertyProviderMain, Resources.getResource("visualSettings"), false);
+                panelContext.editProperties(chart.PropertyProviderMain.Properties, (ICaller)chart.PropertyProviderMain, Resources.getResource("visualSettings"), false);
             }
             else if (text == Resources.getResource("chart.view.setOrder"))
             {
@@ -976,7 +975,7 @@ namespace com.bravoro.zendetro.chart
 
         public bool loaded()
         {
-            return chart.IsLoaded();
+            return chart.IsLoaded;
         }
 
         public void ZoomAll()

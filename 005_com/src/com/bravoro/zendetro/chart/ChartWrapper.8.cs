@@ -7,19 +7,14 @@ using System.Threading;
 
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash;
-using com.bravoro.zendetro.cash.Association;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.chart.graph;
-using com.bravoro.zendetro.chart.gui;
 using com.bravoro.zendetro.chart.screen;
-using com.bravoro.zendetro.chart.trade;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.message;
 using PTLRuntime.Shared;
 using PTLRuntime;
-using PTLRuntime.Geometric.Width;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.trade.message;
 using com.bravoro.zendetro.controls;
 using ChartElements;
 using Protocol;
@@ -280,7 +275,7 @@ namespace com.bravoro.zendetro.chart
             chart.BarsUnit = Resources.getResource("chart.bars");
             if (chart.Mass != null)
             {
-                chart.Mass.RefreshLocalization();
+                chart.MainIndicator.RefreshLocalization();
             }
             chart.Refresh();
         }

@@ -5,47 +5,26 @@ using System.Windows.Forms;
 
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
-using com.bravoro.zendetro.listener;
 using com.bravoro.zendetro.message;
-using com.bravoro.uilabeling;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.messagehandling;
-using com.bravoro.guibase;
 using System.Security.Policy;
 using System.Configuration.Assemblies;
-using Com.Bravoro.Businessconversion;
-using com.bravoro.cache;
-using com.bravoro.commons;
 using com.bravoro.zendetro.chart;
-using com.bravoro.zendetro.chartdata;
 using com.bravoro.zendetro.commons.chart;
 using com.bravoro.zendetro.commons;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.controls.element;
-using com.bravoro.zendetro.chart.objects;
-using com.bravoro.zendetro.chart.objects.movable;
-using com.bravoro.zendetro.gui.wm;
 using Crownwood.DotNetMagic.Controls;
-using com.bravoro.zendetro.chart.alert;
 
 namespace com.bravoro.zendetro.chart
 {
 	public partial class ChartWrapper : Panel, IChartProvider,IGraphObjectProvider, IQuoteListener
 	{
-		public delegate void AmountCahngedHandler(ChartWrapper wrapper);
 
 		private const int BaseHeight = 100;
 		private const int BaseWidth = 107;
 		private const int ButtonHeight = 18;
 		private const int ButtonSpacing = 9;
-
-		private string[] labelTexts;
-		private string[] keyNames;
-		private string[] columnNames;
-		private object[] columnValues;
-		private string[] tabNames;
-		private string[] settingNames;
-		private object[] settingValues;
 		
 		private System.ComponentModel.IContainer components;
 		private Panel bottomPanel;
@@ -59,31 +38,13 @@ namespace com.bravoro.zendetro.chart
 		private Button absButton;
 		public OpenFileDialog openFileDialog1;
 		public SaveFileDialog saveFileDialog1;
-		ChartPanel chart;
 		public int currentAlertToolId;
 		public Splitter splitter1;
-		RangeSelector chartState;
-		ChartPeriodBar chartSession;
 		bool passiveMode;
-		string chartTitle;
-		public ToolStripMenuItem instrPM;
-		private ToolStripMenuItem drawMenuItem;
-		private ToolStripMenuItem objectMenuItem;
-		private ToolStripMenuItem intervalMenu;
-		public ToolStripMenuItem periodMenu;
-		private MultiDataCache dataCache;
-		public ChartAlertControl chartAlertControl;
-        public ChartAlertManager chartAlertManager;
 		private bool editingAlert;
-		private ToolStripMenuItem alertMenuItem;
-		private ToolStripContainer toolStripContainer;
 		
-		CustomToolStrip GraphToolPanel,GraphMiscPanel,GraphVisualTradingPanel;
-			Dictionary<ToolStrip, bool> toolStripVisibility;
 		
 		private ContextMenuStrip contextMenu;
-		private List<CustomToolStrip> topToolStrips,bottomToolStrips,leftToolStrips,rightToolStrips;
-		private bool toolbarVisible ;
 		private bool refreshSuppressed;
 		private ScriptHandler editScriptHandlers;
 		private GenerateScriptHandler generateScriptHandlers;
@@ -94,23 +55,13 @@ namespace com.bravoro.zendetro.chart
 		private AmountCahngedHandler amountChangedHandler;
 		EventHandler propertiesClickHandlers;
 		Crownwood.DotNetMagic.Controls.TabControl chartTabs;
-		string chartKey;
-		LockableMenu lockableMenu;
-		private IPanelContext panelContext;
-		public ToolStripMenuItem indicatorsItem;
-		public ToolStripMenuItem strategiesItem;
-		public ToolStripMenuItem setOrderItem;
 		EventHandler pendingHandler;
 		bool isLoading = false;
-		bool isSaving = false;
 		
-		object lastValue;
 		CashItem cashItem;
 		bool isBackground;
 		string lastInstrumentName;
 		string currentSymbol;
-		string chartName;
-		public int FPeriod;
 		private AskForScriptsLookupDelegate scriptsLookupHandler;
 		private AskForScriptsLookupDelegate scriptsLookupFallback;
 		private AskForSymbolDelegate symbolHandler;
@@ -126,7 +77,6 @@ namespace com.bravoro.zendetro.chart
 		private ChangeChartNameDelegate cashItemChangedHandler;
 		bool isDirty;
 		private List<string> allowedAccountsList;
-		private List<string> pendingObjectNames;
 
 		/// <summary>
 		/// Returns layout values keyed "x", "y", "propPanelH", "toolbarH", "chartH" and "chartW",

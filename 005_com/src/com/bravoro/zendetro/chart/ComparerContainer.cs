@@ -1,13 +1,6 @@
 using System.Drawing.Drawing2D;
-using com.bravoro.pluginloader;
 using com.bravoro.zendetro.chart.screen;
-using com.bravoro.zendetro.shared;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.util;
-using PTLDatafeedRuntime.ChartUpdateArgs;
-using PTLDatafeedRuntime;
-using com.bravoro.zendetro.prof;
-using com.bravoro.zendetro.prof.messages;
 
 namespace com.bravoro.zendetro.chart
 {
@@ -15,7 +8,7 @@ namespace com.bravoro.zendetro.chart
 	/// Holds culture-independent formats: a dot as decimal separator, five decimals and no group
 	/// separator. For example, 1234.5 as "N" gives "1234.50000".
 	/// </summary>
-	internal class ComparerContainer
+	internal partial class ComparerContainer
 	{
 		private static System.Globalization.NumberFormatInfo numberFormat;
 		private static System.Globalization.DateTimeFormatInfo dateTimeFormat;

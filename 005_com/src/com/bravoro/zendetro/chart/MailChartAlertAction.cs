@@ -33,7 +33,7 @@ namespace com.bravoro.zendetro.chart
                     },
                 Subject,
                 Text,
-                null,
+                (string)null,
                 null);
         }
 

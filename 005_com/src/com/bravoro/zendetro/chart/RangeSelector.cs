@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using com.bravoro.zendetro.util;
-using com.bravoro.util;
-using com.bravoro.zendetro.award;
-using campoos.magic.ta;
 
 namespace com.bravoro.zendetro.chart
 {
@@ -404,7 +401,7 @@ namespace com.bravoro.zendetro.chart
                 int length = chart.bgt() - chart.bgu();
                 // Double-clicking the right edge jumps to the last point while keeping the current
                 // length.
-                chart.bgt(chart.bgq()[0].Length);
+                chart.bgt(chart.GetMarketData()[0].Length);
                 chart.bgu(chart.bgt() - length);
                 chart.Refresh();
             }

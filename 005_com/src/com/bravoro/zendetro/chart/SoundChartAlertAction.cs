@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using System.Collections;
 using com.bravoro.zendetro.util;
-using PTLDatafeedRuntime;
 using System.Media;
 
 namespace com.bravoro.zendetro.chart {

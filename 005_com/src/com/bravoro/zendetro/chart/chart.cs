@@ -9,7 +9,7 @@ using com.bravoro.zendetro.chart.screen;
 namespace com.bravoro.zendetro.chart{
 	using System;
 	using System.Collections;
-	internal class ChartData:util.ICaller
+	internal partial class ChartData:util.ICaller
 	{
 		public cash.CashItem CurrentItem=null;
 		public Protocol.BarSeries Caller=null;
@@ -41,7 +41,7 @@ namespace com.bravoro.zendetro.chart{
 			}
 		}
 	}
-	internal class ColorScheme
+	internal partial class ColorScheme
 	{
 		public string Name;
 		public Color TopColor;
@@ -472,7 +472,7 @@ namespace Indicators {
 }
 namespace com.bravoro.zendetro.chart {
 	using System;
-	class FormHolder {
+	partial class FormHolder {
 		ChartPanel panel=null;
 		int index=0;
 		public FormHolder(ChartPanel frm){

@@ -5,6 +5,8 @@ using com.bravoro.zendetro.cash;
 namespace com.bravoro.zendetro.cache
 {
 	public delegate void SymbolGroupChangedHandler();
+	/// <summary>A group (multi-instrument) changed its name.</summary>
+	public delegate void MultiCashItemOperationHandler();
 
 	/// <summary>
 	/// A named group of symbols with one weight each, combined by a formula: the weighted
@@ -38,8 +40,17 @@ namespace com.bravoro.zendetro.cache
 		public string Name
 		{
 			get { return FName; }
-			set { FName = value; }
+			set
+			{
+				bool changed = FName != value;
+				FName = value;
+				if (changed && Renamed != null)
+					Renamed();
+			}
 		}
+
+		/// <summary>Raised after Name changed (the group was renamed).</summary>
+		public event MultiCashItemOperationHandler Renamed;
 
 		/// <summary>The multi data cache that owns the group.</summary>
 		public MultiDataCache SymbolGroupMan

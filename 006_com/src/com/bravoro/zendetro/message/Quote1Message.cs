@@ -205,6 +205,10 @@ namespace com.bravoro.zendetro.message
 		private int askSize=0;
 		public int lastSize=0;
 		public int Flags=0;
+		// Flags: firm (S), non-firm (M) quote, or both.
+		public const int FLAGS_FIRM = 1;
+		public const int FLAGS_NONFIRM = 2;
+		public const int FLAGS_FIRMNONFIRM = FLAGS_FIRM | FLAGS_NONFIRM;
 		public int ContractSize=0;
 		public int PutCall=0;
 		public int ExpMonth=0;

@@ -12,6 +12,9 @@ namespace com.bravoro.zendetro.message
 		public const int QUOTE_LEVEL1 = 1;
 		public const int QUOTE_LEVEL2 = 2;
 		public const int QUOTE_TRADES = 4;
+		// Level 1 (Quote1Message) and trade (Quote3Message) quotes, as listeners name them.
+		public const int Quote1Type = QUOTE_LEVEL1;
+		public const int Quote3Type = QUOTE_TRADES;
 		public const int QUOTE_OPTIONS = 8;
 		public const int QUOTE_ASK = 1000;
 		public const int QUOTE_BIDASK_AVG = 1001;

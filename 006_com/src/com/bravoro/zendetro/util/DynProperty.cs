@@ -64,6 +64,23 @@ namespace com.bravoro.zendetro.util
 		public const int EXCEL_CELL = 61;
 		public const int IND_PROPS = 62;
 		public const int ORDER_PROPS = 63;
+		public const int LONG = 64;
+		/// <summary>Type names some panels (007) pass: a hidden string setting.</summary>
+		public static class PropertyType
+		{
+			public const int HIDDEN = STRING;
+		}
+		/// <summary>Data type names some panels (007) pass.</summary>
+		public enum eDataType
+		{
+			Logical = BOOLEAN
+		}
+		/// <summary>Type names of the chart panel's hidden settings (an int and a flag).</summary>
+		public enum TypeOfProterty
+		{
+			returnValue = INTEGER,
+			saveOnlyWhileCloseNoDefault = BOOLEAN
+		}
 
 		public const string PARAM_GROUP = "General";
 		public const string VISUAL_GROUP = "appearance";

@@ -41,7 +41,8 @@ namespace com.bravoro.zendetro.util
         Insert,
         Delete,
         delete,
-        modify
+        modify,
+        add
     }
 
     /// <summary>
@@ -51,7 +52,11 @@ namespace com.bravoro.zendetro.util
     public enum FileTypesClassifier
     {
         ftOthers,
-        ftSounds
+        ftSounds,
+        // Names the screens library (007) uses.
+        all = ftOthers,
+        wav = ftSounds,
+        WAV = ftSounds
     }
 
     public delegate void IDHandler(string id);

@@ -2,11 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using com.bravoro.pluginloader;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.controller;
-using com.bravoro.zendetro.shared;
-using com.bravoro.zendetro.prof;
 using com.bravoro.zendetro.chart.screen;
 
 namespace com.bravoro.zendetro.chart.screen {

@@ -1,0 +1,7 @@
+namespace ChartElements
+{
+    internal enum ObjectTypes
+    {
+        None = 0
+    }
+}

@@ -1,0 +1,61 @@
+using System.Drawing;
+using com.bravoro.zendetro.chart;
+
+namespace MarkerPresets
+{
+	internal partial class AlertLine
+	{
+		/// <summary>The price label stays inside the window: an unset or outside x goes to the right edge.</summary>
+		private void RecalculatePosition()
+		{
+			if (chart2 == null || chart2.ViewStates.Count == 0)
+				return;
+			ChartGrid grid = (ChartGrid)chart2.ViewStates[0];
+			if (xText < 0 || xText > grid.Width)
+				xText = grid.Width - 60;
+		}
+
+		public override void Paint(Graphics g, ChartPanel panel, ChartGrid grid)
+		{
+			int y = grid.YOf(points[0][1]);
+			using (Pen p = new Pen(Color.FromArgb(color2), System.Math.Max(1, width)))
+			{
+				p.DashStyle = ChartUtil.GetDashStyle(style);
+				g.DrawLine(p, grid.OriginX, y, grid.OriginX + grid.Width, y);
+			}
+		}
+	}
+
+	internal partial class FibonacciArcDrawing
+	{
+		/// <summary>Levels are kept in descending order so the arcs are drawn from the outside in.</summary>
+		private void UpdateDrawing()
+		{
+			if (levels != null)
+			{
+				System.Array.Sort(levels);
+				System.Array.Reverse(levels);
+			}
+		}
+	}
+}
+
+namespace Indicators
+{
+	internal partial class AngleIndicator
+	{
+		/// <summary>The line is drawn as a ray from its first point.</summary>
+		public bool gf
+		{
+			get { return isRay; }
+			set { isRay = value; }
+		}
+
+		/// <summary>The ray's style (solid by default).</summary>
+		public int gv
+		{
+			get { return rayStyle; }
+			set { rayStyle = value; }
+		}
+	}
+}

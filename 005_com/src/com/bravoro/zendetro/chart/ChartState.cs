@@ -1,0 +1,32 @@
+using ChartElements;
+
+namespace com.bravoro.zendetro.chart
+{
+    /// <summary>
+    /// A drawing tool being placed on a chart panel: points given in screen coordinates are
+    /// turned into (time, price) points of the tool.
+    /// </summary>
+    internal class ChartState
+    {
+        public ChartPanel panel;
+        public ChartDrawingObject Tool;
+        private int pointCount;
+
+        public ChartState(ChartPanel panel, ChartDrawingObject tool)
+        {
+            this.panel = panel;
+            this.Tool = tool;
+        }
+
+        public void AddPoint(int x, int y)
+        {
+            if (panel == null || Tool == null || Tool.points == null || panel.ViewStates.Count == 0)
+                return;
+            double[] p = App.Studies.ChartState.aku(panel, x, y, Tool.winNum2 < 0 ? 0 : Tool.winNum2, Tool.stickTo2);
+            int i = pointCount < Tool.points.Length ? pointCount : Tool.points.Length - 1;
+            Tool.points[i][0] = p[0];
+            Tool.points[i][1] = p[1];
+            pointCount++;
+        }
+    }
+}

@@ -1,0 +1,188 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Threading;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
+using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.chart;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.util;
+using Xunit;
+
+namespace ProTrader.Tests.Chart
+{
+    /// <summary>
+    /// A chart (ChartWrapper) on a symbol of the in-test feed (Vendor.VendorServices of the Core
+    /// tests): the bars come through the core's cache from the in-test history stream below, live
+    /// quotes from the feed.
+    /// </summary>
+    [Collection("VendorServices")]
+    public class ChartTests
+    {
+        private const string Symbol = "EUR/USD";
+        internal static readonly DateTime Start = new DateTime(2026, 12, 11, 10, 0, 0);
+
+        /// <summary>The application with its history requests answered by the in-test stream.</summary>
+        private class ChartApp : BaseApplication
+        {
+            public readonly IHistoryStream History = new BarHistory();
+
+            protected override void FMultiCache_OnReload(IQuoteListenerController quoteController, string symbol, int period, int itemType, int count, long from, ref ArrayList data, ref bool showLocalTime, ref int serverOffset, ReloadHistoryParams historyParams)
+            {
+                data = History.GetHistory(symbol, itemType, period, count, from, historyParams);
+                showLocalTime = false;
+                serverOffset = 0;
+            }
+        }
+
+        /// <summary>50 one-minute bars from Start, rising by 0.001 a bar (close 1.2 + 0.001 i).</summary>
+        private class BarHistory : Vendor.CoreFeedStream, IHistoryStream
+        {
+            public new ArrayList GetHistory(string symbol, int historyType, int period, int count, long from, ReloadHistoryParams historyParams)
+            {
+                ArrayList bars = new ArrayList();
+                for (int i = 0; i < 50; i++)
+                {
+                    double c = 1.2 + 0.001 * i;
+                    bars.Add(new BaseInterval(new double[] { Start.AddMinutes(i).Ticks, c - 0.0005, c, c + 0.001, c - 0.001, 10 }, period, 0));
+                }
+                return bars;
+            }
+        }
+
+        private TestPanelContext context;
+
+        private ChartWrapper OpenChart(out BaseApplication app, out IMessageListener feed)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "protrader-chart-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(typeof(ChartTests).Assembly.Location, Path.Combine(dir, "ChartFeedVendor.dll"));
+            VendorServices.LoadVendors(dir);
+            app = new ChartApp();
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = conn.OrdersVendor = "COREFEED";
+            conn.ShowOrders = false;
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            Assert.Null(app.ConnectionList.StartConnect("COREFEED", false));
+            feed = (IMessageListener)conn.QuoteStream;
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = Symbol;
+            feed.newMessage(im);
+            app.MultiDataCache.DCache.RuleSet.addRule("FUNCTION_BUILDER", "1", true);
+            app.Settings.DefaultChartPeriod = Periods.MIN;
+
+            ChartWrapper wrapper = new ChartWrapper(Symbol, app.MultiDataCache, context = new TestPanelContext(app.Settings));
+            wrapper.SetBounds(0, 0, 800, 500);
+            app.MultiDataCache.AfterLoad += (cache, item) => wrapper.LoadHistoryCallback(item, new LoadedItemArgs(item));
+            wrapper.OnLoad();
+            wrapper.Symbol = Symbol;
+            for (int i = 0; i < 100 && (wrapper.CashItem == null || wrapper.CashItem.Count < 50); i++)
+                Thread.Sleep(50);
+            Assert.NotNull(wrapper.CashItem);
+            return wrapper;
+        }
+
+        /// <summary>A quote from the feed; waits (up to 5 s) until the condition holds.</summary>
+        private static void Quote(IMessageListener feed, DateTime time, float bid, Func<bool> done)
+        {
+            Quote1Message q = new Quote1Message(Symbol);
+            q.Bid = bid;
+            q.Ask = bid + 0.0002f;
+            q.Date = time;
+            feed.newMessage(q);
+            for (int i = 0; i < 100 && !done(); i++)
+                Thread.Sleep(50);
+        }
+
+        [Fact]
+        public void ChartHoldsTheCachedBarsAndAQuoteUpdatesTheLastBar()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            CashItem bars = wrapper.CashItem;
+            Assert.Equal(50, bars.Count);
+            Assert.Equal(Start.Ticks, bars.GetOpenTime(0));
+            Assert.Equal(1.249, bars.GetClose(49), 6);
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+            Assert.Equal(1.249, chart.GetMarketData()[2][49], 6);
+
+            Quote(feed, Start.AddMinutes(49).AddSeconds(30), 1.3f, () => Math.Abs(bars.GetClose(49) - 1.3) < 1e-4);
+
+            Assert.Equal(50, bars.Count);
+            Assert.Equal(1.3, bars.GetClose(49), 4);
+            Assert.Equal(1.3, bars.GetHigh(49), 4);
+        }
+
+        [Fact]
+        public void LineToolByNameAndAlertConditionFiringOnAQuote()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+
+            wrapper.addLinesTool("chart.tools.horizontal");
+            MarkerPresets.AlertLine line = Assert.IsType<MarkerPresets.AlertLine>(chart.GetDrawingObjects()[chart.GetDrawingObjects().Count - 1]);
+            line.points[0][0] = Start.Ticks;
+            line.points[0][1] = 1.26;
+
+            ChartAlert alert = wrapper.chartAlertManager.CreateDefaultAlert();
+            ChartAlertCondition condition = alert.ConditionsList[0].Conditions[0];
+            condition.ConditionType = ChartAlertConditionType.More;
+            condition.Object1.SetObject(new AlertObjectDrop(wrapper.CashItem));
+            condition.Object2.SetObject(new AlertObjectDrop(line));
+            MessageChartAlertAction action = new MessageChartAlertAction();
+            action.Message = "above 1.26";
+            alert.AddAction(action);
+            alert.Enabled = true;
+
+            Quote(feed, Start.AddMinutes(49).AddSeconds(10), 1.25f, () => Math.Abs(wrapper.CashItem.GetClose(49) - 1.25) < 1e-4);
+            Quote(feed, Start.AddMinutes(49).AddSeconds(20), 1.25f, () => condition.LastState == 0);
+            Assert.Equal(0, condition.LastState);
+            Assert.Empty(context.Messages);
+            Quote(feed, Start.AddMinutes(49).AddSeconds(30), 1.27f, () => context.Messages.Count > 0);
+            Assert.Equal(1, condition.LastState);
+            Assert.Equal("above 1.26", Assert.Single(context.Messages));
+        }
+    }
+
+    /// <summary>The screen around a chart (007's chart panel in the program), reduced to what the chart asks.</summary>
+    internal class TestPanelContext : IPanelContext
+    {
+        private readonly SessionSettings settings;
+
+        public TestPanelContext(SessionSettings settings)
+        {
+            this.settings = settings;
+        }
+
+        public void clickOnBarActoin(float price) { }
+        public bool editProperties(ArrayList Properties, ICaller caller, string name, bool allowDefaults) { return false; }
+        public void editChartProperties(ArrayList Properties, ICaller caller, string name) { }
+        public void emailShot(object sender, EventArgs e) { }
+        public void loadshem() { }
+        public void loadshemdef() { }
+        public void makeShot(object sender, EventArgs e) { }
+        public void saveshem() { }
+        public void saveshemdef() { }
+        public void symbolChanged(string oldName, string newName) { }
+        public void synchCursor(long time) { }
+        public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+        public void ShowMessage(string header, string text, bool eventLog) { lock (Messages) Messages.Add(text); }
+        public void EditOrderParams(Hashtable par) { }
+        public void OpenOrder(Hashtable par) { }
+        public System.Xml.XmlElement BaseXmlSettings { get; set; }
+        public string[] GetOrdersID(bool pos) { return new string[0]; }
+        public void CancelOrder(bool isPos, string orderId) { }
+        public SessionSettings SessionSettings { get { return settings; } }
+        public System.Windows.Forms.ContextMenuStrip positionMenu { get { return null; } }
+        public System.Windows.Forms.ContextMenuStrip ordersMenu { get { return null; } }
+        public System.Windows.Forms.ContextMenuStrip slMenu { get { return null; } }
+        public System.Windows.Forms.ContextMenuStrip tpMenu { get { return null; } }
+    }
+}
