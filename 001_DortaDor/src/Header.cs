@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Fixed layout of the header record. Its offsets depend on declaration order, like Block.
 /// </summary>
-internal struct Header
+internal partial struct Header
 {
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
     internal string Caption;

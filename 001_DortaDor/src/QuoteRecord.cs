@@ -65,7 +65,14 @@ internal struct QuoteRecord {
     /// <summary>
     /// Trailing padding that pads the record out to the size Size() reports.
     /// </summary>
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 84)] internal string Reserved;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string InstrumentName;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string Side;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string OrderKind;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string Duration;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 8)] internal string RouteName;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] averageFillBytes;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)] internal string UpdateTime;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string Reserved;
 
     /// <summary>
     /// Expected native byte length of the whole record. It must be kept in step with the fields
@@ -83,4 +90,5 @@ internal struct QuoteRecord {
     [System.Runtime.CompilerServices.SpecialName] internal double Bid() { return BitConverter.ToDouble( bidBytes, 0 ); }
     [System.Runtime.CompilerServices.SpecialName] internal double Ask() { return BitConverter.ToDouble( askBytes, 0 ); }
     [System.Runtime.CompilerServices.SpecialName] internal double Volume() { return BitConverter.ToDouble( volumeBytes, 0 ); }
+    [System.Runtime.CompilerServices.SpecialName] internal double AverageFillPrice() { return BitConverter.ToDouble( averageFillBytes, 0 ); }
 }

@@ -1,10 +1,7 @@
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.xmlmessage;
-using com.bravoro.zendetro.xmldata;
-using com.bravoro.zendetro.post;
 using com.bravoro.zendetro.util;
-using com.bravoro.vendor;
 
 
 namespace DortaDor

@@ -6,10 +6,7 @@ using System.Runtime.InteropServices;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.exp;
-using com.bravoro.zendetro.post;
 using com.bravoro.zendetro.xmlmessage;
-using com.bravoro.zendetro.xmlmessage.exp;
 
 namespace DortaDor
 {

@@ -19,7 +19,7 @@ using App.Caching;
 
 namespace DortaDor
 {
-    public class LORDATECMsgProcessor : ISingleStream, IQuoteStream, IOrderStream, IHistoryStream, IBaseStream, IDisposable
+    public partial class LORDATECMsgProcessor : ISingleStream, IQuoteStream, IOrderStream, IHistoryStream, IBaseStream, IDisposable
     {
         private const string orderAcceptedTemplate = "<accepted><order-id>{0}</order-id></accepted>";
         private const string orderRejectTemplate = "<error code=\"0\">{0}</error>";
@@ -1473,7 +1473,7 @@ namespace DortaDor
                             }
                         }
 
-                        IntPtr pTapiAccount = Marshal.AllocHGlobal(Header.GetSize());
+                        IntPtr pTapiAccount = Marshal.AllocHGlobal(Header.Size());
                         TAPILibInvoke.RequestAccountStateByAccountID(_session, accId, pTapiAccount);
                         object stateObj = TAPILibInvoke.PtrToStructure(pTapiAccount, typeof (Header));
                         Header state = (Header) stateObj;
@@ -1481,7 +1481,7 @@ namespace DortaDor
                         // buffer is freed. The struct stays valid after FreeHGlobal.
                         Marshal.FreeHGlobal(pTapiAccount);
 
-                        IntPtr pTapiAccountUser = Marshal.AllocHGlobal(Block.GetSize());
+                        IntPtr pTapiAccountUser = Marshal.AllocHGlobal(Block.Size());
                         int mapId = 0;
                         int positionCount = TAPILibInvoke.RequestAccountInfoByAccountID(_session, accId, ref mapId, pTapiAccountUser);
                         object infoObj = TAPILibInvoke.PtrToStructure(pTapiAccountUser, typeof (Block));
@@ -1683,7 +1683,7 @@ namespace DortaDor
             List<PositionMessage> result = new List<PositionMessage>();
             // The buffer is sized for count records of the position record size. A failed read
             // returns an empty list, and the cache is left untouched.
-            IntPtr positionsPtr = Marshal.AllocHGlobal(count * PositionRecord.ChunkOneValue());
+            IntPtr positionsPtr = Marshal.AllocHGlobal(count * ContactRecord.Size());
             try
             {
                 int nError = TAPILibInvoke.GetCandleDataFromDataMap(_session, mapId, positionsPtr);
@@ -1706,10 +1706,10 @@ namespace DortaDor
         private List<PositionMessage> CreatePositionMessages(IntPtr positionsPtr, int count)
         {
             List<PositionMessage> result = new List<PositionMessage>();
-            ArrayList records = TAPILibInvoke.PtrToStructures(positionsPtr, count, typeof(PositionRecord), PositionRecord.ChunkOneValue());
+            ArrayList records = TAPILibInvoke.PtrToStructures(positionsPtr, count, typeof(ContactRecord), ContactRecord.Size());
             for (int i = 0; i < count; i++)
             {
-                PositionRecord record = (PositionRecord)records[i];
+                ContactRecord record = (ContactRecord)records[i];
                 PositionMessage position = new PositionMessage();
                 position.Account = record.FirstName;
                 position.Symbol = record.LastName;
@@ -1757,7 +1757,7 @@ namespace DortaDor
             lock (this.ordersByNumber)
             {
                 ArrayList messages = new ArrayList();
-                ArrayList records = TAPILibInvoke.PtrToStructures(ordersPtr, count, typeof(QuoteRecord), QuoteRecord.GetSize());
+                ArrayList records = TAPILibInvoke.PtrToStructures(ordersPtr, count, typeof(QuoteRecord), QuoteRecord.Size());
 
                 foreach (QuoteRecord record in records)
                 {

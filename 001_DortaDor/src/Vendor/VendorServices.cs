@@ -2,11 +2,6 @@ using System.Collections;
 using System.Xml.Schema;
 using DortaDor;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.commons.message.xml;
-using com.bravoro.zendetro.commons.message.xml.messages;
-using com.bravoro.zendetro.commons.utils;
-using com.bravoro.zendetro.commons.data;
-using com.bravoro.zendetro.commons.data.setting.Interface;
 
 namespace Vendor
 {

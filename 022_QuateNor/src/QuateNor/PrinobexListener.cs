@@ -14,7 +14,7 @@ namespace QuateNor
     /// and pushes them to the BufferedProcessor base. OnProcess then dispatches them by message
     /// type to the quote, trade, news, time and symbol events.
     /// </summary>
-    public class PrinobexListener : BufferedProcessor
+    public partial class PrinobexListener : BufferedProcessor
     {
         /// <summary>
         /// The format arguments are the symbol, the resolution and the count. The count is written

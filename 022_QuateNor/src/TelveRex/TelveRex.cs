@@ -4,7 +4,6 @@ using System.Xml;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.logger;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.xmlmessage;
 using QuateNor;

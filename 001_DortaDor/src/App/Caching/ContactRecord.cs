@@ -8,7 +8,7 @@ namespace App.Caching
     /// placed between the text fields. Their reader methods come after the fields and do not affect
     /// the layout.
     /// </summary>
-    internal struct ContactRecord
+    internal partial struct ContactRecord
     {
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
         internal string FirstName;

@@ -1,0 +1,139 @@
+// Stand-in for the PRINOBEX feed server that 022 (PRINOBEX vendor) reaches through its native TickerApi.dll
+// (here libTickerApi.so, stubs/TickerApi/TickerApi.c). It checks the logon against one user and password
+// ("LOGIN user password" -> "OK" or "REFUSED"), and for each subscribed symbol ("SUB symbol secType
+// exchange flags", flags 5 subscribe, 8 stop) sends a quote record at once and then every 200 ms:
+// "REC 2 secType exchange symbol 2:10:last 4:10:bid 6:10:ask 3:5:size 5:5:bidsize 7:5:asksize 16:5:volume".
+// Prices are made up from the symbol. It listens on 127.0.0.1 only.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace PrinobexFeedServer
+{
+    public class PrinobexFeedServer : IDisposable
+    {
+        /// <summary>The port the vendor's listener connects to.</summary>
+        public const int Port = 18247;
+
+        readonly TcpListener listener = new TcpListener(IPAddress.Loopback, Port);
+        readonly string user, password;
+
+        public PrinobexFeedServer(string user, string password)
+        {
+            this.user = user;
+            this.password = password;
+            listener.Start();
+            new Thread(Accept) { IsBackground = true }.Start();
+        }
+
+        /// <summary>The last price quoted for a symbol; bid is 0.05 below, ask 0.05 above.</summary>
+        public static double LastOf(string symbol)
+        {
+            int sum = 0;
+            foreach (char c in symbol) sum += c;
+            return 20 + sum % 200;
+        }
+
+        public void Dispose() { listener.Stop(); }
+
+        public static void Main(string[] args)
+        {
+            using (new PrinobexFeedServer(args[0], args[1]))
+            {
+                Console.WriteLine("PRINOBEX feed server on 127.0.0.1:" + Port + "; Enter stops it.");
+                Console.ReadLine();
+            }
+        }
+
+        void Accept()
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    new Thread(() => { try { Serve(client); } catch (Exception) { } client.Close(); }) { IsBackground = true }.Start();
+                }
+            }
+            catch (Exception) { }
+        }
+
+        void Serve(TcpClient client)
+        {
+            StreamReader reader = new StreamReader(client.GetStream());
+            StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+            string[] login = (reader.ReadLine() ?? "").Split(' ');
+            if (login.Length != 3 || login[0] != "LOGIN" || login[1] != user || login[2] != password)
+            {
+                writer.WriteLine("REFUSED");
+                return;
+            }
+            writer.WriteLine("OK");
+            Dictionary<string, string[]> symbols = new Dictionary<string, string[]>();
+            using (new Timer(delegate { lock (symbols) foreach (string[] s in symbols.Values) Send(writer, s); }, null, 200, 200))
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    string[] f = line.Split(' ');
+                    if (line.StartsWith("CMD GraphicRequest "))
+                        SendChart(writer, line);
+                    if (f[0] != "SUB" || f.Length != 5)
+                        continue;
+                    lock (symbols)
+                    {
+                        if (f[4] == "5")
+                        {
+                            symbols[f[1] + " " + f[3]] = f;
+                            Send(writer, f);
+                        }
+                        else if (f[4] == "8")
+                            symbols.Remove(f[1] + " " + f[3]);
+                    }
+                }
+            }
+        }
+
+        static int volume;
+
+        /// <summary>
+        /// "GraphicRequest /qsymbol=S /resolution=R/StartTime=31.12.2099/Number=-N/Quotes": the last N bars of
+        /// R minutes (R above 0; 30313 is a month) up to now, oldest first, as chart records (type 13),
+        /// closing at LastOf(S). A forex symbol comes as EURUSDCOMPx: the records name it EURUSDCOMP.
+        /// </summary>
+        static void SendChart(StreamWriter writer, string line)
+        {
+            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(line,
+                @"/qsymbol=(\S+) /resolution=(\d+)/StartTime=\S+?/Number=-(\d+)");
+            if (!m.Success)
+                return;
+            string symbol = m.Groups[1].Value.EndsWith("COMPx") ? m.Groups[1].Value.TrimEnd('x') : m.Groups[1].Value;
+            int resolution = int.Parse(m.Groups[2].Value), count = int.Parse(m.Groups[3].Value);
+            int minutes = resolution == 30313 ? 43200 : resolution;
+            double last = LastOf(symbol);
+            DateTime now = DateTime.UtcNow;
+            for (int i = count - 1; i >= 0 && minutes > 0; i--)
+            {
+                DateTime t = now.AddMinutes(-minutes * i);
+                double close = last - i * 0.1;
+                lock (writer)
+                    writer.WriteLine(string.Format(CultureInfo.InvariantCulture,
+                        "REC 13 1 0 {0} 117:5:{1} 24:5:{2} 23:5:{3} 22:5:{4} 25:5:{5} 26:5:{6} 16:5:{7} 17:10:{8} 18:10:{9} 19:10:{10} 20:10:{11}",
+                        symbol, resolution, t.Year, t.Month, t.Day, t.Hour, t.Minute, 1000 + i, close - 0.05, close + 0.2, close - 0.2, close));
+            }
+        }
+
+        static void Send(StreamWriter writer, string[] request)
+        {
+            double last = LastOf(request[1]);
+            lock (writer)
+                writer.WriteLine(string.Format(CultureInfo.InvariantCulture,
+                    "REC 2 {0} {1} {2} 2:10:{3} 4:10:{4} 6:10:{5} 3:5:100 5:5:300 7:5:200 16:5:{6}",
+                    request[2], request[3], request[1], last, last - 0.05, last + 0.05, Interlocked.Increment(ref volume)));
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.util;
+using Xunit;
+
+namespace ProTrader.Tests.Vendors3
+{
+    /// <summary>
+    /// The PATS plug-in, found by the plug-in loader, logging on through the PATS API stand-in to the
+    /// stand-in host and price gateways on 127.0.0.1.
+    /// </summary>
+    [Collection("VendorServices")]
+    public class PATSVendorTests : IMessageListener, IDisposable
+    {
+        readonly List<Message> messages = new List<Message>();
+        readonly PATSServer.PATSServer server = new PATSServer.PATSServer(0, 0, "DEMOUSER", "secret");
+
+        public PATSVendorTests()
+        {
+            VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(PATSVendorTests).Assembly.CodeBase).LocalPath));
+        }
+
+        public void Dispose() { server.Dispose(); }
+
+        void IMessageListener.newMessage(Message message) { lock (messages) messages.Add(message); }
+
+        Hashtable LoginParameters(string password)
+        {
+            Hashtable p = VendorServices.GetOrderLoginParameters("PATS");
+            p["password"] = password;
+            ((DynProperty)p["Host"]).Value = server.HostAddress;
+            ((DynProperty)p["Price"]).Value = server.PriceAddress;
+            return p;
+        }
+
+        [Fact]
+        public void LogsOnSubscribesAndReceivesThePrice()
+        {
+            IQuoteStream quotes = VendorServices.GetQuoteStream("PATS");
+            quotes.AddListener(this);
+            Assert.True(quotes.Connect(LoginParameters("secret")));
+            try
+            {
+                Assert.True(quotes.Connected);
+                Assert.True(quotes.Subscribe("ESZ6", new object[] { 1 }));
+                Quote1Message quote = Wait<Quote1Message>(m => m.Symbol == "ESZ6");
+                Assert.NotNull(quote);
+                Assert.Equal((float)PATSServer.PATSServer.BidOf("ESZ6"), quote.Bid);
+                Assert.Equal(quote.Bid + 0.25f, quote.Ask);
+            }
+            finally { quotes.Disconnect(); }
+            Assert.False(quotes.Connected);
+        }
+
+        T Wait<T>(Func<T, bool> match) where T : Message
+        {
+            T found = null;
+            for (DateTime end = DateTime.Now.AddSeconds(5); found == null && DateTime.Now < end; Thread.Sleep(50))
+                lock (messages) found = messages.OfType<T>().FirstOrDefault(match);
+            return found;
+        }
+
+        [Fact]
+        public void PlacesAndCancelsALimitOrderAndAZeroLotOrderIsRefused()
+        {
+            IOrderStream orders = VendorServices.GetOrderStream("PATS");
+            orders.AddListener(this);
+            Assert.True(orders.Connect(LoginParameters("secret")));
+            try
+            {
+                Hashtable order = new Hashtable { { "bstrSymbol", "ESZ6" }, { "lBuySell", 10000 }, { "lVolume", 2 }, { "dPrice", 1005.5 }, { "lOrdType", 10030 } };
+                string accepted = orders.PlaceOrder(order);
+                string id = System.Text.RegularExpressions.Regex.Match(accepted, "^<accepted><order-id>(\\S+)</order-id></accepted>$").Groups[1].Value;
+                OpenOrderMessage working = Wait<OpenOrderMessage>(m => m.OrderNumber == id);
+                Assert.NotNull(working);
+                Assert.Equal("ESZ6", working.Symbol);
+                Assert.Equal(2f, working.Quantity);
+                Assert.Equal(1005.5f, working.Price);
+                Assert.Equal(10030, working.OrderType);
+                Assert.Contains("accepted", orders.CancelOrder(id, new Hashtable()));
+                Assert.NotNull(Wait<RemoveOrderMessage>(m => m.Token == id));
+                order["lVolume"] = 0;
+                Assert.Equal("<error code=\"0\">Invalid lots</error>", orders.PlaceOrder(order));
+            }
+            finally { orders.Disconnect(); }
+        }
+
+        [Fact]
+        public void RefusedLogonIsReportedWithItsStatus()
+        {
+            IOrderStream orders = VendorServices.GetOrderStream("PATS");
+            Hashtable p = LoginParameters("wrong");
+            Assert.False(orders.Connect(p));
+            Assert.Equal("ptInvalidPwd Invalid password", p["failReason"]);
+            Assert.False(orders.Connected);
+        }
+    }
+}
