@@ -22,16 +22,4 @@ namespace DalriRia
         LogoutError = 6
     }
 
-    public enum enumPutCall
-    {
-        pcCall = 0,
-        pcPut = 1,
-        pcBoth = 2
-    }
-
-    public enum enumTick
-    {
-        tickEvenUp = 0,
-        tickDown = 1
-    }
 }

@@ -96,6 +96,9 @@ namespace DalriRia
 			pcCall = 0,
 			pcPut = 1,
 			pcBoth = 2,
+			// The PutCall codes of Quote1Message and Quote4Message (OPTION_CALL_VANILLA 0, OPTION_PUT_VANILLA 1).
+			CALL = pcCall,
+			PUT = pcPut,
 		}
 		[Guid("21BF9044-962A-476E-B8B1-CBE423921311")]
 		public enum enumQuoteServiceFlags

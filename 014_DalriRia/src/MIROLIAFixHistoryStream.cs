@@ -2,6 +2,7 @@ using CommonLib;
 using CommonLib.Net;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.util;
+using Utils = com.bravoro.zendetro.util.Utils;
 using System;
 using System.Text;
 using System.Collections;
@@ -69,7 +70,7 @@ namespace DalriRia
 			request = request.Replace("[count]", count.ToString());
 			// The header needs the body length, so every placeholder must be replaced before this
 			// call.
-			string header = m_writer.CreateMessageHeader(request.Length, HeaderType.HistoryRequest, FLogin, FPassword); 
+			string header = Vendor.data.SessionClient.GetMessageHeader(request.Length, HeaderType.HistoryRequest, FLogin, FPassword); 
 			string message = header + request;
 			// The checksum covers header and body together and is appended last.
 			string checkSum = FixFactory.GenerateCheckSum(message);
@@ -112,7 +113,7 @@ namespace DalriRia
 
 		public int GetHistoryMessageLength(int bodyLength)
 		{
-			return m_writer.GetHeaderLength() + bodyLength + FixTrailerWriter.GetTrailerLegth();
+			return Vendor.data.SessionClient.getHeaderLength() + bodyLength + FixTrailerWriter.GetTrailerLegth();
 		}
 
 		private ArrayList ParseBaseIntervals(DataBuffer buffer, string symbol, int period)
@@ -135,7 +136,7 @@ namespace DalriRia
 				{
 					interval = ParseDayInterval(columns);
 				}
-				else if (Periods.IsIntraday(period))
+				else if (com.bravoro.zendetro.cash.Periods.IsIntraday(period))
 				{
 					interval = ParseIntradayInterval(columns, period);
 				}

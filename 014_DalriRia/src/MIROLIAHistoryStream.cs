@@ -9,7 +9,6 @@ using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.plugin;
 
 namespace DalriRia
 {

@@ -5,11 +5,9 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using Vendor.data;
-using Vendor.Messages;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.history;
 using com.bravoro.zendetro.message;
 using CommonLib;
 using CommonLib.Net;
@@ -279,7 +277,7 @@ namespace DalriRia
             m_PermissionServer.ParamTable = parameters;
             string address = "";
             int port = 0;
-            bool res = Services.GetAddress(parameters, out address, out port);
+            bool res = Services.GetAddress(parameters, ref address, ref port);
             if (!res)
                 return false;
 
@@ -313,7 +311,7 @@ namespace DalriRia
             m_PermissionServer = new MIROLIAPermissionServer();
             m_PermissionServer.MessageEvent += MPServer_MessageEvent;
 
-            m_cIts = new MBTITSContainerRepository(this);
+            m_cIts = new Vendor.data.MiroliaITSContainer(this);
         }
 
         /// <summary>
@@ -351,7 +349,7 @@ namespace DalriRia
                 string address = "";
                 int port = 0;
 
-                bool res = Services.GetAddress(parameters, out address, out port);
+                bool res = Services.GetAddress(parameters, ref address, ref port);
                 bool cres = false;
                 if (res)
                     cres = m_NetStream.Connect(address, port);
@@ -700,9 +698,9 @@ namespace DalriRia
                     q.Company = tmp != null ? tmp : "";
                 }
                 tmp = (string)msg["2032"];
-                if (tmp != null) Utils.TryParseInt(tmp, out q.Flags);
+                if (tmp != null) Utils.TryParseInt(tmp, ref q.Flags);
                 tmp = (string)msg["2031"];
-                if (tmp != null) { Utils.TryParseDouble(tmp, out d); q.MarginMult = (float)d; }
+                if (tmp != null) { Utils.TryParseDouble(tmp, ref d); q.MarginMult = (float)d; }
 
                 if (firstTime) OnMessage((Message)q.GetClone());
             }
@@ -734,33 +732,33 @@ namespace DalriRia
 
 
                 string tmp = (string)msg["2002"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.LastPice = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.LastPice = (float)d;
                 tmp = (string)msg["2003"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.Bid = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.Bid = (float)d;
                 tmp = (string)msg["2004"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.Ask = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.Ask = (float)d;
                 tmp = (string)msg["2005"];
-                if (tmp != null && Utils.TryParseInt(tmp, out i)) q.BidSize = i;
+                if (tmp != null && Utils.TryParseInt(tmp, ref i)) q.BidSize = i;
                 tmp = (string)msg["2006"];
-                if (tmp != null && Utils.TryParseInt(tmp, out i)) q.AskSize = i;
+                if (tmp != null && Utils.TryParseInt(tmp, ref i)) q.AskSize = i;
                 tmp = (string)msg["2009"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.High = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.High = (float)d;
                 tmp = (string)msg["2010"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.Low = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.Low = (float)d;
                 tmp = (string)msg["2007"];
-                if (tmp != null && Utils.TryParseInt(tmp, out i)) q.LastSize = i;
+                if (tmp != null && Utils.TryParseInt(tmp, ref i)) q.LastSize = i;
                 tmp = (string)msg["2012"];
-                if (tmp != null && Utils.TryParseInt(tmp, out i)) q.VolumeTotal = i;
+                if (tmp != null && Utils.TryParseInt(tmp, ref i)) q.VolumeTotal = i;
                 tmp = (string)msg["2011"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.Open = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.Open = (float)d;
                 tmp = (string)msg["2008"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.PrevClose = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.PrevClose = (float)d;
                 tmp = (string)msg["2043"];
                 // The combined "2043" timestamp is preferred. Otherwise the date in "2015"
                 // (MM/dd/yy) and the time in "2014" are joined, then passed through the permission
                 // server's CorrectTime. If either part is missing or unparsable, cTime is left as
                 // it was.
-                if (tmp != null) Utils.ParseTime(tmp, out q.cTime);
+                if (tmp != null) Utils.ParseTime(tmp, ref q.cTime);
                 else
                 {
                     System.Globalization.DateTimeFormatInfo time = new DateTimeFormatInfo();
@@ -788,17 +786,17 @@ namespace DalriRia
                 if (symbol[0] == '+' && q.ContractSize == 0)
                 {
                     tmp = (string)msg["2041"];
-                    if (tmp != null && Utils.TryParseInt(tmp, out q.ContractSize))
+                    if (tmp != null && Utils.TryParseInt(tmp, ref q.ContractSize))
                     {
 
                         tmp = (string)msg["2035"];
-                        if (tmp != null && Utils.TryParseDouble(tmp, out d)) q.StrikePrice = (float)d;
+                        if (tmp != null && Utils.TryParseDouble(tmp, ref d)) q.StrikePrice = (float)d;
                         tmp = (string)msg["2036"];
-                        if (tmp != null && Utils.TryParseInt(tmp, out i)) q.ExpMonth = i;
+                        if (tmp != null && Utils.TryParseInt(tmp, ref i)) q.ExpMonth = i;
                         tmp = (string)msg["2040"];
-                        if (tmp != null && Utils.TryParseInt(tmp, out i)) q.ExpYear = i;
+                        if (tmp != null && Utils.TryParseInt(tmp, ref i)) q.ExpYear = i;
                         tmp = (string)msg["2038"];
-                        q.PutCall = tmp[0] == 'P' ? enumPutCall.PUT : enumPutCall.CALL;
+                        q.PutCall = (int)(tmp[0] == 'P' ? DalriRia.Structs.enumPutCall.PUT : DalriRia.Structs.enumPutCall.CALL);
                         tmp = (string)msg["2034"];
                         q.Underlier = tmp != null ? tmp : "";
                         // Builds a description from the underlier, the first day of the expiry
@@ -884,16 +882,16 @@ namespace DalriRia
                 int i = 0;
                 tmp = (string)msg["2018"];
 
-                if (tmp != null && Utils.TryParseDouble(tmp, out d)) qq.Price = (float)d;
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d)) qq.Price = (float)d;
                 tmp = (string)msg["2019"];
-                if (tmp != null && Utils.TryParseInt(tmp, out i)) qq.Size = i;
+                if (tmp != null && Utils.TryParseInt(tmp, ref i)) qq.Size = i;
                 tmp = (string)msg["2044"];
                 // DateTime.Now is a fallback for when ParseTime leaves its output unset. Without
                 // "2044", the local date is kept and "2020" only updates the time of day on it.
                 if (tmp != null)
                 {
                     qq.Time = DateTime.Now;
-                    Utils.ParseTime(tmp, out qq.Time);
+                    Utils.ParseTime(tmp, ref qq.Time);
                 }
                 else
                 {
@@ -950,20 +948,20 @@ namespace DalriRia
                             double d = 0;
                             int i = 0;
                             tmp = (string)msg["2035"];
-                            if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                            if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                                 q.StrikePrice = (float)d;
                             tmp = (string)msg["2036"];
-                            if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, out i))
+                            if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, ref i))
                                 q.ExpMonth = i;
                             tmp = (string)msg["2040"];
-                            if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, out i))
+                            if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, ref i))
                                 q.ExpYear = i;
                             tmp = (string)msg["2037"];
-                            if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, out i))
+                            if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, ref i))
                                 q.OpenInterest = i;
 
                             tmp = (string)msg["2038"];
-                            q.PutCall = tmp == "P" ? enumPutCall.PUT : enumPutCall.CALL;
+                            q.PutCall = (int)(tmp == "P" ? DalriRia.Structs.enumPutCall.PUT : DalriRia.Structs.enumPutCall.CALL);
                             #endregion
 
                             q4 = q;
@@ -979,37 +977,37 @@ namespace DalriRia
                     double d = 0;
                     int i = 0;
                     string tmp = (string)msg["2002"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                         q4.Last = (float)d;
                     tmp = (string)msg["2007"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, out i))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, ref i))
                         q4.LastSize = i;
 
                     tmp = (string)msg["2003"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                         q4.Bid = (float)d;
                     tmp = (string)msg["2004"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                         q4.Ask = (float)d;
                     tmp = (string)msg["2005"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, out i))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, ref i))
                         q4.BidSize = i;
                     tmp = (string)msg["2006"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, out i))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseInt(tmp, ref i))
                         q4.AskSize = i;
 
                     tmp = (string)msg["2008"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                         q4.PrevClose = (float)d;
 
                     tmp = (string)msg["2009"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                         q4.High = (float)d;
                     tmp = (string)msg["2010"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                         q4.Low = (float)d;
                     tmp = (string)msg["2011"];
-                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, out d))
+                    if (tmp != null && tmp.Length > 0 && Utils.TryParseDouble(tmp, ref d))
                         q4.Open = (float)d;
 
                     tmp = (string)msg["2013"];
@@ -1022,7 +1020,7 @@ namespace DalriRia
                     tmp = (string)msg["2043"];
 
                     DateTime tTime = DateTime.Now;
-                    if (tmp != null && Utils.ParseTime(tmp, out tTime))
+                    if (tmp != null && Utils.ParseTime(tmp, ref tTime))
                         q4.UTCDateTime = tTime;
                     else
                     {
@@ -1082,20 +1080,20 @@ namespace DalriRia
                 double d = 0;
                 int i = 0;
                 string tmp = (string)msg["2002"];
-                if (tmp != null && Utils.TryParseDouble(tmp, out d))
+                if (tmp != null && Utils.TryParseDouble(tmp, ref d))
                 {
                     q.Price = (float)d;
                     tmp = (string)msg["2007"];
-                    if (tmp == null || !Utils.TryParseInt(tmp, out i)) return;
+                    if (tmp == null || !Utils.TryParseInt(tmp, ref i)) return;
                     q.Size = i;
                     if ((q.Exchange = (string)msg["2022"]) == null) q.Exchange = "";
                     tmp = (string)msg["2039"];
-                    if (tmp == null || !Utils.TryParseInt(tmp, out i))
+                    if (tmp == null || !Utils.TryParseInt(tmp, ref i))
                         q.LType = 0;
                     else q.LType = i;
                     tmp = (string)msg["2043"];
                     DateTime dt1 = DateTime.Now;
-                    if (tmp != null && Utils.ParseTime(tmp, out dt1))
+                    if (tmp != null && Utils.ParseTime(tmp, ref dt1))
                         q.UTCTime = dt1;
                     else
                     {
@@ -1402,7 +1400,7 @@ namespace DalriRia
         }
         #endregion
 
-        MBTITSContainerRepository m_cIts;
+        Vendor.data.MiroliaITSContainer m_cIts;
 
         public InstrumentMessage GetInstrumentMessage(string symbol)
         {

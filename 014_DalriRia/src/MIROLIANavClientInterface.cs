@@ -2,12 +2,8 @@ using System;
 using System.Text;
 using System.Collections;
 using com.bravoro.zendetro;
-using com.bravoro.zendetro.prefs;
 using com.bravoro.zendetro.util;
-using com.bravoro.PFSQC;
 using DalriRia.Authentication;
-using DalriRia.TSCalendar;
-using VeldeVo.TSCalendar;
 using VeldeVo.PT2;
 
 

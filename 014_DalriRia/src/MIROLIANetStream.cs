@@ -7,6 +7,7 @@ namespace DalriRia {
     using CommonLib.Net;
 
     using com.bravoro.zendetro.util;
+    using Utils = com.bravoro.zendetro.util.Utils;
 
     /// <summary>
     /// Network stream for the broker feed. It logs every connection, write and state call, and cuts

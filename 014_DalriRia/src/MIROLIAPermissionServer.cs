@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using com.bravoro.zendetro.message;
-using DalriRia.Message;
 #endregion
 namespace DalriRia
 {

@@ -22,6 +22,7 @@ namespace DalriRia
     using System.Windows.Forms;
     using System.Xml;
     using PFMessage = com.bravoro.zendetro.message.Message;
+    using Utils = com.bravoro.zendetro.util.Utils;
 
     public class MiroliaComVendor : IMiroliaQuotesNotify, ISingleStream, IQuoteStream, IOrderStream, IHistoryStream, IBaseStream, IDisposable, IMessageListener
     {
@@ -62,7 +63,7 @@ namespace DalriRia
         private ConnectStateDelegate onDisconnect;
         private MessageSndRcvDelegate onMessageSndRcv;
         private MIROLIAFixHistoryStream historyStream;
-        private Vendor.data.InstrumentsContainer instrumentsContainer;
+        private Vendor.data.MiroliaITSContainer instrumentsContainer;
         /// <summary>
         /// Default member id, replaced by a successful login.
         /// </summary>
@@ -92,7 +93,7 @@ namespace DalriRia
         {
             this.historyStream = new MIROLIAFixHistoryStream("HISTORY::" + name);
             com.bravoro.zendetro.BaseApplication.OnMainGUIInvokerChanged += new EventHandler(this.BaseApplication_OnMainGUIInvokerChanged);
-            this.instrumentsContainer = new Vendor.data.InstrumentsContainer(this);
+            this.instrumentsContainer = new Vendor.data.MiroliaITSContainer(this);
         }
 
         public virtual void AddListener(IMessageListener listener)
@@ -787,7 +788,9 @@ namespace DalriRia
             bool loggedIn = false;
             try
             {
-                comMgrType = Type.GetTypeFromCLSID(new Guid("31C0BC9B-2250-4964-A582-BA03058BAC93"));
+                // MBT_COMMGR_TYPE (a type name) stands for the manager registered under the CLSID.
+                string comMgrTypeName = Environment.GetEnvironmentVariable("MBT_COMMGR_TYPE");
+                comMgrType = string.IsNullOrEmpty(comMgrTypeName) ? Type.GetTypeFromCLSID(new Guid("31C0BC9B-2250-4964-A582-BA03058BAC93")) : Type.GetType(comMgrTypeName, true);
             }
             catch (Exception exception)
             {

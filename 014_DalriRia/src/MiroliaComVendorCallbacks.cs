@@ -7,7 +7,7 @@ namespace DalriRia
     /// MiroliaComVendor, without changing the arguments.
     /// </summary>
     internal class MiroliaComVendorCallbacks
-         : AbstractDalriRia
+         : DalriRia.Interop.IManagerEvents
     {
         private MiroliaComVendor miroliaInterface;
 

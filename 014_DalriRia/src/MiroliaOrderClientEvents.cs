@@ -3,7 +3,7 @@ namespace DalriRia
 	/// <summary>
 	/// Forwards the order client's events to the vendor.
 	/// </summary>
-	internal class MiroliaOrderClientEvents : IMiroliaOrderClientEvents
+	internal class MiroliaOrderClientEvents : DalriRia.Interop.IOrderEvents
 	{
 		private MiroliaComVendor m_vendor;
 

@@ -4,7 +4,7 @@ namespace DalriRia
     /// Implements the COM quote-feed event interface and forwards each callback unchanged to the
     /// owning vendor wrapper.
     /// </summary>
-    class miroliaQuotesEvents : MBTQUOTESLib.IMBTQuotesEvents
+    class miroliaQuotesEvents : DalriRia.Connection.IConnectionEvents
     {
         DalriRia.MiroliaComVendor vendor;
         public miroliaQuotesEvents(DalriRia.MiroliaComVendor miroliaInterface)

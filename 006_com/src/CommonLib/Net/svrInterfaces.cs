@@ -21,7 +21,8 @@ namespace CommonLib.Net {
 		Disconnecting,
 		Disconnected,
 		WriteError,
-		ReadError
+		ReadError,
+		Ready
 	}
 	#endregion //enums
 

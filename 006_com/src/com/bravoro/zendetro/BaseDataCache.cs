@@ -27,6 +27,13 @@ namespace com.bravoro.zendetro
     /// </summary>
     public class BaseDataCache : BufferedProcessor, com.bravoro.zendetro.message.IMessageListener
     {
+        /// <summary>Display settings of this connection's amounts (lots or units).</summary>
+        public class CacheSettings
+        {
+            public bool ShowLots;
+        }
+        public CacheSettings DataCacheSettings = new CacheSettings();
+
         /// <summary>
         /// Signal about Alert adding.
         /// </summary>

@@ -9,6 +9,7 @@ namespace com.bravoro.zendetro.cache
 		int AcctType { get; }
 		string Bank { get; }
 		string BaseCurrency { get; }
+		string Customer { get; }
 		string Branch { get; }
 		int CancelsToday { get; }
 		double Credit { get; }

@@ -27,6 +27,25 @@ namespace com.bravoro.zendetro.cache {
 		public const int T_OPEN_POSITIONS = 10009;
 		public const int T_GTC = 10008;
 
+		/// <summary>
+		/// The amount of the order and the amount range its instrument type allows (minimum,
+		/// maximum and step, from the instrument type settings; 1, unlimited and 1 without them).
+		/// </summary>
+		public void GetAmountParams(out decimal amount, out decimal min, out decimal max, out decimal step)
+		{
+			amount = (decimal)Amount;
+			min = 1;
+			max = decimal.MaxValue;
+			step = 1;
+			InstrumentTypeSettings settings = Instrument != null ? Instrument.getInstrumentTypeSttings() : null;
+			if (settings != null)
+			{
+				min = settings.MinimalAmount;
+				max = settings.MaximalAmount;
+				step = settings.LotStep;
+			}
+		}
+
 		public Account FAccount;
 		public string FConstOrderNumber = "";
 		protected com.bravoro.zendetro.message.IQuoteListenerController FQuoteController;
