@@ -391,7 +391,7 @@ namespace Alerts
 
             // Sending starts in the background. This method does not wait for it, and the log only
             // records the start.
-            Mailer.BeginSend(new string[] { email }, subject, text, null, null);
+            Mailer.BeginSend(new string[] { email }, subject, text, (string)null, null);
         }       
 
         public override void AntiRun(ITableItem item)

@@ -99,7 +99,7 @@ namespace Alerts
 			{
 				if (this.alerts[i].Enabled)
 				{
-					if ((this.alerts[i].CheckMode == checkMode) || (this.alerts[i].CheckMode == AlertCheckMode.always))
+					if ((this.alerts[i].CheckMode == checkMode) || (this.alerts[i].CheckMode == AlertCheckMode.Always))
 					{
 						this.alerts[i].Check(item, runQueue);
 					}

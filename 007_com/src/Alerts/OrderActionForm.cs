@@ -290,7 +290,7 @@ namespace Alerts
             if (account == null)
                 return;
 
-            ICacheForTable cache = account.DataCache;
+            BaseDataCache cache = account.DataCache;
 
             int pricePrecision = cache.getPricePrecision(instrName);
             decimal priceInc = (decimal)cache.getPriceIncrement(instrName);

@@ -17,6 +17,21 @@ namespace Bootstrap
             ModuleName = moduleName;
             Line = line;
         }
+
+        /// <summary>The module (script) the event is about.</summary>
+        internal string Module
+        {
+            get { return ModuleName; }
+        }
+
+        /// <summary>The source line, -1 when there is none.</summary>
+        internal int StartLine
+        {
+            get { return Line; }
+        }
+
+        /// <summary>Whether the breakpoint or error applies (a disabled one is only reported).</summary>
+        internal bool Enabled = true;
     }
 }
 namespace Testing
@@ -39,6 +54,16 @@ namespace Testing
             : this(message, moduleName)
         {
             Line = line;
+        }
+
+        internal string Message
+        {
+            get { return errorMessage; }
+        }
+
+        internal string getText()
+        {
+            return errorMessage;
         }
     }
 }

@@ -25,5 +25,15 @@ namespace Bootstrap {
 			Title = "";
 			CreatedAt = DateTime.Now;
 		}
+
+		/// <summary>The trade statistics (the report shown).</summary>
+		public XmlDocument GetReport() {
+			return CachedForControl;
+		}
+
+		/// <summary>The trade details (the full response).</summary>
+		public XmlDocument GetDocument() {
+			return CachedResponse;
+		}
 	}
 }

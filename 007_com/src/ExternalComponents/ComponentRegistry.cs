@@ -1,36 +1,16 @@
 using System.Collections.Generic;
 using com.bravoro.zendetro.commons.external;
 using System.Windows.Forms;
-using PTLRuntime.Reasoning;
 using System.Reflection;
 using PTLCompilerServices;
-using com.bravoro.zendetro.gui.component;
 using PTLCompilerServices.ProjectDescriptors;
 using PTLRuntime;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.commons;
-using com.bravoro.zendetro.csharp;
 using PTLRuntime.Shared;
 using com.bravoro.zendetro.util;
-using PTLCompilerServices.Debugger;
-using PTLRuntime.Macros;
-using com.bravoro.zendetro.commons.arrayaccess;
-using com.bravoro.zendetro.cash.autobroker;
-using PTLCompilerServices.DotNetDedugger;
-using PTLCompilerServices.Serializers;
-using com.bravoro.zendetro.commons.message.arrayaccess;
-using com.bravoro.zendetro.cmdoption;
 using com.bravoro.zendetro.chart;
-using com.bravoro.zendetro.chart.@lock;
-using com.bravoro.zendetro.chart.indicators.gui.param;
-using PTLRuntime.Protocol;
-using com.bravoro.zendetro.commons.elements.inter;
-using com.bravoro.zendetro.csharp.profEngine;
-using com.bravoro.zendetro.csharp.profEngine.nativeclr;
-using PTLCompilerServices.DotNetDedugger.OldDbg;
-using com.bravoro.zendetro.error;
-using com.bravoro.zendetro.csharp.profEngine.external;
 namespace ExternalComponents
 {
     /// <summary>
@@ -52,6 +32,79 @@ namespace ExternalComponents
             : base()
         {
             this.componentConstructors = new Dictionary<IExternalComponent, ConstructorInfo>();
+        }
+
+        /// <summary>Folder beside the program from which external component assemblies are loaded.</summary>
+        internal const string ComponentsFolder = "components";
+
+        internal static ComponentRegistry GetInstance()
+        {
+            if (instance == null)
+                instance = new ComponentRegistry();
+            return instance;
+        }
+
+        /// <summary>
+        /// Loads every assembly of the components folder and registers each public class that
+        /// implements IExternalComponent and has a public parameterless constructor (one instance
+        /// is kept to read its name and icon), then builds the screens menu items. Loading twice
+        /// registers nothing new.
+        /// </summary>
+        internal void LoadComponents()
+        {
+            if (toolStripItems != null)
+                return;
+            List<ToolStripItem> items = new List<ToolStripItem>();
+            string folder = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, ComponentsFolder);
+            if (System.IO.Directory.Exists(folder))
+            {
+                foreach (string file in System.IO.Directory.GetFiles(folder, "*.dll"))
+                {
+                    try
+                    {
+                        Assembly assembly = Assembly.LoadFrom(file);
+                        foreach (System.Type type in assembly.GetExportedTypes())
+                        {
+                            if (type.IsAbstract || !typeof(IExternalComponent).IsAssignableFrom(type))
+                                continue;
+                            ConstructorInfo ctor = type.GetConstructor(System.Type.EmptyTypes);
+                            if (ctor == null)
+                                continue;
+                            IExternalComponent component = (IExternalComponent)ctor.Invoke(null);
+                            componentConstructors[component] = ctor;
+                            ToolStripMenuItem item = new ToolStripMenuItem(component.ComponentName);
+                            if (component.IconImage != null)
+                                item.Image = component.IconImage.ToBitmap();
+                            item.Tag = component.ComponentName;
+                            item.Click += new System.EventHandler(componentMenuItem_Click);
+                            items.Add(item);
+                        }
+                    }
+                    catch (System.Exception ex)
+                    {
+                        Utils.log("ComponentRegistry::LoadComponents " + file + ": " + ex.Message);
+                    }
+                }
+            }
+            toolStripItems = items.ToArray();
+        }
+
+        /// <summary>A new instance of the component named name (its panel ID), or null.</summary>
+        internal IExternalComponent FindComponent(string name)
+        {
+            foreach (KeyValuePair<IExternalComponent, ConstructorInfo> pair in componentConstructors)
+            {
+                if (pair.Key.ComponentName == name)
+                    return (IExternalComponent)pair.Value.Invoke(null);
+            }
+            return null;
+        }
+
+        private void componentMenuItem_Click(object sender, System.EventArgs e)
+        {
+            ToolStripItem item = (ToolStripItem)sender;
+            if (com.bravoro.zendetro.controls.panels.TradePanel.TradePanelInstance != null)
+                com.bravoro.zendetro.controls.panels.TradePanel.TradePanelInstance.ShowPanelByName((string)item.Tag, true, true);
         }
     }
 }

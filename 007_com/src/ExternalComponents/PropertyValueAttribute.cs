@@ -17,5 +17,17 @@ namespace ExternalComponents
             this.propertyName = propertyName;
             this.value = value;
         }
+
+        /// <summary>The property whose current value decides whether the marked property is shown.</summary>
+        public string PropertyName
+        {
+            get { return propertyName; }
+        }
+
+        /// <summary>The value (as text) that property must have.</summary>
+        public string Value
+        {
+            get { return value; }
+        }
     }
 }

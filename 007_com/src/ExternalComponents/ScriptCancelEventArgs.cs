@@ -29,5 +29,17 @@ namespace ExternalComponents
             isActive = true;
             this.script = script;
         }
+
+        /// <summary>The script (indicator) the event is about.</summary>
+        internal PTLIndicator Result
+        {
+            get { return script; }
+        }
+
+        /// <summary>A chart (cash item and tester panel) the script is run on.</summary>
+        internal void Add(Testing.ScriptBinding binding)
+        {
+            bindings.Add(binding);
+        }
     }
 }

@@ -17,6 +17,18 @@ namespace App.Descriptions
 
         private static int columnIndex;
 
+        /// <summary>Per column index, the values met in that column (as the keys of a Hashtable).</summary>
+        public static void SetValues(Hashtable values)
+        {
+            columnValues = values;
+        }
+
+        /// <summary>The table's dictionary: per column index, its values.</summary>
+        public static void SetDictionary(Hashtable dictionary)
+        {
+            columnValues = dictionary;
+        }
+
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
             return true;

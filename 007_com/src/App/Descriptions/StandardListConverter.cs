@@ -11,6 +11,24 @@ namespace App.Descriptions
     {
         private static List<string> values;
 
+        /// <summary>The column names offered (the alert manager's columns).</summary>
+        public static void SetColumns(List<string> columns)
+        {
+            values = columns;
+        }
+
+        /// <summary>The names offered (the filter's visible columns).</summary>
+        public static void SetValues(List<string> names)
+        {
+            values = names;
+        }
+
+        /// <summary>The names offered (the columns manager's columns).</summary>
+        public static void SetActiveColumns(List<string> columns)
+        {
+            values = columns;
+        }
+
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
             return true;

@@ -20,7 +20,7 @@ namespace App.HashtableConverters
             {
                 Hashtable orderDic = (Hashtable)value;
                 
-                return gko(orderDic);
+                return GetDetail(orderDic);
             }
             else
                 return "<None>";

@@ -20,7 +20,7 @@ namespace App.HashtableConverters
             if (value != null)
             {
                 Hashtable closePostion = (Hashtable)value;                
-                return gkn(closePostion);
+                return GetSummary(closePostion);
             }
             else
                 return "<None>";

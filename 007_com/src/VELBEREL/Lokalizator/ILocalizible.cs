@@ -2,14 +2,11 @@ using System.Windows.Forms;
 
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
-using com.bravoro.utils;
 
 using PTLCompilerServices;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Common;
 
-using com.bravoro.zendetro.controls.fxtrader.screen.widgets;
-using com.bravoro.zendetro.controls.fxtrader.screen.widgets.grid;
 
 
 namespace VELBEREL.Lokalizator

@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using com.bravoro.zendetro.tablecontrol;
-using com.bravoro.utils;
 
 namespace NetTrader.controls.screen.filter
 {

@@ -4,7 +4,7 @@ namespace com.bravoro.zendetro.Properties {
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal class ResourceText {
+    internal partial class ResourceText {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

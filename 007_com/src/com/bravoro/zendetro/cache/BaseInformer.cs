@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Controls.messages;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.message.fields;
 using com.bravoro.zendetro.util;
-using FontStructTransfer;
-using IDataCacheBusinessObject=com.bravoro.zendetro.IDataCacheBusinessObject;
+using IDataCacheBusinessObject=com.bravoro.zendetro.cache.IDataCacheBusinessObject;
 
 namespace com.bravoro.zendetro.cache
 {

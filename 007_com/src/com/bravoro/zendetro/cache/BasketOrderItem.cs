@@ -5,8 +5,6 @@ using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using System.Collections;
-using Debug=com.bravoro.zendetro.util.Log;
-using com.bravoro.zendetro.gui.screens;
 using com.bravoro.zendetro;
 
 namespace com.bravoro.zendetro.cache

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.xmlmessage;
-using com.bravoro.zendetro.object_params_container;
 using com.bravoro.zendetro.util;
 
 namespace com.bravoro.zendetro.cache

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Xml;
+using com.bravoro.zendetro.util;
 
 using com.bravoro.zendetro.gui.element;
 

@@ -4,9 +4,7 @@ using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.lookupgen;
 using com.bravoro.zendetro.gui.panel;
-using com.bravoro.zendetro.gui.form.listeditor;
 
 namespace com.bravoro.zendetro.cache
 {

@@ -2,7 +2,6 @@ using System;
 using com.bravoro.zendetro.gui.element;
 using System.Collections;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.datacache.clientside;
 using RemotingObjects;
 
 namespace com.bravoro.zendetro.cache

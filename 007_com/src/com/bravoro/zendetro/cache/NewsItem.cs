@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using com.bravoro.zendetro.database;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.compress;
 
 namespace com.bravoro.zendetro.cache
 {

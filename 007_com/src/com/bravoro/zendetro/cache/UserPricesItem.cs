@@ -101,9 +101,9 @@ namespace com.bravoro.zendetro.cache
         public void FillData(XmlNode xmlNode)
         {
             spreadMode = int.Parse(xmlNode.Attributes["spreadmode"].Value);
-            CommonLib.Utils.TryParseDouble(xmlNode.Attributes["spread"].Value, out spread);
-            CommonLib.Utils.TryParseDouble(xmlNode.Attributes["bidshift"].Value, out bidShift);
-            CommonLib.Utils.TryParseDouble(xmlNode.Attributes["askshift"].Value, out askShift);
+            CommonLib.Utils.TryParseDouble(xmlNode.Attributes["spread"].Value, ref spread);
+            CommonLib.Utils.TryParseDouble(xmlNode.Attributes["bidshift"].Value, ref bidShift);
+            CommonLib.Utils.TryParseDouble(xmlNode.Attributes["askshift"].Value, ref askShift);
             lastUpdateValue = xmlNode.Attributes["lastUpdate"].Value;
         }
 

@@ -20,6 +20,7 @@ using com.bravoro.zendetro.gui.element;
 
 namespace com.bravoro.zendetro.controls
 {
+	using NetTrader = com.bravoro.zendetro.gui.NetTrader;
 	public class WorkSpace : IDisposable
 	{
 		public const string WORKSPACE_FILEFILTER = "Workspace Files (*.wrk)|*.wrk";
@@ -409,7 +410,7 @@ namespace com.bravoro.zendetro.controls
 			NetTrader.getInstance().setStatusText(text);
 		}
 
-        private NetTrader TradeTerminal
+        private gui.NetTrader TradeTerminal
         {
 			get { return NetTrader.getInstance(); }
         }

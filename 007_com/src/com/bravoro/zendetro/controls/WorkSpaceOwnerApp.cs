@@ -10,6 +10,10 @@ namespace com.bravoro.zendetro.controls
     public enum WorkSpaceOwnerApp
     {
         ProTraderNetStation,
-        PTLBuilder
+        PTLBuilder,
+        /// <summary>The trading terminal (the same owner as ProTraderNetStation).</summary>
+        ProTrader = ProTraderNetStation,
+        /// <summary>A workspace file that names no owner.</summary>
+        Application
     }
 }

@@ -3,18 +3,13 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using Crownwood.DotNetMagic.Common;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.core;
-using com.bravoro.zendetro.gui.dialog;
-using com.bravoro.zendetro.protocol;
 using com.bravoro.zendetro.util;
-using ProTraderData;
 
 namespace com.bravoro.zendetro.gui
 {
-    public partial class NetTrader : Crownwood.DotNetMagic.Forms.DotNetMagicForm, com.bravoro.zendetro.util.ICaller, protraderdata.interior.IDataStreamHolder, System.Windows.Forms.IMessageFilter
+    public partial class NetTrader : Crownwood.DotNetMagic.Forms.DotNetMagicForm, com.bravoro.zendetro.util.ICaller, com.bravoro.zendetro.IDataStreamHolder, System.Windows.Forms.IMessageFilter
     {
         protected virtual void InitToolbars()
         {

@@ -319,7 +319,8 @@ namespace com.bravoro.zendetro.gui
 		}
        
 		
-       public void MessagesManager_NewMessage(MessageInfo message){
+       public void MessagesManager_NewMessage(object sender){
+        MessageInfo message = (MessageInfo)sender;
 
         if (InvokeRequired)
         {

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 using System.Collections;
-using com.bravoro.util;
 using com.bravoro.zendetro; 
 using com.bravoro.zendetro.util; 
 using com.bravoro.zendetro.commons; 

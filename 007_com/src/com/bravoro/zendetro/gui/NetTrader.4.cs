@@ -4,13 +4,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Crownwood.Magic.Docking;
-using com.bravoro.zendetro.trd;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.dao;
-using com.bravoro.zendetro.dxbridge;
 using com.bravoro.zendetro.controls.panels;
 
 #endregion

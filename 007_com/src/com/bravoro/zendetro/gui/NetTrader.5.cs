@@ -10,26 +10,11 @@ using com.bravoro.zendetro.controls;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.gui.oe;
-using com.bravoro.zendetro.gui.oe.OrderEntryAbstractForm;
-using com.bravoro.zendetro.orders;
-using com.bravoro.zendetro.outgoing.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.outgoing;
-using com.bravoro.zendetro.gui.report;
-using com.csm.gui.common;
 using VELBERELRemoteClientSide;
 using static com.bravoro.zendetro.util.XmlSaverLoader;
 using Crownwood.DotNetMagic.Forms;
-using com.bravoro.zendetro.gui.oe.orderEntrye;
-using com.bravoro.zendetro.controls.dimensions;
-using com.bravoro.zendetro.gui.accounts;
 using System.Drawing;
-using com.bravoro.zendetro.gui.misc;
-using com.bravoro.zendetro.connectivityservice;
-using com.bravoro.zendetro.connectivityservice.ServiceModel;
-using com.bravoro.zendetro.uistate.cache;
-using com.bravoro.zendetro.offline;
 
 
 namespace com.bravoro.zendetro.gui
@@ -230,7 +215,7 @@ namespace com.bravoro.zendetro.gui
 				Utils.Hotkeys.Clear();
 				foreach (DynProperty dynProperty in properties)
 				{
-					if (dynProperty.Type == DynPropType.DynPropertyType.Hotkey)
+					if (dynProperty.Type == DynPropertyType.Hotkey)
 					{
 						// Concatenating with an empty string turns a null value into an empty
 						// string instead of throwing.
@@ -549,7 +534,7 @@ namespace com.bravoro.zendetro.gui
 			}
 			catch (Exception)
 			{ }
-            App.DisposeApp();
+            App.DisposeMultiApp();
 		}
 
 		#endregion

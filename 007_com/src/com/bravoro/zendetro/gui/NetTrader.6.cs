@@ -108,7 +108,7 @@ namespace com.bravoro.zendetro.gui
             {
                 Utils.started = true;
                 App.MainGUIInvoker = this;
-                SeparateThread.QueueUserWorkItem(PopulateAllPanels);
+                SeparateThread.QueueUserWorkItem(delegate(object state) { PopulateAllPanels((BaseDataCache)state); });
                 if (ActiveWorkSpace != null)
                 {
                     ActiveWorkSpace.Reactivate();
@@ -537,7 +537,7 @@ namespace com.bravoro.zendetro.gui
             {
                 // A workspace written by a different owner application is rejected before any tab
                 // is touched, and nothing further is done with newW.
-                if (newW.gwv() != OwnerApp)
+                if (newW.Owner != OwnerApp)
                 {
                     MessageBox.Show(Resources.getResource("loadWorcspaceScreen.workspaceSavedByAnotherApplication") + "!",
                             Resources.getResource("Cannot apply workspace"), MessageBoxButtons.OK, MessageBoxIcon.Error);

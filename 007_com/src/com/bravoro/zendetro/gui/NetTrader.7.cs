@@ -12,19 +12,12 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using System.Resources;
 
-using com.bravoro.lr;
-using com.bravoro.scripteditor;
-using com.bravoro.zendetro.data;
 using com.bravoro.zendetro.controls;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.screen;
-using com.bravoro.zendetro.gui.guiUtils;
-using com.bravoro.zendetro.scripting;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.core;
 using Crownwood.DotNetMagic.Common;
-using com.bravoro.chart;
 
 /**
  * Main form that appears after login.
@@ -526,7 +519,7 @@ namespace com.bravoro.zendetro.gui
             // because it looks items up by tag inside this same menu.
             this.menuScreens.DropDownItems.Clear();
             addMenus(this.menuScreens, _menu);
-            this.menuScreens.DropDownItems.AddRange(ExternalComponents.ComponentRegistry.gtx().ipg());
+            this.menuScreens.DropDownItems.AddRange(ExternalComponents.ComponentRegistry.GetInstance().toolStripItems);
         }
         #endregion
 	}

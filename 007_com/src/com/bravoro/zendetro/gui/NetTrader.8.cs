@@ -4,7 +4,6 @@ namespace com.bravoro.zendetro.gui
     using Crownwood.DotNetMagic.Controls;
     using Crownwood.DotNetMagic.Docking;
     using Crownwood.DotNetMagic.Forms;
-    using Decrittografia;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -14,26 +13,16 @@ namespace com.bravoro.zendetro.gui
     using System.IO;
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
-    using com.bravoro.zendetro.commands;
-    using com.bravoro.zendetro.connection.communication;
-    using com.bravoro.zendetro.connection.wrapper;
     using com.bravoro.zendetro.cache;
-    using com.bravoro.zendetro.cache.data;
-    using com.bravoro.zendetro.console;
     using com.bravoro.zendetro.controls;
     using com.bravoro.zendetro.controls.panels;
-    using com.bravoro.zendetro.controls.panels.options;
     using com.bravoro.zendetro.controls.screen;
     using com.bravoro.zendetro.gui.element;
     using com.bravoro.zendetro.gui.screen;
-    using com.bravoro.zendetro.gui.toolbar;
-    using com.bravoro.zendetro.test.connection;
     using com.bravoro.zendetro.controls.table.setupscreen;
-    using com.bravoro.zendetro.mdi;
     using com.bravoro.zendetro.util;
     using com.bravoro.zendetro.controls.element;
     using System.Management;
-    using com.bravoro.zendetro.connection;
 
     public partial class NetTrader : DotNetMagicForm, ICaller, IDataStreamHolder, IMessageFilter
     {

@@ -10,21 +10,13 @@ using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Forms;
 using Crownwood.DotNetMagic.Docking;
 
-using com.bravoro.zendetro.filter;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.network;
-using com.bravoro.zendetro.data;
-using com.bravoro.zendetro.security;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.gui.panel.group;
-using com.bravoro.zendetro.script;
-using com.bravoro.zendetro.gui.panel.group.root;
 using com.bravoro.zendetro.gui.panel;
 using com.bravoro.zendetro.controls.element;
-using com.bravoro.zendetro.gui.panel.group.children;
 namespace com.bravoro.zendetro.gui
 {
-	public partial class NetTrader : Crownwood.DotNetMagic.Forms.DotNetMagicForm, com.bravoro.zendetro.util.ICaller, com.bravoro.zendetro.gui.IDataStreamHolder,System.Windows.Forms.IMessageFilter
+	public partial class NetTrader : Crownwood.DotNetMagic.Forms.DotNetMagicForm, com.bravoro.zendetro.util.ICaller, com.bravoro.zendetro.IDataStreamHolder,System.Windows.Forms.IMessageFilter
 	{
 		private void BuildMainLayout()
 		{

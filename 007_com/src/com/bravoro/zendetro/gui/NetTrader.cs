@@ -550,7 +550,7 @@ namespace com.bravoro.zendetro.gui
         {
             // The settings read below come through XmlSaverLoader, so file loading runs first.
             FilesHelper.Load();
-            ExternalComponents.ComponentRegistry.gtx().ipf();
+            ExternalComponents.ComponentRegistry.GetInstance().LoadComponents();
             try
             {
                 // Clears the cached properties before new settings are read. They end up empty if

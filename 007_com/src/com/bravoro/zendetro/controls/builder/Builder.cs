@@ -30,7 +30,7 @@ using TabPage = Crownwood.DotNetMagic.Controls.TabPage;
 
 namespace com.bravoro.zendetro.controls.builder
 {
-    public class Builder : NetTrader, IBuilderLocalizable, IHotKeyPanel
+    public class Builder : gui.NetTrader, IBuilderLocalizable, IHotKeyPanel
     {
         #region Private fields
 
@@ -1455,14 +1455,14 @@ namespace com.bravoro.zendetro.controls.builder
             if (stagedOk)
             {
                 // Workspaces saved by another application are rejected before any tab is touched.
-                if (workSpace.OwnerApp != OwnerApp)
+                if (workSpace.Owner != OwnerApp)
                 {
                     MessageBox.Show(Resources.getResource("This workspace was saved by another application") + "!", Resources.getResource("Cannot apply workspace"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
 
                 TabPage tabPage = null;
-                switch (workSpace.OwnerApp)
+                switch (workSpace.Owner)
                 {
                     case WorkSpaceOwnerApp.ProTrader:
                         if (ask && !AskForCurrentSave(Resources.getResource("Apply the workspace {1}?", workSpace.Name), ref tabPage)) return;
@@ -1493,7 +1493,7 @@ namespace com.bravoro.zendetro.controls.builder
                     {
                         string oldName = workSpace.Name;
                         string newName = AutoRename(oldName);
-                        MessageBox.Show(Resources.getResource("А workspace with name {1} existed and has been renamed to {2}. You can rename it after load", oldName, newName), "Warning");
+                        MessageBox.Show(Resources.getResource("А workspace with name {1} existed and has been renamed to {2}. You can rename it after load", new string[] { oldName, newName }), "Warning");
                         workSpace.Name = newName;
                     }
                     tabPage = new TabPage(workSpace.Name);
@@ -1706,7 +1706,7 @@ namespace com.bravoro.zendetro.controls.builder
 
         internal ProjectModule BuilderModule
         {
-            get { return CurrentEditor == null ? null : CurrentEditor.GetProjectModule(); }
+            get { return CurrentEditor == null ? null : CurrentEditor.ProjectModule; }
         }
 
         internal void NewProject()
@@ -1881,6 +1881,64 @@ namespace com.bravoro.zendetro.controls.builder
         internal TestRunner Runner
         {
             get { return debuggingThread == null ? null : debuggingThread.GetTestRunner(); }
+        }
+
+        /// <summary>The start-up controller that runs and debugs the scripts.</summary>
+        internal StartupController Debugger
+        {
+            get { return debuggingThread; }
+        }
+
+        /// <summary>The watch manager of the panels: the start-up controller.</summary>
+        internal StartupController getManager()
+        {
+            return debuggingThread;
+        }
+
+        /// <summary>The runner of the script being tested (its variables, breakpoints and results).</summary>
+        internal TestRunner TotalData()
+        {
+            return Runner;
+        }
+
+        internal TestRunner GetTester()
+        {
+            return Runner;
+        }
+
+        /// <summary>Compiler diagnostics: the solution's compilation events and its error handlers.</summary>
+        internal Diagnostics2 GetCompiler()
+        {
+            if (compiler == null && solution != null)
+                compiler = new Diagnostics2(solution);
+            return compiler;
+        }
+        private Diagnostics2 compiler;
+
+        internal Solution CurrentSolution
+        {
+            get { return solution; }
+        }
+
+        internal Solution getSolution()
+        {
+            return solution;
+        }
+
+        internal CompilerSettings GetCompilerSettings()
+        {
+            return builderSettings;
+        }
+
+        internal CompilerSettings GetSolutionManager()
+        {
+            return builderSettings;
+        }
+
+        /// <summary>The Builder's folder parameters (strategies, history).</summary>
+        internal CompilerSettings BParam
+        {
+            get { return builderSettings; }
         }
 
         internal bool BuildSolution(bool quietMode)
@@ -2213,8 +2271,8 @@ namespace com.bravoro.zendetro.controls.builder
         private void menuFileSaveMenuItem_Click(object sender, System.EventArgs e)
         {
             EditorsPanel editorsPanel = GetActiveEditorsPanel();
-            if (editorsPanel != null && editorsPanel.GetEditor() != null && editorsPanel.GetEditor().GetProjectModule() != null)
-                editorsPanel.GetEditor().GetProjectModule().Save();
+            if (editorsPanel != null && editorsPanel.GetEditor() != null && editorsPanel.GetEditor().ProjectModule != null)
+                editorsPanel.GetEditor().ProjectModule.Save();
         }
 
         private void menuFileSaveAll_Click(object sender, System.EventArgs e)
@@ -2447,8 +2505,8 @@ namespace com.bravoro.zendetro.controls.builder
 
         private void menuProject_moduleSettingsMenuItem_Click(object sender, System.EventArgs e)
         {
-            if (CurrentEditor != null && CurrentEditor.GetProjectModule() != null)
-                ShowPropertiesWindow(CurrentEditor.GetProjectModule());
+            if (CurrentEditor != null && CurrentEditor.ProjectModule != null)
+                ShowPropertiesWindow(CurrentEditor.ProjectModule);
         }
 
         private void menuProject_moduleMergeMenuItem_Click(object sender, System.EventArgs e)
@@ -2533,7 +2591,7 @@ namespace com.bravoro.zendetro.controls.builder
                 Runner.SetStep(DebuggingStep.StepInto);
                 if (DebuggingThread != null && !DebuggingThread.IsRunning() && CurrentEditor != null)
                 {
-                    RunModule(CurrentEditor.GetProjectModule());
+                    RunModule(CurrentEditor.ProjectModule);
                 }
             }
 
@@ -2598,7 +2656,7 @@ namespace com.bravoro.zendetro.controls.builder
 
         protected override void menuHelp_about_Click(object sender, System.EventArgs e)
         {
-            AboutScreen about = new AboutScreen();
+            AboutScr about = new AboutScr(ApplicationName, null);
             about.ShowDialog();
         }
 
@@ -3161,7 +3219,7 @@ namespace com.bravoro.zendetro.controls.builder
             {
                 result.Line = offset;
                 result.Panel = editor;
-                result.Text = what;
+                result.Context = what;
                 result.Length = editor.GetEditor().GetColumnByOffset(offset);
                 result.Column = what.Length;
             }

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using Crownwood.DotNetMagic.Common;
 
-using TextEditor2;
 using PTLCompilerServices;
 using com.bravoro.zendetro.cash;
 

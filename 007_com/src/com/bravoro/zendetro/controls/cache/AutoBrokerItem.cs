@@ -3,9 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.oanda;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.prefs;
 namespace com.bravoro.zendetro.controls.cache
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.cache.plain;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;

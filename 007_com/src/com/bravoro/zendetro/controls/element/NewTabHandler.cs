@@ -1,9 +1,7 @@
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.binding;
 
 namespace com.bravoro.zendetro.controls.element
 {

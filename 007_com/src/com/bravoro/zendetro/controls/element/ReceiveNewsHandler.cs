@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.binding;
 using com.bravoro.zendetro.cache;
 
 namespace com.bravoro.zendetro.controls.element

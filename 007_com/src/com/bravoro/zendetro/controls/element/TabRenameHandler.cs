@@ -3,14 +3,11 @@ using System.Windows.Forms;
 
 
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.binding;
 
-using com.bravoro.zendetro.controller;
 
 
 using Crownwood.DotNetMagic.Controls;
 
-using com.bravoro.zendetro.communication.client;
 
 namespace com.bravoro.zendetro.controls.element
 {

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 
 
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.binding;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.cache;
 
 namespace com.bravoro.zendetro.controls.panels

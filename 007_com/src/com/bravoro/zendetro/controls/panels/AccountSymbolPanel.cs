@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Crownwood.DotNetMagic.Controls;
 using com.bravoro.zendetro.controls.screen;
-using com.integral.controls;
-using com.integral.extension;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.message;
 

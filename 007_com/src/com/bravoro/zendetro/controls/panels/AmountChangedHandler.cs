@@ -2,8 +2,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.binding;
-using com.bravoro.zendetro.controller;
 
 namespace com.bravoro.zendetro.controls.panels
 {

@@ -1041,7 +1041,7 @@ namespace com.bravoro.zendetro.controls.panels
 			GroupLevelTag data = e.ClickedItem.Tag as GroupLevelTag;
 			if (data != null)
 			{
-				list2.SetGrouping(data.GroupLevel, data.Index);
+				list2.SetGrouping(data.Level, data.Index);
 				list2.Regroup();
 			}
 		}

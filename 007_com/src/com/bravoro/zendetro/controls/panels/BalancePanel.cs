@@ -47,7 +47,7 @@ namespace com.bravoro.zendetro.controls.panels
 			Controls.Add(list2);
 			list2.TypesOfItems = new Type[] { typeof(User), typeof(AccountItem), typeof(PositionBalance) };
 			list2.DropOperation += new Const.OnDropOperation(list1_DropOperation);
-			list2.FilterOperation += new OnFilterOperation(orderAdd);
+			list2.FilterOperation += new OnFilterOperation(populate);
 			list2.AmountChanged += new SelectedTableNew.AmountChangeHandler(SetAmountText);
 			list2.Dock = DockStyle.Fill;
 			list2.BringToFront();
@@ -160,7 +160,7 @@ namespace com.bravoro.zendetro.controls.panels
 				if (positionBalance == null)
 				{
 					// A symbol the data cache does not know gets no entry.
-					cache.IInstrument instrument = dataCache.getInstrumentByName(symbol);
+					com.bravoro.zendetro.cache.IInstrument instrument = dataCache.getInstrumentByName(symbol);
 					if (instrument != null)
 					{
 						positionBalance = new PositionBalance(instrument, 0.0f, 0.0f, FApp.Settings);

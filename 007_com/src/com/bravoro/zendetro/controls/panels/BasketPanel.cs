@@ -11,9 +11,7 @@ using com.bravoro.zendetro.cache;
 
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.serialization;
 
-using com.bravoro.zendetro.orders;
 
 namespace com.bravoro.zendetro.controls.panels
 {

@@ -9,7 +9,6 @@ namespace com.bravoro.zendetro.controls.panels {
   using com.bravoro.zendetro.controls.element;
   using com.bravoro.zendetro.gui.element;
   using com.bravoro.zendetro.cache;
-  using com.bravoro.zendetro.market;
   using com.bravoro.zendetro.util;
   using com.bravoro.zendetro.message;
   
@@ -244,7 +243,7 @@ namespace com.bravoro.zendetro.controls.panels {
     			strikePriceNumeric.Value = 0;
     			strikePriceNumeric.Increment = 1;
     			strikePriceNumeric.DecimalPlaces = 1;
-    			Utils.SetNumericValue(strikePriceNumeric, 0);
+    			Utils.SetNumericValue(strikePriceNumeric, 0m);
     		}
     	}
     	

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.Collections;
 
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.cache;
 
 namespace com.bravoro.zendetro.controls.panels

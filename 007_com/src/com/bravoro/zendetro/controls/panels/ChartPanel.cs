@@ -13,7 +13,6 @@ namespace com.bravoro.zendetro.controls.panels
 	using com.bravoro.zendetro.cash.indicators;
 	using com.bravoro.zendetro.chart;
 	using com.bravoro.zendetro.commons.connection;
-	using com.bravoro.zendetro.commons.ds;
 	using com.bravoro.zendetro.controls.screen;
 	using com.bravoro.zendetro.controls.table.setupscreen;
 	using com.bravoro.zendetro.gui;
@@ -66,7 +65,7 @@ namespace com.bravoro.zendetro.controls.panels
 	        {
                 Order ord = FApp.MultiDataCache.getOrderById(orderId);
                 if (ord != null)
-                    ord.DataCache.OrderExecutor.CancelOrder(ord.OrderNumber, ord.Symbol, null);
+                    ord.DataCache.OrderExecutor.CancelOrder(ord.OrderNumber, ord.Symbol, (com.bravoro.zendetro.commons.connection.OrderStreamCallback)null);
 	        }
 	    }
 		
@@ -337,22 +336,22 @@ namespace com.bravoro.zendetro.controls.panels
 		
 		public void saveshem()
 		{
-			(this as CompositPanel).saveshem(null, null);
+			(this as LinkingCompositPanel).saveshem(null, null);
 		}
 		
 		public void loadshem()
 		{
-			(this as CompositPanel).loadshem(null, null);
+			(this as LinkingCompositPanel).loadshem(null, null);
 		}
 		
 		public void saveshemdef()
 		{
-			(this as CompositPanel).saveshemdef(null, null);
+			(this as LinkingCompositPanel).saveshemdef(null, null);
 		}
 		
 		public void loadshemdef()
 		{
-			(this as CompositPanel).loadshemdef(null, null);
+			(this as LinkingCompositPanel).loadshemdef(null, null);
 		}
 				
 		public void saveHistoryOnClose(string dirName, string type)
@@ -994,8 +993,8 @@ namespace com.bravoro.zendetro.controls.panels
 			// here.
 			ChartWrapper chartWrapper_real = (ChartWrapper) chartWrapper;
 			chartWrapper.OnSetNewOrderEvent += new SetNewOrderDelegate(chartWrapper_OnSetNewOrderEvent);
-			chartWrapper.OnAskForVisualOrderBarTextEvent += new AskForVisualOrderBarTextDelegate(chartWrapper_OnAskForVisualOrderBarTextEvent);
-			chartWrapper.OnAskForAmountParamsEvent += new AskForAmountParamsDelegate(chartWrapper_OnAskForAmountParamsEvent);
+			chartWrapper.OnAskForVisualOrderBarTextEvent += new AskForVisualOrderBarTextDelegate(chartWrapper_OnSetSLTPforOrderEvent);
+			chartWrapper.OnAskForAmountParamsEvent += new AskForAmountParamsDelegate(chartWrapper_OnAskForVisualOrderBarTextEvent);
 			chartWrapper.OnSetNewOrderAmountEvent += new SetNewOrderAmountDelegate(chartWrapper_OnSetNewOrderAmountEvent);
 			chartWrapper_real.AskForScriptsLookup += new AskForScriptsLookupDelegate(chartWrapper_AskForScriptsLookup);
 			chartWrapper_real.AskForSymbolLookup += new AskForScriptsLookupDelegate(chartWrapper_AskForSymbolLookup);
@@ -1006,9 +1005,9 @@ namespace com.bravoro.zendetro.controls.panels
 
 			chartWrapper_real.ClosePosition += new IDHandler(chartWrapper_CancelPosition);
 			chartWrapper_real.CashItemChanged += new ChangeChartNameDelegate(chartWrapper_CashItemChanged);
-			chartWrapper_real.EditScript += new ScriptHandler(chartWrapper_EditScript);
-			chartWrapper_real.GenerateScript += new GenerateScriptHandler(chartWrapper_GenerateScript);
-			chartWrapper_real.OnSetSLTPforOrderEvent += new SetNewOrderDelegate(chartWrapper_OnSetSLTPforOrderEvent);
+			chartWrapper_real.EditScript += new ScriptHandler(chartWrapper_GenerateScript);
+			chartWrapper_real.GenerateScript += new GenerateScriptHandler(chartWrapper_EditScript);
+			chartWrapper_real.OnSetSLTPforOrderEvent += new SetNewOrderDelegate(doSLTPScreenAbs);
 			
 			chartWrapper_real.MultiSymbolChanged += new EventHandler(chartWrapper_MultiSymbolChanged);
 
@@ -1535,7 +1534,7 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 			// This runs on a worker thread. The server response is therefore routed through
 			// SetOrderNumberSafe so it is handled on the UI thread.
-			SetOrderNumberSafe(ModifyOrderScreen.SaveSLTPPrice((Order)param[0], (float)param[1], (bool)param[2]));
+			ModifyOrderScreen.SaveSLTPPrice((Order)param[0], (float)param[1], (bool)param[2], new com.bravoro.zendetro.commons.connection.OrderStreamCallback(SetOrderNumberSafe));
 		}
 		
 		private void SetOrderNumberSafe(string response)
@@ -2060,8 +2059,8 @@ namespace com.bravoro.zendetro.controls.panels
 				chartWrapper_real.AskForSymbolLookup -= new AskForScriptsLookupDelegate(this.chartWrapper_AskForSymbolLookup);
 				chartWrapper_real.AskForSymbol -= new AskForSymbolDelegate(chartWrapper_AskForSymbol);
 				chartWrapper.OnSetNewOrderEvent -= new SetNewOrderDelegate(this.chartWrapper_OnSetNewOrderEvent);
-				chartWrapper.OnAskForVisualOrderBarTextEvent -= new AskForVisualOrderBarTextDelegate(this.chartWrapper_OnAskForVisualOrderBarTextEvent);
-				chartWrapper.OnAskForAmountParamsEvent -= new AskForAmountParamsDelegate(this.chartWrapper_OnAskForAmountParamsEvent);
+				chartWrapper.OnAskForVisualOrderBarTextEvent -= new AskForVisualOrderBarTextDelegate(this.chartWrapper_OnSetSLTPforOrderEvent);
+				chartWrapper.OnAskForAmountParamsEvent -= new AskForAmountParamsDelegate(this.chartWrapper_OnAskForVisualOrderBarTextEvent);
 				chartWrapper.OnSetNewOrderAmountEvent -= new SetNewOrderAmountDelegate(this.chartWrapper_OnSetNewOrderAmountEvent);
 				chartWrapper_real.AskForScriptsLookup -= new AskForScriptsLookupDelegate(this.chartWrapper_AskForScriptsLookup);
 				chartWrapper_real.AskForSymbolLookup -= new AskForScriptsLookupDelegate(this.chartWrapper_AskForSymbolLookup);
@@ -2074,9 +2073,9 @@ namespace com.bravoro.zendetro.controls.panels
 				chartWrapper_real.ClosePosition -= new IDHandler(this.chartWrapper_CancelPosition);
 				
 				chartWrapper_real.CashItemChanged -= new ChangeChartNameDelegate(chartWrapper_CashItemChanged);
-				chartWrapper_real.EditScript -= new ScriptHandler(this.chartWrapper_EditScript);
-				chartWrapper_real.GenerateScript -= new GenerateScriptHandler(this.chartWrapper_GenerateScript);
-				chartWrapper_real.OnSetSLTPforOrderEvent -= new SetNewOrderDelegate(chartWrapper_OnSetSLTPforOrderEvent);
+				chartWrapper_real.EditScript -= new ScriptHandler(this.chartWrapper_GenerateScript);
+				chartWrapper_real.GenerateScript -= new GenerateScriptHandler(this.chartWrapper_EditScript);
+				chartWrapper_real.OnSetSLTPforOrderEvent -= new SetNewOrderDelegate(doSLTPScreenAbs);
 				chartWrapper_real.MultiSymbolChanged -= new EventHandler(chartWrapper_MultiSymbolChanged);
 				chartWrapper.DropOperation -= new Const.OnDropOperation(this.list1_DropOperation);
 			}

@@ -439,8 +439,8 @@ namespace com.bravoro.zendetro.controls.panels
 			selectedTable.Dock = DockStyle.Fill;
 			selectedTable.table.AutoShrink = true;
 			selectedTable.stopUpdating = false;
-			selectedTable.AfterCheckItem += new SelectedTableNew.CheckBoxClickedItemHandler(selectedTable_AfterCheckItem);
-			selectedTable.ItemMouseDoubleClick += new SelectedTableNew.ItemMouseDoubleClickHandler(selectedTable_ItemMouseDoubleClick);			
+			selectedTable.AfterCheckItem += new SelectedTableNew.CheckBoxClickedItemHandler(selectedTable_ItemMouseDoubleClick);
+			selectedTable.ItemMouseDoubleClick += new SelectedTableNew.ItemMouseDoubleClickHandler(selectedTable_AfterCheckItem);			
             selectedTable.table.ShowCellToolTips = true;			
 			tablePanel.Controls.Add(selectedTable);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.gui.grid;
 using com.bravoro.zendetro.gui.element;
 
 namespace com.bravoro.zendetro.controls.panels{

@@ -4,9 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using com.bravoro.zendetro.helper;
 using com.bravoro.zendetro.controls.element;
-using Commons.Util;
 using com.bravoro.zendetro.message;
 
 namespace com.bravoro.zendetro.controls.panels

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.cache.Options;
 
 namespace com.bravoro.zendetro.controls.panels
 {

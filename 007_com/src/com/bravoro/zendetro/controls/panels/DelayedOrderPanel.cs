@@ -9,8 +9,6 @@ namespace com.bravoro.zendetro.controls.panels
     using com.bravoro.zendetro.controls.element;
     using com.bravoro.zendetro.message;
     using com.bravoro.zendetro.util;
-    using com.bravoro.zendetro.net;
-    using com.bravoro.zendetro.bean;
 
     /// <summary>
     /// Panel for placing buy or sell orders. The buy and sell rows each have their own order type,

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Collections;
 
-using com.bravoro.zendetro.binding;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;

@@ -11,14 +11,13 @@ using com.bravoro.zendetro.controls;
 using com.bravoro.zendetro.controls.element.Cell_Scins;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.gui.element.messageBox;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.message.wrapper.ifx;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro;
 
 namespace com.bravoro.zendetro.controls.panels
 {
+	using NetTrader = com.bravoro.zendetro.gui.NetTrader;
 	/// <summary>
 	/// Composite order entry panel.
 	/// </summary>

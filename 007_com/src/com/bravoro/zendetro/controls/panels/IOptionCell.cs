@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 
 using com.bravoro.zendetro;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;

@@ -3,9 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 
 using com.bravoro.zendetro;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.binding;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;
 

@@ -3,18 +3,10 @@ using System.Collections;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using com.bravoro.win32;
-using com.bravoro.zendetro.controls.elements;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.gui.controls;
 using com.bravoro.zendetro;
-using com.bravoro.zendetro.data;
 using com.bravoro.zendetro.gui;
-using com.bravoro.zendetro.help;
-using com.bravoro.util;
-using Magic;
-using com.bravoro.zendetro.orders;
 
 
 

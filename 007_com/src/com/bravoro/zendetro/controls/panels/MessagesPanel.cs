@@ -10,14 +10,11 @@ using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.panel;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.data;
-using VSDotNet.HistoryChart;
-using VSDotNet.HistoryChart.Properties;
-using VSDotNet.HistoryChart.Elements;
 using com.bravoro.zendetro.controls.element;
 
 namespace com.bravoro.zendetro.controls.panels
 {
+	using NetTrader = com.bravoro.zendetro.gui.NetTrader;
 	/// <summary>
 	/// Dockable panel that hosts a single ChatControl and turns its events (user lookup, drag-drop,
 	/// per-user actions, user selection) into panel and screen operations.

@@ -3,9 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.binding;
 	using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.controller;
 
 namespace com.bravoro.zendetro.controls.panels
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.cache;
 using Crownwood.DotNetMagic.Docking;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.controls.orders;
 using System.Drawing;
 namespace com.bravoro.zendetro.controls.panels
 {    

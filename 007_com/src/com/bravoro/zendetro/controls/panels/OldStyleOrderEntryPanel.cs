@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Collections;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.gui.util;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using System.Runtime.CompilerServices;

@@ -7,10 +7,8 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.files;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.screen;
-using com.bravoro.zendetro.controls.misc;
 using com.bravoro.zendetro.cash;
 
 namespace com.bravoro.zendetro.controls.panels{

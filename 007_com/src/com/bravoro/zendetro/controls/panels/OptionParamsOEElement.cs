@@ -1207,7 +1207,7 @@ namespace com.bravoro.zendetro.controls.panels
                         {
                             ((QuoteCache)account.DataCache.QuoteController).SubscribeDayOption(this, pse.Symbol, pse.Date, pse.StrikePrice, pse.OptionType);
                             if (recoverSubscribe.ContainsKey(ent.Key)) recoverSubscribe[ent.Key].IsEnabled = true;
-                            else recoverSubscribe[ent.Key] = new OptionSeries(pse.Symbol, pse.Date, pse.StrikePrice, pse.OptionType, true);
+                            else recoverSubscribe[ent.Key] = new OptionSeries(pse.Symbol, pse.Date, (double)pse.StrikePrice, pse.OptionType, true);
                         }
                     }
 
@@ -1217,7 +1217,7 @@ namespace com.bravoro.zendetro.controls.panels
                     {
                         ((QuoteCache)account.DataCache.QuoteController).UnsubscribeDayOption(this, pse.Symbol, pse.Date, pse.StrikePrice, pse.OptionType);
                         if (recoverSubscribe.ContainsKey(ent.Key)) recoverSubscribe[ent.Key].IsEnabled = false;
-                        else recoverSubscribe[ent.Key] = new OptionSeries(pse.Symbol, pse.Date, pse.StrikePrice, pse.OptionType, false);
+                        else recoverSubscribe[ent.Key] = new OptionSeries(pse.Symbol, pse.Date, (double)pse.StrikePrice, pse.OptionType, false);
                     }
                 }
                 // Every request has now been applied, so the pending set is emptied; the next

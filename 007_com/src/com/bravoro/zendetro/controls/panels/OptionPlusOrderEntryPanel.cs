@@ -1088,7 +1088,7 @@ namespace com.bravoro.zendetro.controls.panels
             // The second leg is sent only after the first is accepted.
             bool result =
                 base.SubmitOrder(
-                    null
+                    (object)null
                 );
             if (!result)
             {

@@ -8,7 +8,6 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.config;
 
 namespace com.bravoro.zendetro.controls.panels
 {

@@ -8,7 +8,6 @@ using System.Resources;
 
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.control;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.screen;
 using com.bravoro.zendetro.commons.connection;
@@ -1105,6 +1104,17 @@ namespace com.bravoro.zendetro.controls.panels
         /// Show confirmation window, organize quantities
         /// and submit order
         /// </summary>
+        /// <summary>
+        /// Sort key of an expiration date key ("day month year", OptionOrderEntryPanel.GetKey):
+        /// year * 10000 + month * 100 + day; "Null" gives 0.
+        /// </summary>
+        public static int getExpDateKey(string key)
+        {
+            int month = 0, year = 0, day = 0;
+            OptionOrderEntryPanel.GetExpDateFromKey(key, ref month, ref year, ref day);
+            return year * 10000 + month * 100 + day;
+        }
+
         public virtual void SubmitOrder()
         {
             SubmitOrder((object)null);

@@ -6,7 +6,7 @@ using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.screen;
-using com.bravoro.zendetro.gui.tradingsys;
+using com.bravoro.zendetro.controls.screen;
 using com.bravoro.zendetro.util;
 using NetTrader.controls.screen.filter;
 
@@ -332,19 +332,19 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 if (orderHistory.Message == "Fill Market Order")
                 {
-                    list2.addItem(new OrderHistoryItem(null, orderHistory, FApp.Settings));
+                    list2.addItem(new OrderHistoryItem((MultiDataCache)null, orderHistory, FApp.Settings));
                 }
                 else
                 {
                     if (!FApp.Settings.ReplaceLiveOrdersInOrderbook)
                     {
-                        list2.addItem(new OrderHistoryItem(null, orderHistory, FApp.Settings));
+                        list2.addItem(new OrderHistoryItem((MultiDataCache)null, orderHistory, FApp.Settings));
                     }
                 }
             }
             else
             {
-                list2.addItem(new OrderHistoryItem(null, orderHistory, FApp.Settings));
+                list2.addItem(new OrderHistoryItem((MultiDataCache)null, orderHistory, FApp.Settings));
             }
         }
 

@@ -218,7 +218,7 @@ namespace com.bravoro.zendetro.controls.panels
             // When amounts are entered in units rather than lots, they are converted to lots here.
             // Example: 250000 units with a lot size of 100000 gives 2.5 lots.
             if (!this.sessionSettings.ShowLots)
-                lots = lots / (decimal)this.Account.DataCache.getLotSize(Symbol.Name);
+                lots = lots / (decimal)this.Account.DataCache.getLotSize(Symbol.Name, null);
 
             string accountNumber = this.Account.AcctNumber;
             string routeName = this.Route;
@@ -256,8 +256,8 @@ namespace com.bravoro.zendetro.controls.panels
                 // Nominal value = price * lots * lot size, then converted by the quote's cross
                 // price and the account's cross price. Example: bid 1.1 * 2.5 lots * 100000 =
                 // 275000 before conversion. Without a last quote, the previous text stays.
-                this._bidValueLabel.Text = Account.formatPrice((double)((float)(this.Symbol.LastQuote.Bid * (double)lots * this.Account.DataCache.getLotSize(Symbol.Name)) * this.Symbol.LastQuote.CrossPrice * this.Account.getCrossPrice()));
-                this._askValueLabel.Text = Account.formatPrice((double)((float)(this.Symbol.LastQuote.Ask * (double)lots * this.Account.DataCache.getLotSize(Symbol.Name)) * this.Symbol.LastQuote.CrossPrice * this.Account.getCrossPrice()));
+                this._bidValueLabel.Text = Account.formatPrice((double)((float)(this.Symbol.LastQuote.Bid * (double)lots * this.Account.DataCache.getLotSize(Symbol.Name, null)) * this.Symbol.LastQuote.CrossPrice * this.Account.getCrossPrice()));
+                this._askValueLabel.Text = Account.formatPrice((double)((float)(this.Symbol.LastQuote.Ask * (double)lots * this.Account.DataCache.getLotSize(Symbol.Name, null)) * this.Symbol.LastQuote.CrossPrice * this.Account.getCrossPrice()));
             }
 
             // Swaps scale with lots only and do not depend on the quote, so they are updated even
@@ -277,8 +277,8 @@ namespace com.bravoro.zendetro.controls.panels
                     CommisionLevel cl = cp.getCommisionLevelByInstrTypeId(Symbol.getInstrumentTypeId());
                     if (cl != null && this.Symbol != null && this.Symbol.LastQuote != null)
                     {
-                        this._commBuyLabel.Text = Account.formatPrice(cl.calculateCommision(true, true, (float)lots, this.Symbol.LastQuote.Ask, this.Account.DataCache.getLotSize(Symbol.Name)) * this.Account.getCrossPrice());
-                        this._commSellLabel.Text = Account.formatPrice(cl.calculateCommision(false, true, (float)lots, this.Symbol.LastQuote.Bid, this.Account.DataCache.getLotSize(Symbol.Name)) * this.Account.getCrossPrice());
+                        this._commBuyLabel.Text = Account.formatPrice(cl.calculateCommision(true, true, (float)lots, this.Symbol.LastQuote.Ask, this.Account.DataCache.getLotSize(Symbol.Name, null)) * this.Account.getCrossPrice());
+                        this._commSellLabel.Text = Account.formatPrice(cl.calculateCommision(false, true, (float)lots, this.Symbol.LastQuote.Bid, this.Account.DataCache.getLotSize(Symbol.Name, null)) * this.Account.getCrossPrice());
 
                     }
                 } 

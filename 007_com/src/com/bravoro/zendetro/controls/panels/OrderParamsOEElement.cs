@@ -1687,7 +1687,7 @@ namespace com.bravoro.zendetro.controls.panels
                 height = width * 2;
             }
 
-            cell.Bounds = new Rectangle(panel1.Padding.Left, panel1.Padding.Top, (int)width, (int)height);
+            ((Control)cell).Bounds = new Rectangle(panel1.Padding.Left, panel1.Padding.Top, (int)width, (int)height);
         }
 
         private class OrderTypeItem

@@ -11,6 +11,7 @@ using VELBERELRemoteClientSide;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.controls.screen;
 using VELBEREL.Lokalizator;
+using Instrument = RemotingObjects.Instrument;
 
 namespace com.bravoro.zendetro.controls.panels
 {
@@ -313,7 +314,7 @@ namespace com.bravoro.zendetro.controls.panels
 				Instrument inst = ((InstrumentTableItem)(o)).getRow();
 				// The discount goes with the formula that is current at the time; the editor's
 				// double is turned into decimal for the server.
-				return (RemoteClient.SetDiscount(inst.Symbol, inst.CurrentFormula, (decimal)((double)o1), item.getRow()) == (int)Errors.ERROR_SUCCESS);
+				return (RemoteClient.SetDiscount(inst.Symbol, inst.CurrentFormula, (decimal)((double)o1), item.getRecalc()) == (int)Errors.ERROR_SUCCESS);
 			}
 			return true;
 		}
@@ -724,7 +725,7 @@ namespace com.bravoro.zendetro.controls.panels
 					list2.removeItem(update.Symbol);
 
 					Instrument newInstrument = null;
-					if (RemoteClient.GetInstrument(update.Symbol,  ref newInstrument) == (int)Errors.ERROR_SUCCESS)
+					if (RemoteClient.GetInstrument(update.Symbol, out newInstrument) == (int)Errors.ERROR_SUCCESS)
 					{
 						if (newInstrument != null && 
 							(newInstrument.Type == (int)InstType.INTYPE_STOCK || newInstrument.Type == (int)InstType.INTYPE_FUTURE))
@@ -822,7 +823,7 @@ namespace com.bravoro.zendetro.controls.panels
 				list2.clearAll();
 				Instrument[] insts = null;
 				
-				if (RemoteClient.GetInstruments(ref insts) == (int)Errors.ERROR_SUCCESS)
+				if (RemoteClient.GetInstruments(out insts) == (int)Errors.ERROR_SUCCESS)
 				{
 					populateWithInst(insts);
 				}

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.controls.dialogs;
 
 namespace com.bravoro.zendetro.controls.panels
 {

@@ -8,6 +8,7 @@ using System.Drawing.Printing;
 
 using com.bravoro.zendetro.controls.table;
 using com.bravoro.zendetro.gui.element;
+using com.bravoro.zendetro.gui.panel;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using com.bravoro.zendetro.bean;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using static com.bravoro.zendetro.util.Utils;

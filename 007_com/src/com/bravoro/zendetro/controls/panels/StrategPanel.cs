@@ -10,11 +10,8 @@ using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
-using com.bravoro.zendetro.credentials;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.events;
 using com.bravoro.zendetro.controls.table.setupscreen;
-using com.bravoro.zendetro.gui.element.chart;
 using static com.bravoro.zendetro.util.XmlSaverLoader;
 
 

@@ -4,15 +4,12 @@ using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.chart;
 using com.bravoro.zendetro.commons.external;
-using com.bravoro.zendetro.cs;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;
 using com.bravoro.zendetro.gui.screen;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
-using com.bravoro.zendetro.message.subscr;
-using com.bravoro.zendetro.message.user;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.xmlmessage;
 using PTLRuntime;
@@ -21,11 +18,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
-using tradingpanel;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.builder;
 using com.bravoro.zendetro.controls.builder.panels;
-using com.bravoro.zendetro.cash.indicators.tables;
 using com.bravoro.zendetro.controls.screen;
 using com.bravoro.zendetro.controls.table.setupscreen;
 using Bootstrap;
@@ -33,6 +28,7 @@ using ExternalComponents;
 
 namespace com.bravoro.zendetro.controls.panels
 {
+	using NetTrader = com.bravoro.zendetro.gui.NetTrader;
     /// <summary>
     /// Central controller for the main window's workspaces. Each add*Panel method checks the user's
     /// permission, creates the panel, registers it with the active workspace, then optionally
@@ -75,7 +71,7 @@ namespace com.bravoro.zendetro.controls.panels
             // them through MainGUIInvoker before touching any controls.
             FApp.MultiDataCache.OnAddBrokerDialogEvent += new OnAddBrokerDialogDelegate(OnAddBrokerDialog);
             FApp.MultiDataCache.OnAddEventEvent += new OnAddEventDelegate(OnAddEvent);
-            AutoBroker.AutobrokerLockUserEvent += new AutobrokerLockUserEventHandler(AutobrokerPanel.OnAutobrokerLockUser);
+            AutoBroker.AutobrokerLockUserEvent += new AutobrokerLockUserEventHandler(AutobrokerPanel.TryLockUser);
             PlatformExecution.AlertEvent += new PlatformExecution.AlertDelegate(AlertPanel.AddAlert);
         }
 
@@ -606,7 +602,7 @@ namespace com.bravoro.zendetro.controls.panels
                 // sender throws.
                 ApplicationPanelNew p = (ApplicationPanelNew)sender;
                 string ns = (p).getSymbol();
-                string tt = (p is IChartPanel) ? ((IChartPanel)p).getTicType() : null;
+                string tt = (p is IChartPanel) ? ((IChartPanel)p).getTicType().ToString() : null;
                 ChartPanel panel = addQuotesPanel(true, false);
                 if (panel != null)
                 {
@@ -1113,13 +1109,13 @@ namespace com.bravoro.zendetro.controls.panels
                     return panel;
             case 0:
                 panel = new OrderCompositPanel(FApp);
-                panel = new com.bravoro.zendetro.gui.panel.OETemplatesBasisPanel(BaseApplication.App, null, false, OrderEntryTemplatesID.OldStyle);
+                panel = new com.bravoro.zendetro.controls.panels.OETemplatesBasisPanel(BaseApplication.App, null, false, OrderEntryTemplatesID.OldStyle);
                 panel.EnableAdvancedTitleBar();
                 ((OETemplatesBasisPanel)panel).FillTemplates();
                 break;            	
                     case 2:
                 case 3:
-                    panel = new com.bravoro.zendetro.gui.panel.OETemplatesBasisPanel(BaseApplication.App, null, false, OrderEntryTemplatesID.Default);
+                    panel = new com.bravoro.zendetro.controls.panels.OETemplatesBasisPanel(BaseApplication.App, null, false, OrderEntryTemplatesID.Default);
                     panel.EnableAdvancedTitleBar();
                     break;
                 default:
@@ -1128,7 +1124,7 @@ namespace com.bravoro.zendetro.controls.panels
                     OrderEntryTemplatesID t = (OrderEntryTemplatesID)orderScreenType[0];
                     if (App.Settings.DefaultExternalOEScin > 0)
                         t = (OrderEntryTemplatesID)App.Settings.DefaultExternalOEScin;
-                    panel = new com.bravoro.zendetro.gui.panel.OETemplatesBasisPanel(BaseApplication.App, null, false, t);
+                    panel = new com.bravoro.zendetro.controls.panels.OETemplatesBasisPanel(BaseApplication.App, null, false, t);
                     panel.EnableAdvancedTitleBar();
                     ((OETemplatesBasisPanel)panel).FillTemplates();
                     break;
@@ -1699,7 +1695,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// </summary>
         private ApplicationPanelNew addNewOrderPanel(LinkingCompositPanel panel, BaseApplication a)
         {
-            return new com.bravoro.zendetro.gui.panel.OETemplatesBasisPanel(a, panel, false, OrderEntryTemplatesID.None);
+            return new com.bravoro.zendetro.controls.panels.OETemplatesBasisPanel(a, panel, false, OrderEntryTemplatesID.None);
         }
         public ApplicationPanelNew addPositionsPanel(Boolean populate, Boolean show)
         {
@@ -1786,7 +1782,7 @@ namespace com.bravoro.zendetro.controls.panels
             panel.MainPanel.HeaderVisible = false;
             panel.TopResizeEnabled = false;
             panel.TopPanelForm = new DetailPanel(FApp, panel);
-            ((DetailPanel)((ApplicationPanelNew)panel).TopPanelForm).OptionMode();
+            ((DetailPanel)panel.TopPanelForm).OptionMode();
             panel.AddTopPanel(((DetailPanel)panel.TopPanelForm).panel1);
             panel.TopPanel.SetHeight(DetailPanel.PreferredHeight + 20);
 
@@ -1947,7 +1943,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// <summary>
         /// Always reads the current main window instance instead of holding a reference to it.
         /// </summary>
-        protected NetTrader ParentForm
+        protected gui.NetTrader ParentForm
         {
             get
             {

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.cache.users;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
@@ -702,7 +701,7 @@ namespace com.bravoro.zendetro.controls.panels
 
         protected override System.Windows.Forms.CreateParams CreateParams
         {
-            get { return ApplicationPanelNew.BaseCreateParams; }
+            get { return BaseCreateParams; }
         }
 
         private void OnSelectedGroupChanged(object sender, EventArgs e)

@@ -8,7 +8,6 @@ using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.gui.panel.top;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.xmlmessage;
 

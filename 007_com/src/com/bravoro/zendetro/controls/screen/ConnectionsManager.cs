@@ -8,7 +8,6 @@ using com.bravoro.zendetro;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.controls.element;
-using com.bravoro.zendetro.controls.table.cols;
 using com.bravoro.zendetro.controls.table.setupscreen;
 
 namespace com.bravoro.zendetro.controls.screen

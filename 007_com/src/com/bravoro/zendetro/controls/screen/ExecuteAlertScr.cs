@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime;
 using System.Windows.Forms;
-using com.bravoro.zendetro.util.gui;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.cash.alerts;
 

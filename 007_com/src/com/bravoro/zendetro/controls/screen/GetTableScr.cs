@@ -9,12 +9,9 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.controls.panels;
 using NetTrader.controls.screen;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.util.gui;
 
-using com.bravoro.util.udp.DataCache;
 using NetTrader.controls.screen.filter;
 using com.bravoro.zendetro.gui.screen;
-using com.bravoro.util.udp;
 
 namespace com.bravoro.zendetro.controls.screen
 {

@@ -6,11 +6,7 @@ using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.gui.element; 
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.lib.orders;
 using Cell = com.bravoro.zendetro.gui.element.Cell;
-using Header = com.bravoro.zendetro.gui.element.Header;
-using RowColCollection = com.bravoro.zendetro.gui.element.RowColCollection;
-using Table = com.bravoro.zendetro.gui.element.Table;
 
 namespace com.bravoro.zendetro.controls.screen
 {  

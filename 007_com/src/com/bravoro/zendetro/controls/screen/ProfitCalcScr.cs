@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.settings;
 using com.bravoro.zendetro.controls.element;
 
 
@@ -15,7 +14,7 @@ namespace com.bravoro.zendetro.controls.screen
 	/// </summary>
 	public class ProfitCalcScr : System.Windows.Forms.Form
 	{
-		private com.bravoro.zendetro.settings.SessionSettings sessionSettings;
+		private SessionSettings sessionSettings;
 		private bool reactToSymbolChange = true;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.Label   profitLabel;

@@ -5,21 +5,16 @@ using System.Xml.Serialization;
 using System.Drawing.Printing;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Common;
-using Crownwood.DotNetMagic.Menus;
 using Crownwood.DotNetMagic.Docking;
 using com.bravoro.zendetro;
-using com.bravoro.zendetro.gui.element.toolstrip;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.managers;
 using com.bravoro.zendetro.controls.screen;
-using com.bravoro.zendetro.protocol.communication;
 using com.bravoro.zendetro.gui.screen;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.screen.filters;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.element;
-using com.bravoro.zendetro.controls.controlinterfaces;
 
 namespace com.bravoro.zendetro.controls.screen
 {

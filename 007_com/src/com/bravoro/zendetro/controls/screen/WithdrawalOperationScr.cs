@@ -1,6 +1,5 @@
 using System;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.controls.screen.model;
 using com.bravoro.zendetro.controls.screen;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.gui.element;
@@ -60,7 +59,7 @@ namespace com.bravoro.zendetro.controls.screen
 
             // This subscribes with a new delegate over the same target and method. closeFrom
             // removes it using an equal delegate, which .NET delegate equality matches.
-            this.app.MultiDataCache.OnUserUpdateEvent += new UserUpdateDelegate(modifyAcount);
+            this.app.MultiDataCache.OnUserUpdateEvent += new UserUpdateDelegate(onCache);
         }
         
         private void modifyAcount(Account account)
@@ -252,7 +251,7 @@ namespace com.bravoro.zendetro.controls.screen
 
         private void closeFrom()
         {
-            this.app.MultiDataCache.OnUserUpdateEvent -= new UserUpdateDelegate(modifyAcount);
+            this.app.MultiDataCache.OnUserUpdateEvent -= new UserUpdateDelegate(onCache);
 
             this.Close();
         }

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using com.bravoro.zendetro.lib;
 namespace com.bravoro.zendetro.gui.element
 {
 	/// <summary>

@@ -588,7 +588,13 @@ namespace com.bravoro.zendetro.gui.element
             // The edit-box wrapper exists only in multi-entry mode and is tied to the handle's
             // lifetime. UsualBehaviour has to be set before the handle is created.
             if (!usualBehaviour)
-                comboTextBox = new ComboTextBox(this);
+                try
+                {
+                    comboTextBox = new ComboTextBox(this);
+                }
+                // Without user32 (Mono) there is no child edit window to wrap; the wrapper only
+                // passes its messages through.
+                catch (TypeLoadException) { }
         }
 
         protected override void OnHandleDestroyed(EventArgs e)

@@ -12,6 +12,16 @@ using com.bravoro.zendetro.controls.panels;
 
 namespace com.bravoro.zendetro.gui.element {
   public class AdvancedDataGridView : DataGridView, IAdvancedEditCell {
+    /// <summary>Starts the grid's initialization (ISupportInitialize), as the designer code does.</summary>
+    public void BeginInit() {
+      ((System.ComponentModel.ISupportInitialize)this).BeginInit();
+    }
+
+    /// <summary>Ends the grid's initialization (ISupportInitialize).</summary>
+    public void EndInit() {
+      ((System.ComponentModel.ISupportInitialize)this).EndInit();
+    }
+
     #region Delegates type
     public delegate void GroupRowStateHandler(string groupValue);
 

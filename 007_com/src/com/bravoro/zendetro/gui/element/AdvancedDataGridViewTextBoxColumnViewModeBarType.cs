@@ -9,7 +9,10 @@ namespace com.bravoro.zendetro.gui.element
 	{
 		Text,
 		Numeric,
-		Data
+		Data,
+		// No rule of its own (columns that are not advanced columns); such rows compare equal.
+		Auto,
+		None
 	}
 
 	/// <summary>
@@ -22,7 +25,11 @@ namespace com.bravoro.zendetro.gui.element
 		[Description( "Relative" )]
 		Relative,
 		[Description( "Relative by column" )]
-		RelativeColumn
+		RelativeColumn,
+		[Description( "Absolute value" )]
+		AbsoluteValue,
+		[Description( "Absolute by column" )]
+		AbsolutelyColumn
 	}
 
 	/// <summary>

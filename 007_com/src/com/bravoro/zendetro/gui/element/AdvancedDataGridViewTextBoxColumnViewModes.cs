@@ -15,6 +15,10 @@ namespace com.bravoro.zendetro.gui.element
 		[Description( "Bar & value" )]
 		Data_bar,
 		[Description( "Graphic" )]
-		Graphic
+		Graphic,
+		[Description( "Text" )]
+		Text,
+		[Description( "Numeric only" )]
+		NumericOnly
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Intellisense.Common;
 
 namespace com.bravoro.zendetro.gui.element {
     /// <summary>

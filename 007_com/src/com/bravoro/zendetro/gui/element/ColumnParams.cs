@@ -21,6 +21,23 @@ namespace com.bravoro.zendetro.gui.element
         public AdvancedDataGridViewTextBoxColumnViewModes ViewMode;
         public Font Font;
 
+        // Column types, as SelectedTableNew reads them (its COL_* constants).
+        public const int STRING = SelectedTableNew.COL_DEFAULT;
+        public const int INT = SelectedTableNew.COL_SIMPLE_NUMERIC;
+        public const int BOOL = SelectedTableNew.COL_BOOLEAN;
+        public const int STRING_COLUMN = SelectedTableNew.COL_DEFAULT;
+        public const int PRICE_COLUMN = SelectedTableNew.COL_UPDOWN_NUMERIC;
+        public const int PERCENT_COLUMN = SelectedTableNew.COL_MORELESS_NUMERIC;
+        public const int INTEGER_COLUMN = SelectedTableNew.COL_SIMPLE_NUMERIC;
+        public const int DATE_COLUMN = SelectedTableNew.COL_DATE_SORT;
+        public const int TIME_COLUMN = SelectedTableNew.COL_TIME_SORT;
+        public const int ICON_COLUMN = SelectedTableNew.COL_ARROWS;
+        public const int ALIGN_LEFT = SelectedTableNew.COL_DEFAULT;
+        public const int ALIGN_RIGHT = SelectedTableNew.COL_SIMPLE_NUMERIC;
+        public const int ALIGN_DOUBLE = SelectedTableNew.COL_SIMPLE_NUMERIC;
+        public const int ALIGN_NUMERIC = SelectedTableNew.COL_SIMPLE_NUMERIC;
+        public const int ALIGN_TIME = SelectedTableNew.COL_TIME_SORT;
+
         public ColumnParams(String header, String label, String toolTip,
             int width, int columnType, Boolean showTotal, Boolean visible, 
             Boolean allowGrouping, Boolean hidden, AdvancedDataGridViewTextBoxColumnViewModes viewMode, Font font) 
@@ -43,6 +60,25 @@ namespace com.bravoro.zendetro.gui.element
             int width, int columnType, Boolean showTotal, Boolean visible, Boolean allowGrouping)
             : this(header, label, toolTip,
             width, columnType, showTotal, visible, allowGrouping, false, AdvancedDataGridViewTextBoxColumnViewModes.Data, null)
+        {
+        }
+
+        public ColumnParams(String header, String label, String toolTip,
+            int width, int columnType, Boolean showTotal, Boolean visible,
+            Boolean allowGrouping, Boolean hidden, AdvancedDataGridViewTextBoxColumnViewModes viewMode)
+            : this(header, label, toolTip, width, columnType, showTotal, visible, allowGrouping, hidden, viewMode, null)
+        {
+        }
+
+        public ColumnParams(String header, String label, String toolTip,
+            int width, int columnType, Boolean showTotal, Boolean visible)
+            : this(header, label, toolTip, width, columnType, showTotal, visible, true)
+        {
+        }
+
+        public ColumnParams(String header, String label, String toolTip,
+            int width, int columnType, Boolean showTotal)
+            : this(header, label, toolTip, width, columnType, showTotal, true, true)
         {
         }
 

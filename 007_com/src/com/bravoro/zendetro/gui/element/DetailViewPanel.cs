@@ -7,7 +7,6 @@ using System.Data;
 using System.Windows.Forms;
 
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.ui;
 using com.bravoro.zendetro.cache;
 
 namespace com.bravoro.zendetro.gui.element

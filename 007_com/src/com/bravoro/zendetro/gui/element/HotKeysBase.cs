@@ -5,14 +5,11 @@ using System.Xml;
 using System.Windows.Forms;
 using static com.bravoro.zendetro.BaseApplication;
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.ActionEntity;
 using com.bravoro.zendetro.util;
 using static com.bravoro.zendetro.util.XmlSaverLoader;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.util.setting;
 using com.bravoro.zendetro.xmlmessage;
-using com.bravoro.zendetro.connection.protocol;
 
 namespace com.bravoro.zendetro.gui.element {
     public class HotKeysBase {
@@ -417,19 +414,16 @@ namespace com.bravoro.zendetro.gui.element {
     using System.Collections.Generic;
     using System.Text;
 
-    using com.bravoro.zendetro.FolderPanel;
 
     using com.bravoro.zendetro.controls.panels;
     using com.bravoro.zendetro.controls.screen;
 
     using com.bravoro.zendetro.cache;
-    using com.bravoro.zendetro.connection.protocol;
     using com.bravoro.zendetro.message;
     using com.bravoro.zendetro.util;
     using static com.bravoro.zendetro.util.XmlSaverLoader;
     using com.bravoro.zendetro.xmlmessage;
     using static com.bravoro.zendetro.BaseApplication;
-    using com.bravoro.zendetro.util.setting;
     using com.bravoro.zendetro.commons.connection;
 
     using System.Xml;
@@ -825,7 +819,7 @@ namespace com.bravoro.zendetro.gui.element {
             // The dialog opens only when the cache exists and has positions; otherwise the key
             // does nothing. The flag false selects positions.
             if (BaseApplication.App.MultiDataCache.DCache != null && BaseApplication.App.MultiDataCache.DCache.PositionsCount > 0) {
-                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, null, false);
+                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, (Account)null, false);
             }
         }
 
@@ -851,7 +845,7 @@ namespace com.bravoro.zendetro.gui.element {
             // The same dialog as closing positions, with true to select orders; it opens only when
             // there are orders.
             if (BaseApplication.App.MultiDataCache.DCache != null && BaseApplication.App.MultiDataCache.DCache.OrdersCount > 0) {
-                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, null, true);
+                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, (Account)null, true);
             }
         }
 

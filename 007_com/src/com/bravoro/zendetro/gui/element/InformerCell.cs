@@ -10,7 +10,6 @@ using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.element;
 using static com.bravoro.zendetro.BaseApplication;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.PropTableMgr;
 
 namespace com.bravoro.zendetro.gui.element
 {

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.exceptions;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.panels;
 
@@ -121,6 +120,11 @@ namespace com.bravoro.zendetro.gui.element
 
 		#region members
 		protected bool isTrading = true;
+		/// <summary>
+		/// Set when the cell is used outside a table (ExternalUse); the cell then listens to its
+		/// item itself and stops listening in Destroy.
+		/// </summary>
+		protected bool externalUsing = false;
 		/// <summary>
 		/// Arbitraty route value to be passed to PocketTrader
 		/// </summary>

@@ -4,21 +4,11 @@ using System.Threading;
 using System.Collections;
 using System.Windows.Forms;
 using System.ComponentModel;
-using EDS.DataCache.Protocol;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.control;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.trading;
-using com.bravoro.zendetro.gui.window;
-using com.bravoro.zendetro.gui.tool;
-using com.bravoro.zendetro.control.panels;
 using com.bravoro.zendetro.gui.panel;
-using com.bravoro.zendetro.instrument;
-using com.bravoro.zendetro.gui.window.plugin;
 using com.bravoro.zendetro.controls.screen;
-using com.bravoro.zendetro.soap.entities;
-using com.bravoro.zendetro.gui.utils;
 using com.bravoro.zendetro.Win32;
 
 namespace com.bravoro.zendetro.gui.element

@@ -1026,8 +1026,8 @@ namespace com.bravoro.zendetro.gui.element
                 {
                     if (!FLocalShowBestBidAsk && InforItem != null)
                     {
-                        InforItem.Ask = InforItem.GetAskByMarketDepth(Amount);
-                        InforItem.Bid = InforItem.GetBidByMarketDepth(Amount);
+                        InforItem.Ask = InforItem.GetAskByMarketDepth((double)Amount);
+                        InforItem.Bid = InforItem.GetBidByMarketDepth((double)Amount);
                     }
                 }
                 catch { }
@@ -1735,7 +1735,7 @@ namespace com.bravoro.zendetro.gui.element
                                                                     "General"));
 
                 arList.Add(new DynProperty("cellscin.ShowDirectBidAskOrder", ShowDirectBidAskOrder, 60,
-                                                                "General", "Sell/Buy", "Buy/Sell"));
+                                                                "General", new object[] { "Sell/Buy", "Buy/Sell" }));
 
                 arList.Add(new DynProperty("cellscin.backGroundColor", BackGroundColor.ToArgb(), 2,
                                            "General"));

@@ -109,6 +109,12 @@ namespace com.bravoro.zendetro.gui.element
             this.column = column;
         }
 
+        /// <summary>A numeric cell outside a price column (plain number painting).</summary>
+        public NumericUpDownCell(decimal min, decimal max, decimal inc, int decimalPlaces)
+            : this(min, max, inc, decimalPlaces, null)
+        {
+        }
+
         /// <summary>
         /// Splits the formatted price from the TagInfo tag into three display parts. For "1.23456"
         /// (five decimals, odd) the parts are "1.23", "45", "6"; for "1.2345" (four, even) they are

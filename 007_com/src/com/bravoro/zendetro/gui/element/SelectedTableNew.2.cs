@@ -3,14 +3,10 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro;
-using com.bravoro.zendetro.binding;
 using com.bravoro.zendetro.gui.panel;
 using com.bravoro.zendetro.gui.screen;
-using com.bravoro.zendetro.communication.client;
-using com.bravoro.zendetro.reports;
 using NetTrader.controls.screen.filter;
 using com.bravoro.zendetro.cache;
 

@@ -8,8 +8,8 @@ using System.Xml;
 using System.Threading;
 using System.Runtime.CompilerServices;
 
-using NetTrader.controls.screen;
-using NetTrader.controls.screen.filter;
+using global::NetTrader.controls.screen;
+using global::NetTrader.controls.screen.filter;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.export.excel;
 
@@ -758,9 +758,9 @@ namespace com.bravoro.zendetro.gui.element
 			}
 		}
 		
-		NetTrader.controls.screen.filter.Filter ffilter;
+		global::NetTrader.controls.screen.filter.Filter ffilter;
 
-		public NetTrader.controls.screen.filter.Filter filter
+		public global::NetTrader.controls.screen.filter.Filter filter
 		{
 			get 
 			{
@@ -786,7 +786,7 @@ namespace com.bravoro.zendetro.gui.element
 		/// Unlike the filter setter, this only stores the filter and updates the filter caption;
 		/// visible rows are not recomputed.
 		/// </summary>
-		public void SetFilter(NetTrader.controls.screen.filter.Filter filter)
+		public void SetFilter(global::NetTrader.controls.screen.filter.Filter filter)
 		{
 			if(lockFilter)
 			{
@@ -976,7 +976,7 @@ namespace com.bravoro.zendetro.gui.element
 			
 			lockableMenu = menu;			
 			dictionary = new Hashtable();
-			ffilter = new NetTrader.controls.screen.filter.Filter(FColIndexer);
+			ffilter = new global::NetTrader.controls.screen.filter.Filter(FColIndexer);
 			
 			for(int i = 0; i < headers.Length; i++) {
 				dictionary[i] = new Hashtable();
@@ -1170,7 +1170,7 @@ namespace com.bravoro.zendetro.gui.element
 			
 			this.lockableMenu = menu;			
 			this.dictionary = new Hashtable();
-			this.ffilter = new NetTrader.controls.screen.filter.Filter(FColIndexer);
+			this.ffilter = new global::NetTrader.controls.screen.filter.Filter(FColIndexer);
 			for(int i = 0; i < headers.Length; i++) {
 				dictionary[i] = new Hashtable();
 			}
@@ -1251,7 +1251,7 @@ namespace com.bravoro.zendetro.gui.element
 
 		public void ShowFilter(string panelName)
 		{
-			NetTrader.controls.screen.FilterScreenNew filterScreen = new NetTrader.controls.screen.FilterScreenNew(filter, this, panelName);
+			global::NetTrader.controls.screen.FilterScreenNew filterScreen = new global::NetTrader.controls.screen.FilterScreenNew(filter, this, panelName);
 			if(filterScreen.ShowDialog() == DialogResult.OK)
 				filter = filterScreen.GetFilter();
 		}

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using com.bravoro.Collections;
-using com.bravoro.DBSystem;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
 namespace com.bravoro.zendetro.gui.element

@@ -9,9 +9,7 @@ using com.bravoro.zendetro.controls.panels;
 
 using Crownwood.DotNetMagic.Docking;
 
-using com.bravoro.zendetro.controls.views.table2;
 
-using com.bravoro.commons;
 using System.Runtime.CompilerServices;
 namespace com.bravoro.zendetro.gui.element
 {

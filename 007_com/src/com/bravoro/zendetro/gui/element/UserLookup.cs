@@ -7,8 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
-using com.bravoro.fix.convert;
-using com.bravoro.zendetro.util.lookup;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.screen;

@@ -14,10 +14,8 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.screen;
 using com.bravoro.zendetro.gui.element;
-using com.bravoro.zendetro.gui.menu;
 using com.bravoro.zendetro.util;
 using PTLRuntime.Shared;
-using PTLRuntime.sys;
 #endregion
 using AutoBroker=com.bravoro.zendetro.cash.indicators.AutoBroker;
 
@@ -671,8 +669,8 @@ namespace com.bravoro.zendetro.gui.panel {
                         FApp.MultiDataCache.getAutoBrokers();
                     // Any tag other than "remove" or "enable" disables every autobroker. Only
                     // brokers whose state actually changes are sent as modified.
-                    bool activate =
-                        tag == "enable";
+                    int activate =
+                        tag == "enable" ? Strategy.TRADING_ALLOWED : Strategy.DISABLED;
                     foreach (AutoBroker b in brokers) {
                         if (b.Enabled != activate) {
                             b.Enabled =

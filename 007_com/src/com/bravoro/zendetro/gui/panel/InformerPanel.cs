@@ -558,11 +558,11 @@ namespace com.bravoro.zendetro.gui.panel
             newList.table.NewRowNeeded += new AdvancedDataGridView.Handler(list2_NewRowNeeded);
             newList.AfterEditItem += new SelectedTableNew.EditItemHandler(this.newList_AfterEditItem);
             newList.BeforeEditItem += new SelectedTableNew.EditItemHandler(this.newList_BeforeEditItem);
-            newList.SelectedItemChanged += new SelectedItemChangedHandler(this.ShowOneClickEntry);
+            newList.SelectedItemChanged += delegate(ITableItem item) { this.ShowOneClickEntry(item, (int)Keys.None); };
             newList.DataChangedChanged += new System.EventHandler(this.list2_DataChangedChanged);
             // The button-click event reuses the before-edit handler, which writes the edited value
             // into the row.
-            newList.AfterButtonItem += new SelectedTableNew.ButtonClickedItemHandler(this.newList_BeforeEditItem);
+            newList.AfterButtonItem += delegate(ITableItem item, int index) { this.newList_BeforeEditItem(item, index, null, -1); };
             newList.SubmitOrder += new SubmitOrderHandler(this.SubmitHashtable);
 
             itemAutosize.Checked = true;
@@ -695,7 +695,7 @@ namespace com.bravoro.zendetro.gui.panel
                 h.Add("lOrdType", 10031);
                 h.Add("lTif", 10011);
 
-                BusinessRuleSet selectedItemRuleSet = ((Infor)item).instrument.DataCache.RuleSet;
+                RulesSet selectedItemRuleSet = ((Infor)item).instrument.DataCache.RuleSet;
                 // Uses the instrument's VALUE_MARKET_RANGE rule when it exists. Otherwise -2 is
                 // passed.
                 if (selectedItemRuleSet.IsRuleExists("VALUE_MARKET_RANGE"))
@@ -1802,12 +1802,12 @@ namespace com.bravoro.zendetro.gui.panel
                                 if (tok.Length >= 3)
                                 {
                                     info.Basis = 0;
-                                    CommonLib.Utils.TryParseFloat(tok[2], out info.Basis);
+                                    CommonLib.Utils.TryParseFloat(tok[2], ref info.Basis);
                                 }
                                 if (tok.Length >= 4)
                                 {
                                     info.Quantity = 0;
-                                    CommonLib.Utils.TryParseDouble(tok[3], out info.Quantity);
+                                    CommonLib.Utils.TryParseDouble(tok[3], ref info.Quantity);
                                 }
                             }
                         }

@@ -27,7 +27,7 @@ namespace com.bravoro.zendetro.gui.panel
         ToolStripMenuItem switchModeMenuItem;
         TextBox totalLbl;
         AdvancedDataGridView clickedGrid;
-        NetTrader.controls.screen.TextSearcherScreen textSearcher;
+        global::NetTrader.controls.screen.TextSearcherScreen textSearcher;
 
         public MarketDepthPanel(com.bravoro.zendetro.BaseApplication app)
             : base(app)
@@ -802,7 +802,7 @@ namespace com.bravoro.zendetro.gui.panel
             // call makes a new one.
             if (textSearcher == null)
             {
-                textSearcher = new NetTrader.controls.screen.TextSearcherScreen();
+                textSearcher = new global::NetTrader.controls.screen.TextSearcherScreen();
                 textSearcher.Closed += new EventHandler(textSearcher_Closed);
                 textSearcher.MakeSearch += new EventHandler(textSearcher_MakeSearch);
             }

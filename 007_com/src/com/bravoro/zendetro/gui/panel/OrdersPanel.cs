@@ -1,6 +1,4 @@
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.commons.util;
-using com.bravoro.zendetro.connector;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.screen;
@@ -15,7 +13,6 @@ using System.Windows.Forms;
 using NetTrader.controls.screen.filter;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.xmlmessage;
-using com.bravoro.commons.util;
 namespace com.bravoro.zendetro.gui.panel
 {
     public class OrdersPanel : ApplicationPanelNew
@@ -188,7 +185,7 @@ namespace com.bravoro.zendetro.gui.panel
             // same way, or rows would be orphaned.
             ITableItem oi = list2.getItemById(OrderItem.GetItemId(order));
             if (oi == null)
-                list2.addItem(new OrderItem(null, order, FApp.Settings));
+                list2.addItem(new OrderItem((BaseDataCache)null, order, FApp.Settings));
             else
                 list2.updateItem(oi);
         }
@@ -319,7 +316,7 @@ namespace com.bravoro.zendetro.gui.panel
             list2.AfterEditItem += new SelectedTableNew.EditItemHandler(list2_AfterEditItem);
             clickAutosize(null, null);
         }
-        private void list2_ItemMouseDoubleClick(string e)
+        private void list2_ItemMouseDoubleClick(ITableItem e)
         {
         }
 
@@ -665,7 +662,7 @@ namespace com.bravoro.zendetro.gui.panel
                 foreach (Order order in ordersList)
                 {
                     if (order.DataCache.CheckOrderParent(order))
-                        list2.addItem(new OrderItem(null, order, FApp.Settings));
+                        list2.addItem(new OrderItem((BaseDataCache)null, order, FApp.Settings));
                 }
             }
             list2.EndTransaction();
@@ -942,7 +939,7 @@ namespace com.bravoro.zendetro.gui.panel
         private void cancelAllOrders(object sender, System.EventArgs e)
         {
             if (BaseApplication.App.MultiDataCache.DCache != null)
-                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, null, true);
+                ClosePosScr.ShowForm(BaseApplication.App.MultiDataCache.DCache, (Account)null, true);
         }
         /// <summary>
         /// When confirmation is enabled the user is asked, and the box can turn further

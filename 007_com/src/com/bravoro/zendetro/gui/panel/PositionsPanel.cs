@@ -9,13 +9,11 @@ using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.screen;
 using com.bravoro.zendetro.controls.screen;
-using com.bravoro.zendetro.gui.renderer;
 
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.xmlmessage;
-using com.bravoro.zendetro.gui.control;
 using com.bravoro.zendetro.controls.element;
 
 namespace com.bravoro.zendetro.gui.panel
@@ -203,7 +201,7 @@ namespace com.bravoro.zendetro.gui.panel
                 }
                 else
                 {
-                    list2.addItem(new PositionItem(null, position, FApp.Settings));
+                    list2.addItem(new PositionItem((BaseDataCache)null, position, FApp.Settings));
                 }
             }
             catch (Exception) { }
@@ -347,14 +345,14 @@ namespace com.bravoro.zendetro.gui.panel
                         if (((Order)posB).BuySell == 10000)
                         {
                             row.Cells[col].Value = (double)msgB.Ask;
-                            ((SltpEditCell)row.Cells[col]).hlu(0M);
+                            ((SltpEditCell)row.Cells[col]).SetRangeMin(0M);
                             if (((Order)posB).Instrument.LastQuote != null)
                             {
-                                ((SltpEditCell)row.Cells[col]).hlv((decimal)(float)((Order)posB).Instrument.LastQuote.Ask);
+                                ((SltpEditCell)row.Cells[col]).SetRangeMax((decimal)(float)((Order)posB).Instrument.LastQuote.Ask);
                             }
                             else
                             {
-                                ((SltpEditCell)row.Cells[col]).hlv(1000000M);
+                                ((SltpEditCell)row.Cells[col]).SetRangeMax(1000000M);
                             }
                         }
                         if (((Order)posB).BuySell == 10001)
@@ -362,13 +360,13 @@ namespace com.bravoro.zendetro.gui.panel
                             row.Cells[col].Value = (double)msgB.Bid;
                             if (((Order)posB).Instrument.LastQuote != null)
                             {
-                                ((SltpEditCell)row.Cells[col]).hlu((decimal)(float)((Order)posB).Instrument.LastQuote.Bid);
+                                ((SltpEditCell)row.Cells[col]).SetRangeMin((decimal)(float)((Order)posB).Instrument.LastQuote.Bid);
                             }
                             else
                             {
-                                ((SltpEditCell)row.Cells[col]).hlu(0M);
+                                ((SltpEditCell)row.Cells[col]).SetRangeMin(0M);
                             }
-                            ((SltpEditCell)row.Cells[col]).hlv(1000000M);
+                            ((SltpEditCell)row.Cells[col]).SetRangeMax(1000000M);
                         }
                     }
                 }
@@ -382,14 +380,14 @@ namespace com.bravoro.zendetro.gui.panel
                         if (((Order)posB).BuySell == 10001)
                         {
                             rr.Cells[col].Value = (double)msgB.Ask;
-                            ((SltpEditCell)rr.Cells[col]).hlu(0M);
+                            ((SltpEditCell)rr.Cells[col]).SetRangeMin(0M);
                             if (((Order)posB).Instrument.LastQuote != null)
                             {
-                                ((SltpEditCell)rr.Cells[col]).hlv((decimal)(float)((Order)posB).Instrument.LastQuote.Ask);
+                                ((SltpEditCell)rr.Cells[col]).SetRangeMax((decimal)(float)((Order)posB).Instrument.LastQuote.Ask);
                             }
                             else
                             {
-                                ((SltpEditCell)rr.Cells[col]).hlv(1000000M);
+                                ((SltpEditCell)rr.Cells[col]).SetRangeMax(1000000M);
                             }
                         }
                         if (((Order)posB).BuySell == 10000)
@@ -397,13 +395,13 @@ namespace com.bravoro.zendetro.gui.panel
                             rr.Cells[col].Value = (double)msgB.Bid;
                             if (((Order)posB).Instrument.LastQuote != null)
                             {
-                                ((SltpEditCell)rr.Cells[col]).hlu((decimal)(float)((Order)posB).Instrument.LastQuote.Bid);
+                                ((SltpEditCell)rr.Cells[col]).SetRangeMin((decimal)(float)((Order)posB).Instrument.LastQuote.Bid);
                             }
                             else
                             {
-                                ((SltpEditCell)rr.Cells[col]).hlu(0M);
+                                ((SltpEditCell)rr.Cells[col]).SetRangeMin(0M);
                             }
-                            ((SltpEditCell)rr.Cells[col]).hlv(1000000M);
+                            ((SltpEditCell)rr.Cells[col]).SetRangeMax(1000000M);
                         }
                     }
                 }
@@ -579,7 +577,7 @@ namespace com.bravoro.zendetro.gui.panel
                 // "sltp.setSLTPOrder". Both resources take the same five arguments: type, order
                 // number, price, profit/loss word and amount. A profit of exactly 0 is labelled as
                 // a loss.
-                return util.Resources.getResource(str, new object[] { type, order.OrderNumber, order.Instrument.formatPrice(newPrice), (profit > 0.0) ? util.Resources.getResource("sltp.profit") : util.Resources.getResource("sltp.loss"), order.Account.formatPrice(profit) });
+                return util.Resources.getResource(str, new string[] { type, order.OrderNumber, order.Instrument.formatPrice(newPrice), (profit > 0.0) ? util.Resources.getResource("sltp.profit") : util.Resources.getResource("sltp.loss"), order.Account.formatPrice(profit) });
             }
             double newProfit;
             if (order.BuySell == 10000)
@@ -591,7 +589,7 @@ namespace com.bravoro.zendetro.gui.panel
                 newProfit = ((double)((-(decimal)newPrice) + (decimal)order.Price)) * (order.UnitVolume * crossPriceOperation * order.Account.getCrossPrice());
             }
             string str2 = "sltp.setSLTPOrder";
-            return util.Resources.getResource(str2, new object[] { type, order.OrderNumber, order.Instrument.formatPrice(newPrice), (newProfit > 0.0) ? util.Resources.getResource("sltp.profit") : util.Resources.getResource("sltp.loss"), order.Account.formatPrice(newProfit) });
+            return util.Resources.getResource(str2, new string[] { type, order.OrderNumber, order.Instrument.formatPrice(newPrice), (newProfit > 0.0) ? util.Resources.getResource("sltp.profit") : util.Resources.getResource("sltp.loss"), order.Account.formatPrice(newProfit) });
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.util;
+using com.bravoro.zendetro.cash;
 using System;
 using System.Collections;
 using System.Windows.Forms;
@@ -39,6 +40,35 @@ namespace com.bravoro.zendetro.gui.panel
 			{
 				""
 			};
+		}
+
+		/// <summary>Sets the row's symbol and the instrument used for formatting.</summary>
+		public void mp(string symbol)
+		{
+			this.symbol = symbol;
+			this.instrument = (app != null && symbol != null) ? app.MultiDataCache.getInstrumentByName(symbol) : null;
+		}
+
+		/// <summary>Shows the newest bar of the cash item.</summary>
+		public override void BindCashItem(CashItem item)
+		{
+			if (item != null && item.Count > 0)
+				UpdateFromMatrix(item, item.Count - 1);
+		}
+
+		/// <summary>Takes open, high, low, close, volume and time of the bar at index.</summary>
+		public override void UpdateFromMatrix(IDoubleMatrix matrix, int index)
+		{
+			openPrice = (float)matrix[(int)PriceType.Open][index];
+			highPrice = (float)matrix[(int)PriceType.High][index];
+			lowPrice = (float)matrix[(int)PriceType.Low][index];
+			closePrice = (float)matrix[(int)PriceType.Close][index];
+			CashItem cash = matrix as CashItem;
+			if (cash != null)
+			{
+				volume = cash.GetVolume(index);
+				time = cash.GetOpenTime(index);
+			}
 		}
 
 		public override int ColumnCount(Hashtable rt)

@@ -7,7 +7,6 @@ using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.screen;
 using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.type;
 using System.Windows.Forms;
 
 namespace com.bravoro.zendetro.gui.panel {
@@ -29,6 +28,12 @@ namespace com.bravoro.zendetro.gui.panel {
         private Splitter splitter1;
         
         DetailPanel dp;
+
+        /// <summary>The panel's instrument (the base class's instrument, set in changeSymbol).</summary>
+        private IInstrument Instrument
+        {
+            get { return instrument; }
+        }
         ApplicationPanelNew linkedPanel;
         /// <summary>
         /// Static, so trade ids run in one sequence across all TradesPanel instances and are never

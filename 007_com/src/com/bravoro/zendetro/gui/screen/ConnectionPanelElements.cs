@@ -2,14 +2,9 @@ using System.Windows.Forms;
 
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
-using com.bravoro.zendetro.communication;
-using com.bravoro.zendetro.communication.client;
 using com.bravoro.zendetro.controls;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.message;
-using com.bravoro.zendetro.utils;
-using NetTrader.connection;
 
 namespace com.bravoro.zendetro.gui.screen
 {

@@ -20,7 +20,7 @@ namespace com.bravoro.zendetro.gui.screen
 	/// <summary>
 	/// Login dialog.
 	/// </summary>		
-	public class LoginScr : Form
+	public class LoginScrNew : LoginScreenBase
 	{
 		private System.Windows.Forms.Label userNameLabel;
 		private System.Windows.Forms.Label passwordLabel;
@@ -53,9 +53,21 @@ namespace com.bravoro.zendetro.gui.screen
         /// </summary>
         /// <param name="app"></param>
         /// <param name="firstLaunch"></param>
-        public LoginScr(BaseApplication app, bool firstLaunch)
+        public LoginScrNew(BaseApplication app, bool firstLaunch)
+			: this(app.ConnectionList, app.MultiDataCache, false)
 		{
 			isFirstLaunch = firstLaunch;
+		}
+
+        /// <summary>
+        /// The simple login screen on the connections of connList: user name and password are
+        /// applied to them and Connect logs in (LoginScreenBase).
+        /// </summary>
+        public LoginScrNew(ConnectionList connList, MultiDataCache dataCache, bool builderMode)
+			: base(connList, dataCache, builderMode)
+		{
+			isFirstLaunch = false;
+			BaseApplication app = BaseApplication.App;
 			InitializeComponent();
 			Localize();
             logoPictureBox.Image = Resources.getBmp("resources.whitelabel.loginlogo.bmp");
@@ -80,8 +92,26 @@ namespace com.bravoro.zendetro.gui.screen
                 registrationLinkLabel.Visible = false;
             if (com.bravoro.zendetro.util.Const.getForgotPwd() == "-1" || com.bravoro.zendetro.util.Const.getForgotPwd() == "")
                 forgotPasswordLinkLabel.Visible = false;
-            UpdateConnectionState(app.ConnectionList);
+            UpdateConnectionState(connList);
         }
+
+		protected override string Login
+		{
+			get { return userNameTextBox.Text; }
+			set { userNameTextBox.Text = value; }
+		}
+
+		protected override string Password
+		{
+			get { return passwordTextBox.Text; }
+			set { passwordTextBox.Text = value; }
+		}
+
+		protected override bool SaveUser
+		{
+			get { return savePasswordCheckBox.Checked; }
+			set { savePasswordCheckBox.Checked = value; }
+		}
 
         /// <summary>
         /// localize components from res resources
@@ -453,6 +483,7 @@ namespace com.bravoro.zendetro.gui.screen
 
 		private void LoginButton_Click( object sender, EventArgs  a )
 		{
+			Connect();
 		}
 
 		private void CancelButton_Click( object sender , EventArgs a )

@@ -5,9 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using com.bravoro.zendetro.util;
-using com.bravoro.zendetro.gui.form;
 using com.bravoro.zendetro.commons.connection;
-using com.bravoro.zendetro.gui.control;
 using System.Xml;
 using System.Text;
 using static com.bravoro.zendetro.util.XmlSaverLoader;

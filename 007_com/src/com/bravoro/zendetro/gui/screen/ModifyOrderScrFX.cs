@@ -152,7 +152,7 @@ namespace com.bravoro.zendetro.gui.screen
 			order.DataCache.QuoteController.addListener(order.Instrument.Name, this, 1);
 			// Amount limits come from the data cache in lots; with lots off they are scaled to
 			// units here, so min 1, step 1 and lot size 100 become min 100, step 100.
-			int lotsize = order.DataCache.getLotSize(requestID);
+			int lotsize = order.DataCache.getLotSize(requestID, null);
 			decimal minAmount = (decimal)order.DataCache.getMinAmount(requestID, settings);
 			decimal maxAmount = (decimal)order.DataCache.getMaxAmount(requestID, settings);
 			decimal incr = (decimal)order.DataCache.getAmountIncrement(requestID);
@@ -344,7 +344,7 @@ namespace com.bravoro.zendetro.gui.screen
 		private void ModifyOrderButton()
 		{
 			decimal amount = amountChoice.Value;
-			int lsize = order.DataCache.getLotSize(requestID);
+			int lsize = order.DataCache.getLotSize(requestID, null);
 			if (!lots)
 			{
 				amount /= (decimal)lsize;

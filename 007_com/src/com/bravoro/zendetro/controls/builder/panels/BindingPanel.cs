@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.controls.panels;
 
 namespace com.bravoro.zendetro.controls.builder.panels

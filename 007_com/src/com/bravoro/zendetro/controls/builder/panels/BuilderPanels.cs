@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using com.bravoro.zendetro.controls.apppanels;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.controls.table;

@@ -2,11 +2,9 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.Management;
 
-using com.bravoro.zendetro.binding;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.cache;
 
 namespace com.bravoro.zendetro.controls.builder.panels

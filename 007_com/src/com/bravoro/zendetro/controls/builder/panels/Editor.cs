@@ -19,7 +19,6 @@ using com.bravoro.zendetro.util;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.controls.builder;
-using com.bravoro.zendetro.controls.builder.nodes;
 using PTLCompilerServices;
 using PTLRuntime.Shared;
 using PTLCompilerServices.ProjectDescriptors;
@@ -32,6 +31,7 @@ using App.Designers;
 
 namespace com.bravoro.zendetro.controls.builder.panels
 {
+	using NetTrader = com.bravoro.zendetro.gui.NetTrader;
 	/// <summary>
 	/// Summary description for Editor.
 	/// </summary>

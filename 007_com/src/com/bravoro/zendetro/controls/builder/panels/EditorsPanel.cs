@@ -8,7 +8,6 @@ using Crownwood.DotNetMagic.Docking;
 using System.Windows.Forms;
 using System.Xml;
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.controls.viewer;
 using com.bravoro.zendetro.util;
 using PTLCompilerServices.ProjectDescriptors;
 using com.bravoro.zendetro.gui.element;
@@ -306,6 +305,26 @@ namespace com.bravoro.zendetro.controls.builder.panels
             get { return elm; }
         }
 
+        internal Editor GetEditor()
+        {
+            return elm;
+        }
+
+        internal Editor GetTextEditor()
+        {
+            return elm;
+        }
+
+        internal string GetFileName()
+        {
+            return originFileName;
+        }
+
+        internal EditorMode GetEditorMode()
+        {
+            return mode;
+        }
+
         private Solution getSolution()
         {
             if (Builder.Instance == null)
@@ -333,15 +352,15 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 if (Builder.Instance != null)
                 {
                     if (Builder.Instance.CurrentSolution != null)
-                        relativePath = Builder.Instance.CurrentSolution.GetAbstractPath(FileName);
+                        relativePath = Builder.Instance.GetCompilerSettings().GetAbstractPath(FileName);
                 }
                 el2.InnerText = relativePath;
                 el.AppendChild(el2);
-                System.Drawing.Point pnt = elm.Position;
+                System.Drawing.Point pnt = elm.CaretPosition;
                 el2 = XmlSaverLoader.XMLCreator.CreateElement("position");
                 // The format is line, then caret X and Y, joined by 'x'. For example, line 12 with
                 // the caret at (4, 7) is stored as "12x4x7".
-                el2.InnerText = elm.CurrentLine + @"x" + pnt.X + @"x" + pnt.Y;
+                el2.InnerText = elm.FirstVisibleLine + @"x" + pnt.X + @"x" + pnt.Y;
                 el.AppendChild(el2);
                 return el;
             }
@@ -357,7 +376,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
                         if(Builder.Instance!=null)
                         {
                             if (Builder.Instance.CurrentSolution != null)
-                                realName = Builder.Instance.CurrentSolution.GetRealPath(realName);
+                                realName = Builder.Instance.GetCompilerSettings().GetRealPath(realName);
                         }
                         // If the file can no longer be found, this destroys and closes the panel.
                         // Later children and the base setter still run.
@@ -505,14 +524,14 @@ namespace com.bravoro.zendetro.controls.builder.panels
         internal bool CanExecuteCommand(EditMenuCommand _cmd) 
         {
             switch ( _cmd ) {
-                case EditMenuCommand.Undo : return (EditorText != null) && EditorText.CanUndo();
-                case EditMenuCommand.Redo: return (EditorText != null) && EditorText.CanRedo();
+                case EditMenuCommand.Undo : return (EditorText != null) && EditorText.CanUndo;
+                case EditMenuCommand.Redo: return (EditorText != null) && EditorText.CanRedo;
                 case EditMenuCommand.Copy :
                 case EditMenuCommand.Delete:
                 case EditMenuCommand.Cut :
-                    return (EditorText != null) && EditorText.HasSelection();
+                    return (EditorText != null) && EditorText.HasSelection;
                 case EditMenuCommand.Paste :
-                    return (EditorText != null) && EditorText.CanPaste();
+                    return (EditorText != null) && EditorText.CanPaste;
                 case EditMenuCommand.SelectAll :
                 case EditMenuCommand.Find :
                 case EditMenuCommand.Replace :
@@ -521,7 +540,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 case EditMenuCommand.ClearBreakpoints :
                     // ClearBreakpoints uses elm directly. It is enabled only when at least one
                     // breakpoint exists.
-                    return (elm != null) && (elm.GetBreakpointsCount() > 0);
+                    return (elm != null) && (elm.BreakPointCount > 0);
             }
             return false;
         }
@@ -564,14 +583,14 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 return;
             }
             if (Builder.Instance != null)
-                Builder.Instance.RunModule(EditorText.Module);
+                Builder.Instance.RunModule(EditorText.ProjectModule);
         }
         void settingsToolStripMenuItem_Click(object sender, EventArgs _e)
         {
             // The properties window opens only when the editor has a module, so plain text files
             // have no settings.
-            if (EditorText != null && EditorText.Module != null) { 
-                Builder.ShowPropertiesWindow(EditorText.Module);                
+            if (EditorText != null && EditorText.ProjectModule != null) { 
+                Builder.ShowPropertiesWindow(EditorText.ProjectModule);                
             }            
         }
         void saveAsToolStripMenuItem_Click(object sender, EventArgs _e)

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.gui;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.util;
-using Magic;
 
 
 namespace com.bravoro.zendetro.controls.builder.panels

@@ -497,7 +497,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             Module module = getSelectedModule();
             if (module != null)
             {
-                App.HashtableConverters.CompilerSettings.editProperties(module as IInformation, module as IEditableInformation);
+                Builder.ShowPropertiesWindow(module as ProjectModule);
             }
         }
 
@@ -864,7 +864,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             if (Builder.Instance != null) Builder.Instance.Panel_KeyUp(sender, e);
         }
 
-        private void treeControl1_AfterLabelEdit(TreeControl sender, LabelEditEventArgs e)
+        private void treeControl1_AfterLabelEdit(TreeControl sender, Crownwood.DotNetMagic.Controls.LabelEditEventArgs e)
         {
             // An empty name is rejected and the old label is kept.
             if (String.IsNullOrEmpty(e.Label))

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.controller;
 
 namespace com.bravoro.zendetro.controls.builder.panels
 {

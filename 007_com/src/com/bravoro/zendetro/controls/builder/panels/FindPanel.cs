@@ -77,7 +77,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
         private static List<String> findHistory = new List<String>();
         private static List<String> replaceHistory = new List<String>();
 
-        ProjectDescriptors.Solution mainSolution;
+        PTLCompilerServices.ProjectDescriptors.Solution mainSolution;
         /// <summary>
         /// Reported through IFindOptions.Replacing; the find buttons reset it to false.
         /// </summary>

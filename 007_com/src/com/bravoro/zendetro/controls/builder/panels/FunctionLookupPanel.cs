@@ -13,7 +13,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
     public class FunctionLookupPanel : ApplicationPanelNew
     {
         Solution currentSolution;
-        FunctionLookup functionLookup;
+        FunctionsLookup functionLookup;
         FunctionsLookup functionLookupControl;
 
         public FunctionLookupPanel(BaseApplication application, Solution solution ) : base(application)

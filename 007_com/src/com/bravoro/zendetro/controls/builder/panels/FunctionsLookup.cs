@@ -589,7 +589,6 @@ namespace App.HashtableConverters
 	using System.Reflection;
 	using System.IO;
 	
-	using TextEditor2;
 	using Crownwood.DotNetMagic.Controls;
 	using Crownwood.DotNetMagic.Docking;
 	
@@ -602,7 +601,6 @@ namespace App.HashtableConverters
 	using com.bravoro.zendetro.gui.element;
 	using com.bravoro.zendetro.util;
 	
-	using Magic;
 	
 	using PTLRuntime.Shared;
 	
@@ -645,7 +643,7 @@ namespace App.HashtableConverters
 		internal CompilerSettings()
 		{
 			outputDirectories = new Dictionary<ProjectType, string>();
-			programDirectory = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+			programDirectory = Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location);
 			outputDirectories[ProjectType.Autobroker] = GetRealPath("[%PROGRAM%]\\Autobrokers\\");
 			outputDirectories[ProjectType.Indicator] = GetRealPath("[%PROGRAM%]\\Indicators\\");
 			outputDirectories[ProjectType.Package] = GetRealPath("[%PROGRAM%]\\Packages\\");

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using com.bravoro.zendetro.controls.panels;
-using com.bravoro.zendetro.controls.popups;
 using com.bravoro.zendetro.gui.element;
 using PTLCompilerServices.ProjectDescriptors;
 using com.bravoro.zendetro.util;

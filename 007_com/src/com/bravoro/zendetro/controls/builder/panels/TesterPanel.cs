@@ -8,7 +8,6 @@ using Bootstrap;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.chart;
-using com.bravoro.zendetro.chart.indicators;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.message;
@@ -141,7 +140,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             else if (editor.Result.ProjectType == ProjectType.STRATEGY)
             {
                 if (chart.CashItem != null)
-                    editor.Result.Add(new ScriptBinding(chart.CashItem, this));
+                    editor.Add(new ScriptBinding(chart.CashItem, this));
 
             }
         }
@@ -239,6 +238,17 @@ namespace com.bravoro.zendetro.controls.builder.panels
         /// equals Utils.defaultSymbol is preferred. If there are no instruments, the symbol is left
         /// unchanged.
         /// </summary>
+        /// <summary>
+        /// After a (re)connection: the chart keeps its symbol while the connection knows it,
+        /// otherwise it moves to the default symbol.
+        /// </summary>
+        internal void RefreshItems()
+        {
+            string symbol = getSymbol();
+            if (string.IsNullOrEmpty(symbol) || FApp.MultiDataCache.getInstrumentByName(symbol) == null)
+                setDefaultSymbol();
+        }
+
         internal void setDefaultSymbol()
         {
             if (chartWrapper.Symbol == null)
@@ -451,7 +461,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
         {
             if (GetChartWrapper() != null)
             {
-                GetChartWrapper().SetDebuggingMode(Builder.Instance.Debugger.Tester.Step);
+                GetChartWrapper().SetDebuggingMode(Builder.Instance.Debugger.Tester.Step != DebuggingStep.None);
             }
         }
 

@@ -11,7 +11,6 @@ using com.bravoro.zendetro.util;
 using Bootstrap;
 using App.Descriptions;
 using Testing;
-using DataGridViewRowEventArgs = com.bravoro.zendetro.gui.element.DataGridViewRowEventArgs;
 
 namespace com.bravoro.zendetro.controls.builder.panels
 {

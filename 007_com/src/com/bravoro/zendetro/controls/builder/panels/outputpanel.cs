@@ -9,7 +9,6 @@ using com.bravoro.zendetro.controls.panels;
 
 using System.Drawing;
 
-using com.bravoro.zendetro.datamanager;
 using PTLCompilerServices.ProjectDescriptors;
 
 namespace com.bravoro.zendetro.controls.builder.panels
@@ -194,7 +193,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             }
         }
 
-        private void OnAddToOutput(object sender, Scripting.ScriptErrorEventArgs e)
+        private void OnAddToOutput(object sender, Testing.ScriptErrorEventArgs e)
         {
             this.AddLineToOutput(e.getText());
         }

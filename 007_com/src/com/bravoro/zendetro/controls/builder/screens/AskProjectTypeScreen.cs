@@ -7,7 +7,7 @@ using PTLRuntime.Shared;
 
 namespace com.bravoro.zendetro.controls.builder.screens
 {
-	public class AskProjectTypeScreen : Form, ILocalizable
+	public class AskProjectTypeScreen : Form, IBuilderLocalizable
 	{
 		private System.Windows.Forms.GroupBox typeGroupBox;
 		private System.Windows.Forms.RadioButton indicatorRadioButton;

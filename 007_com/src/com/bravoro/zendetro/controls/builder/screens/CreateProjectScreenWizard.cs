@@ -10,12 +10,10 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.controls.element;
 using com.bravoro.zendetro.util;
 using Crownwood.DotNetMagic.Controls;
-using com.bravoro.controls;
 using PTLRuntime.Shared;
 using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
 
-using TextEditor;
 
 namespace com.bravoro.zendetro.controls.builder.screens
 {	

@@ -8,7 +8,6 @@ using System.Drawing.Design;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Common;
 
-using com.bravoro.zendetro.controller;
 using com.bravoro.zendetro.controls.panels;
 
 namespace com.bravoro.zendetro.controls.table.setupscreen

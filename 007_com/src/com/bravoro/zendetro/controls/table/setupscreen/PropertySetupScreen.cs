@@ -16,6 +16,7 @@ using Resources = com.bravoro.zendetro.util.Resources;
 
 namespace com.bravoro.zendetro.controls.table.setupscreen
 {
+	using NetTrader = com.bravoro.zendetro.gui.NetTrader;
 	/// <summary>
 	/// Summary description for PropertySetupScreen.
 	/// </summary>

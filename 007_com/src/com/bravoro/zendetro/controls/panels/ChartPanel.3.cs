@@ -1,0 +1,28 @@
+using System;
+
+namespace com.bravoro.zendetro.controls.panels
+{
+	/// <summary>
+	/// The chart's new-order event: a price dropped on the chart for an order or position id is
+	/// handled as doSLTPScreenAbsPos handles it (SL/TP of a position, moving an order, or a new
+	/// order entry at that price).
+	/// </summary>
+	public partial class ChartPanel
+	{
+		private void chartWrapper_OnSetNewOrderEvent(object sender, string orderId, double price, bool ts)
+		{
+			doSLTPScreenAbsPos(sender, orderId, price, ts);
+		}
+
+		/// <summary>
+		/// The multi data cache's AfterLoad (a quote cache finished loading): the trade markers are
+		/// rebuilt from the cache of the chart's symbol.
+		/// </summary>
+		private void MultiDataCache_AfterLoad(QuoteCache sender, com.bravoro.zendetro.cash.CashItem item)
+		{
+			string symbol = this.getSymbol();
+			if (symbol != null)
+				MultiDataCache_AfterLoad(BaseApplication.App.MultiDataCache.GetDataCacheByString(symbol));
+		}
+	}
+}

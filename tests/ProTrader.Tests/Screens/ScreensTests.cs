@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Xml;
+using Alerts;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.gui.element;
+using com.bravoro.zendetro.gui.screen;
+using NetTrader.controls.screen.filter;
+using Xunit;
+
+namespace ProTrader.Tests.Screens
+{
+    /// <summary>
+    /// The screens library's tables, table alerts and the multistation login screen, through
+    /// their own classes: rows are report TableRows (symbol, price).
+    /// </summary>
+    [Collection("VendorServices")]
+    public class ScreensTests
+    {
+        private static readonly int[] Types = { TableRow.TYPE_STRING, TableRow.TYPE_FLOAT };
+
+        static ScreensTests()
+        {
+            if (BaseApplication.App == null)
+                new BaseApplication().InitMultiAppBase();
+        }
+
+        private static TableRow Row(string symbol, string price)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<tr><td>" + symbol + "</td><td>" + price + "</td></tr>");
+            return new TableRow(doc.DocumentElement, Types);
+        }
+
+        private static SelectedTableNew Table(params TableRow[] rows)
+        {
+            SelectedTableNew table = new SelectedTableNew(new LockableMenu(), new string[] { "Symbol", "Price" },
+                new double[] { 80, 80 }, true, new int[2], new bool[2], -1, new string[] { "Symbol", "Price" });
+            foreach (TableRow r in rows)
+                table.addItem(r);
+            return table;
+        }
+
+        [Fact]
+        public void FilterKeepsMatchingRowsAndDropsOthers()
+        {
+            TableRow eurusd = Row("EURUSD", "1.2"), gbpusd = Row("GBPUSD", "1.5"), eurjpy = Row("EURJPY", "130");
+            SelectedTableNew table = Table(eurusd, gbpusd, eurjpy);
+
+            Filter filter = new Filter(table.FColIndexer);
+            filter.Add(new NewComparer(0, GARRIVIKComparer.EQUAL, "EUR*"));
+            table.SetFilter(filter);
+            table.startFilter();
+
+            Assert.True(table.isRowVisible(eurusd));
+            Assert.True(table.isRowVisible(eurjpy));
+            Assert.False(table.isRowVisible(gbpusd));
+        }
+
+        [Fact]
+        public void FilterOrRuleKeepsRowsMatchingAnyCondition()
+        {
+            TableRow eurusd = Row("EURUSD", "1.2"), gbpusd = Row("GBPUSD", "1.5"), usdchf = Row("USDCHF", "0.9");
+            SelectedTableNew table = Table(eurusd, gbpusd, usdchf);
+
+            Filter filter = new Filter(table.FColIndexer);
+            filter.FilteringRule = FilteringRule.Or;
+            filter.Add(new NewComparer(0, GARRIVIKComparer.EQUAL, "EURUSD"));
+            filter.Add(new NewComparer(0, GARRIVIKComparer.EQUAL, "GBPUSD"));
+            table.SetFilter(filter);
+            table.startFilter();
+
+            Assert.True(table.isRowVisible(eurusd));
+            Assert.True(table.isRowVisible(gbpusd));
+            Assert.False(table.isRowVisible(usdchf));
+        }
+
+        [Fact]
+        public void TableAlertFiresOnMatchingRowOnly()
+        {
+            List<string> filled = new List<string>();
+            AlertCollection alerts = new AlertCollection();
+            alerts.fillHandler = delegate(ITableItem item, Color color, int column)
+            {
+                if (color != Color.Empty)
+                    filled.Add(item.ItemId);
+            };
+            Alert alert = new Alert(alerts);
+            ConditionList conditions = new ConditionList();
+            conditions.Conditions.Add(new Condition(1, ConditionType.More, "1.3"));
+            alert.Conditions.ConditionLists.Add(conditions);
+            FillAction fill = new FillAction(alert);
+            fill.Color = Color.Red;
+            alert.AddAction(fill);
+            alerts.Add(alert);
+
+            TableRow low = Row("EURUSD", "1.2"), high = Row("GBPUSD", "1.5");
+            alerts.CheckAlerts(low, AlertCheckMode.Always);
+            alerts.CheckAlerts(high, AlertCheckMode.Always);
+
+            Assert.Equal(new[] { high.ItemId }, filled.ToArray());
+            Assert.True(alert.Enabled);
+        }
+
+        [Fact]
+        public void MultistationLoginReadsSavedConnectionsAndReturnsSettings()
+        {
+            ConnectionList original = new ConnectionList();
+            foreach (string name in new[] { "Live", "Demo" })
+            {
+                Connection c = new Connection();
+                c.Name = name;
+                original.Add(c);
+            }
+            original.ActiveConnection.Add(original["Demo"]);
+            XmlDocument saved = new XmlDocument();
+            saved.LoadXml(original.XmlSettings.OuterXml);
+
+            ConnectionList list = new ConnectionList();
+            list.XmlSettings = saved.DocumentElement;
+            Assert.Equal(2, list.Count);
+            Assert.Equal("Demo", list.ActiveConnection[0].Name);
+
+            XmlDocument login = new XmlDocument();
+            login.LoadXml("<login savelogin=\"false\" editable=\"False\"><user /></login>");
+            using (LoginScreenMultistation screen = new LoginScreenMultistation(list, BaseApplication.App.MultiDataCache))
+            {
+                screen.SetXmlSettings(login.DocumentElement);
+                XmlNode settings = screen.GetXmlSettings();
+
+                Assert.Equal("login", settings.Name);
+                Assert.Equal("False", settings.Attributes["editable"].Value);
+                Assert.Equal("False", settings.Attributes["savelogin"].Value);
+                Assert.Equal("Demo", list.ActiveConnection[0].Name);
+            }
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.controls.builder.panels;
+using com.bravoro.zendetro.controls.builder.screens;
+using com.bravoro.zendetro.gui.element;
+using PTLCompilerServices.Languages;
+using PTLCompilerServices.ProjectDescriptors;
+using PTLCompilerServices.ProjectDescriptors.Interfaces;
+using PTLRuntime.Shared;
+using Xunit;
+
+namespace ProTrader.Tests.Screens2
+{
+    /// <summary>
+    /// The Builder's editor panel: a script file is opened into a module of the solution (its
+    /// base information is the new-project screen), and a failed build lists its error in the
+    /// panel's errors control.
+    /// </summary>
+    public class BuilderEditorsTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "h007b-builder-" + Guid.NewGuid().ToString("N"));
+
+        private class Settings : ICompilerSettings
+        {
+            internal string Root;
+            public string GetAbstractPath(string path) { return path; }
+            public string GetRealPath(string path) { return path.Replace("[%PROGRAM%]", Root); }
+            public string GetOutputDirectory(ProjectType type) { return Path.Combine(Root, "out"); }
+        }
+
+        static BuilderEditorsTests()
+        {
+            PTLRuntime.PTLSystem.PTLSystem system = new PTLRuntime.PTLSystem.PTLSystem(true);
+            LanguagesDesciptor.SetExecutors(system, system);
+        }
+
+        public BuilderEditorsTests()
+        {
+            Directory.CreateDirectory(Path.Combine(root, "Packages"));
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(root, true); } catch (Exception) { }
+        }
+
+        private static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        [Fact]
+        public void OpenedScriptBuildErrorIsListed()
+        {
+            string file = Path.Combine(root, "Broken.ptl");
+            File.WriteAllText(file, "global int n = 0;\nfunction void OnQuote() entry\n{\n  if (n > 1 n = 2;\n};\n");
+            Branding.Load();
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            MainWindow.Get();
+            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
+
+            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
+            Call(panel, "SetFileName", file);
+            ProjectModule module = (ProjectModule)solution.GetModuleByName("Broken");
+            Assert.NotNull(module);
+            Assert.Same(module, panel.GetType().GetProperty("Module", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel, null));
+
+            Assert.False(solution.Build(module));
+
+            ErrorsControl errors = (ErrorsControl)Field(panel, "ecMessages");
+            SelectedTableNew table = (SelectedTableNew)Field(errors, "selectedTable");
+            Assert.Single(table.rowsList);
+            object ignored;
+            ITableItem error = table.rowsList[0];
+            // Line 3 and column 12 from the compiler are shown one-based.
+            Assert.Equal("4", error.getColumnLabel(2, null, out ignored));
+            Assert.Equal("13", error.getColumnLabel(3, null, out ignored));
+            Assert.Contains(")", error.getColumnLabel(1, null, out ignored));
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.gui;
+using com.bravoro.zendetro.gui.element;
+using com.bravoro.zendetro.message;
+using Xunit;
+
+namespace ProTrader.Tests.Screens2
+{
+    /// <summary>
+    /// TradePanel on a core connected to the in-test feed (Vendor.VendorServices of the core
+    /// tests): the orders and positions panels it opens by name show the order and position the
+    /// feed sent.
+    /// </summary>
+    [Collection("VendorServices")]
+    public class TradePanelTests
+    {
+        private const string Feed = "COREFEED";
+
+        private static BaseApplication Connect(out IMessageListener feed)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "h007b-trade-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(typeof(TradePanelTests).Assembly.Location, Path.Combine(dir, "CoreFeedVendor.dll"));
+            VendorServices.LoadVendors(dir);
+
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = Feed;
+            conn.OrdersVendor = Feed;
+            conn.ShowOrders = false;
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            Assert.Null(app.ConnectionList.StartConnect(Feed, false));
+            feed = (IMessageListener)conn.QuoteStream;
+            return app;
+        }
+
+        private static ApplicationPanelNew Show(TradePanel trade, string name)
+        {
+            MethodInfo show = typeof(TradePanel).GetMethod("ShowPanelByName", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            return (ApplicationPanelNew)show.Invoke(trade, new object[] { name, true, false });
+        }
+
+        private static string Column(ITableItem item, int column)
+        {
+            object ignored;
+            return item.getColumnLabel(column, null, out ignored);
+        }
+
+        [Fact]
+        public void OrdersAndPositionsPanelsShowWhatTheFeedSent()
+        {
+            Branding.Load();
+            IMessageListener feed;
+            BaseApplication app = Connect(out feed);
+            BaseDataCache cache = app.MultiDataCache.GetDataCache(Feed);
+            MainWindow.Get();
+            TradePanel trade = new TradePanel(app);
+            // Without the user's right to see orders the panel is not opened.
+            Assert.Null(Show(trade, "ORDERSPANEL"));
+            cache.RuleSet.addRule("FUNCTION_SHOW_ORDERS", "1", true);
+            cache.RuleSet.addRule("FUNCTION_SHOW_POSITIONS", "1", true);
+
+            InstrumentMessage instrument = new InstrumentMessage();
+            instrument.Name = "EUR/USD";
+            feed.newMessage(instrument);
+            AccountStatusMessage account = new AccountStatusMessage();
+            account.BstrAccount = "trader";
+            feed.newMessage(account);
+            OpenOrderMessage order = new OpenOrderMessage();
+            order.Account = "trader";
+            order.OrderNumber = "501";
+            order.Symbol = "EUR/USD";
+            order.BuySell = 10000;
+            order.OrderType = 10030;
+            order.Price = 1.2f;
+            order.Quantity = 3;
+            order.Active = true;
+            feed.newMessage(order);
+            PositionMessage position = new PositionMessage();
+            position.Symbol = "EUR/USD";
+            position.Account = "trader";
+            position.Amount = 2;
+            position.OpenPrice = 1.3f;
+            feed.newMessage(position);
+            Assert.NotNull(cache.getOrderById("501"));
+
+            // The main window's onLoadCache sets this when the connection finished loading.
+            com.bravoro.zendetro.util.Utils.LoadCache = true;
+
+            ApplicationPanelNew orders = Show(trade, "ORDERSPANEL");
+            Assert.IsType<com.bravoro.zendetro.gui.panel.OrdersPanel>(orders);
+            ITableItem orderRow = Assert.Single(orders.list2.rowsList);
+            Assert.Contains("501", orderRow.ItemId + " " + Column(orderRow, 0) + " " + Column(orderRow, 1));
+
+            ApplicationPanelNew positions = Show(trade, "POSITIONSPANEL");
+            Assert.IsType<com.bravoro.zendetro.gui.panel.PositionsPanel>(positions);
+            ITableItem positionRow = Assert.Single(positions.list2.rowsList);
+            Assert.Contains("EUR/USD", Column(positionRow, 0) + " " + Column(positionRow, 1) + " " + Column(positionRow, 2));
+        }
+    }
+}
