@@ -22,9 +22,10 @@ namespace ProTrader.Tests.Screens
     {
         private static readonly int[] Types = { TableRow.TYPE_STRING, TableRow.TYPE_FLOAT };
 
-        static ScreensTests()
+        // Other test classes start and dispose applications of their own; each test here runs on a live one.
+        public ScreensTests()
         {
-            if (BaseApplication.App == null)
+            if (BaseApplication.App == null || BaseApplication.App.MultiDataCache == null)
                 new BaseApplication().InitMultiAppBase();
         }
 
