@@ -1,4 +1,3 @@
-using System.IO;
 using com.bravoro.zendetro.util;
 using Xunit;
 
@@ -11,9 +10,7 @@ namespace ProTrader.Tests.Branding
         [Fact]
         public void BrandingPlugInGivesRulesUrlsAndImages()
         {
-            string dll = Path.Combine(Path.GetDirectoryName(typeof(BrandingTests).Assembly.Location), "brending.dll");
-            if (ImageLists.GetBrending("brending") == null)
-                ImageLists.LoadBrending(dll);
+            ProTrader.Tests.Screens2.Branding.Load();
 
             Assert.Equal("1", ImageLists.GetBrending("brending").BrendingRules["FUNCTION_MULTI_CONNECTION"]);
             Assert.Equal(com.bravoro.zendetro.client.Const.analysisURL, Const.getAnalysisURL("brending", "demo"));
