@@ -16,6 +16,50 @@ namespace ProTrader
         [System.STAThread()]
         private static void Main(string[] args)
         {
+            InitializingScreen loadingScreen = StartApplication();
+
+            Builder builder = Builder.Create();
+
+            bool closeSplashScreen = ConnectByCommandLine(args, loadingScreen);
+
+            LoginScreenBase dlg = CreateLoginScreen(true);
+            // The dialog is built even when it is not shown, because the connection settings are
+            // always read from it afterwards.
+            dlg.BuilderMode();
+            DialogResult result = ShowLoginScreen(dlg, closeSplashScreen);
+
+            if (result == DialogResult.OK)
+            {
+                Utils.xmlConnectionSettings = dlg.GetXmlSettings();
+
+                // The builder receives an empty array rather than null.
+                if (args == null)
+                    args = new string[0];
+                builder.initialize(new BuilderStarter(), args);
+                Application.Run(builder);
+            }
+            else if (result == DialogResult.Ignore)
+            {
+                Utils.xmlConnectionSettings = dlg.GetXmlSettings();
+                if (args == null)
+                    args = new string[0];
+
+                builder.initialize(new BuilderStarter(), args);
+                Application.Run(builder);
+            }
+            else
+            {
+                BaseApplication.App.DisposeMultiApp();
+                builder.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The start both programs share, up to their main window: plug-ins, settings, splash,
+        /// branding, resources and the application with its connections. Returns the splash, if any.
+        /// </summary>
+        protected static InitializingScreen StartApplication()
+        {
             string file = VendorServices.GetLocalFileName("");
             VendorServices.LoadVendors(file);
 
@@ -47,8 +91,14 @@ namespace ProTrader
             BaseApplication.TestApplication.LoadProtraderConnections();
             // Without branding, the cache's rules are set to null.
             BaseApplication.TestApplication.MultiDataCache.BrendingRules = brending != null ? brending.BrendingRules : null;
+            return loadingScreen;
+        }
 
-            Builder builder = Builder.Create();
+        /// <summary>
+        /// Logs in from the command line, if asked, behind a splash.
+        /// </summary>
+        protected static bool ConnectByCommandLine(string[] args, InitializingScreen loadingScreen)
+        {
 
             // A second splash is shown only when the config did not already open one and login
             // arguments exist.
@@ -70,21 +120,26 @@ namespace ProTrader
                 loadingScreen.Close();
                 loadingScreen = null;
             }
+            return closeSplashScreen;
+        }
 
-
+        protected static LoginScreenBase CreateLoginScreen(bool builderMode)
+        {
             LoginScreenBase dlg = null;
 
             if (Const.getLoginScreenType() == (int)Const.LoginScreenType.SIMPLE)
-                dlg = new LoginScrNew(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, true);
+                dlg = new LoginScrNew(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, builderMode);
             else if (Const.getLoginScreenType() == (int)Const.LoginScreenType.POWERTRADER)
-                dlg = new LoginScreenPowerTrader(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, true);
+                dlg = new LoginScreenPowerTrader(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, builderMode);
             else if (Const.getLoginScreenType() == (int)Const.LoginScreenType.MULTISTATION)
-                dlg = new LoginScreenMultistation(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, true);
+                dlg = new LoginScreenMultistation(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, builderMode);
             else
-                dlg = new LoginScrNew(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, true);
-            // The dialog is built even when it is not shown, because the connection settings are
-            // always read from it afterwards.
-            dlg.BuilderMode();
+                dlg = new LoginScrNew(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, builderMode);
+            return dlg;
+        }
+
+        protected static DialogResult ShowLoginScreen(LoginScreenBase dlg, bool closeSplashScreen)
+        {
             // Any result other than OK or Ignore falls through to the disposal branch.
             DialogResult result = DialogResult.No;
             if (!closeSplashScreen)
@@ -95,33 +150,8 @@ namespace ProTrader
             {
                 result = DialogResult.OK;
             }
-
-            if (result == DialogResult.OK)
-            {
-                Utils.xmlConnectionSettings = dlg.GetXmlSettings();
-
-                // The builder receives an empty array rather than null.
-                if (args == null)
-                    args = new string[0];
-                builder.initialize(new BuilderStarter(), args);
-                Application.Run(builder);
-            }
-            else if (result == DialogResult.Ignore)
-            {
-                Utils.xmlConnectionSettings = dlg.GetXmlSettings();
-                if (args == null)
-                    args = new string[0];
-
-                builder.initialize(new BuilderStarter(), args);
-                Application.Run(builder);
-            }
-            else
-            {
-                BaseApplication.App.DisposeMultiApp();
-                builder.Dispose();
-            }
+            return result;
         }
-
 
         public override void StartBaseApplicationInstance(IDataStreamHolder h)
         {

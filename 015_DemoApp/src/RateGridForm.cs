@@ -43,6 +43,8 @@ namespace DemoApp
             this.advancedDataGridView1.BackgroundColor = System.Drawing.Color.White;
 			this.advancedDataGridView1.Dock = DockStyle.Fill;
 			this.Controls.Add(this.advancedDataGridView1);
+			// At the front the grid is docked last, so it fills only the space panel1 leaves.
+			this.advancedDataGridView1.BringToFront();
 			// Four unnamed, unsorted columns; every row added below must supply exactly four
 			// values.
 			com . bravoro . zendetro . gui . element . AdvancedDataGridViewTextBoxColumn dataGridViewCell = new com . bravoro . zendetro . gui . element . AdvancedDataGridViewTextBoxColumn ( "" , "" , com . bravoro . zendetro . gui . element . AdvancedDataGridViewTextBoxColumnSortRule . None ) ; 

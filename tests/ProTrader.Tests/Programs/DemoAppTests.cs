@@ -1,0 +1,30 @@
+using System.Linq;
+using System.Windows.Forms;
+using com.bravoro.zendetro.gui.element;
+using DemoApp;
+using Xunit;
+
+namespace ProTrader.Tests.Programs
+{
+    public class DemoAppTests
+    {
+        /// <summary>DemoApp.exe's form: the rate grid above the designer's panel, one tag per cell.</summary>
+        [Fact]
+        public void RateGridShowsTheDemoRowsAboveThePanel()
+        {
+            using (RateGridForm form = new RateGridForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                AdvancedDataGridView grid = form.Controls.OfType<AdvancedDataGridView>().Single();
+                Panel panel = form.Controls.OfType<Panel>().Single(c => c.Name == "panel1");
+                Assert.Equal(11, grid.Rows.Count);
+                Assert.Equal(4, grid.Columns.Count);
+                Assert.Equal("JaneD", grid[0, 10].Value);
+                Assert.IsType<TagInfo>(grid[3, 10].Tag);
+                Assert.Equal(8, panel.Controls.Count);
+                Assert.True(grid.Bottom <= panel.Top, "the grid is not covered by the panel");
+            }
+        }
+    }
+}

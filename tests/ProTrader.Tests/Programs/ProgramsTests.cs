@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.controls.builder;
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.util;
+using Xunit;
+
+namespace ProTrader.Tests.Programs
+{
+    /// <summary>
+    /// builder.exe and ProTrader.exe: the start-up chain their Mains run, then the main window. Each
+    /// program starts in its own application domain, as in its own process: the main window, the
+    /// application and the vendor table are process-wide singletons other tests use too.
+    /// </summary>
+    public class ProgramsTests
+    {
+        public class Program : MarshalByRefObject
+        {
+            const string EmulatorConnection =
+                "<connectionList activeConnection='EMULATOR,'><connection name='EMULATOR' useOneServer='True'>" +
+                "<orders OrdersVendor='EMULATOR' OrdersUseLoginPwd='True' OrdersLogin='demo' OrdersPassword='' OrdersServerURL='' OrdersSSL='False' />" +
+                "<quotes QuotesVendor='EMULATOR' QuotesUseLoginPwd='True' QuotesLogin='demo' QuotesPassword='' QuotesServerURL='' QuotesSSL='False' />" +
+                "<history HistoryVendor='EMULATOR' HistoryUseLoginPwd='True' HistoryLogin='demo' HistoryPassword='' HistoryServerURL='' HistorySSL='False' />" +
+                "</connection></connectionList>";
+
+            void Start(Type program)
+            {
+                // The program's exe is the entry assembly the code asks for (the test host has none).
+                typeof(Utils).GetField("entryAssembly", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, program.Assembly);
+                VendorServices.LoadVendors(AppDomain.CurrentDomain.BaseDirectory);
+                new TestApplication();
+                ImageLists.LoadBrending(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "brending.dll"));
+                Resources.ReloadResources(null);
+                FilesHelper.Application = BaseApplication.TestApplication;
+                BaseApplication.TestApplication.InitMultiApp();
+                // The folders an installed program has: its settings folder (the emulator saves its
+                // state there) and the script folders beside the exe.
+                Directory.CreateDirectory(FilesHelper.defDir);
+                foreach (string folder in new[] { "Packages", "Import", "Include" })
+                    Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder));
+            }
+
+            /// <summary>Logs in through EMULATOR (the "\c EMULATOR" argument) and opens the terminal's window.</summary>
+            public string[] Terminal()
+            {
+                Start(typeof(NetTraderStarter));
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(EmulatorConnection);
+                BaseApplication.App.ConnectionList.XmlSettings = doc.DocumentElement;
+                com.bravoro.zendetro.gui.NetTrader window = com.bravoro.zendetro.gui.NetTrader.getInstance();
+                bool connected = BaseApplication.TestApplication.TryConnectByCommandLine(new[] { "\\c", "EMULATOR" });
+                window.initialize(new NetTraderStarter());
+                window.Show(); // as Application.Run(window) does
+                Application.DoEvents();
+                return new[] { connected.ToString(), window.Text, Const.getAppName(), (TradePanel.TradePanelInstance != null).ToString(),
+                    BaseApplication.App.ConnectionList["EMULATOR"].Connected, window.Visible.ToString() };
+            }
+
+            /// <summary>Works offline (no connection) and opens the Builder's window.</summary>
+            public string[] Builder()
+            {
+                Start(typeof(BuilderStarter));
+                Builder builder = com.bravoro.zendetro.controls.builder.Builder.Create();
+                builder.initialize(new BuilderStarter(), new string[0]);
+                return new[] { (com.bravoro.zendetro.controls.builder.Builder.Instance == builder).ToString(), builder.Text,
+                    Const.getBuilderName(), BaseApplication.App.ConnectionList.Disconnected.ToString() };
+            }
+        }
+
+        static string[] Run(Func<Program, string[]> start)
+        {
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ShadowCopyFiles = "false"; // the programs find their folders (Packages, plug-ins) beside their assemblies
+            AppDomain domain = AppDomain.CreateDomain("program", null, setup);
+            try
+            {
+                Program program = (Program)domain.CreateInstanceAndUnwrap(typeof(Program).Assembly.FullName, typeof(Program).FullName);
+                return start(program);
+            }
+            finally
+            {
+                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+            }
+        }
+
+        [Fact]
+        public void TerminalLogsInThroughTheEmulatorAndOpensTradePanel()
+        {
+            string[] state = Run(p => p.Terminal());
+            Assert.Equal("True", state[0]);
+            Assert.Equal(state[2], state[1]);
+            Assert.Equal("True", state[3]);
+            Assert.Equal("connected.ok", state[4]);
+            Assert.Equal("True", state[5]);
+        }
+
+        [Fact]
+        public void BuilderWorksOfflineInItsWindow()
+        {
+            string[] state = Run(p => p.Builder());
+            Assert.Equal("True", state[0]);
+            Assert.Equal(state[2], state[1]);
+            Assert.Equal("True", state[3]);
+        }
+    }
+}
