@@ -136,7 +136,7 @@ namespace Bootstrap
 			try
 			{
 				XmlDocument xml = new XmlDocument();
-				xml.Load(module.ExeFileName);
+				SharedHelper.GetXmlFromFile(module.ExeFileName, ref xml);
 				Processor proc = new PTLIndicator();
 				if (Processor.CreateFromXml(module.ExeFileName, xml, ref proc) != ProcessorCreationCodes.Ok)
 					return null;

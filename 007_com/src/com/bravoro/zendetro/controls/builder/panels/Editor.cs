@@ -476,7 +476,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
 		{
 			get 
 			{
-				return (Clipboard.GetDataObject().GetDataPresent(typeof(string)));
+				// Under Mono an empty clipboard gives no data object at all.
+				IDataObject data = Clipboard.GetDataObject();
+				return (data != null && data.GetDataPresent(typeof(string)));
 			}
 		}
 

@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using com.bravoro.zendetro.controls.builder.screens;
+using PTLCompilerServices.Languages;
+using PTLCompilerServices.ProjectDescriptors;
+using PTLCompilerServices.ProjectDescriptors.Interfaces;
+using PTLRuntime.Shared;
+using Xunit;
+
+namespace ProTrader.Tests.BuilderJobs
+{
+    /// <summary>
+    /// The Builder's project jobs as its menu handlers call them: File > New project (the screen's
+    /// OK, then Solution.AddModule), Build (Solution.Build to a .pcm), Run (the StartupController
+    /// loads the built .pcm) and Merge Packages (Solution.PackFiles).
+    /// </summary>
+    public class BuilderJobsTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "hbuild-" + Guid.NewGuid().ToString("N"));
+
+        private class Settings : ICompilerSettings
+        {
+            internal string Root;
+            public string GetAbstractPath(string path) { return path; }
+            public string GetRealPath(string path) { return path.Replace("[%PROGRAM%]", Root); }
+            public string GetOutputDirectory(ProjectType type) { return Path.Combine(Root, "out"); }
+        }
+
+        static BuilderJobsTests()
+        {
+            PTLRuntime.PTLSystem.PTLSystem system = new PTLRuntime.PTLSystem.PTLSystem(true);
+            LanguagesDesciptor.SetExecutors(system, system);
+        }
+
+        public BuilderJobsTests()
+        {
+            Directory.CreateDirectory(Path.Combine(root, "Packages"));
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(root, true); } catch (Exception) { }
+        }
+
+        [Fact]
+        public void NewProjectIsBuiltRunAndPacked()
+        {
+            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            string pcm;
+            using (CreateProjectScreen screen = new CreateProjectScreen(solution))
+            {
+                ((TextBox)typeof(CreateProjectScreen).GetField("nameTextBox", flags).GetValue(screen)).Text = "MyStrategy";
+                ((TextBox)typeof(CreateProjectScreen).GetField("folderTextBox", flags).GetValue(screen)).Text = root;
+                typeof(CreateProjectScreen).GetMethod("ok_Click", flags).Invoke(screen, new object[] { null, EventArgs.Empty });
+                Assert.Equal(DialogResult.OK, screen.DialogResult);
+                Assert.True(solution.AddModule(screen));
+            }
+            ProjectModule module = (ProjectModule)solution.GetModuleByName("MyStrategy");
+            Assert.True(File.Exists(Path.Combine(root, "MyStrategy.ptl")));
+
+            Assert.True(solution.Build(module));
+            pcm = module.ExeFileName;
+            Assert.True(File.Exists(pcm));
+
+            // Run: the tester's controller loads the built module as the script it runs.
+            MethodInfo load = typeof(com.bravoro.zendetro.controls.builder.Builder).Assembly.GetType("Bootstrap.StartupController").GetMethod("Load", BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.NotNull(load.Invoke(null, new object[] { module }));
+
+            string pack = Path.Combine(root, "default.pack");
+            Assert.True(solution.PackFiles(new[] { pcm }, pack));
+            Assert.True(new FileInfo(pack).Length > 0);
+        }
+    }
+}
