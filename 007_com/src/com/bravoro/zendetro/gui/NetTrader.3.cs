@@ -204,7 +204,7 @@ namespace com.bravoro.zendetro.gui {
 
                 lastRefreshTime=System.DateTime.Now;
                
-                ProcessStartInfo info = new ProcessStartInfo(Application.StartupPath +"\\AutomaticUpdateAgent.exe", "checkUpdate");
+                ProcessStartInfo info = new ProcessStartInfo(System.IO.Path.Combine(Application.StartupPath, "AutomaticUpdateAgent.exe"), "checkUpdate");
 
                 updater = new Process();
                 updater.StartInfo = info;
@@ -286,7 +286,7 @@ namespace com.bravoro.zendetro.gui {
         private void HandleUpdatePromptResult(System.Windows.Forms.DialogResult dialogResult) {
                 if ((dialogResult==DialogResult.Yes)) {
 		           try {
-                       ProcessStartInfo info = new ProcessStartInfo(Application.StartupPath +"\\AutomaticUpdateAgent.exe", "update");
+                       ProcessStartInfo info = new ProcessStartInfo(System.IO.Path.Combine(Application.StartupPath, "AutomaticUpdateAgent.exe"), "update");
                        
                        // The process object from the check run is reused with new arguments. The
                        // check handler is detached before the download handler is attached, so the
