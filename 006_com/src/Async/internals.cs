@@ -3,13 +3,14 @@ using CommonLib;
 using System.Net.Sockets;
 
 
-namespace Async
+namespace com.bravoro.zendetro.cash.indicators
 {
 		/// <summary>
+		/// Events a strategy reports to the account (Strategy.SendStrategyEventAccountInfo).
 		/// Values are implicit and start at 0 in listed order, so inserting a member renumbers
 		/// every member after it.
 		/// </summary>
-		internal enum ScriptEvent
+		public enum StrategyEvents
 		{
 			AfterCreating,
 			BeforeRemoving,

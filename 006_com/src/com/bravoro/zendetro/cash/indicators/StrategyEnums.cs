@@ -26,28 +26,6 @@ namespace com.bravoro.zendetro.cash.indicators
 	}
 
 	/// <summary>
-	/// Events a strategy reports to the account (Strategy.SendStrategyEventAccountInfo); the
-	/// same members, in the same order, as Async.ScriptEvent.
-	/// </summary>
-	public enum StrategyEvents
-	{
-		AfterCreating,
-		BeforeRemoving,
-		BeforeOpenOrder,
-		BeforeClosePosition,
-		BeforeModifyOrder,
-		BeforeCancelOrder,
-		OnTradeError,
-		OnException,
-		OnAllowedTrade,
-		OnDisabled,
-		OnRunning,
-		OnStandBy,
-		OnStopped,
-		OnExpired
-	}
-
-	/// <summary>
 	/// Script entry points run before an order action (Strategy.raiseException); the names are
 	/// those of the matching StrategyEvents.
 	/// </summary>
