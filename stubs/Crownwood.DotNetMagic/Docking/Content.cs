@@ -61,45 +61,46 @@ namespace Crownwood.DotNetMagic.Docking
         public string Title
         {
             get { return _title; }
-            set { _title = value; Changed(Property.Title); }
+            set { if (_title == value) return; _title = value; Changed(Property.Title); }
         }
 
         public string FullTitle
         {
             get { return _fullTitle; }
-            set { _fullTitle = value; Changed(Property.FullTitle); }
+            set { if (_fullTitle == value) return; _fullTitle = value; Changed(Property.FullTitle); }
         }
 
         public string UniqueName
         {
             get { return _uniqueName ?? _title; }
-            set { _uniqueName = value; Changed(Property.UniqueName); }
+            set { if (_uniqueName == value) return; _uniqueName = value; Changed(Property.UniqueName); }
         }
 
         public bool CloseOnHide
         {
             get { return _closeOnHide; }
-            set { _closeOnHide = value; Changed(Property.CloseOnHide); }
+            set { if (_closeOnHide == value) return; _closeOnHide = value; Changed(Property.CloseOnHide); }
         }
 
         public Size DisplaySize
         {
             get { return _displaySize; }
-            set { _displaySize = value; Changed(Property.DisplaySize); }
+            set { if (_displaySize == value) return; _displaySize = value; Changed(Property.DisplaySize); }
         }
 
         public Point DisplayLocation
         {
             get { return _displayLocation; }
-            set { _displayLocation = value; Changed(Property.DisplayLocation); }
+            set { if (_displayLocation == value) return; _displayLocation = value; Changed(Property.DisplayLocation); }
         }
 
         public Size FloatingSize
         {
             get { return _floatingSize; }
-            set { _floatingSize = value; Changed(Property.FloatingSize); }
+            set { if (_floatingSize == value) return; _floatingSize = value; Changed(Property.FloatingSize); }
         }
 
+        /// <summary>Raised only when a value changes (a handler that sets the same value again ends there).</summary>
         private void Changed(Property prop)
         {
             if (ParentWindowContent != null) ParentWindowContent.RefreshTitles();

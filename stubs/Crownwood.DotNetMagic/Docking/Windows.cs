@@ -73,6 +73,7 @@ namespace Crownwood.DotNetMagic.Docking
                 Form form = control as Form;
                 if (form != null)
                 {
+                    if (form.MdiParent != null) LeaveMdi(form);
                     form.TopLevel = false;
                     form.FormBorderStyle = FormBorderStyle.None;
                 }
@@ -81,6 +82,27 @@ namespace Crownwood.DotNetMagic.Docking
             }
             ContentsChanged();
             CurrentContent = c;
+        }
+
+        /// <summary>
+        /// A docked form leaves the MDI area it was shown in. Mono's MDI window manager stays hooked
+        /// to the form's events after that and throws on its next move or resize, so its handlers go too.
+        /// </summary>
+        private static void LeaveMdi(Form form)
+        {
+            form.MdiParent = null;
+            EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form, null);
+            for (Type t = form.GetType(); t != typeof(Component); t = t.BaseType)
+                foreach (System.Reflection.FieldInfo key in t.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (key.FieldType != typeof(object)) continue;
+                    Delegate handlers = events[key.GetValue(null)];
+                    if (handlers == null) continue;
+                    foreach (Delegate d in handlers.GetInvocationList())
+                        if (d.Target != null && d.Target.GetType().Name == "MdiWindowManager")
+                            events.RemoveHandler(key.GetValue(null), d);
+                }
         }
 
         internal void RemoveContent(Content c)
