@@ -7,6 +7,13 @@ dotnet build ProTrader.sln
 log=$(mktemp)
 status=0
 xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
+# Mono's Windows Forms can bring the whole test host down (a native crash, not a test failure):
+# then the run is made once more.
+if grep -q "Test Run Aborted" "$log"; then
+  echo "The test host crashed; running the tests once more."
+  status=0
+  xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
+fi
 awk '/^(Passed|Failed)!/ { for (i = 1; i <= NF; i++) { if ($i == "Failed:") f += $(i+1); if ($i == "Passed:") p += $(i+1) } }
      END { printf "%d passed, %d failed\n", p, f }' "$log"
 rm -f "$log"
