@@ -18,9 +18,9 @@ namespace ProTrader.Tests.Core
     [Collection("VendorServices")]
     public class CoreCacheTests
     {
-        private const string Feed = "COREFEED";
+        internal const string Feed = "COREFEED";
 
-        private static Connection Connect(out BaseApplication app)
+        internal static Connection Connect(out BaseApplication app)
         {
             string dir = Path.Combine(Path.GetTempPath(), "protrader-core-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);

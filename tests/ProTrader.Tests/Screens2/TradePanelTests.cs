@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Reflection;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
@@ -21,25 +20,10 @@ namespace ProTrader.Tests.Screens2
     [Collection("VendorServices")]
     public class TradePanelTests
     {
-        private const string Feed = "COREFEED";
-
         private static BaseApplication Connect(out IMessageListener feed)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "h007b-trade-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.Copy(typeof(TradePanelTests).Assembly.Location, Path.Combine(dir, "CoreFeedVendor.dll"));
-            VendorServices.LoadVendors(dir);
-
-            BaseApplication app = new BaseApplication();
-            app.InitMultiAppBase();
-            Connection conn = new Connection();
-            conn.Name = Feed;
-            conn.OrdersVendor = Feed;
-            conn.ShowOrders = false;
-            app.ConnectionList.Add(conn);
-            app.ConnectionList.ActiveConnection.Add(conn);
-            Assert.Null(app.ConnectionList.StartConnect(Feed, false));
-            feed = (IMessageListener)conn.QuoteStream;
+            BaseApplication app;
+            feed = (IMessageListener)ProTrader.Tests.Core.CoreCacheTests.Connect(out app).QuoteStream;
             return app;
         }
 
@@ -61,7 +45,7 @@ namespace ProTrader.Tests.Screens2
             Branding.Load();
             IMessageListener feed;
             BaseApplication app = Connect(out feed);
-            BaseDataCache cache = app.MultiDataCache.GetDataCache(Feed);
+            BaseDataCache cache = app.MultiDataCache.GetDataCache(ProTrader.Tests.Core.CoreCacheTests.Feed);
             MainWindow.Get();
             TradePanel trade = new TradePanel(app);
             // Without the user's right to see orders the panel is not opened.
