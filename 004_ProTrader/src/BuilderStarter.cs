@@ -60,6 +60,8 @@ namespace ProTrader
         /// </summary>
         protected static InitializingScreen StartApplication()
         {
+            // The event log that Utils.log writes and a bug report attaches (Mailer reads event.logs).
+            CommonLib.Logs.Logger.Start("event.logs");
             string file = VendorServices.GetLocalFileName("");
             VendorServices.LoadVendors(file);
 

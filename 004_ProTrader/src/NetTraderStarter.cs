@@ -18,6 +18,9 @@ namespace ProTrader
         [System.STAThread()]
         private static void Main(string[] args)
         {
+            // The terminal runs on the Builder's application (TestApplication, whose settings file
+            // is FileNameBuilder) but keeps its settings, workspace list included, in program.ini.
+            XmlSaverLoader.FileNameBuilder = XmlSaverLoader.FileNameWP;
             InitializingScreen loadingScreen = StartApplication();
 
             // The main window subscribes to the cache's events before the login loads any data.
@@ -32,6 +35,7 @@ namespace ProTrader
             {
                 Utils.xmlConnectionSettings = dlg.GetXmlSettings();
 
+                com.bravoro.zendetro.controls.panels.external.ExternalComponentsLoader.Load();
                 netTrader.initialize(new NetTraderStarter());
                 Application.Run(netTrader);
             }

@@ -27,9 +27,12 @@ namespace AutomaticUpdateAgent
                 UpdateManager.Log("Result: " + result + ", size " + size);
                 if (result == ErrorCodes.ERR_NO_NEED_UPDATE)
                     return 0;
+                // Unix keeps only the low byte of an exit status: there an error code would read as
+                // an update size and a size would be cut, so an error answers 0 and an update 1.
+                bool lowByteOnly = Environment.OSVersion.Platform == PlatformID.Unix;
                 if (result != ErrorCodes.ERR_OK)
-                    return (int)result;
-                return size > 1 ? (int)Math.Min(size, int.MaxValue) : 1;
+                    return lowByteOnly ? 0 : (int)result;
+                return size > 1 && !lowByteOnly ? (int)Math.Min(size, int.MaxValue) : 1;
             }
 
             Application.EnableVisualStyles();

@@ -1583,19 +1583,19 @@ namespace VeldeVo.Emulator
                     InstrumentMessage instrumentMessage = metaData[i];
                     if (IsForex(instrumentMessage.Name))
                     {
-                        instrumentMessage.TypeId = 0;
+                        instrumentMessage.TypeId = (int)BaseInstrumentType.Forex;
                     }
                     else if (IsFutures(instrumentMessage.Name))
                     {
-                        instrumentMessage.TypeId = 3;
+                        instrumentMessage.TypeId = (int)BaseInstrumentType.Futures;
                     }
                     else if (IsOption(instrumentMessage.Name))
                     {
-                        instrumentMessage.TypeId = 2;
+                        instrumentMessage.TypeId = (int)BaseInstrumentType.Options;
                     }
                     else
                     {
-                        instrumentMessage.TypeId = 1;
+                        instrumentMessage.TypeId = (int)BaseInstrumentType.Stocks;
                     }
                 }
                 SendMessageToVendor(metaData);
@@ -1701,6 +1701,8 @@ namespace VeldeVo.Emulator
             rs.addRule("FUNCTION_ALERTS", "1", false);
             rs.addRule("FUNCTION_QUOTES", "1", false);
             rs.addRule("FUNCTION_BUILDER", "1", true);
+            rs.addRule("FUNCTION_SHOW_ORDERS", "1", false);
+            rs.addRule("FUNCTION_SHOW_POSITIONS", "1", false);
             rs.addRule("FUNCTION_BASKET", "0", false);
             rs.addRule("FUNCTION_OPTIONS", "0", false);
             rs.addRule("FUNCTION_REPORT", "1", true);

@@ -149,6 +149,12 @@ namespace Execution
 				case LexemType.FunctSymbol:
 					Next();
 					return new LiteralExpr(token, token.GetText()[0], PTLDataTypes.Char);
+				case LexemType.DateTimeLiteral:
+					Next();
+					DateTime time;
+					if (!DateTime.TryParseExact(token.GetText().Trim(), new string[] { "yyyy.MM.dd HH:mm:ss", "yyyy.MM.dd HH:mm", "yyyy.MM.dd", "HH:mm:ss", "HH:mm" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
+						throw new CompileError(CompileResult.DateTimeExpected, token);
+					return new LiteralExpr(token, time.Ticks, PTLDataTypes.DateTime);
 			}
 			if (Accept("("))
 			{
@@ -176,6 +182,8 @@ namespace Execution
 				{
 					do
 					{
+						// "ref x" passes x to a ref parameter, as the parameter says anyway.
+						Accept("ref");
 						call.Args.Add(ParseExpression());
 					}
 					while (Accept(","));
@@ -478,6 +486,16 @@ namespace Execution
 						return;
 					break;
 			}
+			if (opCode < 0 && from == PTLDataTypes.DateTime && (to == PTLDataTypes.Int || to == PTLDataTypes.Double) &&
+				_converter.Convert("", "DateTime", to == PTLDataTypes.Int ? "Int" : "Double") != null)
+			{
+				// The source language takes a datetime as a number, by its conversion table:
+				// TimeToInt, then to double.
+				Emit(Op.CallSystemFunction, "system.TimeToInt.DateTime", false, 1);
+				if (to == PTLDataTypes.Int)
+					return;
+				opCode = Op.ChTypeIntDouble;
+			}
 			if (opCode < 0)
 				throw new CompileError(ExpectedError(to), token);
 			Emit(opCode);
@@ -539,10 +557,10 @@ namespace Execution
 		/// </summary>
 		private PTLDataTypes GenBinary(BinaryExpr binary)
 		{
-			PTLDataTypes left = Gen(binary.Left);
+			PTLDataTypes left = TimeAsNumber(Gen(binary.Left), binary.Left.Token);
 			List<CodeItem> main = _code;
 			_code = new List<CodeItem>();
-			PTLDataTypes right = Gen(binary.Right);
+			PTLDataTypes right = TimeAsNumber(Gen(binary.Right), binary.Right.Token);
 			List<CodeItem> rightCode = _code;
 			_code = main;
 
@@ -557,6 +575,18 @@ namespace Execution
 			EmitConversion(right, operand, binary.Right.Token);
 			Emit(opCode);
 			return result;
+		}
+
+		/// <summary>
+		/// In a language that takes a datetime as a number (see EmitConversion), a datetime operand
+		/// is compared and computed as its number.
+		/// </summary>
+		private PTLDataTypes TimeAsNumber(PTLDataTypes type, Token token)
+		{
+			if (type != PTLDataTypes.DateTime || _converter.Convert("", "DateTime", "Int") == null)
+				return type;
+			EmitConversion(type, PTLDataTypes.Int, token);
+			return PTLDataTypes.Int;
 		}
 
 		/// <summary>

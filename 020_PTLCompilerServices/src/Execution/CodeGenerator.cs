@@ -20,6 +20,7 @@ namespace Execution
 		private bool _insideFunction;
 		private CompilationContext _context;
 		private Stack _stack = new Stack();
+		private LanguageConverter _converter;
 
 		/// <summary>
 		/// XL uses the plain syntax rules; every other language uses the compiled ones.
@@ -27,6 +28,7 @@ namespace Execution
 		internal CodeGenerator(CompilationContext sa, ProgramLanguage language)
 		{
 			_context = sa;
+			_converter = new LanguageConverter(language);
 			if (language == ProgramLanguage.XL)
 			{
 				_rules = SyntaxRegistry.GetRules(language);

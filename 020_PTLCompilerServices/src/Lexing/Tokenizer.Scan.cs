@@ -122,7 +122,15 @@ namespace Lexing
 				int start = i;
 				LexemType kind;
 				string value;
-				if (char.IsLetter(c) || c == '_')
+				int timeEnd = c == 'D' && i + 1 < text.Length && text[i + 1] == '\'' ? text.IndexOf('\'', i + 2) : -1;
+				if (timeEnd > 0 && text.IndexOf('\n', i, timeEnd - i) < 0)
+				{
+					// A datetime constant on one line, D'yyyy.MM.dd HH:mm:ss'.
+					i = timeEnd + 1;
+					value = text.Substring(start + 2, i - start - 3);
+					kind = LexemType.DateTimeLiteral;
+				}
+				else if (char.IsLetter(c) || c == '_')
 				{
 					while (i < text.Length && (char.IsLetterOrDigit(text[i]) || text[i] == '_' ||
 						(_allowPointInIDs && text[i] == '.' && i + 1 < text.Length && (char.IsLetter(text[i + 1]) || text[i + 1] == '_'))))

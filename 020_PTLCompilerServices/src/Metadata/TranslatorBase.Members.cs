@@ -75,6 +75,8 @@ namespace Metadata
 					return "\"" + token.GetText().Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n") + "\"";
 				case LexemType.FunctSymbol:
 					return "'" + (token.GetText() == "'" ? "\\'" : token.GetText()) + "'";
+				case LexemType.DateTimeLiteral:
+					return "D'" + token.GetText() + "'";
 			}
 			return token.GetText();
 		}

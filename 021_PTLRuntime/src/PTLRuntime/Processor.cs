@@ -2686,7 +2686,7 @@ namespace PTLRuntime
             get { return caller; }
             // The top owner is copied when the caller is assigned. Reattaching an ancestor later
             // does not update processors already attached below it.
-            set { caller = value; topOwner = caller.GetTopOwner(); }
+            set { caller = value; topOwner = caller != null ? caller.GetTopOwner() : this; }
         }
 
         /// <summary>

@@ -40,6 +40,9 @@ namespace Crownwood.DotNetMagic.Docking
         internal WindowContent(DockingManager manager, State state) : base(manager, state)
         {
             _body.Dock = DockStyle.Fill;
+            // A window is filled before its zone sizes it; a form shown in a zero-sized body keeps its
+            // client area unmapped under Mono, so the window starts with a size of its own.
+            Size = new Size(200, 200);
             _caption = new WindowDetailCaption(this);
             WindowDetails.Add(_caption);
             Controls.Add(_body);

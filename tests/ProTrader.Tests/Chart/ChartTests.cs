@@ -1,14 +1,18 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.chart;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
+using PTLRuntime;
 using Xunit;
 
 namespace ProTrader.Tests.Chart
@@ -149,6 +153,81 @@ namespace ProTrader.Tests.Chart
             Assert.Equal(1, condition.LastState);
             Assert.Equal("above 1.26", Assert.Single(context.Messages));
         }
+
+        /// <summary>The compiled script of the indicator tests (line 0 = Close * 2), in a window of its own.</summary>
+        private static PTLIndicator Script()
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml((string)typeof(Indicators.ScriptIndicatorTests).GetField("Module", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            Processor proc = new PTLIndicator();
+            Processor.CreateFromXml("Dbl.xml", doc, ref proc);
+            PTLIndicator script = (PTLIndicator)proc;
+            script.LinesCount = 1;
+            script.SeparateWindow = true;
+            return script;
+        }
+
+        [Fact]
+        public void ScriptIndicatorAddedToTheChartIsPainted()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            PTLIndicator script = Script();
+            script.LineColors[0] = Color.Magenta.ToArgb();
+
+            Assert.True(wrapper.AddScript(script, Symbol));
+            Assert.Equal(2.498, script.Data[0][49], 6);
+            Assert.True(Pixels((ChartPanel)wrapper.GetProChart(), Color.Magenta) > 50);
+        }
+
+        /// <summary>The number of pixels of the colour in the painted chart.</summary>
+        private static int Pixels(ChartPanel chart, Color color)
+        {
+            int n = 0;
+            using (Bitmap bmp = new Bitmap(800, 500))
+            {
+                chart.DrawToBitmap(bmp, new Rectangle(0, 0, 800, 500));
+                for (int x = 0; x < 800; x++)
+                    for (int y = 0; y < 500; y++)
+                        if (bmp.GetPixel(x, y).ToArgb() == color.ToArgb())
+                            n++;
+            }
+            return n;
+        }
+
+        [Fact]
+        public void ComparedSymbolJoinsTheChartAndIsPainted()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+
+            wrapper.AddMultiSymbol("GBP/USD", false);
+            ChartData compared = chart.getMultiSymbolBy("GBP/USD");
+            Assert.NotNull(compared);
+            for (int i = 0; i < 100 && compared.CurrentItem.Count < 50; i++)
+                Thread.Sleep(50);
+            Assert.True(Pixels(chart, compared.Style.BorderColor) > 50);
+        }
+
+        [Fact]
+        public void AlertOnAnIndicatorIsRestoredFromItsXml()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            Assert.True(wrapper.AddScript(Script(), Symbol));
+            object indicator = ((ChartPanel)wrapper.GetProChart()).GetSeries()[1];
+            ChartAlertManager alerts = wrapper.chartAlertManager;
+            alerts.CreateDefaultAlert().ConditionsList[0].Conditions[0].Object1.SetObject(new AlertObjectDrop(indicator));
+
+            alerts.XmlSettings = alerts.XmlSettings;
+            alerts.RestoreRelation();
+
+            Assert.Same(indicator, alerts.Alerts[0].ConditionsList[0].Conditions[0].Object1.Object);
+        }
     }
 
     /// <summary>The screen around a chart (007's chart panel in the program), reduced to what the chart asks.</summary>
@@ -162,7 +241,7 @@ namespace ProTrader.Tests.Chart
         }
 
         public void clickOnBarActoin(float price) { }
-        public bool editProperties(ArrayList Properties, ICaller caller, string name, bool allowDefaults) { return false; }
+        public bool editProperties(ArrayList Properties, ICaller caller, string name, bool allowDefaults) { return true; }
         public void editChartProperties(ArrayList Properties, ICaller caller, string name) { }
         public void emailShot(object sender, EventArgs e) { }
         public void loadshem() { }

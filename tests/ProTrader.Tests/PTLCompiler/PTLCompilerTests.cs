@@ -6,6 +6,12 @@ using PTLCompilerServices.ProjectDescriptors;
 using PTLCompilerServices.ProjectDescriptors.Interfaces;
 using PTLRuntime;
 using PTLRuntime.Shared;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.cash.indicators;
+using com.bravoro.zendetro.chart;
+using Alerts;
+using MarkerPresets;
 using Xunit;
 
 namespace ProTrader.Tests.PTLCompiler
@@ -51,13 +57,11 @@ namespace ProTrader.Tests.PTLCompiler
         }
 
         /// <summary>
-        /// As the Builder does at start: the library tables the compiler uses (the system library
-        /// also stands for the platform one here).
+        /// As the Builder does at start: the library tables the compiler uses.
         /// </summary>
         static PTLCompilerTests()
         {
-            PTLRuntime.PTLSystem.PTLSystem system = new PTLRuntime.PTLSystem.PTLSystem(true);
-            LanguagesDesciptor.SetExecutors(system, system);
+            LanguagesDesciptor.SetExecutors(new PlatformExecution(), new PTLRuntime.PTLSystem.PTLSystem(true));
         }
 
         public PTLCompilerTests()
@@ -148,54 +152,122 @@ namespace ProTrader.Tests.PTLCompiler
         }
     
         /// <summary>
-        /// Runs the compiled module's entry point and gives its result.
+        /// An alert as the chart's alert editor makes it: one action, and per condition list a
+        /// condition (type, first object, second object); the lists are joined with "or".
         /// </summary>
-        private static object Run(ProjectModule module, string entry)
+        private static ChartAlert Alert(BaseChartAlertAction action, params object[] conditions)
         {
-            Processor proc = null;
-            Assert.Equal(ProcessorCreationCodes.NO_ERRORS, Processor.CreateFromXml(null, module.XmlModule, ref proc));
-            Assert.True(proc.IsInvokatible(entry));
-            return proc.Invoke(entry);
+            ChartAlert alert = new ChartAlert();
+            alert.AddAction(action);
+            alert.ConditionsList.Clear();
+            for (int i = 0; i < conditions.Length; i += 3)
+            {
+                ChartAlertCondition condition = new ChartAlertCondition(alert);
+                condition.ConditionType = (ChartAlertConditionType)conditions[i];
+                condition.Object1.SetObject(new AlertObjectDrop(conditions[i + 1]));
+                condition.Object2.SetObject(new AlertObjectDrop(conditions[i + 2]));
+                ChartAlertConditionList list = new ChartAlertConditionList(alert);
+                list.Conditions.Add(condition);
+                alert.ConditionsList.Add(list);
+            }
+            return alert;
+        }
+
+        private static AlertLine Line(double price)
+        {
+            AlertLine line = new AlertLine(null, 0);
+            line.points[0][1] = price;
+            return line;
+        }
+
+        private static CashItem Price()
+        {
+            return new CashItem("EURUSD", 60, 1, null, false);
+        }
+
+        /// <summary>
+        /// A script processor whose platform calls go to the platform, as the terminal's indicators do.
+        /// </summary>
+        private class PlatformProcessor : Processor
+        {
+            internal PlatformProcessor() { OrderInderface = new PlatformExecution(); }
+        }
+
+        private ProjectModule CompileAlert(string name, ProgramLanguage language, string source)
+        {
+            bool built;
+            CompilationEventArgs result;
+            ProjectModule module = Compile(name, language, source, out built, out result);
+            Assert.True(built, source + "\n" + result.ErrorText + " line " + result.LineNumber + result.ExpectedList());
+            return module;
         }
 
         [Fact(Timeout = 60000)]
-        public async Task ChartAlertMqlSampleCompiles()
+        public async Task ChartAlertPtlScriptsCompileAndRunTheirActions()
         {
             await Task.Run(() =>
             {
-                // ChartAlert.ToScriptMQL for one condition whose objects are empty and no actions.
-                string source =
-                    "\n\n\n//\n// Entry function. Each qoute call it.\n//\nint start()\n{\n\tif(Condition0())" +
-                    "\n\t{\n\t\t// Run actions...\n\t}\n};\n\n\n\n//\n// Empty \n//\nbool Condition0()\n{\n\treturn (false);\n};\n";
-                bool built;
-                CompilationEventArgs result;
-                ProjectModule module = Compile("MqlAlert", ProgramLanguage.MQL4, source, out built, out result);
+                // The price crossing a line, with a sound played once.
+                SoundChartAlertAction sound = new SoundChartAlertAction { SoundPath = "alert.wav", DisableAfterRun = true };
+                CompileAlert("PtlCross", ProgramLanguage.PTL, Alert(sound, ChartAlertConditionType.Cross, Price(), Line(1.25)).ToScript());
 
-                Assert.True(result.Successful, result.ErrorText + " line " + result.LineNumber + result.ExpectedList());
-                Assert.True(built);
-                Assert.Equal(0, Run(module, "start"));
+                // One line above another: the message goes out through the platform's Alert.
+                MessageChartAlertAction message = new MessageChartAlertAction { Message = "line above" };
+                ProjectModule module = CompileAlert("PtlMore", ProgramLanguage.PTL, Alert(message, ChartAlertConditionType.More, Line(1.5), Line(1.25)).ToScript());
+                string shown = null;
+                PlatformExecution.AlertDelegate onAlert = delegate(BaseApplication app, string text) { if (text == "line above") shown = text; };
+                PlatformExecution.AlertEvent += onAlert;
+                try
+                {
+                    Processor proc = new PlatformProcessor();
+                    Assert.Equal(ProcessorCreationCodes.NO_ERRORS, Processor.CreateFromXml(null, module.XmlModule, ref proc));
+                    proc.Invoke("OnQuote");
+                }
+                finally
+                {
+                    PlatformExecution.AlertEvent -= onAlert;
+                }
+                Assert.Equal("line above", shown);
             });
         }
 
         [Fact(Timeout = 60000)]
-        public async Task ChartAlertElSampleCompiles()
+        public async Task ChartAlertMqlScriptCompiles()
         {
             await Task.Run(() =>
             {
-                // ChartAlert.ToScriptEL for one condition whose objects are empty and no actions.
-                string source =
-                    "\n\n{ Empty }\n\nCondition0 = false;\n" +
-                    "\n\n{ Check conditions...}\nif (Condition0) then\nbegin\n\t{ Run actions...}\nend;\n";
-                bool built;
-                CompilationEventArgs result;
-                ProjectModule module = Compile("ElAlert", ProgramLanguage.EL, source, out built, out result);
-
-                Assert.True(result.Successful, result.ErrorText + " line " + result.LineNumber + result.ExpectedList());
-                Assert.True(built);
-                Assert.Null(Run(module, "OnQuote"));
+                // The price crossing a line, or the time before a vertical line; a sound played once.
+                VerticalLine time = new VerticalLine(null, 0);
+                time.points[0][0] = new DateTime(2020, 1, 1).Ticks;
+                ChartAlert alert = Alert(new SoundChartAlertAction { SoundPath = "alert.wav", DisableAfterRun = true },
+                    ChartAlertConditionType.Cross, Price(), Line(1.25), ChartAlertConditionType.Less, Price(), time);
+                CompileAlert("MqlAlert", ProgramLanguage.MQL4, alert.ToScriptMQL());
             });
         }
-    
+
+        [Fact(Timeout = 60000)]
+        public async Task ChartAlertElScriptCompiles()
+        {
+            await Task.Run(() =>
+            {
+                ChartAlert alert = Alert(new MessageChartAlertAction { Message = "price above", DisableAfterRun = true },
+                    ChartAlertConditionType.More, Price(), Line(1.25));
+                CompileAlert("ElAlert", ProgramLanguage.EL, alert.ToScriptEL());
+            });
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task EvaluatorComputesAnExpression()
+        {
+            await Task.Run(() =>
+            {
+                Project project = new Project { Root = _root, ProjectName = "Evaluated", Language = ProgramLanguage.PTL };
+                object result;
+                Assert.True(new Solution(project, project).Evaluator.Evaluate("2 * 3 + 1.5", out result), result + "");
+                Assert.Equal(7.5, result);
+            });
+        }
+
         [Fact(Timeout = 60000)]
         public async Task ElTranslationErrorGivesCodeAndSourceLine()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
@@ -66,8 +67,16 @@ namespace ProTrader.Tests.Programs
                 Start(typeof(BuilderStarter));
                 Builder builder = com.bravoro.zendetro.controls.builder.Builder.Create();
                 builder.initialize(new BuilderStarter(), new string[0]);
-                return new[] { (com.bravoro.zendetro.controls.builder.Builder.Instance == builder).ToString(), builder.Text,
-                    Const.getBuilderName(), BaseApplication.App.ConnectionList.Disconnected.ToString() };
+                string title = builder.Text; // showing it adds the active MDI child's name
+                builder.Show();
+                // The File menu holds the builder's own items, moved in from its designer menu: each is drawn.
+                ToolStripMenuItem file = (ToolStripMenuItem)typeof(com.bravoro.zendetro.gui.NetTrader).GetField("menuFile", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(builder);
+                file.ShowDropDown();
+                Application.DoEvents();
+                bool fileItemsDrawn = file.DropDownItems.Count > 2 && file.DropDownItems.Cast<ToolStripItem>().All(i => i.Visible);
+                file.HideDropDown();
+                return new[] { (com.bravoro.zendetro.controls.builder.Builder.Instance == builder).ToString(), title,
+                    Const.getBuilderName(), BaseApplication.App.ConnectionList.Disconnected.ToString(), fileItemsDrawn.ToString() };
             }
         }
 
@@ -105,6 +114,7 @@ namespace ProTrader.Tests.Programs
             Assert.Equal("True", state[0]);
             Assert.Equal(state[2], state[1]);
             Assert.Equal("True", state[3]);
+            Assert.Equal("True", state[4]);
         }
     }
 }

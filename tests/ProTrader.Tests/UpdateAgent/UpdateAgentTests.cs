@@ -72,10 +72,9 @@ namespace ProTrader.Tests.UpdateAgent
         [Fact]
         public void CheckUpdateReportsTheUpdateAndUpdateDownloadsIt()
         {
-            // The terminal takes any positive code as "update available" (a value >1 is its size;
-            // an exit status keeps only its low byte on Unix).
+            // The terminal takes any positive code as "update available" (on Unix always 1).
             int check = RunAgent("checkUpdate");
-            Assert.True(check > 1, "exit code " + check);
+            Assert.True(check > 0, "exit code " + check);
             string tmp = Path.Combine(appData, AppName, "$$TMP$$");
             XmlDocument list = new XmlDocument();
             list.Load(Path.Combine(tmp, "updateList.xml"));
@@ -91,6 +90,8 @@ namespace ProTrader.Tests.UpdateAgent
         {
             File.WriteAllText(Path.Combine(program, "currentList.xml"), "<updateList version=\"2.0\"><files/></updateList>");
             Assert.Equal(0, RunAgent("checkUpdate"));
+            server.Stop();
+            Assert.Equal(0, RunAgent("checkUpdate")); // an unreachable server is no update either
         }
     }
 }

@@ -21,24 +21,44 @@ namespace ProTrader.Tests.Workspaces
                 return new[] { workSpace.Name }.Concat(workSpace.Panels.Cast<ApplicationPanelNew>()
                     .Select(p => p + (p.DockMgrContent != null ? " docked" : " mdi"))).ToArray();
             }
+
+            /// <summary>The terminal with the shipped program.ini's settings (FilesHelper.Load reads them first).</summary>
+            public string[] TerminalPanels()
+            {
+                com.bravoro.zendetro.util.XmlSaverLoader.XMLCreator.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "program.ini"));
+                Terminal();
+                var workSpace = com.bravoro.zendetro.gui.NetTrader.getInstance().ActiveWorkSpace;
+                return new[] { workSpace.Name }.Concat(workSpace.Panels.Cast<ApplicationPanelNew>().Select(p => p.ToString())).ToArray();
+            }
         }
 
-        [Fact]
-        public void BuilderOpensWithThePanelsOfItsDefaultWorkspace()
+        static string[] Run(Func<Probe, string[]> start)
         {
             AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
             setup.ShadowCopyFiles = "false";
-            AppDomain domain = AppDomain.CreateDomain("builder", null, setup);
+            AppDomain domain = AppDomain.CreateDomain("program", null, setup);
             try
             {
-                Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
-                Assert.Equal(new[] { "Coding (1280x1024)", "BUILDEREDITORSPANEL mdi", "BUILDEREXPLORERPANEL docked",
-                    "BUILDERFUNCTIONLOOKUPPANEL docked", "BUILDEROUTPUTPANEL docked", "BUILDERFINDRESULTSPANEL docked" }, probe.BuilderPanels());
+                return start((Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName));
             }
             finally
             {
                 try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
             }
+        }
+
+        [Fact]
+        public void BuilderOpensWithThePanelsOfItsDefaultWorkspace()
+        {
+            Assert.Equal(new[] { "Coding (1280x1024)", "BUILDEREDITORSPANEL mdi", "BUILDEREXPLORERPANEL docked",
+                "BUILDERFUNCTIONLOOKUPPANEL docked", "BUILDEROUTPUTPANEL docked", "BUILDERFINDRESULTSPANEL docked" }, Run(p => p.BuilderPanels()));
+        }
+
+        /// <summary>program.ini's workspace list restores DefaultWorkspaces/Default.wrk, all five panels (the EMULATOR rules allow orders and positions).</summary>
+        [Fact]
+        public void TerminalOpensTheWorkspaceItsSettingsList()
+        {
+            Assert.Equal(new[] { "Default", "INFORMERPANEL", "ORDERSPANEL", "POSITIONSPANEL", "USERSPANEL", "EVENTSPANEL" }, Run(p => p.TerminalPanels()));
         }
     }
 }

@@ -2255,6 +2255,12 @@ namespace PTLRuntime.PTLSystem
             return Math.Pow((double)args[0], (double)args[1]);
         }
 
+        [XMLDescriptor("  <function name=\"IsEqual\" type=\"Boolean\" openParams=\"False\" comment=\"Group: Math; Type: All; Returns true if two numbers differ by less than Epsilon;\" >    <arg name=\"value1\" type=\"Double\" size=\"0\" mode=\"ParamByVal\" />    <arg name=\"value2\" type=\"Double\" size=\"0\" mode=\"ParamByVal\" />  </function>")]
+        private object IsEqualXml(object[] args)
+        {
+            return Math.Abs((double)args[0] - (double)args[1]) < _epsilon;
+        }
+
         [XMLDescriptor("  <function name=\"MathArcsin\" type=\"Double\" openParams=\"False\" comment=\"Group: Math; Type: All; Returns the angle whose sine is the specified number;\" >    <arg name=\"number\" type=\"Double\" size=\"0\" mode=\"ParamByVal\" />  </function>")]
         private static object MathArcsinXml(object[] args)
         {

@@ -60,7 +60,7 @@ namespace App.Studies.Stick
         /// <summary>Opens the property dialog of the item; true when the user applied it.</summary>
         public virtual bool ShowProperties()
         {
-            return false;
+            return chart != null && chart.PanelContext != null && chart.PanelContext.editProperties(Properties, this, GetType().Name, true);
         }
     }
 }

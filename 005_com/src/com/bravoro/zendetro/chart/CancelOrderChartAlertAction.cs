@@ -117,7 +117,7 @@ namespace com.bravoro.zendetro.chart
         /// </summary>
         override public String ToScript()
         {
-            return "CancelOrder(\"" + orderID + "\");";
+            return "CancelOrder(\"" + orderID + "\", Symbol, Account);";
         }
 
         override public String ToScriptMQL()

@@ -286,7 +286,8 @@ namespace com.bravoro.zendetro.chart
                             ConditionsList[i].Conditions[0].ToScript("Condition" + i.ToString());
 
                         // if we have cross - needs to use line crossing function
-                        if (ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Custom ||
+                        if (ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Cross ||
+                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Custom ||
                             ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossAbove ||
                             ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossBelove)
                             haveCross = true;
@@ -316,7 +317,8 @@ namespace com.bravoro.zendetro.chart
                         ConditionsList[0].Conditions[i].ToScript("Condition" + i.ToString());
 
                     // if we have cross - needs to use line crossing function
-                    if (ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.Custom ||
+                    if (ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.Cross ||
+                        ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.Custom ||
                         ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.CrossAbove ||
                         ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.CrossBelove)
                         haveCross = true;
@@ -465,7 +467,8 @@ namespace com.bravoro.zendetro.chart
                             ConditionsList[i].Conditions[0].ToScriptMQL("Condition" + i.ToString(), ref scriptNC);
 
                         // if we have cross - needs to use line crossing function
-                        if (ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Custom ||
+                        if (ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Cross ||
+                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Custom ||
                             ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossAbove ||
                             ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossBelove)
                             haveCross = true;
@@ -491,7 +494,8 @@ namespace com.bravoro.zendetro.chart
                         ConditionsList[0].Conditions[i].ToScriptMQL("Condition" + i.ToString(), ref scriptNC);
 
                     // if we have cross - needs to use line crossing function
-                    if (ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.Custom ||
+                    if (ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.Cross ||
+                        ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.Custom ||
                         ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.CrossAbove ||
                         ConditionsList[0].Conditions[i].ConditionType == ChartAlertConditionType.CrossBelove)
                         haveCross = true;

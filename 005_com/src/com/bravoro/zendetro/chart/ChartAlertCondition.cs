@@ -403,7 +403,7 @@ namespace com.bravoro.zendetro.chart
 			{
 				case AlertObjectType.Instrument:
 					outStr += String.Format("\n\tcurTime{0} = GetServerTime(Symbol);",  iteration  );
-					outStr += String.Format("\n\tcurPrice{0} = GetPrice(\"{1}\",{2});", 
+					outStr += String.Format("\n\tcurPrice{0} = GetPrice(\"{1}\",{2},0,1,GetFieldType(\"{1}\",{2}));", 
 				                            iteration,
 				                            ((CashItem)(obj.Object)).Symbol,
 				                            ((CashItem)(obj.Object)).Period
@@ -488,7 +488,7 @@ namespace com.bravoro.zendetro.chart
 			switch ( obj.ObjectType )
 			{
 				case AlertObjectType.Instrument:
-					outStr =  String.Format("GetPrice(\"{0}\",{1});",
+					outStr =  String.Format("GetPrice(\"{0}\",{1},0,1,GetFieldType(\"{0}\",{1}));",
 				                            ((CashItem)(obj.Object)).Symbol,
 				                            ((CashItem)(obj.Object)).Period
 					);

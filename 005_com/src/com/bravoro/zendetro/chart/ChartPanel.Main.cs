@@ -496,8 +496,12 @@ namespace com.bravoro.zendetro.chart
             Refresh();
         }
 
+        /// <summary>Takes the symbol's scripts and, when it is a compared symbol, its series off the chart.</summary>
         public void removeIndicatorsBySymbol(string sym)
         {
+            ChartData compared = getMultiSymbolBy(sym);
+            if (compared != null)
+                SeriesMap.Remove(compared.Caller);
             for (int i = seriesList.Count - 1; i > 0; i--)
             {
                 CustomIndicator ci = seriesList[i] as CustomIndicator;
@@ -536,9 +540,22 @@ namespace com.bravoro.zendetro.chart
         public ChartData getMultiCashItem(string sym) { return getMultiSymbolBy(sym); }
         public ChartData GetChart(string sym) { return getMultiSymbolBy(sym); }
 
+        /// <summary>
+        /// The compared symbol's data of the cash item; an item other than the main one that has
+        /// none yet joins the chart as a compared symbol, in the next track colour.
+        /// </summary>
         public ChartData getMultiCashItem(CashItem cash)
         {
-            return GetLinkedMultiSymbol(cash);
+            ChartData d = GetLinkedMultiSymbol(cash);
+            if (d == null && cash != null && cash != item)
+            {
+                d = new ChartData();
+                d.CurrentItem = cash;
+                d.Caller = new BarSeries(this);
+                d.Style = iColors[SeriesMap.Count % iColors.Count];
+                SeriesMap.Add(d.Caller, d);
+            }
+            return d;
         }
 
         public ChartData cashItemStudies(CashItem cash) { return GetLinkedMultiSymbol(cash); }
@@ -1090,6 +1107,16 @@ namespace com.bravoro.zendetro.chart
                 hi = Math.Max(hi, h);
                 lo = Math.Min(lo, l);
             }
+            foreach (ChartData d in SeriesMap.Values)
+                for (int i = first; i <= last && i < realCount; i++)
+                {
+                    double c = ComparedClose(d, i);
+                    if (c != 0)
+                    {
+                        hi = Math.Max(hi, c);
+                        lo = Math.Min(lo, c);
+                    }
+                }
             if (hi == double.MinValue)
             {
                 hi = 1; lo = 0;
@@ -1127,6 +1154,8 @@ namespace com.bravoro.zendetro.chart
                 if (ShowVolume)
                     DrawVolume(g, main, first, last, realCount);
                 DrawBars(g, main, first, last, realCount);
+                DrawComparedSymbols(g, main, first, last, realCount);
+                DrawIndicators(g, font, first, last);
 
                 // time scale
                 int labelEvery = Math.Max(1, 80 / Math.Max(1, barWidth));
@@ -1227,6 +1256,120 @@ namespace com.bravoro.zendetro.chart
                     }
                 }
             }
+        }
+
+        /// <summary>The compared symbols: each a line of its closes at the main bars' times, named beside the title.</summary>
+        private void DrawComparedSymbols(Graphics g, ChartGrid grid, int first, int last, int realCount)
+        {
+            int n = 1;
+            foreach (ChartData d in SeriesMap.Values)
+            {
+                using (Pen pen = new Pen(d.Style != null ? d.Style.BorderColor : Color.Gray, 1.5f))
+                using (SolidBrush brush = new SolidBrush(pen.Color))
+                {
+                    Point prev = Point.Empty;
+                    bool hasPrev = false;
+                    for (int i = first; i <= last && i < realCount; i++)
+                    {
+                        double c = ComparedClose(d, i);
+                        if (c == 0)
+                        {
+                            hasPrev = false;
+                            continue;
+                        }
+                        Point p = new Point(XOf(i), grid.YOf(c));
+                        if (hasPrev)
+                            g.DrawLine(pen, prev, p);
+                        prev = p;
+                        hasPrev = true;
+                    }
+                    if (ShowTitle && d.CurrentItem != null)
+                        g.DrawString(d.CurrentItem.Symbol, SmallFont, brush, 4, 4 + 14 * n++);
+                }
+            }
+        }
+
+        /// <summary>Close of the compared symbol's bar at the time of main bar i; 0 when it has none.</summary>
+        private double ComparedClose(ChartData d, int i)
+        {
+            if (d.CurrentItem == null || d.CurrentItem.Count == 0)
+                return 0;
+            int j = d.CurrentItem.FindInterval((long)marketDataExt[0][i]);
+            return j < 0 ? 0 : d.CurrentItem.GetClose(j);
+        }
+
+        /// <summary>
+        /// The lines of the script indicators over the visible bars, each in its window; a window
+        /// below the main one is scaled to the values of its indicators.
+        /// </summary>
+        private void DrawIndicators(Graphics g, Font font, int first, int last)
+        {
+            for (int w = 0; w < ViewStates.Count; w++)
+            {
+                ChartGrid grid = (ChartGrid)ViewStates[w];
+                List<PTLIndicator> scripts = new List<PTLIndicator>();
+                double hi = double.MinValue, lo = double.MaxValue;
+                foreach (object o in seriesList)
+                {
+                    CustomIndicator ci = o as CustomIndicator;
+                    if (ci == null || ci.Indicator == null || !ci.IsVisible || ci.WindowNumber() != w)
+                        continue;
+                    scripts.Add(ci.Indicator);
+                    for (int line = 0; line < ci.Indicator.LinesCount; line++)
+                        for (int i = first; i <= last; i++)
+                            if (IsLineValue(ci.Indicator, line, i))
+                            {
+                                hi = Math.Max(hi, ci.Indicator[line][i]);
+                                lo = Math.Min(lo, ci.Indicator[line][i]);
+                            }
+                }
+                if (scripts.Count == 0)
+                    continue;
+                if (w > 0 && hi != double.MinValue)
+                {
+                    double pad = (hi - lo) * 0.05 + Math.Abs(hi) * 1e-6 + 1e-9;
+                    grid.SetMaxValue(hi + pad);
+                    grid.SetMinValue(lo - pad);
+                    g.DrawLine(Pens.DimGray, 0, grid.OriginY, grid.Width + PriceAxisWidth, grid.OriginY);
+                    g.DrawString(FormatPrice(hi), font, Brushes.Black, grid.Width + 3, grid.YOf(hi) - 6);
+                    g.DrawString(FormatPrice(lo), font, Brushes.Black, grid.Width + 3, grid.YOf(lo) - 6);
+                }
+                g.SetClip(new Rectangle(grid.OriginX, grid.OriginY, grid.Width, grid.Height));
+                foreach (PTLIndicator ind in scripts)
+                    for (int line = 0; line < ind.LinesCount; line++)
+                    {
+                        if (!ind.LineVisible[line])
+                            continue;
+                        using (Pen pen = new Pen(Color.FromArgb(ind.LineColors[line]), Math.Max(1, ind.LineWidth[line])))
+                        {
+                            Point prev = Point.Empty;
+                            bool hasPrev = false;
+                            for (int i = first; i <= last; i++)
+                            {
+                                if (!IsLineValue(ind, line, i))
+                                {
+                                    hasPrev = false;
+                                    continue;
+                                }
+                                Point p = new Point(XOf(i), grid.YOf(ind[line][i]));
+                                if (hasPrev)
+                                    g.DrawLine(pen, prev, p);
+                                prev = p;
+                                hasPrev = true;
+                            }
+                        }
+                    }
+                g.ResetClip();
+            }
+        }
+
+        /// <summary>A bar of the line that holds a value (not past its data, not the line's empty value).</summary>
+        private static bool IsLineValue(PTLIndicator ind, int line, int i)
+        {
+            if (i < ind.TimeShift[line] || i >= ind[line].Length + ind.TimeShift[line])
+                return false;
+            double v = ind[line][i];
+            return !double.IsNaN(v) && v != ind.EmptyValue[line];
         }
 
         /// <summary>Volume as columns over the lowest fifth of the grid, scaled to the largest visible volume.</summary>

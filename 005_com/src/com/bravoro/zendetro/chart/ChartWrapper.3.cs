@@ -55,15 +55,15 @@ namespace com.bravoro.zendetro.chart
                     }
                     break;
                 case AlertObjectType.Ind:
-                    // Unlike the Instrument case, MyInstrument is not null-checked here.
-                    for (int i = 0; i < chart.MyInstrument.Count; i++)
+                    // Unlike the Instrument case, MainIndicator is not null-checked here.
+                    for (int i = 0; i < chart.MainIndicator.Count; i++)
                     {
-                        if (chart.MyInstrument[i] is CustomIndicator)
+                        if (chart.MainIndicator[i] is CustomIndicator)
                         {
-                            if (((CustomIndicator) chart.MyInstrument[i]).MyTemplate.Name == alertObj.Name)
+                            if (((CustomIndicator) chart.MainIndicator[i]).MyTemplate.Name == alertObj.Name)
                             {
                                 alertObj.AlertObject.SetObject(
-                                    new AlertObjectDrop(chart.MyInstrument[i]));
+                                    new AlertObjectDrop(chart.MainIndicator[i]));
                                 alertObj.AlertObject = null;
                                 break;
                             }

@@ -489,10 +489,10 @@ namespace com.bravoro.zendetro.chart
             currentSymbol = data.Symbol;
             OnCashItemChanged(chart.Mass);
             bool isCustom = (chart.Mass != null) ? chart.Mass.IsCustom : false;
-            // chart.Mass is dereferenced here without the null check used for isCustom above.
-            for (int i = 0; i < chart.Mass.Count; i++)
+            // chart.MainIndicator is dereferenced here without the null check used for isCustom above.
+            for (int i = 0; i < chart.MainIndicator.Count; i++)
             {
-                CustomIndicator indicator = chart.Mass[i] as CustomIndicator;
+                CustomIndicator indicator = chart.MainIndicator[i] as CustomIndicator;
                 if (indicator != null && indicator.Program != null && indicator.Program.ProjectType == ProjectType.Indicator)
                 {
                     // Programs are told they are being reinitialized because of a configuration

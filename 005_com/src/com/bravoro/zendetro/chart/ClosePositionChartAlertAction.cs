@@ -112,7 +112,7 @@ namespace com.bravoro.zendetro.chart
 
         override public string ToScript()
         {
-            return "ClosePosition(\"" + orderID + "\");";
+            return "ClosePosition(\"" + orderID + "\", 0.0, Symbol, Account);";
         }
         #endregion
 

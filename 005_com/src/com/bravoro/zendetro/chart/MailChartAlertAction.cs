@@ -169,11 +169,11 @@ namespace com.bravoro.zendetro.chart
                 subj.Replace("\"", "\\\"") + 
                 "\", \"" + 
                 text.Replace("\"", "\\\"") + 
-                "\");";
+                "\", \"\");";
         }
 
         /// <summary>
-        /// Same output as ToScript, plus an empty fourth argument.
+        /// Same output as ToScript.
         /// </summary>
         override public string ToScriptMQL()
         {

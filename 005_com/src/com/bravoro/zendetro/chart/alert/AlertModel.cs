@@ -43,7 +43,6 @@ namespace com.bravoro.zendetro.chart
 			}
 			obj = data.Object;
 			objectType = data.ObjectType;
-			relation = null;
 		}
 	}
 

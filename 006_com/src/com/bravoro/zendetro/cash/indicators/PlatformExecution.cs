@@ -563,6 +563,12 @@ namespace com.bravoro.zendetro.cash.indicators
             return DateTime.UtcNow.Ticks;
         }
 
+        [XMLDescriptorAttribute(@"  <function name=""TimeCurrent"" type=""DateTime"" comment=""Group: Timeseries; Type: All; Returns the last known server time of the default symbol;"" />")]
+        private Object timeCurrent(Object[] args)
+        {
+            return getServerTime(new Object[] { indicator.Symbol });
+        }
+
         #endregion
 
         #region General Variables

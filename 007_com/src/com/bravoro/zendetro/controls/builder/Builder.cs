@@ -1044,6 +1044,7 @@ namespace com.bravoro.zendetro.controls.builder
             // removes it from its owner, which would change the collection during the loop.
             ToolStripItem[] fileItems = new ToolStripItem[menuFileBuilder.DropDownItems.Count];
             menuFileBuilder.DropDownItems.CopyTo(fileItems, 0);
+            menuFileBuilder.DropDownItems.Clear(); // Mono's Add leaves an item in (and parented to) its old menu, where it is never drawn
             for (int i = 0; i < fileItems.Length; i++)
             {
                 menuFile.DropDownItems.Add(fileItems[i]);
@@ -1053,6 +1054,7 @@ namespace com.bravoro.zendetro.controls.builder
             menuScreens.DropDownItems.Clear();
             ToolStripItem[] screensItems = new ToolStripItem[menuPanels.DropDownItems.Count];
             menuPanels.DropDownItems.CopyTo(screensItems, 0);
+            menuPanels.DropDownItems.Clear();
             for (int i = 0; i < screensItems.Length; i++)
             {
                 menuScreens.DropDownItems.Add(screensItems[i]);
@@ -1063,6 +1065,7 @@ namespace com.bravoro.zendetro.controls.builder
             menuView.DropDownItems.Clear();
             // The same items are then added to menuView. A ToolStripItem has a single owner, so
             // they end up in the View menu.
+            menuScreens.DropDownItems.Clear();
             for (int i = 0; i < screensItems.Length; i++)
             {
                 menuView.DropDownItems.Add(screensItems[i]);
