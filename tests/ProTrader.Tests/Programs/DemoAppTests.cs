@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using com.bravoro.zendetro.gui.element;
@@ -24,6 +25,13 @@ namespace ProTrader.Tests.Programs
                 Assert.IsType<TagInfo>(grid[3, 10].Tag);
                 Assert.Equal(8, panel.Controls.Count);
                 Assert.True(grid.Bottom <= panel.Top, "the grid is not covered by the panel");
+                // The third column's "1" (default Value view mode) is painted, not an empty cell.
+                Rectangle cell = grid.GetCellDisplayRectangle(2, 0, false);
+                using (Bitmap bmp = new Bitmap(grid.Width, grid.Height))
+                {
+                    grid.DrawToBitmap(bmp, new Rectangle(0, 0, grid.Width, grid.Height));
+                    Assert.Contains(Enumerable.Range(cell.Left + 1, cell.Width - 2).SelectMany(x => Enumerable.Range(cell.Top + 1, cell.Height - 2).Select(y => bmp.GetPixel(x, y))), c => c.GetBrightness() < 0.3f);
+                }
             }
         }
     }

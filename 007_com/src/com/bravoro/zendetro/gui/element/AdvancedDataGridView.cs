@@ -2200,7 +2200,7 @@ namespace com.bravoro.zendetro.gui.element {
             return;
 
           TagInfo tag = (TagInfo)this[e.ColumnIndex, e.RowIndex].Tag;
-          if (advColumn.ViewMode == AdvancedDataGridViewTextBoxColumnViewModes.Text) {
+          if (advColumn.ViewMode == AdvancedDataGridViewTextBoxColumnViewModes.Text || advColumn.ViewMode == AdvancedDataGridViewTextBoxColumnViewModes.Data) {
             e.Handled = false;
             if (IsGrouped && e.ColumnIndex == Columns.GetFirstColumn(DataGridViewElementStates.Visible).Index && !(Rows[e.RowIndex] is GroupDataGridViewRow) && !(Rows[e.RowIndex] is TotalDataGridViewRow)) {
 
