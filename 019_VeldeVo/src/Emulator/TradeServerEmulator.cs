@@ -1524,7 +1524,6 @@ namespace VeldeVo.Emulator
             {
                 this.timeOut = Convert.ToInt32(parameters["timeOut"]);
             }
-            Connected = true;
             SetParameters(parameters);
             if (GetUsers().ContainsKey(this.user))
             {
@@ -1560,6 +1559,9 @@ namespace VeldeVo.Emulator
                 }
                 SetParameters(parameters);
             }
+            // Connected only now: the client checks the user (CHECK_USER) on connect, so the
+            // user's account must exist by then.
+            Connected = true;
             if (quoteStream != null)
             {
                 quoteStream.Connect(parameters);

@@ -2087,6 +2087,9 @@ namespace com.bravoro.zendetro
         public void RecieveMessageFromVendor(Hashtable message)
         {
             string msgId = message.ContainsKey("msgId") ? (string)message["msgId"] : "";
+            // The answer to the user check lists the user's order routes.
+            if (msgId == "CHECK_USER" && message["resultString"] is string)
+                AddOrderRoutes((string)message["resultString"]);
             if (message.ContainsKey("rulesTable"))
             {
                 Hashtable tableRules = (Hashtable)message["rulesTable"];
