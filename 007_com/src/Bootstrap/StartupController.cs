@@ -22,7 +22,7 @@ namespace Bootstrap
 	/// the script's thread waits until the user picks the next step (TestRunner.SetStep), while the
 	/// runner offers the variables of that point to the editor and the watch panel.
 	/// </summary>
-	internal class StartupController
+	internal partial class StartupController
 	{
 		private readonly Builder builder;
 		private readonly TestRunner runner;
@@ -120,6 +120,8 @@ namespace Bootstrap
 				return;
 			}
 			current = indicator;
+			// Debug opcodes reach the debugger only in test mode (IsTester is true in the run).
+			indicator.RuntimeMode = RuntimeMode.Test;
 			runner.Begin(module, indicator);
 			running = true;
 			tester.OnBeforeStarted();
@@ -127,8 +129,12 @@ namespace Bootstrap
 				SymbolChanged(this, EventArgs.Empty);
 			if (Start != null)
 				Start(this, EventArgs.Empty);
+			// The tester panels run a copy that the indicator manager makes from the built file.
+			BaseApplication.App.MultiDataCache.IndicatorManager.UpdateScript(module.ExeFileName);
+			ScriptCancelEventArgs result = new ScriptCancelEventArgs(indicator);
 			if (ResultReady != null)
-				ResultReady(this, new ScriptCancelEventArgs(indicator));
+				ResultReady(this, result);
+			RunTest(result);
 		}
 
 		private static PTLIndicator Load(ProjectModule module)
@@ -137,6 +143,8 @@ namespace Bootstrap
 			{
 				XmlDocument xml = new XmlDocument();
 				SharedHelper.GetXmlFromFile(module.ExeFileName, ref xml);
+				if (module.ModuleType == ProjectType.Strategy)
+					return Strategy.Create(module.ExeFileName, xml);
 				Processor proc = new PTLIndicator();
 				if (Processor.CreateFromXml(module.ExeFileName, xml, ref proc) != ProcessorCreationCodes.Ok)
 					return null;
@@ -178,6 +186,8 @@ namespace Bootstrap
 				newDebuggingStep = DebuggingStep.Stop;
 				return;
 			}
+			if ((tester.Step == DebuggingStep.None || tester.Step == DebuggingStep.Run) && !runner.IsBreakPoint(breakPoint))
+				return;
 			updating = true;
 			try
 			{

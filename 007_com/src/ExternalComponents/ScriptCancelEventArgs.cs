@@ -41,5 +41,11 @@ namespace ExternalComponents
         {
             bindings.Add(binding);
         }
+
+        /// <summary>The charts the handlers bound the script to (a strategy is tested on the first).</summary>
+        internal List<Testing.ScriptBinding> Bindings
+        {
+            get { return bindings; }
+        }
     }
 }

@@ -94,6 +94,27 @@ namespace Testing
 			return -1;
 		}
 
+		/// <summary>The editor line of a breakpoint text: its line in the compiled text mapped back through the module's code lines.</summary>
+		internal int SourceLineOf(string breakPoint)
+		{
+			int result = LineOf(breakPoint);
+			PTLCompilerServices.SourceCodeCollection.ICodeLines lines = projectModule != null ? projectModule.CodeLinesCollection : null;
+			if (result >= 0 && lines != null)
+			{
+				PTLCompilerServices.Executing.IBreakPointInfo info = PTLCompilerServices.Executing.BreakPointInfo.Parse(breakPoint);
+				if (lines.VirtualToReal(info))
+					result = info.LineMark;
+			}
+			return result;
+		}
+
+		/// <summary>True when the module's editor holds a breakpoint on the line of breakPoint.</summary>
+		internal bool IsBreakPoint(string breakPoint)
+		{
+			com.bravoro.zendetro.controls.builder.panels.Editor editor = projectModule != null ? projectModule.Editor as com.bravoro.zendetro.controls.builder.panels.Editor : null;
+			return editor != null && editor.GetBreakpointLines().Contains(SourceLineOf(breakPoint));
+		}
+
 		internal void ReportError(string message, string moduleName)
 		{
 			ReportError(message, moduleName, -1);
@@ -112,11 +133,11 @@ namespace Testing
 		internal DebuggingStep Break(Processor sender, string breakPoint, GetDataSnapShot dataSnapShot)
 		{
 			snapshot = dataSnapShot != null ? (dataSnapShot() ?? new Hashtable()) : new Hashtable();
-			line = LineOf(breakPoint);
+			line = SourceLineOf(breakPoint);
 			resume.Reset();
 			paused = true;
-			if (BreakpointSet != null)
-				BreakpointSet(tester, new ScriptErrorEventArgs(breakPoint, module, line));
+			if (BreakpointReached != null)
+				BreakpointReached(tester, new App.Descriptions.ScriptWarningEventArgs(module, line));
 			tester.OnValueChanged(new App.Descriptions.ScriptWarningEventArgs(module, line));
 			while (!resume.WaitOne(10))
 			{
@@ -126,8 +147,6 @@ namespace Testing
 					break;
 			}
 			paused = false;
-			if (BreakpointReached != null)
-				BreakpointReached(tester, new App.Descriptions.ScriptWarningEventArgs(module, line));
 			if (BreakpointReset != null)
 				BreakpointReset(this, EventArgs.Empty);
 			debugData.OnClear();
@@ -136,7 +155,8 @@ namespace Testing
 
 		private static bool IsUiThread()
 		{
-			return Application.OpenForms.Count > 0 && !Application.OpenForms[0].InvokeRequired;
+			// The Builder's window: the first open form may be one of another thread (the start screens).
+			return com.bravoro.zendetro.controls.builder.Builder.Instance != null && !com.bravoro.zendetro.controls.builder.Builder.Instance.InvokeRequired;
 		}
 
 		/// <summary>The next step of a paused script (Run, StepInto, StepOver, StepOut or Stop).</summary>
@@ -167,7 +187,10 @@ namespace Testing
 		/// <summary>The variable of the stop point with that name, or null.</summary>
 		public object FindVariableByName(string name)
 		{
-			return name == null ? null : snapshot[name];
+			if (name == null)
+				return null;
+			// The runtime names locals "local.x" and globals "Module.x"; the editor and the watch ask for "x".
+			return snapshot[name] ?? snapshot["local." + name] ?? snapshot[module + "." + name];
 		}
 
 		public string VariableAsString(object variable)

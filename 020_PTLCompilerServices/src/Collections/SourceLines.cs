@@ -52,6 +52,21 @@ namespace Collections
 					return true;
 				}
 			}
+			// A text without marks is the source itself (a PTL module is compiled as written).
+			return !HasMarks();
+		}
+
+		/// <summary>A mark line, "/*line$lexem*/", as the translators write it.</summary>
+		private static bool IsMark(string text)
+		{
+			return System.Text.RegularExpressions.Regex.IsMatch(text, @"^/\*\d+\$\d+\*/$");
+		}
+
+		private bool HasMarks()
+		{
+			for (int i = 0; i < GetLineCount(); i++)
+				if (IsMark(GetLine(i).GetText()))
+					return true;
 			return false;
 		}
 
@@ -66,10 +81,10 @@ namespace Collections
 			if (line < 0 || line >= GetLineCount())
 				return false;
 
-			while (!GetLine(line).GetText().StartsWith("/*"))
+			while (!IsMark(GetLine(line).GetText()))
 			{
 				if (line == 0)
-					return false;
+					return !HasMarks();
 				line--;
 			}
 

@@ -117,8 +117,9 @@ namespace Execution
 			}
 			// Every statement starts with a breakpoint item: in test mode the runtime records its
 			// position ("line$lexem$function", the line of the compiled text) and stops there when
-			// the debugger asks for it.
-			Emit(Op.BreakPoint, 0, new PTLCompilerServices.Executing.BreakPointInfo(start.GetLine(), start.GetLexemInLine(), _function.Name).ToString());
+			// the debugger asks for it. BreakMode 1 (Break) hands every statement to the debugger,
+			// which goes on unless a breakpoint or a step stops there.
+			Emit(Op.BreakPoint, 1, new PTLCompilerServices.Executing.BreakPointInfo(start.GetLine(), start.GetLexemInLine(), _function.Name).ToString());
 			if (IsTypeWord(start) && !Peek(1).Is("("))
 			{
 				ParseLocalDeclaration();

@@ -76,7 +76,7 @@ namespace Crownwood.DotNetMagic.Docking
                 Form form = control as Form;
                 if (form != null)
                 {
-                    if (form.MdiParent != null) LeaveMdi(form);
+                    LeaveMdi(form);
                     form.TopLevel = false;
                     form.FormBorderStyle = FormBorderStyle.None;
                 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.controls.builder.panels;
 using com.bravoro.zendetro.controls.builder.screens;
@@ -9,6 +11,7 @@ using com.bravoro.zendetro.gui.element;
 using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
 using PTLCompilerServices.ProjectDescriptors.Interfaces;
+using PTLRuntime;
 using PTLRuntime.Shared;
 using Xunit;
 
@@ -86,6 +89,47 @@ namespace ProTrader.Tests.Screens2
             Assert.Equal("4", error.getColumnLabel(2, null, out ignored));
             Assert.Equal("13", error.getColumnLabel(3, null, out ignored));
             Assert.Contains(")", error.getColumnLabel(1, null, out ignored));
+        }
+
+        /// <summary>
+        /// The debugger: a breakpoint set in the editor (New Breakpoint), a build, and a run through
+        /// the debugging controller stops at that line with the variables of that point; Run goes on.
+        /// </summary>
+        [Fact]
+        public void RunStopsAtTheEditorsBreakpointAndGoesOn()
+        {
+            string file = Path.Combine(root, "Dbg.ptl");
+            File.WriteAllText(file, "global double cnt = 0;\nfunction void OnQuote() entry\n{\n  double x = 1;\n  x = x + 2;\n  cnt = cnt + x;\n};\n");
+            Branding.Load();
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            MainWindow.Get();
+            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
+            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
+            Call(panel, "SetFileName", file);
+            ProjectModule module = (ProjectModule)solution.GetModuleByName("Dbg");
+            Call(Call(panel, "GetEditor"), "GoToLine", 5);
+            Call(panel, "RunModule"); // the New Breakpoint command: a breakpoint on the caret's line
+            Assert.True(solution.Build(module));
+
+            object controller = Activator.CreateInstance(typeof(EditorsPanel).Assembly.GetType("Bootstrap.StartupController"),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { null }, null);
+            Call(controller, "SetModule", module);
+            object runner = Call(controller, "GetTestRunner");
+            Processor script = (Processor)Field(runner, "processor");
+            Thread thread = new Thread(() => script.Invoke("OnQuote"));
+            thread.IsBackground = true;
+            thread.Start();
+            for (int i = 0; i < 500 && !(bool)Call(runner, "IsPaused"); i++)
+                Thread.Sleep(10);
+
+            Assert.True((bool)Call(runner, "IsPaused"));
+            Assert.Equal(5, Field(runner, "line"));
+            Assert.Equal("3", ((Dictionary<string, string>)Call(runner, "getVarsIds"))["local.x"]);
+            Call(runner, "SetStep", DebuggingStep.Run);
+            Assert.True(thread.Join(5000));
+            Assert.False((bool)Call(runner, "IsPaused"));
         }
     }
 }

@@ -22,6 +22,17 @@ namespace ProTrader.Tests.Workspaces
                     .Select(p => p + (p.DockMgrContent != null ? " docked" : " mdi"))).ToArray();
             }
 
+            /// <summary>View > strategyResults, then View > Defaults > Debug, clicked in the Builder's menus.</summary>
+            public string[] BuilderMenus()
+            {
+                Builder();
+                var builder = com.bravoro.zendetro.controls.builder.Builder.Instance;
+                ((System.Windows.Forms.ToolStripMenuItem)typeof(com.bravoro.zendetro.controls.builder.Builder).GetField("strategyResultsMenuItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(builder)).PerformClick();
+                string results = builder.ActiveWorkSpace.Panels.Cast<ApplicationPanelNew>().Single(p => p.ToString() == "BUILDERSTRATEGYRESULTSPANEL").DockMgrContent != null ? "results docked" : "results mdi";
+                ((System.Windows.Forms.ToolStripMenuItem)typeof(com.bravoro.zendetro.gui.NetTrader).GetField("mainView_defaults", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(builder)).DropDownItems[1].PerformClick();
+                return new[] { results, builder.ActiveWorkSpace.Name };
+            }
+
             /// <summary>The terminal with the shipped program.ini's settings (FilesHelper.Load reads them first).</summary>
             public string[] TerminalPanels()
             {
@@ -52,6 +63,12 @@ namespace ProTrader.Tests.Workspaces
         {
             Assert.Equal(new[] { "Coding (1280x1024)", "BUILDEREDITORSPANEL mdi", "BUILDEREXPLORERPANEL docked",
                 "BUILDERFUNCTIONLOOKUPPANEL docked", "BUILDEROUTPUTPANEL docked", "BUILDERFINDRESULTSPANEL docked" }, Run(p => p.BuilderPanels()));
+        }
+
+        [Fact]
+        public void BuilderMenusOpenTheResultsPanelAndTheDebugLayout()
+        {
+            Assert.Equal(new[] { "results docked", "Debug (1280x1024)" }, Run(p => p.BuilderMenus()));
         }
 
         /// <summary>program.ini's workspace list restores DefaultWorkspaces/Default.wrk, all five panels (the EMULATOR rules allow orders and positions).</summary>

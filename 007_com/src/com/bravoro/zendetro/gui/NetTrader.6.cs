@@ -813,7 +813,7 @@ namespace com.bravoro.zendetro.gui
         }
         protected void menuDef_Click(object sender, EventArgs e)
         {
-            CustomToolStripMenuItem mi = sender as CustomToolStripMenuItem;
+            ToolStripMenuItem mi = sender as ToolStripMenuItem;
             LoadDefault(mi.Text);
         }
         public void menuWorkSpaceClick(object sender, EventArgs e)

@@ -15,11 +15,13 @@ namespace com.bravoro.zendetro.controls.panels
 		}
 
 		/// <summary>
-		/// The multi data cache's AfterLoad (a quote cache finished loading): the trade markers are
-		/// rebuilt from the cache of the chart's symbol.
+		/// The multi data cache's AfterLoad (a quote cache finished loading): the chart takes the
+		/// loaded history it asked for, then the trade markers are rebuilt from the cache of the
+		/// chart's symbol.
 		/// </summary>
 		private void MultiDataCache_AfterLoad(QuoteCache sender, com.bravoro.zendetro.cash.CashItem item)
 		{
+			historyLoaded(sender, item);
 			string symbol = this.getSymbol();
 			if (symbol != null)
 				MultiDataCache_AfterLoad(BaseApplication.App.MultiDataCache.GetDataCacheByString(symbol));

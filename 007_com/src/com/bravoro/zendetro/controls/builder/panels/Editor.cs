@@ -1392,9 +1392,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
 				return;
 			}
 
-			// Only debugger events for this editor's module apply. This assumes m_projectModule is
-			// set.
-			if (e.Module == m_projectModule.Name && e.Enabled)
+			// Only debugger events for this editor's module apply; an editor without a module
+			// (the workspace's empty editor) takes none.
+			if (m_projectModule != null && e.Module == m_projectModule.Name && e.Enabled)
 			{
 				AddBreakPointByLine(e.StartLine, Color.Lime, e.Message);
 				AddIconBarBreakPointStopLine(e.StartLine);
@@ -1419,7 +1419,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 				return;
 			}
 
-			if (e.Module == m_projectModule.Name && e.Enabled) 
+			if (m_projectModule != null && e.Module == m_projectModule.Name && e.Enabled) 
 			{
 				RemoveIconBarBreakPointStopLine(e.StartLine);
 				GetTheMostRecentData();
