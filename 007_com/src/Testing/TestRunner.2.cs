@@ -112,7 +112,11 @@ namespace Testing
 		internal bool IsBreakPoint(string breakPoint)
 		{
 			com.bravoro.zendetro.controls.builder.panels.Editor editor = projectModule != null ? projectModule.Editor as com.bravoro.zendetro.controls.builder.panels.Editor : null;
-			return editor != null && editor.GetBreakpointLines().Contains(SourceLineOf(breakPoint));
+			if (editor == null)
+				return false;
+			// Asked at every statement of a run: the line is mapped only when the editor has breakpoints.
+			ArrayList lines = editor.GetBreakpointLines();
+			return lines.Count > 0 && lines.Contains(SourceLineOf(breakPoint));
 		}
 
 		internal void ReportError(string message, string moduleName)

@@ -25,7 +25,7 @@ namespace App.Studies
 		public void SetBackColor(Color c)
 		{
 			backColor = c;
-			backBrush = new SolidBrush(transparent ? Color.FromArgb(120, c) : Color.FromArgb(255, c));
+			backBrush = BackBrush(c);
 		}
 
 		public void SetForeColor(Color c)
@@ -37,7 +37,13 @@ namespace App.Studies
 		public void SetIndicatorBackColor(Color c)
 		{
 			indicatorBackColor = c;
-			indicatorBackBrush = new SolidBrush(transparent ? Color.FromArgb(120, c) : Color.FromArgb(255, c));
+			indicatorBackBrush = BackBrush(c);
+		}
+
+		/// <summary>A background brush: half see-through when the window is transparent.</summary>
+		private SolidBrush BackBrush(Color c)
+		{
+			return new SolidBrush(transparent ? Color.FromArgb(120, c) : Color.FromArgb(255, c));
 		}
 
 		public void SetIndicatorForeColor(Color c)

@@ -1267,22 +1267,11 @@ namespace com.bravoro.zendetro.chart
                 using (Pen pen = new Pen(d.Style != null ? d.Style.BorderColor : Color.Gray, 1.5f))
                 using (SolidBrush brush = new SolidBrush(pen.Color))
                 {
-                    Point prev = Point.Empty;
-                    bool hasPrev = false;
-                    for (int i = first; i <= last && i < realCount; i++)
+                    DrawValueLine(g, pen, grid, first, Math.Min(last, realCount - 1), delegate(int i)
                     {
                         double c = ComparedClose(d, i);
-                        if (c == 0)
-                        {
-                            hasPrev = false;
-                            continue;
-                        }
-                        Point p = new Point(XOf(i), grid.YOf(c));
-                        if (hasPrev)
-                            g.DrawLine(pen, prev, p);
-                        prev = p;
-                        hasPrev = true;
-                    }
+                        return c == 0 ? double.NaN : c;
+                    });
                     if (ShowTitle && d.CurrentItem != null)
                         g.DrawString(d.CurrentItem.Symbol, SmallFont, brush, 4, 4 + 14 * n++);
                 }
@@ -1341,25 +1330,30 @@ namespace com.bravoro.zendetro.chart
                         if (!ind.LineVisible[line])
                             continue;
                         using (Pen pen = new Pen(Color.FromArgb(ind.LineColors[line]), Math.Max(1, ind.LineWidth[line])))
-                        {
-                            Point prev = Point.Empty;
-                            bool hasPrev = false;
-                            for (int i = first; i <= last; i++)
-                            {
-                                if (!IsLineValue(ind, line, i))
-                                {
-                                    hasPrev = false;
-                                    continue;
-                                }
-                                Point p = new Point(XOf(i), grid.YOf(ind[line][i]));
-                                if (hasPrev)
-                                    g.DrawLine(pen, prev, p);
-                                prev = p;
-                                hasPrev = true;
-                            }
-                        }
+                            DrawValueLine(g, pen, grid, first, last, delegate(int i) { return IsLineValue(ind, line, i) ? ind[line][i] : double.NaN; });
                     }
                 g.ResetClip();
+            }
+        }
+
+        /// <summary>A line through the values of bars first..last; a bar without a value (NaN) breaks it.</summary>
+        private void DrawValueLine(Graphics g, Pen pen, ChartGrid grid, int first, int last, Func<int, double> valueAt)
+        {
+            Point prev = Point.Empty;
+            bool hasPrev = false;
+            for (int i = first; i <= last; i++)
+            {
+                double v = valueAt(i);
+                if (double.IsNaN(v))
+                {
+                    hasPrev = false;
+                    continue;
+                }
+                Point p = new Point(XOf(i), grid.YOf(v));
+                if (hasPrev)
+                    g.DrawLine(pen, prev, p);
+                prev = p;
+                hasPrev = true;
             }
         }
 
