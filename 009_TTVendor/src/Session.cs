@@ -175,13 +175,9 @@ namespace TTVendor
             {
                 try
                 {
-                    // Stop is only called while logged on; a started but not logged-on initiator
-                    // is dropped without stop, and any exception from the check or stop is
-                    // swallowed.
-                    if (FInitiator.isLoggedOn())
-                    {
-                        FInitiator.stop();
-                    }
+                    // A started initiator is stopped whether or not it logged on; any exception
+                    // from the stop is swallowed.
+                    FInitiator.stop();
                 }
                 catch (Exception)
                 { }

@@ -105,9 +105,14 @@ namespace TTVendor
 
         public override void  Dispose()
         {
-            // Sessions are disposed before the base processor is torn down.
+            // Sessions are disposed before the base processor is torn down; those of a refused
+            // login too, without a disconnect event.
             if (this.Connected)
                 this.Disconnect();
+            else
+                lock (FSessions)
+                    foreach (Session session in FSessions.Values)
+                        session.Dispose();
 
             base.Dispose();
         }
@@ -283,9 +288,10 @@ namespace TTVendor
         {
             ArrayList result = new ArrayList();
             com.bravoro.zendetro.message.MIROLIAAccountStatusMessage account = new com.bravoro.zendetro.message.MIROLIAAccountStatusMessage();
-            // The lowercased user is computed but not used. FUser must be non-null here, otherwise
-            // ToLower throws.
+            // The account is the lowercased user. FUser must be non-null here, otherwise ToLower
+            // throws.
             string accNum = this.FUser.ToLower();
+            account.BstrAccount = accNum;
             account.Balance = 0;
             account.AcctType = 1;
             account.BaseCurrency = "USD";
@@ -1905,7 +1911,9 @@ namespace TTVendor
         {
             lock (FSessions)
             {
-                // Earlier sessions are dropped from the map without being disposed.
+                // Earlier sessions are stopped and dropped from the map.
+                foreach (Session session in FSessions.Values)
+                    session.Dispose();
                 FSessions.Clear();
 
                 try

@@ -361,7 +361,12 @@ namespace DalriRia
 			string address = "";
 			int port = 0;
 
-			if (CommonLib.Services.GetAddress(parameters, ref address, ref port))
+			// A connection's settings name the history server under "historyAddress", as the COM
+			// vendors read it; "address" is then the quote (permission) server's.
+			object historyAddress = parameters["historyAddress"];
+			if (historyAddress is DynProperty ? CommonLib.Services.GetAddress((string)((DynProperty)historyAddress).Value, ref address, ref port)
+				: historyAddress != null ? CommonLib.Services.GetAddress(historyAddress.ToString(), ref address, ref port)
+				: CommonLib.Services.GetAddress(parameters, ref address, ref port))
 			{
 				FHost = address;
 				FPort = port;

@@ -381,13 +381,11 @@ namespace DalriRia
                 }
                 m_State = connected ? STATE_CONNECTED : STATE_CLOSED;
             }// lock m_NetStream
-            // As in Reconnect, the saved subscriptions are re-sent only when an OnConnect handler
-            // is attached.
-            if (connected && OnConnect != null)
-            {
+            // Subscriptions made before the logon completed are sent now.
+            if (connected)
                 Resubscribe();
+            if (connected && OnConnect != null)
                 OnConnect(this);
-            }
 
             if (connected)
                 StartTimer();

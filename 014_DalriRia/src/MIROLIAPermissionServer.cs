@@ -135,7 +135,14 @@ namespace DalriRia
 						// A leading 'D' means the logon was denied. Any other byte starts the text
 						// buffer, so the first message is not lost.
 						if (bytes[0] == (byte)'D')
+						{
+							// The refusal's text (tag 103) is the connect's fail reason.
+							byte[] reply = new byte[DEFAULT_BUFFER_SIZE];
+							int length = sock.Receive(reply);
+							if (_paramTable != null)
+								_paramTable["failReason"] = getFieldValue(";" + Encoding.UTF8.GetString(reply, 0, length).Substring(1).Trim(), "103");
 							throw new Exception("Permission server. Access denied!");
+						}
 
 						_receivingTextBuilder = new StringBuilder();
 						_receivingTextBuilder.Append((char)bytes[0]);

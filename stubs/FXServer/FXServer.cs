@@ -3,8 +3,11 @@
 // unsubscribe, create dialog, create order, remove-order, close-dialog, ping) and answers it;
 // GET /zendetro/history2?getid=1&i=<id>&p=<period code>&max=<n> gives bar records;
 // GET /zendetro/data?sid= is the binary push channel (code byte, 2-byte length, payload) with the
-// instruments (2), quotes (1) of the subscribed instruments and the order confirmations (19/23/26)
-// in the layout the FX decoders read. It listens on 127.0.0.1 only; prices are made up.
+// account (14), instrument type (31), the route (105) and instruments (2), the rules and the end of the block transfer (3, <property/> XML),
+// the open orders (27) and positions (17), quotes (1) of the subscribed instruments, and the order
+// confirmations (19/23), fills (a position 17 per filled order) and cancels (26, or the refusal 35), in the
+// layout the FX decoders read. Market orders fill at once, limit and stop orders when the quote
+// crosses their price. It listens on 127.0.0.1 only; prices move from the last price.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +37,26 @@ namespace FXServer
         readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
         readonly Timer quoteTimer;
         int nextId = 100, tick;
+        const int Pin = 7;
+        /// <summary>The last bid of each instrument; quotes move from it.</summary>
+        readonly float[] last = (float[])Prices.Clone();
+        readonly Random random = new Random();
+
+        class Order
+        {
+            public int Id, Instrument;
+            public byte Type, Side, Validity;
+            public float Amount, Price;
+        }
+
+        /// <summary>Working orders and open positions (filled orders, by order id).</summary>
+        readonly Dictionary<int, Order> orders = new Dictionary<int, Order>(), positions = new Dictionary<int, Order>();
+        readonly Dictionary<int, float> fillPrices = new Dictionary<int, float>();
+
+        /// <summary>The rules the terminal asks for; each goes as a "RULE" property name=value.</summary>
+        static readonly string[] Rules = { "FUNCTION_TRADING=1", "FUNCTION_QUOTES=1", "FUNCTION_CHART=1", "FUNCTION_LEVEL2=0", "FUNCTION_REPORT=1",
+            "FUNCTION_ALERTS=1", "FUNCTION_BUILDER=1", "FUNCTION_FOREX_MODE=1", "FUNCTION_SLTP=0", "VALUE_MINIMALLOT=1000", "VALUE_MAXIMUMLOT=1000000",
+            "VALUE_LOTSTEP=1000", "FUNCTION_SHOW_ORDERS=1", "FUNCTION_SHOW_POSITIONS=1", "FUNCTION_INSTRUMENT_LOOKUP=1", "FUNCTION_EXTENDED_PERIODS=true" };
 
         /// <summary>Starts listening on 127.0.0.1 at the given port (0 picks a free one).</summary>
         public FXServer(int port, string user, string password)
@@ -206,14 +229,39 @@ namespace FXServer
                     byte.TryParse(item.GetAttribute("ordertype"), out orderType);
                     // A wrong amount is refused (23) with the server's comment; else confirmed (19).
                     if (amount <= 0)
+                    {
                         Push(session, Frame(23, Int(dialogId), Int(newId), Float(price), Int(-1), new byte[] { orderType }, Str("Wrong amount")));
-                    else
-                        Push(session, Frame(19, Int(dialogId), Int(newId), Float(price), Int(-1), new byte[] { orderType }));
+                        return Response("<accepted><order-id>" + newId + "</order-id></accepted>");
+                    }
+                    Order order = new Order { Id = newId, Type = orderType, Amount = (float)amount, Price = price };
+                    int.TryParse(item.GetAttribute("instrumentid"), out order.Instrument);
+                    byte.TryParse(item.GetAttribute("operationtype"), out order.Side);
+                    byte.TryParse(item.GetAttribute("validity"), out order.Validity);
+                    Push(session, Frame(19, Int(dialogId), Int(newId), Float(price), Int(-1), new byte[] { orderType }));
+                    lock (orders)
+                    {
+                        if (orderType == 1)
+                            Fill(order, order.Side == 0 ? Ask(order.Instrument) : last[order.Instrument - 1]);
+                        else
+                        {
+                            orders[newId] = order;
+                            PushAll(OrderFrame(order));
+                        }
+                    }
                     return Response("<accepted><order-id>" + newId + "</order-id></accepted>");
                 case "remove-order":
                     int orderId;
                     int.TryParse(request["orderid"].InnerText, out orderId);
-                    Push(session, Frame(26, Int(dialogId), Int(orderId), Float(0)));
+                    lock (orders)
+                    {
+                        // Only a working order can be cancelled; a filled or unknown one is refused (35).
+                        if (!orders.Remove(orderId))
+                        {
+                            Push(session, Frame(35, Int(dialogId), Int(orderId), Float(0), Int(-1), new byte[] { 0 }, Str("Order not found")));
+                            return Response("<accepted><order-id>" + orderId + "</order-id></accepted>");
+                        }
+                    }
+                    PushAll(Frame(26, Int(dialogId), Int(orderId), Float(0)));
                     return Response("<accepted><order-id>" + orderId + "</order-id></accepted>");
                 case "close-dialog":
                 case "ping":
@@ -263,11 +311,22 @@ namespace FXServer
                 return false;
             }
             Write(stream, Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: application/octet-stream\r\n\r\n"));
+            lock (orders)
             lock (session)
             {
                 session.Data = stream;
+                Write(stream, AccountFrame());
+                Write(stream, TypeFrame());
+                Write(stream, RouteFrame());
                 for (int i = 0; i < Instruments.Length; i++)
                     Write(stream, InstrumentFrame(i));
+                foreach (string rule in Rules)
+                    Write(stream, PropertyFrame("RULE", rule));
+                foreach (Order order in orders.Values)
+                    Write(stream, OrderFrame(order));
+                foreach (Order position in positions.Values)
+                    Write(stream, PositionFrame(position, fillPrices[position.Id]));
+                Write(stream, PropertyFrame("finishblocktransfer", "true"));
             }
             return true;
         }
@@ -284,19 +343,112 @@ namespace FXServer
             }
         }
 
+        void PushAll(byte[] frame)
+        {
+            List<Session> list;
+            lock (sessions) list = new List<Session>(sessions.Values);
+            foreach (Session session in list)
+                Push(session, frame);
+        }
+
+        float Ask(int id) { return last[id - 1] + 0.0002f; }
+
+        /// <summary>The order becomes an open position at the price (caller holds the orders lock).</summary>
+        void Fill(Order order, float price)
+        {
+            orders.Remove(order.Id);
+            positions[order.Id] = order;
+            fillPrices[order.Id] = price;
+            PushAll(PositionFrame(order, price));
+        }
+
         void PushQuotes()
         {
             List<Session> list;
             lock (sessions) list = new List<Session>(sessions.Values);
             int t = Interlocked.Increment(ref tick);
+            lock (orders)
+            {
+                // Each bid steps from the last one by up to two points, leaning back to its base
+                // price; limit and stop orders fill when the quote crosses their price.
+                for (int i = 0; i < last.Length; i++)
+                    last[i] = (float)Math.Round(last[i] + 0.0001f * (random.Next(5) - 2 + Math.Sign(Math.Round(Prices[i] - last[i], 4))), 4);
+                foreach (Order order in new List<Order>(orders.Values))
+                {
+                    float bid = last[order.Instrument - 1], ask = Ask(order.Instrument);
+                    bool buy = order.Side == 0;
+                    if ((order.Type == 3 && (buy ? ask <= order.Price : bid >= order.Price)) || (order.Type == 2 && (buy ? ask >= order.Price : bid <= order.Price)))
+                        Fill(order, buy ? ask : bid);
+                }
+            }
             foreach (Session session in list)
             {
                 int[] ids;
                 lock (session) { ids = new int[session.Subscribed.Count]; session.Subscribed.CopyTo(ids); }
                 foreach (int id in ids)
                     if (id >= 1 && id <= Instruments.Length)
-                        Push(session, QuoteFrame(id - 1, t));
+                        Push(session, QuoteFrame(id - 1, t, last[id - 1]));
             }
+        }
+
+        /// <summary>An XML notification (code 3, 3-byte length) with one property.</summary>
+        static byte[] PropertyFrame(string name, string value)
+        {
+            byte[] xml = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?><garrivik-notify><property name=\"" + name + "\" value=\"" + value + "\"></property></garrivik-notify>");
+            byte[] frame = new byte[xml.Length + 4];
+            frame[0] = 3;
+            frame[1] = (byte)xml.Length;
+            frame[2] = (byte)(xml.Length >> 8);
+            frame[3] = (byte)(xml.Length >> 16);
+            xml.CopyTo(frame, 4);
+            return frame;
+        }
+
+        /// <summary>Pin, role, status, login (33-byte field, length first), balance.</summary>
+        byte[] AccountFrame()
+        {
+            byte[] p = new byte[43];
+            Int(Pin).CopyTo(p, 0);
+            p[5] = 1;
+            p[6] = (byte)user.Length;
+            Encoding.ASCII.GetBytes(user).CopyTo(p, 7);
+            Float(100000f).CopyTo(p, 39);
+            return Frame(14, p);
+        }
+
+        /// <summary>The one instrument type the instruments belong to: id 1 (forex), name (64-byte field).</summary>
+        static byte[] TypeFrame()
+        {
+            byte[] p = new byte[65];
+            p[0] = 1;
+            Encoding.ASCII.GetBytes("Forex").CopyTo(p, 1);
+            return Frame(31, p);
+        }
+
+        /// <summary>The one route orders go by: 26 permission flags (day, GTC, IOC, market, stop set),
+        /// then its name and exchanges, length first.</summary>
+        static byte[] RouteFrame()
+        {
+            byte[] flags = new byte[26];
+            foreach (int allowed in new[] { 2, 7, 9, 12, 20 })
+                flags[allowed] = 1;
+            return Frame(105, flags, Str("FX"), Str(""));
+        }
+
+        static byte[] Time() { return BitConverter.GetBytes(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()); }
+
+        /// <summary>Order id, type, side, amount, instrument, price, validity, bound-to, time, account, active (0).</summary>
+        static byte[] OrderFrame(Order order)
+        {
+            return Frame(27, Int(order.Id), new byte[] { order.Type, order.Side }, Float(order.Amount), new byte[] { (byte)order.Instrument },
+                Float(order.Price), new byte[] { order.Validity }, Int(-1), Time(), Int(Pin), new byte[] { 0 });
+        }
+
+        /// <summary>Side, amount, instrument, open order id/price/time, close, stop-loss and take-profit (none), account, swaps.</summary>
+        static byte[] PositionFrame(Order order, float price)
+        {
+            return Frame(17, new byte[] { order.Side }, Float(order.Amount), new byte[] { (byte)order.Instrument }, Int(order.Id), Float(price), Time(),
+                Int(0), Float(0), BitConverter.GetBytes(0L), Int(0), Float(0), Int(0), Float(0), Int(Pin), Float(0));
         }
 
         static byte[] Int(int value) { return BitConverter.GetBytes(value); }
@@ -330,6 +482,11 @@ namespace FXServer
             byte[] name = Encoding.ASCII.GetBytes(Instruments[index]);
             p[10] = (byte)name.Length;
             name.CopyTo(p, 11);
+            // The currencies of the pair (16-byte fields, length first).
+            p[43] = 3;
+            Array.Copy(name, 0, p, 44, 3);
+            p[60] = 3;
+            Array.Copy(name, 4, p, 61, 3);
             p[77] = 1;
             float price = Prices[index];
             Float(price).CopyTo(p, 78);
@@ -344,9 +501,9 @@ namespace FXServer
         /// The long quote layout: prices and the time, then symbol, sizes, market and option
         /// fields, and the instrument id last.
         /// </summary>
-        static byte[] QuoteFrame(int index, int t)
+        static byte[] QuoteFrame(int index, int t, float bid)
         {
-            float bid = Prices[index] + 0.0001f * (t % 10), ask = bid + 0.0002f;
+            float ask = bid + 0.0002f;
             return Frame(1, new byte[] { (byte)(index + 1), 0, 0 }, Float(bid), Float(ask), Float(Prices[index] * 1.01f), Float(Prices[index] * 0.99f),
                 Float(bid), Float(bid - Prices[index]), Float(0f), Float(1f), Float(t), Float(0f),
                 BitConverter.GetBytes(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()),

@@ -1,7 +1,8 @@
 // Stand-in for the retired Yahoo!Finance and GoogleFinance HTTP services read by 024 (FinanceVendor):
 // the Yahoo quotes.csv and table.csv, the Google historical CSV, quote page and ClientLogin, in the
-// shapes the vendor's code parses. It listens on 127.0.0.1 only; prices are made up from the symbol
-// and the date, so they repeat from run to run.
+// shapes the vendor's code parses. It listens on 127.0.0.1 only; closing prices are made up from the
+// symbol and the date, so they repeat from run to run; the live quote moves from its last price on
+// every quote request.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,6 +24,8 @@ namespace FinanceServer
         };
 
         static readonly CultureInfo En = CultureInfo.GetCultureInfo("en-US");
+        static readonly Dictionary<string, double> LastPrices = new Dictionary<string, double>();
+        static readonly Random Steps = new Random();
         readonly TcpListener listener;
 
         /// <summary>Starts listening on 127.0.0.1 at the given port (0 picks a free one).</summary>
@@ -137,6 +140,18 @@ namespace FinanceServer
             return Math.Round(Symbols[symbol] * (1 + 0.02 * Math.Sin(day.Date.Ticks / TimeSpan.TicksPerDay)), 4);
         }
 
+        /// <summary>The live price of a known symbol: today's price at first, then a small step from the
+        /// last one on each call.</summary>
+        static double Live(string symbol, DateTime now)
+        {
+            lock (LastPrices)
+            {
+                double last;
+                last = LastPrices.TryGetValue(symbol, out last) ? last * (1 + (Steps.NextDouble() - 0.5) * 0.002) : Price(symbol, now);
+                return LastPrices[symbol] = Math.Round(last, 4);
+            }
+        }
+
         static string F(double value) { return value.ToString("0.####", CultureInfo.InvariantCulture); }
 
         /// <summary>One line per symbol in the order asked, with the f= field codes in their order;
@@ -148,7 +163,7 @@ namespace FinanceServer
             foreach (string symbol in symbols)
             {
                 bool known = Symbols.ContainsKey(symbol);
-                double last = known ? Price(symbol, now) : 0, prev = known ? Price(symbol, now.AddDays(-1)) : 0;
+                double last = known ? Live(symbol, now) : 0, prev = known ? Price(symbol, now.AddDays(-1)) : 0;
                 List<string> values = new List<string>();
                 foreach (Match code in Regex.Matches(fields, "[a-z][0-9]?"))
                 {
@@ -226,7 +241,7 @@ namespace FinanceServer
         {
             if (!Symbols.ContainsKey(symbol)) return "<html><body>No match for " + symbol + "</body></html>";
             DateTime now = DateTime.UtcNow;
-            double last = Price(symbol, now), prev = Price(symbol, now.AddDays(-1));
+            double last = Live(symbol, now), prev = Price(symbol, now.AddDays(-1));
             return "<html><body><span class=\"pr\">" + F(last) + "</span>"
                    + "<table><tr><td>Open:</td><td><span>" + F(prev) + "</span></td></tr>"
                    + "<tr><td>High:</td><td><span>" + F(Math.Max(last, prev) + 0.05) + "</span></td></tr>"

@@ -1,10 +1,16 @@
 // Stand-in for the FIX counterparties of the FIX vendors (TT FIX adapter, Hotspot FXi, Integral FX):
 // a plain FIX acceptor on 127.0.0.1. It accepts a logon whose password (554, else 96) is the given one
-// and rejects any other; answers a security definition request with one definition, a market data
-// request with one snapshot (bid and offer) and a new order with an execution report (new).
+// and rejects any other (sequence numbers start afresh at each logon). Each known symbol has its own
+// price that moves from the last one; a security definition request gets the definition, a market
+// data request a snapshot (bid and offer) and, while subscribed, a new snapshot as the price moves;
+// TT's gateway status request the market's gateways;
+// a new order an execution report (new; a market order then fills at the bid or offer), a cancel a
+// cancelled execution report. An unknown symbol is rejected (security response 6, market data
+// request reject, rejected execution report) and a cancel of an order not working is rejected (9).
 // Usage: dotnet FixAcceptor.dll <port> <password> <BeginString:AcceptorCompID:ClientCompID:DataDictionary>...
 // It prints READY once listening and stops when its standard input closes.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -25,11 +31,21 @@ namespace FixAcceptor
     public class Program : IApplication
     {
         public const string Exchange = "XCHG";
-        public const decimal Bid = 100.25m;
-        public const decimal Offer = 100.5m;
+
+        /// <summary>The symbols the counterparty quotes, with their last bid; the offer is one tick above.</summary>
+        private static readonly Dictionary<string, decimal> Bids = new Dictionary<string, decimal>
+        {
+            { "ABC", 100.25m }, { "XYZ", 50.10m }, { "EUR/USD", 1.3050m }, { "GBP/USD", 1.6120m }
+        };
+        private static readonly Dictionary<string, decimal> Bases = new Dictionary<string, decimal>(Bids);
+        private static readonly Random Steps = new Random();
 
         private readonly string _password;
         private int _nextId;
+        /// <summary>Live market data subscriptions: request, symbol group, session.</summary>
+        private readonly List<Tuple<Message, Group, SessionID>> _subscriptions = new List<Tuple<Message, Group, SessionID>>();
+        /// <summary>Working (not filled, not cancelled) orders by OrderID.</summary>
+        private readonly Dictionary<string, Message> _working = new Dictionary<string, Message>();
 
         private Program(string password) { _password = password; }
 
@@ -48,6 +64,7 @@ namespace FixAcceptor
             cfg.AppendLine("ValidateUserDefinedFields=N");
             cfg.AppendLine("ValidateUnorderedGroupFields=N");
             cfg.AppendLine("AllowUnknownMsgFields=Y");
+            cfg.AppendLine("ResetOnLogon=Y");
             for (int i = 2; i < args.Length; i++)
             {
                 string[] s = args[i].Split(':');
@@ -58,12 +75,15 @@ namespace FixAcceptor
                 cfg.AppendLine("DataDictionary=" + string.Join(":", s, 3, s.Length - 3));
             }
             SessionSettings settings = new SessionSettings(new StringReader(cfg.ToString()));
-            ThreadedSocketAcceptor acceptor = new ThreadedSocketAcceptor(new Program(args[1]),
+            Program program = new Program(args[1]);
+            ThreadedSocketAcceptor acceptor = new ThreadedSocketAcceptor(program,
                 new QuickFix.Store.MemoryStoreFactory(), settings, (QuickFix.Logger.ILogFactory)null, new PlainMessageFactory());
             acceptor.Start();
+            Timer ticker = new Timer(delegate { program.Tick(); }, null, 500, 500);
             Console.WriteLine("READY");
             Console.Out.Flush();
             Console.In.ReadToEnd();
+            ticker.Dispose();
             acceptor.Stop(true);
             return 0;
         }
@@ -90,12 +110,51 @@ namespace FixAcceptor
                     {
                         Group sym = message.GetGroup(i, Tags.NoRelatedSym);
                         string reqType = sym.IsSetField(Tags.SubscriptionRequestType) ? sym.GetString(Tags.SubscriptionRequestType) : message.GetString(Tags.SubscriptionRequestType);
-                        if (reqType != "2")
+                        lock (_subscriptions)
+                        {
+                            _subscriptions.RemoveAll(s => s.Item3.Equals(sessionID) && s.Item2.GetString(Tags.Symbol) == sym.GetString(Tags.Symbol));
+                            if (reqType == "2")
+                                continue;
+                            if (!Bids.ContainsKey(sym.GetString(Tags.Symbol)))
+                            {
+                                Message reject = Reply("Y");
+                                Copy(message, reject, Tags.MDReqID);
+                                reject.SetField(new MDReqRejReason(MDReqRejReason.UNKNOWN_SYMBOL));
+                                reject.SetField(new Text("Unknown symbol " + sym.GetString(Tags.Symbol)));
+                                Session.SendToTarget(reject, sessionID);
+                                continue;
+                            }
+                            if (reqType == "1")
+                                _subscriptions.Add(Tuple.Create(message, sym, sessionID));
                             Session.SendToTarget(Snapshot(message, sym), sessionID);
+                        }
                     }
                     break;
                 case "D":
-                    Session.SendToTarget(ExecutionReport(message), sessionID);
+                    Message report = ExecutionReport(message);
+                    Session.SendToTarget(report, sessionID);
+                    if (report.GetChar(Tags.OrdStatus) == OrdStatus.NEW && message.GetChar(Tags.OrdType) == OrdType.MARKET)
+                        Session.SendToTarget(Fill(report), sessionID);
+                    else if (report.GetChar(Tags.OrdStatus) == OrdStatus.NEW)
+                        lock (_working) _working[report.GetString(Tags.OrderID)] = report;
+                    break;
+                case "F":
+                    Session.SendToTarget(Cancel(message), sessionID);
+                    break;
+                case "UAR":
+                    // TT's gateway status request: the one market's price, order and fill servers are up.
+                    Message status = Reply("UAT");
+                    Copy(message, status, 18200);
+                    for (int type = 1; type <= 3; type++)
+                    {
+                        Group gateway = new Group(18201, 18202);
+                        gateway.SetField(new IntField(18202, 1));
+                        gateway.SetField(new SecurityExchange(Exchange));
+                        gateway.SetField(new StringField(18203, Exchange + "-GW"));
+                        gateway.SetField(new IntField(18204, type));
+                        status.AddGroup(gateway);
+                    }
+                    Session.SendToTarget(status, sessionID);
                     break;
             }
         }
@@ -114,12 +173,29 @@ namespace FixAcceptor
                     to.SetField(new StringField(tag, from.GetString(tag)));
         }
 
+        /// <summary>Every known symbol's bid steps by up to two ticks, leaning back to its base price; live
+        /// subscribers get a new snapshot.</summary>
+        private void Tick()
+        {
+            lock (_subscriptions)
+            {
+                lock (Bids)
+                    foreach (string symbol in new List<string>(Bids.Keys))
+                        Bids[symbol] += Tick(symbol) * (Steps.Next(-2, 3) + Math.Sign(Bases[symbol] - Bids[symbol]));
+                foreach (Tuple<Message, Group, SessionID> s in _subscriptions)
+                    Session.SendToTarget(Snapshot(s.Item1, s.Item2), s.Item3);
+            }
+        }
+
+        /// <summary>The price step: a quarter above 10, else a pip.</summary>
+        private static decimal Tick(string symbol) { return Bids[symbol] >= 10 ? 0.25m : 0.0001m; }
+
         private Message SecurityDefinition(Message request)
         {
             Message def = Reply("d");
             Copy(request, def, Tags.SecurityReqID, Tags.Symbol, Tags.SecurityType, Tags.MaturityMonthYear);
             def.SetField(new SecurityResponseID("SD" + Interlocked.Increment(ref _nextId)));
-            def.SetField(new SecurityResponseType(1));
+            def.SetField(new SecurityResponseType(Bids.ContainsKey(request.GetString(Tags.Symbol)) ? 1 : 6));
             def.SetField(new SecurityID("ID-" + request.GetString(Tags.Symbol)));
             def.SetField(new SecurityExchange(Exchange));
             def.SetField(new Currency("USD"));
@@ -134,7 +210,9 @@ namespace FixAcceptor
             Copy(request, snapshot, Tags.MDReqID);
             Copy(sym, snapshot, Tags.MDReqID, Tags.Symbol, Tags.SecurityID, Tags.SecurityExchange, Tags.SecurityType, Tags.MaturityMonthYear, Tags.Product);
             int position = 0;
-            foreach (decimal price in new[] { Bid, Offer })
+            decimal bid;
+            lock (Bids) bid = Bids[sym.GetString(Tags.Symbol)];
+            foreach (decimal price in new[] { bid, bid + Tick(sym.GetString(Tags.Symbol)) })
             {
                 Group entry = new Group(Tags.NoMDEntries, Tags.MDEntryType);
                 entry.SetField(new MDEntryType(position == 0 ? MDEntryType.BID : MDEntryType.OFFER));
@@ -159,11 +237,77 @@ namespace FixAcceptor
             report.SetField(new OrderID("ORD" + id));
             report.SetField(new ExecID("EXE" + id));
             report.SetField(new ExecTransType(ExecTransType.NEW));
-            report.SetField(new ExecType(ExecType.NEW));
-            report.SetField(new OrdStatus(OrdStatus.NEW));
+            bool known = Bids.ContainsKey(order.GetString(Tags.Symbol));
+            // The venue's reports always name the market and the security type.
+            if (!report.IsSetField(Tags.SecurityExchange))
+                report.SetField(new SecurityExchange(Exchange));
+            if (!report.IsSetField(Tags.SecurityType))
+                report.SetField(new SecurityType(order.GetString(Tags.Symbol).Contains("/") ? "FOR" : "CS"));
+            report.SetField(new ExecType(known ? ExecType.NEW : ExecType.REJECTED));
+            report.SetField(new OrdStatus(known ? OrdStatus.NEW : OrdStatus.REJECTED));
+            if (!known)
+            {
+                report.SetField(new OrdRejReason(OrdRejReason.UNKNOWN_SYMBOL));
+                report.SetField(new Text("Unknown symbol " + order.GetString(Tags.Symbol)));
+            }
             report.SetField(new CumQty(0));
             report.SetField(new LeavesQty(order.GetDecimal(Tags.OrderQty)));
             report.SetField(new AvgPx(0));
+            report.SetField(new TransactTime(DateTime.UtcNow));
+            return report;
+        }
+
+        /// <summary>The order filled whole at the offer (buy) or the bid (sell).</summary>
+        private Message Fill(Message report)
+        {
+            Message fill = new Message(report);
+            string symbol = report.GetString(Tags.Symbol);
+            decimal price;
+            lock (Bids) price = Bids[symbol] + (report.GetChar(Tags.Side) == Side.BUY ? Tick(symbol) : 0);
+            decimal qty = report.GetDecimal(Tags.OrderQty);
+            fill.SetField(new ExecID("EXE" + Interlocked.Increment(ref _nextId)));
+            fill.SetField(new ExecType(ExecType.FILL));
+            fill.SetField(new OrdStatus(OrdStatus.FILLED));
+            fill.SetField(new LastShares(qty));
+            fill.SetField(new LastPx(price));
+            fill.SetField(new CumQty(qty));
+            fill.SetField(new LeavesQty(0));
+            fill.SetField(new AvgPx(price));
+            fill.SetField(new TransactTime(DateTime.UtcNow));
+            return fill;
+        }
+
+        /// <summary>A working order is cancelled (execution report 4); any other gets an order cancel reject.</summary>
+        private Message Cancel(Message request)
+        {
+            Message working = null;
+            lock (_working)
+                foreach (Message order in _working.Values)
+                    if (request.IsSetField(Tags.OrderID) ? order.GetString(Tags.OrderID) == request.GetString(Tags.OrderID)
+                        : request.IsSetField(Tags.OrigClOrdID) && order.IsSetField(Tags.ClOrdID) && order.GetString(Tags.ClOrdID) == request.GetString(Tags.OrigClOrdID))
+                    {
+                        working = order;
+                        _working.Remove(order.GetString(Tags.OrderID));
+                        break;
+                    }
+            if (working == null)
+            {
+                Message reject = Reply("9");
+                Copy(request, reject, Tags.ClOrdID, Tags.OrigClOrdID);
+                reject.SetField(new OrderID(request.IsSetField(Tags.OrderID) ? request.GetString(Tags.OrderID) : "NONE"));
+                reject.SetField(new OrdStatus(OrdStatus.REJECTED));
+                reject.SetField(new CxlRejResponseTo(CxlRejResponseTo.ORDER_CANCEL_REQUEST));
+                reject.SetField(new CxlRejReason(CxlRejReason.UNKNOWN_ORDER));
+                reject.SetField(new Text("Unknown order"));
+                return reject;
+            }
+            Message report = new Message(working);
+            Copy(request, report, Tags.ClOrdID, Tags.OrigClOrdID);
+            report.SetField(new ExecID("EXE" + Interlocked.Increment(ref _nextId)));
+            report.SetField(new ExecTransType(ExecTransType.NEW));
+            report.SetField(new ExecType(ExecType.CANCELED));
+            report.SetField(new OrdStatus(OrdStatus.CANCELED));
+            report.SetField(new LeavesQty(0));
             report.SetField(new TransactTime(DateTime.UtcNow));
             return report;
         }

@@ -1,6 +1,8 @@
 // Stand-in for MB Trading's "MIROLIA Direct" servers (014 MBTradingVendor), all on 127.0.0.1:
 // the permission server (MIROLIAPermissionServer), the quote server the permission server names
 // (MIROLIAMsgProcessor always uses its port 5020) and the history server (MIROLIAFixHistoryStream).
+// Started on its own: mono bin/MBTrading.exe USER PASSWORD [PERMISSION_PORT HISTORY_PORT] [SYMBOL=PRICE ...]
+// (defaults 5030, 1776, IBM=210.10 MSFT=27.50). Quotes move from the last price every half second.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,19 +21,38 @@ namespace MBTrading
         readonly Dictionary<string, double> prices;
         readonly List<TcpListener> listeners = new List<TcpListener>();
         readonly List<TcpClient> clients = new List<TcpClient>();
+        readonly Random random = new Random();
 
         public int PermissionPort { get; private set; }
         public int HistoryPort { get; private set; }
 
-        /// <param name="prices">last price by symbol; a quote's bid and ask stand 0.01 around it</param>
-        public MBTradingServer(string user, string password, Dictionary<string, double> prices, int quotePort = 5020)
+        /// <param name="prices">opening last price by symbol; a quote's bid and ask stand 0.01 around the last</param>
+        public MBTradingServer(string user, string password, Dictionary<string, double> prices, int quotePort = 5020, int permissionPort = 0, int historyPort = 0)
         {
             this.user = user;
             this.password = password;
-            this.prices = prices;
-            PermissionPort = Listen(0, Permission);
+            this.prices = new Dictionary<string, double>(prices);
+            PermissionPort = Listen(permissionPort, Permission);
             Listen(quotePort, Quotes);
-            HistoryPort = Listen(0, History);
+            HistoryPort = Listen(historyPort, History);
+        }
+
+        public static void Main(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                Console.WriteLine("usage: MBTrading.exe USER PASSWORD [PERMISSION_PORT HISTORY_PORT] [SYMBOL=PRICE ...]");
+                return;
+            }
+            int n = args.Length > 3 && !args[2].Contains("=") ? 4 : 2;
+            Dictionary<string, double> prices = args.Skip(n).Select(a => a.Split('=')).ToDictionary(a => a[0], a => double.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture));
+            if (prices.Count == 0)
+                prices = new Dictionary<string, double> { { "IBM", 210.10 }, { "MSFT", 27.50 } };
+            using (MBTradingServer server = new MBTradingServer(args[0], args[1], prices, 5020, n == 4 ? int.Parse(args[2]) : 5030, n == 4 ? int.Parse(args[3]) : 1776))
+            {
+                Console.WriteLine("MBTrading stand-in: permission server 127.0.0.1:{0}, quote server 127.0.0.1:5020, history server 127.0.0.1:{1}", server.PermissionPort, server.HistoryPort);
+                Thread.Sleep(Timeout.Infinite);
+            }
         }
 
         int Listen(int port, Action<TcpClient, Stream> serve)
@@ -97,27 +118,80 @@ namespace MBTrading
             while (ReadMessage(s, out code) != null) { }
         }
 
-        // Logon "L" (100 login, 101 password, or 133 as the vendor sends it for MIROLIA_HASH), then "S" subscriptions (1003 symbol, 2000 service):
-        // level 1 (20000) is answered with a "1" quote.
+        // Logon "L" (100 login, 101 password, or 133 as the vendor sends it for MIROLIA_HASH), then "S" subscriptions
+        // and "U" unsubscriptions (1003 symbol, 2000 service): level 1 (20000) is answered with a "1" quote,
+        // level 2 (20001) with an ask and a bid "2" row per market maker; both again each time the price moves.
         void Quotes(TcpClient client, Stream s)
         {
             char code;
             Dictionary<string, string> m;
-            while ((m = ReadMessage(s, out code)) != null)
+            HashSet<string> level1 = new HashSet<string>(), level2 = new HashSet<string>();
+            bool open = true;
+            new Thread(() =>
             {
-                if (code == 'L')
-                    Send(s, Field(m, "100") == user && (Field(m, "101") ?? Field(m, "133")) == password ? "G|100=" + user + "\n" : "D|103=Invalid login or password\n");
-                else if (code == 'S' && Field(m, "2000") == "20000")
+                try
                 {
-                    string symbol = Field(m, "1003");
-                    double last;
-                    if (!prices.TryGetValue(symbol, out last))
-                        continue;
-                    Send(s, string.Format(System.Globalization.CultureInfo.InvariantCulture,
-                        "1|1003={0};2002={1};2003={2};2004={3};2005=100;2006=200;2007=10;2012=5000;2043={4}\n",
-                        symbol, last, last - 0.01, last + 0.01, DateTime.UtcNow.ToString("yyyyMMdd-HH:mm:ss")));
+                    while (open)
+                    {
+                        Thread.Sleep(500);
+                        lock (s)
+                        {
+                            foreach (string symbol in level1) { Move(symbol); Send(s, Level1(symbol)); }
+                            foreach (string symbol in level2) Send(s, Level2(symbol));
+                        }
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                while ((m = ReadMessage(s, out code)) != null)
+                {
+                    string symbol = Field(m, "1003") ?? "", service = Field(m, "2000");
+                    lock (s)
+                        if (code == 'L')
+                            Send(s, Field(m, "100") == user && (Field(m, "101") ?? Field(m, "133")) == password ? "G|100=" + user + "\n" : "D|103=Invalid login or password\n");
+                        else if (!prices.ContainsKey(symbol))
+                            continue;
+                        else if (code == 'S' && service == "20000" && level1.Add(symbol))
+                            Send(s, Level1(symbol));
+                        else if (code == 'S' && service == "20001" && level2.Add(symbol))
+                            Send(s, Level2(symbol));
+                        else if (code == 'U')
+                            (service == "20001" ? level2 : level1).Remove(symbol);
                 }
             }
+            finally { open = false; }
+        }
+
+        /// <summary>Moves the symbol's last price up to three cents from where it was.</summary>
+        void Move(string symbol)
+        {
+            lock (prices)
+                prices[symbol] = Math.Max(0.05, Math.Round(prices[symbol] + 0.01 * random.Next(-3, 4), 2));
+        }
+
+        string Level1(string symbol)
+        {
+            double last;
+            lock (prices) last = prices[symbol];
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                "1|1003={0};2002={1};2003={2};2004={3};2005=100;2006=200;2007=10;2012=5000;2043={4}\n",
+                symbol, last, last - 0.01, last + 0.01, DateTime.UtcNow.ToString("yyyyMMdd-HH:mm:ss"));
+        }
+
+        // 2017 side (20010 ask, 20011 bid), 2016 market maker, 2018 price, 2019 size, 2044 time, 2024 "O" open.
+        string Level2(string symbol)
+        {
+            double last;
+            lock (prices) last = prices[symbol];
+            StringBuilder rows = new StringBuilder();
+            string[] makers = { "ARCA", "ISLD:NSDQ" };
+            for (int i = 0; i < makers.Length; i++)
+                foreach (string side in new[] { "20010", "20011" })
+                    rows.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "2|1003={0};2017={1};2016={2};2018={3};2019={4};2044={5};2024=O\n",
+                        symbol, side, makers[i], side == "20010" ? last + 0.01 * (i + 1) : last - 0.01 * (i + 1), 100 * (i + 1), DateTime.UtcNow.ToString("yyyyMMdd-HH:mm:ss"));
+            return rows.ToString();
         }
 
         // Request: "8=FIX.4.2;9=n;35=h;49=login;50=sha256(password);55=symbol;...;563=seconds;...;567=count;...;10=sum;".
@@ -140,7 +214,9 @@ namespace MBTrading
                 .GroupBy(f => f.Substring(0, f.IndexOf('='))).ToDictionary(g => g.Key, g => g.First().Substring(g.Key.Length + 1));
             string hash = string.Concat(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(password)).Select(x => x.ToString("x2")));
             double last;
-            if (Field(m, "49") != user || Field(m, "50") != hash || !prices.TryGetValue(Field(m, "55") ?? "", out last))
+            bool known;
+            lock (prices) known = prices.TryGetValue(Field(m, "55") ?? "", out last);
+            if (Field(m, "49") != user || Field(m, "50") != hash || !known)
             {
                 Send(s, "8=FIX.4.2;9=0;35=j;");
                 return;

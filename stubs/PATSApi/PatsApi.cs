@@ -2,7 +2,8 @@
 // prices through. Only what PATSMsgProcessor calls: host and price addresses, logon with its status
 // callback (the LogonStatus codes), price subscriptions with a price callback, logoff. It talks a
 // plain line protocol to the stand-in gateways of stubs/PATSServer:
-//   host:  "LOGON user password reset testmode"  ->  "STATUS code reason"
+//   host:  "LOGON user password reset testmode"  ->  "STATUS code reason" (and after a logon
+//          "CONTRACTS a,b,...", the contracts the host trades; others are refused ptErrUnknownContract)
 //   price: "SUB contract" / "UNSUB contract"      ->  "PRICE contract bid bidvol offer offervol last lastvol"
 //   host:  "ADD contract B|S lots type price" / "CANCEL orderid"
 //                                                 ->  "ADDED orderid" or "ERROR reason" (to ADD), and
@@ -26,12 +27,14 @@ namespace PATSAPI
         public const int ptErrNotConnected = 1;
         public const int ptErrNotLoggedOn = 2;
         public const int ptErrRejected = 3;
+        public const int ptErrUnknownContract = 4;
 
         string hostAddress, hostPort, priceAddress, pricePort;
         bool testMode;
         TcpClient host, price;
         StreamWriter hostWriter, priceWriter;
         bool loggedOn;
+        readonly System.Collections.Generic.List<string> contracts = new System.Collections.Generic.List<string>();
 
         public event LogonStatusProc LogonStatus;
         public event PriceProc PriceUpdate;
@@ -63,6 +66,8 @@ namespace PATSAPI
                 int status = int.Parse(answer[1]);
                 if (status == 1)
                 {
+                    contracts.Clear();
+                    contracts.AddRange((reader.ReadLine() ?? "CONTRACTS ").Substring(10).Split(','));
                     new Thread(ReadHost) { IsBackground = true }.Start(reader);
                     price = new TcpClient(priceAddress, int.Parse(pricePort));
                     priceWriter = new StreamWriter(price.GetStream()) { AutoFlush = true, NewLine = "\n" };
@@ -91,6 +96,8 @@ namespace PATSAPI
 
         public int ptSubscribePrice(string contract)
         {
+            if (loggedOn && !contracts.Contains(contract))
+                return ptErrUnknownContract;
             return SendPrice("SUB " + contract);
         }
 

@@ -1,9 +1,11 @@
 // Stand-in for the PATS host and price gateways that 016 (PATSVendor) reaches through the PATS API
 // stand-in (stubs/PATSApi). The host checks the logon against one user and password and answers
-// with a LogonStatus code (1 succeeded, 6 invalid user, 7 invalid password); the price gateway sends
-// a price for each subscribed contract at once and then every 200 ms, made up from the contract name.
-// Orders ("ADD contract B|S lots type price") with at least one lot are answered "ADDED id" and
-// reported "Working" (a market order is then "Filled" at the offer or bid), others "ERROR reason";
+// with a LogonStatus code (1 succeeded, 6 invalid user, 7 invalid password), and after a logon with the
+// contracts it trades ("CONTRACTS a,b,..."). The price gateway sends a price for each subscribed contract
+// at once and then every 200 ms; each contract's price starts from its name and moves a tick or two
+// from the last price every 200 ms. Orders ("ADD contract B|S lots type price") on a known contract with
+// at least one lot are answered "ADDED id" and reported "Working" (a market order is then "Filled" at the
+// offer or bid, a limit order when the moving price reaches it), others "ERROR reason";
 // "CANCEL id" reports a working order "Cancelled". It listens on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
@@ -22,10 +24,22 @@ namespace PATSServer
         readonly string user, password;
         volatile bool stopped;
 
+        /// <summary>The contracts the host trades and the gateway prices.</summary>
+        public static readonly string[] Contracts = { "ESZ6", "ESH7", "NQZ6", "YMZ6", "CLF7", "GCG7", "ZNZ6", "FGBLZ6" };
+
+        readonly Dictionary<string, double> bids = new Dictionary<string, double>();
+        readonly Random random = new Random();
+        readonly Timer ticker;
+        class Working { public string Id, Order, Side, Type; public double Price; public int Lots; public StreamWriter Owner; }
+        readonly Dictionary<string, Working> working = new Dictionary<string, Working>();
+
         public PATSServer(int hostPort, int pricePort, string user, string password)
         {
             this.user = user;
             this.password = password;
+            foreach (string c in Contracts)
+                bids[c] = StartOf(c);
+            ticker = new Timer(delegate { Tick(); }, null, 200, 200);
             host = new TcpListener(IPAddress.Loopback, hostPort);
             price = new TcpListener(IPAddress.Loopback, pricePort);
             host.Start();
@@ -37,16 +51,52 @@ namespace PATSServer
         public string HostAddress { get { return "127.0.0.1:" + ((IPEndPoint)host.LocalEndpoint).Port; } }
         public string PriceAddress { get { return "127.0.0.1:" + ((IPEndPoint)price.LocalEndpoint).Port; } }
 
-        /// <summary>The price the gateway quotes for a contract: bid; offer is bid + 0.25.</summary>
-        public static double BidOf(string contract)
+        /// <summary>The bid a contract starts at; offer is bid + 0.25.</summary>
+        public static double StartOf(string contract)
         {
             int sum = 0;
             foreach (char c in contract) sum += c;
             return 1000 + sum % 500;
         }
 
+        /// <summary>The bid of a known contract now (offer is bid + 0.25), or NaN.</summary>
+        public double BidOf(string contract)
+        {
+            lock (bids)
+                return bids.ContainsKey(contract) ? bids[contract] : double.NaN;
+        }
+
+        /// <summary>Moves each bid up to two ticks (0.25) from the last and fills the working limit orders it reaches.</summary>
+        void Tick()
+        {
+            lock (bids)
+                foreach (string c in Contracts)
+                    bids[c] = Math.Max(0.25, bids[c] + (random.Next(5) - 2) * 0.25);
+            lock (working)
+                foreach (Working o in new List<Working>(working.Values))
+                {
+                    double bid = BidOf(o.Order.Split(' ')[0]);
+                    if (o.Type == "LIMIT" && (o.Side == "B" ? bid + 0.25 <= o.Price : bid >= o.Price))
+                    {
+                        working.Remove(o.Id);
+                        Report(o.Owner, string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", o.Id, o.Order, o.Lots, o.Price));
+                    }
+                }
+        }
+
+        static void Report(StreamWriter writer, string line)
+        {
+            try
+            {
+                lock (writer)
+                    writer.WriteLine(line);
+            }
+            catch (Exception) { }
+        }
+
         public void Dispose()
         {
+            ticker.Dispose();
             stopped = true;
             host.Stop();
             price.Stop();
@@ -79,17 +129,18 @@ namespace PATSServer
             StreamReader reader = new StreamReader(client.GetStream());
             StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
             string line;
-            Dictionary<string, string> working = new Dictionary<string, string>();
             while (!stopped && (line = reader.ReadLine()) != null)
             {
                 string[] f = line.Split(' ');
                 if (f[0] == "ADD" && f.Length == 6)
-                    AddOrder(writer, f, working);
-                else if (f[0] == "CANCEL" && f.Length == 2 && working.ContainsKey(f[1]))
-                {
-                    writer.WriteLine("ORDER " + f[1] + " " + working[f[1]] + " Cancelled 0 0");
-                    working.Remove(f[1]);
-                }
+                    AddOrder(writer, f);
+                else if (f[0] == "CANCEL" && f.Length == 2)
+                    lock (working)
+                        if (working.ContainsKey(f[1]))
+                        {
+                            Report(writer, "ORDER " + f[1] + " " + working[f[1]].Order + " Cancelled 0 0");
+                            working.Remove(f[1]);
+                        }
                 if (f[0] != "LOGON" || f.Length < 3)
                     continue;
                 if (f[1] != user)
@@ -97,31 +148,40 @@ namespace PATSServer
                 else if (f[2] != password)
                     writer.WriteLine("STATUS 7 Invalid password");
                 else
-                    writer.WriteLine("STATUS 1 Logon succeeded");
+                {
+                    Report(writer, "STATUS 1 Logon succeeded");
+                    Report(writer, "CONTRACTS " + string.Join(",", Contracts));
+                }
             }
         }
 
         int orders;
 
-        void AddOrder(StreamWriter writer, string[] f, Dictionary<string, string> working)
+        void AddOrder(StreamWriter writer, string[] f)
         {
             int lots;
+            double bid = BidOf(f[1]);
+            if (double.IsNaN(bid))
+            {
+                Report(writer, "ERROR Unknown contract");
+                return;
+            }
             if (!int.TryParse(f[3], out lots) || lots <= 0)
             {
-                writer.WriteLine("ERROR Invalid lots");
+                Report(writer, "ERROR Invalid lots");
                 return;
             }
             string id = "PATS" + Interlocked.Increment(ref orders);
             string order = f[1] + " " + f[2] + " " + f[3] + " " + f[4] + " " + f[5];
-            writer.WriteLine("ADDED " + id);
-            writer.WriteLine("ORDER " + id + " " + order + " Working 0 0");
-            if (f[4] == "MARKET")
+            lock (working)
             {
-                double bid = BidOf(f[1]);
-                writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", id, order, lots, f[2] == "B" ? bid + 0.25 : bid));
+                Report(writer, "ADDED " + id);
+                Report(writer, "ORDER " + id + " " + order + " Working 0 0");
+                if (f[4] == "MARKET")
+                    Report(writer, string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", id, order, lots, f[2] == "B" ? bid + 0.25 : bid));
+                else
+                    working[id] = new Working { Id = id, Order = order, Side = f[2], Type = f[4], Lots = lots, Price = double.Parse(f[5], CultureInfo.InvariantCulture), Owner = writer };
             }
-            else
-                working[id] = order;
         }
 
         void ServePrice(TcpClient client)
@@ -143,7 +203,7 @@ namespace PATSServer
                     string[] f = line.Split(' ');
                     lock (contracts)
                     {
-                        if (f[0] == "SUB" && !contracts.Contains(f[1]))
+                        if (f[0] == "SUB" && !contracts.Contains(f[1]) && !double.IsNaN(BidOf(f[1])))
                         {
                             contracts.Add(f[1]);
                             Send(writer, f[1]);
@@ -156,7 +216,7 @@ namespace PATSServer
             finally { timer.Dispose(); }
         }
 
-        static void Send(StreamWriter writer, string contract)
+        void Send(StreamWriter writer, string contract)
         {
             double bid = BidOf(contract);
             try

@@ -1,6 +1,7 @@
 // Stand-in for the TWS ActiveX control AxTWSLib.AxTws (aximp of Tws.ocx), which 011 (IBVendor) hosts
 // in a hidden form. There is no workstation here: the control plays one itself. connect succeeds at
-// once (unless RefuseConnect is set), and the control then streams ticks and depth for subscribed
+// once on the workstation's API port (7496, TWS's default; other ports are refused as when no TWS
+// listens there), and the control then streams ticks and depth for subscribed
 // contracts, answers historical-data requests with bars, and fills market and crossing limit orders,
 // all with prices of its own making. Like the real control it raises its events on the thread that
 // created it, from that thread's message loop.
@@ -15,8 +16,8 @@ namespace AxTWSLib
 {
 	public class AxTws : Control, ISupportInitialize
 	{
-		/// <summary>Set to make connects fail, as when TWS is not running or refuses the client.</summary>
-		public static bool RefuseConnect;
+		/// <summary>The API port this workstation listens on; connects to any other port fail, as when TWS is not running there.</summary>
+		public const int Port = 7496;
 
 		/// <summary>The one account this workstation manages.</summary>
 		public const string AccountName = "DU100001";
@@ -88,7 +89,7 @@ namespace AxTWSLib
 		#region connection
 		public void connect(string host, int port, int clientId)
 		{
-			if (RefuseConnect)
+			if (port != Port)
 			{
 				Post(delegate { if (errMsg != null) errMsg(this, new _DTwsEvents_errMsgEvent(-1, 502, "Couldn't connect to TWS.")); });
 				return;

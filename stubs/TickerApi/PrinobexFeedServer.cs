@@ -3,7 +3,10 @@
 // ("LOGIN user password" -> "OK" or "REFUSED"), and for each subscribed symbol ("SUB symbol secType
 // exchange flags", flags 5 subscribe, 8 stop) sends a quote record at once and then every 200 ms:
 // "REC 2 secType exchange symbol 2:10:last 4:10:bid 6:10:ask 3:5:size 5:5:bidsize 7:5:asksize 16:5:volume".
-// Prices are made up from the symbol. It listens on 127.0.0.1 only.
+// It knows a list of symbols (Known); their prices start from the symbol and move a few cents from the
+// last price every 200 ms. A symbol it does not know is answered with a recap record (type 3) whose
+// response status (field 3848) says "not enough data", and a chart request for it with a chart record
+// carrying only that status. It listens on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,26 +22,50 @@ namespace PrinobexFeedServer
         /// <summary>The port the vendor's listener connects to.</summary>
         public const int Port = 18247;
 
+        /// <summary>The symbols the feed knows: stocks and the forex pairs as the feed names them.</summary>
+        public static readonly string[] Known = { "IBM", "MSFT", "AAPL", "GOOG", "INTC", "CSCO", "ORCL", "DELL", "AMZN", "GE", "EURUSDCOMP", "GBPUSDCOMP", "USDJPYCOMP" };
+
+        /// <summary>The "not enough data" response status (field 3848) of a refused request.</summary>
+        const int NoData = 0x20000;
+
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, Port);
         readonly string user, password;
+        readonly Dictionary<string, double> last = new Dictionary<string, double>();
+        readonly Random random = new Random();
+        readonly Timer ticker;
 
         public PrinobexFeedServer(string user, string password)
         {
             this.user = user;
             this.password = password;
+            foreach (string symbol in Known)
+                last[symbol] = StartOf(symbol);
             listener.Start();
+            ticker = new Timer(delegate
+            {
+                lock (last)
+                    foreach (string symbol in Known)
+                        last[symbol] = Math.Max(0.1, Math.Round(last[symbol] + (random.Next(11) - 5) * 0.01, 2));
+            }, null, 200, 200);
             new Thread(Accept) { IsBackground = true }.Start();
         }
 
-        /// <summary>The last price quoted for a symbol; bid is 0.05 below, ask 0.05 above.</summary>
-        public static double LastOf(string symbol)
+        /// <summary>The price a known symbol starts at.</summary>
+        public static double StartOf(string symbol)
         {
             int sum = 0;
             foreach (char c in symbol) sum += c;
             return 20 + sum % 200;
         }
 
-        public void Dispose() { listener.Stop(); }
+        /// <summary>The last price of a known symbol (bid is 0.05 below, ask 0.05 above), or NaN.</summary>
+        public double LastOf(string symbol)
+        {
+            lock (last)
+                return last.ContainsKey(symbol) ? last[symbol] : double.NaN;
+        }
+
+        public void Dispose() { ticker.Dispose(); listener.Stop(); }
 
         public static void Main(string[] args)
         {
@@ -86,7 +113,9 @@ namespace PrinobexFeedServer
                         continue;
                     lock (symbols)
                     {
-                        if (f[4] == "5")
+                        if (f[4] == "5" && double.IsNaN(LastOf(f[1])))
+                            writer.WriteLine("REC 3 " + f[2] + " " + f[3] + " " + f[1] + " 3848:5:" + NoData);
+                        else if (f[4] == "5")
                         {
                             symbols[f[1] + " " + f[3]] = f;
                             Send(writer, f);
@@ -98,14 +127,14 @@ namespace PrinobexFeedServer
             }
         }
 
-        static int volume;
+        int volume;
 
         /// <summary>
         /// "GraphicRequest /qsymbol=S /resolution=R/StartTime=31.12.2099/Number=-N/Quotes": the last N bars of
         /// R minutes (R above 0; 30313 is a month) up to now, oldest first, as chart records (type 13),
-        /// closing at LastOf(S). A forex symbol comes as EURUSDCOMPx: the records name it EURUSDCOMP.
+        /// closing at the last price of S. A forex symbol comes as EURUSDCOMPx: the records name it EURUSDCOMP.
         /// </summary>
-        static void SendChart(StreamWriter writer, string line)
+        void SendChart(StreamWriter writer, string line)
         {
             System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(line,
                 @"/qsymbol=(\S+) /resolution=(\d+)/StartTime=\S+?/Number=-(\d+)");
@@ -115,6 +144,12 @@ namespace PrinobexFeedServer
             int resolution = int.Parse(m.Groups[2].Value), count = int.Parse(m.Groups[3].Value);
             int minutes = resolution == 30313 ? 43200 : resolution;
             double last = LastOf(symbol);
+            if (double.IsNaN(last))
+            {
+                lock (writer)
+                    writer.WriteLine("REC 13 1 0 " + symbol + " 3848:5:" + NoData);
+                return;
+            }
             DateTime now = DateTime.UtcNow;
             for (int i = count - 1; i >= 0 && minutes > 0; i--)
             {
@@ -127,7 +162,7 @@ namespace PrinobexFeedServer
             }
         }
 
-        static void Send(StreamWriter writer, string[] request)
+        void Send(StreamWriter writer, string[] request)
         {
             double last = LastOf(request[1]);
             lock (writer)

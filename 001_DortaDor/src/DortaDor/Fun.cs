@@ -369,10 +369,10 @@ namespace DortaDor
                 t.Headline = Utils.StringFromPointer(p, 24, 256);
                 try
                 {
-                    // The int at offset 280 is turned into a time by Utils.getNetTime; if that
+                    // The int at offset 280 is seconds since 1970, turned into ticks; if that
                     // fails, the current UTC ticks are used instead.
                     dt = Utils.IntFromPointer(p, 24 + 256);
-                    t.Utcdatetime = Utils.getNetTime(dt);
+                    t.Utcdatetime = Utils.getNetTimeFromSeconds((int)dt);
                 }
                 catch (Exception)
                 {

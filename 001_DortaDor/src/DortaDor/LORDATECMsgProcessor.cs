@@ -440,20 +440,16 @@ namespace DortaDor
         }
 
         /// <summary>
-        /// services[0] must be an int[], and only its first id is used. All symbols are joined into
-        /// one comma-separated request. An empty array sends nothing and still returns true.
+        /// services[0] must be an int[] parallel to symbols: each symbol is subscribed to its own
+        /// service (the terminal groups several services in one call). An empty array sends nothing
+        /// and still returns true.
         /// </summary>
         public bool SubscribeGroup(string[] symbols, object[] services)
         {
             int[] serviceIds = (int[])services[0];
-            if (symbols.Length > 0)
+            for (int i = 0; i < symbols.Length; i++)
             {
-                string request = symbols[0];
-                for (int i = 1; i < symbols.Length; i++)
-                {
-                    request = request + "," + symbols[i];
-                }
-                Subscribe(request, new object[] { serviceIds[0] });
+                Subscribe(symbols[i], new object[] { serviceIds[i] });
             }
             return true;
         }
@@ -461,14 +457,9 @@ namespace DortaDor
         public bool UnSubscribeGroup(string[] symbols, object[] services)
         {
             int[] serviceIds = (int[])services[0];
-            if (symbols.Length > 0)
+            for (int i = 0; i < symbols.Length; i++)
             {
-                string request = symbols[0];
-                for (int i = 1; i < symbols.Length; i++)
-                {
-                    request = request + "," + symbols[i];
-                }
-                Unsubscribe(request, new object[] { serviceIds[0] });
+                Unsubscribe(symbols[i], new object[] { serviceIds[i] });
             }
             return true;
         }

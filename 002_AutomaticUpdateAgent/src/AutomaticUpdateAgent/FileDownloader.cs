@@ -26,6 +26,9 @@ namespace AutomaticUpdateAgent
 
         public ProgressDelegate OnProgress = null;
 
+        // the request being read, so that Interrupt can abort a read that waits
+        private HttpWebRequest httpReq;
+
         #region Public
 
         public FileDownloader()
@@ -135,6 +138,16 @@ namespace AutomaticUpdateAgent
         }
         #endregion
 
+        // stops the download: the request is aborted and the error it causes is not shown
+        public void Interrupt()
+        {
+            interruptDownloading = true;
+            HideErrors = true;
+            HttpWebRequest request = httpReq;
+            if (request != null)
+                request.Abort();
+        }
+
         private bool fileDownloaded = false;
         private long downloadedData = 0;
 
@@ -162,7 +175,6 @@ namespace AutomaticUpdateAgent
             Stream responceStream = null;
             long totalBytes = 0;
 
-            HttpWebRequest httpReq;
             HttpWebResponse webResp;
 
             byte[] requestData = new byte[REQUEST_SIZE];
@@ -335,7 +347,6 @@ namespace AutomaticUpdateAgent
             Stream responceStream = null;
             long totalBytes = 0;
 
-            HttpWebRequest httpReq;
             HttpWebResponse webResp;
 
             byte[] requestData = new byte[REQUEST_SIZE];

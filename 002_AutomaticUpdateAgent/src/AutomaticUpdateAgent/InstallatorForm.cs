@@ -17,6 +17,7 @@ namespace AutomaticUpdateAgent
         private UpdateManager updateManager;
         private bool install;
         private bool finished = false;
+        private int shownPercent = -1;
         public ErrorCodes Result = ErrorCodes.ERR_CANNOT_START_UPDATE;
 
         private System.Windows.Forms.PictureBox pictureBox1;
@@ -75,14 +76,22 @@ namespace AutomaticUpdateAgent
         {
             if (InvokeRequired)
             {
+                if (stage == Stages.STAGE_DOWNLOADING)
+                {
+                    // The downloader reports every block it reads; only a new percentage reaches the window.
+                    long size = (long)args[1];
+                    int percent = size > 0 ? (int)Math.Min(100, (long)args[0] * 100 / size) : 0;
+                    if (percent == shownPercent)
+                        return;
+                    shownPercent = percent;
+                }
                 BeginInvoke(new UpdProgressDelegate(updateManager_Progress), new object[] { sender, stage, args });
                 return;
             }
             switch (stage)
             {
                 case Stages.STAGE_DOWNLOADING:
-                    long size = (long)args[1];
-                    progressBar1.Value = size > 0 ? (int)Math.Min(100, (long)args[0] * 100 / size) : 0;
+                    progressBar1.Value = shownPercent;
                     break;
                 case Stages.STAGE_COPYING_FILES:
                     label1.Text = Resouce.GetString(stage.ToString()) + " " + args[1];

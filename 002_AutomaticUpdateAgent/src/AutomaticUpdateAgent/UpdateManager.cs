@@ -141,7 +141,7 @@ namespace AutomaticUpdateAgent
         /// </summary>
         public void Interrupt()
         {
-            fileDownloader.interruptDownloading = true;
+            fileDownloader.Interrupt();
         }
 
         /// <summary>
@@ -358,6 +358,9 @@ namespace AutomaticUpdateAgent
                 }
                 foreach (string workspace in DefWorcspacesPath)
                     CopyFile(workspace, Application.StartupPath + "\\DefaultWorkspaces\\" + Path.GetFileName(workspace));
+                // The branding's configuration file becomes the terminal's program.ini.
+                if (ProgramIniPath != null)
+                    CopyFile(ProgramIniPath, AppDataFolder + "\\" + XmlSaverLoader.FileNameWP);
             }
             catch (Exception e)
             {

@@ -80,6 +80,23 @@ namespace ChartElements
             return new Point(panel.XOf(index), grid.YOf(point[1]));
         }
 
+        /// <summary>
+        /// The point of the tool within tolerance of the screen position x, y, -1 for none; an
+        /// alert line drawn across the window is hit anywhere along its price.
+        /// </summary>
+        public int PointAt(ChartPanel panel, ChartGrid grid, int x, int y)
+        {
+            if (points == null)
+                return -1;
+            for (int i = 0; i < points.Length; i++)
+            {
+                Point p = ToScreen(panel, grid, points[i]);
+                if (Math.Abs(p.Y - y) <= tolerance && (Math.Abs(p.X - x) <= tolerance || this is MarkerPresets.AlertLine))
+                    return i;
+            }
+            return -1;
+        }
+
         /// <summary>Draws the tool as a line through its points (a ray extends the last segment).</summary>
         public virtual void Paint(Graphics g, ChartPanel panel, ChartGrid grid)
         {

@@ -58,6 +58,9 @@ namespace Bootstrap
 			try
 			{
 				IOrderStream stream = ConnectTester().OrderStream;
+				QuoteCache quotes = BaseApplication.App.MultiDataCache.GetQuoteCache(TesterName);
+				// The tester offers no Account property (PropertiesForTester): the strategy trades on TESTER's account.
+				strategy.Account = BaseApplication.App.MultiDataCache.GetDataCache(TesterName).getSortedAccounts()[0].FullAccString;
 				DateTime begin = DateTime.Now;
 				BaseApplication.App.MultiDataCache.AddStrategy(strategy, "TEST_INSTRUMENT(" + TesterName + ")", binding.Item.Period, false);
 				stream.SendMessageToVendor(new Hashtable { { "tester", strategy.PropertiesForTester() }, { "Reset", true }, { "CashItem", binding.Item }, { "StartIndex", panel.GetStartIndex() }, { "EndIndex", panel.GetEndIndex() } });
@@ -69,6 +72,9 @@ namespace Bootstrap
 					QuoteMessage quote = step["Next"] as QuoteMessage;
 					if (quote == null)
 						break;
+					// The strategy takes each quote (and trades on it) before the next one is replayed.
+					while (quotes.Count > 0 || quotes.State != CommonLib.BufferedProcessor.TH_ENTERED_WAITER)
+						Thread.Sleep(1);
 					if ((bool)((Hashtable)step["Report"])["IsNewBar"] && (bool)panel.Invoke(new Func<QuoteMessage, bool>(panel.TestQuote), quote)
 						&& runner.Break(strategy, null, null) == DebuggingStep.Stop)
 						break;

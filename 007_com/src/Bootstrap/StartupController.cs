@@ -31,6 +31,7 @@ namespace Bootstrap
 		private PTLIndicator current;
 		private bool running;
 		private bool updating;
+		private int stepLevel;
 
 		/// <summary>While stepping, tester charts redraw once per msec + 1 restarts.</summary>
 		public int msec = 3;
@@ -188,10 +189,16 @@ namespace Bootstrap
 			}
 			if ((tester.Step == DebuggingStep.None || tester.Step == DebuggingStep.Run) && !runner.IsBreakPoint(breakPoint))
 				return;
+			// Step over goes on to the next statement of the stopped call or of its callers, step out
+			// to one of the callers (the runtime lists one "FP n" slot per level of its call stack).
+			int level = CallLevelOf(dataSnapShot);
+			if (((tester.Step == DebuggingStep.StepOver && level > stepLevel) || (tester.Step == DebuggingStep.StepOut && level >= stepLevel)) && !runner.IsBreakPoint(breakPoint))
+				return;
 			updating = true;
 			try
 			{
 				newDebuggingStep = runner.Break(sender, breakPoint, dataSnapShot);
+				stepLevel = level;
 			}
 			finally
 			{
@@ -202,6 +209,18 @@ namespace Bootstrap
 				AfterRestart(this, EventArgs.Empty);
 			if (newDebuggingStep == DebuggingStep.Stop)
 				Stop();
+		}
+
+		/// <summary>The call level of a stop: the number of call stack slots its variables list.</summary>
+		private static int CallLevelOf(GetDataSnapShot dataSnapShot)
+		{
+			int level = 0;
+			Hashtable snapshot = dataSnapShot != null ? dataSnapShot() : null;
+			if (snapshot != null)
+				foreach (object key in snapshot.Keys)
+					if (key.ToString().StartsWith("FP "))
+						level++;
+			return level;
 		}
 
 		internal void OnValueChanged(App.Descriptions.ScriptWarningEventArgs e)

@@ -49,15 +49,15 @@ namespace TTVendor
 
                 Fq2Msg.Price = (float)Utils.ParseDouble(FMDEntries.getField(QuickFix.Fields.Tags.MDEntryPx));
                 string entryType = FMDEntries.getField(QuickFix.Fields.Tags.MDEntryType);
-                // Types 0 and Y are bids and go to Side 2. Types 1 and Z are offers and go to Side
-                // 1.
+                // Types 0 and Y are bids and go to Side 1. Types 1 and Z are offers and go to Side
+                // 2.
                 if(entryType == "0" || entryType == "Y")
                 {
-                    Fq2Msg.Side = 2;
+                    Fq2Msg.Side = 1;
                 }
                 else if(entryType == "1" || entryType == "Z")
                 {
-                    Fq2Msg.Side = 1;
+                    Fq2Msg.Side = 2;
                 }
                 else if (entryType == "2")
                 {

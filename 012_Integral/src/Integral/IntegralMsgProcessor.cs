@@ -165,6 +165,8 @@ namespace Integral
             {
                 // If the order session fails after the price session was added, the price session
                 // stays in FSessions and false is returned.
+                foreach (TTVendor.Session session in FSessions.Values)
+                    session.Dispose();
                 FSessions.Clear();
 
                 try

@@ -5,7 +5,8 @@ using com.bravoro.zendetro.cache;
 namespace IntegralVendor
 {
     /// <summary>
-    /// Instrument settings for this venue. Only the UNDEFINED type is configured here.
+    /// Instrument settings for this venue. Only the Forex type, the class its "AAA/BBB" symbols
+    /// resolve to, is configured here.
     /// </summary>
     class IntegralContainer : BaseITSContainer
     {
@@ -19,14 +20,14 @@ namespace IntegralVendor
         protected override void CreateTypeSettings()
         {
             BaseInstrumentTypeSettings settings = 
-                new BaseInstrumentTypeSettings(BaseInstrumentType.UNDEFINED, 0.00001);
+                new BaseInstrumentTypeSettings(BaseInstrumentType.Forex, 0.00001);
             settings.DefaultLotsCount = 10;
             // One lot is 1000 units, the same factor IntegralMsgProcessor uses for quantities sent
             // to and read from the venue.
             settings.LotSize = SettingsCapacity;
             settings.HistoryType = 1;
 
-            FTypeSettings[BaseInstrumentType.UNDEFINED] = settings;
+            FTypeSettings[BaseInstrumentType.Forex] = settings;
         }
     }
 }

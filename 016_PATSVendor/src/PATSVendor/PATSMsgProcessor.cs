@@ -20,7 +20,8 @@ namespace PATSVendor
     /// Price, Reset, TestMode; the last four may be DynProperty values or plain values), logs on and
     /// waits for the logon status; a refused logon leaves its LogonStatus name and the host's reason
     /// under "failReason". Prices of subscribed contracts come as Quote1Messages, order states as
-    /// OpenOrderMessage (working) or RemoveOrderMessage (filled, cancelled, rejected).
+    /// OpenOrderMessage (working) or RemoveOrderMessage (cancelled, rejected); a filled order as
+    /// OrderExecuteMessage (the trade) and the contract's net PositionMessage.
     /// </summary>
     public class PATSMsgProcessor : ISingleStream, IQuoteStream, IOrderStream, IHistoryStream, IBaseStream, IDisposable
     {
@@ -39,6 +40,8 @@ namespace PATSVendor
         private LogonStatus logonStatus = LogonStatus.ptInvalidLogonState;
         private string logonReason = "";
         private AutoResetEvent logonDone = new AutoResetEvent(false);
+        /// <summary>The net position per contract: signed lots and average price.</summary>
+        private Hashtable positions = new Hashtable();
 
         public PATSMsgProcessor(string name, int mode)
         {
@@ -334,7 +337,8 @@ namespace PATSVendor
         }
 
         /// <summary>
-        /// A working order is sent as an open order; a filled, cancelled or rejected one is removed.
+        /// A working order is sent as an open order; a filled one is executed and moves the contract's
+        /// net position; a cancelled or rejected one is removed.
         /// </summary>
         private void OnOrder(string orderId, string contract, bool buy, int lots, string orderType, double price, string state, int filled, double averagePrice)
         {
@@ -356,6 +360,17 @@ namespace PATSVendor
                 order.Time = order.UTCDateTime.ToString();
                 NotifyListeners(order);
             }
+            else if (state == "Filled")
+            {
+                OrderExecuteMessage trade = new OrderExecuteMessage();
+                trade.Token = orderId;
+                trade.OrderId = orderId;
+                trade.Account = Value(parameters, "user");
+                trade.Price = (float)averagePrice;
+                trade.OrderType = OrderType(orderType);
+                NotifyListeners(trade);
+                NotifyListeners(FillPosition(contract, buy ? filled : -filled, averagePrice));
+            }
             else
             {
                 RemoveOrderMessage remove = new RemoveOrderMessage();
@@ -365,6 +380,31 @@ namespace PATSVendor
                 remove.Token = orderId;
                 NotifyListeners(remove);
             }
+        }
+
+        /// <summary>
+        /// Adds a fill of signed lots at price to the contract's net position: the average price moves
+        /// with lots added on the same side, stays with lots taken off and restarts at the fill price
+        /// when the position turns over. A flat position is sent with Amount 0.
+        /// </summary>
+        private PositionMessage FillPosition(string contract, int lots, double price)
+        {
+            double[] held = positions.ContainsKey(contract) ? (double[])positions[contract] : new double[2];
+            if (held[0] == 0 || Math.Sign(held[0]) == Math.Sign(lots))
+                held[1] = (held[1] * Math.Abs(held[0]) + price * Math.Abs(lots)) / (Math.Abs(held[0]) + Math.Abs(lots));
+            else if (Math.Abs(lots) > Math.Abs(held[0]))
+                held[1] = price;
+            held[0] += lots;
+            positions[contract] = held;
+            PositionMessage position = new PositionMessage();
+            position.Account = Value(parameters, "user");
+            position.Symbol = contract;
+            position.PositionId = "";
+            position.OperationType = held[0] >= 0 ? ORDER_BUY : ORDER_SELL;
+            position.Amount = (float)Math.Abs(held[0]);
+            position.OpenPrice = (float)held[1];
+            position.OpenTime = DateTime.UtcNow;
+            return position;
         }
 
         public bool BeginPlaceOrder(Hashtable paramsTable, OrderStreamCallback callBack)

@@ -9,6 +9,7 @@ namespace VeldeVo.Emulator.Accounts
 	{
 		private string login;
 		private string pin;
+		private string password = "";
 		private byte role;
 		private double settingsBalance;
 		private double balance;
@@ -21,6 +22,7 @@ namespace VeldeVo.Emulator.Accounts
 		internal string Login {get {return login;}}
 		internal string Key {get {return login + ":" + pin;}}
 		internal string Pin {get {return this.pin;}}
+		internal string Password {get {return this.password;} set {this.password = value;}}
 		internal byte Role {get {return role;}}
 		internal double SettingsBalance {get {return this.settingsBalance;} set {this.settingsBalance = value;}}
 		internal double Balance {get {return this.balance;} set {this.balance = value;}}
@@ -50,6 +52,7 @@ namespace VeldeVo.Emulator.Accounts
 
 				accountStatusMessage.BstrAccount=pin;
 				accountStatusMessage.BstrCustomer=login;
+				accountStatusMessage.Login=login;
 				accountStatusMessage.Balance = (float)this.balance;
 				accountStatusMessage.BaseCurrency = "USD";
 				accountStatusMessage.Leverage=100;
@@ -86,6 +89,8 @@ namespace VeldeVo.Emulator.Accounts
 				dp.Minimal = 0;
 				dp.Maximal = 100;
 				myList.Add(dp);
+
+				myList.Add(new DynProperty("password", this.password, 3, "hidden"));
 
 				return myList;
 			}
@@ -170,6 +175,11 @@ namespace VeldeVo.Emulator.Accounts
 
 			if(dp != null)
 				this.maxLossLevel = (int)dp.Value;
+
+			dp = DynProperty.getPropertyByName(props, "password");
+
+			if(dp != null)
+				this.password = (string)dp.Value;
 		}
 		//--------------------------------------------------------------
 		private static string[] propertyNames = new string[]{"Balance, USD", "Margin size, %", "Brokerage commission, USD", "Commission by", "Maximum loss level, %"};

@@ -471,7 +471,8 @@ namespace VeldeVo.Emulator
                 return null;
             }
 
-            string sHistoryFileName = GetHistoryFileName(symbol, period);
+            // The emulator's own reader finds the files saved under its vendor name.
+            string sHistoryFileName = FOwner != null ? GetFileName(symbol, period, FOwner.VendorName) : GetHistoryFileName(symbol, period);
             System.IO.FileStream fs = OpenFileStream(historyDir + sHistoryFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             if (fs != null)
             {

@@ -178,6 +178,8 @@ namespace VeldeVo.Emulator
                     instance = new TradeServerEmulator();
                     instance.vendorName = EMULATOR_NAME;
                     instance.historyStream = new GARRIVIKHistoryOfflineProcessor(instance);
+                    // History is read from where the terminal saves it (BaseApplication.SaveQuoteCash).
+                    instance.historyStream.SetParameters(new Hashtable { { "offlineDir", Utils.DefaultAppOfflineDir } });
                     instance.quoteStream = new TradeProcessor();
                     XmlSaverLoader.BeforeInit += instance.BeforeInit;
                     instance.Load();
@@ -984,6 +986,9 @@ namespace VeldeVo.Emulator
             if (paramsTable.ContainsKey("reporttype"))
             {
                 int id = Convert.ToInt32(paramsTable["reporttype"]);
+                // A trader's report for all users (userid -1) holds the trader's own rows.
+                if (Convert.ToString(paramsTable["userid"]) == "-1")
+                    paramsTable["user"] = user;
                 xmlDocument = VeldeVo.Emulator.Reports.BaseReport.Create(id, paramsTable);
             }
             return xmlDocument;
@@ -1206,6 +1211,22 @@ namespace VeldeVo.Emulator
         }
 
         /// <summary>
+        /// Changes the current user's password when the old one matches, and saves it
+        /// </summary>
+        private void ChangePassword(Hashtable pTable)
+        {
+            if (currentAccount.Password != (string)pTable["oldPassword"])
+            {
+                pTable["resultString"] = "pwd.wrong_old";
+                return;
+            }
+            currentAccount.Password = (string)pTable["newPassword"];
+            BeforeInit(this, EventArgs.Empty);
+            Save();
+            pTable["resultString"] = "accepted";
+        }
+
+        /// <summary>
         /// Called on Check on the Connection
         /// </summary>
         protected virtual void CheckUser(Hashtable pTable)
@@ -1232,6 +1253,11 @@ namespace VeldeVo.Emulator
             {
                 CheckUser(message);
                 OnVendorMessage(message);
+                return;
+            }
+            if (text == "CHANGE_PASSWORD")
+            {
+                ChangePassword(message);
                 return;
             }
             if (message.ContainsKey("Report"))
@@ -1525,7 +1551,7 @@ namespace VeldeVo.Emulator
                 this.timeOut = Convert.ToInt32(parameters["timeOut"]);
             }
             SetParameters(parameters);
-            if (GetUsers().ContainsKey(this.user))
+            if (GetUsers().ContainsKey(this.user) && GetUsers()[this.user].Password == (parameters.ContainsKey("password") ? parameters["password"].ToString() : ""))
             {
                 CurrentAccount = GetUsers()[this.user];
             }
@@ -1538,6 +1564,7 @@ namespace VeldeVo.Emulator
                 if (GetUsers().Count != 0)
                 {
                     this.failReason = Resources.getResource("userNotFound");
+                    parameters["failReason"] = this.failReason;
                     if (Connected)
                     {
                         Disconnect();
@@ -1580,9 +1607,11 @@ namespace VeldeVo.Emulator
                 InstrumentTypeMessage[] types = tradeProcessor.GetTypes().ToArray();
                 SendMessageToVendor(types);
                 InstrumentMessage[] metaData = tradeProcessor.GetMetaData();
+                instruments = new Hashtable();
                 for (int i = 0; i < metaData.Length; i++)
                 {
                     InstrumentMessage instrumentMessage = metaData[i];
+                    instruments[instrumentMessage.Name] = instrumentMessage;
                     if (IsForex(instrumentMessage.Name))
                     {
                         instrumentMessage.TypeId = (int)BaseInstrumentType.Forex;
@@ -1611,14 +1640,14 @@ namespace VeldeVo.Emulator
             SendMessage(44);
             foreach (Hashtable hashtable in orders.Values)
             {
-                if (hashtable.ContainsKey("pAcc") && hashtable["pAcc"].ToString() == currentAccount.getLogin())
+                if (hashtable.ContainsKey("pAcc") && hashtable["pAcc"].ToString() == currentAccount.Key)
                 {
                     SendMessage(27, hashtable);
                 }
             }
             foreach (Hashtable hashtable2 in positions.Values)
             {
-                if (hashtable2.ContainsKey("pAcc") && hashtable2["pAcc"].ToString() == currentAccount.getLogin())
+                if (hashtable2.ContainsKey("pAcc") && hashtable2["pAcc"].ToString() == currentAccount.Key)
                 {
                     SendMessage(17, hashtable2);
                 }
@@ -2065,13 +2094,29 @@ namespace VeldeVo.Emulator
             }
         }
 
+        /// <summary>
+        /// Delivers a chat message back to the client as the server's text message; an empty one is ignored
+        /// </summary>
         public string SendTextMessage(string message, string pin)
         {
+            if (!string.IsNullOrEmpty(message))
+            {
+                com.bravoro.zendetro.xmlmessage.TextMessage textMessage = new com.bravoro.zendetro.xmlmessage.TextMessage();
+                textMessage.Pin = currentAccount.Pin;
+                textMessage.TargetPin = pin;
+                textMessage.Text = message;
+                SendMessageToVendor(textMessage);
+            }
             return "";
         }
 
         public void BeginSendTextMessage(string message, string pin, SendMessageDelegate callBack)
         {
+            string result = SendTextMessage(message, pin);
+            if (callBack != null)
+            {
+                callBack(this, result);
+            }
         }
 
         public string SendXmlMessage(string message)

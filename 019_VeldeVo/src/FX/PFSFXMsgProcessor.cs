@@ -48,6 +48,8 @@ namespace VeldeVo.FX
             this.name = name;
             this.mode = mode;
             FMsgDecoder = new PFSFXMsgDecoder();
+            // The server's <property> notifications (rules, "finishblocktransfer") become PropertyMessages.
+            FXmlMessageController.setXMLProcessor("property", new PropertyMessageProcessor());
             historyStream = new ProcessorHistoryStream(this);
         }
 

@@ -785,6 +785,22 @@ namespace Execution
 				Emit(Op.CallSystemFunction, key, false, name.Indices.Count);
 				return area.DataType;
 			}
+			// A property of a referenced module (a core package's Bid, Close[i]) reads through its
+			// exported getter "get_<name>" with one Int per index, as Processor.GetExternalVariable
+			// names it.
+			foreach (DescriptorCollection library in _program.GetReferencedFunctions().Values)
+			{
+				foreach (DescriptorBase descriptor in library)
+				{
+					FunctionDescriptor getter = descriptor as FunctionDescriptor;
+					if (getter != null && SameName(getter.Name, "get_" + name.Name) && getter.GetParameterCount() == name.Indices.Count)
+					{
+						GenIndices(name);
+						Emit(Op.Call, getter.GetKey(), -1);
+						return getter.ReturnType;
+					}
+				}
+			}
 			throw new CompileError(name.Indices.Count > 0 ? CompileResult.ArrayNotDefined : CompileResult.UnknownIdentifier, name.Token);
 		}
 

@@ -47,6 +47,10 @@ namespace YHOOVendor
             // Offers only daily (1440 minutes) and weekly (10080 minutes) chart periods.
             var datasource = new AllowedPeriods(new[] { 1440, 10080 });
             RaiseVendorMessage(datasource.AllowedPeriodsTable());
+            PropertyMessage message = new PropertyMessage();
+            message.Name = "finishblocktransfer";
+            message.Value = "true";
+            NotifyListeners(message);
         }
 
         /// <summary>

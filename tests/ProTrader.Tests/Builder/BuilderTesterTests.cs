@@ -17,20 +17,29 @@ using Xunit;
 namespace ProTrader.Tests.BuilderTester
 {
     /// <summary>
-    /// The Builder's Run on a strategy: the tester panel's chart holds two bars, the strategy is
-    /// tested on TESTER, the chart follows the replay bar by bar and the test's report lands in
-    /// the strategy results.
+    /// The Builder's Run on a strategy: the tester panel's chart holds three bars, the strategy
+    /// (buy at the 3rd quote, close at the 10th) is tested on TESTER, the chart follows the replay
+    /// bar by bar and the test's report with its trade lands in the strategy results.
     /// </summary>
     public class BuilderTesterTests
     {
-        public class Probe : ProgramsTests.Program
+        public class Probe : ProgramsTests.Program, IExternalEditor
         {
+            public bool IsChanged { get { return true; } }
+            public string GetText()
+            {
+                return "global int n = 0;\nfunction void OnQuote() entry\n{\n  n = n + 1;\n" +
+                    "  if (n == 3) SubmitOrder(Symbol, 10000, 1.0, 0.0, 0.0, 10008, 10031, AccountName(), \"\", D'9999.12.12', \"\", \"\", 0.0, 0.0, 0.0, 0, 0, false);\n" +
+                    "  if (n == 5 && OrdersTotal() != 1) n = 100;\n" +
+                    "  if (n == 10) ClosePosition(\"\", 1.0, Symbol, AccountName());\n};\n";
+            }
+
             static object Call(object target, string method, params object[] args)
             {
                 return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
             }
 
-            public int[] Run()
+            public string[] Run()
             {
                 typeof(ProgramsTests.Program).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { typeof(BuilderStarter) });
                 com.bravoro.zendetro.controls.builder.Builder builder = com.bravoro.zendetro.controls.builder.Builder.Create();
@@ -47,24 +56,28 @@ namespace ProTrader.Tests.BuilderTester
                     typeof(CreateProjectScreen).GetMethod("ok_Click", flags).Invoke(screen, new object[] { null, EventArgs.Empty });
                     solution.AddModule(screen);
                 }
+                ProjectModule module = (ProjectModule)solution.GetModuleByName("Tested");
+                module.Editor = this;
+                solution.Build(module); // as the editor's text is built before Run
+                module.Editor = null;
                 TesterPanel panel = (TesterPanel)Call(builder, "OpenPanel", "BUILDERTESTERPANEL", true, true);
                 CashItem chart = new CashItem("EUR/USD", 1, 1, null, false);
                 DateTime t = DateTime.Today.AddHours(10);
-                chart.Reload(new ArrayList { Bar(1.1, t), Bar(1.2, t.AddMinutes(1)) }, 1, false, 0);
+                chart.Reload(new ArrayList { Bar(1.1, t), Bar(1.2, t.AddMinutes(1)), Bar(1.3, t.AddMinutes(2)) }, 1, false, 0);
                 ChartWrapper wrapper = (ChartWrapper)Call(panel, "GetChartWrapper");
                 wrapper.ReloadWaiter = chart;
                 wrapper.LoadHistoryCallback(chart, new LoadedItemArgs(chart));
 
-                Call(builder, "RunModule", solution.GetModuleByName("Tested"));
+                Call(builder, "RunModule", module);
                 IList reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
                 for (DateTime end = DateTime.Now.AddSeconds(20); reports.Count == 0 && DateTime.Now < end; Thread.Sleep(20))
                 {
                     Application.DoEvents();
                     reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
                 }
-                int rows = reports.Count == 0 ? 0 : ((System.Xml.XmlDocument)Call(reports[0], "GetReport")).GetElementsByTagName("tr").Count;
+                string report = reports.Count == 0 ? "" : ((System.Xml.XmlDocument)Call(reports[0], "GetReport")).OuterXml + ((System.Xml.XmlDocument)Call(reports[0], "GetDocument")).OuterXml;
                 Directory.Delete(root, true);
-                return new[] { panel.currentQuote, reports.Count, rows };
+                return new[] { panel.currentQuote.ToString(), reports.Count.ToString(), report };
             }
 
             static BaseInterval Bar(double price, DateTime time)
@@ -81,10 +94,11 @@ namespace ProTrader.Tests.BuilderTester
             AppDomain domain = AppDomain.CreateDomain("builder-tester", null, setup);
             try
             {
-                int[] state = ((Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName)).Run();
-                Assert.Equal(2, state[0]); // the chart moved to each replayed bar
-                Assert.Equal(1, state[1]);
-                Assert.Equal(18, state[2]); // the trade statistics rows
+                string[] state = ((Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName)).Run();
+                Assert.Equal("3", state[0]); // the chart moved to each replayed bar
+                Assert.Equal("1", state[1]);
+                Assert.Contains("<td>builder.strategytester.longs</td><td>1 (100.00%)</td>", state[2]); // the one trade
+                Assert.Contains("<td>Trading (position 1)</td><td>0.20</td>", state[2]); // bought at 1.1, sold at 1.3
             }
             finally
             {
@@ -93,3 +107,4 @@ namespace ProTrader.Tests.BuilderTester
         }
     }
 }
+

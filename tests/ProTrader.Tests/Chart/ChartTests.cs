@@ -56,9 +56,9 @@ namespace ProTrader.Tests.Chart
             }
         }
 
-        private TestPanelContext context;
+        internal TestPanelContext context;
 
-        private ChartWrapper OpenChart(out BaseApplication app, out IMessageListener feed)
+        internal ChartWrapper OpenChart(out BaseApplication app, out IMessageListener feed)
         {
             string dir = Path.Combine(Path.GetTempPath(), "protrader-chart-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -91,7 +91,7 @@ namespace ProTrader.Tests.Chart
         }
 
         /// <summary>A quote from the feed; waits (up to 5 s) until the condition holds.</summary>
-        private static void Quote(IMessageListener feed, DateTime time, float bid, Func<bool> done)
+        internal static void Quote(IMessageListener feed, DateTime time, float bid, Func<bool> done)
         {
             Quote1Message q = new Quote1Message(Symbol);
             q.Bid = bid;
@@ -155,7 +155,7 @@ namespace ProTrader.Tests.Chart
         }
 
         /// <summary>The compiled script of the indicator tests (line 0 = Close * 2), in a window of its own.</summary>
-        private static PTLIndicator Script()
+        internal static PTLIndicator Script()
         {
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml((string)typeof(Indicators.ScriptIndicatorTests).GetField("Module", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
@@ -182,7 +182,7 @@ namespace ProTrader.Tests.Chart
         }
 
         /// <summary>The number of pixels of the colour in the painted chart.</summary>
-        private static int Pixels(ChartPanel chart, Color color)
+        internal static int Pixels(ChartPanel chart, Color color)
         {
             int n = 0;
             using (Bitmap bmp = new Bitmap(800, 500))

@@ -13,7 +13,7 @@ using Xunit;
 namespace ProTrader.Tests.FinanceVendors
 {
     /// <summary>
-    /// The FinanceVendor (Yahoo!Finance) and DDE plug-ins, found by the plug-in loader in the build's
+    /// The FinanceVendor (Yahoo!Finance, GoogleFinance) and DDE plug-ins, found by the plug-in loader in the build's
     /// output folder; Yahoo talks to the stand-in finance server on 127.0.0.1.
     /// </summary>
     [Collection("VendorServices")]
@@ -62,6 +62,31 @@ namespace ProTrader.Tests.FinanceVendors
             Quote1Message unknown = LastQuote("NOSUCH");
             Assert.Equal(0f, unknown.LastPice);
             Assert.Equal(0f, unknown.Bid);
+        }
+
+        float[] IbmPrices()
+        {
+            lock (messages) return messages.OfType<Quote1Message>().Where(m => m.Symbol == "IBM").Select(m => m.LastPice).Distinct().ToArray();
+        }
+
+        [Fact]
+        public void GoogleEndsItsBlockTransferAndItsQuoteMoves()
+        {
+            IQuoteStream quotes = VendorServices.GetQuoteStream("GoogleFinance");
+            quotes.AddListener(this);
+            Assert.True(quotes.Connect(new Hashtable { { "quotesDelay", new DynProperty("quotesDelay", 1, 0, "General") } }));
+            try
+            {
+                // The terminal's cache leaves "Loading data..." on this marker.
+                lock (messages) Assert.Contains(messages.OfType<com.bravoro.zendetro.xmlmessage.PropertyMessage>(), m => m.Name == "finishblocktransfer");
+                Assert.True(quotes.Subscribe("IBM", new object[] { 1 }));
+                for (int i = 0; i < 100 && IbmPrices().Length < 2; i++)
+                    System.Threading.Thread.Sleep(100);
+            }
+            finally { quotes.Disconnect(); }
+            float[] prices = IbmPrices();
+            Assert.True(prices.Length >= 2, "the quote does not move");
+            Assert.All(prices, p => Assert.InRange(p, 210.1 * 0.95, 210.1 * 1.05));
         }
 
         [Fact]

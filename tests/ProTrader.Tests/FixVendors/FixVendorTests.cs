@@ -134,11 +134,15 @@ namespace ProTrader.Tests.FixVendors
             try
             {
                 Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+                // The account the order entry offers is the user's.
+                Assert.NotNull(listener.WaitFor<AccountStatusMessage>(a => a.BstrAccount == "trader1"));
                 stream.Subscribe("ABC", new object[] { 1 });
                 Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0);
                 Assert.NotNull(quote);
-                Assert.Equal(100.25f, quote.Bid);
-                Assert.Equal(100.5f, quote.Ask);
+                Assert.InRange(quote.Bid, 90f, 110f);
+                Assert.Equal(quote.Bid + 0.25f, quote.Ask);
+                // The counterparty streams the moving price while subscribed.
+                Assert.NotNull(listener.WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Bid != quote.Bid));
 
                 Hashtable order = new Hashtable();
                 order["bstrSymbol"] = "ABC";
@@ -155,6 +159,14 @@ namespace ProTrader.Tests.FixVendors
                 Assert.StartsWith("ORD", report.OrderNumber);
                 Assert.Equal(3, report.Quantity);
                 Assert.Equal(10000, report.BuySell);
+                // The working limit is cancelled; a market order fills into a position.
+                ((IOrderStream)stream).CancelOrder(report.OrderNumber, new Hashtable());
+                Assert.NotNull(listener.WaitFor<RemoveOrderMessage>(r => r.Token == report.OrderNumber));
+                order["lOrdType"] = 10031;
+                ((IOrderStream)stream).PlaceOrder(order);
+                PositionMessage position = listener.WaitFor<PositionMessage>(p => p.Symbol == "ABC");
+                Assert.NotNull(position);
+                Assert.Equal(3, position.Amount);
             }
             finally
             {
@@ -163,12 +175,15 @@ namespace ProTrader.Tests.FixVendors
         }
 
         [Fact]
-        public void RejectedLogonIsAFailedConnect()
+        public void RejectedLogonIsAFailedConnectAndTheNextLoginWorks()
         {
             IQuoteStream stream = VendorServices.GetQuoteStream("TT");
             Hashtable parameters = TTLogin("trader2", "wrong");
             Assert.False(stream.Connect(parameters));
             Assert.Contains("Invalid password", (string)parameters["failReason"]);
+            parameters = TTLogin("trader2", FixAcceptorFixture.Password);
+            try { Assert.True(stream.Connect(parameters), (string)parameters["failReason"]); }
+            finally { stream.Disconnect(); }
         }
 
         [Fact]
@@ -184,9 +199,11 @@ namespace ProTrader.Tests.FixVendors
             {
                 Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
                 stream.Subscribe("EUR/USD", new object[] { 1 });
-                Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD");
+                Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD" && q.Ask != 0);
                 Assert.NotNull(quote);
-                Assert.Equal(new[] { 100.25f, 100.5f }, new[] { Math.Min(quote.Bid, quote.Ask), Math.Max(quote.Bid, quote.Ask) });
+                // The bid entry (type 0) is the bid, the offer one pip above it the ask.
+                Assert.InRange(quote.Bid, 1.2f, 1.4f);
+                Assert.Equal(quote.Bid + 0.0001, quote.Ask, 5);
             }
             finally
             {
@@ -202,16 +219,21 @@ namespace ProTrader.Tests.FixVendors
             stream.AddListener(listener);
             Hashtable parameters = VendorServices.GetQuoteLoginParameters("Integral FX");
             parameters["user"] = "trader3";
-            parameters["password"] = FixAcceptorFixture.Password;
+            parameters["password"] = "wrong";
             parameters["address"] = _acceptor.Address;
             try
             {
+                // A refused login leaves no session behind, so the right password then logs in.
+                Assert.False(stream.Connect(parameters));
+                parameters["password"] = FixAcceptorFixture.Password;
                 Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+                // A symbol typed into the watchlist becomes an instrument through this message.
+                Assert.Equal((int)com.bravoro.zendetro.cache.BaseInstrumentType.Forex, stream.GetInstrumentMessage("EUR/USD").TypeId);
                 stream.Subscribe("EUR/USD", new object[] { 1 });
                 Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD");
                 Assert.NotNull(quote);
-                Assert.Equal(100.25f, quote.Bid);
-                Assert.Equal(100.5f, quote.Ask);
+                Assert.InRange(quote.Bid, 1.2f, 1.4f);
+                Assert.Equal(quote.Bid + 0.0001, quote.Ask, 5);
             }
             finally
             {

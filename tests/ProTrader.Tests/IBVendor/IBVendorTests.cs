@@ -139,19 +139,24 @@ namespace ProTrader.Tests.IBVendor
         }
 
         [Fact]
-        public void RefusedConnectIsAFailedConnect()
+        public void RefusedConnectIsAFailedConnectAndALaterOneGetsIn()
         {
             BaseApplication app;
             Connection conn = NewConnection(out app);
-            AxTws.RefuseConnect = true;
+            // No workstation listens on 7497: the connect is refused.
+            conn.OrdersServerURL = "127.0.0.1:7497";
             try
             {
                 Assert.Equal("IB", app.ConnectionList.StartConnect("IB", false));
                 Assert.Equal("Please, start TWS first", conn.TradesLastError);
+                Thread.Sleep(1000);
+                // The user points the connection at the running TWS and logs in again.
+                conn.OrdersServerURL = "127.0.0.1:" + AxTws.Port;
+                Assert.Null(app.ConnectionList.StartConnect("IB", false));
+                Assert.True(conn.OrderStream.Connected);
             }
             finally
             {
-                AxTws.RefuseConnect = false;
                 app.ConnectionList.DisconnectAll();
             }
         }

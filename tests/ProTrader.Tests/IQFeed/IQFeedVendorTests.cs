@@ -23,7 +23,7 @@ namespace ProTrader.Tests.IQFeed
     public class IQFeedVendorTests : IQuoteListener, IDisposable
     {
         readonly List<QuoteMessage> quotes = new List<QuoteMessage>();
-        readonly IQConnectServer server = new IQConnectServer(0, 0, 0);
+        readonly IQConnectServer server = new IQConnectServer(0, 0, 0, 0, "demo", "secret");
         readonly BaseApplication app;
         readonly Connection conn;
 
@@ -36,15 +36,27 @@ namespace ProTrader.Tests.IQFeed
             // xunit shadow-copies the plug-in without the native stand-in beside it; loaded first by its
             // path, the plug-in's "libIQ32.so" (IQFeedVendor.dll.config) then resolves to it by name.
             dlopen(Path.Combine(dir, "libIQ32.so"), 0x102);
+            // The IQ32 stand-in logs in on this admin port before the vendor opens the feed's ports.
+            Environment.SetEnvironmentVariable("IQCONNECT_ADMIN_PORT", server.Port(3).ToString());
             VendorServices.LoadVendors(dir);
             app = new BaseApplication();
             app.InitMultiAppBase();
-            conn = new Connection();
-            conn.Name = conn.OrdersVendor = "IQF";
-            conn.OrdersServerURL = server.Address;
-            app.ConnectionList.Add(conn);
-            app.ConnectionList.ActiveConnection.Add(conn);
+            conn = NewConnection("IQF", "secret");
             Assert.Null(app.ConnectionList.StartConnect("IQF", false));
+        }
+
+        Connection NewConnection(string name, string password)
+        {
+            Connection c = new Connection();
+            c.Name = name;
+            c.OrdersVendor = "IQF";
+            c.OrdersServerURL = server.Address;
+            c.OrdersUseLoginPwd = true;
+            c.OrdersLogin = "demo";
+            c.OrdersPassword = password;
+            app.ConnectionList.Add(c);
+            app.ConnectionList.ActiveConnection.Add(c);
+            return c;
         }
 
         public void Dispose()
@@ -82,6 +94,18 @@ namespace ProTrader.Tests.IQFeed
             Assert.True(depth.Price > ibm.LastPice);
             // The feed answers an unknown symbol with "n,NOSUCH", which the vendor ignores: no quote.
             Assert.Null(instruments[2].LastQuote);
+            // The watched symbols' prices move: later updates carry other prices.
+            Assert.NotNull(Wait(() => instruments[0].LastQuote.LastPice != msft.LastPice ? instruments[0].LastQuote : null));
+            Assert.NotNull(Wait(() => instruments[1].LastQuote.LastPice != ibm.LastPice ? instruments[1].LastQuote : null));
+        }
+
+        [Fact]
+        public void AWrongPasswordKeepsTheFeedShut()
+        {
+            conn.Disconnect();
+            Connection wrong = NewConnection("IQF wrong", "wrong");
+            Assert.Equal("IQF wrong", app.ConnectionList.StartConnect("IQF wrong", false));
+            Assert.Equal("Couldn't connect to data feed.", wrong.TradesLastError);
         }
 
         [Fact]
@@ -98,6 +122,17 @@ namespace ProTrader.Tests.IQFeed
             }
             // The feed's error line ends the reply at once: the code gives an empty bar list.
             Assert.Empty(conn.HistoryStream.GetHistory("NOSUCH", 0, 1440, 10, 0, null));
+        }
+
+        [Fact]
+        public void IntradayHistoryGivesTheDaysAskedForInBarsOfTheirOwn()
+        {
+            // Twelve 5-minute bars ask the feed for one day ("HM,IBM,1,5"): 288 bars.
+            BaseInterval[] list = conn.HistoryStream.GetHistory("IBM", 0, 5, 12, 0, null).Cast<BaseInterval>().ToArray();
+            Assert.Equal(288, list.Length);
+            Assert.Equal(TimeSpan.FromMinutes(5), list[1].LeftTime - list[0].LeftTime);
+            Assert.True(list.Select(b => b.Close).Distinct().Count() > 100);
+            Assert.All(list, b => Assert.True(b.Low <= Math.Min(b.Open, b.Close) && Math.Max(b.Open, b.Close) <= b.High));
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Threading;
 using Application = System.Windows.Forms.Application;
 using Control = System.Windows.Forms.Control;
 using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
@@ -46,7 +47,7 @@ namespace ProTrader.Tests.MBTrading
 
         Quote1Message Quote(string symbol)
         {
-            return Wait(() => { lock (messages) return messages.OfType<Quote1Message>().LastOrDefault(m => m.Symbol == symbol); });
+            return Wait(() => { lock (messages) return messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == symbol); });
         }
 
         Hashtable Login(int port, string password)
@@ -55,29 +56,38 @@ namespace ProTrader.Tests.MBTrading
         }
 
         [Fact]
-        public void DirectQuotesForTwoSymbolsAndHistoryBars()
+        public void DirectQuotesForTwoSymbolsLevel2AndHistoryBars()
         {
             Assert.Equal("MBTrading", VendorServices.VendorsToNames["MIROLIA Direct"]);
             IQuoteStream quotes = VendorServices.GetQuoteStream("MIROLIA Direct");
             quotes.AddListener(this);
             // The permission server grants the login and names the quote server, which the stream then logs on to.
-            Assert.True(quotes.Connect(Login(server.PermissionPort, "secret")));
+            Hashtable login = Login(server.PermissionPort, "secret");
+            Assert.True(quotes.Connect(login));
             try
             {
-                Assert.True(Wait(() => quotes.Connected));
+                // Subscriptions made before the quote server's logon completes are sent when it completes.
                 foreach (string symbol in Prices.Keys)
                     Assert.True(quotes.Subscribe(symbol, new object[] { 1 }));
+                Assert.True(quotes.Subscribe("IBM", new object[] { 2 }));
                 foreach (KeyValuePair<string, double> price in Prices)
                 {
                     Quote1Message quote = Quote(price.Key);
                     Assert.Equal(price.Value, quote.LastPice, 3);
                     Assert.True(quote.Bid < quote.LastPice && quote.LastPice < quote.Ask);
+                    // The prices move from there.
+                    Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == price.Key && Math.Abs(m.LastPice - price.Value) > 0.001); }));
                 }
+                Quote2Message[] depth = Wait(() => { lock (messages) { Quote2Message[] rows = messages.OfType<Quote2Message>().Where(m => m.Symbol == "IBM").ToArray(); return rows.Length >= 4 ? rows : null; } });
+                Assert.Contains(depth, m => m.Side == 2 && m.MMID == "ARCA");
+                Assert.Contains(depth, m => m.Side == 1 && m.MMID == "INET:NSDQ" && !m.Closed);
             }
             finally { quotes.Disconnect(); }
 
+            // The connection's settings name the history server under "historyAddress"; "address" stays the permission server.
+            login["historyAddress"] = new com.bravoro.zendetro.util.DynProperty("History address", "127.0.0.1:" + server.HistoryPort, 3, "General");
             IHistoryStream history = VendorServices.GetHistoryStream("MIROLIA Direct");
-            Assert.True(history.Connect(Login(server.HistoryPort, "secret")));
+            Assert.True(history.Connect(login));
             BaseInterval[] bars = history.GetHistory("IBM", 0, 5, 12, 0, null).Cast<BaseInterval>().ToArray();
             Assert.Equal(12, bars.Length);
             Assert.All(bars, b => Assert.True(b.Low <= b.Open && b.Open <= b.High && b.Close > 0));
@@ -86,19 +96,23 @@ namespace ProTrader.Tests.MBTrading
         }
 
         [Fact]
-        public void DirectWrongPasswordIsRefusedByThePermissionServer()
+        public void DirectWrongPasswordIsRefusedWithThePermissionServersReason()
         {
             IQuoteStream quotes = VendorServices.GetQuoteStream("MIROLIA Direct");
-            Assert.False(quotes.Connect(Login(server.PermissionPort, "wrong")));
+            Hashtable login = Login(server.PermissionPort, "wrong");
+            Assert.False(quotes.Connect(login));
             Assert.False(quotes.Connected);
+            Assert.Equal("Invalid login or password", login["failReason"]);
         }
 
         [Fact]
-        public void SdkQuoteThroughTheComStandIn()
+        public void SdkQuotesAndOrdersThroughTheComStandIn()
         {
+            // The COM stand-in takes its login and symbols from the environment, as the terminal gives them.
             Environment.SetEnvironmentVariable("MBT_COMMGR_TYPE", typeof(MbtComMgr).AssemblyQualifiedName);
-            MbtComMgr.Accept("demo", "secret");
-            lock (MbtQuotes.Prices) MbtQuotes.Prices["IBM"] = 210.1;
+            Environment.SetEnvironmentVariable("MBT_USER", "demo");
+            Environment.SetEnvironmentVariable("MBT_PASSWORD", "secret");
+            Environment.SetEnvironmentVariable("MBT_SYMBOLS", "IBM=210.10,MSFT=27.50");
             // Subscriptions go to the COM objects on the application's GUI thread.
             if (invoker == null)
             {
@@ -106,23 +120,44 @@ namespace ProTrader.Tests.MBTrading
                 new Thread(() => { invoker = new Control(); invoker.CreateControl(); ready.Set(); Application.Run(); }) { IsBackground = true }.Start();
                 Assert.True(ready.WaitOne(30000));
             }
-            new BaseApplication().FMainGUIInvoker = invoker;
-
-            IQuoteStream quotes = VendorServices.GetQuoteStream("MIROLIA SDK");
-            quotes.Mode = 1;
-            quotes.AddListener(this);
-            Hashtable login = VendorServices.GetQuoteLoginParameters("MIROLIA SDK");
-            login["user"] = "demo";
-            login["password"] = "secret";
-            Assert.True(quotes.Connect(login));
+            BaseApplication app = new BaseApplication();
+            app.FMainGUIInvoker = invoker;
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = "SDK";
+            conn.OrdersVendor = "MIROLIA SDK";
+            conn.OrdersUseLoginPwd = true;
+            conn.OrdersLogin = "demo";
+            conn.OrdersPassword = "wrong";
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            Assert.Equal("SDK", app.ConnectionList.StartConnect("SDK", false));
+            conn.OrdersPassword = "secret";
+            Assert.Null(app.ConnectionList.StartConnect("SDK", false));
             try
             {
-                quotes.Subscribe("IBM", new object[] { 1 });
+                conn.OrderStream.AddListener(this);
+                conn.QuoteStream.Subscribe("IBM", new object[] { 1 });
                 Quote1Message quote = Quote("IBM");
                 Assert.Equal(210.1, quote.LastPice, 3);
-                Assert.True(quote.Bid < quote.Ask);
+                Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "IBM" && Math.Abs(m.LastPice - 210.1) > 0.001); }));
+
+                // The order client's account reaches the cache; a market buy fills into a position.
+                Account account = Wait(() => app.MultiDataCache.GetAccountByNumber("demo1"));
+                Assert.NotNull(account);
+                Hashtable order = new Hashtable { { "bstrSymbol", "IBM" }, { "lBuySell", 10000 }, { "lVolume", 10 }, { "lOrdType", 10031 }, { "lTif", 10008 }, { "pAcc", account } };
+                Assert.DoesNotContain("error", conn.OrderStream.PlaceOrder(order));
+                Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<PositionMessage>().FirstOrDefault(m => m.Symbol == "IBM" && m.Amount > 0); }));
+                // A limit buy far below the market works until it is cancelled.
+                order["lOrdType"] = 10030;
+                order["dPrice"] = 100.0;
+                conn.OrderStream.PlaceOrder(order);
+                OpenOrderMessage open = Wait(() => { lock (messages) return messages.OfType<OpenOrderMessage>().FirstOrDefault(m => m.OrderType == 10030); });
+                Assert.NotNull(open);
+                conn.OrderStream.CancelOrder(open.OrderNumber, new Hashtable());
+                Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<RemoveOrderMessage>().FirstOrDefault(m => m.Token == open.Token); }));
             }
-            finally { quotes.Disconnect(); }
+            finally { app.ConnectionList.DisconnectAll(); }
         }
     }
 }

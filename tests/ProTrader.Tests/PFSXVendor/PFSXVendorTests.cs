@@ -9,6 +9,7 @@ using com.bravoro.zendetro;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.xmlmessage;
 using Xunit;
 
 namespace ProTrader.Tests.PFSXVendor
@@ -83,9 +84,32 @@ namespace ProTrader.Tests.PFSXVendor
                 Assert.InRange(quote.Bid, 1.3049, 1.3061);
                 Assert.True(quote.Ask > quote.Bid);
 
+                // The block transfer carries the rules and ends with "finishblocktransfer", which the cache waits for.
+                WaitFor<PropertyMessage>(m => m.Name == "RULE" && m.Value == "FUNCTION_TRADING=1");
+                WaitFor<PropertyMessage>(m => m.Name == "finishblocktransfer");
+                Quote1Message later = WaitFor<Quote1Message>(m => m.Symbol == "EUR/USD" && m.Bid != quote.Bid);
+                Assert.InRange(Math.Abs(later.Bid - quote.Bid), 0.00005, 0.01);
+
+                // A limit order below the market works until it is cancelled; a market order fills into a position.
                 Hashtable order = new Hashtable { { "bstrSymbol", "EUR/USD" }, { "lBuySell", 10000 }, { "lVolume", 10000.0 },
-                                                  { "dPrice", 1.30 }, { "lOrdType", 10030 }, { "lTif", 10008 } };
-                Assert.Matches("<accepted><order-id>\\d+</order-id></accepted>", Bounded(() => orders.PlaceOrder(order)));
+                                                  { "dPrice", 1.20 }, { "lOrdType", 10030 }, { "lTif", 10008 } };
+                string limitId = System.Text.RegularExpressions.Regex.Match(Bounded(() => orders.PlaceOrder(order)), "<order-id>(\\d+)</order-id>").Groups[1].Value;
+                OpenOrderMessage open = WaitFor<OpenOrderMessage>(m => m.OrderNumber == limitId);
+                Assert.Equal(10030, open.OrderType);
+                Assert.Equal("EUR/USD", open.Symbol);
+                Assert.Equal("<error code=\"29\">Accepted</error>", Bounded(() => orders.CancelOrder(limitId, new Hashtable { { "symbol", "EUR/USD" } })));
+                WaitFor<OrderDialogMessage>(m => m.Code == Message.CODE_CANCEL_ORDER && m.OrderId == limitId);
+                // An order no longer working cannot be cancelled again.
+                Assert.Equal("<error code=\"29\">Refused</error>", Bounded(() => orders.CancelOrder(limitId, new Hashtable { { "symbol", "EUR/USD" } })));
+
+                order["lOrdType"] = 10031;
+                order["lBuySell"] = 10001;
+                string marketId = System.Text.RegularExpressions.Regex.Match(Bounded(() => orders.PlaceOrder(order)), "<order-id>(\\d+)</order-id>").Groups[1].Value;
+                PositionMessage position = WaitFor<PositionMessage>(m => m.PositionId == marketId);
+                Assert.Equal(10001, position.OperationType);
+                Assert.Equal(10000, position.Amount);
+                Assert.InRange(position.OpenPrice, 1.29, 1.32);
+
                 // The server refuses an order of no amount, and its comment comes back.
                 order["lVolume"] = 0.0;
                 Assert.Matches("<error code=\"23\">Wrong amount \\(orderid=\\d+\\)</error>", Bounded(() => orders.PlaceOrder(order)));

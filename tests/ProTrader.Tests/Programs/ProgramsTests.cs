@@ -10,6 +10,10 @@ using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.util;
 using Xunit;
 
+// Windows Forms under Mono is not thread-safe: test classes that build controls in parallel abort
+// the test host, so the assembly's tests run one class at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ProTrader.Tests.Programs
 {
     /// <summary>

@@ -92,6 +92,32 @@ namespace ProTrader.Tests.Screens2
         }
 
         /// <summary>
+        /// A script opened in the editor panel, edited there (a line commented) and
+        /// saved with File › Save: the file holds the edited text.
+        /// </summary>
+        [Fact]
+        public void ScriptIsEditedAndSavedInTheEditor()
+        {
+            string file = Path.Combine(root, "Edit.ptl");
+            File.WriteAllText(file, "global int n = 0;\nfunction void OnQuote() entry\n{\n  n = n + 1;\n};\n");
+            Branding.Load();
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            MainWindow.Get();
+            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
+            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
+            Call(panel, "SetFileName", file);
+            object editor = Call(panel, "GetEditor");
+            Call(editor, "GoToLineColumn", 3, 2);
+            Call(editor, "Comment");
+            ((ProjectModule)solution.GetModuleByName("Edit")).Save(); // File › Save: the active editor's module
+
+            // The module's file is its metadata header, then the source.
+            Assert.EndsWith("</metadata>\nglobal int n = 0;\nfunction void OnQuote() entry\n{\n//  n = n + 1;\n};\n", File.ReadAllText(file).Replace("\r\n", "\n"));
+        }
+
+        /// <summary>
         /// The debugger: a breakpoint set in the editor (New Breakpoint), a build, and a run through
         /// the debugging controller stops at that line with the variables of that point; Run goes on.
         /// </summary>

@@ -68,40 +68,84 @@ namespace ProTrader.Tests.Vendors3
             try
             {
                 Assert.True(quotes.Subscribe("IBM", new object[] { 1 }));
-                Quote1Message quote = null;
-                for (DateTime end = DateTime.Now.AddSeconds(5); quote == null && DateTime.Now < end; Thread.Sleep(50))
-                    lock (messages) quote = messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "IBM");
+                Quote1Message quote = Wait<Quote1Message>(m => m.Symbol == "IBM");
                 Assert.NotNull(quote);
-                double last = AmeritradeServer.AmeritradeServer.LastOf("IBM");
-                Assert.Equal((float)last, quote.LastPice);
-                Assert.Equal((float)(last - 0.01), quote.Bid);
+                Assert.Equal(quote.LastPice - 0.01f, quote.Bid, 3);
                 Assert.Equal(300, quote.BidSize);
+                // The price moves from the last one; an unknown symbol gets no quote and no bars.
+                float first = quote.LastPice;
+                Assert.True(quotes.Subscribe("NOSUCH", new object[] { 1 }));
+                Assert.NotNull(Wait<Quote1Message>(m => m.Symbol == "IBM" && m.LastPice != first));
                 // Daily bars of the last five days (and today), asked for by date range.
                 BaseInterval[] bars = ((IHistoryStream)quotes).GetHistory("IBM", 0, 1440, 5, 0, null).Cast<BaseInterval>().ToArray();
                 Assert.Equal(6, bars.Length);
-                Assert.Equal(last, bars[5].Close, 6);
                 Assert.True(bars[0].LeftTime < bars[5].LeftTime);
+                Assert.Empty(((IHistoryStream)quotes).GetHistory("NOSUCH", 0, 1440, 5, 0, null));
+                lock (messages) Assert.DoesNotContain(messages.OfType<QuoteMessage>(), m => m.Symbol == "NOSUCH");
             }
             finally { quotes.Disconnect(); }
             Assert.False(quotes.Connected);
         }
 
+        T Wait<T>(Func<T, bool> match) where T : Message
+        {
+            T found = null;
+            for (DateTime end = DateTime.Now.AddSeconds(8); found == null && DateTime.Now < end; Thread.Sleep(50))
+                lock (messages) found = messages.OfType<T>().FirstOrDefault(match);
+            return found;
+        }
+
+        static string Id(string accepted)
+        {
+            return System.Text.RegularExpressions.Regex.Match(accepted, "^<accepted><order-id>(\\d+)</order-id></accepted>$").Groups[1].Value;
+        }
+
         [Fact]
-        public void PlacesALimitOrderAndReceivesItsStateOrItsRefusal()
+        public void LevelTwoNewsAndTheOptionChainComeFromTheServer()
+        {
+            IQuoteStream quotes = VendorServices.GetQuoteStream("Ameritrade");
+            quotes.AddListener(this);
+            Assert.True(quotes.Connect(LoginParameters("secret", true)));
+            try
+            {
+                // As the terminal's subscription manager sends them: one group, each symbol with its service.
+                Assert.True(quotes.SubscribeGroup(new[] { "MSFT", "MSFT" }, new object[] { new[] { 2, 8 } }));
+                Quote2Message ask = Wait<Quote2Message>(m => m.Symbol == "MSFT" && m.Side == 2);
+                Assert.NotNull(ask);
+                // The book's New York times and the story's seconds are read as the time now (UTC).
+                Assert.InRange((ask.Time.TimeOfDay - DateTime.UtcNow.TimeOfDay).TotalMinutes, -2, 2);
+                Assert.NotNull(Wait<Quote2Message>(m => m.Symbol == "MSFT" && m.Side == 1 && m.Price < ask.Price));
+                Quote4Message option = Wait<Quote4Message>(m => m.Underlier == "MSFT");
+                Assert.NotNull(option);
+                Assert.True(option.StrikePrice > 0);
+                // The chain's options are then quoted on level 1.
+                Assert.NotNull(Wait<Quote4Message>(m => m.Symbol == option.Symbol && m.Last > 0));
+                com.bravoro.zendetro.xmlmessage.NewsMessage story = Wait<com.bravoro.zendetro.xmlmessage.NewsMessage>(m => m.Headline.Contains(" to "));
+                Assert.InRange((new DateTime(story.Utcdatetime) - DateTime.UtcNow).TotalMinutes, -2, 2);
+            }
+            finally { quotes.Disconnect(); }
+        }
+
+        [Fact]
+        public void OrdersFillIntoThePositionAndTheBalanceAndAreReplacedAndCancelled()
         {
             IOrderStream orders = VendorServices.GetOrderStream("Ameritrade");
             orders.AddListener(this);
             Assert.True(orders.Connect(LoginParameters("secret", true)));
             try
             {
+                // The account list, its state and balance come with the connect.
+                Assert.NotNull(Wait<LORDATECAccountStatusMessage>(m => m.BstrAccount == server.Account && m.CashBalance == 100000));
+                Hashtable market = new Hashtable { { "bstrSymbol", "aapl" }, { "lBuySell", 10000 }, { "lVolume", 10 }, { "lOrdType", 10031 }, { "lTif", 10011 } };
+                Assert.NotEqual("", Id(orders.PlaceOrder(market)));
+                PositionMessage position = Wait<PositionMessage>(m => m.Symbol == "AAPL" && m.Amount == 10);
+                Assert.NotNull(position);
+                Assert.Equal(10000, position.OperationType);
+                Assert.NotNull(Wait<LORDATECAccountStatusMessage>(m => Math.Abs(m.CashBalance - (100000 - 10 * position.OpenPrice)) < 0.01));
                 Hashtable order = new Hashtable { { "bstrSymbol", "ibm" }, { "lBuySell", 10000 }, { "lVolume", 100 },
                                                   { "dPrice", 101.5 }, { "lOrdType", 10030 }, { "lTif", 10011 } };
-                string accepted = orders.PlaceOrder(order);
-                string id = System.Text.RegularExpressions.Regex.Match(accepted, "^<accepted><order-id>(\\d+)</order-id></accepted>$").Groups[1].Value;
-                Assert.NotEqual("", id);
-                OpenOrderMessage state = null;
-                for (DateTime end = DateTime.Now.AddSeconds(5); state == null && DateTime.Now < end; Thread.Sleep(50))
-                    lock (messages) state = messages.OfType<OpenOrderMessage>().FirstOrDefault(m => m.OrderNumber == id);
+                string id = Id(orders.PlaceOrder(order));
+                OpenOrderMessage state = Wait<OpenOrderMessage>(m => m.OrderNumber == id);
                 Assert.NotNull(state);
                 Assert.Equal("IBM", state.Symbol);
                 Assert.Equal(100f, state.Quantity);
@@ -109,7 +153,17 @@ namespace ProTrader.Tests.Vendors3
                 Assert.Equal(10000, state.BuySell);
                 Assert.Equal(10030, state.OrderType);
                 Assert.True(state.Active);
+                // Replace (mode 5) puts a new order in the old one's place; cancel (mode 3) removes it.
+                string replaced = Id(orders.ReplaceOrder(id, new Hashtable { { "lQuantity", 50.0 }, { "dPrice", 102.0 }, { "lOrdType", 10030 }, { "lTif", 10011 } }));
+                Assert.NotNull(Wait<RemoveOrderMessage>(m => m.Token == id));
+                Assert.NotNull(Wait<OpenOrderMessage>(m => m.OrderNumber == replaced && m.Quantity == 50 && m.Price == 102f));
+                Assert.Equal("<accepted><order-id>" + replaced + "</order-id></accepted>", orders.CancelOrder(replaced, new Hashtable()));
+                Assert.NotNull(Wait<RemoveOrderMessage>(m => m.Token == replaced));
+                Assert.Equal("<error code=\"0\">No working order " + replaced + "</error>", orders.CancelOrder(replaced, new Hashtable()));
                 order["lVolume"] = 0;
+                Assert.Equal("<error code=\"0\">Invalid quantity or symbol</error>", orders.PlaceOrder(order));
+                order["lVolume"] = 1;
+                order["bstrSymbol"] = "NOSUCH";
                 Assert.Equal("<error code=\"0\">Invalid quantity or symbol</error>", orders.PlaceOrder(order));
             }
             finally { orders.Disconnect(); }

@@ -52,8 +52,10 @@ namespace ProTrader.Tests.Vendors3
                 Assert.True(quotes.Subscribe("ESZ6", new object[] { 1 }));
                 Quote1Message quote = Wait<Quote1Message>(m => m.Symbol == "ESZ6");
                 Assert.NotNull(quote);
-                Assert.Equal((float)PATSServer.PATSServer.BidOf("ESZ6"), quote.Bid);
                 Assert.Equal(quote.Bid + 0.25f, quote.Ask);
+                // The price moves from the last one; a contract the host does not trade is refused.
+                Assert.NotNull(Wait<Quote1Message>(m => m.Symbol == "ESZ6" && m.Bid != quote.Bid));
+                Assert.False(quotes.Subscribe("NOSUCH", new object[] { 1 }));
             }
             finally { quotes.Disconnect(); }
             Assert.False(quotes.Connected);
@@ -88,6 +90,15 @@ namespace ProTrader.Tests.Vendors3
                 Assert.NotNull(Wait<RemoveOrderMessage>(m => m.Token == id));
                 order["lVolume"] = 0;
                 Assert.Equal("<error code=\"0\">Invalid lots</error>", orders.PlaceOrder(order));
+                // A filled market order is executed and makes the contract's position.
+                Hashtable market = new Hashtable { { "bstrSymbol", "NQZ6" }, { "lBuySell", 10001 }, { "lVolume", 3 }, { "lOrdType", 10031 } };
+                string filled = System.Text.RegularExpressions.Regex.Match(orders.PlaceOrder(market), "<order-id>(\\S+)</order-id>").Groups[1].Value;
+                OrderExecuteMessage trade = Wait<OrderExecuteMessage>(m => m.Token == filled);
+                Assert.NotNull(trade);
+                PositionMessage position = Wait<PositionMessage>(m => m.Symbol == "NQZ6");
+                Assert.Equal(3f, position.Amount);
+                Assert.Equal(10001, position.OperationType);
+                Assert.Equal(trade.Price, position.OpenPrice);
             }
             finally { orders.Disconnect(); }
         }

@@ -59,12 +59,17 @@ namespace ProTrader.Tests.Vendors3
                 for (DateTime end = DateTime.Now.AddSeconds(5); quote == null && DateTime.Now < end; Thread.Sleep(50))
                     lock (messages) quote = messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "MSFT");
                 Assert.NotNull(quote);
-                double last = PrinobexFeedServer.PrinobexFeedServer.LastOf("MSFT");
-                Assert.Equal((float)last, quote.LastPice);
-                Assert.Equal((float)(last - 0.05), quote.Bid);
+                Assert.Equal(quote.LastPice - 0.05f, quote.Bid, 3);
                 Assert.Equal(300, quote.BidSize);
                 // The market names the stock exchange the symbol was asked on (126).
                 Assert.StartsWith("prinobex:126:", quote.Market);
+                // The price moves from the last one; a symbol the feed does not know gets no quote.
+                Assert.True(quotes.Subscribe("NOSUCH", new object[] { 1 }));
+                Quote1Message moved = null;
+                for (DateTime end = DateTime.Now.AddSeconds(5); moved == null && DateTime.Now < end; Thread.Sleep(50))
+                    lock (messages) moved = messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "MSFT" && m.LastPice != quote.LastPice);
+                Assert.NotNull(moved);
+                lock (messages) Assert.DoesNotContain(messages.OfType<Quote1Message>(), m => m.Symbol == "NOSUCH");
                 quotes.Disconnect();
                 Assert.False(quotes.Connected);
             }
@@ -81,9 +86,10 @@ namespace ProTrader.Tests.Vendors3
                 Assert.True(stream.Connect(LoginParameters("secret")));
                 BaseInterval[] bars = ((IHistoryStream)stream).GetHistory("IBM", 0, 1440, 5, 0, null).Cast<BaseInterval>().ToArray();
                 Assert.Equal(5, bars.Length);
-                Assert.Equal(PrinobexFeedServer.PrinobexFeedServer.LastOf("IBM"), bars[4].Close, 6);
+                Assert.Equal(server.LastOf("IBM"), bars[4].Close, 0);
                 for (int i = 1; i < bars.Length; i++)
                     Assert.True(bars[i - 1].LeftTime < bars[i].LeftTime && bars[i].Low < bars[i].High);
+                Assert.Empty(((IHistoryStream)stream).GetHistory("NOSUCH", 0, 1440, 5, 0, null));
             }
             finally { stream.Dispose(); }
         }

@@ -41,6 +41,31 @@ namespace ProTrader.Tests.Workspaces
                 var workSpace = com.bravoro.zendetro.gui.NetTrader.getInstance().ActiveWorkSpace;
                 return new[] { workSpace.Name }.Concat(workSpace.Panels.Cast<ApplicationPanelNew>().Select(p => p.ToString())).ToArray();
             }
+
+            /// <summary>
+            /// The workspace saved to a file and that file loaded again (File › Save, File › Open): the
+            /// loaded workspace docks each panel where the saved one had it.
+            /// </summary>
+            public string[] TerminalWorkspaceSavedAndLoaded(string file)
+            {
+                TerminalPanels();
+                var window = com.bravoro.zendetro.gui.NetTrader.getInstance();
+                var saved = window.ActiveWorkSpace;
+                string before = Layout(saved);
+                saved.FileName = file;
+                saved.Save(com.bravoro.zendetro.controls.WorkSpaceOwnerApp.ProTraderNetStation);
+                // Opened as a copy: the terminal renames (and so saves again) a file that is already open.
+                System.IO.File.Copy(file, file + ".wrk");
+                typeof(com.bravoro.zendetro.gui.NetTrader).GetMethod("LoadWorkSpace", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(window, new object[] { null, file + ".wrk", false, true });
+                return new[] { (window.ActiveWorkSpace != saved).ToString(), before, Layout(window.ActiveWorkSpace) };
+            }
+
+            static string Layout(com.bravoro.zendetro.controls.WorkSpace workSpace)
+            {
+                return string.Join(", ", workSpace.Panels.Cast<ApplicationPanelNew>().Select(p => p + " " +
+                    (p.DockMgrContent == null ? "mdi" : p.DockMgrContent.ParentWindowContent == null ? "hidden" : p.DockMgrContent.ParentWindowContent.State.ToString())));
+            }
         }
 
         static string[] Run(Func<Probe, string[]> start)
@@ -76,6 +101,24 @@ namespace ProTrader.Tests.Workspaces
         public void TerminalOpensTheWorkspaceItsSettingsList()
         {
             Assert.Equal(new[] { "Default", "INFORMERPANEL", "ORDERSPANEL", "POSITIONSPANEL", "USERSPANEL", "EVENTSPANEL" }, Run(p => p.TerminalPanels()));
+        }
+
+        [Fact]
+        public void TerminalWorkspaceIsSavedAndLoadedAgain()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "saved-" + Guid.NewGuid().ToString("N") + ".wrk");
+            try
+            {
+                string[] state = Run(p => p.TerminalWorkspaceSavedAndLoaded(file));
+                Assert.Equal("True", state[0]);
+                Assert.Contains("INFORMERPANEL Dock", state[1]);
+                Assert.Equal(state[1], state[2]);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+                System.IO.File.Delete(file + ".wrk");
+            }
         }
     }
 }

@@ -28,9 +28,11 @@ namespace VELBEREL.Senders
 			try
 			{
 				// trying to connect
-				sk = new Socket( AddressFamily.Unspecified, SocketType.Stream, ProtocolType.Tcp );
-					// Create IP instance
+					// Create IP instance (none for an empty address, which Dns.Resolve takes as this machine)
+				if( address == "" )
+					return Result.Error;
 				IPAddress ip = Dns.Resolve( address ).AddressList[0];
+				sk = new Socket( ip.AddressFamily, SocketType.Stream, ProtocolType.Tcp );
 					// pass its parameters to Endpoint instance
 				IPEndPoint endpoint = new IPEndPoint( ip, port );
 					// connect Socket object to Endpoint object

@@ -87,8 +87,8 @@ namespace VeldeVo.Emulator.Reports
             if (pTable.ContainsKey("user") && pTable.ContainsKey("begin") && pTable.ContainsKey("end"))
             {
                 user = ((string)pTable["user"]).ToLower();
-                begin = DateTime.Parse(pTable["begin"].ToString());
-                end = DateTime.Parse(pTable["end"].ToString());
+                begin = ParseDate(pTable["begin"].ToString());
+                end = ParseDate(pTable["end"].ToString()).AddSeconds(1); // to the end of the second it names
             }
             else
             {
@@ -105,6 +105,20 @@ namespace VeldeVo.Emulator.Reports
             XmlDocument result = new XmlDocument();
             result.LoadXml(xmlString);
             return result;
+        }
+
+        /// <summary>
+        /// The terminal sends its dates as "dd.MM.yyyy HH:mm:ss" and "-1" as the start of a report
+        /// from inception.
+        /// </summary>
+        private static DateTime ParseDate(string value)
+        {
+            DateTime date;
+            if (value == "-1")
+                return DateTime.MinValue;
+            if (DateTime.TryParseExact(value, "dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+                return date;
+            return DateTime.Parse(value);
         }
 
         protected static Hashtable FExistingReports = new Hashtable();

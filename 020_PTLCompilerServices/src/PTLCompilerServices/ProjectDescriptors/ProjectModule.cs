@@ -282,9 +282,8 @@ namespace PTLCompilerServices.ProjectDescriptors
             module.AppendChild(metaData.ImportNode(SharedHelper.GetXmlElement("company", FCompany), true));
             module.AppendChild(metaData.ImportNode(SharedHelper.GetXmlElement("comments", FComments), true));
             module.AppendChild(metaData.ImportNode(SharedHelper.GetXmlElement("copyrights", FCopyright), true));
-            // Dates are written as dd.MM.yyyy and read back through ParseDateOfCreation and
-            // DateTime.Parse using this object as the format provider, so both sides must agree on
-            // that format.
+            // Dates are written as dd.MM.yyyy and read back through ParseDateOfCreation, so both
+            // sides must agree on that format.
             module.AppendChild(metaData.ImportNode(SharedHelper.GetXmlElement("dateOfCreation", FDateOfCreation.ToString("dd.MM.yyyy")), true));
 			module.AppendChild(metaData.ImportNode(SharedHelper.GetXmlElement("expDate", FExpirationDate.ToString("dd.MM.yyyy")), true));
             module.AppendChild(metaData.ImportNode(SharedHelper.GetXmlElement("password", FPassword), true));
@@ -423,7 +422,7 @@ namespace PTLCompilerServices.ProjectDescriptors
                                 FDateOfCreation = SharedHelper.ParseDateOfCreation(node.InnerText);
                                 break;
                             case "expDate":
-                                FExpirationDate = DateTime.Parse(node.InnerText, this);
+                                FExpirationDate = SharedHelper.ParseDateOfCreation(node.InnerText);
                                 break;
                             case "password":
                                 FPassword = node.InnerText;
@@ -1193,12 +1192,19 @@ namespace PTLCompilerServices.ProjectDescriptors
                 result = compilingPhase2(scriptCode, ref baseExecutable, ref codeLines, ref details);
                 if (ErrorMessageTable.IsError(result))
                 {
-                    // Only PTL modules, which skip ripping, can map a phase 2 error back to source
-                    // positions; for ripped modules the generated text no longer matches what the
-                    // user wrote, so a bare internal error is reported.
+                    // A ripped module's error is mapped back to the source line through the
+                    // "/*line$lexem*/" marks the translator wrote into the generated text.
                     CompilationEventArgs compilingResult = IsPTLModule ?
-                        packResult(ripper, codeLines, result, details) :
-                        new CompilationEventArgs(CompileResult.InternalError);
+                        packResult(ripper, codeLines, result, details) : null;
+                    if (compilingResult == null)
+                    {
+                        int line, column;
+                        codeLines.GetErrorPosition(out line, out column);
+                        PTLCompilerServices.Executing.BreakPointInfo mark = new PTLCompilerServices.Executing.BreakPointInfo(line, 0);
+                        compilingResult = codeLines.VirtualToReal(mark) ?
+                            new CompilationEventArgs(result, 0, mark.LineMark, 0, 0, 0, new ArrayList(), details) :
+                            new CompilationEventArgs(CompileResult.InternalError);
+                    }
                     if (notifyParent)
                     {
                         FParent.RaiseCompilationStage(this, 100);

@@ -271,7 +271,7 @@ namespace com.bravoro.zendetro  {
         private void LoadIndicators(object state)
         {
             string appRoot = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
-            this.multiCache.IndicatorManager.Load(new string[] { appRoot + "\\indicators", appRoot + "\\strategies", appRoot + "\\autobrokers" }, "*.pcm");
+            this.multiCache.IndicatorManager.Load(new string[] { appRoot + "\\Indicators", appRoot + "\\Strategies", appRoot + "\\Autobrokers" }, "*.pcm");
         }
 
         private void RecieveMessageFromVendor(object sender, Hashtable message)

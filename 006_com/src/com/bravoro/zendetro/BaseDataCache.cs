@@ -152,6 +152,8 @@ namespace com.bravoro.zendetro
             ((InstrumentTypeSettings)instrTypesSettings["Forex"]).MinimalAmount = (decimal)0.1;
             ((InstrumentTypeSettings)instrTypesSettings["Forex"]).LotStep = (decimal)0.1;
             FTradingDays = new Dictionary<string, com.bravoro.zendetro.TSessionClass>();
+            // A vendor that sends no routes trades on the DEFAULT route.
+            ResetRoutes();
         }
         /// <summary>
         /// Trader initialazing by hashtable of properties

@@ -116,12 +116,12 @@ namespace com.bravoro.zendetro.chart
 					break;
 					
 				case AlertObjectType.HorLine:
-					// A horizontal line is modelled as a segment from time 0 to its own time, both
-					// ends at the same price. Any crossing before that time can then be found by
-					// the segment test.
+					// A horizontal line is modelled as a segment from time 0 to the time checked,
+					// both ends at its price (it is drawn across the whole window), so a crossing
+					// up to now is found by the segment test.
 					alertPoint.lastTime  = 0L;
 					alertPoint.lastPrice =        ( (AlertLine)(objectObj) ).points[0][1];
-					alertPoint.time  = (long) ( (AlertLine)(objectObj) ).points[0][0];
+					alertPoint.time  = time;
 					alertPoint.price =        ( (AlertLine)(objectObj) ).points[0][1];
 					break;
 					

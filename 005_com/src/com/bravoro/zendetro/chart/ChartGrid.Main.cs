@@ -75,7 +75,7 @@ namespace com.bravoro.zendetro.chart
 
 		/// <summary>
 		/// The last bar shown; a value past the data is brought back to the newest bar on the
-		/// next paint, which then keeps to the end.
+		/// next paint, which then keeps to the end, while an earlier bar holds the view there.
 		/// </summary>
 		public int FirstVisibleBar
 		{
@@ -83,8 +83,8 @@ namespace com.bravoro.zendetro.chart
 			set
 			{
 				firstIndex = value;
-				if (ChartPanel != null && ChartPanel.GetMarketData() != null && value >= ChartPanel.GetMarketData()[0].Length - 1)
-					StickToEnd = true;
+				if (ChartPanel != null && ChartPanel.GetMarketData() != null)
+					StickToEnd = value >= ChartPanel.GetMarketData()[0].Length - 1;
 			}
 		}
 

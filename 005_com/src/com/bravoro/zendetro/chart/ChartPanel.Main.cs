@@ -54,7 +54,6 @@ namespace com.bravoro.zendetro.chart
         private int barWidth = 6;
         private int rangeStart;
         private int rangeEnd;
-        private ContextMenuStrip panelMenu = new ContextMenuStrip();
 
         public int CashItemReqType;
         public bool IsInitialized;
@@ -65,7 +64,19 @@ namespace com.bravoro.zendetro.chart
         public bool isUpdateLocked;
         public Type[] ItemTypeFilter;
         public int NSTEP_VALUE = 5;
-        public int MAX_RANGE = -1;
+        private int maxRange = -1;
+
+        /// <summary>The last bar the range overview selects; the main window moves to it.</summary>
+        public int MAX_RANGE
+        {
+            get { return maxRange; }
+            set
+            {
+                maxRange = value;
+                if (ViewStates.Count > 0 && HasData())
+                    ((ChartGrid)ViewStates[0]).FirstVisibleBar = value;
+            }
+        }
 
         public event ChartWrapper.AmountCahngedHandler ChartAmountChanged;
         public event ScriptHandler ChartScriptAdded;
@@ -447,13 +458,12 @@ namespace com.bravoro.zendetro.chart
 
         public ChartDrawingObject GetActiveTool() { return activeTool; }
 
-        /// <summary>A new drawing object joins the chart; its points are placed by the caller.</summary>
+        /// <summary>A new drawing object joins the chart; its points are placed by the user's next clicks.</summary>
         public void AddObjTrk(ChartState state)
         {
             if (state == null || state.Tool == null)
                 return;
-            state.Tool.chart2 = this;
-            drawingObjects.Add(state.Tool);
+            prepareDirectiveDrawing(state);
             activeTool = state.Tool;
             Refresh();
         }
@@ -669,7 +679,7 @@ namespace com.bravoro.zendetro.chart
 
         public ContextMenuStrip GetContextMenu()
         {
-            return ContextMenu ?? panelMenu;
+            return ContextMenu;
         }
 
         private void _MouseDown(object sender, MouseEventArgs e)
@@ -683,24 +693,36 @@ namespace com.bravoro.zendetro.chart
             e.Effect = DragDropEffects.None;
             if (ItemTypeFilter == null)
                 return;
-            foreach (Type t in ItemTypeFilter)
-                if (e.Data.GetDataPresent(t))
-                {
-                    e.Effect = DragDropEffects.Copy;
-                    return;
-                }
+            if (DroppedItems(e.Data).Count > 0)
+                e.Effect = DragDropEffects.Copy;
         }
 
         private void _DragDrop(object sender, DragEventArgs e)
         {
             if (GDropOperation == null || ItemTypeFilter == null)
                 return;
-            List<object> items = new List<object>();
-            foreach (Type t in ItemTypeFilter)
-                if (e.Data.GetDataPresent(t))
-                    items.Add(e.Data.GetData(t));
+            List<object> items = DroppedItems(e.Data);
             if (items.Count > 0)
                 GDropOperation(items.ToArray());
+        }
+
+        /// <summary>
+        /// The dropped items of the accepted types. The tables (the watchlist among them) drag
+        /// their rows as an object[], whose items count by their own type.
+        /// </summary>
+        private List<object> DroppedItems(IDataObject data)
+        {
+            List<object> items = new List<object>();
+            object[] rows = data.GetDataPresent(typeof(object[])) ? (object[])data.GetData(typeof(object[])) : new object[0];
+            foreach (Type t in ItemTypeFilter)
+            {
+                if (data.GetDataPresent(t))
+                    items.Add(data.GetData(t));
+                foreach (object row in rows)
+                    if (row != null && row.GetType() == t)
+                        items.Add(row);
+            }
+            return items;
         }
 
         private void Editor_keyDown(object sender, KeyEventArgs e)
@@ -730,6 +752,60 @@ namespace com.bravoro.zendetro.chart
             isRightMouseDown = e.Button == MouseButtons.Right;
             if (isRightMouseDown && ContextMenu != null)
                 ContextMenu.Show(this, e.Location);
+            if (!isLeftMouseDown || ViewStates.Count == 0)
+                return;
+            // A tool being placed takes the click as its next point; a complete tool stays selected.
+            if (directiveInProgress != null)
+            {
+                directiveInProgress.AddPoint(e.X, e.Y);
+                if (directiveInProgress.IsComplete)
+                    directiveInProgress = null;
+                isLeftMouseDown = false;
+                Invalidate();
+                return;
+            }
+            // Otherwise the click selects the tool whose point lies under it, for dragging.
+            activeTool = null;
+            for (int i = drawingObjects.Count - 1; i >= 0 && activeTool == null; i--)
+            {
+                ChartDrawingObject obj = drawingObjects[i] as ChartDrawingObject;
+                if (obj == null || obj is FixedIndicator || !obj.IsShown())
+                    continue;
+                obj.selectedPoint = obj.PointAt(this, (ChartGrid)ViewStates[0], e.X, e.Y);
+                if (obj.selectedPoint >= 0)
+                    activeTool = obj;
+            }
+            // While a chart alert is edited, a picked line becomes the alert's object.
+            if (activeTool != null && IsResizing && ChartHost != null)
+                ChartHost.PickAlertObject(activeTool);
+            Invalidate();
+        }
+
+        /// <summary>The arrow keys scroll and zoom the chart (the wrapper's keyDowned) instead of moving the focus.</summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData & Keys.KeyCode)
+            {
+                case Keys.Left:
+                case Keys.Right:
+                case Keys.Up:
+                case Keys.Down:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            // Delete removes the selected tool; with none selected the key goes on to the chart's keys.
+            if (e.KeyCode == Keys.Delete && activeTool != null && directiveInProgress == null && drawingObjects.Contains(activeTool))
+            {
+                drawingObjects.Remove(activeTool);
+                activeTool = null;
+                Invalidate();
+                return;
+            }
+            base.OnKeyDown(e);
         }
 
         private void HandleTradeMouseDown(MouseEventArgs e)
@@ -1013,6 +1089,8 @@ namespace com.bravoro.zendetro.chart
 
         private void InitializeLayout()
         {
+            // A click focuses the chart (HandleClick), so its keys reach keyDowned.
+            SetStyle(ControlStyles.Selectable, true);
             seriesList.Add(new BarSeries(this));
             ChartGrid main = new ChartGrid("main", this, 0, 0, Math.Max(1, Width - PriceAxisWidth), Math.Max(1, Height), BackgroundColor, BackgroundColor, GridColor, 2, true, 0);
             main.SetVisibleBars(GetMaxVisibleBars());
@@ -1306,11 +1384,14 @@ namespace com.bravoro.zendetro.chart
                     scripts.Add(ci.Indicator);
                     for (int line = 0; line < ci.Indicator.LinesCount; line++)
                         for (int i = first; i <= last; i++)
-                            if (IsLineValue(ci.Indicator, line, i))
+                        {
+                            int k = ScriptIndex(i);
+                            if (k >= 0 && IsLineValue(ci.Indicator, line, k))
                             {
-                                hi = Math.Max(hi, ci.Indicator[line][i]);
-                                lo = Math.Min(lo, ci.Indicator[line][i]);
+                                hi = Math.Max(hi, ci.Indicator[line][k]);
+                                lo = Math.Min(lo, ci.Indicator[line][k]);
                             }
+                        }
                 }
                 if (scripts.Count == 0)
                     continue;
@@ -1330,7 +1411,7 @@ namespace com.bravoro.zendetro.chart
                         if (!ind.LineVisible[line])
                             continue;
                         using (Pen pen = new Pen(Color.FromArgb(ind.LineColors[line]), Math.Max(1, ind.LineWidth[line])))
-                            DrawValueLine(g, pen, grid, first, last, delegate(int i) { return IsLineValue(ind, line, i) ? ind[line][i] : double.NaN; });
+                            DrawValueLine(g, pen, grid, first, last, delegate(int i) { int k = ScriptIndex(i); return k >= 0 && IsLineValue(ind, line, k) ? ind[line][k] : double.NaN; });
                     }
                 g.ResetClip();
             }
@@ -1355,6 +1436,15 @@ namespace com.bravoro.zendetro.chart
                 prev = p;
                 hasPrev = true;
             }
+        }
+
+        /// <summary>
+        /// The script's bar of chart bar i: a script runs over the real bars only, so the bars of
+        /// the chart's time gaps have none (-1).
+        /// </summary>
+        private int ScriptIndex(int i)
+        {
+            return i < item.Count ? item.GetCollapsedIndex(i) : -1;
         }
 
         /// <summary>A bar of the line that holds a value (not past its data, not the line's empty value).</summary>

@@ -24,9 +24,19 @@ namespace com.bravoro.zendetro.chart
                 return;
             double[] p = App.Studies.ChartState.aku(panel, x, y, Tool.winNum2 < 0 ? 0 : Tool.winNum2, Tool.stickTo2);
             int i = pointCount < Tool.points.Length ? pointCount : Tool.points.Length - 1;
-            Tool.points[i][0] = p[0];
-            Tool.points[i][1] = p[1];
+            // The points still to come start where this one lies, so a part-placed tool draws in place.
+            for (int j = i; j < Tool.points.Length; j++)
+            {
+                Tool.points[j][0] = p[0];
+                Tool.points[j][1] = p[1];
+            }
             pointCount++;
+        }
+
+        /// <summary>Every point of the tool has been placed.</summary>
+        public bool IsComplete
+        {
+            get { return Tool == null || Tool.points == null || pointCount >= Tool.points.Length; }
         }
     }
 }

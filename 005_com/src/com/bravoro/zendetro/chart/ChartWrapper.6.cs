@@ -208,6 +208,10 @@ namespace com.bravoro.zendetro.chart
         public virtual void actionPerformedTool(object event_sender, EventArgs e)
         {
             ToolStripMenuItem item = (ToolStripMenuItem)event_sender;
+            // The first three entries of columnValues act on every drawing: delete, hide, show.
+            if (item.Text == (string)columnValues[0]) { chart.ClearIndicators(); return; }
+            if (item.Text == (string)columnValues[1]) { chart.HideOverlays(); return; }
+            if (item.Text == (string)columnValues[2]) { chart.ShowOverlays(); return; }
             ChartDrawingObject line = ChartDrawingObject.FromName(chart, item.Text);
             if (line != null)
             {
@@ -962,6 +966,10 @@ namespace com.bravoro.zendetro.chart
             else if (text.Equals(Resources.getResource("chart.view.colors")))
             {
                 panelContext.editProperties(chart.PropertyProviderMain.Properties, (ICaller)chart.PropertyProviderMain, Resources.getResource("visualSettings"), false);
+            }
+            else if (text == Resources.getResource("chart.alert.title"))
+            {
+                NewChartAlert();
             }
             else if (text == Resources.getResource("chart.view.setOrder"))
             {

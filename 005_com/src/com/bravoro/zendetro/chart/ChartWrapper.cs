@@ -208,6 +208,20 @@ namespace com.bravoro.zendetro.chart
         }
 
 		/// <summary>
+		/// A tool picked on the chart while an alert is edited becomes the second object of the
+		/// alert's first condition (the instrument is the first).
+		/// </summary>
+		internal void PickAlertObject(object tool) {
+			ChartAlert alert = chartAlertControl.Alert;
+			if (!EditChartAlertMode || alert == null || AlertObjectDrop.TypeOf(tool) == AlertObjectType.Empty)
+				return;
+			if (alert.ConditionsList.Count > 0 && alert.ConditionsList[0].Conditions.Count > 0) {
+				alert.ConditionsList[0].Conditions[0].Object2.SetObject(new AlertObjectDrop(tool));
+				chartAlertControl.Alert = alert;
+			}
+		}
+
+		/// <summary>
 		/// Opends alert panel for editing chart alert.
 		/// </summary>
 		public void EditChartAlert(ChartAlert alert) {

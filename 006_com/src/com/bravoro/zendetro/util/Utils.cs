@@ -582,9 +582,9 @@ namespace com.bravoro.zendetro.util
 		/// <param name="name">name of property to get</param>
 		/// <param name="index">index of property to get</param>
 		/// <returns>property object</returns>
-		public static object GetIndexedProperty(object o, string name, object index)
+		public static object GetIndexedProperty(object o, string name, params object[] index)
 		{
-			return o.GetType().InvokeMember(name, BindingFlags.GetProperty, null, o, new object[] { index });
+			return o.GetType().InvokeMember(name, BindingFlags.GetProperty, null, o, index);
 		}
 
 		/// <summary>

@@ -621,11 +621,11 @@ namespace com.bravoro.zendetro.gui
 			}
 			
 			string dir = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
-			string filename = dir + "\\builder.exe";
+			string filename = System.IO.Path.Combine(dir, "builder.exe");
 			if (File.Exists(filename))
 			{
 				System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo(filename);
-				info.WorkingDirectory = dir + "\\";
+				info.WorkingDirectory = dir;
 				info.Arguments = parameters;
 				System.Diagnostics.Process.Start(info);
 			} else

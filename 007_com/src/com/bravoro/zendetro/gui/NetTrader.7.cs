@@ -487,7 +487,13 @@ namespace com.bravoro.zendetro.gui
 			foreach(object m in menu)
 			{
 				if(m is ToolStripItem)
-					root.DropDownItems.Add((ToolStripItem)m);
+				{
+					// Mono's Add leaves an item in (and parented to) its old menu, where it is never drawn
+					ToolStripItem item = (ToolStripItem)m;
+					if(item.Owner != null)
+						item.Owner.Items.Remove(item);
+					root.DropDownItems.Add(item);
+				}
 				else if(m is ArrayList)
 				{
 					ArrayList subMenu = (ArrayList)m;

@@ -19,6 +19,7 @@ namespace com.bravoro.zendetro.chart
 		private Button okButton;
 		private Button cancelButton;
 		private Label title;
+		private ToolStrip actionButtons;
 
 		public ChartAlertControl()
 		{
@@ -45,7 +46,18 @@ namespace com.bravoro.zendetro.chart
 			this.cancelButton.Text = Resources.getResource("Cancel");
 			this.cancelButton.Dock = DockStyle.Bottom;
 			this.cancelButton.Click += new EventHandler(cancelButton_Click);
+			// One button per action kind (the action codes 1 to 8) adds that action to the alert.
+			this.actionButtons = new ToolStrip();
+			this.actionButtons.Dock = DockStyle.Top;
+			this.actionButtons.LayoutStyle = ToolStripLayoutStyle.Flow;
+			for (int code = BaseChartAlertAction.SOUND_ACTION; code <= BaseChartAlertAction.PAINTBAR_ACTION; code++)
+			{
+				ToolStripItem button = this.actionButtons.Items.Add(BaseChartAlertAction.CreateAction(code).ToString());
+				button.Tag = code;
+			}
+			this.actionButtons.ItemClicked += new ToolStripItemClickedEventHandler(actionButtons_ItemClicked);
 			this.Controls.Add(this.actions);
+			this.Controls.Add(this.actionButtons);
 			this.Controls.Add(this.conditions);
 			this.Controls.Add(this.title);
 			this.Controls.Add(this.okButton);
@@ -96,9 +108,20 @@ namespace com.bravoro.zendetro.chart
 		public void okButton_Click(object sender, EventArgs e)
 		{
 			if (alert != null)
+			{
 				alert.Editing = false;
+				alert.Enabled = true;
+			}
 			if (wrapper != null && wrapper.EditChartAlertMode && sender != null)
 				wrapper.EditChartAlertMode = false;
+		}
+
+		private void actionButtons_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+		{
+			if (alert == null)
+				return;
+			alert.AddAction(BaseChartAlertAction.CreateAction((int)e.ClickedItem.Tag));
+			actions.Populate();
 		}
 
 		private void cancelButton_Click(object sender, EventArgs e)

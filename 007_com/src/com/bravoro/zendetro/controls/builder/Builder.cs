@@ -2938,6 +2938,11 @@ namespace com.bravoro.zendetro.controls.builder
                 editableInformation.Company = DynProperty.getPropValue(v, information.Name + ":Company").ToString();
                 editableInformation.Comments = DynProperty.getPropValue(v, information.Name + ":Comments").ToString();
                 editableInformation.Author = DynProperty.getPropValue(v, information.Name + ":Author").ToString();
+                if (module.ModuleType == ProjectType.INDICATOR)
+                {
+                    module.IndicatorModuleOptions.LinesCount = (int)DynProperty.getPropValue(v, "Line count");
+                    module.IndicatorModuleOptions.SeparateWindow = (bool)DynProperty.getPropValue(v, "Separate Window");
+                }
                 editableInformation.Name = DynProperty.getPropValue(v, information.Name + ":Name").ToString();
             }
         }

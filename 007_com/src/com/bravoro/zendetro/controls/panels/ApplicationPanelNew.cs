@@ -396,11 +396,22 @@ namespace com.bravoro.zendetro.controls.panels
 		protected int WS_CAPTION = 0xC00000;
 		protected int GWL_STYLE = -16;
 
-		[DllImport("USER32.DLL")]
-		public static extern int SetWindowLong(IntPtr hWnd,int nIndex,int dwNewLong);
+		// Mono's user32 has no window-style calls: the window then goes on with the style it has.
+		public static int SetWindowLong(IntPtr hWnd,int nIndex,int dwNewLong)
+		{
+			try { return SetWindowLongUser32(hWnd, nIndex, dwNewLong); } catch (EntryPointNotFoundException) { return 0; }
+		}
 
-		[DllImport("USER32.DLL")]
-		public static extern int GetWindowLong(IntPtr hWnd,int nIndex);
+		public static int GetWindowLong(IntPtr hWnd,int nIndex)
+		{
+			try { return GetWindowLongUser32(hWnd, nIndex); } catch (EntryPointNotFoundException) { return 0; }
+		}
+
+		[DllImport("USER32.DLL", EntryPoint = "SetWindowLong")]
+		private static extern int SetWindowLongUser32(IntPtr hWnd,int nIndex,int dwNewLong);
+
+		[DllImport("USER32.DLL", EntryPoint = "GetWindowLong")]
+		private static extern int GetWindowLongUser32(IntPtr hWnd,int nIndex);
 
 		#region Header management
 		/// <summary>

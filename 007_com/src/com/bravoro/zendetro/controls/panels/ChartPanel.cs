@@ -1305,7 +1305,7 @@ namespace com.bravoro.zendetro.controls.panels
 				
 				this.list2.Top = (int)chartParams["y"] + this.titleToolStrip.Height + (int)chartParams["propPanelH"] +3+(int)chartParams["toolbarH"];
 				this.list2.Height = (int)chartParams["chartH"] - (int)chartParams["propPanelH"]-3;
-				this.list2.Width = this.list2.Width - 2;
+				this.list2.Width = this.Width - 2; // the panel's: Mono may not have taken the list's new bounds yet
 				
 				this.list2.Anchor = AnchorStyles.Top|AnchorStyles.Bottom|AnchorStyles.Left|AnchorStyles.Right;
 				

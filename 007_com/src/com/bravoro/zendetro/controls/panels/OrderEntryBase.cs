@@ -515,9 +515,13 @@ namespace com.bravoro.zendetro.controls.panels
                     dPrice = m_dLimitPrice;
                     break;
 
-                // These types keep dPrice as set before the switch, which is Price cast to float.
+                // This type keeps dPrice as set before the switch, which is Price cast to float.
                 case 10070:
+                    break;
+
+                // A stop order is priced at its stop price.
                 case OrdType.WTS_ODT_STOP_LIMIT_AUTO:
+                    dPrice = m_dStopPrice;
                     break;
 
                 default:

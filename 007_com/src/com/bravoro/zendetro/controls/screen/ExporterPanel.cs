@@ -336,6 +336,7 @@ namespace com.bravoro.zendetro.controls.screen {
                 for (int i = 0; i < ii.Length; i++) {
                   InstrumentInformer item = createICache(ii[i].Name);
                   list2.addItem(item);
+                  item.update(ii[i].Name); // takes the instrument's quotes, as an edited row does
                 }
               }
               list2.EndTransaction();
@@ -494,6 +495,7 @@ namespace com.bravoro.zendetro.controls.screen {
     #region IJBInit Members
 
     override public void destroy() {
+      _timer.Dispose(); // its ShowStatus would BeginInvoke on the disposed status bar
       base.destroy();
     }
     private void clearlist() {
@@ -521,6 +523,7 @@ namespace com.bravoro.zendetro.controls.screen {
       foreach (IInstrument iii in ii) {
         InstrumentInformer item = new InstrumentInformer(((IDataCacheBusinessObject)iii).DataCache, iii.Name, _exporter, App.Settings);
         list2.addItem(item);
+        item.update(iii.Name); // takes the instrument's quotes, as an edited row does
       }
       list2.EndTransaction();
       base.populate();

@@ -2202,7 +2202,7 @@ namespace com.bravoro.zendetro.gui.element {
           TagInfo tag = (TagInfo)this[e.ColumnIndex, e.RowIndex].Tag;
           if (advColumn.ViewMode == AdvancedDataGridViewTextBoxColumnViewModes.Text || advColumn.ViewMode == AdvancedDataGridViewTextBoxColumnViewModes.Data) {
             e.Handled = false;
-            if (IsGrouped && e.ColumnIndex == Columns.GetFirstColumn(DataGridViewElementStates.Visible).Index && !(Rows[e.RowIndex] is GroupDataGridViewRow) && !(Rows[e.RowIndex] is TotalDataGridViewRow)) {
+            if (IsGrouped && e.ColumnIndex == FirstVisibleColumn().Index && !(Rows[e.RowIndex] is GroupDataGridViewRow) && !(Rows[e.RowIndex] is TotalDataGridViewRow)) {
 
               // A tree line reaches the bottom of the cell only when another child follows. The
               // last child before the next header or the end draws only half the height, closing
@@ -2500,12 +2500,24 @@ namespace com.bravoro.zendetro.gui.element {
     }
 
     /// <summary>
+    /// The visible column shown first. Mono's Columns.GetFirstColumn finds none, so the columns are
+    /// walked here.
+    /// </summary>
+    DataGridViewColumn FirstVisibleColumn() {
+      DataGridViewColumn first = null;
+      foreach (DataGridViewColumn c in Columns)
+        if (c.Visible && (first == null || c.DisplayIndex < first.DisplayIndex))
+          first = c;
+      return first;
+    }
+
+    /// <summary>
     /// While grouped, the first visible column is indented by GroupLevel × 10 + 10 pixels. For
     /// example, two levels give 30 pixels.
     /// </summary>
     protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e) {
       if (groupsInfo.IsGrouped) {
-        int index = Columns.GetFirstColumn(DataGridViewElementStates.Visible).Index;
+        int index = FirstVisibleColumn().Index;
         if (e.ColumnIndex == index)
           e.CellStyle.Padding = new Padding(groupsInfo.GroupLevel * OffsetXSize + OffsetXSize, 0, 0, 0);
         if (Rows[e.RowIndex] is GroupDataGridViewRow) {

@@ -121,10 +121,10 @@ namespace com.bravoro.zendetro.gui.panel
 				foreach (XmlNode cell in row.ChildNodes)
 				{
 					headers.Add(Resources.getReportString(cell.InnerText));
-					int type = TableRow.TYPE_STRING;
-					if (cell.Attributes != null && cell.Attributes["type"] != null)
-						int.TryParse(cell.Attributes["type"].Value, out type);
-					types.Add(type);
+					// The report names a column's type ("STRING", "FLOAT", ...) as TableRow numbers them.
+					int type = cell.Attributes != null && cell.Attributes["type"] != null
+						? Array.IndexOf(new string[] { "INTEGER", "FLOAT", "STRING", "DATE" }, cell.Attributes["type"].Value) : -1;
+					types.Add(type < 0 ? TableRow.TYPE_STRING : type);
 				}
 			}
 			if (headers.Count == 0)

@@ -582,7 +582,10 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 _OnExternalComnmand("Run");
                 return;
             }
-            if (Builder.Instance != null)
+            // A run stopped at a breakpoint goes on, as the Builder's Run does.
+            if (Builder.Instance != null && Builder.Instance.Runner != null && Builder.Instance.Runner.IsPaused())
+                Builder.Instance.Runner.SetStep(PTLRuntime.Shared.DebuggingStep.Run);
+            else if (Builder.Instance != null)
                 Builder.Instance.RunModule(EditorText.ProjectModule);
         }
         void settingsToolStripMenuItem_Click(object sender, EventArgs _e)

@@ -51,6 +51,17 @@ namespace com.bravoro.zendetro.controls.builder.panels
             // The folder saved with the layout can later replace this value through callBack.
             _workingDirectory = Builder.Instance.BParam.StrategyFolder;
 
+            // A project the new-project screens add lands in the working folder, so the tree is
+            // read again then.
+            _solution = solution;
+            if (_solution != null)
+                _solution.ModuleAddedEvent += solution_ModuleAdded;
+
+            populate();
+        }
+
+        private void solution_ModuleAdded(object sender, ModuleEventArgs e)
+        {
             populate();
         }
 
@@ -398,6 +409,8 @@ namespace com.bravoro.zendetro.controls.builder.panels
         }
         public override void destroy()
         {
+            if (_solution != null)
+                _solution.ModuleAddedEvent -= solution_ModuleAdded;
             base.destroy();
         }
 

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using PTLCompilerServices.Languages;
+using PTLCompilerServices.ProjectDescriptors;
+using PTLCompilerServices.ProjectDescriptors.Interfaces;
+using PTLRuntime.Shared;
+using Xunit;
+
+namespace ProTrader.Tests.PTLCompiler
+{
+    /// <summary>
+    /// MQL4 and EL modules against the core packages that ship in Packages/ beside the programs.
+    /// </summary>
+    public class TranslatedCoreTests
+    {
+        private class Project : ICompilerSettings, IBaseInformation, IExternalEditor
+        {
+            internal string Root, ProjectName, Source;
+            internal ProgramLanguage Language;
+            public string GetAbstractPath(string path) { return path; }
+            public string GetRealPath(string path) { return path.Replace("[%PROGRAM%]", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../bin")).Replace('\\', '/'); }
+            public string GetOutputDirectory(ProjectType type) { return Root; }
+            public bool Init(string fileName) { return true; }
+            public string Name { get { return ProjectName; } }
+            public string FileName { get { return Root; } }
+            public ProgramLanguage ModuleLanguage { get { return Language; } }
+            public ProjectType ModuleType { get { return ProjectType.Indicator; } }
+            public string ModuleTypeName { get { return "Indicator"; } }
+            public string Comments { get { return ""; } }
+            public string Version { get { return "1.0"; } }
+            public string Author { get { return ""; } }
+            public string Company { get { return ""; } }
+            public string Copyright { get { return ""; } }
+            public DateTime DateOfCreation { get { return new DateTime(2020, 1, 2); } }
+            public DateTime ExpirationDate { get { return new DateTime(0); } }
+            public string Password { get { return ""; } }
+            public string OutputDirectory { get { return Root; } }
+            public bool IsChanged { get { return true; } }
+            public string GetText() { return Source; }
+        }
+
+        static TranslatedCoreTests()
+        {
+            LanguagesDesciptor.SetExecutors(new com.bravoro.zendetro.cash.indicators.PlatformExecution(), new PTLRuntime.PTLSystem.PTLSystem(true));
+        }
+
+        private static CompilationEventArgs Compile(ProgramLanguage language, string name, string source)
+        {
+            Project project = new Project { Root = Path.Combine(Path.GetTempPath(), "core-" + Guid.NewGuid().ToString("N")), ProjectName = name, Source = source, Language = language };
+            Solution solution = new Solution(project, project);
+            Assert.True(solution.AddModule((IInformation)project));
+            ProjectModule module = (ProjectModule)solution.GetModuleByName(name);
+            module.Editor = project;
+            CompilationEventArgs result = null;
+            solution.AfterCompilation += delegate(ProjectModule sender, CompilationEventArgs e) { result = e; };
+            solution.Build(module);
+            return result;
+        }
+
+        [Fact]
+        public void MarketDataCompiles()
+        {
+            CompilationEventArgs result = Compile(ProgramLanguage.MQL4, "MqlBid", "int start()\n{\n  double b = Bid;\n  double c = Close[0];\n  return (0);\n}\n");
+            Assert.True(result.Successful, result.ErrorText + " " + result.LineNumber + " " + result.Column);
+        }
+    }
+}

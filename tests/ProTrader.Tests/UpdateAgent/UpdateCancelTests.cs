@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using AutomaticUpdateAgent;
+using Xunit;
+
+namespace ProTrader.Tests.UpdateAgent
+{
+    /// <summary>
+    /// The agent's download window ("update"): closing it while a file downloads from a server
+    /// that has stopped sending ends the download with the agent's cancel code.
+    /// </summary>
+    public class UpdateCancelTests : IDisposable
+    {
+        private readonly string appData = Path.Combine(Path.GetTempPath(), "updatecancel-" + Guid.NewGuid().ToString("N"));
+        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly ManualResetEvent sent = new ManualResetEvent(false);
+
+        public void Dispose()
+        {
+            listener.Stop();
+            try { Directory.Delete(appData, true); } catch { }
+        }
+
+        /// <summary>The update list names one large file, of which the server sends the first 8 KB and then waits.</summary>
+        private void Serve()
+        {
+            try
+            {
+                while (true)
+                {
+                    Socket client = listener.AcceptSocket();
+                    byte[] request = new byte[4096];
+                    string line = Encoding.ASCII.GetString(request, 0, client.Receive(request));
+                    byte[] body = line.Contains("updateList.xml")
+                        ? Encoding.ASCII.GetBytes("<updateList version=\"2.0\"><files><file name=\"big.bin\" path=\"\" size=\"1000000\" md5=\"\"/></files></updateList>")
+                        : new byte[8192];
+                    int length = line.Contains("updateList.xml") ? body.Length : 1000000;
+                    client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + length + "\r\nConnection: close\r\n\r\n"));
+                    client.Send(body);
+                    if (length == body.Length)
+                        client.Close();
+                    else
+                        sent.Set();
+                }
+            }
+            catch (SocketException)
+            {
+            }
+        }
+
+        [Fact]
+        public void ClosingTheWindowStopsAWaitingDownload()
+        {
+            listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+            UpdateManager manager = new UpdateManager();
+            manager.AppDataFolder = appData;
+            typeof(UpdateManager).GetField("updateURI", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(manager, "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+
+            using (InstallatorForm form = new InstallatorForm(manager, false))
+            {
+                form.Show();
+                for (int i = 0; i < 1000 && !sent.WaitOne(10); i++)
+                    Application.DoEvents();
+                Assert.True(sent.WaitOne(0));
+                Thread.Sleep(200);
+                Application.DoEvents();
+                form.Close(); // the window's close box; Cancel does the same
+                for (int i = 0; i < 1000 && form.Visible; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Assert.False(form.Visible);
+                Assert.Equal(ErrorCodes.ERR_INSTALLATION_INTERRUPTED, form.Result);
+            }
+        }
+    }
+}
