@@ -34,6 +34,13 @@ namespace ICSharpCode.TextEditor
 			get { return document; }
 		}
 
+		/// <summary>Repaints the text area as well, so markers just added or removed show at once.</summary>
+		public override void Refresh()
+		{
+			base.Refresh();
+			textAreaControl.TextArea.Refresh();
+		}
+
 		public TextAreaControl ActiveTextAreaControl
 		{
 			get { return textAreaControl; }

@@ -4,8 +4,9 @@
 // It knows a list of stocks (Known) and the options of the chains it has served; their prices move from
 // the last price every 200 ms. For each level 1 subscription ("SUB symbols 1", comma-separated) of a
 // known symbol it sends a quote at once and then every 200 ms: "QUOTE symbol bid ask last high low open
-// prevclose volume bidsize asksize lastsize"; unknown symbols get nothing. Level 2 ("SUB symbols 7"):
-// "DEPTH symbol mmid,price,size,ms;...|mmid,price,size,ms;..." (bids, asks) around the last price.
+// prevclose volume bidsize asksize lastsize seconds" (its clock, like the bars', runs four hours behind
+// UTC); unknown symbols get nothing. Level 2 ("SUB symbols 7"): "DEPTH symbol mmid,price,size,ms;...|
+// mmid,price,size,ms;..." (bids, asks, ms into the New York day) around the last price.
 // News ("SUB *ALL* 5"): every 3 s a story on the symbol that moved most, "NEWS symbol id seconds
 // source|headline|link". Option chains ("CHAIN symbol"): "CHAINDATA symbol symbol,C|P,yyyyMMdd,strike;..."
 // (strikes around the last price, two expiries), "CHAINDATA symbol" for an unknown symbol.
@@ -193,7 +194,7 @@ namespace AmeritradeServer
                     if (f[0] == "ORDER" && f.Length == 3)
                         Order(writer, int.Parse(f[1]), f[2]);
                     if (f[0] == "CHART" && f.Length == 4)
-                        Bars(writer, f[1], DateTime.UtcNow, int.Parse(f[2]), Math.Min(100, int.Parse(f[3]) * 390 / int.Parse(f[2])));
+                        Bars(writer, f[1], DateTime.UtcNow.AddHours(-4), int.Parse(f[2]), Math.Min(100, int.Parse(f[3]) * 390 / int.Parse(f[2])));
                     if (f[0] == "CHARTRANGE" && f.Length == 5)
                         RangeBars(writer, f[1], f[2], f[3], f[4]);
                     if (f[0] == "CHAIN" && f.Length == 2)
@@ -521,8 +522,14 @@ namespace AmeritradeServer
             double price = LastOf(symbol), first;
             lock (last)
                 first = open.ContainsKey(symbol) ? open[symbol] : price;
-            Write(writer, string.Format(CultureInfo.InvariantCulture, "QUOTE {0} {1:0.00} {2:0.00} {3:0.00} {4:0.00} {5:0.00} {6:0.00} {7:0.00} 150000 300 200 100",
-                symbol, price - 0.01, price + 0.01, price, Math.Max(price, first) + 0.5, Math.Min(price, first) - 0.5, first, first - 0.25));
+            Write(writer, string.Format(CultureInfo.InvariantCulture, "QUOTE {0} {1:0.00} {2:0.00} {3:0.00} {4:0.00} {5:0.00} {6:0.00} {7:0.00} 150000 300 200 100 {8}",
+                symbol, price - 0.01, price + 0.01, price, Math.Max(price, first) + 0.5, Math.Min(price, first) - 0.5, first, first - 0.25, ServerSeconds(DateTime.UtcNow)));
+        }
+
+        /// <summary>Seconds since 1970 on the server's clock, which runs four hours behind UTC (the vendor's ServerTime).</summary>
+        static long ServerSeconds(DateTime utc)
+        {
+            return (long)(utc.AddHours(-4) - new DateTime(1970, 1, 1)).TotalSeconds;
         }
     }
 }

@@ -3,7 +3,7 @@
    level 1 subscriptions. It talks a plain line protocol to the stand-in AmeritradeServer on 127.0.0.1:
      client: "LOGIN user password", "SUB symbols service", "UNSUB symbols service", "LOGOUT"
      server: "STATUS old new" (StreamStatus codes: 3 login failed, 4 logged in),
-             "QUOTE symbol bid ask last high low open prevclose volume bidsize asksize lastsize"
+             "QUOTE symbol bid ask last high low open prevclose volume bidsize asksize lastsize seconds"
    A quote is handed to the level 1 callback (dictionary id 13) as the record Fun.getL1Message reads.
      client: "ORDER mode request" (the vendor's key=value~ request)
      server: "REPLY text" (the submit reply), then
@@ -172,7 +172,7 @@ static void on_quote(session_t *s, int session, char **f, int count)
     double prices[7];
     int64_t volume = (int64_t)number(f, count, 9);
     int32_t sizes[3] = { (int32_t)number(f, count, 10), (int32_t)number(f, count, 11), (int32_t)number(f, count, 12) };
-    time_t now = time(NULL);
+    time_t now = count > 13 ? (time_t)atoll(f[13]) : time(NULL);
     int32_t seconds = (int32_t)(now % 86400), days = (int32_t)(now / 86400);
     memset(record, 0, sizeof(record));
     strncpy((char *)record, f[1], 31);

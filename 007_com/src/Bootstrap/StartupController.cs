@@ -32,6 +32,7 @@ namespace Bootstrap
 		private bool running;
 		private bool updating;
 		private int stepLevel;
+		private string stepFunction;
 
 		/// <summary>While stepping, tester charts redraw once per msec + 1 restarts.</summary>
 		public int msec = 3;
@@ -190,15 +191,19 @@ namespace Bootstrap
 			if ((tester.Step == DebuggingStep.None || tester.Step == DebuggingStep.Run) && !runner.IsBreakPoint(breakPoint))
 				return;
 			// Step over goes on to the next statement of the stopped call or of its callers, step out
-			// to one of the callers (the runtime lists one "FP n" slot per level of its call stack).
+			// to one of the callers (the runtime lists one "FP n" slot per level of its call stack,
+			// from the second call on, so a call from the entry point shows as another function).
 			int level = CallLevelOf(dataSnapShot);
-			if (((tester.Step == DebuggingStep.StepOver && level > stepLevel) || (tester.Step == DebuggingStep.StepOut && level >= stepLevel)) && !runner.IsBreakPoint(breakPoint))
+			string function = breakPoint.Substring(breakPoint.LastIndexOf('$') + 1);
+			bool deeper = level > stepLevel || (level == stepLevel && function != stepFunction);
+			if (((tester.Step == DebuggingStep.StepOver && deeper) || (tester.Step == DebuggingStep.StepOut && (level > stepLevel || (level == stepLevel && function == stepFunction)))) && !runner.IsBreakPoint(breakPoint))
 				return;
 			updating = true;
 			try
 			{
 				newDebuggingStep = runner.Break(sender, breakPoint, dataSnapShot);
 				stepLevel = level;
+				stepFunction = function;
 			}
 			finally
 			{

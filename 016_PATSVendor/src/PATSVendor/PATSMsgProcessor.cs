@@ -77,6 +77,22 @@ namespace PATSVendor
             }
             foreach (string symbol in new ArrayList(subscribed.Keys))
                 api.ptSubscribePrice(symbol);
+            // What the terminal loads at logon: the instrument types, the trader's account (order
+            // stream) and, last, the end of the transfer.
+            ArrayList load = new ArrayList(cache.GetInstrumentTypeMessages());
+            if ((mode & 2) != 0)
+            {
+                AccountStatusMessage account = new AccountStatusMessage();
+                account.BstrAccount = account.BstrCustomer = account.Login = Value(parameters, "user");
+                account.BaseCurrency = "USD";
+                load.Add(account);
+            }
+            com.bravoro.zendetro.xmlmessage.PropertyMessage done = new com.bravoro.zendetro.xmlmessage.PropertyMessage();
+            done.Name = "finishblocktransfer";
+            done.Value = "true";
+            load.Add(done);
+            foreach (Message message in load)
+                NotifyListeners(message);
             if (OnConnect != null)
                 OnConnect(this);
             return true;
@@ -157,7 +173,10 @@ namespace PATSVendor
 
         public void InitRules(RulesSet ruleSet)
         {
-            ruleSet.addRule("FUNCTION_TRADING", "0", false);
+            ruleSet.addRule("FUNCTION_TRADING", "1", false);
+            ruleSet.addRule("FUNCTION_ADD_INSTRUMENTS", "1", false);
+            ruleSet.addRule("FUNCTION_SHOW_ORDERS", "1", false);
+            ruleSet.addRule("FUNCTION_SHOW_POSITIONS", "1", false);
             ruleSet.addRule("FUNCTION_CHART", "0", false);
             ruleSet.addRule("FUNCTION_QUOTES", "1", false);
             ruleSet.addRule("FUNCTION_NEWS", "0", false);

@@ -124,7 +124,8 @@ namespace Metadata
 
 		/// <summary>
 		/// MQL to PTL: functions get the "function" keyword (init, start and deinit become entry
-		/// points), file-level variables become globals ("extern" ones inputs, "static" ones
+		/// points, start and deinit under the runtime's names OnQuote and Complete), file-level
+		/// variables become globals ("extern" ones inputs, "static" ones
 		/// globals), "type&amp; name" parameters become "ref type name", and "#" lines
 		/// (#property, #include) are dropped.
 		/// </summary>
@@ -166,6 +167,12 @@ namespace Metadata
 					{
 						Append(output, ref line, token, "function " + text);
 						pendingFunction = tokens[i + 1].GetText();
+						// start and deinit run as the runtime's entries OnQuote and Complete.
+						string entry = pendingFunction.ToLowerInvariant() == "start" ? "OnQuote" : pendingFunction.ToLowerInvariant() == "deinit" ? "Complete" : null;
+						if (entry != null)
+						{
+							Append(output, ref line, tokens[++i], entry);
+						}
 					}
 					else
 					{

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.controls.builder.panels;
 using com.bravoro.zendetro.controls.builder.screens;
 using ProTrader.Tests.Programs;
+using Settings = ProTrader.Tests.Screens2.BuilderEditorsTests.Settings;
 using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
 using PTLCompilerServices.ProjectDescriptors.Interfaces;
@@ -24,14 +25,6 @@ namespace ProTrader.Tests.BuilderJobs2
     /// </summary>
     public class BuilderJobs2Tests
     {
-        private class Settings : ICompilerSettings
-        {
-            internal string Root;
-            public string GetAbstractPath(string path) { return path; }
-            public string GetRealPath(string path) { return path.Replace("[%PROGRAM%]", Root); }
-            public string GetOutputDirectory(ProjectType type) { return Path.Combine(Root, "out"); }
-        }
-
         static BuilderJobs2Tests()
         {
             PTLRuntime.PTLSystem.PTLSystem system = new PTLRuntime.PTLSystem.PTLSystem(true);

@@ -82,6 +82,7 @@ namespace ProTrader.Tests.IQFeed
             foreach (IInstrument instrument in instruments)
                 cache.addListener(instrument.Name, this, Quote1Message.Service);
             cache.addListener("IBM", this, Quote2Message.Service);
+            cache.addListener("IBM", this, Quote3Message.Service);
 
             Quote1Message msft = Wait(() => instruments[0].LastQuote), ibm = Wait(() => instruments[1].LastQuote);
             Assert.InRange(msft.LastPice, 27.5 * 0.98, 27.5 * 1.02);
@@ -92,6 +93,9 @@ namespace ProTrader.Tests.IQFeed
             // Level 2 comes on its own port: a bid and an ask per market maker.
             Quote2Message depth = Wait(() => { lock (quotes) return quotes.OfType<Quote2Message>().FirstOrDefault(q => q.Symbol == "IBM" && q.MMID == "ARCA" && q.Side == 2); });
             Assert.True(depth.Price > ibm.LastPice);
+            // Time and sales: each trade print carries the last price.
+            Quote3Message trade = Wait(() => { lock (quotes) return quotes.OfType<Quote3Message>().FirstOrDefault(q => q.Symbol == "IBM"); });
+            Assert.InRange(trade.Price, 210.1 * 0.98, 210.1 * 1.02);
             // The feed answers an unknown symbol with "n,NOSUCH", which the vendor ignores: no quote.
             Assert.Null(instruments[2].LastQuote);
             // The watched symbols' prices move: later updates carry other prices.

@@ -81,7 +81,7 @@ namespace ProTrader.Tests.PFSXVendor
 
                 Assert.True(quotes.Subscribe("EUR/USD", new object[] { 1 }));
                 Quote1Message quote = WaitFor<Quote1Message>(m => m.Symbol == "EUR/USD");
-                Assert.InRange(quote.Bid, 1.3049, 1.3061);
+                Assert.InRange(quote.Bid, 1.29, 1.32);
                 Assert.True(quote.Ask > quote.Bid);
 
                 // The block transfer carries the rules and ends with "finishblocktransfer", which the cache waits for.

@@ -58,10 +58,20 @@ namespace ProTrader.Tests.PTLCompiler
         }
 
         [Fact]
-        public void MarketDataCompiles()
+        public void MqlAndElMarketDataCompile()
         {
             CompilationEventArgs result = Compile(ProgramLanguage.MQL4, "MqlBid", "int start()\n{\n  double b = Bid;\n  double c = Close[0];\n  return (0);\n}\n");
-            Assert.True(result.Successful, result.ErrorText + " " + result.LineNumber + " " + result.Column);
+            Assert.True(result.Successful, result.ErrorText + " " + result.LineNumber);
+            result = Compile(ProgramLanguage.EL, "ElClose", "var: a(0);\na = Close - Open;\n");
+            Assert.True(result.Successful, result.ErrorText + " " + result.LineNumber);
+        }
+
+        [Fact]
+        public void ErrorInTranslatedModuleGivesItsLine()
+        {
+            CompilationEventArgs result = Compile(ProgramLanguage.MQL4, "MqlBad", "int start()\n{\n  double b = Bid;\n  b = Nothing;\n  return (0);\n}\n");
+            Assert.Equal("UnknownIdentifier", result.ErrorText);
+            Assert.Equal(3, result.LineNumber);
         }
     }
 }

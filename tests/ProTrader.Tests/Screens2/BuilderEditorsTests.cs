@@ -26,7 +26,7 @@ namespace ProTrader.Tests.Screens2
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "h007b-builder-" + Guid.NewGuid().ToString("N"));
 
-        private class Settings : ICompilerSettings
+        internal class Settings : ICompilerSettings
         {
             internal string Root;
             public string GetAbstractPath(string path) { return path; }
@@ -60,20 +60,27 @@ namespace ProTrader.Tests.Screens2
             return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
+        /// <summary>The script file opened in a new editor panel of the application, as File › Open does.</summary>
+        private EditorsPanel Open(string file, out Solution solution)
+        {
+            Branding.Load();
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            MainWindow.Get();
+            solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
+            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
+            Call(panel, "SetFileName", file);
+            return panel;
+        }
+
         [Fact]
         public void OpenedScriptBuildErrorIsListed()
         {
             string file = Path.Combine(root, "Broken.ptl");
             File.WriteAllText(file, "global int n = 0;\nfunction void OnQuote() entry\n{\n  if (n > 1 n = 2;\n};\n");
-            Branding.Load();
-            BaseApplication app = new BaseApplication();
-            app.InitMultiAppBase();
-            MainWindow.Get();
-            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
-
-            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
-                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
-            Call(panel, "SetFileName", file);
+            Solution solution;
+            EditorsPanel panel = Open(file, out solution);
             ProjectModule module = (ProjectModule)solution.GetModuleByName("Broken");
             Assert.NotNull(module);
             Assert.Same(module, panel.GetType().GetProperty("Module", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel, null));
@@ -100,14 +107,8 @@ namespace ProTrader.Tests.Screens2
         {
             string file = Path.Combine(root, "Edit.ptl");
             File.WriteAllText(file, "global int n = 0;\nfunction void OnQuote() entry\n{\n  n = n + 1;\n};\n");
-            Branding.Load();
-            BaseApplication app = new BaseApplication();
-            app.InitMultiAppBase();
-            MainWindow.Get();
-            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
-            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
-                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
-            Call(panel, "SetFileName", file);
+            Solution solution;
+            EditorsPanel panel = Open(file, out solution);
             object editor = Call(panel, "GetEditor");
             Call(editor, "GoToLineColumn", 3, 2);
             Call(editor, "Comment");
@@ -126,14 +127,8 @@ namespace ProTrader.Tests.Screens2
         {
             string file = Path.Combine(root, "Dbg.ptl");
             File.WriteAllText(file, "global double cnt = 0;\nfunction void OnQuote() entry\n{\n  double x = 1;\n  x = x + 2;\n  cnt = cnt + x;\n};\n");
-            Branding.Load();
-            BaseApplication app = new BaseApplication();
-            app.InitMultiAppBase();
-            MainWindow.Get();
-            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
-            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
-                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
-            Call(panel, "SetFileName", file);
+            Solution solution;
+            EditorsPanel panel = Open(file, out solution);
             ProjectModule module = (ProjectModule)solution.GetModuleByName("Dbg");
             Call(Call(panel, "GetEditor"), "GoToLine", 5);
             Call(panel, "RunModule"); // the New Breakpoint command: a breakpoint on the caret's line

@@ -72,6 +72,8 @@ namespace ProTrader.Tests.Vendors3
                 Assert.NotNull(quote);
                 Assert.Equal(quote.LastPice - 0.01f, quote.Bid, 3);
                 Assert.Equal(300, quote.BidSize);
+                // The server's clock runs four hours behind UTC; the vendor shifts it back.
+                Assert.InRange((quote.cTime - DateTime.UtcNow).TotalMinutes, -2, 2);
                 // The price moves from the last one; an unknown symbol gets no quote and no bars.
                 float first = quote.LastPice;
                 Assert.True(quotes.Subscribe("NOSUCH", new object[] { 1 }));
@@ -167,6 +169,14 @@ namespace ProTrader.Tests.Vendors3
                 Assert.Equal("<error code=\"0\">Invalid quantity or symbol</error>", orders.PlaceOrder(order));
             }
             finally { orders.Disconnect(); }
+        }
+
+        [Fact]
+        public void ACacheWhoseVendorSendsNoRoutesTradesOnTheDefaultRoute()
+        {
+            // Ameritrade sends no routes; the order entry then offers the DEFAULT route's market and limit orders.
+            com.bravoro.zendetro.cache.Route route = new BaseDataCache(null, false).getRouteByName("DEFAULT");
+            Assert.True(route.IsAllowableOrderType(10031) && route.IsAllowableOrderType(10030));
         }
 
         [Fact]

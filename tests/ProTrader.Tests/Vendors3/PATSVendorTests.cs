@@ -77,6 +77,9 @@ namespace ProTrader.Tests.Vendors3
             Assert.True(orders.Connect(LoginParameters("secret")));
             try
             {
+                // The logon loads the trader's account into the terminal, then ends the transfer.
+                Assert.NotNull(Wait<AccountStatusMessage>(m => m.Login == "DEMOUSER"));
+                Assert.NotNull(Wait<com.bravoro.zendetro.xmlmessage.PropertyMessage>(m => m.Name == "finishblocktransfer"));
                 Hashtable order = new Hashtable { { "bstrSymbol", "ESZ6" }, { "lBuySell", 10000 }, { "lVolume", 2 }, { "dPrice", 1005.5 }, { "lOrdType", 10030 } };
                 string accepted = orders.PlaceOrder(order);
                 string id = System.Text.RegularExpressions.Regex.Match(accepted, "^<accepted><order-id>(\\S+)</order-id></accepted>$").Groups[1].Value;

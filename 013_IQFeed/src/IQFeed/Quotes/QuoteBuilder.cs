@@ -179,7 +179,7 @@ namespace IQFeed.Quotes
             float Last = 0;
             if (last != "" && Utils.TryParseFloat(last, ref Last))
             {
-                _msgQuote4.Last = _msgQuote1.LastPice = Last;
+                _msgQuote4.Last = _msgQuote1.LastPice = _msgQuote3.Price = Last;
             }
             //LastSize
             string lastSize = tokens[7].Trim();
