@@ -273,15 +273,14 @@ namespace TTVendor
         }
 
         /// <summary>
-        /// Listeners get the string's hash code, not the account text. Equal account strings map to
-        /// the same number within one process.
+        /// Listeners get the account text, the number the account list (GetAccounts) gave the cache.
         /// </summary>
         protected string GetAccountNumber(string account)
         {
             if (account == null)
                 return "";
             else
-                return account.GetHashCode().ToString();
+                return account;
         }
 
         protected virtual ArrayList GetAccounts()

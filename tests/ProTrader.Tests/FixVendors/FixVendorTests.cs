@@ -135,7 +135,8 @@ namespace ProTrader.Tests.FixVendors
             {
                 Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
                 // The account the order entry offers is the user's.
-                Assert.NotNull(listener.WaitFor<AccountStatusMessage>(a => a.BstrAccount == "trader1"));
+                AccountStatusMessage account = listener.WaitFor<AccountStatusMessage>(a => a.BstrAccount == "trader1");
+                Assert.NotNull(account);
                 stream.Subscribe("ABC", new object[] { 1 });
                 Quote1Message quote = listener.WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0);
                 Assert.NotNull(quote);
@@ -147,7 +148,7 @@ namespace ProTrader.Tests.FixVendors
                 Hashtable order = new Hashtable();
                 order["bstrSymbol"] = "ABC";
                 order["bstrMarket"] = "XCHG";
-                order["pAcc"] = "acc1";
+                order["pAcc"] = account.FullAccString;
                 order["lBuySell"] = 10000;
                 order["lVolume"] = 3;
                 order["dPrice"] = 100.0;
@@ -167,6 +168,8 @@ namespace ProTrader.Tests.FixVendors
                 PositionMessage position = listener.WaitFor<PositionMessage>(p => p.Symbol == "ABC");
                 Assert.NotNull(position);
                 Assert.Equal(3, position.Amount);
+                // The position is booked to the listed account, which the cache looks it up by.
+                Assert.Equal(account.FullAccString, position.Account);
             }
             finally
             {

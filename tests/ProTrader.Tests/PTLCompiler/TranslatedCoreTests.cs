@@ -18,7 +18,7 @@ namespace ProTrader.Tests.PTLCompiler
             internal string Root, ProjectName, Source;
             internal ProgramLanguage Language;
             public string GetAbstractPath(string path) { return path; }
-            public string GetRealPath(string path) { return path.Replace("[%PROGRAM%]", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../bin")).Replace('\\', '/'); }
+            public string GetRealPath(string path) { return path.Replace("[%PROGRAM%]", AppDomain.CurrentDomain.BaseDirectory).Replace('\\', '/'); }
             public string GetOutputDirectory(ProjectType type) { return Root; }
             public bool Init(string fileName) { return true; }
             public string Name { get { return ProjectName; } }
