@@ -8,12 +8,13 @@ log=$(mktemp)
 status=0
 xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
 # Mono's Windows Forms can bring the whole test host down (a native crash, not a test failure):
-# then the run is made once more.
-if grep -q "Test Run Aborted" "$log"; then
+# then the run is made again, twice at the most.
+for retry in 1 2; do
+  grep -q "Test Run Aborted" "$log" || break
   echo "The test host crashed; running the tests once more."
   status=0
   xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
-fi
+done
 awk '/^(Passed|Failed)!/ { for (i = 1; i <= NF; i++) { if ($i == "Failed:") f += $(i+1); if ($i == "Passed:") p += $(i+1) } }
      END { printf "%d passed, %d failed\n", p, f }' "$log"
 rm -f "$log"
