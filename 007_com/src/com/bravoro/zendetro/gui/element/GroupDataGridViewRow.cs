@@ -302,8 +302,12 @@ namespace com.bravoro.zendetro.gui.element
                 Rectangle rect = rowBounds;
                 
                 // The group band spans the combined width of the visible columns, not just the
-                // width of the clipped row.
-                rect.Width = DataGridView.Columns.GetColumnsWidth(DataGridViewElementStates.Visible);
+                // width of the clipped row. Mono's Columns.GetColumnsWidth counts none of them, so
+                // the columns are walked here.
+                rect.Width = 0;
+                foreach (DataGridViewColumn column in DataGridView.Columns)
+                    if (column.Visible)
+                        rect.Width += column.Width;
                 string s;
                 switch (groupLevel)
                 {

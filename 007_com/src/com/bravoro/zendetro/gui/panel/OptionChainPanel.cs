@@ -759,7 +759,7 @@ namespace com.bravoro.zendetro.gui.panel
                                 {
                                     row1.Cells[i].Tag = new TagInfo("");
                                 }
-                                row1.Height = 16;
+                                row1.Height = 18;
                                 InitOptionRow(row1, item.OptionCall, ind);
                                 hashCall.Add(getStrKey(item.OptionCall), row1);
                             }
@@ -771,7 +771,7 @@ namespace com.bravoro.zendetro.gui.panel
                                 {
                                     row.Cells[i].Tag = new TagInfo("");
                                 }
-                                row.Height = 16;
+                                row.Height = 18;
                                 InitOptionRow(row, item.OptionPut, ind);
                                 hashPut.Add(getStrKey(item.OptionPut), row);
                             }
@@ -883,7 +883,7 @@ namespace com.bravoro.zendetro.gui.panel
                     // The cells are created from the call grid so the row has all 19 columns. Each
                     // Tag must be a TagInfo before InitOptionRow, which casts every Tag.
                     row.CreateCells(FCallGrid);
-                    row.Height = 16;
+                    row.Height = 18;
                     for (int i = 0; i < row.Cells.Count; ++i)
                     {
                         row.Cells[i].Tag = new TagInfo("");
@@ -918,7 +918,7 @@ namespace com.bravoro.zendetro.gui.panel
                     // create new
                     DataGridViewRow row = new DataGridViewRow();
                     row.CreateCells(FPutGrid);
-                    row.Height = 16;
+                    row.Height = 18;
                     for (int i = 0; i < row.Cells.Count; ++i)
                     {
                         row.Cells[i].Tag = new TagInfo("");
