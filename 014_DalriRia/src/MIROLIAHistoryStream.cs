@@ -363,9 +363,13 @@ namespace DalriRia
 
 			// A connection's settings name the history server under "historyAddress", as the COM
 			// vendors read it; "address" is then the quote (permission) server's.
-			object historyAddress = parameters["historyAddress"];
-			if (historyAddress is DynProperty ? CommonLib.Services.GetAddress((string)((DynProperty)historyAddress).Value, ref address, ref port)
-				: historyAddress != null ? CommonLib.Services.GetAddress(historyAddress.ToString(), ref address, ref port)
+			string historyAddress = null;
+			object setting = parameters["historyAddress"];
+			if (setting is DynProperty)
+				historyAddress = (string)((DynProperty)setting).Value;
+			else if (setting != null)
+				historyAddress = setting.ToString();
+			if (historyAddress != null ? CommonLib.Services.GetAddress(historyAddress, ref address, ref port)
 				: CommonLib.Services.GetAddress(parameters, ref address, ref port))
 			{
 				FHost = address;
