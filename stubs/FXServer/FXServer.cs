@@ -8,6 +8,7 @@
 // confirmations (19/23), fills (a position 17 per filled order) and cancels (26, or the refusal 35), in the
 // layout the FX decoders read. Market orders fill at once, limit and stop orders when the quote
 // crosses their price. It listens on 127.0.0.1 only; prices move from the last price.
+// With "PT2" after the user and password it is the GARRIVIK order server instead (GarrivikOrders.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +20,7 @@ using System.Xml;
 
 namespace FXServer
 {
-    public class FXServer : IDisposable
+    public partial class FXServer : IDisposable
     {
         /// <summary>The instruments the stand-in trades (id = index + 1) and their base prices.</summary>
         public static readonly string[] Instruments = { "EUR/USD", "GBP/USD" };
@@ -85,9 +86,16 @@ namespace FXServer
 
         static void Main(string[] args)
         {
-            using (FXServer server = new FXServer(args.Length > 0 ? int.Parse(args[0]) : 8480, args.Length > 1 ? args[1] : "demo", args.Length > 2 ? args[2] : "demo"))
+            Dictionary<string, float> prices = new Dictionary<string, float>();
+            for (int i = 4; i < args.Length && args[3] == "PT2"; i++)
+                prices[args[i].Split('=')[0]] = float.Parse(args[i].Split('=')[1], System.Globalization.CultureInfo.InvariantCulture);
+            if (args.Length > 3 && args[3] == "PT2" && prices.Count == 0)
+                prices = new Dictionary<string, float> { { "IBM", 210.10f }, { "MSFT", 27.50f } };
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8480;
+            string user = args.Length > 1 ? args[1] : "demo", password = args.Length > 2 ? args[2] : "demo";
+            using (FXServer server = prices.Count > 0 ? new FXServer(port, user, password, prices) : new FXServer(port, user, password))
             {
-                Console.WriteLine("FX server stand-in on " + server.Address + "; Enter stops it.");
+                Console.WriteLine((prices.Count > 0 ? "PT2 order" : "FX") + " server stand-in on " + server.Address + "; Enter stops it.");
                 Console.ReadLine();
             }
         }
@@ -263,6 +271,11 @@ namespace FXServer
                     }
                     PushAll(Frame(26, Int(dialogId), Int(orderId), Float(0)));
                     return Response("<accepted><order-id>" + orderId + "</order-id></accepted>");
+                case "order":
+                case "position":
+                    if (pt2Prices != null)
+                        return Pt2Request(request);
+                    break;
                 case "close-dialog":
                 case "ping":
                     return Response("<accepted/>");
@@ -315,6 +328,11 @@ namespace FXServer
             lock (session)
             {
                 session.Data = stream;
+                if (pt2Prices != null)
+                {
+                    Pt2Snapshot(stream);
+                    return true;
+                }
                 Write(stream, AccountFrame());
                 Write(stream, TypeFrame());
                 Write(stream, RouteFrame());
@@ -367,6 +385,8 @@ namespace FXServer
             List<Session> list;
             lock (sessions) list = new List<Session>(sessions.Values);
             int t = Interlocked.Increment(ref tick);
+            if (pt2Prices != null)
+                Pt2Tick();
             lock (orders)
             {
                 // Each bid steps from the last one by up to two points, leaning back to its base

@@ -205,7 +205,7 @@ namespace VeldeVo.PT2
               int optType = tables.ContainsKey( "lOptType" ) ? (int)tables[ "lOptType" ] : 0;
 
               // trading offsets
-              int trOffset = tables.ContainsKey( "trOffset" ) ? (int)tables[ "trOffset" ] : -1;
+              int trOffset = tables.ContainsKey( "trOffset" ) ? (int)(double)tables[ "trOffset" ] : -1;
               int marketRange = tables.ContainsKey( "marketRange" ) ? (int)tables[ "marketRange" ] : -2;
 
                return RequestFactoryPT2.Instance.GetRequest( RequestFactoryPT2.REQUEST_CREATE_ORDER,

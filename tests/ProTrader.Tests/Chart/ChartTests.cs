@@ -67,7 +67,7 @@ namespace ProTrader.Tests.Chart
             app = new ChartApp();
             app.InitMultiAppBase();
             Connection conn = new Connection();
-            conn.Name = conn.OrdersVendor = "COREFEED";
+            conn.Name = conn.OrdersVendor = conn.QuotesVendor = conn.HistoryVendor = "COREFEED";
             conn.ShowOrders = false;
             app.ConnectionList.Add(conn);
             app.ConnectionList.ActiveConnection.Add(conn);

@@ -31,7 +31,7 @@ namespace ProTrader.Tests.Core
             app.InitMultiAppBase();
             Connection conn = new Connection();
             conn.Name = Feed;
-            conn.OrdersVendor = Feed;
+            conn.OrdersVendor = conn.QuotesVendor = conn.HistoryVendor = Feed;
             conn.ShowOrders = false;
             app.ConnectionList.Add(conn);
             app.ConnectionList.ActiveConnection.Add(conn);

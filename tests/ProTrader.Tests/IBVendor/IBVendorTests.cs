@@ -79,6 +79,7 @@ namespace ProTrader.Tests.IBVendor
             app.InitMultiAppBase();
             Connection conn = new Connection();
             conn.Name = "IB";
+            conn.useOneServer = true;
             conn.OrdersVendor = Vendor;
             conn.OrdersServerURL = "127.0.0.1:7496";
             conn.OrdersSettings = VendorServices.GetOrderLoginParameters(Vendor);

@@ -49,6 +49,7 @@ namespace ProTrader.Tests.IQFeed
         {
             Connection c = new Connection();
             c.Name = name;
+            c.useOneServer = true;
             c.OrdersVendor = "IQF";
             c.OrdersServerURL = server.Address;
             c.OrdersUseLoginPwd = true;

@@ -106,6 +106,60 @@ namespace ProTrader.Tests.MBTrading
         }
 
         [Fact]
+        public void DirectConnectionWithSeparateServersTradesThroughTheGarrivikOrderServer()
+        {
+            using (FXServer.FXServer pt2 = new FXServer.FXServer(0, "demo", "secret", new Dictionary<string, float> { { "IBM", 210.1f } }))
+            {
+                BaseApplication app = new BaseApplication();
+                app.InitMultiAppBase();
+                // Separate servers: quotes from the permission server, history from the history server, orders from the order server.
+                Connection conn = new Connection();
+                conn.Name = "Direct";
+                conn.OrdersVendor = conn.QuotesVendor = conn.HistoryVendor = "MIROLIA Direct";
+                conn.OrdersUseLoginPwd = conn.QuotesUseLoginPwd = conn.HistoryUseLoginPwd = true;
+                conn.OrdersLogin = conn.QuotesLogin = conn.HistoryLogin = "demo";
+                conn.OrdersPassword = conn.QuotesPassword = conn.HistoryPassword = "secret";
+                conn.OrdersServerURL = pt2.Address;
+                conn.QuotesServerURL = "127.0.0.1:" + server.PermissionPort;
+                conn.HistoryServerURL = "127.0.0.1:" + server.HistoryPort;
+                app.ConnectionList.Add(conn);
+                app.ConnectionList.ActiveConnection.Add(conn);
+                System.Threading.Tasks.Task<string> connect = System.Threading.Tasks.Task.Run(() => app.ConnectionList.StartConnect("Direct", false));
+                Assert.True(connect.Wait(TimeSpan.FromSeconds(30)), "the streams connect in time");
+                Assert.Null(connect.Result);
+                try
+                {
+                    conn.OrderStream.AddListener(this);
+                    conn.QuoteStream.AddListener(this);
+                    Assert.True(conn.QuoteStream.Subscribe("IBM", new object[] { 1 }));
+                    Assert.NotNull(Quote("IBM"));
+                    Assert.Equal(3, conn.HistoryStream.GetHistory("IBM", 0, 5, 3, 0, null).Count);
+
+                    // Order Entry's limit buy below the market works until it is cancelled by its token; a second cancel is refused.
+                    Hashtable order = new Hashtable { { "bstrSymbol", "IBM" }, { "lBuySell", 10000 }, { "lVolume", 100.0 }, { "dPrice", 150.0 }, { "lOrdType", 10030 }, { "lTif", 10008 }, { "trOffset", 0.0 } };
+                    string token = System.Text.RegularExpressions.Regex.Match(conn.OrderStream.PlaceOrder(order), "<order-id>(\\d+)</order-id>").Groups[1].Value;
+                    OpenOrderMessage open = Wait(() => { lock (messages) return messages.OfType<OpenOrderMessage>().FirstOrDefault(m => m.Token == token); });
+                    Assert.Equal(10030, open.OrderType);
+                    Assert.Equal(150f, open.Price);
+                    Assert.DoesNotContain("error", conn.OrderStream.CancelOrder(token, new Hashtable { { "symbol", "IBM" } }));
+                    Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<RemoveOrderMessage>().FirstOrDefault(m => m.Token == token && m.DialogId == -1); }));
+                    Assert.Contains("Order not found", conn.OrderStream.CancelOrder(token, new Hashtable { { "symbol", "IBM" } }));
+                    // A market sell fills into a short netted position near the market; an unknown symbol is refused.
+                    order["lOrdType"] = 10031;
+                    order["lBuySell"] = 10001;
+                    Assert.DoesNotContain("error", conn.OrderStream.PlaceOrder(order));
+                    PositionMessage position = Wait(() => { lock (messages) return messages.OfType<PositionMessage>().FirstOrDefault(m => m.Symbol == "IBM"); });
+                    Assert.Equal(-100, position.Amount);
+                    Assert.Equal(10001, position.OperationType);
+                    Assert.InRange(position.OpenPrice, 200, 220);
+                    order["bstrSymbol"] = "XYZ";
+                    Assert.Contains("Unknown symbol XYZ", conn.OrderStream.PlaceOrder(order));
+                }
+                finally { app.ConnectionList.DisconnectAll(); }
+            }
+        }
+
+        [Fact]
         public void SdkQuotesAndOrdersThroughTheComStandIn()
         {
             // The COM stand-in takes its login and symbols from the environment, as the terminal gives them.
@@ -125,6 +179,7 @@ namespace ProTrader.Tests.MBTrading
             app.InitMultiAppBase();
             Connection conn = new Connection();
             conn.Name = "SDK";
+            conn.useOneServer = true;
             conn.OrdersVendor = "MIROLIA SDK";
             conn.OrdersUseLoginPwd = true;
             conn.OrdersLogin = "demo";

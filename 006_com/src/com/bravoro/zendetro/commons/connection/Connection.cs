@@ -949,18 +949,18 @@ namespace com.bravoro.zendetro.commons.connection
 				// Each stream is first reset to mode 0 and disconnected. ConnectStream then ORs in
 				// only the roles it is given.
 				fOrderStream   = (IOrderStream)PrepareStream(VendorServices.GetOrderStream  (OrdersVendorId  ));
-				fQuoteStream   = (IQuoteStream)PrepareStream(VendorServices.GetQuoteStream  (OrdersVendorId  ));
-				fHistoryStream = (IHistoryStream)PrepareStream(VendorServices.GetHistoryStream (OrdersVendorId ));
+				fQuoteStream   = (IQuoteStream)PrepareStream(VendorServices.GetQuoteStream  (QuotesVendorId  ));
+				fHistoryStream = (IHistoryStream)PrepareStream(VendorServices.GetHistoryStream (HistoryVendorId ));
 
 				Hashtable settingsq = GetOrderServerConnectParams();
 				// Streams are connected in the order quotes, history, orders, and the first
 				// failure stops the rest. The failing stream's error is copied into fTLastError,
 				// so TradesLastError reports it. A role whose Show flag is false is skipped and
 				// never counts as a failure.
-				if (showQuotes && ConnectStream(fQuoteStream, (int)enumStreams.streamQuotation, settingsq, new ConnectStateDelegate(fStreamQ_OnConnect), new ConnectStateDelegate(fStreamQ_OnDisconnect), ref fQLastError, ref fpQ) != CONNECTED)
+				if (showQuotes && ConnectStream(fQuoteStream, (int)enumStreams.streamQuotation, GetQuoteServerConnectParams(), new ConnectStateDelegate(fStreamQ_OnConnect), new ConnectStateDelegate(fStreamQ_OnDisconnect), ref fQLastError, ref fpQ) != CONNECTED)
 					return fTLastError = fQLastError;
 
-				if (showHistory && ConnectStream(fHistoryStream, (int)enumStreams.streamHistory, settingsq, new ConnectStateDelegate(fStreamH_OnConnect), new ConnectStateDelegate(fStreamH_OnDisconnect), ref fHLastError, ref fpH) != CONNECTED) 
+				if (showHistory && ConnectStream(fHistoryStream, (int)enumStreams.streamHistory, GetHistoryServerConnectParams(), new ConnectStateDelegate(fStreamH_OnConnect), new ConnectStateDelegate(fStreamH_OnDisconnect), ref fHLastError, ref fpH) != CONNECTED) 
 					return fTLastError = fHLastError;
 
 				if (showOrders && ConnectStream(fOrderStream, (int)enumStreams.streamOrders, settingsq, new ConnectStateDelegate(fOrderStream_OnConnect), new ConnectStateDelegate(fOrderStream_OnDisconnect), ref fTLastError, ref fpT) != CONNECTED)
