@@ -86,16 +86,17 @@ namespace FXServer
 
         static void Main(string[] args)
         {
+            bool pt2 = args.Length > 3 && args[3] == "PT2";
             Dictionary<string, float> prices = new Dictionary<string, float>();
-            for (int i = 4; i < args.Length && args[3] == "PT2"; i++)
+            for (int i = 4; pt2 && i < args.Length; i++)
                 prices[args[i].Split('=')[0]] = float.Parse(args[i].Split('=')[1], System.Globalization.CultureInfo.InvariantCulture);
-            if (args.Length > 3 && args[3] == "PT2" && prices.Count == 0)
+            if (pt2 && prices.Count == 0)
                 prices = new Dictionary<string, float> { { "IBM", 210.10f }, { "MSFT", 27.50f } };
             int port = args.Length > 0 ? int.Parse(args[0]) : 8480;
             string user = args.Length > 1 ? args[1] : "demo", password = args.Length > 2 ? args[2] : "demo";
-            using (FXServer server = prices.Count > 0 ? new FXServer(port, user, password, prices) : new FXServer(port, user, password))
+            using (FXServer server = pt2 ? new FXServer(port, user, password, prices) : new FXServer(port, user, password))
             {
-                Console.WriteLine((prices.Count > 0 ? "PT2 order" : "FX") + " server stand-in on " + server.Address + "; Enter stops it.");
+                Console.WriteLine((pt2 ? "PT2 order" : "FX") + " server stand-in on " + server.Address + "; Enter stops it.");
                 Console.ReadLine();
             }
         }

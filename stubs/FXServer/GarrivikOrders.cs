@@ -18,8 +18,8 @@ namespace FXServer
         readonly Dictionary<string, float> pt2Prices;
         readonly Dictionary<string, float> pt2Base = new Dictionary<string, float>();
         readonly Dictionary<string, Pt2Order> pt2Orders = new Dictionary<string, Pt2Order>();
-        /// <summary>Netted positions by "symbol:account": signed amount and average price.</summary>
-        readonly Dictionary<string, float[]> pt2Positions = new Dictionary<string, float[]>();
+        /// <summary>Netted positions by "symbol:account": the signed quantity at the average price.</summary>
+        readonly Dictionary<string, Pt2Order> pt2Positions = new Dictionary<string, Pt2Order>();
 
         const int Buy = 10000, Limit = 10030, Market = 10031, Stop = 10032;
 
@@ -40,6 +40,9 @@ namespace FXServer
         }
 
         float Pt2Ask(string symbol) { return (float)Math.Round(pt2Prices[symbol] * 1.0005f, 2); }
+
+        /// <summary>The price the order trades at now: the ask for a buy, the bid for a sell.</summary>
+        float Pt2Market(Pt2Order order) { return order.Side == Buy ? Pt2Ask(order.Symbol) : pt2Prices[order.Symbol]; }
 
         static float Number(XmlElement item, string name)
         {
@@ -74,7 +77,7 @@ namespace FXServer
                             return Error(5, "Order type not supported");
                         order.Token = (++nextId).ToString();
                         if (order.Type == Market)
-                            Pt2Fill(order, order.Side == Buy ? Pt2Ask(order.Symbol) : pt2Prices[order.Symbol]);
+                            Pt2Fill(order, Pt2Market(order));
                         else
                         {
                             pt2Orders[order.Token] = order;
@@ -113,12 +116,12 @@ namespace FXServer
         /// <summary>Closes up to the quantity (all when 0 or less) of a netted position at the market.</summary>
         string Pt2Close(string account, string symbol, int quantity)
         {
-            float[] position;
-            if (!pt2Positions.TryGetValue(symbol + ":" + account, out position) || position[0] == 0)
+            Pt2Order position;
+            if (!pt2Positions.TryGetValue(symbol + ":" + account, out position) || position.Quantity == 0)
                 return Error(7, "No position");
-            int amount = quantity > 0 ? Math.Min(quantity, (int)Math.Abs(position[0])) : (int)Math.Abs(position[0]);
-            Pt2Order close = new Pt2Order { Symbol = symbol, Account = account, Side = position[0] > 0 ? Buy + 1 : Buy, Quantity = amount };
-            Pt2Fill(close, close.Side == Buy ? Pt2Ask(symbol) : pt2Prices[symbol]);
+            int amount = quantity > 0 ? Math.Min(quantity, Math.Abs(position.Quantity)) : Math.Abs(position.Quantity);
+            Pt2Order close = new Pt2Order { Symbol = symbol, Account = account, Side = position.Quantity > 0 ? Buy + 1 : Buy, Quantity = amount };
+            Pt2Fill(close, Pt2Market(close));
             return Response("<accepted/>");
         }
 
@@ -128,15 +131,15 @@ namespace FXServer
             if (order.Token != null && pt2Orders.Remove(order.Token))
                 PushAll(Frame(20, Str(order.Token)));
             string key = order.Symbol + ":" + order.Account;
-            float[] position;
+            Pt2Order position;
             if (!pt2Positions.TryGetValue(key, out position))
-                pt2Positions[key] = position = new float[2];
-            float amount = order.Side == Buy ? order.Quantity : -order.Quantity;
+                pt2Positions[key] = position = new Pt2Order { Symbol = order.Symbol, Account = order.Account };
+            int amount = order.Side == Buy ? order.Quantity : -order.Quantity;
             // Adding to the position averages its price; reducing it keeps the price.
-            if (position[0] == 0 || Math.Sign(position[0]) == Math.Sign(amount))
-                position[1] = (position[0] * position[1] + amount * price) / (position[0] + amount);
-            position[0] += amount;
-            PushAll(Pt2PositionFrame(order.Symbol, order.Account, position));
+            if (position.Quantity == 0 || Math.Sign(position.Quantity) == Math.Sign(amount))
+                position.Price = ((float)position.Quantity * position.Price + amount * price) / (position.Quantity + amount);
+            position.Quantity += amount;
+            PushAll(Pt2PositionFrame(position));
         }
 
         /// <summary>Prices step by up to two cents from the last, leaning back to the start; working orders fill when crossed.</summary>
@@ -148,10 +151,10 @@ namespace FXServer
                     pt2Prices[symbol] = (float)Math.Round(pt2Prices[symbol] + 0.01f * (random.Next(5) - 2 + Math.Sign(Math.Round(pt2Base[symbol] - pt2Prices[symbol], 2))), 2);
                 foreach (Pt2Order order in new List<Pt2Order>(pt2Orders.Values))
                 {
-                    float bid = pt2Prices[order.Symbol], ask = Pt2Ask(order.Symbol);
+                    float market = Pt2Market(order);
                     bool buy = order.Side == Buy;
-                    if ((order.Type == Limit && (buy ? ask <= order.Price : bid >= order.Price)) || (order.Type == Stop && (buy ? ask >= order.StopPrice : bid <= order.StopPrice)))
-                        Pt2Fill(order, buy ? ask : bid);
+                    if ((order.Type == Limit && (buy ? market <= order.Price : market >= order.Price)) || (order.Type == Stop && (buy ? market >= order.StopPrice : market <= order.StopPrice)))
+                        Pt2Fill(order, market);
                 }
             }
         }
@@ -165,9 +168,9 @@ namespace FXServer
                 Write(stream, PropertyFrame("RULE", rule));
             foreach (Pt2Order order in pt2Orders.Values)
                 Write(stream, Pt2OrderFrame(order));
-            foreach (KeyValuePair<string, float[]> position in pt2Positions)
-                if (position.Value[0] != 0)
-                    Write(stream, Pt2PositionFrame(position.Key.Substring(0, position.Key.IndexOf(':')), position.Key.Substring(position.Key.IndexOf(':') + 1), position.Value));
+            foreach (Pt2Order position in pt2Positions.Values)
+                if (position.Quantity != 0)
+                    Write(stream, Pt2PositionFrame(position));
             Write(stream, PropertyFrame("finishblocktransfer", "true"));
         }
 
@@ -186,10 +189,10 @@ namespace FXServer
         }
 
         /// <summary>Account, closeable, amount, open price, margin fields, overnight, pending buy/sell, realised P/L, symbol.</summary>
-        static byte[] Pt2PositionFrame(string symbol, string account, float[] position)
+        static byte[] Pt2PositionFrame(Pt2Order position)
         {
-            return Frame(17, Str(account), Int((int)Math.Abs(position[0])), Int((int)position[0]), Float(position[1]), Float(0), Float(0), Int(0), Float(0),
-                Int(0), Int(0), Float(0), Str(symbol));
+            return Frame(17, Str(position.Account), Int(Math.Abs(position.Quantity)), Int(position.Quantity), Float(position.Price), Float(0), Float(0), Int(0), Float(0),
+                Int(0), Int(0), Float(0), Str(position.Symbol));
         }
     }
 }

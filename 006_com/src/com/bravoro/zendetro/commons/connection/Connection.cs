@@ -952,7 +952,6 @@ namespace com.bravoro.zendetro.commons.connection
 				fQuoteStream   = (IQuoteStream)PrepareStream(VendorServices.GetQuoteStream  (QuotesVendorId  ));
 				fHistoryStream = (IHistoryStream)PrepareStream(VendorServices.GetHistoryStream (HistoryVendorId ));
 
-				Hashtable settingsq = GetOrderServerConnectParams();
 				// Streams are connected in the order quotes, history, orders, and the first
 				// failure stops the rest. The failing stream's error is copied into fTLastError,
 				// so TradesLastError reports it. A role whose Show flag is false is skipped and
@@ -963,7 +962,7 @@ namespace com.bravoro.zendetro.commons.connection
 				if (showHistory && ConnectStream(fHistoryStream, (int)enumStreams.streamHistory, GetHistoryServerConnectParams(), new ConnectStateDelegate(fStreamH_OnConnect), new ConnectStateDelegate(fStreamH_OnDisconnect), ref fHLastError, ref fpH) != CONNECTED) 
 					return fTLastError = fHLastError;
 
-				if (showOrders && ConnectStream(fOrderStream, (int)enumStreams.streamOrders, settingsq, new ConnectStateDelegate(fOrderStream_OnConnect), new ConnectStateDelegate(fOrderStream_OnDisconnect), ref fTLastError, ref fpT) != CONNECTED)
+				if (showOrders && ConnectStream(fOrderStream, (int)enumStreams.streamOrders, GetOrderServerConnectParams(), new ConnectStateDelegate(fOrderStream_OnConnect), new ConnectStateDelegate(fOrderStream_OnDisconnect), ref fTLastError, ref fpT) != CONNECTED)
 					return fTLastError;
 
 				// This is reached only when every shown stream connected. All three states are
