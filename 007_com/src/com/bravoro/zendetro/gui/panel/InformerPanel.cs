@@ -560,9 +560,8 @@ namespace com.bravoro.zendetro.gui.panel
             newList.BeforeEditItem += new SelectedTableNew.EditItemHandler(this.newList_BeforeEditItem);
             newList.SelectedItemChanged += delegate(ITableItem item) { this.ShowOneClickEntry(item, (int)Keys.None); };
             newList.DataChangedChanged += new System.EventHandler(this.list2_DataChangedChanged);
-            // The button-click event reuses the before-edit handler, which writes the edited value
-            // into the row.
-            newList.AfterButtonItem += delegate(ITableItem item, int index) { this.newList_BeforeEditItem(item, index, null, -1); };
+            // The Sell (37) and Buy (38) buttons send a one-click market order; the column is the side.
+            newList.AfterButtonItem += new SelectedTableNew.ButtonClickedItemHandler(this.ShowOneClickEntry);
             newList.SubmitOrder += new SubmitOrderHandler(this.SubmitHashtable);
 
             itemAutosize.Checked = true;
