@@ -168,6 +168,10 @@ namespace com.bravoro.zendetro.controls.screen
 				manualPriceNumeric.Visible=false;
 				checkBox1.Visible=false;
 			}
+			// Sized to the rows shown here: Mono's AutoSize counts no width of top-docked rows and
+			// skips MinimumSize, which collapsed the window to a few pixels.
+			this.AutoSize = false;
+			this.ClientSize = new Size(309, panel1.Bottom);
 			// The constructor blocks here until the dialog closes.
 			this.ShowDialog();			
 		}
