@@ -72,10 +72,11 @@ namespace com.bravoro.zendetro.controls.screen
 		protected override void OnClosed(System.EventArgs e)
 		{
 			base.OnClosed(e);
-			// The panel is disposed explicitly once the form closes.
+			// The panel is disposed explicitly once the form closes, through its IDisposable, which
+			// drops its cache subscriptions (the form disposes the control itself).
 			if (closeAllPanel != null)
 			{
-				closeAllPanel.Dispose();
+				((IDisposable)closeAllPanel).Dispose();
 			}
 		}
 		

@@ -3308,6 +3308,7 @@ namespace com.bravoro.zendetro.gui.element {
     }
 
     protected override void Dispose(bool disposing) {
+      startDisposing = true;
       base.Dispose(disposing);
 
       parentSelectedTable = null;
