@@ -496,6 +496,7 @@ namespace com.bravoro.zendetro.controls.screen {
 
     override public void destroy() {
       _timer.Dispose(); // its ShowStatus would BeginInvoke on the disposed status bar
+      StopTomcat_Click(this, EventArgs.Empty); // the docking manager closes the panel here, not through OnClosing
       base.destroy();
     }
     private void clearlist() {
@@ -516,6 +517,7 @@ namespace com.bravoro.zendetro.controls.screen {
     public override void populate() {
 
       _isInitilized = true;
+      clearlist(); // the rows of an earlier populate would go on exporting
       list2.clearAll();
       list2.StartTransaction();
 
