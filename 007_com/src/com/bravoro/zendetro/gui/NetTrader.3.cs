@@ -348,7 +348,7 @@ namespace com.bravoro.zendetro.gui {
                 AdvancedMessageBox.ShowMessageNonModal("Update downloaded! You have to reload application to apply updates.\nReload Now?" , "Update manager", MessageBoxButtons.YesNo, MessageBoxIcon.Question, HandleReloadPromptResult); 
                 return;
             }
-            else if (updater.ExitCode==-26) {
+            else if ((sbyte)updater.ExitCode==-26) { // Linux keeps only the low byte (230)
                 SendMessageToEventLog("Downloading files interrupted by user.");
 
             }
