@@ -59,10 +59,10 @@ namespace com.bravoro.zendetro.gui.panel
 		/// <summary>Takes open, high, low, close, volume and time of the bar at index.</summary>
 		public override void UpdateFromMatrix(IDoubleMatrix matrix, int index)
 		{
-			openPrice = (float)matrix[(int)PriceType.Open][index];
-			highPrice = (float)matrix[(int)PriceType.High][index];
-			lowPrice = (float)matrix[(int)PriceType.Low][index];
-			closePrice = (float)matrix[(int)PriceType.Close][index];
+			openPrice = (float)matrix[1][index];
+			highPrice = (float)matrix[3][index];
+			lowPrice = (float)matrix[4][index];
+			closePrice = (float)matrix[2][index];
 			CashItem cash = matrix as CashItem;
 			if (cash != null)
 			{

@@ -338,15 +338,15 @@ list2.setAllowGrouping(1,3,false);
 list2.table.Columns[1].DefaultCellStyle.ForeColor=Color.FromArgb(0,192,0);
 list2.table.Columns[2].DefaultCellStyle.ForeColor=Color.FromKnownColor(KnownColor.OrangeRed);
 break;
-// Any other period uses the bar layout: open, low, high, close, volume and time, with sorting
+// Any other period uses the bar layout: open, high, low, close, volume and time, with sorting
 // blocked so rows stay in arrival order.
 default:
 list2=new SelectedTableNew(popupMenu1,new string[]
 {
 Resources.getResource("inf.instrum"),
 Resources.getResource("inf.open"),
-Resources.getResource("inf.low"),
 Resources.getResource("inf.hight"),
+Resources.getResource("inf.low"),
 Resources.getResource("inf.close"),
 Resources.getResource("inf.volume"),
 Resources.getResource("inf.Time"),
@@ -375,8 +375,8 @@ Resources.getResource("inf.group")
 {
 "inf.instrum",
 "inf.open",
-"inf.low",
 "inf.hight",
+"inf.low",
 "inf.close",
 "inf.volume",
 "inf.Time",
