@@ -25,7 +25,7 @@ namespace ProTrader.Tests.Chart
         }
 
         /// <summary>Calls a protected handler of the control (OnMouseDown, OnKeyDown, OnOpening, WndProc...).</summary>
-        private static void Raise(object control, string method, object args)
+        internal static void Raise(object control, string method, object args)
         {
             Type t = control.GetType();
             MethodInfo m = null;
@@ -35,7 +35,7 @@ namespace ProTrader.Tests.Chart
         }
 
         /// <summary>A left click at the screen point of bar i and price p of the main window (painted first, so the scale is set).</summary>
-        private static void Click(ChartPanel chart, int bar, double price)
+        internal static void Click(ChartPanel chart, int bar, double price)
         {
             using (Bitmap bmp = new Bitmap(800, 500))
                 chart.DrawToBitmap(bmp, new Rectangle(0, 0, 800, 500));

@@ -628,10 +628,10 @@ namespace com.bravoro.zendetro.chart
             IsSelecting = value;
         }
 
+        /// <summary>Whether the wheel moved a selected tool; none moves with it, so the wheel scrolls the bars.</summary>
         public bool MoveFiboHorizontal(bool value)
         {
-            ChartDrawingObject tool = activeTool;
-            return tool != null && tool.points != null;
+            return false;
         }
 
         public int bgt() { return ViewStates.Count > 0 ? ((ChartGrid)ViewStates[0]).GetLastBar() : rangeEnd; }
@@ -1172,6 +1172,7 @@ namespace com.bravoro.zendetro.chart
             main.SetVisibleBars(visible);
             if (main.StickToEnd || main.GetLastBar() >= length || main.GetLastBar() < 0)
                 main.SetLastBar(length - 1);
+            UpdateScrollBar();
             int last = main.GetLastBar();
             int first = Math.Max(0, last - visible + 1);
             int realCount = item.Count;

@@ -392,7 +392,6 @@ namespace com.bravoro.zendetro.chart
             {
                 int amount = GetBarsCount();
                 SetChartBusy(true);
-                chart.Symbol = symbol;
                 chart.Period = period;
                 ReloadHistoryParams parameters = new ReloadHistoryParams();
                 parameters.userPin = dataCache.ActiveUser != null ? dataCache.ActiveUser.Pin : "";

@@ -261,6 +261,7 @@ namespace com.bravoro.zendetro.chart
         {
             // Any range operation pending in the host is finished before a new drag begins.
             chart.ChartHost.FinishRange();
+            SetCurrentBarsValue();
             if (leftBorderRect.Contains(e.Location))
             {
                 dragZone = DragZone.LeftBorder;

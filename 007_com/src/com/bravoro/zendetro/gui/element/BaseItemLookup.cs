@@ -353,7 +353,7 @@ namespace com.bravoro.zendetro.gui.element
 			set { }
 		}
 
-		/// <summary>The text of the selected node when it is an item (not a folder), otherwise null.</summary>
+		/// <summary>The name of the selected item (its node text when the item holds none) when it is an item (not a folder), otherwise null.</summary>
 		public virtual string SelectedItem
 		{
 			get
@@ -361,7 +361,7 @@ namespace com.bravoro.zendetro.gui.element
 				Node node = treeView.SelectedNode;
 				if (node == null || !(node.Tag is LookupItem) || ((LookupItem)node.Tag).IsGroup)
 					return null;
-				return node.Text;
+				return ((LookupItem)node.Tag).Value as string ?? node.Text;
 			}
 		}
 

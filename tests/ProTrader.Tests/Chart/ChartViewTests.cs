@@ -1,0 +1,102 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.chart;
+using com.bravoro.zendetro.gui.element;
+using com.bravoro.zendetro.message;
+using Xunit;
+
+namespace ProTrader.Tests.Chart
+{
+    /// <summary>The chart's view: a compared symbol from the lookup, the range overview, the arrow keys and the wheel.</summary>
+    [Collection("VendorServices")]
+    public class ChartViewTests
+    {
+        private readonly ChartTests charts = new ChartTests();
+        private IMessageListener feed;
+
+        /// <summary>The chart on EUR/USD with fewer bars in view than it holds, painted once (the view keeps to the newest bar, 49).</summary>
+        private ChartWrapper Open(out ChartPanel chart, out ChartGrid grid)
+        {
+            BaseApplication app;
+            ChartWrapper wrapper = charts.OpenChart(out app, out feed);
+            chart = (ChartPanel)wrapper.GetProChart();
+            grid = (ChartGrid)chart.ViewStates[0];
+            chart.BarWidth = 20;
+            ChartMouseTests.Click(chart, 0, 1.2);
+            Assert.Equal(49, grid.GetLastBar());
+            return wrapper;
+        }
+
+        [Fact]
+        public void SymbolComparedFromTheLookupJoinsTheChartWhichKeepsItsOwn()
+        {
+            ChartPanel chart;
+            ChartGrid grid;
+            ChartWrapper wrapper = Open(out chart, out grid);
+            InstrumentTypeMessage fx = new InstrumentTypeMessage();
+            fx.TypeId = 1;
+            fx.TypeName = "FX";
+            feed.newMessage(fx);
+            InstrumentMessage gbp = new InstrumentMessage();
+            gbp.Name = "GBP/USD";
+            gbp.TypeId = 1;
+            gbp.Descr = "Emulated";
+            feed.newMessage(gbp);
+            ProTrader.Tests.Screens2.Branding.Load();
+            InstrumentsLookup lookup = new InstrumentsLookup();
+            lookup.NeedToSelect = "GBP/USD";
+            lookup.Populate();
+
+            wrapper.AddMultiSymbol(lookup.SelectedItem, false);
+            Assert.NotNull(chart.getMultiSymbolBy("GBP/USD"));
+            Assert.Equal("EUR/USD", chart.Symbol);
+            lookup.Dispose();
+        }
+
+        [Fact]
+        public void DraggingTheRangeOverviewMovesTheViewByTheDraggedBars()
+        {
+            ChartPanel chart;
+            ChartGrid grid;
+            ChartWrapper wrapper = Open(out chart, out grid);
+            Control overview = (Control)typeof(ChartWrapper).GetField("chartState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wrapper);
+            overview.SetBounds(0, 0, 500, 40);
+            using (Bitmap bmp = new Bitmap(500, 40))
+                overview.DrawToBitmap(bmp, new Rectangle(0, 0, 500, 40));
+            // 10 points of the 50 to the left, from a point inside the visible part.
+            ChartMouseTests.Raise(overview, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 450, 20, 0));
+            ChartMouseTests.Raise(overview, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 350, 20, 0));
+            ChartMouseTests.Raise(overview, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 350, 20, 0));
+            Assert.Equal(39, grid.GetLastBar());
+        }
+
+        [Fact]
+        public void LeftAndRightKeysStepOneBarFromTheView()
+        {
+            ChartPanel chart;
+            ChartGrid grid;
+            ChartWrapper wrapper = Open(out chart, out grid);
+            wrapper.keyDowned(chart, new KeyEventArgs(Keys.Left));
+            Assert.Equal(48, grid.GetLastBar());
+            wrapper.keyDowned(chart, new KeyEventArgs(Keys.Right));
+            Assert.Equal(49, grid.GetLastBar());
+        }
+
+        [Fact]
+        public void WheelScrollsWithAJustPlacedToolSelected()
+        {
+            ChartPanel chart;
+            ChartGrid grid;
+            ChartWrapper wrapper = Open(out chart, out grid);
+            wrapper.addLinesTool("chart.tools.Line");
+            ChartMouseTests.Click(chart, 10, 1.21);
+            ChartMouseTests.Click(chart, 40, 1.24);
+            ChartMouseTests.Raise(wrapper, "WndProc", System.Windows.Forms.Message.Create(IntPtr.Zero, 0x020A, new IntPtr(120 << 16), IntPtr.Zero));
+            ChartMouseTests.Click(chart, 0, 1.2);
+            Assert.Equal(39, grid.GetLastBar());
+        }
+    }
+}
