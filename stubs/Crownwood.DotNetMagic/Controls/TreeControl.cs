@@ -180,6 +180,8 @@ namespace Crownwood.DotNetMagic.Controls
         internal readonly TreeView View = new TreeView();
         private readonly NodeCollection _nodes;
         private readonly List<Node> _selectedNodes = new List<Node>();
+        // The node last selected, kept here: Mono's TreeView loses its selection when its handle goes (a dialog closing).
+        private Node _selected;
         private readonly ImageList _nodeImages = new ImageList();
         private ImageList _imageList;
         private bool _labelEdit;
@@ -217,8 +219,8 @@ namespace Crownwood.DotNetMagic.Controls
 
         public Node SelectedNode
         {
-            get { return View.SelectedNode == null ? null : (Node)View.SelectedNode.Tag; }
-            set { View.SelectedNode = value == null ? null : value.Item; }
+            get { return _selected != null && _selected.Item.TreeView == View ? _selected : null; }
+            set { View.SelectedNode = value == null ? null : value.Item; _selected = value; }
         }
 
         /// <summary>The selected nodes: the selected one, plus those added with Ctrl+click.</summary>
@@ -321,7 +323,7 @@ namespace Crownwood.DotNetMagic.Controls
 
         private void OnViewAfterSelect(object sender, TreeViewEventArgs e)
         {
-            Node node = (Node)e.Node.Tag;
+            Node node = _selected = (Node)e.Node.Tag;
             foreach (Node n in _selectedNodes) n.Item.BackColor = Color.Empty;
             if ((ModifierKeys & Keys.Control) == 0) _selectedNodes.Clear();
             if (_selectedNodes.Contains(node)) _selectedNodes.Remove(node);

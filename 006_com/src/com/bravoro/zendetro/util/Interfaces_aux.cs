@@ -302,6 +302,7 @@ namespace com.bravoro.zendetro.util
         StrategyLookup,
         UpdateChartOnly,
         CODE,
+        ORDERS,
         // Names the screens library (007) uses for the same modes.
         ScriptLookupUndefined = All,
         ScriptLookupIndicatorOnly = Indicator,
@@ -310,8 +311,7 @@ namespace com.bravoro.zendetro.util
         Autobrokers = Autobrocker,
         SCRIPT = All,
         INDICATORS = AddToChart,
-        STRATEGIES = StrategyLookup,
-        ORDERS = UpdateChartOnly
+        STRATEGIES = StrategyLookup
     }
 
     public delegate void StringHandler(string s);
