@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cash;
+using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.chart;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.element;
@@ -16,7 +18,7 @@ namespace ProTrader.Tests.Screens2
     public class StrategyQuotesPanelTests
     {
         [Fact]
-        public void StrategiesPanelOpensWithItsTable()
+        public void StrategiesPanelOpensAndListsAnAddedStrategy()
         {
             Branding.Load();
             BaseApplication app;
@@ -26,6 +28,11 @@ namespace ProTrader.Tests.Screens2
 
             StrategPanel panel = new TradePanel(app).addStrategPanel(true, false);
             Assert.Same(panel, panel.list2.Parent);
+
+            // A strategy's row gives its start time as a date for the table's date column.
+            Strategy strategy = (Strategy)Activator.CreateInstance(typeof(Strategy), true);
+            int start = strategy.FullProperties.Cast<DynProperty>().ToList().FindIndex(p => p.Name == "StartTime");
+            Assert.IsType<DateTime>(new com.bravoro.zendetro.cache.StrategyItem(strategy).getValue(start, null));
             panel.destroy();
             panel.Dispose();
         }

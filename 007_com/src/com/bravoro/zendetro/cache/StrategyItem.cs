@@ -159,7 +159,7 @@ namespace com.bravoro.zendetro.cache
             DynProperty prop = (DynProperty)strategy.FullProperties[column];
             // Date, time and long values are stored as tick counts, possibly boxed as double, and
             // shown converted to local time.
-            if (prop.Type == DynProperty.DATE || prop.Type == DynProperty.TIME || prop.Type == DynProperty.LONG)
+            if (prop.Type == DynProperty.DATE || prop.Type == DynProperty.TIME || prop.Type == DynProperty.LONG || prop.Type == DynProperty.DATETIME)
             {
                 if (prop.Value is long)
                     return new DateTime((long)prop.Value).ToLocalTime();
