@@ -64,6 +64,9 @@ namespace ProTrader.Tests.Chart
             ChartWrapper wrapper = Open(out chart, out grid);
             Control overview = (Control)typeof(ChartWrapper).GetField("chartState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wrapper);
             overview.SetBounds(0, 0, 500, 40);
+            // The chart hands the overview its data at the end of the load, on the loading thread.
+            for (int i = 0; i < 100 && typeof(RangeSelector).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(overview) == null; i++)
+                System.Threading.Thread.Sleep(50);
             using (Bitmap bmp = new Bitmap(500, 40))
                 overview.DrawToBitmap(bmp, new Rectangle(0, 0, 500, 40));
             // 10 points of the 50 to the left, from a point inside the visible part.

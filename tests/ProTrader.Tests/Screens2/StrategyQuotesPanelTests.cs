@@ -18,7 +18,7 @@ namespace ProTrader.Tests.Screens2
     public class StrategyQuotesPanelTests
     {
         [Fact]
-        public void StrategiesPanelOpensAndListsAnAddedStrategy()
+        public void StrategiesPanelOpensAndAStrategyRowGivesItsTimesAsDates()
         {
             Branding.Load();
             BaseApplication app;
