@@ -12,30 +12,36 @@ namespace ProTrader.Tests.Chart
 {
     /// <summary>The chart's view: a compared symbol from the lookup, the range overview, the arrow keys and the wheel.</summary>
     [Collection("VendorServices")]
-    public class ChartViewTests
+    public class ChartViewTests : IDisposable
     {
         private readonly ChartTests charts = new ChartTests();
         private IMessageListener feed;
+        private ChartPanel chart;
+        private ChartGrid grid;
+        private ChartWrapper wrapper;
 
         /// <summary>The chart on EUR/USD with fewer bars in view than it holds, painted once (the view keeps to the newest bar, 49).</summary>
-        private ChartWrapper Open(out ChartPanel chart, out ChartGrid grid)
+        private void Open()
         {
             BaseApplication app;
-            ChartWrapper wrapper = charts.OpenChart(out app, out feed);
+            wrapper = charts.OpenChart(out app, out feed);
             chart = (ChartPanel)wrapper.GetProChart();
             grid = (ChartGrid)chart.ViewStates[0];
             chart.BarWidth = 20;
             ChartMouseTests.Click(chart, 0, 1.2);
             Assert.Equal(49, grid.GetLastBar());
-            return wrapper;
+        }
+
+        public void Dispose()
+        {
+            if (wrapper != null)
+                wrapper.Dispose();
         }
 
         [Fact]
         public void SymbolComparedFromTheLookupJoinsTheChartWhichKeepsItsOwn()
         {
-            ChartPanel chart;
-            ChartGrid grid;
-            ChartWrapper wrapper = Open(out chart, out grid);
+            Open();
             InstrumentTypeMessage fx = new InstrumentTypeMessage();
             fx.TypeId = 1;
             fx.TypeName = "FX";
@@ -59,9 +65,7 @@ namespace ProTrader.Tests.Chart
         [Fact]
         public void DraggingTheRangeOverviewMovesTheViewByTheDraggedBars()
         {
-            ChartPanel chart;
-            ChartGrid grid;
-            ChartWrapper wrapper = Open(out chart, out grid);
+            Open();
             Control overview = (Control)typeof(ChartWrapper).GetField("chartState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wrapper);
             overview.SetBounds(0, 0, 500, 40);
             // The chart hands the overview its data at the end of the load, on the loading thread.
@@ -79,9 +83,7 @@ namespace ProTrader.Tests.Chart
         [Fact]
         public void LeftAndRightKeysStepOneBarFromTheView()
         {
-            ChartPanel chart;
-            ChartGrid grid;
-            ChartWrapper wrapper = Open(out chart, out grid);
+            Open();
             wrapper.keyDowned(chart, new KeyEventArgs(Keys.Left));
             Assert.Equal(48, grid.GetLastBar());
             wrapper.keyDowned(chart, new KeyEventArgs(Keys.Right));
@@ -91,9 +93,7 @@ namespace ProTrader.Tests.Chart
         [Fact]
         public void WheelScrollsWithAJustPlacedToolSelected()
         {
-            ChartPanel chart;
-            ChartGrid grid;
-            ChartWrapper wrapper = Open(out chart, out grid);
+            Open();
             wrapper.addLinesTool("chart.tools.Line");
             ChartMouseTests.Click(chart, 10, 1.21);
             ChartMouseTests.Click(chart, 40, 1.24);

@@ -61,6 +61,7 @@ namespace ProTrader.Tests.Screens2
                 Assert.Equal(expected[i], (float)row.getValue(i + 1, null), 4);
             }
             panel.Dispose();
+            chart.Dispose();
         }
     }
 }
