@@ -404,6 +404,8 @@ namespace com.bravoro.zendetro.chart
 					alert.ConditionsList.Clear ();
 					if (nod.Attributes["name"] != null)
 						alert.Name = nod.Attributes["name"].Value;
+					if (nod.Attributes["enabled"] != null)
+						alert.Enabled = Boolean.Parse (nod.Attributes["enabled"].Value);
 
 					bool or = false;
 					if (nod.Attributes["or"] != null) {
