@@ -75,6 +75,10 @@ namespace ChartElements
         protected Point ToScreen(ChartPanel panel, ChartGrid grid, double[] point)
         {
             int index = panel.GetCashItem() != null ? panel.GetCashItem().FindInterval((long)point[0]) : -1;
+            // Tick bars have no span: the point is on the last bar opened at or before its time.
+            for (int i = panel.HasData() ? panel.GetCashItem().Count - 1 : -1; index < 0 && i >= 0; i--)
+                if (panel.GetMarketData()[0][i] <= point[0])
+                    index = i;
             if (index < 0)
                 index = 0;
             return new Point(panel.XOf(index), grid.YOf(point[1]));

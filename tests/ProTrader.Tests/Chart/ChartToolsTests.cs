@@ -55,6 +55,26 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void TrendLineOnATicksChartStaysOnItsBars()
+        {
+            ChartWrapper wrapper = Open();
+            wrapper.Period = Periods.TIC;
+            for (int i = 0; i < 100 && (wrapper.CashItem.Period != Periods.TIC || wrapper.CashItem.Count < 50); i++)
+                Thread.Sleep(50);
+            // A live tick at a time of its own (milliseconds) is bar 50.
+            ChartTests.Quote(feed, ChartTests.Start.AddMinutes(50).AddMilliseconds(333), 1.25f, () => wrapper.CashItem.Count == 51);
+            Assert.Equal(Periods.TIC, wrapper.CashItem.Period);
+            Assert.Equal(51, wrapper.CashItem.Count);
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+            ChartElements.ChartDrawingObject line = Place(wrapper, "chart.tools.Line");
+            line.points[1][0] = chart.GetMarketData()[0][50];
+            ChartTests.Pixels(chart, Color.Magenta);
+            ChartGrid grid = (ChartGrid)chart.ViewStates[0];
+            Assert.Equal(1, line.PointAt(chart, grid, chart.XOf(50), grid.YOf(1.225)));
+            wrapper.Dispose();
+        }
+
+        [Fact]
         public void AlertSavedEnabledComesBackEnabled()
         {
             ChartWrapper wrapper = Open();
