@@ -131,6 +131,24 @@ namespace ChartElements
         }
 
         /// <summary>
+        /// A line per level at its price, from the x of one point to that of the other (to the
+        /// right edge for a ray), labelled with the level.
+        /// </summary>
+        protected void PaintLevels(Graphics g, ChartPanel panel, ChartGrid grid, double[] prices, double[] from, double[] to)
+        {
+            int x1 = ToScreen(panel, grid, from).X, x2 = isRay ? grid.OriginX + grid.Width : ToScreen(panel, grid, to).X;
+            using (Pen p = new Pen(Color.FromArgb(color2), Math.Max(1, width)))
+            using (Brush b = new SolidBrush(Color.FromArgb(color2)))
+            using (Font f = new Font(FontFamily.GenericSansSerif, 7))
+                for (int i = 0; i < prices.Length; i++)
+                {
+                    int y = grid.YOf(prices[i]);
+                    g.DrawLine(p, Math.Min(x1, x2), y, Math.Max(x1, x2), y);
+                    g.DrawString(levels[i].ToString(), f, b, Math.Min(x1, x2), y - f.Height);
+                }
+        }
+
+        /// <summary>
         /// The drawing tool whose menu caption is the given text (captions of the "chart.tools"
         /// resources); null when none matches.
         /// </summary>

@@ -1,5 +1,6 @@
 using ChartElements;
 using com.bravoro.zendetro.chart;
+using System.Drawing;
 using System.Drawing.Drawing2D;
 
 namespace FibonacciTools
@@ -23,6 +24,19 @@ namespace FibonacciTools
             levels[1] = 50;
             levels[2] = 38.2;
             selectedPoint = -1;
+        }
+
+        /// <summary>
+        /// The line through the points, then a fan line per level from the first point to the
+        /// second's time at that level of the range (0 % at the second point's price).
+        /// </summary>
+        public override void Paint(Graphics g, ChartPanel panel, ChartGrid grid)
+        {
+            base.Paint(g, panel, grid);
+            Point a = ToScreen(panel, grid, points[0]), b = ToScreen(panel, grid, points[1]);
+            using (Pen p = new Pen(Color.FromArgb(color2), System.Math.Max(1, width)))
+                for (int i = 0; i < levels.Length; i++)
+                    g.DrawLine(p, a, new Point(b.X, grid.YOf(points[1][1] + (points[0][1] - points[1][1]) * levels[i] / 100)));
         }
     }
 }

@@ -80,5 +80,22 @@ namespace MarkerPresets {
 			UpdateDrawing();
 			chart2.Refresh();
 		}
+
+		/// <summary>
+		/// The line through the points, then an arc per level around the second point, its
+		/// radius that level of the distance between the points, on the first point's side (a
+		/// full circle with Show Full Arc).
+		/// </summary>
+		public override void Paint(Graphics g, ChartPanel panel, ChartGrid grid) {
+			base.Paint(g, panel, grid);
+			Point a = ToScreen(panel, grid, points[0]), b = ToScreen(panel, grid, points[1]);
+			double distance = System.Math.Sqrt((double)(a.X - b.X) * (a.X - b.X) + (double)(a.Y - b.Y) * (a.Y - b.Y));
+			using (Pen p = new Pen(Color.FromArgb(color2), System.Math.Max(1, width)))
+				for (int i = 0; i < levels.Length; i++) {
+					int r = (int)(distance * levels[i] / 100);
+					if (r > 0)
+						g.DrawArc(p, b.X - r, b.Y - r, 2 * r, 2 * r, a.Y > b.Y ? 0 : 180, showFullArc ? 360 : 180);
+				}
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Drawing;
 using com.bravoro.zendetro.chart;
 
 namespace MetaStockCodes
@@ -26,5 +27,18 @@ namespace MetaStockCodes
 			// Starts at -1, outside the point indexes 0 to 2.
 			selectedPoint = -1;
 		} // FibonacciExtension()
+
+		/// <summary>
+		/// The lines through the points, then a line per level from the third point on: the move
+		/// from the first point to the second, times the level, added to the third's price.
+		/// </summary>
+		public override void Paint (Graphics g, ChartPanel panel, ChartGrid grid)
+		{
+			base.Paint (g, panel, grid);
+			double[] prices = new double[levels.Length];
+			for (int i = 0; i < levels.Length; i++)
+				prices[i] = points[2][1] + (points[1][1] - points[0][1]) * levels[i];
+			PaintLevels (g, panel, grid, prices, points[2], points[1]);
+		}
 	} // FibonacciExtension class
 } // MetaStockCodes namespace

@@ -1,3 +1,4 @@
+using System.Drawing;
 using com.bravoro.zendetro.chart;
 
 namespace Protocol
@@ -28,5 +29,18 @@ namespace Protocol
 			// Starts at -1, outside the point indexes 0 and 1.
 			selectedPoint = -1;
 		} // FibonacciRetracement()
+
+		/// <summary>
+		/// The line through the points, then a line per level between them: 0 % at the second
+		/// point's price, 100 % at the first's.
+		/// </summary>
+		public override void Paint (Graphics g, ChartPanel panel, ChartGrid grid)
+		{
+			base.Paint (g, panel, grid);
+			double[] prices = new double[levels.Length];
+			for (int i = 0; i < levels.Length; i++)
+				prices[i] = points[1][1] + (points[0][1] - points[1][1]) * levels[i] / 100;
+			PaintLevels (g, panel, grid, prices, points[0], points[1]);
+		}
 	} // FibonacciRetracement class
 } // Protocol namespace

@@ -54,6 +54,23 @@ namespace ProTrader.Tests.Chart
             return obj;
         }
 
+        [Theory]
+        [InlineData("chart.tools.Fibretr")]
+        [InlineData("chart.tools.FibFan")]
+        [InlineData("chart.tools.FibArc")]
+        [InlineData("chart.tools.FibTga")]
+        public void FibonacciToolDrawsItsLevels(string tool)
+        {
+            ChartWrapper wrapper = Open();
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+            ChartElements.ChartDrawingObject fibo = Place(wrapper, tool);
+            fibo.color2 = Color.Magenta.ToArgb();
+            int withLevels = ChartTests.Pixels(chart, Color.Magenta);
+            fibo.levels = new double[0];
+            Assert.True(withLevels > ChartTests.Pixels(chart, Color.Magenta) + 50);
+            wrapper.Dispose();
+        }
+
         [Fact]
         public void TrendLineOnATicksChartStaysOnItsBars()
         {
