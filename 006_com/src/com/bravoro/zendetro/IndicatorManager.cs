@@ -198,11 +198,11 @@ namespace com.bravoro.zendetro
 				// Watchers are rooted next to the executable. A missing folder throws, so that
 				// watcher stays null and is skipped below.
 				string ent_dir = Path.GetDirectoryName(Application.ExecutablePath);
-				indicatorsWatcher = new FileSystemWatcher(ent_dir + "\\Indicators");
+				indicatorsWatcher = new FileSystemWatcher(Path.Combine(ent_dir, "Indicators"));
 				indicatorsWatcher.Filter = "*.pcm";
 				indicatorsWatcher.EnableRaisingEvents = true;
 
-				strategyWatcher = new FileSystemWatcher(ent_dir + "\\Strategies");
+				strategyWatcher = new FileSystemWatcher(Path.Combine(ent_dir, "Strategies"));
 				strategyWatcher.Filter = "*.pcm";
 				strategyWatcher.EnableRaisingEvents = true;
 
