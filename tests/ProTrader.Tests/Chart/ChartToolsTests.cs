@@ -101,5 +101,36 @@ namespace ProTrader.Tests.Chart
             Assert.True(alerts.Alerts[0].Enabled);
             wrapper.Dispose();
         }
+
+        [Fact]
+        public void NewIndicatorIsBuiltWithOneLine()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "hind-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "Packages"));
+            try
+            {
+                Solution solution = new Solution(new Screens2.BuilderEditorsTests.Settings { Root = root }, new CreateProjectScreen(null));
+                BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                using (CreateProjectScreen screen = new CreateProjectScreen(solution))
+                {
+                    ((TextBox)typeof(CreateProjectScreen).GetField("nameTextBox", flags).GetValue(screen)).Text = "MyIndicator";
+                    ((TextBox)typeof(CreateProjectScreen).GetField("folderTextBox", flags).GetValue(screen)).Text = root;
+                    ((ComboBox)typeof(CreateProjectScreen).GetField("typeCombo", flags).GetValue(screen)).SelectedItem = ProjectType.Indicator;
+                    typeof(CreateProjectScreen).GetMethod("ok_Click", flags).Invoke(screen, new object[] { null, EventArgs.Empty });
+                    Assert.True(solution.AddModule(screen));
+                }
+                ProjectModule module = (ProjectModule)solution.GetModuleByName("MyIndicator");
+                Assert.True(solution.Build(module));
+
+                // The terminal reads the built indicator's lines from its module.
+                XmlDocument doc = null;
+                Assert.Equal(0, SharedHelper.GetXmlFromFile(module.ExeFileName, ref doc));
+                Assert.Equal(1, IndicatorManager.InitIndicator(doc, new PTLIndicator()).LinesCount);
+            }
+            finally
+            {
+                try { Directory.Delete(root, true); } catch (Exception) { }
+            }
+        }
     }
 }

@@ -768,7 +768,7 @@ namespace PTLCompilerServices.ProjectDescriptors
             {
                 AddReference(getRealPath(language.corePath));
             }
-            if (ModuleType == ProjectType.Bios)
+            if (ModuleType == ProjectType.Indicator)
             {
                 IMO.AddNewLine("Line 1");
             }            
