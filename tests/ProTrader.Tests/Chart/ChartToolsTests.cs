@@ -92,13 +92,30 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
-        public void AlertSavedEnabledComesBackEnabled()
+        public void AlertOnALineSavedWithTheChartFiresAgain()
         {
             ChartWrapper wrapper = Open();
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+            ChartElements.ChartDrawingObject line = Place(wrapper, "chart.tools.horizontal");
+            line.points[0][1] = 1.26;
             ChartAlertManager alerts = wrapper.chartAlertManager;
-            alerts.CreateDefaultAlert().Enabled = true;
-            alerts.XmlSettings = alerts.XmlSettings;
-            Assert.True(alerts.Alerts[0].Enabled);
+            ChartAlert alert = alerts.CreateDefaultAlert();
+            alert.ConditionsList[0].Conditions[0].ConditionType = ChartAlertConditionType.More;
+            alert.ConditionsList[0].Conditions[0].Object1.SetObject(new AlertObjectDrop(wrapper.CashItem));
+            alert.ConditionsList[0].Conditions[0].Object2.SetObject(new AlertObjectDrop(line));
+            alert.AddAction(new MessageChartAlertAction());
+            alert.Enabled = true;
+
+            // Saved and restored as the chart's workspace settings do: its windows, then its alerts.
+            XmlElement windows = chart.createWindows(), saved = alerts.XmlSettings;
+            chart.GetDrawingObjects().Clear();
+            chart.chartWindowsSettings(windows, false);
+            alerts.XmlSettings = saved;
+
+            DateTime t = ChartTests.Start.AddMinutes(49);
+            ChartTests.Quote(feed, t.AddSeconds(10), 1.25f, () => Math.Abs(wrapper.CashItem.GetClose(49) - 1.25) < 1e-4);
+            ChartTests.Quote(feed, t.AddSeconds(30), 1.27f, () => charts.context.Messages.Count > 0);
+            Assert.Single(charts.context.Messages);
             wrapper.Dispose();
         }
 

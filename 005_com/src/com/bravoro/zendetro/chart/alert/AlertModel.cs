@@ -73,7 +73,8 @@ namespace com.bravoro.zendetro.chart
 
 	/// <summary>
 	/// A saved reference to a condition side ("type|name|period", the name being the symbol,
-	/// the indicator name or the alert ID of a line); the chart resolves it to an object.
+	/// the indicator name or the alert ID of a line, which the chart matches in the period
+	/// slot); the chart resolves it to an object.
 	/// </summary>
 	public class AlertObejctRelation
 	{
@@ -100,6 +101,7 @@ namespace com.bravoro.zendetro.chart
 				default:
 					IAlertTool tool = obj.Object as IAlertTool;
 					name = tool != null ? tool.ID : "";
+					int.TryParse(name, out period);
 					break;
 			}
 			return ((int)obj.ObjectType) + "|" + name + "|" + period;
