@@ -124,7 +124,7 @@ namespace Metadata
 
 		/// <summary>
 		/// MQL to PTL: functions get the "function" keyword (init, start and deinit become entry
-		/// points, start and deinit under the runtime's names OnQuote and Complete), file-level
+		/// points under the runtime's names Init, OnQuote and Complete), file-level
 		/// variables become globals ("extern" ones inputs, "static" ones
 		/// globals), "type&amp; name" parameters become "ref type name", and "#" lines
 		/// (#property, #include) are dropped.
@@ -167,8 +167,8 @@ namespace Metadata
 					{
 						Append(output, ref line, token, "function " + text);
 						pendingFunction = tokens[i + 1].GetText();
-						// start and deinit run as the runtime's entries OnQuote and Complete.
-						string entry = pendingFunction.ToLowerInvariant() == "start" ? "OnQuote" : pendingFunction.ToLowerInvariant() == "deinit" ? "Complete" : null;
+						// init, start and deinit run as the runtime's entries Init, OnQuote and Complete.
+						string entry = pendingFunction.ToLowerInvariant() == "init" ? "Init" : pendingFunction.ToLowerInvariant() == "start" ? "OnQuote" : pendingFunction.ToLowerInvariant() == "deinit" ? "Complete" : null;
 						if (entry != null)
 						{
 							Append(output, ref line, tokens[++i], entry);
