@@ -271,6 +271,12 @@ namespace Expressions
 					}
 					text = Canonical(text);
 					Builtin(text, builtins);
+					// A bar series read without an index reads the current bar (ELCore's getters take the bar offset).
+					if ((lower == "open" || lower == "high" || lower == "low" || lower == "close") && !ElIs("["))
+					{
+						output.Append(TokenText(token)).Append(" [ 0 ] ");
+						continue;
+					}
 				}
 				output.Append(TokenText(token)).Append(' ');
 			}

@@ -85,5 +85,29 @@ namespace ProTrader.Tests.PTLCompiler
             indicator.Init();
             Assert.Equal(7, Convert.ToInt32(indicator.Invoke("OnQuote")));
         }
+
+        [Fact]
+        public void ElStudyReadsEarlierBars()
+        {
+            PTLIndicator indicator = Load(ProgramLanguage.EL, "ElBack", "if Close > Close[1] then\n  SetValue(0, 0, Close[1] + High[2]);\n");
+            indicator.LinesCount = 1;
+            indicator.Symbol = "ABC"; // as the platform sets the chart's symbol and period before attaching it
+            indicator.Period = 1;
+            using (MultiDataCache cache = new MultiDataCache())
+            {
+                cache.AddCache("EL");
+                CashItem item = new CashItem("ABC", 1, 1, cache.GetQuoteCache("EL"), false);
+                item.AddInd(indicator);
+                ArrayList bars = new ArrayList();
+                DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
+                double[] closes = { 1.5, 2, 3.25, 3 };
+                for (int i = 0; i < closes.Length; i++)
+                    bars.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + 1, closes[i] - 1, 10 }, 1, 0));
+                item.Reload(bars, 1, false, 0); // one OnQuote run of the study per bar
+            }
+            Assert.Equal(4, indicator.Count);
+            Assert.Equal(2 + 2.5, indicator.Data[0][2], 9); // the third bar rose: the close before it and the high two bars back
+            Assert.Equal(0, indicator.Data[0][3], 9); // the fourth fell
+        }
     }
 }
