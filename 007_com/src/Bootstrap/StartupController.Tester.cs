@@ -62,6 +62,8 @@ namespace Bootstrap
 				// The tester offers no Account property (PropertiesForTester): the strategy trades on TESTER's account.
 				strategy.Account = BaseApplication.App.MultiDataCache.GetDataCache(TesterName).getSortedAccounts()[0].FullAccString;
 				DateTime begin = DateTime.Now;
+				// Each test starts on an empty series of the instrument under test, so the strategy reads only the bars the replay builds.
+				quotes["TEST_INSTRUMENT", binding.Item.Period, false].Clear();
 				BaseApplication.App.MultiDataCache.AddStrategy(strategy, "TEST_INSTRUMENT(" + TesterName + ")", binding.Item.Period, false);
 				stream.SendMessageToVendor(new Hashtable { { "tester", strategy.PropertiesForTester() }, { "Reset", true }, { "CashItem", binding.Item }, { "StartIndex", panel.GetStartIndex() }, { "EndIndex", panel.GetEndIndex() } });
 				panel.Invoke((MethodInvoker)delegate { panel.OnStartTesting(strategy); });

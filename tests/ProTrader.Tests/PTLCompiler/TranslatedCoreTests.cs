@@ -13,7 +13,7 @@ namespace ProTrader.Tests.PTLCompiler
     /// </summary>
     public class TranslatedCoreTests
     {
-        private class Project : ICompilerSettings, IBaseInformation, IExternalEditor
+        internal class Project : ICompilerSettings, IBaseInformation, IExternalEditor
         {
             internal string Root, ProjectName, Source;
             internal ProgramLanguage Language;
