@@ -10,7 +10,6 @@ using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
 using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
-using PTLCompilerServices.ProjectDescriptors.Interfaces;
 using PTLRuntime;
 using PTLRuntime.Shared;
 using com.bravoro.zendetro.chart;
@@ -24,12 +23,11 @@ namespace ProTrader.Tests.PTLCompiler
 {
     /// <summary>
     /// MQL and EL modules built as the Builder builds them and run as the platform runs them:
-    /// MQL's init() before the first quote, EL's reads of earlier bars.
+    /// MQL's init() before the first quote, MQL's prices in the strategy tester, EL's reads of
+    /// earlier bars.
     /// </summary>
-    public class MqlElTests : IDisposable
+    public class MqlElTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "mqlel-" + Guid.NewGuid().ToString("N"));
-
         static MqlElTests()
         {
             LanguagesDesciptor.SetExecutors(new PlatformExecution(), new PTLRuntime.PTLSystem.PTLSystem(true));
@@ -37,26 +35,17 @@ namespace ProTrader.Tests.PTLCompiler
             Processor.AddSearchDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Packages"));
         }
 
-        public void Dispose()
-        {
-            try { Directory.Delete(_root, true); } catch (Exception) { }
-        }
-
         /// <summary>Builds the source and loads the built module as the platform loads an indicator.</summary>
-        private PTLIndicator Load(ProgramLanguage language, string name, string source)
+        private static PTLIndicator Load(ProgramLanguage language, string name, string source)
         {
-            TranslatedCoreTests.Project project = new TranslatedCoreTests.Project { Root = _root, ProjectName = name, Source = source, Language = language };
-            Solution solution = new Solution(project, project);
-            Assert.True(solution.AddModule((IInformation)project));
-            ProjectModule module = (ProjectModule)solution.GetModuleByName(name);
-            module.Editor = project;
-            CompilationEventArgs result = null;
-            solution.AfterCompilation += delegate(ProjectModule sender, CompilationEventArgs e) { result = e; };
-            Assert.True(solution.Build(module), result.ErrorText + " line " + result.LineNumber);
+            ProjectModule module;
+            CompilationEventArgs result = TranslatedCoreTests.Compile(language, name, source, out module);
+            Assert.True(result.Successful, result.ErrorText + " line " + result.LineNumber);
             XmlDocument xml = new XmlDocument();
             SharedHelper.GetXmlFromFile(module.ExeFileName, ref xml);
             Processor proc = new PTLIndicator();
             Assert.Equal(ProcessorCreationCodes.Ok, Processor.CreateFromXml(module.ExeFileName, xml, ref proc));
+            Directory.Delete(Path.GetDirectoryName(module.ExeFileName), true);
             return IndicatorManager.InitIndicator(xml, (PTLIndicator)proc);
         }
 

@@ -13,7 +13,7 @@ namespace ProTrader.Tests.PTLCompiler
     /// </summary>
     public class TranslatedCoreTests
     {
-        internal class Project : ICompilerSettings, IBaseInformation, IExternalEditor
+        private class Project : ICompilerSettings, IBaseInformation, IExternalEditor
         {
             internal string Root, ProjectName, Source;
             internal ProgramLanguage Language;
@@ -46,10 +46,16 @@ namespace ProTrader.Tests.PTLCompiler
 
         private static CompilationEventArgs Compile(ProgramLanguage language, string name, string source)
         {
+            ProjectModule module;
+            return Compile(language, name, source, out module);
+        }
+
+        internal static CompilationEventArgs Compile(ProgramLanguage language, string name, string source, out ProjectModule module)
+        {
             Project project = new Project { Root = Path.Combine(Path.GetTempPath(), "core-" + Guid.NewGuid().ToString("N")), ProjectName = name, Source = source, Language = language };
             Solution solution = new Solution(project, project);
             Assert.True(solution.AddModule((IInformation)project));
-            ProjectModule module = (ProjectModule)solution.GetModuleByName(name);
+            module = (ProjectModule)solution.GetModuleByName(name);
             module.Editor = project;
             CompilationEventArgs result = null;
             solution.AfterCompilation += delegate(ProjectModule sender, CompilationEventArgs e) { result = e; };
