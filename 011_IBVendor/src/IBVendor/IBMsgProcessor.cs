@@ -296,6 +296,10 @@ namespace IBVendor
 				{
 					g_conn.cancelNewsBulletins();
 					g_conn.disconnect();
+					// The workstation forgets the subscriptions; its executions come again at the next login.
+					m_marketData.Clear();
+					m_requestData.Clear();
+					m_symbolsAmount.Clear();
 				}
 
 				FireReportMessage(2, "Disconnected", "");
