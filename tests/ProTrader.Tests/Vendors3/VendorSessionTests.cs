@@ -68,5 +68,41 @@ namespace ProTrader.Tests.Vendors3
             }
             finally { app.ConnectionList.DisconnectAll(); }
         }
+
+        /// <summary>MIROLIA Direct on separate servers: a refused order password, then the right one logs in on all three streams.</summary>
+        [Fact]
+        public void DirectLogsInAfterARefusedOrderPassword()
+        {
+            using (global::MBTrading.MBTradingServer direct = new global::MBTrading.MBTradingServer("demo", "secret", new Dictionary<string, double> { { "IBM", 210.1 } }))
+            using (FXServer.FXServer pt2 = new FXServer.FXServer(0, "demo", "secret", new Dictionary<string, float> { { "IBM", 210.1f } }))
+            {
+                VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(VendorSessionTests).Assembly.CodeBase).LocalPath));
+                BaseApplication app = new BaseApplication();
+                app.InitMultiAppBase();
+                Connection conn = new Connection();
+                conn.Name = "Direct";
+                conn.OrdersVendor = conn.QuotesVendor = conn.HistoryVendor = "MIROLIA Direct";
+                conn.OrdersUseLoginPwd = conn.QuotesUseLoginPwd = conn.HistoryUseLoginPwd = true;
+                conn.OrdersLogin = conn.QuotesLogin = conn.HistoryLogin = "demo";
+                conn.QuotesPassword = conn.HistoryPassword = "secret";
+                conn.OrdersPassword = "wrong";
+                conn.OrdersServerURL = pt2.Address;
+                conn.QuotesServerURL = "127.0.0.1:" + direct.PermissionPort;
+                conn.HistoryServerURL = "127.0.0.1:" + direct.HistoryPort;
+                app.ConnectionList.Add(conn);
+                app.ConnectionList.ActiveConnection.Add(conn);
+                try
+                {
+                    Assert.Equal("Direct", app.ConnectionList.StartConnect("Direct", false));
+                    Assert.Equal("Invalid login or password", conn.TradesLastError);
+                    Assert.Equal("disconnected", conn.Connected);
+                    // The login screen's Login connects a connection that is disconnected.
+                    conn.OrdersPassword = "secret";
+                    app.ConnectionList.BeginConnectCallback(conn);
+                    Assert.Equal("connected.ok", conn.Connected);
+                }
+                finally { app.ConnectionList.DisconnectAll(); }
+            }
+        }
     }
 }

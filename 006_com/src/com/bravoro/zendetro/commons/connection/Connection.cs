@@ -963,7 +963,12 @@ namespace com.bravoro.zendetro.commons.connection
 					return fTLastError = fHLastError;
 
 				if (showOrders && ConnectStream(fOrderStream, (int)enumStreams.streamOrders, GetOrderServerConnectParams(), new ConnectStateDelegate(fOrderStream_OnConnect), new ConnectStateDelegate(fOrderStream_OnDisconnect), ref fTLastError, ref fpT) != CONNECTED)
-					return fTLastError;
+				{
+					// The quote and history streams already up are dropped, so the next login connects all three.
+					string error = fTLastError;
+					Disconnect();
+					return fTLastError = error;
+				}
 
 				// This is reached only when every shown stream connected. All three states are
 				// then set to CONNECTED, including those of roles that were skipped.
