@@ -126,8 +126,9 @@ namespace MBTrading
         public MbtOrderClient OrderClient { get; private set; }
     }
 
-    /// <summary>Quotes of the configured symbols (MBT_SYMBOLS): a level 1 advise is answered at once with a
-    /// quote record (OnQuoteData), and again each half second as the price moves.</summary>
+    /// <summary>Quotes of the configured symbols (MBT_SYMBOLS): each advised service is answered at once, and again
+    /// each half second as the price moves: level 1 with a quote record (OnQuoteData), level 2 with market makers'
+    /// rows (OnLevel2Data), time and sales with a trade (OnTSData).</summary>
     public class MbtQuotes : ConnectionPoints
     {
         internal readonly Dictionary<string, double> Prices = new Dictionary<string, double>();
@@ -176,25 +177,32 @@ namespace MBTrading
         {
             double last;
             lock (Prices)
-                if ((flags & 1) == 0 || !Prices.TryGetValue(symbol, out last))
+                if (!Prices.TryGetValue(symbol, out last))
                     return;
-            MethodInfo onQuote = notify.GetType().GetMethod("OnQuoteData");
-            object record = Activator.CreateInstance(onQuote.GetParameters()[0].ParameterType.GetElementType());
-            Set(record, "bstrSymbol", symbol);
-            Set(record, "bstrMarket", "NSDQ");
-            Set(record, "dLast", last);
             double tick = last < 10 ? 0.0001 : 0.01;
-            Set(record, "dBid", last - tick);
-            Set(record, "dAsk", last + tick);
-            Set(record, "lBidSize", 100);
-            Set(record, "lAskSize", 200);
-            Set(record, "UTCDateTime", DateTime.UtcNow);
-            onQuote.Invoke(notify, new object[] { record });
+            if ((flags & 1) != 0) // qsfLevelOne
+                Notify(notify, "OnQuoteData", "bstrSymbol", symbol, "bstrMarket", "NSDQ", "dLast", last, "dBid", last - tick, "dAsk", last + tick,
+                    "lBidSize", 100, "lAskSize", 200, "UTCDateTime", DateTime.UtcNow);
+            if ((flags & 2) != 0) // qsfLevelTwo: a bid (msBid 1) and an ask (msAsk 2) row per market maker, a tick further out each
+                for (int i = 1; i <= 2; i++)
+                    for (int side = 1; side <= 2; side++)
+                        Notify(notify, "OnLevel2Data", "bstrSymbol", symbol, "bstrMMID", i == 1 ? "ARCA" : "ISLD", "bstrSource", "NSDQ", "lSize", 100 * i,
+                            "dPrice", side == 1 ? last - tick * i : last + tick * i, "side", side, "bClosed", (short)0, "UTCTime", DateTime.UtcNow);
+            if ((flags & 4) != 0) // qsfTimeAndSales: a trade at the price
+                Notify(notify, "OnTSData", "bstrSymbol", symbol, "bstrExchange", "NSDQ", "dPrice", last, "lSize", 100, "lType", 0, "UTCTime", DateTime.UtcNow);
         }
 
-        static void Set(object record, string field, object value)
+        /// <summary>Calls the sink's handler with a new record of its parameter's type, filled with the field/value pairs.</summary>
+        static void Notify(object notify, string handler, params object[] fields)
         {
-            record.GetType().GetField(field).SetValue(record, value);
+            MethodInfo method = notify.GetType().GetMethod(handler);
+            object record = Activator.CreateInstance(method.GetParameters()[0].ParameterType.GetElementType());
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                FieldInfo field = record.GetType().GetField((string)fields[i]);
+                field.SetValue(record, field.FieldType.IsEnum ? Enum.ToObject(field.FieldType, fields[i + 1]) : fields[i + 1]);
+            }
+            method.Invoke(notify, new object[] { record });
         }
 
         public void UnadviseSymbol(object notify, string symbol, int flags)

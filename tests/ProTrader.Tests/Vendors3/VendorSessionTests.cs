@@ -27,7 +27,8 @@ namespace ProTrader.Tests.Vendors3
         T Wait<T>(Func<T, bool> match) where T : Message
         {
             T found = null;
-            for (DateTime end = DateTime.Now.AddSeconds(10); found == null && DateTime.Now < end; Thread.Sleep(50))
+            // The calls a vendor posts to the GUI thread run here.
+            for (DateTime end = DateTime.Now.AddSeconds(10); found == null && DateTime.Now < end; Thread.Sleep(50), System.Windows.Forms.Application.DoEvents())
                 lock (messages) found = messages.OfType<T>().FirstOrDefault(match);
             return found;
         }
@@ -100,6 +101,46 @@ namespace ProTrader.Tests.Vendors3
                     conn.OrdersPassword = "secret";
                     app.ConnectionList.BeginConnectCallback(conn);
                     Assert.Equal("connected.ok", conn.Connected);
+                }
+                finally { app.ConnectionList.DisconnectAll(); }
+            }
+        }
+
+        /// <summary>MIROLIA SDK: IBM's level 2 and time and sales come from the COM API's advise, and move.</summary>
+        [Fact]
+        public void SdkLevel2AndTimeAndSales()
+        {
+            Environment.SetEnvironmentVariable("MBT_COMMGR_TYPE", typeof(global::MBTrading.MbtComMgr).AssemblyQualifiedName);
+            Environment.SetEnvironmentVariable("MBT_USER", "demo");
+            Environment.SetEnvironmentVariable("MBT_PASSWORD", "secret");
+            Environment.SetEnvironmentVariable("MBT_SYMBOLS", "IBM=210.10");
+            VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(VendorSessionTests).Assembly.CodeBase).LocalPath));
+            using (System.Windows.Forms.Control invoker = new System.Windows.Forms.Control())
+            {
+                invoker.CreateControl();
+                BaseApplication app = new BaseApplication();
+                app.FMainGUIInvoker = invoker;
+                app.InitMultiAppBase();
+                Connection conn = new Connection();
+                conn.Name = "SDK";
+                conn.useOneServer = true;
+                conn.OrdersVendor = "MIROLIA SDK";
+                conn.OrdersUseLoginPwd = true;
+                conn.OrdersLogin = "demo";
+                conn.OrdersPassword = "secret";
+                app.ConnectionList.Add(conn);
+                app.ConnectionList.ActiveConnection.Add(conn);
+                Assert.Null(app.ConnectionList.StartConnect("SDK", false));
+                try
+                {
+                    conn.QuoteStream.AddListener(this);
+                    conn.QuoteStream.Subscribe("IBM", new object[] { 2 });
+                    conn.QuoteStream.Subscribe("IBM", new object[] { 4 });
+                    Quote2Message bid = Wait<Quote2Message>(m => m.Symbol == "IBM" && m.Side == 1 && m.MMID == "ARCA");
+                    Assert.NotNull(bid);
+                    Assert.NotNull(Wait<Quote2Message>(m => m.Symbol == "IBM" && m.Side == 2 && m.Price > bid.Price));
+                    Assert.NotNull(Wait<Quote2Message>(m => m.Symbol == "IBM" && m.Side == 1 && m.MMID == "ARCA" && m.Price != bid.Price));
+                    Assert.NotNull(Wait<Quote3Message>(m => m.Symbol == "IBM" && m.Price > 200));
                 }
                 finally { app.ConnectionList.DisconnectAll(); }
             }
