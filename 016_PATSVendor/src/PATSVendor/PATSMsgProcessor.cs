@@ -246,12 +246,23 @@ namespace PATSVendor
 
         public bool Subscribe(string symbol, object[] services)
         {
-            subscribed[symbol] = services;
+            ArrayList kinds = subscribed.ContainsKey(symbol) ? (ArrayList)subscribed[symbol] : new ArrayList();
+            if (!kinds.Contains(services[0]))
+                kinds.Add(services[0]);
+            subscribed[symbol] = kinds;
             return api != null && api.ptSubscribePrice(symbol) == PatsApi.ptSuccess;
         }
 
+        /// <summary>
+        /// Drops one service of the contract; its prices stop when no service is left.
+        /// </summary>
         public bool Unsubscribe(string symbol, object[] services)
         {
+            ArrayList kinds = (ArrayList)subscribed[symbol];
+            if (kinds != null)
+                kinds.Remove(services[0]);
+            if (kinds != null && kinds.Count > 0)
+                return true;
             subscribed.Remove(symbol);
             return api != null && api.ptUnsubscribePrice(symbol) == PatsApi.ptSuccess;
         }

@@ -145,5 +145,39 @@ namespace ProTrader.Tests.Vendors3
                 finally { app.ConnectionList.DisconnectAll(); }
             }
         }
+
+        /// <summary>A PATS session logged on to a stand-in host and price gateway for the test's body.</summary>
+        void WithPats(Action<IOrderStream> body)
+        {
+            VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(VendorSessionTests).Assembly.CodeBase).LocalPath));
+            using (PATSServer.PATSServer server = new PATSServer.PATSServer(0, 0, "DEMOUSER", "secret"))
+            {
+                IOrderStream stream = VendorServices.GetOrderStream("PATS");
+                Hashtable login = VendorServices.GetOrderLoginParameters("PATS");
+                login["password"] = "secret";
+                ((com.bravoro.zendetro.util.DynProperty)login["Host"]).Value = server.HostAddress;
+                ((com.bravoro.zendetro.util.DynProperty)login["Price"]).Value = server.PriceAddress;
+                stream.AddListener(this);
+                Assert.True(stream.Connect(login));
+                try { body(stream); }
+                finally { stream.Disconnect(); }
+            }
+        }
+
+        /// <summary>PATS: an order entry on CLF7 closed (its level 2 dropped) leaves the watchlist's quotes running.</summary>
+        [Fact]
+        public void PatsQuotesGoOnWhenAPanelDropsItsService()
+        {
+            WithPats(stream =>
+            {
+                IQuoteStream quotes = (IQuoteStream)stream;
+                quotes.Subscribe("CLF7", new object[] { 1 });
+                quotes.Subscribe("CLF7", new object[] { 2 });
+                quotes.Unsubscribe("CLF7", new object[] { 2 });
+                Thread.Sleep(300);
+                lock (messages) messages.Clear();
+                Assert.NotNull(Wait<Quote1Message>(m => m.Symbol == "CLF7"));
+            });
+        }
     }
 }
