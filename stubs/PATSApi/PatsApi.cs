@@ -5,7 +5,7 @@
 //   host:  "LOGON user password reset testmode"  ->  "STATUS code reason" (and after a logon
 //          "CONTRACTS a,b,...", the contracts the host trades; others are refused ptErrUnknownContract)
 //   price: "SUB contract" / "UNSUB contract"      ->  "PRICE contract bid bidvol offer offervol last lastvol"
-//   host:  "ADD contract B|S lots type price" / "CANCEL orderid"
+//   host:  "ADD contract B|S lots type price" / "CANCEL orderid" / "AMEND orderid lots price"
 //                                                 ->  "ADDED orderid" or "ERROR reason" (to ADD), and
 //          "ORDER orderid contract B|S lots type price state filled averageprice" as the order moves
 using System;
@@ -133,15 +133,28 @@ namespace PATSAPI
 
         public int ptCancelOrder(string orderId)
         {
+            return SendHost("CANCEL " + orderId);
+        }
+
+        int SendHost(string line)
+        {
             if (!loggedOn)
                 return ptErrNotLoggedOn;
             try
             {
                 lock (hostLock)
-                    hostWriter.WriteLine("CANCEL " + orderId);
+                    hostWriter.WriteLine(line);
                 return ptSuccess;
             }
             catch (Exception) { return ptErrNotConnected; }
+        }
+
+        /// <summary>
+        /// Sends a working order's new lots and price; the changed order comes through OrderUpdate.
+        /// </summary>
+        public int ptAmendOrder(string orderId, int lots, double price)
+        {
+            return SendHost(string.Format(CultureInfo.InvariantCulture, "AMEND {0} {1} {2}", orderId, lots, price));
         }
 
         public void Dispose() { Close(); }

@@ -6,7 +6,8 @@
 // from the last price every 200 ms. Orders ("ADD contract B|S lots type price") on a known contract with
 // at least one lot are answered "ADDED id" and reported "Working" (a market order is then "Filled" at the
 // offer or bid, a limit order when the moving price reaches it), others "ERROR reason";
-// "CANCEL id" reports a working order "Cancelled". It listens on 127.0.0.1 only.
+// "CANCEL id" reports a working order "Cancelled", "AMEND id lots price" reports it "Working" with its new lots
+// and price. It listens on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -134,6 +135,8 @@ namespace PATSServer
                 string[] f = line.Split(' ');
                 if (f[0] == "ADD" && f.Length == 6)
                     AddOrder(writer, f);
+                else if (f[0] == "AMEND" && f.Length == 4)
+                    AmendOrder(writer, f);
                 else if (f[0] == "CANCEL" && f.Length == 2)
                     lock (working)
                         if (working.ContainsKey(f[1]))
@@ -181,6 +184,22 @@ namespace PATSServer
                     Report(writer, string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", id, order, lots, f[2] == "B" ? bid + 0.25 : bid));
                 else
                     working[id] = new Working { Id = id, Order = order, Side = f[2], Type = f[4], Lots = lots, Price = double.Parse(f[5], CultureInfo.InvariantCulture), Owner = writer };
+            }
+        }
+
+        /// <summary>A working order takes the new lots (at least one) and price; others are left as they are.</summary>
+        void AmendOrder(StreamWriter writer, string[] f)
+        {
+            int lots;
+            lock (working)
+            {
+                Working o;
+                if (!working.TryGetValue(f[1], out o) || !int.TryParse(f[2], out lots) || lots <= 0)
+                    return;
+                o.Lots = lots;
+                o.Price = double.Parse(f[3], CultureInfo.InvariantCulture);
+                o.Order = string.Join(" ", o.Order.Split(' ')[0], o.Side, f[2], o.Type, f[3]);
+                Report(writer, "ORDER " + o.Id + " " + o.Order + " Working 0 0");
             }
         }
 

@@ -457,11 +457,44 @@ namespace PATSVendor
             return true;
         }
 
-        // The PATS stand-in API has no amend, position close or report calls.
-        public string ReplaceOrder(object orderId, Hashtable parameters) { return String.Format(orderRejectTemplate, "Not supported"); }
-        public bool BeginReplaceOrder(object orderId, Hashtable parameters, OrderStreamCallback callBack) { return false; }
-        public string ClosePosition(Hashtable parameters) { return String.Format(orderRejectTemplate, "Not supported"); }
-        public bool BeginClosePosition(Hashtable parameters, OrderStreamCallback callBack) { return false; }
+        /// <summary>
+        /// The order executor's new quantity (lQuantity) and price (dPrice) of a working order.
+        /// </summary>
+        public string ReplaceOrder(object orderId, Hashtable parameters)
+        {
+            if (!Connected)
+                return String.Format(orderRejectTemplate, "Not logged on");
+            int result = api.ptAmendOrder((string)orderId, Convert.ToInt32(parameters["lQuantity"]), (double)parameters["dPrice"]);
+            return result == PatsApi.ptSuccess ? String.Format(orderAcceptedTemplate, orderId) : String.Format(orderRejectTemplate, "PATS API error " + result);
+        }
+
+        public bool BeginReplaceOrder(object orderId, Hashtable parameters, OrderStreamCallback callBack)
+        {
+            SeparateThread.QueueUserWorkItem(delegate { string result = ReplaceOrder(orderId, parameters); if (callBack != null) callBack(result); });
+            return true;
+        }
+
+        /// <summary>
+        /// The PATS API has no position close: the position (symbol, lQuantity, lBuySell) is closed
+        /// by a market order on the other side.
+        /// </summary>
+        public string ClosePosition(Hashtable parameters)
+        {
+            Hashtable order = new Hashtable();
+            order["bstrSymbol"] = parameters["symbol"];
+            order["lBuySell"] = (int)parameters["lBuySell"] == ORDER_BUY ? ORDER_SELL : ORDER_BUY;
+            order["lVolume"] = parameters["lQuantity"];
+            order["lOrdType"] = ORDER_ORDTYPE_MARKET;
+            return PlaceOrder(order);
+        }
+
+        public bool BeginClosePosition(Hashtable parameters, OrderStreamCallback callBack)
+        {
+            SeparateThread.QueueUserWorkItem(delegate { string result = ClosePosition(parameters); if (callBack != null) callBack(result); });
+            return true;
+        }
+
+        // The PATS stand-in API has no report calls.
         public XmlDocument GetReport(Hashtable paramsTable) { return null; }
         public bool BeginGetReport(Hashtable paramsTable, ReportSreamCallback callBack) { return false; }
         public void Submit(BrokerDialogEntry dialog) { }

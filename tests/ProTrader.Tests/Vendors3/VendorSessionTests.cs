@@ -179,5 +179,38 @@ namespace ProTrader.Tests.Vendors3
                 Assert.NotNull(Wait<Quote1Message>(m => m.Symbol == "CLF7"));
             });
         }
+
+        /// <summary>PATS: Orders › modify of a working CLF7 limit comes back with the new quantity and price.</summary>
+        [Fact]
+        public void PatsModifiesAWorkingOrder()
+        {
+            WithPats(stream =>
+            {
+                string id = System.Text.RegularExpressions.Regex.Match(stream.PlaceOrder(new Hashtable { { "bstrSymbol", "CLF7" }, { "lBuySell", 10000 },
+                    { "lVolume", 2 }, { "dPrice", 500.0 }, { "lOrdType", 10030 } }), "<order-id>(\\S+)</order-id>").Groups[1].Value;
+                Assert.NotNull(Wait<OpenOrderMessage>(m => m.OrderNumber == id));
+                string answer = null;
+                Assert.True(stream.BeginReplaceOrder(id, new Hashtable { { "lQuantity", 4.0 }, { "dPrice", 1295.0 } }, r => answer = r));
+                OpenOrderMessage changed = Wait<OpenOrderMessage>(m => m.OrderNumber == id && m.Quantity == 4);
+                Assert.NotNull(changed);
+                Assert.Equal(1295f, changed.Price);
+                Assert.Contains("accepted", answer);
+            });
+        }
+
+        /// <summary>PATS: the Positions panel's close of a long position sells it, and the position is flat.</summary>
+        [Fact]
+        public void PatsClosesAPosition()
+        {
+            WithPats(stream =>
+            {
+                stream.PlaceOrder(new Hashtable { { "bstrSymbol", "GCG7" }, { "lBuySell", 10000 }, { "lVolume", 3 }, { "lOrdType", 10031 } });
+                Assert.NotNull(Wait<PositionMessage>(m => m.Symbol == "GCG7" && m.Amount == 3));
+                string answer = null;
+                Assert.True(stream.BeginClosePosition(new Hashtable { { "symbol", "GCG7" }, { "lQuantity", 3.0 }, { "lBuySell", 10000 } }, r => answer = r));
+                Assert.NotNull(Wait<PositionMessage>(m => m.Symbol == "GCG7" && m.Amount == 0));
+                Assert.Contains("accepted", answer);
+            });
+        }
     }
 }
