@@ -70,6 +70,20 @@ namespace ProTrader.Tests.Vendors3
             finally { app.ConnectionList.DisconnectAll(); }
         }
 
+        /// <summary>File › disconnect opens the login screen over the main window: quotes keep reaching the panels through the main window once it closes.</summary>
+        [Fact]
+        public void ALoginScreenOverTheMainWindowLeavesItTheQuotesInvoker()
+        {
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            using (System.Windows.Forms.Control main = new System.Windows.Forms.Control())
+            {
+                app.MainGUIInvoker = main;
+                new com.bravoro.zendetro.gui.screen.LoginScreenMultistation(app.ConnectionList, app.MultiDataCache).Dispose();
+                Assert.Same(main, app.MultiDataCache.GUIInvoker);
+            }
+        }
+
         /// <summary>MIROLIA Direct on separate servers: a refused order password, then the right one logs in on all three streams.</summary>
         [Fact]
         public void DirectLogsInAfterARefusedOrderPassword()

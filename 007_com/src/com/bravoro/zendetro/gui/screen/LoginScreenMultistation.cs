@@ -535,7 +535,9 @@ namespace com.bravoro.zendetro.gui.screen
             : base(connList, dataCache, builderMode)
         {
             InitializeComponent();
-			BaseApplication.App.MultiDataCache.GUIInvoker = this;
+			// A login screen opened from the main window leaves it the invoker: Mono destroys a closed dialog's handle.
+			if (BaseApplication.App.MainGUIInvoker == null)
+				BaseApplication.App.MultiDataCache.GUIInvoker = this;
 
 
             // Turns automatic scaling off after the designer set it to Font, so the fixed pixel
