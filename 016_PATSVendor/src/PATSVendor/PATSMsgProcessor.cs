@@ -431,7 +431,7 @@ namespace PATSVendor
             position.Symbol = contract;
             position.PositionId = "";
             position.OperationType = held[0] >= 0 ? ORDER_BUY : ORDER_SELL;
-            position.Amount = (float)Math.Abs(held[0]);
+            position.Amount = position.CloseableShares = (float)Math.Abs(held[0]);
             position.OpenPrice = (float)held[1];
             position.OpenTime = DateTime.UtcNow;
             return position;

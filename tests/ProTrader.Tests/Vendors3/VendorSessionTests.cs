@@ -219,7 +219,8 @@ namespace ProTrader.Tests.Vendors3
             WithPats(stream =>
             {
                 stream.PlaceOrder(new Hashtable { { "bstrSymbol", "GCG7" }, { "lBuySell", 10000 }, { "lVolume", 3 }, { "lOrdType", 10031 } });
-                Assert.NotNull(Wait<PositionMessage>(m => m.Symbol == "GCG7" && m.Amount == 3));
+                // The whole position may be closed (the panel's close is offered).
+                Assert.NotNull(Wait<PositionMessage>(m => m.Symbol == "GCG7" && m.Amount == 3 && m.CloseableShares == 3));
                 string answer = null;
                 Assert.True(stream.BeginClosePosition(new Hashtable { { "symbol", "GCG7" }, { "lQuantity", 3.0 }, { "lBuySell", 10000 } }, r => answer = r));
                 Assert.NotNull(Wait<PositionMessage>(m => m.Symbol == "GCG7" && m.Amount == 0));
