@@ -33,22 +33,27 @@ namespace ProTrader.Tests.Vendors3
             return found;
         }
 
+        /// <summary>A terminal application (with the GUI invoker given) whose one active connection is conn.</summary>
+        static BaseApplication App(Connection conn, System.Windows.Forms.Control invoker)
+        {
+            VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(VendorSessionTests).Assembly.CodeBase).LocalPath));
+            BaseApplication app = new BaseApplication();
+            app.FMainGUIInvoker = invoker;
+            app.InitMultiAppBase();
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            return app;
+        }
+
         /// <summary>File › disconnect and a second login: the quoted symbol, a new one and a fill come as in the first session.</summary>
         [Fact]
         public void IBQuotesAndFillsAfterASecondLogin()
         {
             // The IB tests' set-up loads the plug-in on a thread with a message loop.
             new ProTrader.Tests.IBVendor.IBVendorTests();
-            BaseApplication app = new BaseApplication();
-            app.InitMultiAppBase();
-            Connection conn = new Connection();
-            conn.Name = "IB";
-            conn.useOneServer = true;
-            conn.OrdersVendor = "InteractiveBrokers";
-            conn.OrdersServerURL = "127.0.0.1:" + AxTws.Port;
-            conn.OrdersSettings = VendorServices.GetOrderLoginParameters("InteractiveBrokers");
-            app.ConnectionList.Add(conn);
-            app.ConnectionList.ActiveConnection.Add(conn);
+            Connection conn = new Connection { Name = "IB", useOneServer = true, OrdersVendor = "InteractiveBrokers", OrdersServerURL = "127.0.0.1:" + AxTws.Port,
+                OrdersSettings = VendorServices.GetOrderLoginParameters("InteractiveBrokers") };
+            BaseApplication app = App(conn, null);
             try
             {
                 for (int login = 1; login <= 2; login++)
@@ -74,10 +79,10 @@ namespace ProTrader.Tests.Vendors3
         [Fact]
         public void ALoginScreenOverTheMainWindowLeavesItTheQuotesInvoker()
         {
-            BaseApplication app = new BaseApplication();
-            app.InitMultiAppBase();
             using (System.Windows.Forms.Control main = new System.Windows.Forms.Control())
             {
+                BaseApplication app = new BaseApplication();
+                app.InitMultiAppBase();
                 app.MainGUIInvoker = main;
                 new com.bravoro.zendetro.gui.screen.LoginScreenMultistation(app.ConnectionList, app.MultiDataCache).Dispose();
                 Assert.Same(main, app.MultiDataCache.GUIInvoker);
@@ -91,21 +96,12 @@ namespace ProTrader.Tests.Vendors3
             using (global::MBTrading.MBTradingServer direct = new global::MBTrading.MBTradingServer("demo", "secret", new Dictionary<string, double> { { "IBM", 210.1 } }))
             using (FXServer.FXServer pt2 = new FXServer.FXServer(0, "demo", "secret", new Dictionary<string, float> { { "IBM", 210.1f } }))
             {
-                VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(VendorSessionTests).Assembly.CodeBase).LocalPath));
-                BaseApplication app = new BaseApplication();
-                app.InitMultiAppBase();
-                Connection conn = new Connection();
-                conn.Name = "Direct";
-                conn.OrdersVendor = conn.QuotesVendor = conn.HistoryVendor = "MIROLIA Direct";
-                conn.OrdersUseLoginPwd = conn.QuotesUseLoginPwd = conn.HistoryUseLoginPwd = true;
-                conn.OrdersLogin = conn.QuotesLogin = conn.HistoryLogin = "demo";
-                conn.QuotesPassword = conn.HistoryPassword = "secret";
-                conn.OrdersPassword = "wrong";
-                conn.OrdersServerURL = pt2.Address;
-                conn.QuotesServerURL = "127.0.0.1:" + direct.PermissionPort;
-                conn.HistoryServerURL = "127.0.0.1:" + direct.HistoryPort;
-                app.ConnectionList.Add(conn);
-                app.ConnectionList.ActiveConnection.Add(conn);
+                // Separate servers, each stream with its own login; the login screen's password goes to the orders.
+                Connection conn = new Connection { Name = "Direct", OrdersVendor = "MIROLIA Direct", QuotesVendor = "MIROLIA Direct", HistoryVendor = "MIROLIA Direct",
+                    OrdersUseLoginPwd = true, QuotesUseLoginPwd = true, HistoryUseLoginPwd = true, OrdersLogin = "demo", QuotesLogin = "demo", HistoryLogin = "demo",
+                    OrdersPassword = "wrong", QuotesPassword = "secret", HistoryPassword = "secret", OrdersServerURL = pt2.Address,
+                    QuotesServerURL = "127.0.0.1:" + direct.PermissionPort, HistoryServerURL = "127.0.0.1:" + direct.HistoryPort };
+                BaseApplication app = App(conn, null);
                 try
                 {
                     Assert.Equal("Direct", app.ConnectionList.StartConnect("Direct", false));
@@ -128,22 +124,11 @@ namespace ProTrader.Tests.Vendors3
             Environment.SetEnvironmentVariable("MBT_USER", "demo");
             Environment.SetEnvironmentVariable("MBT_PASSWORD", "secret");
             Environment.SetEnvironmentVariable("MBT_SYMBOLS", "IBM=210.10");
-            VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(VendorSessionTests).Assembly.CodeBase).LocalPath));
             using (System.Windows.Forms.Control invoker = new System.Windows.Forms.Control())
             {
                 invoker.CreateControl();
-                BaseApplication app = new BaseApplication();
-                app.FMainGUIInvoker = invoker;
-                app.InitMultiAppBase();
-                Connection conn = new Connection();
-                conn.Name = "SDK";
-                conn.useOneServer = true;
-                conn.OrdersVendor = "MIROLIA SDK";
-                conn.OrdersUseLoginPwd = true;
-                conn.OrdersLogin = "demo";
-                conn.OrdersPassword = "secret";
-                app.ConnectionList.Add(conn);
-                app.ConnectionList.ActiveConnection.Add(conn);
+                Connection conn = new Connection { Name = "SDK", useOneServer = true, OrdersVendor = "MIROLIA SDK", OrdersUseLoginPwd = true, OrdersLogin = "demo", OrdersPassword = "secret" };
+                BaseApplication app = App(conn, invoker);
                 Assert.Null(app.ConnectionList.StartConnect("SDK", false));
                 try
                 {
