@@ -101,9 +101,10 @@ namespace TTVendor
         /// <param name="name">pricing, trading or recovery. if you wish to use your own Dictionary file,
         /// you must use this'name as prefix and "DictColomn-"+dict.Name as suffix to adapt to dictionary's content </param>
         /// <param name="resetSeqNumbs">reset seq numbs on reconnect to host or not</param>
+        /// <param name="nextSenderMsgSeqNum">when above 0, the first outgoing sequence number, the logon's</param>
         /// <returns></returns>
         public SessionID Init(string senderCompID, string targetCompID, string address, int port, QuickFix.Application app,
-            string name, bool resetSeqNumbs)
+            string name, bool resetSeqNumbs, int nextSenderMsgSeqNum = 0)
         {
 
             QuickFix.SessionSettings settings = new QuickFix.SessionSettings();
@@ -147,6 +148,9 @@ namespace TTVendor
             // Virtual so a subclass can pick the initiator type; the settings and factories passed
             // in stay the same.
             CreateInitiator(app, settings, mF);
+            // Set before the start, so that the logon already goes out with it.
+            if (nextSenderMsgSeqNum > 0 && LiveSession != null)
+                LiveSession.setNextSenderMsgSeqNum(nextSenderMsgSeqNum);
 
             // Starting here means connecting begins as soon as Init returns; a second Init on the
             // same object replaces FInitiator without stopping the first.

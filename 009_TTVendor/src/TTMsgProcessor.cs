@@ -1921,14 +1921,11 @@ namespace TTVendor
                     FPriceId =
                         feedSession.Init(priceSenderId, priceTargetId, priceAddress, pricePort, this, "TT", resetSeqNumbs);
 
+                    // The order session's next outgoing sequence number is forced to 5 before its
+                    // initiator starts, so the logon and the requests after it follow on from 5.
                     Session orderSession = new Session("FIX.4.2", true);
                     FOrderId =
-                        orderSession.Init(orderSenderId, orderTargetId, orderAddress, orderPort, this, "TT", resetSeqNumbs);
-                    // The order session's next outgoing sequence number is forced to 5 before the
-                    // sessions are registered. This happens only when the live session object
-                    // exists.
-                    if (orderSession.LiveSession != null)
-                        orderSession.LiveSession.setNextSenderMsgSeqNum(5);
+                        orderSession.Init(orderSenderId, orderTargetId, orderAddress, orderPort, this, "TT", resetSeqNumbs, 5);
 
                     FSessions.Add(FPriceId, feedSession);
                     FSessions.Add(FOrderId, orderSession);
