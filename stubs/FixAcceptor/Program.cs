@@ -4,8 +4,9 @@
 // price that moves from the last one; a security definition request gets the definition, a market
 // data request a snapshot (bid and offer) and, while subscribed, a new snapshot as the price moves;
 // TT's gateway status request the market's gateways;
-// a new order an execution report (new; a market order then fills at the bid or offer), a cancel a
-// cancelled execution report. An unknown symbol is rejected (security response 6, market data
+// a new order an execution report (new; a market order then fills at the bid or offer, a limit order
+// once the offer (buy) or the bid (sell) reaches its price), a cancel of a working order a cancelled
+// execution report. An unknown symbol is rejected (security response 6, market data
 // request reject, rejected execution report) and a cancel of an order not working is rejected (9).
 // Usage: dotnet FixAcceptor.dll <port> <password> <BeginString:AcceptorCompID:ClientCompID:DataDictionary>...
 // It prints READY once listening and stops when its standard input closes.
@@ -44,8 +45,8 @@ namespace FixAcceptor
         private int _nextId;
         /// <summary>Live market data subscriptions: request, symbol group, session.</summary>
         private readonly List<Tuple<Message, Group, SessionID>> _subscriptions = new List<Tuple<Message, Group, SessionID>>();
-        /// <summary>Working (not filled, not cancelled) orders by OrderID.</summary>
-        private readonly Dictionary<string, Message> _working = new Dictionary<string, Message>();
+        /// <summary>Working (not filled, not cancelled) orders by OrderID, with their session.</summary>
+        private readonly Dictionary<string, Tuple<Message, SessionID>> _working = new Dictionary<string, Tuple<Message, SessionID>>();
 
         private Program(string password) { _password = password; }
 
@@ -136,7 +137,7 @@ namespace FixAcceptor
                     if (report.GetChar(Tags.OrdStatus) == OrdStatus.NEW && message.GetChar(Tags.OrdType) == OrdType.MARKET)
                         Session.SendToTarget(Fill(report), sessionID);
                     else if (report.GetChar(Tags.OrdStatus) == OrdStatus.NEW)
-                        lock (_working) _working[report.GetString(Tags.OrderID)] = report;
+                        lock (_working) _working[report.GetString(Tags.OrderID)] = Tuple.Create(report, sessionID);
                     break;
                 case "F":
                     Session.SendToTarget(Cancel(message), sessionID);
@@ -174,7 +175,8 @@ namespace FixAcceptor
         }
 
         /// <summary>Every known symbol's bid steps by up to two ticks, leaning back to its base price; live
-        /// subscribers get a new snapshot.</summary>
+        /// subscribers get a new snapshot, and a working limit order whose price the offer (buy) or the
+        /// bid (sell) has reached fills.</summary>
         private void Tick()
         {
             lock (_subscriptions)
@@ -185,6 +187,19 @@ namespace FixAcceptor
                 foreach (Tuple<Message, Group, SessionID> s in _subscriptions)
                     Session.SendToTarget(Snapshot(s.Item1, s.Item2), s.Item3);
             }
+            lock (_working)
+                foreach (Tuple<Message, SessionID> order in new List<Tuple<Message, SessionID>>(_working.Values))
+                {
+                    string symbol = order.Item1.GetString(Tags.Symbol);
+                    bool buy = order.Item1.GetChar(Tags.Side) == Side.BUY;
+                    decimal price;
+                    lock (Bids) price = Bids[symbol] + (buy ? Tick(symbol) : 0);
+                    if (order.Item1.GetChar(Tags.OrdType) == OrdType.LIMIT && (buy ? price <= order.Item1.GetDecimal(Tags.Price) : price >= order.Item1.GetDecimal(Tags.Price)))
+                    {
+                        _working.Remove(order.Item1.GetString(Tags.OrderID));
+                        Session.SendToTarget(Fill(order.Item1), order.Item2);
+                    }
+                }
         }
 
         /// <summary>The price step: a quarter above 10, else a pip.</summary>
@@ -200,7 +215,7 @@ namespace FixAcceptor
             def.SetField(new SecurityExchange(Exchange));
             def.SetField(new Currency("USD"));
             def.SetField(new StringField(16452, "0.25"));
-            def.SetField(new StringField(16454, "50"));
+            def.SetField(new StringField(16454, "1"));
             return def;
         }
 
@@ -282,12 +297,12 @@ namespace FixAcceptor
         {
             Message working = null;
             lock (_working)
-                foreach (Message order in _working.Values)
-                    if (request.IsSetField(Tags.OrderID) ? order.GetString(Tags.OrderID) == request.GetString(Tags.OrderID)
-                        : request.IsSetField(Tags.OrigClOrdID) && order.IsSetField(Tags.ClOrdID) && order.GetString(Tags.ClOrdID) == request.GetString(Tags.OrigClOrdID))
+                foreach (Tuple<Message, SessionID> order in _working.Values)
+                    if (request.IsSetField(Tags.OrderID) ? order.Item1.GetString(Tags.OrderID) == request.GetString(Tags.OrderID)
+                        : request.IsSetField(Tags.OrigClOrdID) && order.Item1.IsSetField(Tags.ClOrdID) && order.Item1.GetString(Tags.ClOrdID) == request.GetString(Tags.OrigClOrdID))
                     {
-                        working = order;
-                        _working.Remove(order.GetString(Tags.OrderID));
+                        working = order.Item1;
+                        _working.Remove(working.GetString(Tags.OrderID));
                         break;
                     }
             if (working == null)

@@ -61,6 +61,65 @@ namespace ProTrader.Tests.FixVendors
             return conn;
         }
 
+        /// <summary>A TT stream logged in as trader1, quoting ABC, with the account it lists.</summary>
+        private IOrderStream TTStream(out Quote1Message quote, out AccountStatusMessage account)
+        {
+            IOrderStream stream = VendorServices.GetOrderStream("TT");
+            stream.AddListener(this);
+            Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
+            parameters["user"] = "trader1";
+            parameters["password"] = FixAcceptorFixture.Password;
+            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
+            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
+            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            account = WaitFor<AccountStatusMessage>(a => true);
+            ((IQuoteStream)stream).Subscribe("ABC", new object[] { 1 });
+            quote = WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0);
+            return stream;
+        }
+
+        private static Hashtable Order(AccountStatusMessage account, int type, double price)
+        {
+            return new Hashtable { { "bstrSymbol", "ABC" }, { "bstrMarket", "XCHG" }, { "pAcc", account.FullAccString }, { "lBuySell", 10000 },
+                                   { "lVolume", 50 }, { "dPrice", price }, { "lOrdType", type }, { "lTif", 10011 } };
+        }
+
+        [Fact]
+        public void TTPositionShowsTheFillPrice()
+        {
+            Quote1Message quote;
+            AccountStatusMessage account;
+            IOrderStream stream = TTStream(out quote, out account);
+            try
+            {
+                Assert.Equal("", stream.PlaceOrder(Order(account, 10031, 0)));
+                PositionMessage position = WaitFor<PositionMessage>(p => p.Symbol == "ABC");
+                Assert.Equal(50, position.Amount);
+                Assert.InRange(position.OpenPrice, quote.Ask - 5, quote.Ask + 5);
+            }
+            finally { stream.Disconnect(); }
+        }
+
+        [Fact]
+        public void TTLimitBuyAboveTheOfferFills()
+        {
+            Quote1Message quote;
+            AccountStatusMessage account;
+            IOrderStream stream = TTStream(out quote, out account);
+            try
+            {
+                stream.PlaceOrder(Order(account, 10030, quote.Ask + 10));
+                OpenOrderMessage open = WaitFor<OpenOrderMessage>(o => o.Symbol == "ABC");
+                Assert.NotNull(open);
+                // The working limit fills at the offer, no higher than its price, into a position.
+                Assert.NotNull(WaitFor<RemoveOrderMessage>(r => r.Token == open.OrderNumber));
+                PositionMessage position = WaitFor<PositionMessage>(p => p.Symbol == "ABC" && p.OpenOrderId == open.OrderNumber);
+                Assert.NotNull(position);
+                Assert.InRange(position.OpenPrice, quote.Ask - 5, quote.Ask + 10);
+            }
+            finally { stream.Disconnect(); }
+        }
+
         [Fact]
         public void TTOrdersAfterARefusedLoginGoToTheVenuesRoute()
         {
