@@ -291,7 +291,7 @@ namespace FXServer
         /// A 4-byte big-endian length, then max 28-byte records newest first: time (ms since 1970),
         /// open, close, high, low, volume.
         /// </summary>
-        static void History(Stream stream, string path)
+        void History(Stream stream, string path)
         {
             Dictionary<string, string> query = new Dictionary<string, string>();
             foreach (string pair in path.Substring(path.IndexOf('?') + 1).Split('&'))
@@ -304,14 +304,31 @@ namespace FXServer
             long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 60000 * 60000;
             MemoryStream body = new MemoryStream();
             body.Write(new byte[] { (byte)(count * 28 >> 24), (byte)(count * 28 >> 16), (byte)(count * 28 >> 8), (byte)(count * 28) }, 0, 4);
+            float live;
+            lock (orders) live = count > 0 ? last[id - 1] : 0;
             for (int k = 0; k < count; k++)
             {
-                float open = Prices[id - 1] + 0.0001f * (k % 7), close = open + 0.0002f;
-                foreach (byte[] part in new[] { BitConverter.GetBytes(now - k * minutes * 60000L), Float(open), Float(close), Float(close + 0.0003f), Float(open - 0.0003f), Float(100f) })
+                // Each bar closes at its time and opens a period earlier, on the instrument's path,
+                // so the newest bar closes at the live bid; its high and low reach past both.
+                long minute = now / 60000 - k * minutes;
+                float open = PriceAt(id, minute - minutes, now / 60000, live), close = PriceAt(id, minute, now / 60000, live),
+                    middle = PriceAt(id, minute - minutes / 2, now / 60000, live);
+                float high = Math.Max(Math.Max(open, close), middle) + 0.0001f * (minute % 3), low = Math.Min(Math.Min(open, close), middle) - 0.0001f * (minute / 3 % 3);
+                foreach (byte[] part in new[] { BitConverter.GetBytes(now - k * minutes * 60000L), Float(open), Float(close), Float(high), Float(low), Float(50 + (minute * 7919 + id * 31) % 200) })
                     body.Write(part, 0, part.Length);
             }
             Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/octet-stream\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
             Write(stream, body.ToArray());
+        }
+
+        /// <summary>
+        /// The instrument's bid at a minute (since 1970): two waves of its own around its base price and
+        /// a step of up to four points each minute, moved so that the current minute gives the live bid.
+        /// </summary>
+        static float PriceAt(int id, long minute, long now, float live)
+        {
+            Func<long, double> wave = m => Prices[id - 1] * 0.0003 * (Math.Sin(m / 47.0 + id) + 0.5 * Math.Sin(m / 13.0 + 2 * id)) + 0.0001 * (new Random((int)m * 31 + id).Next(9) - 4);
+            return (float)Math.Round(live + wave(minute) - wave(now), 4);
         }
 
         bool OpenData(Stream stream, string sid)

@@ -136,7 +136,7 @@ namespace ProTrader.Tests.PFSXVendor
                 Assert.Equal(12, bars.Length);
                 for (int i = 1; i < bars.Length; i++)
                     Assert.Equal(TimeSpan.FromHours(1), bars[i].LeftTime - bars[i - 1].LeftTime);
-                Assert.InRange(bars[0].Close, 1.6115, 1.6135);
+                Assert.InRange(bars[0].Close, 1.60, 1.62);
             }
             finally { history.Disconnect(); }
         }
