@@ -44,7 +44,7 @@ class IntegralQuoteItem : TTVendor.QuoteItem
         // for.
         Fq1Msg.Symbol = msg.Symbol = symbol;
         msg.MMID = "";
-        msg.cTime = msg.Time = quote.getHeader().getUtcTimeStamp(52);
+        Fq1Msg.Date = msg.cTime = msg.Time = quote.getHeader().getUtcTimeStamp(52);
 
         int bidPositions = 0;
         int askPositions = 0;

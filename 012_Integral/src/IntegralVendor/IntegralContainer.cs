@@ -25,7 +25,9 @@ namespace IntegralVendor
             // One lot is 1000 units, the same factor IntegralMsgProcessor uses for quantities sent
             // to and read from the venue.
             settings.LotSize = SettingsCapacity;
-            settings.HistoryType = 1;
+            // The chart's bars come from the level-1 quotes (code 0); the venue sends no trades,
+            // which code 1 would chart.
+            settings.HistoryType = 0;
 
             FTypeSettings[BaseInstrumentType.Forex] = settings;
         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using com.bravoro.zendetro;
+using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
@@ -118,6 +119,36 @@ namespace ProTrader.Tests.FixVendors
                 Assert.InRange(position.OpenPrice, quote.Ask - 5, quote.Ask + 10);
             }
             finally { stream.Disconnect(); }
+        }
+
+        [Fact]
+        public void IntegralQuotesBuildTheChartsBars()
+        {
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = "Integral";
+            conn.useOneServer = true;
+            conn.OrdersVendor = "Integral FX";
+            conn.OrdersUseLoginPwd = true;
+            conn.OrdersLogin = "trader3";
+            conn.OrdersPassword = FixAcceptorFixture.Password;
+            conn.OrdersServerURL = _acceptor.Address;
+            conn.OrdersSettings = VendorServices.GetOrderLoginParameters("Integral FX");
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            Assert.Null(app.ConnectionList.StartConnect("Integral", false));
+            try
+            {
+                // EUR/USD typed into the watchlist becomes an instrument; its chart's minute bars come
+                // from the live quotes, which carry their time.
+                app.MultiDataCache.newMessage("Integral", conn.QuoteStream.GetInstrumentMessage("EUR/USD"));
+                CashItem chart = app.MultiDataCache.GetQuoteCache("Integral").GetDataNew("EUR/USD", 1, 100, null, false, false, false, null);
+                BaseInterval bar = Wait(() => chart.Count > 0 ? chart.GetInterval(chart.Count - 1) : null);
+                Assert.NotNull(bar);
+                Assert.InRange(bar.LeftTime, DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(1));
+            }
+            finally { app.ConnectionList.DisconnectAll(); }
         }
 
         [Fact]
