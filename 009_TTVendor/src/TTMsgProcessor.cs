@@ -800,7 +800,7 @@ namespace TTVendor
             }
         }
 
-        protected string GetInstrumentId(string bstrSymbol, string bstrMarket, string[] types)
+        protected virtual string GetInstrumentId(string bstrSymbol, string bstrMarket, string[] types)
         {
             string result = null;
             for (int i = 0; i < types.Length; i++)

@@ -3,12 +3,12 @@
 // and rejects any other (sequence numbers start afresh at each logon). Each known symbol has its own
 // price that moves from the last one; a security definition request gets the definition, a market
 // data request a snapshot (bid and offer) and, while subscribed, a new snapshot as the price moves;
-// TT's gateway status request the market's gateways;
+// TT's gateway status request the market's gateways; Hotspot's position request the session's fills;
 // a new order an execution report (new; a market order then fills at the bid or offer, a limit order
 // once the offer (buy) or the bid (sell) reaches its price), a cancel of a working order a cancelled
 // execution report. An unknown symbol is rejected (security response 6, market data
 // request reject, rejected execution report) and a cancel of an order not working is rejected (9).
-// Usage: dotnet FixAcceptor.dll <port> <password> <BeginString:AcceptorCompID:ClientCompID:DataDictionary>...
+// Usage: dotnet FixAcceptor.dll <port> <password> <BeginString:AcceptorCompID:ClientCompID[/ClientSubID]:DataDictionary>...
 // It prints READY once listening and stops when its standard input closes.
 using System;
 using System.Collections.Generic;
@@ -45,6 +45,8 @@ namespace FixAcceptor
         private int _nextId;
         /// <summary>Live market data subscriptions: request, symbol group, session.</summary>
         private readonly List<Tuple<Message, Group, SessionID>> _subscriptions = new List<Tuple<Message, Group, SessionID>>();
+        /// <summary>The fills sent, with their session: Hotspot's position request gets them back.</summary>
+        private readonly List<Tuple<Message, SessionID>> _fills = new List<Tuple<Message, SessionID>>();
         /// <summary>Working (not filled, not cancelled) orders by OrderID, with their session.</summary>
         private readonly Dictionary<string, Tuple<Message, SessionID>> _working = new Dictionary<string, Tuple<Message, SessionID>>();
 
@@ -72,7 +74,10 @@ namespace FixAcceptor
                 cfg.AppendLine("[SESSION]");
                 cfg.AppendLine("BeginString=" + s[0]);
                 cfg.AppendLine("SenderCompID=" + s[1]);
-                cfg.AppendLine("TargetCompID=" + s[2]);
+                // A client that names its sub id (Hotspot's order session) is given as CompID/SubID.
+                cfg.AppendLine("TargetCompID=" + s[2].Split('/')[0]);
+                if (s[2].Contains("/"))
+                    cfg.AppendLine("TargetSubID=" + s[2].Split('/')[1]);
                 cfg.AppendLine("DataDictionary=" + string.Join(":", s, 3, s.Length - 3));
             }
             SessionSettings settings = new SessionSettings(new StringReader(cfg.ToString()));
@@ -135,12 +140,27 @@ namespace FixAcceptor
                     Message report = ExecutionReport(message);
                     Session.SendToTarget(report, sessionID);
                     if (report.GetChar(Tags.OrdStatus) == OrdStatus.NEW && message.GetChar(Tags.OrdType) == OrdType.MARKET)
-                        Session.SendToTarget(Fill(report), sessionID);
+                        Filled(report, sessionID);
                     else if (report.GetChar(Tags.OrdStatus) == OrdStatus.NEW)
                         lock (_working) _working[report.GetString(Tags.OrderID)] = Tuple.Create(report, sessionID);
                     break;
                 case "F":
                     Session.SendToTarget(Cancel(message), sessionID);
+                    break;
+                case "HS5":
+                    // Hotspot's position request: each fill of the session as a position record.
+                    List<Tuple<Message, SessionID>> fills;
+                    lock (_fills) fills = _fills.FindAll(f => f.Item2.Equals(sessionID));
+                    foreach (Tuple<Message, SessionID> fill in fills)
+                    {
+                        Message position = Reply("UAP");
+                        Copy(fill.Item1, position, Tags.OrderID, Tags.TransactTime, Tags.LastPx, Tags.Account, Tags.Symbol, Tags.SecurityExchange, Tags.Side, Tags.SecurityType);
+                        position.SetField(new OrderQty(fill.Item1.GetDecimal(Tags.LastShares)));
+                        position.SetField(new OpenClose(OpenClose.OPEN));
+                        position.SetField(new IntField(16724, 1));
+                        position.SetField(new IntField(16727, fills.Count));
+                        Session.SendToTarget(position, sessionID);
+                    }
                     break;
                 case "UAR":
                     // TT's gateway status request: the one market's price, order and fill servers are up.
@@ -197,7 +217,7 @@ namespace FixAcceptor
                     if (order.Item1.GetChar(Tags.OrdType) == OrdType.LIMIT && (buy ? price <= order.Item1.GetDecimal(Tags.Price) : price >= order.Item1.GetDecimal(Tags.Price)))
                     {
                         _working.Remove(order.Item1.GetString(Tags.OrderID));
-                        Session.SendToTarget(Fill(order.Item1), order.Item2);
+                        Filled(order.Item1, order.Item2);
                     }
                 }
         }
@@ -270,6 +290,14 @@ namespace FixAcceptor
             report.SetField(new AvgPx(0));
             report.SetField(new TransactTime(DateTime.UtcNow));
             return report;
+        }
+
+        /// <summary>The order's fill is sent to its session and kept.</summary>
+        private void Filled(Message report, SessionID sessionID)
+        {
+            Message fill = Fill(report);
+            lock (_fills) _fills.Add(Tuple.Create(fill, sessionID));
+            Session.SendToTarget(fill, sessionID);
         }
 
         /// <summary>The order filled whole at the offer (buy) or the bid (sell).</summary>

@@ -19,8 +19,8 @@ using HotSpotFXVendor;
 namespace HotspotVendor
 {
     /// <summary>
-    /// The FIX processor for the venue. Only the price session is created, but it keeps
-    /// order-session logon data for toAdmin.
+    /// The FIX processor for the venue: a price session and an order session, whose logon
+    /// data toAdmin sets from the order-session settings.
     /// </summary>
     public class HotspotMsgProcessor : TTMsgProcessor
     {
@@ -252,8 +252,8 @@ namespace HotspotVendor
         }
 
         /// <summary>
-        /// Sends the HS3 and HS1 requests on the order session and returns an empty list at once.
-        /// Any results arrive later as messages. EndDate is five days back, and HS1 covers the last
+        /// Sends the HS3 and HS1 requests on the order session and returns the order session's
+        /// account at once. Any results arrive later as messages. EndDate is five days back, and HS1 covers the last
         /// three days for EUR/USD only.
         /// </summary>
         protected override System.Collections.ArrayList GetAccounts()
@@ -269,6 +269,12 @@ namespace HotspotVendor
             SendMessage(lMsg, FOrderId);
 
             ArrayList lReturn = new ArrayList();
+            // The account is the order session's sub id, on whose behalf every request goes.
+            MIROLIAAccountStatusMessage account = new MIROLIAAccountStatusMessage();
+            account.BstrAccount = FOrSenderSub;
+            account.AcctType = 1;
+            account.BaseCurrency = "USD";
+            lReturn.Add(account);
 
             lMsg = new QuickFix42.Message();
             lMsg.getHeader().setString(QFields.Tags.BeginString, "FIX.4.4");
@@ -338,8 +344,8 @@ namespace HotspotVendor
         }
 
         /// <summary>
-        /// Clears all sessions and creates only the price session. The order address and IDs are
-        /// not used here.
+        /// Clears all sessions and creates the price session and the order session, which carries
+        /// the account, position and order requests.
         /// </summary>
         protected override bool InitTT(string priceSenderId, string orderSenderId,
                 string priceTargetId, string orderTargetId,
@@ -355,6 +361,11 @@ namespace HotspotVendor
                     FPriceId = session.Init(priceSenderId, priceTargetId,
                                 priceAddress, pricePort, this, "HSFX", resetSeqNumbs);
                     FSessions.Add(FPriceId, session);
+
+                    Session orderSession = new Session("FIX.4.2", true);
+                    FOrderId = orderSession.Init(orderSenderId, orderTargetId,
+                                orderAddress, orderPort, this, "HSFX", resetSeqNumbs);
+                    FSessions.Add(FOrderId, orderSession);
 
                     return true;
                 }
@@ -372,6 +383,14 @@ namespace HotspotVendor
         protected string GetKey(string symbol)
         {
             return symbol;
+        }
+
+        /// <summary>
+        /// The venue knows its instruments by symbol, so a subscribed symbol is its own id.
+        /// </summary>
+        protected override string GetInstrumentId(string bstrSymbol, string bstrMarket, string[] types)
+        {
+            return FSubscrItem.ContainsKey(GetKey(bstrSymbol)) ? GetKey(bstrSymbol) : null;
         }
         #endregion
     }

@@ -122,6 +122,50 @@ namespace ProTrader.Tests.FixVendors
         }
 
         [Fact]
+        public void HotspotOrdersPositionAndCancelOnTheOrderSession()
+        {
+            IOrderStream stream = VendorServices.GetOrderStream("Hotspot FXi");
+            stream.AddListener(this);
+            Hashtable parameters = VendorServices.GetOrderLoginParameters("Hotspot FXi");
+            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
+            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
+            ((DynProperty)parameters["PricePassword"]).Value = FixAcceptorFixture.Password;
+            ((DynProperty)parameters["OrdersPassword"]).Value = FixAcceptorFixture.Password;
+            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            try
+            {
+                // The order entry's account, a market buy that fills into a position, a limit buy below
+                // the market that works until it is cancelled.
+                AccountStatusMessage account = WaitFor<AccountStatusMessage>(a => true);
+                Assert.NotNull(account);
+                ((IQuoteStream)stream).Subscribe("EUR/USD", new object[] { 1 });
+                Quote1Message quote = WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD" && q.Ask != 0);
+                Hashtable order = new Hashtable { { "bstrSymbol", "EUR/USD" }, { "bstrMarket", "DEFAULT" }, { "pAcc", account.FullAccString }, { "lBuySell", 10000 },
+                                                  { "lVolume", 10000 }, { "dPrice", 0.0 }, { "lOrdType", 10031 }, { "lTif", 10008 } };
+                Assert.Equal("", stream.PlaceOrder(order));
+                PositionMessage position = WaitFor<PositionMessage>(p => p.Symbol == "EUR/USD");
+                Assert.NotNull(position);
+                Assert.Equal(10000, position.Amount);
+                Assert.InRange(position.OpenPrice, quote.Bid - 0.01, quote.Ask + 0.01);
+                order["lOrdType"] = 10030;
+                order["dPrice"] = 1.0;
+                stream.PlaceOrder(order);
+                OpenOrderMessage open = WaitFor<OpenOrderMessage>(o => o.Symbol == "EUR/USD");
+                Assert.NotNull(open);
+                stream.CancelOrder(open.OrderNumber, new Hashtable());
+                Assert.NotNull(WaitFor<RemoveOrderMessage>(r => r.Token == open.OrderNumber));
+                // The next login's position request gets the position back.
+                stream.Disconnect();
+                lock (_messages) _messages.Clear();
+                stream = VendorServices.GetOrderStream("Hotspot FXi");
+                stream.AddListener(this);
+                Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+                Assert.Equal(10000, WaitFor<PositionMessage>(p => p.Symbol == "EUR/USD").Amount);
+            }
+            finally { stream.Disconnect(); }
+        }
+
+        [Fact]
         public void IntegralQuotesBuildTheChartsBars()
         {
             BaseApplication app = new BaseApplication();

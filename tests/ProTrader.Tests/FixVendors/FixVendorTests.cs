@@ -37,7 +37,7 @@ namespace ProTrader.Tests.FixVendors
             string[] sessions = {
                 "FIX.4.2:PSPRICE:trader1:" + tt, "FIX.4.2:PSORDER:trader1:" + tt,
                 "FIX.4.2:PSPRICE:trader2:" + tt, "FIX.4.2:PSORDER:trader2:" + tt,
-                "FIX.4.2:HSFX-FIX-BRIDGE:DATA-FIX-BRAVORO:" + hs,
+                "FIX.4.2:HSFX-FIX-BRIDGE:DATA-FIX-BRAVORO:" + hs, "FIX.4.2:FixServer:bravoro/pfsoftfix:" + hs,
                 "FIX.4.3:demo.client.fxgrid.integral.com:quote.demo.dev.example:" + i,
                 "FIX.4.3:demo.client.fxgrid.integral.com:order.demo.dev.example:" + i };
             ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + FindAcceptor() + "\" " + port + " " + Password + " \"" + string.Join("\" \"", sessions) + "\"");
@@ -198,6 +198,8 @@ namespace ProTrader.Tests.FixVendors
             Hashtable parameters = VendorServices.GetQuoteLoginParameters("Hotspot FXi");
             Set(parameters, "Price", _acceptor.Address);
             Set(parameters, "PricePassword", FixAcceptorFixture.Password);
+            Set(parameters, "Orders", _acceptor.Address);
+            Set(parameters, "OrdersPassword", FixAcceptorFixture.Password);
             try
             {
                 Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
