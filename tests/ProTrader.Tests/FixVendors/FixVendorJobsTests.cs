@@ -43,19 +43,16 @@ namespace ProTrader.Tests.FixVendors
             return Wait(() => { lock (_messages) return _messages.OfType<T>().FirstOrDefault(match); });
         }
 
-        /// <summary>A TT connection of the application, with the login screen's properties.</summary>
-        private Connection TTConnection(BaseApplication app, string user, string password)
+        /// <summary>A connection of the application to the acceptor, with the login screen's settings.</summary>
+        private static Connection FixConnection(BaseApplication app, string name, string vendor, string user, string password, Hashtable settings)
         {
             Connection conn = new Connection();
-            conn.Name = "TT";
+            conn.Name = name;
             conn.useOneServer = true;
-            conn.OrdersVendor = "TT";
+            conn.OrdersVendor = vendor;
             conn.OrdersUseLoginPwd = true;
             conn.OrdersLogin = user;
             conn.OrdersPassword = password;
-            Hashtable settings = VendorServices.GetOrderLoginParameters("TT");
-            ((DynProperty)settings["Price"]).Value = _acceptor.Address;
-            ((DynProperty)settings["Orders"]).Value = _acceptor.Address;
             conn.OrdersSettings = settings;
             app.ConnectionList.Add(conn);
             app.ConnectionList.ActiveConnection.Add(conn);
@@ -170,17 +167,8 @@ namespace ProTrader.Tests.FixVendors
         {
             BaseApplication app = new BaseApplication();
             app.InitMultiAppBase();
-            Connection conn = new Connection();
-            conn.Name = "Integral";
-            conn.useOneServer = true;
-            conn.OrdersVendor = "Integral FX";
-            conn.OrdersUseLoginPwd = true;
-            conn.OrdersLogin = "trader3";
-            conn.OrdersPassword = FixAcceptorFixture.Password;
+            Connection conn = FixConnection(app, "Integral", "Integral FX", "trader3", FixAcceptorFixture.Password, VendorServices.GetOrderLoginParameters("Integral FX"));
             conn.OrdersServerURL = _acceptor.Address;
-            conn.OrdersSettings = VendorServices.GetOrderLoginParameters("Integral FX");
-            app.ConnectionList.Add(conn);
-            app.ConnectionList.ActiveConnection.Add(conn);
             Assert.Null(app.ConnectionList.StartConnect("Integral", false));
             try
             {
@@ -200,7 +188,10 @@ namespace ProTrader.Tests.FixVendors
         {
             BaseApplication app = new BaseApplication();
             app.InitMultiAppBase();
-            Connection conn = TTConnection(app, "trader2", "wrong");
+            Hashtable settings = VendorServices.GetOrderLoginParameters("TT");
+            ((DynProperty)settings["Price"]).Value = _acceptor.Address;
+            ((DynProperty)settings["Orders"]).Value = _acceptor.Address;
+            Connection conn = FixConnection(app, "TT", "TT", "trader2", "wrong", settings);
             // The login screen's retries: a refused password, then the right one; the venue's route
             // replaces the DEFAULT placeholder each time.
             for (int i = 0; i < 3; i++)
