@@ -931,7 +931,9 @@ namespace com.bravoro.zendetro.chart
                 if (screen_x < leftMargin || screen_x >= rightMargin)
                 {
                     // Scrolls so the bar sits two bars from the left edge, clamped at 0. For
-                    // example, interval 10 sets Value 8 and interval 1 sets Value 0.
+                    // example, interval 10 sets Value 8 and interval 1 sets Value 0. The scroll
+                    // range is brought up to the bars the chart took since it was last set.
+                    chart.UpdateScrollBar();
                     scrollBar.Value = interval < 2 ? 0 : interval - 2;
                     // At bar 0 the scroll bar cannot move further left, so looping again would not
                     // change screen_x.
