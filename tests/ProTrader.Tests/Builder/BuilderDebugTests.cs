@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -10,6 +11,7 @@ using com.bravoro.zendetro.controls.builder.panels;
 using com.bravoro.zendetro.controls.builder.screens;
 using ProTrader.Tests.Programs;
 using PTLCompilerServices.ProjectDescriptors;
+using PTLRuntime.Shared;
 using Xunit;
 
 namespace ProTrader.Tests.BuilderDebug
@@ -20,53 +22,47 @@ namespace ProTrader.Tests.BuilderDebug
     /// </summary>
     public class BuilderDebugTests
     {
-        public class Probe : ProgramsTests.Program, IExternalEditor
+        public class Probe : ProgramsTests.Program
         {
-            string text;
             readonly string root = Path.Combine(Path.GetTempPath(), "hdebug-" + Guid.NewGuid().ToString("N"));
             com.bravoro.zendetro.controls.builder.Builder builder;
-
-            public bool IsChanged { get { return true; } }
-            public string GetText() { return text; }
+            Editor editor;
 
             static object Call(object target, string method, params object[] args)
             {
                 return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
             }
 
-            /// <summary>The Builder window with a strategy built from the text, as File › New project and F6 make it.</summary>
+            static object Field(object target, string name)
+            {
+                return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+            }
+
+            /// <summary>The Builder window with a strategy that File › New project opens in an editor, typed in and built (F6).</summary>
             ProjectModule Build(string name, string script)
             {
                 typeof(ProgramsTests.Program).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { typeof(BuilderStarter) });
                 builder = com.bravoro.zendetro.controls.builder.Builder.Create();
                 builder.initialize(new BuilderStarter(), new string[0]);
                 builder.Show();
-                Solution solution = (Solution)Call(builder, "getSolution");
                 Directory.CreateDirectory(root);
-                using (CreateProjectScreen screen = new CreateProjectScreen(solution))
+                using (CreateProjectScreen screen = new CreateProjectScreen((Solution)Call(builder, "getSolution")))
                 {
-                    BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-                    ((TextBox)typeof(CreateProjectScreen).GetField("nameTextBox", flags).GetValue(screen)).Text = name;
-                    ((TextBox)typeof(CreateProjectScreen).GetField("folderTextBox", flags).GetValue(screen)).Text = root;
-                    typeof(CreateProjectScreen).GetMethod("ok_Click", flags).Invoke(screen, new object[] { null, EventArgs.Empty });
-                    solution.AddModule(screen);
+                    ((TextBox)Field(screen, "nameTextBox")).Text = name;
+                    ((TextBox)Field(screen, "folderTextBox")).Text = root;
+                    Call(screen, "ok_Click", null, EventArgs.Empty);
+                    Call(builder, "CreateAndAddModuleFromCreationScreen", screen);
                 }
-                ProjectModule module = (ProjectModule)solution.GetModuleByName(name);
-                text = script;
-                module.Editor = this;
-                solution.Build(module);
-                module.Editor = null;
+                ProjectModule module = (ProjectModule)((Solution)Call(builder, "getSolution")).GetModuleByName(name);
+                editor = (Editor)module.Editor;
+                ((Control)Field(editor, "textEditorControl1")).Text = script;
+                Call(builder, "BuildModule", module);
                 return module;
             }
 
-            /// <summary>Runs the strategy on a tester chart of count one-minute bars; the state of the test when its report came.</summary>
-            public string[] Test(int count)
+            /// <summary>The tester panel's chart with count one-minute bars, of which it had shown the first five.</summary>
+            TesterPanel Chart(int count)
             {
-                ProjectModule module = Build("Traded", "global int n = 0;\nfunction void OnQuote() entry\n{\n  n = n + 1;\n" +
-                    "  if (n == 3) SubmitOrder(Symbol, 10000, 1.0, 0.0, 0.0, 10008, 10031, AccountName(), \"\", D'9999.12.12', \"\", \"\", 0.0, 0.0, 0.0, 0, 0, false);\n" +
-                    "  if (n == 8) ClosePosition(\"\", 1.0, Symbol, AccountName());\n" +
-                    "  if (n == 12) SubmitOrder(Symbol, 10001, 2.0, 0.0, 0.0, 10008, 10031, AccountName(), \"\", D'9999.12.12', \"\", \"\", 0.0, 0.0, 0.0, 0, 0, false);\n" +
-                    "  if (n == 20) ClosePosition(\"\", 2.0, Symbol, AccountName());\n};\n");
                 TesterPanel panel = (TesterPanel)Call(builder, "OpenPanel", "BUILDERTESTERPANEL", true, true);
                 CashItem chart = new CashItem("EUR/USD", 1, 1, null, false);
                 ArrayList bars = new ArrayList();
@@ -78,6 +74,18 @@ namespace ProTrader.Tests.BuilderDebug
                 wrapper.LoadHistoryCallback(chart, new LoadedItemArgs(chart));
                 chart.Reload(bars, 1, false, 0); // the shown chart takes more bars, as a live one does
 
+                return panel;
+            }
+
+            /// <summary>Runs the strategy on a tester chart of count one-minute bars; the state of the test when its report came.</summary>
+            public string[] Test(int count)
+            {
+                ProjectModule module = Build("Traded", "global int n = 0;\nfunction void OnQuote() entry\n{\n  n = n + 1;\n" +
+                    "  if (n == 3) SubmitOrder(Symbol, 10000, 1.0, 0.0, 0.0, 10008, 10031, AccountName(), \"\", D'9999.12.12', \"\", \"\", 0.0, 0.0, 0.0, 0, 0, false);\n" +
+                    "  if (n == 8) ClosePosition(\"\", 1.0, Symbol, AccountName());\n" +
+                    "  if (n == 12) SubmitOrder(Symbol, 10001, 2.0, 0.0, 0.0, 10008, 10031, AccountName(), \"\", D'9999.12.12', \"\", \"\", 0.0, 0.0, 0.0, 0, 0, false);\n" +
+                    "  if (n == 20) ClosePosition(\"\", 2.0, Symbol, AccountName());\n};\n");
+                TesterPanel panel = Chart(count);
                 Call(builder, "RunModule", module);
                 object controller = builder.GetType().GetProperty("Debugger", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(builder, null);
                 IList reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
@@ -89,6 +97,34 @@ namespace ProTrader.Tests.BuilderDebug
                 string report = reports.Count == 0 ? "" : ((System.Xml.XmlDocument)Call(reports[0], "GetReport")).OuterXml;
                 Directory.Delete(root, true);
                 return new[] { panel.currentQuote.ToString(), Call(controller, "IsRunning").ToString(), report };
+            }
+
+            /// <summary>
+            /// Debugs a strategy whose entry point calls a function, with the watch open and a
+            /// breakpoint on an editor line: Run, then each step; the editor line and n at each stop.
+            /// </summary>
+            public string[] Debug(int breakpoint, int[] steps)
+            {
+                ProjectModule module = Build("Stepped", "global int n = 0;\nfunction int Twice(int x)\n{\n  int y = x * 2;\n  return y;\n};\n" +
+                    "function void OnQuote() entry\n{\n  n = n + 1;\n  n = Twice(n) - n;\n  n = n + 10;\n};\n");
+                Call(editor, "AddIconBarBreakPointStopLine", breakpoint);
+                Chart(50);
+                Call(builder, "OpenPanel", "BUILDERWATCHPANEL", true, true); // View › watch
+                object runner = Call(builder, "GetTester");
+                List<string> stops = new List<string>();
+                Call(builder, "RunModule", module);
+                foreach (int step in steps)
+                {
+                    object last = Field(runner, "snapshot");
+                    if (step >= 0)
+                        Call(runner, "SetStep", (DebuggingStep)step);
+                    for (DateTime end = DateTime.Now.AddSeconds(20); !((bool)Call(runner, "IsPaused") && Field(runner, "snapshot") != last) && DateTime.Now < end; Thread.Sleep(10))
+                        Application.DoEvents();
+                    stops.Add((bool)Call(runner, "IsPaused") ? Field(runner, "line") + ":" + Call(runner, "VariableAsString", Call(runner, "FindVariableByName", "n")) : "running");
+                }
+                Call(runner, "SetStep", DebuggingStep.Stop);
+                Directory.Delete(root, true);
+                return stops.ToArray();
             }
         }
 
@@ -115,6 +151,23 @@ namespace ProTrader.Tests.BuilderDebug
             Assert.Equal("200", state[0]); // the chart followed the replay to its last bar
             Assert.Contains("<td>builder.strategytester.deals</td><td>4</td>", state[2]);
             Assert.Contains("<td>builder.strategytester.profit</td>", state[2]);
+        }
+
+        [Fact]
+        public void ContinueRunsToTheNextBreakpointHit()
+        {
+            string[] stops = InBuilder(p => p.Debug(8, new[] { -1, (int)DebuggingStep.Run }));
+            Assert.Equal(new[] { "8:0", "8:11" }, stops);
+        }
+
+        [Fact]
+        public void StepsStopOnTheNextLineOfTheirCall()
+        {
+            int into = (int)DebuggingStep.StepInto, over = (int)DebuggingStep.StepOver;
+            string[] stops = InBuilder(p => p.Debug(8, new[] { -1, over, into, over, over, into, over, into, (int)DebuggingStep.StepOut }));
+            // Over to the call, into Twice, over its last line back to the caller's next line; the
+            // next quote, into Twice again and out to the caller's next line.
+            Assert.Equal(new[] { "8:0", "9:1", "3:1", "4:1", "10:1", "8:11", "9:12", "3:12", "10:12" }, stops);
         }
     }
 }

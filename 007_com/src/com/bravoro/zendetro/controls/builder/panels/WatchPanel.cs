@@ -416,10 +416,12 @@ namespace com.bravoro.zendetro.controls.builder.panels
             if (hasChanged)
             {
                 // The flag keeps this programmatic write from being taken as a user edit and
-                // pushed back into storage, which would call updateAllRows again.
+                // pushed back into storage, which would call updateAllRows again. It is put back
+                // as it was: a row being added (AddFilterSymbol) holds it for its value cell too.
+                bool setting = isSettingValue;
                 isSettingValue = true;
                 r.Cells[1].Value = what;
-                isSettingValue = false;
+                isSettingValue = setting;
             }
             // Red marks a value that differs from the one shown; an unchanged row with needMark
             // set goes back to black, so the red lasts one update.
