@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -49,7 +50,7 @@ namespace ProTrader.Tests.BuilderDebug
                 using (CreateProjectScreen screen = new CreateProjectScreen((Solution)Call(builder, "getSolution")))
                 {
                     ((TextBox)Field(screen, "nameTextBox")).Text = name;
-                    ((TextBox)Field(screen, "folderTextBox")).Text = root;
+                    ((TextBox)Field(screen, "folderTextBox")).Text = root + "\\"; // as the screen's own "...\\Strategies\\"
                     Call(screen, "ok_Click", null, EventArgs.Empty);
                     Call(builder, "CreateAndAddModuleFromCreationScreen", screen);
                 }
@@ -126,6 +127,27 @@ namespace ProTrader.Tests.BuilderDebug
                 Directory.Delete(root, true);
                 return stops.ToArray();
             }
+
+            /// <summary>
+            /// A new project's file, then another file, each opened twice from the explorer, the
+            /// File menu or the command line, with either separator: the editors and recent files
+            /// that name each.
+            /// </summary>
+            public string[] OpenTwice()
+            {
+                Build("Opened", "function void OnQuote() entry\n{\n};\n");
+                File.Copy(Path.Combine(root, "Opened.ptl"), Path.Combine(root, "Other.ptl"));
+                foreach (string path in new[] { root + "/Opened.ptl", root + "\\Other.ptl", root + "/Other.ptl" })
+                    Call(builder, "OpenFile", path);
+                List<string> names = new List<string>();
+                foreach (EditorsPanel panel in (IEnumerable)Call(builder, "GetPanelsByMode", "BUILDEREDITORSPANEL"))
+                    if (Call(panel, "GetFileName") != null) // the workspace's empty editor names none
+                        names.Add(Path.GetFileName(((string)Call(panel, "GetFileName")).Replace('\\', '/')));
+                object settings = builder.GetType().GetProperty("BuilderSettings", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(builder, null);
+                string recent = string.Join(";", (string[])settings.GetType().GetProperty("WorkingFilesNames", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(settings, null));
+                Directory.Delete(root, true);
+                return new[] { string.Join(";", names.ToArray()), recent };
+            }
         }
 
         static string[] InBuilder(Func<Probe, string[]> job)
@@ -168,6 +190,14 @@ namespace ProTrader.Tests.BuilderDebug
             // Over to the call, into Twice, over its last line back to the caller's next line; the
             // next quote, into Twice again and out to the caller's next line.
             Assert.Equal(new[] { "8:0", "9:1", "3:1", "4:1", "10:1", "8:11", "9:12", "3:12", "10:12" }, stops);
+        }
+
+        [Fact]
+        public void AnOpenFileIsBroughtForwardNotOpenedAgain()
+        {
+            string[] state = InBuilder(p => p.OpenTwice());
+            Assert.Equal("Opened.ptl;Other.ptl", state[0]);
+            Assert.Equal(1, state[1].Split(';').Count(n => n.EndsWith("Other.ptl")));
         }
     }
 }

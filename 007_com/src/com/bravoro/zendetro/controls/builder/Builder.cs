@@ -1770,12 +1770,15 @@ namespace com.bravoro.zendetro.controls.builder
                 if (File.Exists(newFileName))
                     fileName = newFileName;
             }
+            // Paths are compared in full form, which writes each separator alike ("\\" from the
+            // new-project screen, "/" from the explorer under Mono).
+            fileName = Path.GetFullPath(fileName);
             List<ApplicationPanelNew> editorWindows = GetPanelsByMode("BUILDEREDITORSPANEL");
             // A file that is already open only brings its editor forward and is not added to the
             // working files again.
             foreach (EditorsPanel thisWindow in editorWindows)
             {
-                if (thisWindow.GetFileName() == fileName)
+                if (thisWindow.GetFileName() != null && Path.GetFullPath(thisWindow.GetFileName()) == fileName)
                 {
                     thisWindow.ActivatePanel();
                     return;
