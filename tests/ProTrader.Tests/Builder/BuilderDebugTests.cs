@@ -18,8 +18,9 @@ using Xunit;
 namespace ProTrader.Tests.BuilderDebug
 {
     /// <summary>
-    /// The Builder's tester and debugger on a strategy of the built-in workspace: Run on a tester
-    /// chart that holds more bars than it shows, and the steps from a breakpoint.
+    /// The Builder's tester, debugger and editors on strategies of its built-in workspace: Run on
+    /// a tester chart that took more bars than it showed, continue and steps from a breakpoint
+    /// with the watch open, and a file opened again.
     /// </summary>
     public class BuilderDebugTests
     {
@@ -74,7 +75,6 @@ namespace ProTrader.Tests.BuilderDebug
                 wrapper.ReloadWaiter = chart;
                 wrapper.LoadHistoryCallback(chart, new LoadedItemArgs(chart));
                 chart.Reload(bars, 1, false, 0); // the shown chart takes more bars, as a live one does
-
                 return panel;
             }
 
@@ -129,9 +129,9 @@ namespace ProTrader.Tests.BuilderDebug
             }
 
             /// <summary>
-            /// A new project's file, then another file, each opened twice from the explorer, the
-            /// File menu or the command line, with either separator: the editors and recent files
-            /// that name each.
+            /// A new project's file opened again from the explorer (slashes), and another file
+            /// opened with backslashes, then with slashes: the files the editors and the recent
+            /// files name.
             /// </summary>
             public string[] OpenTwice()
             {
