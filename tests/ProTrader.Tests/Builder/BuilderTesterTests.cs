@@ -11,7 +11,10 @@ using com.bravoro.zendetro.controls.builder;
 using com.bravoro.zendetro.controls.builder.panels;
 using com.bravoro.zendetro.controls.builder.screens;
 using ProTrader.Tests.Programs;
+using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
+using PTLRuntime;
+using PTLRuntime.Shared;
 using Xunit;
 
 namespace ProTrader.Tests.BuilderTester
@@ -26,7 +29,7 @@ namespace ProTrader.Tests.BuilderTester
         public class Probe : ProgramsTests.Program, IExternalEditor
         {
             public bool IsChanged { get { return true; } }
-            public string GetText()
+            public virtual string GetText()
             {
                 return "global int n = 0;\nfunction void OnQuote() entry\n{\n  n = n + 1;\n" +
                     "  if (n == 3) SubmitOrder(Symbol, 10000, 1.0, 0.0, 0.0, 10008, 10031, AccountName(), \"\", D'9999.12.12', \"\", \"\", 0.0, 0.0, 0.0, 0, 0, false);\n" +
@@ -39,9 +42,14 @@ namespace ProTrader.Tests.BuilderTester
                 return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
             }
 
-            public string[] Run()
+            /// <summary>The new project's language; null keeps the new-project screen's own.</summary>
+            protected virtual ProgramLanguage? Language { get { return null; } }
+
+            /// <summary>The chart's last replayed bar, the reports' count, then each run's report.</summary>
+            public string[] Run(int runs = 1)
             {
                 typeof(ProgramsTests.Program).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { typeof(BuilderStarter) });
+                Processor.AddSearchDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Packages"));
                 com.bravoro.zendetro.controls.builder.Builder builder = com.bravoro.zendetro.controls.builder.Builder.Create();
                 builder.initialize(new BuilderStarter(), new string[0]);
                 builder.Show();
@@ -53,6 +61,10 @@ namespace ProTrader.Tests.BuilderTester
                     BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
                     ((TextBox)typeof(CreateProjectScreen).GetField("nameTextBox", flags).GetValue(screen)).Text = "Tested";
                     ((TextBox)typeof(CreateProjectScreen).GetField("folderTextBox", flags).GetValue(screen)).Text = root;
+                    ComboBox languages = (ComboBox)typeof(CreateProjectScreen).GetField("languageCombo", flags).GetValue(screen);
+                    foreach (LanguageDefinition definition in languages.Items)
+                        if (definition.Language == Language)
+                            languages.SelectedItem = definition;
                     typeof(CreateProjectScreen).GetMethod("ok_Click", flags).Invoke(screen, new object[] { null, EventArgs.Empty });
                     solution.AddModule(screen);
                 }
@@ -68,16 +80,23 @@ namespace ProTrader.Tests.BuilderTester
                 wrapper.ReloadWaiter = chart;
                 wrapper.LoadHistoryCallback(chart, new LoadedItemArgs(chart));
 
-                Call(builder, "RunModule", module);
-                IList reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
-                for (DateTime end = DateTime.Now.AddSeconds(20); reports.Count == 0 && DateTime.Now < end; Thread.Sleep(20))
+                List<string> state = new List<string> { "", "" };
+                IList reports = null;
+                for (int run = 1; run <= runs; run++)
                 {
-                    Application.DoEvents();
+                    Call(builder, "RunModule", module);
                     reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
+                    for (DateTime end = DateTime.Now.AddSeconds(20); reports.Count < run && DateTime.Now < end; Thread.Sleep(20))
+                    {
+                        Application.DoEvents();
+                        reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
+                    }
+                    state.Add(reports.Count < run ? "" : ((System.Xml.XmlDocument)Call(reports[run - 1], "GetReport")).OuterXml + ((System.Xml.XmlDocument)Call(reports[run - 1], "GetDocument")).OuterXml);
                 }
-                string report = reports.Count == 0 ? "" : ((System.Xml.XmlDocument)Call(reports[0], "GetReport")).OuterXml + ((System.Xml.XmlDocument)Call(reports[0], "GetDocument")).OuterXml;
                 Directory.Delete(root, true);
-                return new[] { panel.currentQuote.ToString(), reports.Count.ToString(), report };
+                state[0] = panel.currentQuote.ToString();
+                state[1] = reports.Count.ToString();
+                return state.ToArray();
             }
 
             static BaseInterval Bar(double price, DateTime time)

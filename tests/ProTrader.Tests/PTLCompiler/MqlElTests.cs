@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Reflection;
-using System.Threading;
-using System.Windows.Forms;
 using System.Xml;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cash;
@@ -12,11 +9,6 @@ using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
 using PTLRuntime;
 using PTLRuntime.Shared;
-using com.bravoro.zendetro.chart;
-using com.bravoro.zendetro.controls.builder;
-using com.bravoro.zendetro.controls.builder.panels;
-using com.bravoro.zendetro.controls.builder.screens;
-using ProTrader.Tests.Programs;
 using Xunit;
 
 namespace ProTrader.Tests.PTLCompiler
@@ -85,10 +77,9 @@ namespace ProTrader.Tests.PTLCompiler
         /// The Builder's Run of an MQL advisor on the tester chart's three bars (closes 1.1, 1.2, 1.3),
         /// twice: it buys on the first replayed bar and closes on the third, reading Close and Bars.
         /// </summary>
-        public class TesterProbe : ProgramsTests.Program, IExternalEditor
+        public class TesterProbe : ProTrader.Tests.BuilderTester.BuilderTesterTests.Probe
         {
-            public bool IsChanged { get { return true; } }
-            public string GetText()
+            public override string GetText()
             {
                 return "int start()\n{\n" +
                     "  if (Bars == 1 && Close[0] < 1.15 && OrdersTotal() == 0) SubmitOrder(Symbol, 10000, 1.0, 0.0, 0.0, 10008, 10031, AccountName(), \"\", D'9999.12.12', \"\", \"\", 0.0, 0.0, 0.0, 0, 0, false);\n" +
@@ -96,68 +87,7 @@ namespace ProTrader.Tests.PTLCompiler
                     "  return(0);\n}\n";
             }
 
-            static object Call(object target, string method, params object[] args)
-            {
-                return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-            }
-
-            public string Run()
-            {
-                typeof(ProgramsTests.Program).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { typeof(BuilderStarter) });
-                Processor.AddSearchDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Packages"));
-                com.bravoro.zendetro.controls.builder.Builder builder = com.bravoro.zendetro.controls.builder.Builder.Create();
-                builder.initialize(new BuilderStarter(), new string[0]);
-                builder.Show();
-                string root = Path.Combine(Path.GetTempPath(), "mqltester-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(root);
-                Solution solution = (Solution)Call(builder, "getSolution");
-                using (CreateProjectScreen screen = new CreateProjectScreen(solution))
-                {
-                    BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-                    ((TextBox)typeof(CreateProjectScreen).GetField("nameTextBox", flags).GetValue(screen)).Text = "MqlTested";
-                    ((TextBox)typeof(CreateProjectScreen).GetField("folderTextBox", flags).GetValue(screen)).Text = root;
-                    ComboBox languages = (ComboBox)typeof(CreateProjectScreen).GetField("languageCombo", flags).GetValue(screen);
-                    foreach (LanguageDefinition definition in languages.Items)
-                        if (definition.Language == ProgramLanguage.MQL4)
-                            languages.SelectedItem = definition;
-                    typeof(CreateProjectScreen).GetMethod("ok_Click", flags).Invoke(screen, new object[] { null, EventArgs.Empty });
-                    solution.AddModule(screen);
-                }
-                ProjectModule module = (ProjectModule)solution.GetModuleByName("MqlTested");
-                module.Editor = this;
-                CompilationEventArgs built = null;
-                solution.AfterCompilation += delegate(ProjectModule sender, CompilationEventArgs e) { built = e; };
-                if (!solution.Build(module))
-                    return built.ErrorText + " line " + built.LineNumber;
-                module.Editor = null;
-                TesterPanel panel = (TesterPanel)Call(builder, "OpenPanel", "BUILDERTESTERPANEL", true, true);
-                CashItem chart = new CashItem("EUR/USD", 1, 1, null, false);
-                DateTime t = DateTime.Today.AddHours(10);
-                chart.Reload(new ArrayList { Bar(1.1, t), Bar(1.2, t.AddMinutes(1)), Bar(1.3, t.AddMinutes(2)) }, 1, false, 0);
-                ChartWrapper wrapper = (ChartWrapper)Call(panel, "GetChartWrapper");
-                wrapper.ReloadWaiter = chart;
-                wrapper.LoadHistoryCallback(chart, new LoadedItemArgs(chart));
-
-                string result = "";
-                for (int run = 1; run <= 2; run++)
-                {
-                    Call(builder, "RunModule", module);
-                    IList reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
-                    for (DateTime end = DateTime.Now.AddSeconds(20); reports.Count < run && DateTime.Now < end; Thread.Sleep(20))
-                    {
-                        Application.DoEvents();
-                        reports = (IList)Call(Call(Call(builder, "GetTester"), "GetResults"), "GetReports");
-                    }
-                    result += reports.Count < run ? "no report;" : ((XmlDocument)Call(reports[run - 1], "GetReport")).OuterXml + ";";
-                }
-                Directory.Delete(root, true);
-                return result;
-            }
-
-            static BaseInterval Bar(double price, DateTime time)
-            {
-                return new BaseInterval(new double[] { time.Ticks, price, price, price, price, 10 }, 1, 0);
-            }
+            protected override ProgramLanguage? Language { get { return ProgramLanguage.MQL4; } }
         }
 
         [Fact]
@@ -168,10 +98,10 @@ namespace ProTrader.Tests.PTLCompiler
             AppDomain domain = AppDomain.CreateDomain("mql-tester", null, setup);
             try
             {
-                string[] runs = ((TesterProbe)domain.CreateInstanceAndUnwrap(typeof(TesterProbe).Assembly.FullName, typeof(TesterProbe).FullName)).Run().Split(';');
+                string[] runs = ((TesterProbe)domain.CreateInstanceAndUnwrap(typeof(TesterProbe).Assembly.FullName, typeof(TesterProbe).FullName)).Run(2);
                 // Each run, the second one too, buys on the first bar and sells on the third.
-                Assert.Contains("<td>builder.strategytester.longs</td><td>1 (100.00%)</td>", runs[0]);
-                Assert.Contains("<td>builder.strategytester.longs</td><td>1 (100.00%)</td>", runs[1]);
+                Assert.Contains("<td>builder.strategytester.longs</td><td>1 (100.00%)</td>", runs[2]);
+                Assert.Contains("<td>builder.strategytester.longs</td><td>1 (100.00%)</td>", runs[3]);
             }
             finally
             {
