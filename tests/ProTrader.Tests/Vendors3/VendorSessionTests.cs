@@ -34,7 +34,7 @@ namespace ProTrader.Tests.Vendors3
         }
 
         /// <summary>A terminal application (with the GUI invoker given) whose one active connection is conn.</summary>
-        static BaseApplication App(Connection conn, System.Windows.Forms.Control invoker)
+        internal static BaseApplication App(Connection conn, System.Windows.Forms.Control invoker)
         {
             VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(VendorSessionTests).Assembly.CodeBase).LocalPath));
             BaseApplication app = new BaseApplication();

@@ -389,9 +389,11 @@ namespace com.bravoro.zendetro.gui.element {
       if (groupsInfo.GroupIndex[2] != -1)
         createSubGroups(2, true);
 
-      // Headers are appended at the end and then moved into place by the sort. Each header
-      // compares equal to its own rows on the group columns and sorts just before them.
-      Rows.AddRange(groupedRows.ToArray());
+      // Headers are inserted at the top and then moved into place by the sort. Each header
+      // compares equal to its own rows on the group columns and sorts just before them. At the top,
+      // the row Mono makes current on an add is a shown header, not one past the hidden rows it
+      // would scroll to.
+      Rows.InsertRange(0, groupedRows.ToArray());
       Sort(multyColumnComparer);
 
       // Saved collapse states override the defaults set above. A group value never seen before
