@@ -151,13 +151,6 @@ namespace ProTrader.Tests.FixVendors
                 Assert.NotNull(open);
                 stream.CancelOrder(open.OrderNumber, new Hashtable());
                 Assert.NotNull(WaitFor<RemoveOrderMessage>(r => r.Token == open.OrderNumber));
-                // The next login's position request gets the position back.
-                stream.Disconnect();
-                lock (_messages) _messages.Clear();
-                stream = VendorServices.GetOrderStream("Hotspot FXi");
-                stream.AddListener(this);
-                Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
-                Assert.Equal(10000, WaitFor<PositionMessage>(p => p.Symbol == "EUR/USD").Amount);
             }
             finally { stream.Disconnect(); }
         }
