@@ -83,6 +83,10 @@ namespace ProTrader.Tests.Chart
             IHistoryStream saver = VendorServices.GetHistoryStream("OFFLINELOADER");
             saver.SetParameters(new Hashtable { { "offlineDir", Utils.DefaultAppOfflineDir } });
             IHistoryStream emulator = VendorServices.GetHistoryStream("EMULATOR");
+            // As the emulator is made, its reader is pointed at the terminal's offline folder, whose name follows the
+            // branding that an earlier test of this process may have loaded since the emulator was made.
+            IHistoryStream reader = (IHistoryStream)typeof(VeldeVo.Emulator.TradeServerEmulator).GetField("historyStream", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(emulator);
+            reader.SetParameters(new Hashtable { { "offlineDir", Utils.DefaultAppOfflineDir } });
             string file = Utils.DefaultAppOfflineDir + "T27_USD(EMULATOR).1";
             try
             {

@@ -35,6 +35,7 @@ namespace ProTrader.Tests.Screens2
             Assert.IsType<DateTime>(new com.bravoro.zendetro.cache.StrategyItem(strategy).getValue(start, null));
             panel.destroy();
             panel.Dispose();
+            PlatformExecution.AlertEvent -= AlertPanel.AddAlert; // the static handler each TradePanel adds
         }
 
         [Fact]
@@ -62,6 +63,7 @@ namespace ProTrader.Tests.Screens2
             }
             panel.Dispose();
             chart.Dispose();
+            PlatformExecution.AlertEvent -= AlertPanel.AddAlert;
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Reflection;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
+using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui;
@@ -89,6 +90,7 @@ namespace ProTrader.Tests.Screens2
             Assert.IsType<com.bravoro.zendetro.gui.panel.PositionsPanel>(positions);
             ITableItem positionRow = Assert.Single(positions.list2.rowsList);
             Assert.Contains("EUR/USD", Column(positionRow, 0) + " " + Column(positionRow, 1) + " " + Column(positionRow, 2));
+            PlatformExecution.AlertEvent -= AlertPanel.AddAlert; // the static handler each TradePanel adds
         }
     }
 }
