@@ -306,13 +306,14 @@ namespace FXServer
             body.Write(new byte[] { (byte)(count * 28 >> 24), (byte)(count * 28 >> 16), (byte)(count * 28 >> 8), (byte)(count * 28) }, 0, 4);
             float live;
             lock (orders) live = count > 0 ? last[id - 1] : 0;
+            long current = now / 60000;
             for (int k = 0; k < count; k++)
             {
                 // Each bar closes at its time and opens a period earlier, on the instrument's path,
                 // so the newest bar closes at the live bid; its high and low reach past both.
-                long minute = now / 60000 - k * minutes;
-                float open = PriceAt(id, minute - minutes, now / 60000, live), close = PriceAt(id, minute, now / 60000, live),
-                    middle = PriceAt(id, minute - minutes / 2, now / 60000, live);
+                long minute = current - k * minutes;
+                float open = PriceAt(id, minute - minutes, current, live), close = PriceAt(id, minute, current, live),
+                    middle = PriceAt(id, minute - minutes / 2, current, live);
                 float high = Math.Max(Math.Max(open, close), middle) + 0.0001f * (minute % 3), low = Math.Min(Math.Min(open, close), middle) - 0.0001f * (minute / 3 % 3);
                 foreach (byte[] part in new[] { BitConverter.GetBytes(now - k * minutes * 60000L), Float(open), Float(close), Float(high), Float(low), Float(50 + (minute * 7919 + id * 31) % 200) })
                     body.Write(part, 0, part.Length);

@@ -260,9 +260,11 @@ namespace PATSVendor
         {
             ArrayList kinds = (ArrayList)subscribed[symbol];
             if (kinds != null)
+            {
                 kinds.Remove(services[0]);
-            if (kinds != null && kinds.Count > 0)
-                return true;
+                if (kinds.Count > 0)
+                    return true;
+            }
             subscribed.Remove(symbol);
             return api != null && api.ptUnsubscribePrice(symbol) == PatsApi.ptSuccess;
         }
