@@ -2433,6 +2433,9 @@ namespace com.bravoro.zendetro.controls.panels
 				{
 						return;
 				}
+				// The wrapper's own controls pass their keys to keyDowned; the panel (KeyPreview) would run it a second time.
+				if (chart.ContainsFocus)
+					return;
 	
 				chart.keyDowned(this, e);
 			}
