@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using com.bravoro.zendetro.chart;
 
 namespace Alerts
@@ -19,6 +21,26 @@ namespace Alerts
 			stickTo2 = stick;
 			canDrag2 = true;
 			selectedPoint = -1;
+		}
+	}
+
+	/// <summary>Fibonacci time zones: a vertical line at 0, 1, 2, 3, 5, 8, 13... bars from the point.</summary>
+	internal class FibonacciTimeZones : StickBarIndicator
+	{
+		public FibonacciTimeZones(ChartPanel p, int stick) : base(p, stick)
+		{
+		}
+
+		public override void Paint(Graphics g, ChartPanel panel, ChartGrid grid)
+		{
+			int x = ToScreen(panel, grid, points[0]).X, bar = panel.XOf(1) - panel.XOf(0);
+			using (Pen p = new Pen(Color.FromArgb(color2), Math.Max(1, width)))
+			{
+				p.DashStyle = ChartUtil.GetDashStyle(style);
+				g.DrawLine(p, x, grid.OriginY, x, grid.OriginY + grid.Height);
+				for (long a = 1, b = 2; bar > 0 && x + a * bar <= grid.OriginX + grid.Width; b = a + b, a = b - a)
+					g.DrawLine(p, (int)(x + a * bar), grid.OriginY, (int)(x + a * bar), grid.OriginY + grid.Height);
+			}
 		}
 	}
 }

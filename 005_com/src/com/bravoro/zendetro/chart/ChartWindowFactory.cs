@@ -46,10 +46,10 @@ namespace com.bravoro.zendetro.chart
             if (Matches(name, "chart.tools.FibFan", out stick)) return new FibonacciTools.FibonacciLines(chart, stick);
             if (Matches(name, "chart.tools.FibArc", out stick)) return new MarkerPresets.FibonacciArcDrawing(chart, stick);
             if (Matches(name, "chart.tools.FibTga", out stick)) return new MetaStockCodes.FibonacciExtension(chart, stick);
-            if (Matches(name, "chart.tools.FibSpiral", out stick)) return new Alerts.TriplePointTool(chart, stick);
-            if (Matches(name, "chart.tools.FibTz", out stick)) return new Alerts.StickBarIndicator(chart, stick);
-            if (Matches(name, "chart.tools.FibPhiChannel", out stick)) return new Alerts.TriplePointTool(chart, stick);
-            if (Matches(name, "chart.tools.AndrewPitchfork", out stick)) return new Alerts.TriplePointTool(chart, stick);
+            if (Matches(name, "chart.tools.FibSpiral", out stick)) return new Alerts.FibonacciSpiral(chart, stick);
+            if (Matches(name, "chart.tools.FibTz", out stick)) return new Alerts.FibonacciTimeZones(chart, stick);
+            if (Matches(name, "chart.tools.FibPhiChannel", out stick)) return new Alerts.FibonacciPhiChannel(chart, stick);
+            if (Matches(name, "chart.tools.AndrewPitchfork", out stick)) return new Alerts.AndrewPitchfork(chart, stick);
             if (Matches(name, "chart.tools.horizontal", out stick)) return new MarkerPresets.AlertLine(chart, stick);
             if (Matches(name, "chart.tools.vertical", out stick)) return new StickLineIndicator(chart, stick);
             if (Matches(name, "chart.tools.Polygon", out stick)) return new MarkerPresets.PointSeriesTool(chart, stick, 3);
