@@ -26,6 +26,9 @@ namespace AutomaticUpdateAgent
 
         public ProgressDelegate OnProgress = null;
 
+        // the window the download runs for: its error boxes show on that window's thread
+        public Control Owner = null;
+
         // the request being read, so that Interrupt can abort a read that waits
         private HttpWebRequest httpReq;
 
@@ -138,6 +141,13 @@ namespace AutomaticUpdateAgent
         }
         #endregion
 
+        private DialogResult AskRetry(string text, string caption)
+        {
+            if (Owner != null && Owner.InvokeRequired)
+                return (DialogResult)Owner.Invoke(new Func<string, string, DialogResult>(AskRetry), text, caption);
+            return System.Windows.Forms.MessageBox.Show(Owner, text, caption, MessageBoxButtons.RetryCancel);
+        }
+
         // stops the download: the request is aborted and the error it causes is not shown
         public void Interrupt()
         {
@@ -239,7 +249,7 @@ namespace AutomaticUpdateAgent
                     UpdateManager.Log("Error message: " + exc.Message);
                     if (!(exc is ThreadAbortException) && (!HideErrors))
                     {
-                        DialogResult res = System.Windows.Forms.MessageBox.Show(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName, MessageBoxButtons.RetryCancel);
+                        DialogResult res = AskRetry(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName);
                         if (res == DialogResult.Retry)
                         {
                             continue;
@@ -312,7 +322,7 @@ namespace AutomaticUpdateAgent
                             fStream.Flush();
                             fStream.Close();
                         }
-                        DialogResult test = System.Windows.Forms.MessageBox.Show(e.Message, Resources.getResource("errorOccuredDuring") + " " + fileName, MessageBoxButtons.RetryCancel);
+                        DialogResult test = AskRetry(e.Message, Resources.getResource("errorOccuredDuring") + " " + fileName);
                         if (test == DialogResult.Cancel)
                             return false;
                         else if (test == DialogResult.Retry)
@@ -325,7 +335,7 @@ namespace AutomaticUpdateAgent
                         UpdateManager.Log("Error message: " + exc.Message);
                         if (!(exc is ThreadAbortException) && (!HideErrors))
                         {
-                            DialogResult res = System.Windows.Forms.MessageBox.Show(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName, MessageBoxButtons.RetryCancel);
+                            DialogResult res = AskRetry(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName);
                             if (res == DialogResult.Retry) break;
                         }
                         if (fStream != null)
@@ -411,7 +421,7 @@ namespace AutomaticUpdateAgent
                     UpdateManager.Log("Error message: " + exc.Message);
                     if (!(exc is ThreadAbortException) && (!HideErrors))
                     {
-                        DialogResult res = System.Windows.Forms.MessageBox.Show(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName, MessageBoxButtons.RetryCancel);
+                        DialogResult res = AskRetry(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName);
                         if (res == DialogResult.Retry)
                         {
                             continue;
@@ -484,7 +494,7 @@ namespace AutomaticUpdateAgent
                             fStream.Flush();
                             fStream.Close();
                         }
-                        DialogResult test = System.Windows.Forms.MessageBox.Show(e.Message, Resources.getResource("errorOccuredDuring") + " " + fileName, MessageBoxButtons.RetryCancel);
+                        DialogResult test = AskRetry(e.Message, Resources.getResource("errorOccuredDuring") + " " + fileName);
                         if (test == DialogResult.Cancel)
                             return false;
                         else if (test == DialogResult.Retry)
@@ -497,7 +507,7 @@ namespace AutomaticUpdateAgent
                         UpdateManager.Log("Error message: " + exc.Message);
                         if (!(exc is ThreadAbortException) && (!HideErrors))
                         {
-                            DialogResult res = System.Windows.Forms.MessageBox.Show(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName, MessageBoxButtons.RetryCancel);
+                            DialogResult res = AskRetry(exc.Message + "\n" + Resources.getResource("tryAgain"), Resources.getResource("errorOccuredDuring") + " " + fileName);
                             if (res == DialogResult.Retry) break;
                         }
                         if (fStream != null)

@@ -35,6 +35,7 @@ namespace AutomaticUpdateAgent
             button1.Text = Resouce.GetString("Cancel");
             label1.Text = Resouce.GetString(install ? "Installing" : "Downloading");
             updateManager.Progress += new UpdProgressDelegate(updateManager_Progress);
+            updateManager.FileDownloader.Owner = this;
         }
 
         public Image Logo

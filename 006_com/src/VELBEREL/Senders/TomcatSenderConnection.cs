@@ -80,7 +80,6 @@ namespace VELBEREL.Senders
 			}
 			else
 				return Result.Error;
-			AddSent(1);
 			return Result.OK;
 		}
 
