@@ -226,6 +226,12 @@ class IntegralQuoteItem : TTVendor.QuoteItem
         }
     }
 
+    /// <summary>The services still subscribed; Integral sends no security definitions, so Count stays 0.</summary>
+    internal int ServiceCount
+    {
+        get { return FSubscrServices.Count; }
+    }
+
     public override void Unsubscribe(int service)
     {
         if (FSubscrServices.Contains(service))

@@ -2,7 +2,8 @@
 // a plain FIX acceptor on 127.0.0.1. It accepts a logon whose password (554, else 96) is the given one
 // and rejects any other (sequence numbers start afresh at each logon). Each known symbol has its own
 // price that moves from the last one; a security definition request gets the definition, a market
-// data request a snapshot (bid and offer) and, while subscribed, a new snapshot as the price moves;
+// data request a snapshot (bid and offer) and, while subscribed, a new snapshot as the price moves
+// (each request apart by its MDReqID, which an unsubscribe names to end it);
 // TT's gateway status request the market's gateways; Hotspot's position request the session's fills;
 // a new order an execution report (new; a market order then fills at the bid or offer, a limit order
 // once the offer (buy) or the bid (sell) reaches its price), a cancel of a working order a cancelled
@@ -118,7 +119,8 @@ namespace FixAcceptor
                         string reqType = sym.IsSetField(Tags.SubscriptionRequestType) ? sym.GetString(Tags.SubscriptionRequestType) : message.GetString(Tags.SubscriptionRequestType);
                         lock (_subscriptions)
                         {
-                            _subscriptions.RemoveAll(s => s.Item3.Equals(sessionID) && s.Item2.GetString(Tags.Symbol) == sym.GetString(Tags.Symbol));
+                            // A request is kept apart by its MDReqID (the group's, else the message's); an unsubscribe ends only the one it names.
+                            _subscriptions.RemoveAll(s => s.Item3.Equals(sessionID) && MDReqID(s.Item1, s.Item2) == MDReqID(message, sym));
                             if (reqType == "2")
                                 continue;
                             if (!Bids.ContainsKey(sym.GetString(Tags.Symbol)))
@@ -185,6 +187,11 @@ namespace FixAcceptor
             Message reply = new Message();
             reply.Header.SetField(new MsgType(msgType));
             return reply;
+        }
+
+        private static string MDReqID(Message request, Group sym)
+        {
+            return sym.IsSetField(Tags.MDReqID) ? sym.GetString(Tags.MDReqID) : request.GetString(Tags.MDReqID);
         }
 
         private static void Copy(FieldMap from, FieldMap to, params int[] tags)

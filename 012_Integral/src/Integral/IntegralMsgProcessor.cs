@@ -343,7 +343,7 @@ namespace Integral
                     TTVendor.QuoteItem t = FSubscrItem[symbol];
                     t.Unsubscribe(serviceId);
 
-                    if (t.Count == 0)
+                    if (((IntegralQuoteItem)t).ServiceCount == 0)
                         FSubscrItem.Remove(symbol);                    
 
                     return true;

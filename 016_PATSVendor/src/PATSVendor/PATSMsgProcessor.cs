@@ -433,7 +433,9 @@ namespace PATSVendor
             position.Symbol = contract;
             position.PositionId = "";
             position.OperationType = held[0] >= 0 ? ORDER_BUY : ORDER_SELL;
-            position.Amount = position.CloseableShares = (float)Math.Abs(held[0]);
+            // The terminal takes the side from the sign of Amount: a short is negative.
+            position.Amount = (float)held[0];
+            position.CloseableShares = (float)Math.Abs(held[0]);
             position.OpenPrice = (float)held[1];
             position.OpenTime = DateTime.UtcNow;
             return position;

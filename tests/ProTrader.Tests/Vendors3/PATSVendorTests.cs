@@ -99,7 +99,7 @@ namespace ProTrader.Tests.Vendors3
                 OrderExecuteMessage trade = Wait<OrderExecuteMessage>(m => m.Token == filled);
                 Assert.NotNull(trade);
                 PositionMessage position = Wait<PositionMessage>(m => m.Symbol == "NQZ6");
-                Assert.Equal(3f, position.Amount);
+                Assert.Equal(-3f, position.Amount);
                 Assert.Equal(10001, position.OperationType);
                 Assert.Equal(trade.Price, position.OpenPrice);
             }

@@ -1,0 +1,89 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.util;
+using Xunit;
+
+namespace ProTrader.Tests.FixVendors
+{
+    /// <summary>
+    /// A watchlist row's quotes while other screens take and drop services of its symbol, as the
+    /// quote cache asks the FIX vendors against the stand-in FIX counterparty.
+    /// </summary>
+    [Collection("VendorServices")]
+    public class FixVendorJobs3Tests : IClassFixture<FixAcceptorFixture>, IMessageListener
+    {
+        private readonly FixAcceptorFixture _acceptor;
+        private readonly List<Message> _messages = new List<Message>();
+
+        public FixVendorJobs3Tests(FixAcceptorFixture acceptor)
+        {
+            _acceptor = acceptor;
+            VendorServices.LoadVendors(acceptor.Dir);
+        }
+
+        void IMessageListener.newMessage(Message message) { lock (_messages) _messages.Add(message); }
+
+        private T WaitFor<T>(Func<T, bool> match) where T : Message
+        {
+            T found = null;
+            for (DateTime end = DateTime.Now.AddSeconds(10); found == null && DateTime.Now < end; Thread.Sleep(50))
+                lock (_messages) found = _messages.OfType<T>().FirstOrDefault(match);
+            return found;
+        }
+
+        /// <summary>TT: an order on ABC takes and drops service 8 (an option request of ABC); the row's quotes go on.</summary>
+        [Fact]
+        public void TTRowQuotesGoOnAfterAnOrdersOptionRequest()
+        {
+            IQuoteStream stream = VendorServices.GetQuoteStream("TT");
+            stream.AddListener(this);
+            Hashtable parameters = VendorServices.GetQuoteLoginParameters("TT");
+            parameters["user"] = "trader1";
+            parameters["password"] = FixAcceptorFixture.Password;
+            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
+            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
+            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            try
+            {
+                stream.Subscribe("ABC", new object[] { 1 });
+                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC"));
+                stream.Subscribe("ABC", new object[] { 8 });
+                Assert.NotNull(WaitFor<Quote4Message>(q => true));
+                stream.Unsubscribe("ABC", new object[] { 8 });
+                Thread.Sleep(300);
+                lock (_messages) _messages.Clear();
+                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC"));
+            }
+            finally { stream.Disconnect(); }
+        }
+
+        /// <summary>Integral: order entry leaving EUR/USD drops a service the row does not hold; the row's quotes go on.</summary>
+        [Fact]
+        public void IntegralRowQuotesGoOnWhenAnotherServiceLeaves()
+        {
+            IQuoteStream stream = VendorServices.GetQuoteStream("Integral FX");
+            stream.AddListener(this);
+            Hashtable parameters = VendorServices.GetQuoteLoginParameters("Integral FX");
+            parameters["user"] = "trader3";
+            parameters["password"] = FixAcceptorFixture.Password;
+            parameters["address"] = _acceptor.Address;
+            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            try
+            {
+                stream.Subscribe("EUR/USD", new object[] { 1 });
+                stream.Subscribe("EUR/USD", new object[] { 2 });
+                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD"));
+                stream.Unsubscribe("EUR/USD", new object[] { 2 });
+                lock (_messages) _messages.Clear();
+                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD"));
+            }
+            finally { stream.Disconnect(); }
+        }
+    }
+}
