@@ -243,8 +243,10 @@ namespace Testing
 			if (proxy == null)
 				return;
 			double number = 0;
+			object old = proxy.GetValue();
+			// A number keeps the variable's type (an int stays an int).
 			if (value != null && CommonLib.Utils.TryParseDouble(value, ref number))
-				proxy.SetValue(number);
+				proxy.SetValue(old != null && old.GetType().IsPrimitive ? Convert.ChangeType(number, old.GetType()) : number);
 			else
 				proxy.SetValue(value);
 		}

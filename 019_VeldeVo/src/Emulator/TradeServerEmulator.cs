@@ -1270,8 +1270,11 @@ namespace VeldeVo.Emulator
             }
             if (message.ContainsKey("tester"))
             {
-                Clear();
+                // Each test starts from the deposit, so its statistics report its own profit.
                 currentAccount.callBack((ArrayList)message["tester"]);
+                currentAccount.setCash(currentAccount.getDeposit());
+                currentAccount.setLive(currentAccount.getDeposit());
+                Clear();
             }
             if (message.ContainsKey("UpdateInstrument"))
             {

@@ -126,6 +126,8 @@ namespace ProTrader.Tests.BuilderJobs2
                 object controller = Activator.CreateInstance(type, flags, null, new object[] { null }, null);
                 type.GetField("running", flags).SetValue(controller, true);
                 object runner = type.GetMethod("GetTestRunner").Invoke(controller, null);
+                // A run has begun (TestRunner.Begin): a stop waits for the chosen step, not 10 ms.
+                runner.GetType().GetField("disposed", flags).SetValue(runner, false);
                 object tester = type.GetProperty("Tester").GetValue(controller, null);
                 tester.GetType().GetField("Step").SetValue(tester, DebuggingStep.StepInto);
                 Func<int, DebuggingStep> statement = level =>
