@@ -1601,6 +1601,7 @@ namespace com.bravoro.zendetro.gui.element {
         if (MouseDragDrop != null && (hit.Type != DataGridViewHitTestType.Cell || hit.RowIndex != rowMoveIndex)) {
                     
           MouseDragDrop(this, e);
+          rowMoveIndex = -1; // the drag took the press
         }
       }
 
@@ -1614,7 +1615,12 @@ namespace com.bravoro.zendetro.gui.element {
     }
 
     protected override void OnMouseUp(MouseEventArgs e) {
+      // A release on the pressed cell begins the edit the press left to it (OnCellBeginEdit).
+      DataGridView.HitTestInfo hit = HitTest(e.X, e.Y);
+      bool click = rowMoveIndex != -1 && CurrentCell != null && !IsEditing && hit.RowIndex == CurrentCell.RowIndex && hit.ColumnIndex == CurrentCell.ColumnIndex;
       rowMoveIndex = -1;
+      if (click)
+        try { BeginEdit(true); } catch { }
       base.OnMouseUp(e);
     }
 
@@ -2552,6 +2558,18 @@ namespace com.bravoro.zendetro.gui.element {
         Utils.log("Error AdvancedDataGridView::OnCellFormating::" + ex.Message);
       }
     }
+    /// <summary>
+    /// Mono begins edits on the press (its CellClick, a press on the current cell), before it selects the row: a
+    /// press that may start a row drag begins none, so the drag takes the pressed row as it is; its release does.
+    /// </summary>
+    protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e) {
+      if (rowMoveIndex != -1) {
+        e.Cancel = true;
+        return;
+      }
+      base.OnCellBeginEdit(e);
+    }
+
     protected override void OnCellClick(DataGridViewCellEventArgs e) {
       if (CurrentCell != null && !CurrentCell.IsInEditMode && e.RowIndex != -1)
         BeginEdit(true);

@@ -376,7 +376,7 @@ namespace com.bravoro.zendetro.gui.element
 				foreach (Node node in treeView.SelectedNodes)
 				{
 					if (node.Tag is LookupItem && !((LookupItem)node.Tag).IsGroup)
-						res += node.Text + ",";
+						res += (((LookupItem)node.Tag).Value as string ?? node.Text) + ",";
 				}
 				return res == "" ? null : res.TrimEnd(',');
 			}
