@@ -365,7 +365,7 @@ namespace com.bravoro.zendetro.gui.element
 			}
 		}
 
-		/// <summary>The selected items, comma-joined; null when none.</summary>
+		/// <summary>The names of the selected items (as SelectedItem), comma-joined; null when none.</summary>
 		public virtual string SelectedItems
 		{
 			get
