@@ -24,8 +24,9 @@ namespace DalriRia
 
 		public override void  Dispose()
 		{
-			m_msg.RemoveListener(this);
-			m_msg.Dispose();
+			// The vendor hands this object out again at the next login, so the quote processor,
+			// whose thread starts only in its constructor, is disconnected, not disposed.
+			m_msg.Disconnect();
 			base.Dispose();
 		}
 

@@ -139,6 +139,8 @@ namespace DalriRia
                 Logger.log("HeartbeatTimerLoop()launched ");
                 while (true)
                 {
+                    // The first check comes a period after the logon, not before its reply is counted.
+                    Thread.Sleep(60000);
                     // A true result means no message was processed during the last sleep period.
                     // Reconnection is queued on the pool rather than run here, because
                     // NetStream_ConnectionLost can reach StopTimer, which aborts this very thread.
@@ -151,7 +153,6 @@ namespace DalriRia
                         // create a fresh watchdog thread.
                         throw new Exception("ReconnectByHeatbeat has been called inseparate thread. This thread is being aborted. ");
                     }
-                    Thread.Sleep(60000);
                 }
             }
             catch (Exception e)

@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Application = System.Windows.Forms.Application;
+using Control = System.Windows.Forms.Control;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.util;
+using MBTrading;
+using Xunit;
+
+namespace ProTrader.Tests.MBTrading
+{
+    /// <summary>
+    /// Logins of MIROLIA connections through the terminal's Connection, against the MBTrading
+    /// stand-ins (permission and quote servers, COM API) and the PT2 order server.
+    /// </summary>
+    [Collection("VendorServices")]
+    public class MiroliaLoginTests : IMessageListener, IDisposable
+    {
+        static Control invoker;
+        readonly List<Message> messages = new List<Message>();
+        readonly MBTradingServer server = new MBTradingServer("demo", "secret", new Dictionary<string, double> { { "IBM", 210.1 } });
+
+        public MiroliaLoginTests()
+        {
+            VendorServices.LoadVendors(Path.GetDirectoryName(new Uri(typeof(MiroliaLoginTests).Assembly.CodeBase).LocalPath));
+        }
+
+        public void Dispose() { server.Dispose(); }
+
+        void IMessageListener.newMessage(Message message) { lock (messages) messages.Add(message); }
+
+        static T Wait<T>(Func<T> get)
+        {
+            T found = default(T);
+            for (DateTime end = DateTime.Now.AddSeconds(15); Equals(found = get(), default(T)) && DateTime.Now < end; )
+                Thread.Sleep(50);
+            return found;
+        }
+
+        [Fact]
+        public void MiroliaIIQuotesOnEachLoginOfASession()
+        {
+            string[] names = { "MBT_COMMGR_TYPE", "MBT_USER", "MBT_PASSWORD", "MBT_SYMBOLS" };
+            string[] saved = names.Select(Environment.GetEnvironmentVariable).ToArray();
+            string[] values = { typeof(MbtComMgr).AssemblyQualifiedName, "demo", "secret", "IBM=210.10" };
+            for (int i = 0; i < names.Length; i++)
+                Environment.SetEnvironmentVariable(names[i], values[i]);
+            if (invoker == null)
+            {
+                ManualResetEvent ready = new ManualResetEvent(false);
+                new Thread(() => { invoker = new Control(); invoker.CreateControl(); ready.Set(); Application.Run(); }) { IsBackground = true }.Start();
+                Assert.True(ready.WaitOne(30000));
+            }
+            BaseApplication app = new BaseApplication();
+            app.FMainGUIInvoker = invoker;
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = "II";
+            conn.useOneServer = true;
+            conn.OrdersVendor = "MIROLIA II";
+            conn.OrdersUseLoginPwd = true;
+            conn.OrdersLogin = "demo";
+            conn.OrdersPassword = "wrong";
+            // The vendor's settings page, its quote address pointed at the permission server.
+            conn.OrdersSettings = VendorServices.GetOrderLoginParameters("MIROLIA II");
+            ((DynProperty)conn.OrdersSettings["quoteAddress"]).Value = "127.0.0.1:" + server.PermissionPort;
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            try
+            {
+                // A refused login, then the right one; then File › disconnect and a third login.
+                Assert.Equal("II", app.ConnectionList.StartConnect("II", false));
+                conn.OrdersPassword = "secret";
+                for (int login = 0; login < 2; login++)
+                {
+                    Assert.Null(app.ConnectionList.StartConnect("II", false));
+                    lock (messages) messages.Clear();
+                    conn.OrderStream.AddListener(this);
+                    conn.QuoteStream.Subscribe("IBM", new object[] { 1 });
+                    conn.QuoteStream.Subscribe("IBM", new object[] { 2 });
+                    Assert.True(Wait(() => { lock (messages) return messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "IBM"); }) != null, "quotes at login " + login);
+                    Assert.True(Wait(() => { lock (messages) return messages.OfType<Quote2Message>().FirstOrDefault(m => m.Symbol == "IBM"); }) != null, "level 2 at login " + login);
+                    app.ConnectionList.DisconnectAll();
+                }
+            }
+            finally
+            {
+                app.ConnectionList.DisconnectAll();
+                for (int i = 0; i < names.Length; i++)
+                    Environment.SetEnvironmentVariable(names[i], saved[i]);
+            }
+        }
+    }
+}
