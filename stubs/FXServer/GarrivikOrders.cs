@@ -159,10 +159,10 @@ namespace FXServer
             }
         }
 
-        /// <summary>The account status (its content is not read), the route, the rules, working orders, positions, then the end of the block transfer.</summary>
+        /// <summary>The account status (the account of the login), the route, the rules, working orders, positions, then the end of the block transfer.</summary>
         void Pt2Snapshot(Stream stream)
         {
-            Write(stream, Frame(44));
+            Write(stream, Frame(44, Str(user)));
             Write(stream, RouteFrame());
             foreach (string rule in new[] { "FUNCTION_TRADING=1", "FUNCTION_SHOW_ORDERS=1", "FUNCTION_SHOW_POSITIONS=1" })
                 Write(stream, PropertyFrame("RULE", rule));

@@ -136,7 +136,7 @@ namespace ProTrader.Tests.MBTrading
                     Assert.Equal(3, conn.HistoryStream.GetHistory("IBM", 0, 5, 3, 0, null).Count);
 
                     // Order Entry's limit buy below the market works until it is cancelled by its token; a second cancel is refused.
-                    Hashtable order = new Hashtable { { "bstrSymbol", "IBM" }, { "lBuySell", 10000 }, { "lVolume", 100.0 }, { "dPrice", 150.0 }, { "lOrdType", 10030 }, { "lTif", 10008 }, { "trOffset", 0.0 } };
+                    Hashtable order = new Hashtable { { "bstrSymbol", "IBM" }, { "lBuySell", 10000 }, { "lVolume", 100.0 }, { "dPrice", 150.0 }, { "lOrdType", 10030 }, { "lTif", 10008 }, { "trOffset", 0.0 }, { "pAcc", Wait(() => app.MultiDataCache.GetAccountByNumber("demo")) } };
                     string token = System.Text.RegularExpressions.Regex.Match(conn.OrderStream.PlaceOrder(order), "<order-id>(\\d+)</order-id>").Groups[1].Value;
                     OpenOrderMessage open = Wait(() => { lock (messages) return messages.OfType<OpenOrderMessage>().FirstOrDefault(m => m.Token == token); });
                     Assert.Equal(10030, open.OrderType);

@@ -7,6 +7,7 @@ using System.Threading;
 using Application = System.Windows.Forms.Application;
 using Control = System.Windows.Forms.Control;
 using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
@@ -94,6 +95,43 @@ namespace ProTrader.Tests.MBTrading
                 app.ConnectionList.DisconnectAll();
                 for (int i = 0; i < names.Length; i++)
                     Environment.SetEnvironmentVariable(names[i], saved[i]);
+            }
+        }
+
+        [Fact]
+        public void MiroliaDirectOrdersCarryTheAccountOfTheOrderServersLogin()
+        {
+            using (FXServer.FXServer pt2 = new FXServer.FXServer(0, "demo", "secret", new Dictionary<string, float> { { "IBM", 210.1f } }))
+            {
+                BaseApplication app = new BaseApplication();
+                app.InitMultiAppBase();
+                // Separate servers: quotes from the permission server, orders from the PT2 order server.
+                Connection conn = new Connection();
+                conn.Name = "Direct";
+                conn.OrdersVendor = conn.QuotesVendor = conn.HistoryVendor = "MIROLIA Direct";
+                conn.OrdersUseLoginPwd = conn.QuotesUseLoginPwd = conn.HistoryUseLoginPwd = true;
+                conn.OrdersLogin = conn.QuotesLogin = conn.HistoryLogin = "demo";
+                conn.OrdersPassword = conn.QuotesPassword = conn.HistoryPassword = "secret";
+                conn.OrdersServerURL = pt2.Address;
+                conn.QuotesServerURL = "127.0.0.1:" + server.PermissionPort;
+                conn.HistoryServerURL = "127.0.0.1:" + server.HistoryPort;
+                app.ConnectionList.Add(conn);
+                app.ConnectionList.ActiveConnection.Add(conn);
+                System.Threading.Tasks.Task<string> connect = System.Threading.Tasks.Task.Run(() => app.ConnectionList.StartConnect("Direct", false));
+                Assert.True(connect.Wait(TimeSpan.FromSeconds(30)), "the streams connect in time");
+                Assert.Null(connect.Result);
+                try
+                {
+                    // The order server's account is the Users row's login and the account order entry sends.
+                    Account account = Wait(() => app.MultiDataCache.GetAccountByNumber("demo"));
+                    Assert.NotNull(account);
+                    Assert.Equal("demo", account.User.Login);
+                    conn.OrderStream.AddListener(this);
+                    Hashtable order = new Hashtable { { "bstrSymbol", "IBM" }, { "lBuySell", 10000 }, { "lVolume", 100.0 }, { "lOrdType", 10031 }, { "lTif", 10008 }, { "pAcc", account } };
+                    Assert.DoesNotContain("error", conn.OrderStream.PlaceOrder(order));
+                    Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<PositionMessage>().FirstOrDefault(m => m.Symbol == "IBM" && m.Account == "demo"); }));
+                }
+                finally { app.ConnectionList.DisconnectAll(); }
             }
         }
     }

@@ -25,8 +25,10 @@ namespace VeldeVo.PT2.Processors
 
 		public virtual Message[] processMessage(byte[] buffer)
 		{
-			// The buffer is not read; every call yields one empty account status message.
+			// The account (its length first, after the code and the frame's length) names the
+			// account and its user.
 			AccountStatusMessage acctM = new AccountStatusMessage();
+			acctM.BstrAccount = acctM.Login = System.Text.Encoding.ASCII.GetString(buffer, 4, buffer[3]);
 			Message[] m = new Message[1];
 			m[0] = acctM;
 			return m;
