@@ -24,11 +24,18 @@ namespace com.bravoro.zendetro.chart
     public partial class ChartWrapper : Panel, IChartProvider, IGraphObjectProvider, IQuoteListener
     {
         /// <summary>
-        /// Runs on whatever thread delivers the loaded history, so the repaint is marshalled to the
-        /// UI thread below.
+        /// Runs on whatever thread delivers the loaded history, also before the chart has a window
+        /// handle (a workspace being loaded), so the whole job is marshalled to the UI thread of the
+        /// main window (the cache's GUIInvoker), or of the chart when there is none.
         /// </summary>
         private void OnHistoryLoaded(object state)
         {
+            Control invoker = (dataCache != null && dataCache.GUIInvoker != null) ? dataCache.GUIInvoker : this;
+            if (invoker.InvokeRequired)
+            {
+                invoker.BeginInvoke(new WaitCallback(OnHistoryLoaded), new object[] { state });
+                return;
+            }
             List<TradeHistoryItem> items = state as List<TradeHistoryItem>;
             // The history is applied only when the state was a non-null object and the cache
             // exists; a state of another type reaches UpdateHistory as a null list.
@@ -38,25 +45,6 @@ namespace com.bravoro.zendetro.chart
             }
             // The repaint happens even when nothing was applied, so a failed or empty load still
             // clears the busy look.
-            if (InvokeRequired)
-            {
-                // RefreshSafe matches TimerCallback's one-object signature, so it can be passed to
-                // BeginInvoke with a single dummy argument.
-                TimerCallback callback = new TimerCallback(RefreshSafe);
-                object[] paramsArray = new object[1];
-                paramsArray[0] = new object();
-                BeginInvoke(callback, paramsArray);
-            }
-            else
-            {
-                RefreshSafe(new object());
-            }
-        }
-        /// <summary>
-        /// Matches the TimerCallback signature; the state argument is ignored.
-        /// </summary>
-        private void RefreshSafe(object state)
-        {
             Refresh();
         }
         private void OnClearClick(object sender, EventArgs e)

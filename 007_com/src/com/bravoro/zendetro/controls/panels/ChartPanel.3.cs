@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 
 namespace com.bravoro.zendetro.controls.panels
 {
@@ -17,10 +18,20 @@ namespace com.bravoro.zendetro.controls.panels
 		/// <summary>
 		/// The multi data cache's AfterLoad (a quote cache finished loading): the chart takes the
 		/// loaded history it asked for, then the trade markers are rebuilt from the cache of the
-		/// chart's symbol.
+		/// chart's symbol. The cache raises it on its loader's thread, also before this panel has a
+		/// window handle (a workspace being loaded), so it is marshalled to the main window's thread.
 		/// </summary>
 		private void MultiDataCache_AfterLoad(QuoteCache sender, com.bravoro.zendetro.cash.CashItem item)
 		{
+			Control invoker = BaseApplication.App.MultiDataCache.GUIInvoker ?? this;
+			if (invoker.InvokeRequired)
+			{
+				invoker.BeginInvoke(new LoadDelegate(MultiDataCache_AfterLoad), new object[] { sender, item });
+				return;
+			}
+			// A load posted before the panel was closed finds no chart any more.
+			if (chartWrapper == null)
+				return;
 			historyLoaded(sender, item);
 			string symbol = this.getSymbol();
 			if (symbol != null)
