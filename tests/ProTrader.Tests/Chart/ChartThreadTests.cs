@@ -43,6 +43,22 @@ namespace ProTrader.Tests.Chart
             return list;
         }
 
+        /// <summary>The main window the cache marshals to (as NetTrader sets it), on the test's thread.</summary>
+        private static Control MainWindow(BaseApplication app)
+        {
+            Control mainWindow = new Control();
+            mainWindow.CreateControl();
+            app.MultiDataCache.GUIInvoker = mainWindow;
+            return mainWindow;
+        }
+
+        /// <summary>Later loads of the cache find no main window, rather than a closed one.</summary>
+        private static void Close(BaseApplication app, Control mainWindow)
+        {
+            app.MultiDataCache.GUIInvoker = null;
+            mainWindow.Dispose();
+        }
+
         /// <summary>Runs the main window's messages until the condition holds (up to 5 s).</summary>
         private static void Pump(Func<bool> done)
         {
@@ -59,11 +75,9 @@ namespace ProTrader.Tests.Chart
             BaseApplication app;
             IMessageListener feed;
             ChartWrapper wrapper = new ChartTests().OpenChart(out app, out feed);
-            using (Control mainWindow = new Control())
+            Control mainWindow = MainWindow(app);
+            try
             {
-                mainWindow.CreateControl();
-                app.MultiDataCache.GUIInvoker = mainWindow;
-
                 // A position opened at a bar of the chart and closed.
                 AccountStatusMessage account = new AccountStatusMessage();
                 account.BstrAccount = "trader";
@@ -85,6 +99,10 @@ namespace ProTrader.Tests.Chart
                 Assert.Contains(objects.ToArray(), o => o is TradeMarker);
                 Assert.All(objects.Threads, t => Assert.Equal(Thread.CurrentThread.ManagedThreadId, t));
             }
+            finally
+            {
+                Close(app, mainWindow);
+            }
         }
 
         /// <summary>
@@ -100,15 +118,13 @@ namespace ProTrader.Tests.Chart
             new ChartTests().OpenChart(out app, out feed);
             ProTrader.Tests.Screens2.MainWindow.Get();
             TradePanel before = TradePanel.TradePanelInstance;
-            using (Control mainWindow = new Control())
+            Control mainWindow = MainWindow(app);
+            try
             {
-                mainWindow.CreateControl();
-                app.MultiDataCache.GUIInvoker = mainWindow;
                 TradePanel trade = new TradePanel(app);
                 PlatformExecution.AlertEvent -= AlertPanel.AddAlert; // the static handler each TradePanel adds
                 app.MultiDataCache.DCache.RuleSet.addRule("FUNCTION_CHART", "1", true);
                 ApplicationPanelNew panel = trade.GetChartPanel(app, "EUR/USD");
-                TradePanel.TradePanelInstance = before;
                 panel.changeSymbol("EUR/USD", false);
                 panel.populate();
                 ChartWrapper wrapper = (ChartWrapper)((com.bravoro.zendetro.controls.panels.ChartPanel)panel).GraphObjectsController;
@@ -122,6 +138,11 @@ namespace ProTrader.Tests.Chart
                 Pump(() => { lock (unlocked) return unlocked.Count > 0; });
 
                 Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, unlocked);
+            }
+            finally
+            {
+                TradePanel.TradePanelInstance = before;
+                Close(app, mainWindow);
             }
         }
     }
