@@ -2412,9 +2412,8 @@ namespace com.bravoro.zendetro.controls.panels
 				SetViewMode(SelectedTableViewMode.Table);
 			}
 			viewProp = DynProperty.getPropertyByName(properties, "allMode");
-			// The presence of allMode is what matters. Its value is not read before all-quotes
-			// mode is switched on.
-			if(viewProp != null && viewProp.Value != null)
+			// Only a saved all-quotes mode is restored; otherwise the table stays on the chart's item.
+			if(viewProp != null && viewProp.Value is bool && (bool)viewProp.Value)
 			{
 				if(pnlQuotes != null)
 					pnlQuotes.SetAllMode();
