@@ -762,8 +762,15 @@ namespace com.bravoro.zendetro.chart {
 				}
 				if (chart.IsAutoScroll && chart.CashItem != null) {
 					if (chartAlertManager != null && message != null) {
-						// Alerts are checked only while auto-scroll is on and data is loaded.
-						chartAlertManager.CheckAllAlerts(message.cTime.Ticks);
+						// Alerts are checked only while auto-scroll is on and data is loaded. Their
+						// actions open screens, so they run on the chart's thread: a chart restored
+						// with the workspace gets its quotes on the quote thread until the main
+						// window is first activated.
+						if (chart.InvokeRequired) {
+							chart.BeginInvoke(new Action<long>(chartAlertManager.CheckAllAlerts), message.cTime.Ticks);
+						} else {
+							chartAlertManager.CheckAllAlerts(message.cTime.Ticks);
+						}
 					}
 				}
 			}
