@@ -19,7 +19,7 @@ namespace ProTrader.Tests.Chart
         /// <summary>A quote sent from a thread of its own (as the quote thread delivers to a restored chart before the main window is activated).</summary>
         private static void QuoteFromAnotherThread(IMessageListener feed, DateTime time, float bid)
         {
-            Thread sender = new Thread(() => ChartTests.Quote(feed, time, bid, () => false));
+            Thread sender = new Thread(() => ChartTests.Quote(feed, time, bid, () => true));
             sender.Start();
             sender.Join();
         }
