@@ -36,6 +36,8 @@ namespace VeldeVo.FX
         private GARRIVIKNetStream netStream;
         private Hashtable connectParameters;
         private Hashtable instruments = Hashtable.Synchronized(new Hashtable());
+        // Symbols subscribed before the push channel brought their instrument ids, with their service.
+        private Hashtable pendingSubscriptions = new Hashtable();
         private ManualResetEvent logonEvent = new ManualResetEvent(false);
         private DialogManager dialogManager;
         private ProcessorHistoryStream historyStream;
@@ -194,7 +196,15 @@ namespace VeldeVo.FX
                             NotifyListeners(msgs[mIx]);
                         break;
                     case 2:
-                        instruments[((InstrumentMessage)msgs[mIx]).Name] = msgs[mIx];
+                        String symbol = ((InstrumentMessage)msgs[mIx]).Name;
+                        instruments[symbol] = msgs[mIx];
+                        lock (pendingSubscriptions)
+                            if (pendingSubscriptions.ContainsKey(symbol) && DialogHolder != null)
+                            {
+                                BeginSendXmlMessage(RequestFactoryFX.Instance.GetRequest(RequestFactory.REQUEST_INSTRUMENTGROUP_SUBSCRIBE, DialogHolder.SessionId,
+                                    "<instrumentid>" + FMsgDecoder.GetIdBySymbol(symbol) + "</instrumentid>", pendingSubscriptions[symbol]), null);
+                                pendingSubscriptions.Remove(symbol);
+                            }
                         if ((Mode & 2) > 0)
                             NotifyListeners(msgs[mIx]);
                         break;
@@ -226,17 +236,23 @@ namespace VeldeVo.FX
 
         /// <summary>
         /// The instrument ids of the symbols whose subscription this call changes (the first
-        /// service subscribed, or the last one removed), as the subscribe request lists them.
+        /// service subscribed, or the last one removed), as the subscribe request lists them. A
+        /// symbol whose instrument has not come yet is subscribed when it comes.
         /// </summary>
         protected virtual String GetSymbols(String[] symbols, int[] services, bool doSubscribed)
         {
             String requestStr = "";
             for (int i = 0; i < symbols.Length; i++)
+            lock (pendingSubscriptions)
             {
                 bool changed = doSubscribed ? FMsgDecoder.SetSubscribed(symbols[i], services[i]) : FMsgDecoder.SetUnsubscribed(symbols[i], services[i]);
                 int id = FMsgDecoder.GetIdBySymbol(symbols[i]);
                 if (changed && id != -1)
                     requestStr += "<instrumentid>" + id + "</instrumentid>";
+                else if (changed && doSubscribed)
+                    pendingSubscriptions[symbols[i]] = services[i];
+                else if (changed)
+                    pendingSubscriptions.Remove(symbols[i]);
             }
             return requestStr;
         }
@@ -504,6 +520,7 @@ namespace VeldeVo.FX
                 return false;
             FMsgDecoder.Reset();
             instruments.Clear();
+            pendingSubscriptions.Clear();
             if (!OpenDataStream(holder))
             {
                 SendRequest(holder, RequestFactory.REQUEST_END_SESSION.Replace("{0}", holder.SessionId), holder.TimeOut);
