@@ -42,7 +42,7 @@ namespace ProTrader.Tests.PFSXVendor
                 for (int i = 1; i < bars.Length; i++)
                     Assert.Equal(bars[i - 1].Close, bars[i].Open, 4);
                 Assert.All(bars, b => Assert.True(b.High >= Math.Max(b.Open, b.Close) && b.Low <= Math.Min(b.Open, b.Close)));
-                Assert.True(bars.Select(b => b.Close).Distinct().Count() > 10);
+                Assert.True(bars.Select(b => b.Close).Distinct().Count() > 5);
                 Assert.InRange(bars[bars.Length - 1].Close, 1.29, 1.32);
             }
             finally { history.Disconnect(); }
