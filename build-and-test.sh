@@ -8,8 +8,8 @@ log=$(mktemp)
 status=0
 xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
 # Mono's Windows Forms can bring the whole test host down (a native crash, not a test failure):
-# then the run is made again, twice at the most.
-for retry in 1 2; do
+# then the run is made again, four times at the most.
+for retry in 1 2 3 4; do
   grep -q "Test Run Aborted" "$log" || break
   echo "The test host crashed; running the tests once more."
   status=0

@@ -48,8 +48,9 @@ namespace ProTrader.Tests.UpdateAgent
                     client.Close();
                 }
             }
-            catch (SocketException)
+            catch (Exception)
             {
+                // The listener stopped: AcceptSocket throws.
             }
         }
 
