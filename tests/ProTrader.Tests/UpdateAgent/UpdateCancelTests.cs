@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -13,13 +14,16 @@ namespace ProTrader.Tests.UpdateAgent
 {
     /// <summary>
     /// The agent's download window ("update"): closing it while a file downloads from a server
-    /// that has stopped sending ends the download with the agent's cancel code.
+    /// that has stopped sending ends the download with the agent's cancel code; a server that stops
+    /// during a download brings the error box on the window's thread, and its Cancel ends the download
+    /// with the agent's own code.
     /// </summary>
     public class UpdateCancelTests : IDisposable
     {
         private readonly string appData = Path.Combine(Path.GetTempPath(), "updatecancel-" + Guid.NewGuid().ToString("N"));
         private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly ManualResetEvent sent = new ManualResetEvent(false);
+        private bool stopAfterSending;
 
         public void Dispose()
         {
@@ -27,7 +31,7 @@ namespace ProTrader.Tests.UpdateAgent
             try { Directory.Delete(appData, true); } catch { }
         }
 
-        /// <summary>The update list names one large file, of which the server sends the first 8 KB and then waits.</summary>
+        /// <summary>The update list names one large file, of which the server sends the first 8 KB and then waits (or stops).</summary>
         private void Serve()
         {
             try
@@ -43,19 +47,21 @@ namespace ProTrader.Tests.UpdateAgent
                     int length = line.Contains("updateList.xml") ? body.Length : 1000000;
                     client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + length + "\r\nConnection: close\r\n\r\n"));
                     client.Send(body);
-                    if (length == body.Length)
+                    if (length == body.Length || stopAfterSending)
                         client.Close();
                     else
                         sent.Set();
+                    if (length != body.Length && stopAfterSending)
+                        listener.Stop();
                 }
             }
-            catch (SocketException)
+            catch (Exception)
             {
+                // The listener stopped: AcceptSocket throws.
             }
         }
 
-        [Fact]
-        public void ClosingTheWindowStopsAWaitingDownload()
+        private UpdateManager Manager()
         {
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
@@ -63,8 +69,13 @@ namespace ProTrader.Tests.UpdateAgent
             manager.AppDataFolder = appData;
             typeof(UpdateManager).GetField("updateURI", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(manager, "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+            return manager;
+        }
 
-            using (InstallatorForm form = new InstallatorForm(manager, false))
+        [Fact]
+        public void ClosingTheWindowStopsAWaitingDownload()
+        {
+            using (InstallatorForm form = new InstallatorForm(Manager(), false))
             {
                 form.Show();
                 for (int i = 0; i < 1000 && !sent.WaitOne(10); i++)
@@ -80,6 +91,38 @@ namespace ProTrader.Tests.UpdateAgent
                 }
                 Assert.False(form.Visible);
                 Assert.Equal(ErrorCodes.ERR_INSTALLATION_INTERRUPTED, form.Result);
+            }
+        }
+
+        [Fact]
+        public void ADownloadThatLosesItsServerShowsItsBoxOnTheWindow()
+        {
+            stopAfterSending = true;
+            UpdateManager manager = Manager();
+            bool? boxOnWindowThread = null;
+            using (InstallatorForm form = new InstallatorForm(manager, false))
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += delegate
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    if (box == null)
+                        return;
+                    timer.Stop();
+                    boxOnWindowThread = !box.InvokeRequired;
+                    box.Invoke(new MethodInvoker(delegate { box.DialogResult = DialogResult.Cancel; })); // the box's Cancel
+                };
+                timer.Start();
+                form.Show();
+                for (int i = 0; i < 1000 && form.Visible; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Assert.True(boxOnWindowThread);
+                Assert.False(form.Visible);
+                Assert.Equal(ErrorCodes.ERR_DOWLOAD_FILE, form.Result);
             }
         }
     }
