@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using com.bravoro.zendetro.chart;
 
@@ -34,9 +33,8 @@ namespace Alerts
 		public override void Paint(Graphics g, ChartPanel panel, ChartGrid grid)
 		{
 			int x = ToScreen(panel, grid, points[0]).X, bar = panel.XOf(1) - panel.XOf(0);
-			using (Pen p = new Pen(Color.FromArgb(color2), Math.Max(1, width)))
+			using (Pen p = NewPen())
 			{
-				p.DashStyle = ChartUtil.GetDashStyle(style);
 				g.DrawLine(p, x, grid.OriginY, x, grid.OriginY + grid.Height);
 				for (long a = 1, b = 2; bar > 0 && x + a * bar <= grid.OriginX + grid.Width; b = a + b, a = b - a)
 					g.DrawLine(p, (int)(x + a * bar), grid.OriginY, (int)(x + a * bar), grid.OriginY + grid.Height);

@@ -30,13 +30,6 @@ namespace Alerts
 			int x = grid.OriginX + grid.Width;
 			g.DrawLine(p, from, dx > 0 ? new Point(x, from.Y + (int)((long)dy * (x - from.X) / dx)) : new Point(from.X + dx, from.Y + dy));
 		}
-
-		protected Pen NewPen()
-		{
-			Pen p = new Pen(Color.FromArgb(color2), Math.Max(1, width));
-			p.DashStyle = ChartUtil.GetDashStyle(style);
-			return p;
-		}
 	}
 
 	/// <summary>Andrew's pitchfork: the median line from the first point through the middle of the other two, and its parallels through them.</summary>
@@ -98,18 +91,18 @@ namespace Alerts
 		{
 			Point a = ToScreen(panel, grid, points[0]), b = ToScreen(panel, grid, points[1]), c = ToScreen(panel, grid, points[2]);
 			double r = Math.Sqrt((double)(b.X - a.X) * (b.X - a.X) + (double)(b.Y - a.Y) * (b.Y - a.Y)), angle = Math.Atan2(b.Y - a.Y, b.X - a.X);
+			if (r < 1)
+				return;
 			int turn = (long)(b.X - a.X) * (c.Y - a.Y) - (long)(b.Y - a.Y) * (c.X - a.X) < 0 ? -1 : 1;
 			// Out to the window's farthest corner.
 			double limit = 0;
 			foreach (Point corner in new Point[] { new Point(grid.OriginX, grid.OriginY), new Point(grid.OriginX + grid.Width, grid.OriginY), new Point(grid.OriginX, grid.OriginY + grid.Height), new Point(grid.OriginX + grid.Width, grid.OriginY + grid.Height) })
 				limit = Math.Max(limit, Math.Sqrt((double)(corner.X - a.X) * (corner.X - a.X) + (double)(corner.Y - a.Y) * (corner.Y - a.Y)));
-			if (r < 1)
-				return;
 			List<PointF> curve = new List<PointF>();
 			for (double s = 0, radius = r; curve.Count < 2 || radius < limit * 1.1; s += 0.05, radius = r * Math.Pow((1 + Math.Sqrt(5)) / 2, 2 * s / Math.PI))
 				curve.Add(new PointF((float)(a.X + radius * Math.Cos(angle + turn * s)), (float)(a.Y + radius * Math.Sin(angle + turn * s))));
 			using (Pen p = NewPen())
-					g.DrawLines(p, curve.ToArray());
+				g.DrawLines(p, curve.ToArray());
 		}
 	}
 }

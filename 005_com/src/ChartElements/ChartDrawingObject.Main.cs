@@ -101,14 +101,21 @@ namespace ChartElements
             return -1;
         }
 
+        /// <summary>The tool's pen: its colour, width and line style.</summary>
+        protected Pen NewPen()
+        {
+            Pen p = new Pen(Color.FromArgb(color2), Math.Max(1, width));
+            p.DashStyle = ChartUtil.GetDashStyle(style);
+            return p;
+        }
+
         /// <summary>Draws the tool as a line through its points (a ray extends the last segment).</summary>
         public virtual void Paint(Graphics g, ChartPanel panel, ChartGrid grid)
         {
             if (points == null || points.Length == 0)
                 return;
-            using (Pen p = new Pen(Color.FromArgb(color2), Math.Max(1, width)))
+            using (Pen p = NewPen())
             {
-                p.DashStyle = ChartUtil.GetDashStyle(style);
                 Point prev = ToScreen(panel, grid, points[0]);
                 if (points.Length == 1)
                 {

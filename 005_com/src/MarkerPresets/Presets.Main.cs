@@ -18,11 +18,8 @@ namespace MarkerPresets
 		public override void Paint(Graphics g, ChartPanel panel, ChartGrid grid)
 		{
 			int y = grid.YOf(points[0][1]);
-			using (Pen p = new Pen(Color.FromArgb(color2), System.Math.Max(1, width)))
-			{
-				p.DashStyle = ChartUtil.GetDashStyle(style);
+			using (Pen p = NewPen())
 				g.DrawLine(p, grid.OriginX, y, grid.OriginX + grid.Width, y);
-			}
 		}
 	}
 
