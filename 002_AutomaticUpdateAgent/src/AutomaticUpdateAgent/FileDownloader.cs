@@ -242,7 +242,7 @@ namespace AutomaticUpdateAgent
 
                     webResp = (HttpWebResponse)httpReq.GetResponse();
                     responceStream = webResp.GetResponseStream();
-                    totalBytes = webResp.ContentLength;
+                    totalBytes = receivedAlready + webResp.ContentLength;
                 }
                 catch (Exception exc)
                 {
@@ -414,7 +414,7 @@ namespace AutomaticUpdateAgent
 
                     webResp = (HttpWebResponse)httpReq.GetResponse();
                     responceStream = webResp.GetResponseStream();
-                    totalBytes = webResp.ContentLength;
+                    totalBytes = receivedAlready + webResp.ContentLength;
                 }
                 catch (Exception exc)
                 {

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using AutomaticUpdateAgent;
@@ -16,7 +17,8 @@ namespace ProTrader.Tests.UpdateAgent
     /// The agent's download window ("update"): closing it while a file downloads from a server
     /// that has stopped sending ends the download with the agent's cancel code; a server that stops
     /// during a download brings the error box on the window's thread, and its Cancel ends the download
-    /// with the agent's own code.
+    /// with the agent's own code; a download resumed after the box's Retry that loses its server again
+    /// is resumed again and ends whole.
     /// </summary>
     public class UpdateCancelTests : IDisposable
     {
@@ -24,6 +26,9 @@ namespace ProTrader.Tests.UpdateAgent
         private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly ManualResetEvent sent = new ManualResetEvent(false);
         private bool stopAfterSending;
+        private bool resumable; // the server answers ranges, cuts at 8 KB and 992000, and is down for the first resume
+        private int bigRequests;
+        private bool? boxOnWindowThread;
 
         public void Dispose()
         {
@@ -41,13 +46,20 @@ namespace ProTrader.Tests.UpdateAgent
                     Socket client = listener.AcceptSocket();
                     byte[] request = new byte[4096];
                     string line = Encoding.ASCII.GetString(request, 0, client.Receive(request));
+                    int from = line.Contains("Range:") ? int.Parse(Regex.Match(line, @"bytes=(\d+)").Groups[1].Value) : 0;
+                    if (resumable && !line.Contains("updateList.xml") && ++bigRequests == 2)
+                    {
+                        client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 503 Service Unavailable\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+                        client.Close(); // down: the first resume is refused
+                        continue;
+                    }
                     byte[] body = line.Contains("updateList.xml")
                         ? Encoding.ASCII.GetBytes("<updateList version=\"2.0\"><files><file name=\"big.bin\" path=\"\" size=\"1000000\" md5=\"\"/></files></updateList>")
-                        : new byte[8192];
-                    int length = line.Contains("updateList.xml") ? body.Length : 1000000;
-                    client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + length + "\r\nConnection: close\r\n\r\n"));
+                        : new byte[(!resumable || from == 0 ? 8192 : from < 992000 ? 992000 : 1000000) - from];
+                    int length = line.Contains("updateList.xml") ? body.Length : 1000000 - from;
+                    client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 " + (from > 0 ? "206 Partial Content" : "200 OK") + "\r\nContent-Length: " + length + "\r\nConnection: close\r\n\r\n"));
                     client.Send(body);
-                    if (length == body.Length || stopAfterSending)
+                    if (length == body.Length || stopAfterSending || resumable)
                         client.Close();
                     else
                         sent.Set();
@@ -94,12 +106,9 @@ namespace ProTrader.Tests.UpdateAgent
             }
         }
 
-        [Fact]
-        public void ADownloadThatLosesItsServerShowsItsBoxOnTheWindow()
+        /// <summary>Runs the download window until it closes, answering the first error box with the given button.</summary>
+        private ErrorCodes RunAnsweringTheBox(UpdateManager manager, DialogResult answer)
         {
-            stopAfterSending = true;
-            UpdateManager manager = Manager();
-            bool? boxOnWindowThread = null;
             using (InstallatorForm form = new InstallatorForm(manager, false))
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
             {
@@ -111,7 +120,7 @@ namespace ProTrader.Tests.UpdateAgent
                         return;
                     timer.Stop();
                     boxOnWindowThread = !box.InvokeRequired;
-                    box.Invoke(new MethodInvoker(delegate { box.DialogResult = DialogResult.Cancel; })); // the box's Cancel
+                    box.Invoke(new MethodInvoker(delegate { box.DialogResult = answer; })); // the box's Retry or Cancel
                 };
                 timer.Start();
                 form.Show();
@@ -120,10 +129,26 @@ namespace ProTrader.Tests.UpdateAgent
                     Application.DoEvents();
                     Thread.Sleep(10);
                 }
-                Assert.True(boxOnWindowThread);
                 Assert.False(form.Visible);
-                Assert.Equal(ErrorCodes.ERR_DOWLOAD_FILE, form.Result);
+                return form.Result;
             }
+        }
+
+        [Fact]
+        public void ADownloadThatLosesItsServerShowsItsBoxOnTheWindow()
+        {
+            stopAfterSending = true;
+            Assert.Equal(ErrorCodes.ERR_DOWLOAD_FILE, RunAnsweringTheBox(Manager(), DialogResult.Cancel));
+            Assert.True(boxOnWindowThread);
+        }
+
+        [Fact]
+        public void ADownloadThatLosesItsServerTwiceEndsWhole()
+        {
+            resumable = true;
+            UpdateManager manager = Manager();
+            Assert.Equal(ErrorCodes.ERR_OK, RunAnsweringTheBox(manager, DialogResult.Retry));
+            Assert.Equal(1000000, new FileInfo(manager.TmpFolder + "big.bin").Length);
         }
     }
 }
