@@ -38,6 +38,9 @@ namespace ProTrader
                 com.bravoro.zendetro.controls.panels.external.ExternalComponentsLoader.Load();
                 netTrader.initialize(new NetTraderStarter());
                 Application.Run(netTrader);
+                // "Reload Now?" › Yes closed the window: the update agent, run without an argument, installs the update.
+                if (netTrader.NeedLoadUpdater)
+                    System.Diagnostics.Process.Start(System.IO.Path.Combine(Application.StartupPath, "AutomaticUpdateAgent.exe"));
             }
             else
             {
