@@ -452,6 +452,10 @@ namespace com.bravoro.zendetro.gui
             mainMenu_reports.Visible=App.MultiDataCache.isAllowed("FUNCTION_REPORT",null) && App.MultiDataCache.AllowedReports.Count>0;
 
                         
+            // The restored workspace's loads and quotes are handed to this window, so it takes the
+            // GUI invoker role, with a handle of its own, before the restore.
+            CreateHandle();
+            App.MainGUIInvoker = this;
             LoadLastWorkspace();
             
             Text=ThisProgramName;

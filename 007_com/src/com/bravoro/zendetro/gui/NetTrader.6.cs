@@ -99,22 +99,17 @@ namespace com.bravoro.zendetro.gui
 
         #region Reactions to application events
 
-        protected override void OnActivated(EventArgs e)
+        protected override void OnShown(EventArgs e)
         {
-            // The first activation does the one-time startup: it registers this form as the GUI
-            // invoker and fills the panels on a worker thread. Later activations skip this block
-            // because MainGUIInvoker is no longer null.
-            if (App.MainGUIInvoker == null)
+            // Shown once, whatever window is activated first: the one-time startup fills the panels
+            // on a worker thread (the form took the GUI invoker role in initialize).
+            Utils.started = true;
+            SeparateThread.QueueUserWorkItem(delegate(object state) { PopulateAllPanels((BaseDataCache)state); });
+            if (ActiveWorkSpace != null)
             {
-                Utils.started = true;
-                App.MainGUIInvoker = this;
-                SeparateThread.QueueUserWorkItem(delegate(object state) { PopulateAllPanels((BaseDataCache)state); });
-                if (ActiveWorkSpace != null)
-                {
-                    ActiveWorkSpace.Reactivate();
-                }
+                ActiveWorkSpace.Reactivate();
             }
-            base.OnActivated(e);
+            base.OnShown(e);
         }
         protected override void OnDeactivate(EventArgs e)
         {
