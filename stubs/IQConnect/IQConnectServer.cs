@@ -43,13 +43,16 @@ namespace IQConnect
             this.user = user;
             this.password = password;
             int[] wanted = { level1Port, level2Port, lookupPort, adminPort };
+            TcpListener[] probes = new TcpListener[3];
             for (int i = 0; i < 4; i++)
             {
                 TcpListener probe = new TcpListener(IPAddress.Loopback, wanted[i]);
                 probe.Start();
                 ports[i] = ((IPEndPoint)probe.LocalEndpoint).Port;
-                if (i < 3) probe.Stop(); else Start(3, probe);
+                if (i < 3) probes[i] = probe; else Start(3, probe);
             }
+            // The feed ports are let go only after all four are picked, so no two of them are the same.
+            foreach (TcpListener probe in probes) probe.Stop();
             foreach (KeyValuePair<string, object[]> symbol in Symbols)
                 last[symbol.Key] = Price(symbol.Key, DateTime.UtcNow.Date);
             ticker = new Timer(Tick, null, 500, 500);
