@@ -161,15 +161,24 @@ namespace Crownwood.DotNetMagic.Docking
             if (c.CloseOnHide && _contents.Contains(c)) _contents.Remove(c);
         }
 
+        /// <summary>Shows the contents again where HideAllContents took them from (its kept layout), the rest in their last state.</summary>
         public void ShowAllContents()
         {
-            foreach (Content c in new ArrayList(_contents)) ShowContent(c);
+            if (_hiddenLayout != null) LoadConfigFromStream(new MemoryStream(_hiddenLayout.ToArray()));
+            _hiddenLayout = null;
+            foreach (Content c in new ArrayList(_contents)) if (!c.Visible) ShowContent(c);
         }
 
         public void HideAllContents()
         {
+            _hiddenLayout = new MemoryStream();
+            XmlTextWriter layout = new XmlTextWriter(_hiddenLayout, null);
+            SaveConfigToXml(layout);
+            layout.Flush();
             foreach (Content c in new ArrayList(_contents)) HideContent(c);
         }
+
+        private MemoryStream _hiddenLayout;
 
         /// <summary>Collapses a docked content's zone to its captions, or opens it again.</summary>
         public void ToggleContentAutoHide(Content c)
