@@ -6,14 +6,14 @@ export MONO_IOMAP=all
 dotnet build ProTrader.sln
 log=$(mktemp)
 status=0
-xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
-# Mono's Windows Forms can bring the whole test host down (a native crash, not a test failure):
-# then the run is made again, four times at the most.
+xvfb-run -a dotnet test ProTrader.sln --no-build --blame-hang-timeout 3m --blame-hang-dump-type none 2>&1 | tee "$log" || status=$?
+# Mono's Windows Forms can bring the whole test host down (a native crash, not a test failure) or leave it
+# hanging (ended after three minutes without a finished test): then the run is made again, four times at the most.
 for retry in 1 2 3 4; do
   grep -q "Test Run Aborted" "$log" || break
-  echo "The test host crashed; running the tests once more."
+  echo "The test host crashed or hung; running the tests once more."
   status=0
-  xvfb-run -a dotnet test ProTrader.sln --no-build 2>&1 | tee "$log" || status=$?
+  xvfb-run -a dotnet test ProTrader.sln --no-build --blame-hang-timeout 3m --blame-hang-dump-type none 2>&1 | tee "$log" || status=$?
 done
 awk '/^(Passed|Failed)!/ { for (i = 1; i <= NF; i++) { if ($i == "Failed:") f += $(i+1); if ($i == "Passed:") p += $(i+1) } }
      END { printf "%d passed, %d failed\n", p, f }' "$log"
