@@ -1075,6 +1075,7 @@ namespace com.bravoro.zendetro.controls.builder
             // The main menu strip now shows the base menus and the builder's menus, and the
             // designer's own mainMenu is hidden.
             menuStrip1.Items.Clear();
+            mainMenu.Items.Clear(); // as the File items: Mono's Add leaves them in (and parented to) mainMenu
 
             menuStrip1.Items.AddRange(new ToolStripItem[] {
             menuFile,
