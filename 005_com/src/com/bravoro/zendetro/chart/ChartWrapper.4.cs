@@ -458,8 +458,9 @@ namespace com.bravoro.zendetro.chart
             {
                 return cashItem != null && cashItem.Symbol == order.Symbol;
             }
-            // This symbol always counts as on the chart and leaves data null.
-            if (order.Symbol == "TEST_INSTRUMENT")
+            // This symbol and the chart's own (not in getDataList) always count as on the chart
+            // and leave data null.
+            if (order.Symbol == "TEST_INSTRUMENT" || order.Symbol == chart.Mass.Symbol)
             {
                 return true;
             }

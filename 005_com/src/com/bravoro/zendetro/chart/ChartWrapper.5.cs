@@ -330,6 +330,7 @@ namespace com.bravoro.zendetro.chart {
 				list.Add(ReloadWaiter.Symbol);
 				return list;
 			}
+			if (item != null) list.Add(item.Symbol);
 			List<ChartData> wws = chart.GetChartDataList();
 			for (int i = 0; i < wws.Count; i++) {
 				if (wws[i].CurrentItem != null) {

@@ -1,0 +1,84 @@
+using System.Windows.Forms;
+using com.bravoro.zendetro;
+using com.bravoro.zendetro.cash.indicators;
+using com.bravoro.zendetro.chart;
+using com.bravoro.zendetro.controls.panels;
+using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.util;
+using Xunit;
+
+namespace ProTrader.Tests.Chart
+{
+    /// <summary>
+    /// Markers of positions on the chart's own symbol, on a terminal chart opened after the data
+    /// loaded (as a chart restored or opened after a restart, whose history the cache already holds).
+    /// </summary>
+    [Collection("VendorServices")]
+    public class PositionMarkerRestartTests
+    {
+        private static PositionMessage Position(IMessageListener feed, string id, int minute)
+        {
+            PositionMessage position = new PositionMessage();
+            position.PositionId = id;
+            position.Symbol = "EUR/USD";
+            position.Account = "trader";
+            position.Amount = 1;
+            position.OpenPrice = 1.22f;
+            position.OpenTime = ChartTests.Start.AddMinutes(minute);
+            feed.newMessage(position);
+            return position;
+        }
+
+        [Fact]
+        public void PositionsOpenWhenTheChartLoadsAndBoughtAfterShowTheirMarkers()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ProTrader.Tests.Screens2.Branding.Load();
+            new ChartTests().OpenChart(out app, out feed);
+            ProTrader.Tests.Screens2.MainWindow.Get();
+            TradePanel before = TradePanel.TradePanelInstance;
+            Control mainWindow = new Control();
+            mainWindow.CreateControl();
+            app.MultiDataCache.GUIInvoker = mainWindow;
+            try
+            {
+                Utils.LoadCache = true; // the main window's onLoadCache, once the connection loaded
+                AccountStatusMessage account = new AccountStatusMessage();
+                account.BstrAccount = "trader";
+                feed.newMessage(account);
+                Position(feed, "restored", 10); // open when the chart loads (kept over the restart)
+
+                TradePanel trade = new TradePanel(app);
+                PlatformExecution.AlertEvent -= AlertPanel.AddAlert; // the static handler each TradePanel adds
+                app.MultiDataCache.DCache.RuleSet.addRule("FUNCTION_CHART", "1", true);
+                ApplicationPanelNew panel = trade.GetChartPanel(app, "EUR/USD");
+                panel.changeSymbol("EUR/USD", false);
+                panel.populate();
+                ChartWrapper wrapper = (ChartWrapper)((com.bravoro.zendetro.controls.panels.ChartPanel)panel).GraphObjectsController;
+                com.bravoro.zendetro.chart.ChartPanel chart = (com.bravoro.zendetro.chart.ChartPanel)wrapper.GetProChart();
+                for (int i = 0; i < 250 && !chart.PropertyProviderMain.barToolsByKey.ContainsKey("restored"); i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                Position(feed, "bought", 20); // bought with the chart open
+                for (int i = 0; i < 250 && !chart.PropertyProviderMain.barToolsByKey.ContainsKey("bought"); i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+
+                Assert.Contains("restored", chart.PropertyProviderMain.barToolsByKey.Keys);
+                Assert.Contains("bought", chart.PropertyProviderMain.barToolsByKey.Keys);
+                Assert.Contains(chart.PropertyProviderMain.barToolsByKey["bought"], chart.GetDrawingObjects().ToArray());
+            }
+            finally
+            {
+                TradePanel.TradePanelInstance = before;
+                app.MultiDataCache.GUIInvoker = null;
+                mainWindow.Dispose();
+            }
+        }
+    }
+}
