@@ -10,8 +10,8 @@ using Xunit;
 namespace ProTrader.Tests.Chart
 {
     /// <summary>
-    /// Markers of positions on the chart's own symbol, on a terminal chart opened after the data
-    /// loaded (as a chart restored or opened after a restart, whose history the cache already holds).
+    /// Markers of positions on a terminal chart's own symbol: one open when the chart loads (as a
+    /// position the emulator keeps over a restart) and one bought while the chart is open.
     /// </summary>
     [Collection("VendorServices")]
     public class PositionMarkerRestartTests
