@@ -1068,7 +1068,40 @@ namespace com.bravoro.zendetro.chart
                 WriteProperties(d, obj.Properties);
                 chartNode.AppendChild(d);
             }
+            foreach (ChartData d in SeriesMap.Values)
+                chartNode.AppendChild(createSymbolXML(d.CurrentItem.Symbol, d.Caller, d));
+            chartNode.AppendChild(createSymbolXML(symbol, getBarSeries(), null));
             return chartNode;
+        }
+
+        /// <summary>
+        /// A symbol as the host restores it once the data is loaded: its series' settings, its
+        /// scripts and, for a compared symbol, its series' properties.
+        /// </summary>
+        private XmlElement createSymbolXML(string sym, BarSeries series, ChartData compared)
+        {
+            XmlElement s = XmlSaverLoader.XMLCreator.CreateElement("symbol");
+            s.SetAttribute("name", sym);
+            s.SetAttribute("freezed", series.Freezed.ToString());
+            s.SetAttribute("collapsed", series.Collapsed.ToString());
+            s.SetAttribute("showLastPrice", series.ShowLastPrice.ToString());
+            foreach (object o in seriesList)
+            {
+                CustomIndicator ci = o as CustomIndicator;
+                if (ci == null || ci.Indicator == null || ci.Indicator.Symbol != sym)
+                    continue;
+                XmlElement ind = XmlSaverLoader.XMLCreator.CreateElement("symbolIndicator");
+                ind.SetAttribute("name", ci.Indicator.Name);
+                WriteProperties(ind, ci.Properties);
+                s.AppendChild(ind);
+            }
+            if (compared != null)
+            {
+                XmlElement props = XmlSaverLoader.XMLCreator.CreateElement("symbolProperties");
+                WriteProperties(props, compared.Properties);
+                s.AppendChild(props);
+            }
+            return s;
         }
 
         public XmlElement createStrategiesXML()
