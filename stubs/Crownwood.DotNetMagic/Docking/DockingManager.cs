@@ -159,6 +159,11 @@ namespace Crownwood.DotNetMagic.Docking
             Detach(c);
             if (ContentHidden != null) ContentHidden(c, EventArgs.Empty);
             if (c.CloseOnHide && _contents.Contains(c)) _contents.Remove(c);
+            else if (c.Control != null)
+            {
+                _hidden.CreateControl();
+                _hidden.Controls.Add(c.Control);
+            }
         }
 
         /// <summary>Shows the contents again where HideAllContents took them from (its kept layout), the rest in their last state.</summary>
@@ -179,6 +184,12 @@ namespace Crownwood.DotNetMagic.Docking
         }
 
         private MemoryStream _hiddenLayout;
+
+        /// <summary>
+        /// Keeps the controls of hidden contents: a parent that has a window handle and is never shown, so that a
+        /// hidden control still has a handle up its chain to Invoke on (its own may be gone) until it is shown again.
+        /// </summary>
+        private readonly Panel _hidden = new Panel();
 
         /// <summary>Collapses a docked content's zone to its captions, or opens it again.</summary>
         public void ToggleContentAutoHide(Content c)
