@@ -81,7 +81,14 @@ namespace ProTrader.Tests.Chart
 
             ChartWrapper wrapper = new ChartWrapper(Symbol, app.MultiDataCache, context = new TestPanelContext(app.Settings));
             wrapper.SetBounds(0, 0, 800, 500);
-            app.MultiDataCache.AfterLoad += (cache, item) => wrapper.LoadHistoryCallback(item, new LoadedItemArgs(item));
+            // The load may end on the loader's thread before ReloadHistory has kept its request (ReloadWaiter),
+            // which LoadHistoryCallback would then pass over as superseded: it waits for the request first.
+            app.MultiDataCache.AfterLoad += (cache, item) =>
+            {
+                for (int i = 0; i < 200 && wrapper.ReloadWaiter == null; i++)
+                    Thread.Sleep(10);
+                wrapper.LoadHistoryCallback(item, new LoadedItemArgs(item));
+            };
             wrapper.OnLoad();
             wrapper.Symbol = Symbol;
             for (int i = 0; i < 100 && (wrapper.CashItem == null || wrapper.CashItem.Count < 50); i++)
