@@ -8,8 +8,8 @@ log=$(mktemp)
 status=0
 xvfb-run -a dotnet test ProTrader.sln --no-build --blame-hang-timeout 3m --blame-hang-dump-type none 2>&1 | tee "$log" || status=$?
 # Mono's Windows Forms can bring the whole test host down (a native crash, not a test failure) or leave it
-# hanging (ended after three minutes without a finished test): then the run is made again, four times at the most.
-for retry in 1 2 3 4; do
+# hanging (ended after three minutes without a finished test): then the run is made again, seven times at the most.
+for retry in 1 2 3 4 5 6 7; do
   grep -q "Test Run Aborted" "$log" || break
   echo "The test host crashed or hung; running the tests once more."
   status=0
