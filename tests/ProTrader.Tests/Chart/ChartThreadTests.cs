@@ -44,7 +44,7 @@ namespace ProTrader.Tests.Chart
         }
 
         /// <summary>The main window the cache marshals to (as NetTrader sets it), on the test's thread.</summary>
-        private static Control MainWindow(BaseApplication app)
+        internal static Control MainWindow(BaseApplication app)
         {
             Control mainWindow = new Control();
             mainWindow.CreateControl();
@@ -53,14 +53,14 @@ namespace ProTrader.Tests.Chart
         }
 
         /// <summary>Later loads of the cache find no main window, rather than a closed one.</summary>
-        private static void Close(BaseApplication app, Control mainWindow)
+        internal static void Close(BaseApplication app, Control mainWindow)
         {
             app.MultiDataCache.GUIInvoker = null;
             mainWindow.Dispose();
         }
 
         /// <summary>Runs the main window's messages until the condition holds (up to 5 s).</summary>
-        private static void Pump(Func<bool> done)
+        internal static void Pump(Func<bool> done)
         {
             for (int i = 0; i < 250 && !done(); i++)
             {

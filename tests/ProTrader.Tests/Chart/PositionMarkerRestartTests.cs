@@ -38,9 +38,7 @@ namespace ProTrader.Tests.Chart
             new ChartTests().OpenChart(out app, out feed);
             ProTrader.Tests.Screens2.MainWindow.Get();
             TradePanel before = TradePanel.TradePanelInstance;
-            Control mainWindow = new Control();
-            mainWindow.CreateControl();
-            app.MultiDataCache.GUIInvoker = mainWindow;
+            Control mainWindow = ChartThreadTests.MainWindow(app);
             try
             {
                 Utils.LoadCache = true; // the main window's onLoadCache, once the connection loaded
@@ -57,17 +55,9 @@ namespace ProTrader.Tests.Chart
                 panel.populate();
                 ChartWrapper wrapper = (ChartWrapper)((com.bravoro.zendetro.controls.panels.ChartPanel)panel).GraphObjectsController;
                 com.bravoro.zendetro.chart.ChartPanel chart = (com.bravoro.zendetro.chart.ChartPanel)wrapper.GetProChart();
-                for (int i = 0; i < 250 && !chart.PropertyProviderMain.barToolsByKey.ContainsKey("restored"); i++)
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(20);
-                }
+                ChartThreadTests.Pump(() => chart.PropertyProviderMain.barToolsByKey.ContainsKey("restored"));
                 Position(feed, "bought", 20); // bought with the chart open
-                for (int i = 0; i < 250 && !chart.PropertyProviderMain.barToolsByKey.ContainsKey("bought"); i++)
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(20);
-                }
+                ChartThreadTests.Pump(() => chart.PropertyProviderMain.barToolsByKey.ContainsKey("bought"));
 
                 Assert.Contains("restored", chart.PropertyProviderMain.barToolsByKey.Keys);
                 Assert.Contains("bought", chart.PropertyProviderMain.barToolsByKey.Keys);
@@ -76,8 +66,7 @@ namespace ProTrader.Tests.Chart
             finally
             {
                 TradePanel.TradePanelInstance = before;
-                app.MultiDataCache.GUIInvoker = null;
-                mainWindow.Dispose();
+                ChartThreadTests.Close(app, mainWindow);
             }
         }
     }
