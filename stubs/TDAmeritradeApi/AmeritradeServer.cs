@@ -176,15 +176,20 @@ namespace AmeritradeServer
             bool news = false;
             Dictionary<string, double> told = new Dictionary<string, double>();
             int ticks = 0;
+            // A client whose connection is gone is closed, which ends its reading below and with it this timer.
             using (new Timer(delegate
             {
-                lock (symbols)
+                try
                 {
-                    foreach (string s in symbols) Send(writer, s);
-                    foreach (string s in books) SendBook(writer, s);
-                    if (news && ++ticks % 15 == 0)
-                        SendNews(writer, told);
+                    lock (symbols)
+                    {
+                        foreach (string s in symbols) Send(writer, s);
+                        foreach (string s in books) SendBook(writer, s);
+                        if (news && ++ticks % 15 == 0)
+                            SendNews(writer, told);
+                    }
                 }
+                catch (Exception) { client.Close(); }
             }, null, 200, 200))
             {
                 string line;

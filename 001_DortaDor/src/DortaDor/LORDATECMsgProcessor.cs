@@ -1708,7 +1708,8 @@ namespace DortaDor
                 position.OpenPrice = (float)record.ChunkTwoValue();
                 // Any side other than "LONG" is treated as a sell position.
                 position.OperationType = record.Side == "LONG" ? ORDER_BUY : ORDER_SELL;
-                position.Amount = (float)record.ChunkThreeValue();
+                position.Amount = position.OperationType == ORDER_BUY ? (float)record.ChunkThreeValue() : -(float)record.ChunkThreeValue();
+                position.CloseableShares = position.Amount;
                 result.Add(position);
             }
             return result;
