@@ -176,10 +176,10 @@ namespace Crownwood.DotNetMagic.Docking
 
         public void HideAllContents()
         {
-            _hiddenLayout = new MemoryStream();
-            XmlTextWriter layout = new XmlTextWriter(_hiddenLayout, null);
+            XmlTextWriter layout = new XmlTextWriter(new MemoryStream(), null);
             SaveConfigToXml(layout);
             layout.Flush();
+            _hiddenLayout = (MemoryStream)layout.BaseStream;
             foreach (Content c in new ArrayList(_contents)) HideContent(c);
         }
 
@@ -209,9 +209,14 @@ namespace Crownwood.DotNetMagic.Docking
             }
         }
 
-        /// <summary>Writes the layout: every content, the zones from the outside in with their windows, and the floating forms.</summary>
+        /// <summary>Writes the layout: every content, the zones from the outside in with their windows, and the floating forms (while hidden, the layout HideAllContents kept).</summary>
         public void SaveConfigToXml(XmlTextWriter xmlOut)
         {
+            if (_hiddenLayout != null)
+            {
+                xmlOut.WriteNode(new XmlTextReader(new MemoryStream(_hiddenLayout.ToArray())), true);
+                return;
+            }
             xmlOut.WriteStartElement("DockingConfig");
             xmlOut.WriteAttributeString("FormatVersion", "1");
             xmlOut.WriteStartElement("Contents");
@@ -411,12 +416,12 @@ namespace Crownwood.DotNetMagic.Docking
             return zone;
         }
 
-        /// <summary>The zones, in docking order from the inside out.</summary>
+        /// <summary>This manager's zones, in docking order from the inside out.</summary>
         private List<Zone> Zones()
         {
             List<Zone> zones = new List<Zone>();
             foreach (Control c in _container.Controls)
-                if (c is Zone) zones.Add((Zone)c);
+                if (c is Zone && ((Zone)c).Windows.Exists(delegate(WindowContent w) { return w.Manager == this; })) zones.Add((Zone)c);
             return zones;
         }
 

@@ -31,7 +31,7 @@ namespace ProTrader.Tests.Workspaces
                 return new[] { before, Zones(window) };
             }
 
-            static string Zones(Control window)
+            internal static string Zones(Control window)
             {
                 return string.Join(" ", window.Controls.OfType<Zone>().Select(z => z.Bounds.ToString()));
             }
