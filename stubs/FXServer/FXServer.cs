@@ -1,12 +1,12 @@
 // Stand-in for the PFSX FX server read by 018 (PFSXVendor) through VeldeVo.FX.PFSFXMsgProcessor:
 // POST /zendetro/control takes the <garrivik-request> XML (session-start/-end, subscribe,
-// unsubscribe, create dialog, create order, remove-order, close-dialog, ping) and answers it;
+// unsubscribe, create dialog, create order or a position's close, remove-order, close-dialog, ping) and answers it;
 // GET /zendetro/history2?getid=1&i=<id>&p=<period code>&max=<n> gives bar records;
 // GET /zendetro/data?sid= is the binary push channel (code byte, 2-byte length, payload) with the
 // account (14), instrument type (31), the route (105) and instruments (2), the rules and the end of the block transfer (3, <property/> XML),
 // the open orders (27) and positions (17), quotes (1) of the subscribed instruments, and the order
-// confirmations (19/23), fills (a position 17 per filled order) and cancels (26, or the refusal 35), in the
-// layout the FX decoders read. Market orders fill at once, limit and stop orders when the quote
+// confirmations (19/23), fills (a position 17 per filled order), position closes (18) and cancels (26, or
+// the refusal 35), in the layout the FX decoders read. Market orders fill at once, limit and stop orders when the quote
 // crosses their price. It listens on 127.0.0.1 only; prices move from the last price.
 // With "PT2" after the user and password it is the GARRIVIK order server instead (GarrivikOrders.cs).
 using System;
@@ -236,12 +236,16 @@ namespace FXServer
                     float.TryParse(item.GetAttribute("price"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out price);
                     byte orderType;
                     byte.TryParse(item.GetAttribute("ordertype"), out orderType);
-                    // A wrong amount is refused (23) with the server's comment; else confirmed (19).
-                    if (amount <= 0)
+                    // A wrong amount or order type is refused (23) with the server's comment; else confirmed (19).
+                    string wrong = amount <= 0 ? "Wrong amount" : orderType < 1 || orderType > 3 ? "Wrong order type" : null;
+                    if (wrong != null)
                     {
-                        Push(session, Frame(23, Int(dialogId), Int(newId), Float(price), Int(-1), new byte[] { orderType }, Str("Wrong amount")));
+                        Push(session, Frame(23, Int(dialogId), Int(newId), Float(price), Int(-1), new byte[] { orderType }, Str(wrong)));
                         return Response("<accepted><order-id>" + newId + "</order-id></accepted>");
                     }
+                    // An order naming an open position by <orderid> closes it.
+                    if (item["orderid"] != null)
+                        return ClosePosition(session, dialogId, int.Parse(item["orderid"].InnerText), newId);
                     Order order = new Order { Id = newId, Type = orderType, Amount = (float)amount, Price = price };
                     int.TryParse(item.GetAttribute("instrumentid"), out order.Instrument);
                     byte.TryParse(item.GetAttribute("operationtype"), out order.Side);
@@ -397,6 +401,28 @@ namespace FXServer
             positions[order.Id] = order;
             fillPrices[order.Id] = price;
             PushAll(PositionFrame(order, price));
+        }
+
+        /// <summary>
+        /// Takes the position out at the live price of its side (a buy closes at the bid, a sell at the
+        /// ask) and pushes the close (18): open order id, close order id, close price, close time; an
+        /// unknown position is refused (23).
+        /// </summary>
+        string ClosePosition(Session session, int dialogId, int positionId, int closeId)
+        {
+            lock (orders)
+            {
+                Order position;
+                if (!positions.TryGetValue(positionId, out position))
+                    Push(session, Frame(23, Int(dialogId), Int(closeId), Float(0), Int(-1), new byte[] { 1 }, Str("Position not found")));
+                else
+                {
+                    positions.Remove(positionId);
+                    fillPrices.Remove(positionId);
+                    PushAll(Frame(18, Int(positionId), Int(closeId), Float(position.Side == 0 ? last[position.Instrument - 1] : Ask(position.Instrument)), Time()));
+                }
+            }
+            return Response("<accepted><order-id>" + closeId + "</order-id></accepted>");
         }
 
         void PushQuotes()

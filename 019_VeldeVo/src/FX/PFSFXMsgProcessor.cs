@@ -364,6 +364,7 @@ namespace VeldeVo.FX
                 return null;
             ClosePositionDialog dialog = FillDialog(new ClosePositionDialog(DialogHolder.SessionId, DialogHolder.Pin, InstrumentId(table, "symbol"), DialogManager), table);
             dialog.PosId = Param(table, "posId", "").ToString();
+            dialog.SetOrderType(OrderDialog.ORDER_MARKET);
             return dialog;
         }
 

@@ -57,7 +57,7 @@ namespace ProTrader.Tests.PFSXVendor
             throw new TimeoutException(typeof(T).Name);
         }
 
-        static T Bounded<T>(Func<T> call)
+        internal static T Bounded<T>(Func<T> call)
         {
             Task<T> task = Task.Run(call);
             Assert.True(task.Wait(TimeSpan.FromSeconds(15)), "no answer in time");
