@@ -1,9 +1,10 @@
 // Stand-in for the PFSX FX server read by 018 (PFSXVendor) through VeldeVo.FX.PFSFXMsgProcessor:
 // POST /zendetro/control takes the <garrivik-request> XML (session-start/-end, subscribe,
-// unsubscribe, create dialog, create order or a position's close, remove-order, close-dialog, ping) and answers it;
+// unsubscribe, create dialog, create order or a position's close, remove-order, close-dialog, ping, get-report of the
+// closed trades) and answers it;
 // GET /zendetro/history2?getid=1&i=<id>&p=<period code>&max=<n> gives bar records;
 // GET /zendetro/data?sid= is the binary push channel (code byte, 2-byte length, payload) with the
-// account (14), instrument type (31), the route (105) and instruments (2), the rules and the end of the block transfer (3, <property/> XML),
+// account (14), instrument type (31), the route (105) and instruments (2), the rules, the report it offers and the end of the block transfer (3, <property/> XML),
 // the open orders (27) and positions (17), quotes (1) of the subscribed instruments, and the order
 // confirmations (19/23), fills (a position 17 per filled order), position closes (18) and cancels (26, or
 // the refusal 35), in the layout the FX decoders read. Market orders fill at once, limit and stop orders when the quote
@@ -47,12 +48,17 @@ namespace FXServer
         {
             public int Id, Instrument;
             public byte Type, Side, Validity;
-            public float Amount, Price;
+            public float Amount, Price, OpenPrice, ClosePrice;
+            public DateTime Opened, Closed;
         }
 
         /// <summary>Working orders and open positions (filled orders, by order id).</summary>
         readonly Dictionary<int, Order> orders = new Dictionary<int, Order>(), positions = new Dictionary<int, Order>();
         readonly Dictionary<int, float> fillPrices = new Dictionary<int, float>();
+        /// <summary>The positions closed, in the order they closed.</summary>
+        readonly List<Order> closed = new List<Order>();
+        /// <summary>The report of the closed trades, offered as the terminal's balance report.</summary>
+        const int TradesReport = 1;
 
         /// <summary>The rules the terminal asks for; each goes as a "RULE" property name=value.</summary>
         static readonly string[] Rules = { "FUNCTION_TRADING=1", "FUNCTION_QUOTES=1", "FUNCTION_CHART=1", "FUNCTION_LEVEL2=0", "FUNCTION_REPORT=1",
@@ -281,6 +287,10 @@ namespace FXServer
                     if (pt2Prices != null)
                         return Pt2Request(request);
                     break;
+                case "get-report":
+                    if (pt2Prices == null && request.GetAttribute("reporttype") == TradesReport.ToString())
+                        return Report(request);
+                    break;
                 case "close-dialog":
                 case "ping":
                     return Response("<accepted/>");
@@ -363,6 +373,7 @@ namespace FXServer
                     Write(stream, InstrumentFrame(i));
                 foreach (string rule in Rules)
                     Write(stream, PropertyFrame("RULE", rule));
+                Write(stream, PropertyFrame("_REPORTKEY_reportBalanceReport", TradesReport.ToString()));
                 foreach (Order order in orders.Values)
                     Write(stream, OrderFrame(order));
                 foreach (Order position in positions.Values)
@@ -400,6 +411,7 @@ namespace FXServer
             orders.Remove(order.Id);
             positions[order.Id] = order;
             fillPrices[order.Id] = price;
+            order.Opened = DateTime.Now;
             PushAll(PositionFrame(order, price));
         }
 
@@ -418,11 +430,43 @@ namespace FXServer
                 else
                 {
                     positions.Remove(positionId);
+                    position.OpenPrice = fillPrices[positionId];
                     fillPrices.Remove(positionId);
-                    PushAll(Frame(18, Int(positionId), Int(closeId), Float(position.Side == 0 ? last[position.Instrument - 1] : Ask(position.Instrument)), Time()));
+                    position.ClosePrice = position.Side == 0 ? last[position.Instrument - 1] : Ask(position.Instrument);
+                    position.Closed = DateTime.Now;
+                    closed.Add(position);
+                    PushAll(Frame(18, Int(positionId), Int(closeId), Float(position.ClosePrice), Time()));
                 }
             }
             return Response("<accepted><order-id>" + closeId + "</order-id></accepted>");
+        }
+
+        /// <summary>
+        /// The closed trades of the account (userid -1 for all users, or its pin or login) that closed
+        /// between begin ("-1" from the first) and end (to the end of its second), both "dd.MM.yyyy HH:mm:ss",
+        /// as one report table: a header row, then a row per trade.
+        /// </summary>
+        string Report(XmlElement request)
+        {
+            System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+            string begin = request.GetAttribute("begin"), userId = request.GetAttribute("userid");
+            DateTime from = begin == "-1" ? DateTime.MinValue : DateTime.ParseExact(begin, "dd.MM.yyyy HH:mm:ss", invariant),
+                to = DateTime.ParseExact(request.GetAttribute("end"), "dd.MM.yyyy HH:mm:ss", invariant).AddSeconds(1);
+            StringBuilder table = new StringBuilder("<report><table><th>");
+            foreach (string column in new[] { "login", "positionid", "instrument", "side", "amount", "opentime", "openprice", "closetime", "closeprice" })
+                table.Append("<td type=\"STRING\">" + column + "</td>");
+            table.Append("</th>");
+            lock (orders)
+                foreach (Order trade in closed)
+                    if ((userId == "-1" || userId == Pin.ToString() || userId == user) && trade.Closed >= from && trade.Closed < to)
+                    {
+                        table.Append("<tr>");
+                        foreach (string cell in new[] { user, trade.Id.ToString(), Instruments[trade.Instrument - 1], trade.Side == 0 ? "Buy" : "Sell", trade.Amount.ToString(invariant),
+                            trade.Opened.ToString("dd.MM.yyyy HH:mm:ss", invariant), trade.OpenPrice.ToString("F4", invariant), trade.Closed.ToString("dd.MM.yyyy HH:mm:ss", invariant), trade.ClosePrice.ToString("F4", invariant) })
+                            table.Append("<td>" + System.Security.SecurityElement.Escape(cell) + "</td>");
+                        table.Append("</tr>");
+                    }
+            return Response(table.Append("</table></report>").ToString());
         }
 
         void PushQuotes()
