@@ -557,11 +557,13 @@ namespace com.bravoro.zendetro.chart {
 			if ((a != null) && (a.CashItem != null)) {
 				// Loads for an overlay symbol are passed on as data events; the main series is
 				// handled only when it is the item this wrapper requested most recently, so
-				// earlier, superseded requests are ignored.
+				// earlier, superseded requests are ignored, and once: a later load of the same
+				// item that another chart asked for (as its compared symbol) is not taken again.
 				if (null != chart.GetLinkedMultiSymbol(a.CashItem)) {
 					OnDataLoadedEvent(sender, e);
 					return;
-				} else if (cashItem == a.CashItem) {
+				} else if (cashItem == a.CashItem && reloadPending) {
+					reloadPending = false;
 					BeginLoadTradeHistory(a.CashItem);
 					OnCashItemLoaded(sender, e);
 				}
@@ -573,6 +575,7 @@ namespace com.bravoro.zendetro.chart {
 				return this.cashItem;
 			}
 			set {
+				this.reloadPending = true;
 				this.cashItem = value;
 			}
 		}
@@ -656,6 +659,7 @@ namespace com.bravoro.zendetro.chart {
 				data.route = chartName;
 				// cashItem holds the pending request; LoadHistoryCallback compares against it to
 				// accept only this load.
+				reloadPending = true;
 				cashItem = dataCache.BeginGetDataNew(instrument, type, oldSize, null, append, requestingMoreData, isBackground, data);
 				if (OnAfterReloadCall != null) {
 					OnAfterReloadCall.Invoke(this, System.EventArgs.Empty);

@@ -59,6 +59,7 @@ namespace com.bravoro.zendetro.chart
 		bool isLoading = false;
 		
 		CashItem cashItem;
+		bool reloadPending;
 		bool isBackground;
 		string lastInstrumentName;
 		string currentSymbol;
