@@ -105,6 +105,15 @@ namespace ProTrader.Tests.Chart
             }
         }
 
+        /// <summary>A chart panel of the terminal on the symbol, opened as addChart opens it (not shown); its chart wrapper.</summary>
+        internal static ChartWrapper OpenPanel(TradePanel trade, BaseApplication app, string symbol)
+        {
+            ApplicationPanelNew panel = trade.GetChartPanel(app, symbol);
+            panel.changeSymbol(symbol, false);
+            panel.populate();
+            return (ChartWrapper)((com.bravoro.zendetro.controls.panels.ChartPanel)panel).GraphObjectsController;
+        }
+
         /// <summary>
         /// A chart panel of the terminal opened as addChart opens it, but not shown (no window
         /// handle yet, as a chart of a workspace being loaded).
@@ -124,10 +133,7 @@ namespace ProTrader.Tests.Chart
                 TradePanel trade = new TradePanel(app);
                 PlatformExecution.AlertEvent -= AlertPanel.AddAlert; // the static handler each TradePanel adds
                 app.MultiDataCache.DCache.RuleSet.addRule("FUNCTION_CHART", "1", true);
-                ApplicationPanelNew panel = trade.GetChartPanel(app, "EUR/USD");
-                panel.changeSymbol("EUR/USD", false);
-                panel.populate();
-                ChartWrapper wrapper = (ChartWrapper)((com.bravoro.zendetro.controls.panels.ChartPanel)panel).GraphObjectsController;
+                ChartWrapper wrapper = OpenPanel(trade, app, "EUR/USD");
                 Pump(() => wrapper.CashItem != null && wrapper.CashItem.Count == 50);
 
                 Control periodBar = (Control)typeof(ChartWrapper).GetField("chartSession", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wrapper);

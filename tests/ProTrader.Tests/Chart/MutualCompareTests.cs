@@ -18,11 +18,8 @@ namespace ProTrader.Tests.Chart
         /// <summary>A chart panel opened as addChart opens it, and shown.</summary>
         private static ChartWrapper Open(TradePanel trade, BaseApplication app, string symbol)
         {
-            ApplicationPanelNew panel = trade.GetChartPanel(app, symbol);
-            panel.changeSymbol(symbol, false);
-            panel.populate();
-            panel.Show();
-            ChartWrapper wrapper = (ChartWrapper)((com.bravoro.zendetro.controls.panels.ChartPanel)panel).GraphObjectsController;
+            ChartWrapper wrapper = ChartThreadTests.OpenPanel(trade, app, symbol);
+            wrapper.FindForm().Show();
             ChartThreadTests.Pump(() => wrapper.CashItem != null && wrapper.CashItem.Count == 50);
             return wrapper;
         }

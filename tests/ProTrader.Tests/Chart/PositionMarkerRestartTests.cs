@@ -50,10 +50,7 @@ namespace ProTrader.Tests.Chart
                 TradePanel trade = new TradePanel(app);
                 PlatformExecution.AlertEvent -= AlertPanel.AddAlert; // the static handler each TradePanel adds
                 app.MultiDataCache.DCache.RuleSet.addRule("FUNCTION_CHART", "1", true);
-                ApplicationPanelNew panel = trade.GetChartPanel(app, "EUR/USD");
-                panel.changeSymbol("EUR/USD", false);
-                panel.populate();
-                ChartWrapper wrapper = (ChartWrapper)((com.bravoro.zendetro.controls.panels.ChartPanel)panel).GraphObjectsController;
+                ChartWrapper wrapper = ChartThreadTests.OpenPanel(trade, app, "EUR/USD");
                 com.bravoro.zendetro.chart.ChartPanel chart = (com.bravoro.zendetro.chart.ChartPanel)wrapper.GetProChart();
                 ChartThreadTests.Pump(() => chart.PropertyProviderMain.barToolsByKey.ContainsKey("restored"));
                 Position(feed, "bought", 20); // bought with the chart open
