@@ -57,6 +57,9 @@ namespace DalriRia {
         // **********************************************************************************************
 
         public static string EncryptPassCOM(string pass) {
+            // Without Windows there is no COM server to activate: the password goes as typed.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return pass;
             // The first attempt uses late binding through the CLSID, so no interop assembly is
             // needed at build time.
             try {
