@@ -5637,7 +5637,11 @@ namespace com.bravoro.zendetro
                         RefuseCancelOrder((RefuseOrderCancelMessage)(message));
                         break;
                     case Message.MSG_CREATE_REF:
-                        OnRefuseOpenOrder((RefuseOrderCreateMessage)(message));
+                        // The FX server's refusal comes as the OrderDialogMessage its dealing dialogs read;
+                        // its order, dialog and comment are read into a RefuseOrderCreateMessage.
+                        OrderDialogMessage refused = message as OrderDialogMessage;
+                        OnRefuseOpenOrder(refused == null ? (RefuseOrderCreateMessage)(message)
+                            : new RefuseOrderCreateMessage { DialogId = refused.DialogId, OrderId = refused.OrderId, Comment = refused.Comment });
                         break;
                     case Message.MSG_ORDER_EXECUTE_REF:
                         RefuseExecuteOrder((OrderDialogMessage)(message));
