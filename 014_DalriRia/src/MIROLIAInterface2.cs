@@ -84,6 +84,8 @@ namespace DalriRia
 			hashNew["encryptPass"] = ((s != null)&& (s.Trim() != "")) ? s.Trim() : paramTable["encryptPass"];
 
 			bool result = m_msg.Connect(hashNew);
+			// The permission server's refusal is written into hashNew; the connection reads it from its own table.
+			paramTable["failReason"] = hashNew["failReason"];
 
 			// The base connection is attempted only if the quote processor connected, since &&
 			// stops at the first false.

@@ -77,6 +77,7 @@ namespace ProTrader.Tests.MBTrading
             {
                 // A refused login, then the right one; then File › disconnect and a third login.
                 Assert.Equal("II", app.ConnectionList.StartConnect("II", false));
+                Assert.Equal("Invalid login or password", conn.TradesLastError);
                 conn.OrdersPassword = "secret";
                 for (int login = 0; login < 2; login++)
                 {

@@ -89,9 +89,12 @@ namespace ProTrader.Tests.Vendors3
             }
         }
 
-        /// <summary>MIROLIA Direct on separate servers: a refused order password, then the right one logs in on all three streams.</summary>
-        [Fact]
-        public void DirectLogsInAfterARefusedOrderPassword()
+        /// <summary>MIROLIA Direct on separate servers: a refused order password (or quote and history passwords too, refused
+        /// first by the quote stream), then the right ones log in on all three streams.</summary>
+        [Theory]
+        [InlineData("secret")]
+        [InlineData("wrong")]
+        public void DirectLogsInAfterARefusedOrderPassword(string quotePassword)
         {
             using (global::MBTrading.MBTradingServer direct = new global::MBTrading.MBTradingServer("demo", "secret", new Dictionary<string, double> { { "IBM", 210.1 } }))
             using (FXServer.FXServer pt2 = new FXServer.FXServer(0, "demo", "secret", new Dictionary<string, float> { { "IBM", 210.1f } }))
@@ -99,7 +102,7 @@ namespace ProTrader.Tests.Vendors3
                 // Separate servers, each stream with its own login; the login screen's password goes to the orders.
                 Connection conn = new Connection { Name = "Direct", OrdersVendor = "MIROLIA Direct", QuotesVendor = "MIROLIA Direct", HistoryVendor = "MIROLIA Direct",
                     OrdersUseLoginPwd = true, QuotesUseLoginPwd = true, HistoryUseLoginPwd = true, OrdersLogin = "demo", QuotesLogin = "demo", HistoryLogin = "demo",
-                    OrdersPassword = "wrong", QuotesPassword = "secret", HistoryPassword = "secret", OrdersServerURL = pt2.Address,
+                    OrdersPassword = "wrong", QuotesPassword = quotePassword, HistoryPassword = quotePassword, OrdersServerURL = pt2.Address,
                     QuotesServerURL = "127.0.0.1:" + direct.PermissionPort, HistoryServerURL = "127.0.0.1:" + direct.HistoryPort };
                 BaseApplication app = App(conn, null);
                 try
@@ -108,7 +111,7 @@ namespace ProTrader.Tests.Vendors3
                     Assert.Equal("Invalid login or password", conn.TradesLastError);
                     Assert.Equal("disconnected", conn.Connected);
                     // The login screen's Login connects a connection that is disconnected.
-                    conn.OrdersPassword = "secret";
+                    conn.OrdersPassword = conn.QuotesPassword = conn.HistoryPassword = "secret";
                     app.ConnectionList.BeginConnectCallback(conn);
                     Assert.Equal("connected.ok", conn.Connected);
                 }

@@ -956,16 +956,16 @@ namespace com.bravoro.zendetro.commons.connection
 				// failure stops the rest. The failing stream's error is copied into fTLastError,
 				// so TradesLastError reports it. A role whose Show flag is false is skipped and
 				// never counts as a failure.
+				string error = null;
 				if (showQuotes && ConnectStream(fQuoteStream, (int)enumStreams.streamQuotation, GetQuoteServerConnectParams(), new ConnectStateDelegate(fStreamQ_OnConnect), new ConnectStateDelegate(fStreamQ_OnDisconnect), ref fQLastError, ref fpQ) != CONNECTED)
-					return fTLastError = fQLastError;
-
-				if (showHistory && ConnectStream(fHistoryStream, (int)enumStreams.streamHistory, GetHistoryServerConnectParams(), new ConnectStateDelegate(fStreamH_OnConnect), new ConnectStateDelegate(fStreamH_OnDisconnect), ref fHLastError, ref fpH) != CONNECTED) 
-					return fTLastError = fHLastError;
-
-				if (showOrders && ConnectStream(fOrderStream, (int)enumStreams.streamOrders, GetOrderServerConnectParams(), new ConnectStateDelegate(fOrderStream_OnConnect), new ConnectStateDelegate(fOrderStream_OnDisconnect), ref fTLastError, ref fpT) != CONNECTED)
+					error = fQLastError;
+				else if (showHistory && ConnectStream(fHistoryStream, (int)enumStreams.streamHistory, GetHistoryServerConnectParams(), new ConnectStateDelegate(fStreamH_OnConnect), new ConnectStateDelegate(fStreamH_OnDisconnect), ref fHLastError, ref fpH) != CONNECTED) 
+					error = fHLastError;
+				else if (showOrders && ConnectStream(fOrderStream, (int)enumStreams.streamOrders, GetOrderServerConnectParams(), new ConnectStateDelegate(fOrderStream_OnConnect), new ConnectStateDelegate(fOrderStream_OnDisconnect), ref fTLastError, ref fpT) != CONNECTED)
+					error = fTLastError;
+				if (error != null)
 				{
-					// The quote and history streams already up are dropped, so the next login connects all three.
-					string error = fTLastError;
+					// The streams already up are dropped and no role is left connecting, so the next login connects all three.
 					Disconnect();
 					return fTLastError = error;
 				}
