@@ -161,7 +161,7 @@ namespace ProTrader.Tests.BuilderDebug
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                ProgramsTests.Unload(domain);
             }
         }
 

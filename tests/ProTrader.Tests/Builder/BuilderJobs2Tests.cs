@@ -107,7 +107,7 @@ namespace ProTrader.Tests.BuilderJobs2
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                ProgramsTests.Unload(domain);
             }
         }
 

@@ -71,7 +71,7 @@ namespace ProTrader.Tests.BuilderJobs3
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                Programs.ProgramsTests.Unload(domain);
             }
         }
 
@@ -91,7 +91,7 @@ namespace ProTrader.Tests.BuilderJobs3
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                Programs.ProgramsTests.Unload(domain);
             }
         }
 

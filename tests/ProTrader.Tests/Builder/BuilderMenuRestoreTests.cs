@@ -66,7 +66,7 @@ namespace ProTrader.Tests.BuilderMenuRestore
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                ProgramsTests.Unload(domain);
             }
         }
 

@@ -121,7 +121,7 @@ namespace ProTrader.Tests.BuilderTester
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                ProgramsTests.Unload(domain);
             }
         }
     }

@@ -104,7 +104,7 @@ namespace ProTrader.Tests.Emulator
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                ProgramsTests.Unload(domain);
             }
         }
     }

@@ -105,7 +105,7 @@ namespace ProTrader.Tests.PTLCompiler
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                Programs.ProgramsTests.Unload(domain);
             }
         }
     }

@@ -84,6 +84,22 @@ namespace ProTrader.Tests.Programs
             }
         }
 
+        /// <summary>
+        /// Unloads a program's domain once its windows are disposed: Mono's unload would otherwise finalize
+        /// them on its own thread, which can hang or bring the test host down.
+        /// </summary>
+        internal static void Unload(AppDomain domain)
+        {
+            domain.DoCallBack(DisposeForms);
+            try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+        }
+
+        static void DisposeForms()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                form.Dispose();
+        }
+
         static string[] Run(Func<Program, string[]> start)
         {
             AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
@@ -96,7 +112,7 @@ namespace ProTrader.Tests.Programs
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                Unload(domain);
             }
         }
 

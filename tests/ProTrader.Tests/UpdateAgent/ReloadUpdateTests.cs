@@ -73,7 +73,7 @@ namespace ProTrader.Tests.UpdateAgent
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                Programs.ProgramsTests.Unload(domain);
             }
         }
     }

@@ -79,7 +79,7 @@ namespace ProTrader.Tests.Workspaces
             }
             finally
             {
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                ProgramsTests.Unload(domain);
             }
         }
 

@@ -107,7 +107,7 @@ namespace ProTrader.Tests.Workspaces
             public void Dispose()
             {
                 Probe.Settle();
-                try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+                ProgramsTests.Unload(domain);
                 File.Delete(file);
             }
         }
