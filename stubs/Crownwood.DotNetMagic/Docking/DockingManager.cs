@@ -162,6 +162,7 @@ namespace Crownwood.DotNetMagic.Docking
             else if (c.Control != null)
             {
                 _hidden.CreateControl();
+                _hidden.Visible = false;
                 _hidden.Controls.Add(c.Control);
             }
         }
@@ -188,6 +189,8 @@ namespace Crownwood.DotNetMagic.Docking
         /// <summary>
         /// Keeps the controls of hidden contents: a parent that has a window handle and is never shown, so that a
         /// hidden control still has a handle up its chain to Invoke on (its own may be gone) until it is shown again.
+        /// It is not Visible once it has its handle: Mono paints a control whose parents are all Visible, shown or not,
+        /// and a grid kept at this panel's size flipped its two scroll bars and repainted itself without end.
         /// </summary>
         private readonly Panel _hidden = new Panel();
 
