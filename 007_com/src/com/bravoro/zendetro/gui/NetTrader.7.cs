@@ -261,6 +261,10 @@ namespace com.bravoro.zendetro.gui
 			if(w != null && TradePanel.TradePanelInstance != null)
 			{
 				ActiveWorkSpace.ActivePanel = w;
+				// ActivePanel activates only MDI children; a floating panel is brought up by its form.
+				Crownwood.DotNetMagic.Docking.FloatingForm ff = w.DockMgrContent != null && w.DockMgrContent.ParentWindowContent != null ? w.DockMgrContent.ParentWindowContent.ParentForm as Crownwood.DotNetMagic.Docking.FloatingForm : null;
+				if (ff != null)
+					ff.Activate();
 			}
 		}
 

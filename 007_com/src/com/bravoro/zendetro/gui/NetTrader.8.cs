@@ -742,14 +742,18 @@ namespace com.bravoro.zendetro.gui
 
         /// <summary>
         /// Clears the Tag of every Windows menu item, so tag lookups such as getManuByTag no longer
-        /// match them.
+        /// match them. The drop-down closes before the clicked item's Click, whose handler reads its
+        /// Tag, so the tags are cleared after that.
         /// </summary>
         private void OnResetWindowMenuTagsClick(object sender, EventArgs e)
         {
-            for (int i = 0; i < this.menuWindows.DropDownItems.Count; i++)
+            this.BeginInvoke((MethodInvoker)delegate
             {
-                this.menuWindows.DropDownItems[i].Tag = null;
-            }
+                for (int i = 0; i < this.menuWindows.DropDownItems.Count; i++)
+                {
+                    this.menuWindows.DropDownItems[i].Tag = null;
+                }
+            });
         }
     }
 }
