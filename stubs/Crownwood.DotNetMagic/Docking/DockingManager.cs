@@ -393,6 +393,8 @@ namespace Crownwood.DotNetMagic.Docking
             form.Bounds = bounds;
             Form owner = _container as Form ?? _container.ParentForm;
             if (owner != null) form.Owner = owner;
+            // Made before it is shown, the window is mapped with its owner and styles already set.
+            IntPtr handle = form.Handle;
             _floating.Add(form);
             if (_container.Visible) form.Show();
         }

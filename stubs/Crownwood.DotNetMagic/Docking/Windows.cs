@@ -387,6 +387,17 @@ namespace Crownwood.DotNetMagic.Docking
             return c != null && c.ParentWindowContent == Window;
         }
 
+        /// <summary>
+        /// Mono sets the owner hint last, and with it the window type "normal", which matchbox makes a
+        /// full-screen main window (under the terminal) when it reads it at the map; the styles set
+        /// again make it the utility window over its owner it was made as.
+        /// </summary>
+        protected override void CreateHandle()
+        {
+            base.CreateHandle();
+            UpdateStyles();
+        }
+
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);
