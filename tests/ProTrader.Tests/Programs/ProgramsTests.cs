@@ -86,12 +86,18 @@ namespace ProTrader.Tests.Programs
 
         /// <summary>
         /// Unloads a program's domain once its windows are disposed: Mono's unload would otherwise finalize
-        /// them on its own thread, which can hang or bring the test host down.
+        /// them on its own thread, which can hang or bring the test host down. Xlib has one error handler
+        /// per process, and the domain's Windows Forms set it to a delegate of its own, which the unload
+        /// frees: the test host's own handler is set again, or the host's next X error jumps into freed code.
         /// </summary>
         internal static void Unload(AppDomain domain)
         {
             domain.DoCallBack(DisposeForms);
             try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+            Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            object handler = x11 == null ? null : x11.GetField("ErrorHandler", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            if (handler != null)
+                x11.GetMethod("XSetErrorHandler", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { handler });
         }
 
         static void DisposeForms()
