@@ -3,6 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using com.bravoro.zendetro;
@@ -138,6 +141,36 @@ namespace ProTrader.Tests.IQFeed
             Assert.Equal(TimeSpan.FromMinutes(5), list[1].LeftTime - list[0].LeftTime);
             Assert.True(list.Select(b => b.Close).Distinct().Count() > 100);
             Assert.All(list, b => Assert.True(b.Low <= Math.Min(b.Open, b.Close) && Math.Max(b.Open, b.Close) <= b.High));
+        }
+    }
+
+    /// <summary>
+    /// The plug-in's ConnectionManager against a server that drops each connection at once: every stream is
+    /// connected again from its ConnectionLost, on its reader's thread, while the user disconnects them all.
+    /// </summary>
+    public class IQFeedReconnectTests
+    {
+        [Fact]
+        public void DisconnectingWhileTheStreamsReconnectEndsThem()
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            int port = ((IPEndPoint)server.LocalEndpoint).Port;
+            new Thread(() => { try { while (true) server.AcceptSocket().Close(); } catch (SocketException) { } }) { IsBackground = true }.Start();
+            Type type = Assembly.Load("IQFeedVendor").GetType("ConnectionManager", true);
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            object manager = Activator.CreateInstance(type, flags, null, new object[] { null, null, null, "drop" }, null);
+            // A disconnect that took a reader its reconnect was still starting joined a thread with no handle
+            // yet, which ends a Mono process (and throws on .NET).
+            for (int i = 0; i < 200; i++)
+            {
+                type.GetMethod("Connect", flags).Invoke(manager, new object[] { "127.0.0.1", new[] { port, port, port } });
+                type.GetMethod("DisconnectAll", flags).Invoke(manager, null);
+            }
+            server.Stop();
+            Thread.Sleep(200);
+            type.GetMethod("DisconnectAll", flags).Invoke(manager, null);
+            Assert.All((CommonLib.Net.ReceiveStream[])type.GetMethod("GetStreams", flags).Invoke(manager, null), stream => Assert.False(stream.Connected));
         }
     }
 }

@@ -70,27 +70,41 @@ namespace CommonLib.Net
 			}
 		}
 		
+		/// <summary>
+		/// Held while a read thread is set and started, and while StopReadThread takes it: a
+		/// Disconnect during a reconnect from ConnectionLost then never joins a thread that has not
+		/// started (Mono's Join of one that is being started ends the process).
+		/// </summary>
+		private readonly object FLockReadThread = new object();
+
 		private void StartReadThread() 
 		{
 			// At most one read thread at a time; a second start is a no-op while one is running.
-			if (FReadThread == null) 
+			lock (FLockReadThread)
 			{
-				Thread t = new Thread(new ThreadStart(Read));
-				t.Name = FReadName;
-				t.IsBackground = true;
-				FReadThread = t;
-				t.Start();
+				if (FReadThread == null) 
+				{
+					Thread t = new Thread(new ThreadStart(Read));
+					t.Name = FReadName;
+					t.IsBackground = true;
+					FReadThread = t;
+					t.Start();
+				}
 			}
 		}
 
 		private void StopReadThread() 
 		{
-			if (FReadThread != null) 
+			Thread oldThread;
+			lock (FLockReadThread)
+			{
+				oldThread = FReadThread;
+				FReadThread = null;
+			}
+			if (oldThread != null) 
 			{
 				// Clearing FReadThread ends the read loop, and closing the socket unblocks
 				// Receive. The join waits up to 5 s, so a stuck reader can outlive the call.
-				Thread oldThread = FReadThread;
-				FReadThread = null;
 				if(FSocket !=null)
 				{
 					CloseSocket(FSocket);
