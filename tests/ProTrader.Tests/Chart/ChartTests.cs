@@ -82,10 +82,11 @@ namespace ProTrader.Tests.Chart
             ChartWrapper wrapper = new ChartWrapper(Symbol, app.MultiDataCache, context = new TestPanelContext(app.Settings));
             wrapper.SetBounds(0, 0, 800, 500);
             // The load may end on the loader's thread before ReloadHistory has kept its request (ReloadWaiter),
-            // which LoadHistoryCallback would then pass over as superseded: it waits for the request first.
+            // which LoadHistoryCallback would then pass over as superseded: it waits for the request first
+            // (the panel passes loads on through the main window's thread, after ReloadHistory).
             app.MultiDataCache.AfterLoad += (cache, item) =>
             {
-                for (int i = 0; i < 200 && wrapper.ReloadWaiter == null; i++)
+                for (int i = 0; i < 200 && (wrapper.ReloadWaiter == null || (wrapper.ReloadWaiter != item && wrapper.ReloadWaiter.Symbol == item.Symbol)); i++)
                     Thread.Sleep(10);
                 wrapper.LoadHistoryCallback(item, new LoadedItemArgs(item));
             };
