@@ -262,9 +262,7 @@ namespace com.bravoro.zendetro.gui
 			{
 				ActiveWorkSpace.ActivePanel = w;
 				// ActivePanel activates only MDI children; a floating panel is brought up by its form.
-				Crownwood.DotNetMagic.Docking.FloatingForm ff = w.DockMgrContent != null && w.DockMgrContent.ParentWindowContent != null ? w.DockMgrContent.ParentWindowContent.ParentForm as Crownwood.DotNetMagic.Docking.FloatingForm : null;
-				if (ff != null)
-					ff.Activate();
+				w.ActivatePanel();
 			}
 		}
 
