@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.message;
 using Xunit;
 
@@ -41,6 +42,53 @@ namespace ProTrader.Tests.PFSXVendor
                 Assert.True(listener.Quotes.Connect(parameters));
                 try { Assert.True(listener.Quoted.WaitOne(5000), "no EUR/USD quote"); }
                 finally { listener.Quotes.Disconnect(); }
+            }
+        }
+
+        class QuoteListener : IQuoteListener
+        {
+            public readonly AutoResetEvent Quoted = new AutoResetEvent(false);
+            public void newQuote(QuoteMessage message) { Quoted.Set(); }
+        }
+
+        /// <summary>
+        /// The watched symbol's listener outlives a lost server; the status panel, with the general
+        /// automatic reconnection on, logs in again, and the symbol is quoted again.
+        /// </summary>
+        [Fact]
+        public void AWatchedSymbolIsQuotedAgainAfterALostConnectionIsReconnected()
+        {
+            ProTrader.Tests.Screens2.Branding.Load(); // the panel's icons
+            FXServer.FXServer server = new FXServer.FXServer(0, "trader", "secret");
+            Connection conn = new Connection { Name = "PFSX", useOneServer = true, OrdersVendor = "PFSX I", OrdersUseLoginPwd = true,
+                OrdersLogin = "trader", OrdersPassword = "secret", OrdersServerURL = server.Address };
+            BaseApplication app = ProTrader.Tests.Vendors3.VendorSessionTests.App(conn, null);
+            QuoteListener listener = new QuoteListener();
+            try
+            {
+                Assert.Null(app.ConnectionList.StartConnect("PFSX", false));
+                app.MultiDataCache.addListener("EUR/USD(PFSX)", listener, Quote1Message.Service);
+                Assert.True(listener.Quoted.WaitOne(5000), "no quote in the first session");
+
+                server.Dispose();
+                for (int i = 0; i < 100 && conn.Connected != Connection.CONNECTION_LOST; i++)
+                    Thread.Sleep(50);
+                Assert.Equal(Connection.CONNECTION_LOST, conn.Connected);
+                // The server is back (at a new port here, which the login reads again).
+                server = new FXServer.FXServer(0, "trader", "secret");
+                conn.OrdersServerURL = server.Address;
+                app.Settings.AutoReconnect = true;
+                ConnectStatusPanel panel = new ConnectStatusPanel(conn, app.MultiDataCache);
+                for (int i = 0; i < 100 && conn.Connected != Connection.CONNECTED; i++, Thread.Sleep(50))
+                    panel.Tick();
+                Assert.Equal(Connection.CONNECTED, conn.Connected);
+                listener.Quoted.Reset();
+                Assert.True(listener.Quoted.WaitOne(5000), "no quote after the reconnect");
+            }
+            finally
+            {
+                app.ConnectionList.DisconnectAll();
+                server.Dispose();
             }
         }
     }

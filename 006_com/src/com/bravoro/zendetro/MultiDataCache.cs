@@ -306,6 +306,8 @@ namespace com.bravoro.zendetro
                 dc.InitCache(pTable);
             if (onInitCache != null)
                 onInitCache(dc, EventArgs.Empty);
+            // Symbols whose listeners outlived a lost connection are asked for again.
+            GetQuoteCache(name).Resubscribe();
         }
 
         private QuoteCache CreateQuoteCache(string name)

@@ -377,7 +377,7 @@ namespace com.bravoro.zendetro.gui.element
                     // reconnectCount <= 5 allows six failed automatic attempts, for counts 0
                     // through 5. After that, or with auto-reconnect off, the user is asked
                     // instead.
-                    if (conn.AutoReconnect && reconnectCount <= 5)
+                    if ((conn.AutoReconnect || BaseApplication.App.Settings.AutoReconnect) && reconnectCount <= 5)
                     {
                         if (!reconnecting)
                         {
