@@ -221,6 +221,41 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void SymbolComparedOnATicksChartIsPaintedAndFollowsItsQuotes()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = "GBP/USD";
+            feed.newMessage(im);
+            wrapper.Period = Periods.TIC;
+            for (int i = 0; i < 100 && (wrapper.CashItem.Period != Periods.TIC || wrapper.CashItem.Count < 50); i++)
+                Thread.Sleep(50);
+            wrapper.AddMultiSymbol("GBP/USD", false);
+            CashItem gbp = chart.getMultiSymbolBy("GBP/USD").CurrentItem;
+            for (int i = 0; i < 100 && gbp.Count < 50; i++)
+                Thread.Sleep(50);
+            Assert.Equal(Periods.TIC, gbp.Period);
+
+            // Each live tick of EUR/USD comes half a second after one of GBP/USD: none at the same time.
+            for (int k = 0; k < 20; k++)
+            {
+                Quote1Message q = new Quote1Message("GBP/USD");
+                q.Bid = 1.3f;
+                q.Ask = 1.3002f;
+                q.Date = Start.AddMinutes(50).AddSeconds(k);
+                feed.newMessage(q);
+                Quote(feed, q.Date.AddMilliseconds(500), 1.25f, () => wrapper.CashItem.Count == 51 + k);
+            }
+            Assert.Equal(70, wrapper.CashItem.Count);
+            Assert.Equal(70, gbp.Count);
+            chart.BarWidth = 40; // only the live ticks in view
+            Assert.True(Pixels(chart, chart.getMultiSymbolBy("GBP/USD").Style.BorderColor) > 50);
+        }
+
+        [Fact]
         public void AlertOnAnIndicatorIsRestoredFromItsXml()
         {
             BaseApplication app;

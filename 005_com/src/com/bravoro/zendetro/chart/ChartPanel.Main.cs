@@ -1390,12 +1390,25 @@ namespace com.bravoro.zendetro.chart
             }
         }
 
-        /// <summary>Close of the compared symbol's bar at the time of main bar i; 0 when it has none.</summary>
+        /// <summary>
+        /// Close of the compared symbol's bar at the time of main bar i (on ticks, whose open time is their
+        /// close time, of its last tick at or before it); 0 when it has none.
+        /// </summary>
         private double ComparedClose(ChartData d, int i)
         {
             if (d.CurrentItem == null || d.CurrentItem.Count == 0)
                 return 0;
-            int j = d.CurrentItem.FindInterval((long)marketDataExt[0][i]);
+            long time = (long)marketDataExt[0][i];
+            int lo = 0, hi = d.CurrentItem.Count;
+            while (period <= 0 && lo < hi)
+            {
+                int mid = (lo + hi) / 2;
+                if (d.CurrentItem.GetOpenTime(mid) <= time)
+                    lo = mid + 1;
+                else
+                    hi = mid;
+            }
+            int j = period > 0 ? d.CurrentItem.FindInterval(time) : lo - 1;
             return j < 0 ? 0 : d.CurrentItem.GetClose(j);
         }
 
