@@ -56,6 +56,9 @@ namespace TTVendor
         
         private com.bravoro.zendetro.commons.connection.ConnectStateDelegate OnConnectAbstract;
         private com.bravoro.zendetro.commons.connection.ConnectStateDelegate OnDisconnectAbstract;
+        // 1 from a successful login (CallOnConnect) until the user's Disconnect or the first logout
+        // of one of its sessions by the engine, which is reported as the connection's loss.
+        private int FLoggedOn;
         private com.bravoro.zendetro.commons.connection.MessageSndRcvDelegate OnMessageSndRcvAbstract;
         protected List<com.bravoro.zendetro.message.IMessageListener> FListeners;
         private com.bravoro.zendetro.commons.connection.VendorMessageDelegate OnVendorMessageDelegate;
@@ -106,7 +109,8 @@ namespace TTVendor
         public override void  Dispose()
         {
             // Sessions are disposed before the base processor is torn down; those of a refused
-            // login too, without a disconnect event.
+            // or lost login too, without a disconnect event, nor one from the engine's logouts.
+            FLoggedOn = 0;
             if (this.Connected)
                 this.Disconnect();
             else
@@ -192,6 +196,7 @@ namespace TTVendor
         /// </summary>
         public void Disconnect()
         {
+            FLoggedOn = 0;
             foreach (Session session in FSessions.Values)
                 session.Dispose();
 
@@ -432,6 +437,7 @@ namespace TTVendor
 
         protected void CallOnConnect()
         {
+            FLoggedOn = 1;
             if (OnConnectAbstract != null)
                 OnConnectAbstract(this);
         }
@@ -1996,6 +2002,10 @@ namespace TTVendor
 
         public void onLogout(QuickFix.SessionID sessionId)
         {
+            // A session of the login, lost without the user's Disconnect (which clears FSessions),
+            // raises OnDisconnect once; a refused logon never reached CallOnConnect.
+            if (FSessions.ContainsKey(sessionId) && Interlocked.Exchange(ref FLoggedOn, 0) == 1)
+                CallOnDisconnect();
         }
 
         public virtual void toAdmin(QuickFix.Message msgContainer, QuickFix.SessionID sessionId)

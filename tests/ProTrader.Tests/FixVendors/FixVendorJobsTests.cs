@@ -177,6 +177,37 @@ namespace ProTrader.Tests.FixVendors
         }
 
         [Fact]
+        public void HotspotSessionEndedByTheCounterpartyIsTheConnectionsLoss()
+        {
+            // A counterparty of the test's own, stopped under the logged-in connection.
+            FixAcceptorFixture acceptor = new FixAcceptorFixture();
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            Hashtable settings = VendorServices.GetOrderLoginParameters("Hotspot FXi");
+            ((DynProperty)settings["Price"]).Value = acceptor.Address;
+            ((DynProperty)settings["Orders"]).Value = acceptor.Address;
+            ((DynProperty)settings["PricePassword"]).Value = FixAcceptorFixture.Password;
+            ((DynProperty)settings["OrdersPassword"]).Value = FixAcceptorFixture.Password;
+            Connection conn = FixConnection(app, "Hotspot", "Hotspot FXi", "bravoro", "", settings);
+            try
+            {
+                // The user's disconnect is told once, by the disconnect itself, and is no loss.
+                Assert.Null(app.ConnectionList.StartConnect("Hotspot", false));
+                int told = 0;
+                conn.OrderStream.OnDisconnect += s => Interlocked.Increment(ref told);
+                app.ConnectionList.DisconnectAll();
+                Thread.Sleep(1000);
+                Assert.Equal(1, told);
+                Assert.Equal("disconnected", conn.Connected);
+                // Logged in again, the counterparty's stop turns the connection lost.
+                Assert.Null(app.ConnectionList.StartConnect("Hotspot", false));
+                acceptor.Dispose();
+                Assert.Equal("connection.lost", Wait(() => conn.Connected == "connection.lost" ? conn.Connected : null));
+            }
+            finally { app.ConnectionList.DisconnectAll(); acceptor.Dispose(); }
+        }
+
+        [Fact]
         public void TTOrdersAfterARefusedLoginGoToTheVenuesRoute()
         {
             BaseApplication app = new BaseApplication();
