@@ -156,7 +156,7 @@ namespace ProTrader.Tests.IQFeed
             TcpListener server = new TcpListener(IPAddress.Loopback, 0);
             server.Start();
             int port = ((IPEndPoint)server.LocalEndpoint).Port;
-            new Thread(() => { try { while (true) server.AcceptSocket().Close(); } catch (SocketException) { } }) { IsBackground = true }.Start();
+            new Thread(() => { try { while (true) server.AcceptSocket().Close(); } catch (Exception) { } }) { IsBackground = true }.Start();
             Type type = Assembly.Load("IQFeedVendor").GetType("ConnectionManager", true);
             BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
             object manager = Activator.CreateInstance(type, flags, null, new object[] { null, null, null, "drop" }, null);
