@@ -1399,8 +1399,14 @@ namespace com.bravoro.zendetro.chart
             if (d.CurrentItem == null || d.CurrentItem.Count == 0)
                 return 0;
             long time = (long)marketDataExt[0][i];
+            if (period > 0)
+            {
+                int j = d.CurrentItem.FindInterval(time);
+                return j < 0 ? 0 : d.CurrentItem.GetClose(j);
+            }
+            // Ticks: lo ends one past the last tick whose open time is at or before the main tick's.
             int lo = 0, hi = d.CurrentItem.Count;
-            while (period <= 0 && lo < hi)
+            while (lo < hi)
             {
                 int mid = (lo + hi) / 2;
                 if (d.CurrentItem.GetOpenTime(mid) <= time)
@@ -1408,8 +1414,7 @@ namespace com.bravoro.zendetro.chart
                 else
                     hi = mid;
             }
-            int j = period > 0 ? d.CurrentItem.FindInterval(time) : lo - 1;
-            return j < 0 ? 0 : d.CurrentItem.GetClose(j);
+            return lo == 0 ? 0 : d.CurrentItem.GetClose(lo - 1);
         }
 
         /// <summary>
