@@ -172,5 +172,25 @@ namespace ProTrader.Tests.IQFeed
             type.GetMethod("DisconnectAll", flags).Invoke(manager, null);
             Assert.All((CommonLib.Net.ReceiveStream[])type.GetMethod("GetStreams", flags).Invoke(manager, null), stream => Assert.False(stream.Connected));
         }
+
+        [Fact]
+        public void AStreamConnectedAgainAfterADropIsEndedByTheUsersDisconnect()
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            int port = ((IPEndPoint)server.LocalEndpoint).Port;
+            List<Socket> kept = new List<Socket>();
+            new Thread(() => { try { server.AcceptSocket().Close(); while (true) lock (kept) kept.Add(server.AcceptSocket()); } catch (Exception) { } }) { IsBackground = true }.Start();
+            Type type = Assembly.Load("IQFeedVendor").GetType("ConnectionManager", true);
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            object manager = Activator.CreateInstance(type, flags, null, new object[] { null, null, null, "again" }, null);
+            type.GetMethod("Connect", flags).Invoke(manager, new object[] { "127.0.0.1", new[] { port, port, port } });
+            // Level 1, dropped by the server, comes back from its ConnectionLost: 4 streams, the raw socket, and it.
+            for (int i = 0; i < 100 && kept.Count < 5; i++) Thread.Sleep(50);
+            Assert.Equal(5, kept.Count);
+            type.GetMethod("DisconnectAll", flags).Invoke(manager, null);
+            Assert.All((CommonLib.Net.ReceiveStream[])type.GetMethod("GetStreams", flags).Invoke(manager, null), stream => Assert.False(stream.Connected));
+            server.Stop();
+        }
     }
 }

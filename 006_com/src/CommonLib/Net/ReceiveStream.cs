@@ -101,15 +101,17 @@ namespace CommonLib.Net
 				oldThread = FReadThread;
 				FReadThread = null;
 			}
+			// Clearing FReadThread ends the read loop, and closing the socket unblocks Receive. A
+			// socket that a Connect opened while the last reader was ending has no reader of its
+			// own, and is closed here too. The join waits up to 5 s, so a stuck reader can outlive
+			// the call.
+			if(FSocket !=null)
+			{
+				CloseSocket(FSocket);
+				FSocket = null;
+			}
 			if (oldThread != null) 
 			{
-				// Clearing FReadThread ends the read loop, and closing the socket unblocks
-				// Receive. The join waits up to 5 s, so a stuck reader can outlive the call.
-				if(FSocket !=null)
-				{
-					CloseSocket(FSocket);
-					FSocket = null;
-				}
 				oldThread.Join(5000);
 			}
 		}
@@ -493,8 +495,9 @@ namespace CommonLib.Net
 		public virtual void Disconnect()
 		{
 			// Disconnecting state must be set before stopping the reader so that Read leaves
-			// closing the socket to this path.
-			if(FState!=ConnectState.Disconnected)
+			// closing the socket to this path. A reader that ended after a reconnect from
+			// ConnectionLost leaves the state Disconnected under a connected socket.
+			if(FState!=ConnectState.Disconnected || FSocket != null)
 			{
 				SetState(ConnectState.Disconnecting);
 				StopReadThread();
