@@ -101,13 +101,14 @@ namespace Bootstrap
 			catch (Exception ex)
 			{
 				runner.ReportError(ex.Message, strategy.ProjectName);
-				// A test that failed ends its run too, so Run is offered again.
-				builder.BeginInvoke((MethodInvoker)delegate
-				{
-					panel.OnEndTesting();
-					if (current == strategy)
-						Stop();
-				});
+				// A test that failed ends its run too, so Run is offered again (unless the Builder has closed).
+				if (builder.IsHandleCreated)
+					builder.BeginInvoke((MethodInvoker)delegate
+					{
+						panel.OnEndTesting();
+						if (current == strategy)
+							Stop();
+					});
 			}
 			finally
 			{

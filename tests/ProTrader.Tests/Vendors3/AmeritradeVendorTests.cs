@@ -92,7 +92,8 @@ namespace ProTrader.Tests.Vendors3
         T Wait<T>(Func<T, bool> match) where T : Message
         {
             T found = null;
-            for (DateTime end = DateTime.Now.AddSeconds(8); found == null && DateTime.Now < end; Thread.Sleep(50))
+            // News is subscribed 4 s after the connect and told every 3 s: the first story comes some 7 s in.
+            for (DateTime end = DateTime.Now.AddSeconds(15); found == null && DateTime.Now < end; Thread.Sleep(50))
                 lock (messages) found = messages.OfType<T>().FirstOrDefault(match);
             return found;
         }

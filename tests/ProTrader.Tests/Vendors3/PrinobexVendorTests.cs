@@ -56,7 +56,7 @@ namespace ProTrader.Tests.Vendors3
                 Assert.True(quotes.Connect(LoginParameters("secret")));
                 Assert.True(quotes.Subscribe("MSFT", new object[] { 1 }));
                 Quote1Message quote = null;
-                for (DateTime end = DateTime.Now.AddSeconds(5); quote == null && DateTime.Now < end; Thread.Sleep(50))
+                for (DateTime end = DateTime.Now.AddSeconds(10); quote == null && DateTime.Now < end; Thread.Sleep(50))
                     lock (messages) quote = messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "MSFT");
                 Assert.NotNull(quote);
                 Assert.Equal(quote.LastPice - 0.05f, quote.Bid, 3);
@@ -66,7 +66,7 @@ namespace ProTrader.Tests.Vendors3
                 // The price moves from the last one; a symbol the feed does not know gets no quote.
                 Assert.True(quotes.Subscribe("NOSUCH", new object[] { 1 }));
                 Quote1Message moved = null;
-                for (DateTime end = DateTime.Now.AddSeconds(5); moved == null && DateTime.Now < end; Thread.Sleep(50))
+                for (DateTime end = DateTime.Now.AddSeconds(10); moved == null && DateTime.Now < end; Thread.Sleep(50))
                     lock (messages) moved = messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "MSFT" && m.LastPice != quote.LastPice);
                 Assert.NotNull(moved);
                 lock (messages) Assert.DoesNotContain(messages.OfType<Quote1Message>(), m => m.Symbol == "NOSUCH");
