@@ -525,7 +525,7 @@ namespace TTVendor
                 Fq3Msg.Size = Fq1Msg.VolumeTotal = quote.getInt(Tags.TotalVolumeTraded);
             }
             Fq1Msg.Date = quote.getHeader().getUtcTimeStamp(Tags.SendingTime);
-            Fq3Msg.cTime = Fq1Msg.cTime = Fq1Msg.Date;
+            Fq3Msg.UTCTime = Fq1Msg.cTime = Fq1Msg.Date;
 
             if (FSubscrServices.Contains(1))
             {

@@ -2,7 +2,8 @@
 // a plain FIX acceptor on 127.0.0.1. It accepts a logon whose password (554, else 96) is the given one
 // and rejects any other (sequence numbers start afresh at each logon). Each known symbol has its own
 // price that moves from the last one; a security definition request gets the definition, a market
-// data request a snapshot (bid and offer) and, while subscribed, a new snapshot as the price moves
+// data request a snapshot (bid and offer, and the last fill on the symbol as a trade where it asks for
+// trades) and, while subscribed, a new snapshot as the price moves
 // (each request apart by its MDReqID, which an unsubscribe names to end it);
 // TT's gateway status request the market's gateways; Hotspot's position request the session's fills;
 // a new order an execution report (new; a market order then fills at the bid or offer, a limit order
@@ -246,7 +247,7 @@ namespace FixAcceptor
             return def;
         }
 
-        private static Message Snapshot(Message request, Group sym)
+        private Message Snapshot(Message request, Group sym)
         {
             Message snapshot = Reply("W");
             Copy(request, snapshot, Tags.MDReqID);
@@ -267,6 +268,18 @@ namespace FixAcceptor
                 snapshot.AddGroup(entry);
                 position++;
             }
+            // A request that asks for trades (type 2, in its symbol group, else in the message) gets the last fill on the symbol.
+            FieldMap types = sym.GroupCount(Tags.NoMDEntryTypes) > 0 ? (FieldMap)sym : request;
+            Tuple<Message, SessionID> fill;
+            lock (_fills) fill = _fills.FindLast(f => f.Item1.GetString(Tags.Symbol) == sym.GetString(Tags.Symbol));
+            for (int i = 1; fill != null && i <= types.GroupCount(Tags.NoMDEntryTypes); i++)
+                if (types.GetGroup(i, Tags.NoMDEntryTypes).GetChar(Tags.MDEntryType) == MDEntryType.TRADE)
+                {
+                    Group trade = new Group(Tags.NoMDEntries, Tags.MDEntryType);
+                    trade.SetField(new MDEntryType(MDEntryType.TRADE));
+                    trade.SetField(new MDEntryPx(fill.Item1.GetDecimal(Tags.LastPx)));
+                    snapshot.AddGroup(trade);
+                }
             return snapshot;
         }
 

@@ -43,7 +43,7 @@ namespace TTVendor
                 quote.getGroup(entryId+1, FMDEntries);
 
                 Quote2Message Fq2Msg = new Quote2Message();
-                this.Fq1Msg.Symbol = Fq2Msg.Symbol = FInst.Name;
+                this.Fq1Msg.Symbol = this.Fq3Msg.Symbol = Fq2Msg.Symbol = FInst.Name;
                 Fq2Msg.Source = FInst.Exchange;
                 Fq2Msg.MMID = Fmmid;
 
@@ -114,7 +114,7 @@ namespace TTVendor
                     Fq2MsgCache.Add(Fq2Msg);
             }
             this.Fq1Msg.Market = this.Fq3Msg.Exchange = FInst.Exchange;
-            this.Fq3Msg.cTime = this.Fq1Msg.cTime = this.Fq1Msg.Date = quote.getHeader().getUtcTimeStamp(QuickFix.Fields.Tags.SendingTime);
+            this.Fq3Msg.UTCTime = this.Fq1Msg.cTime = this.Fq1Msg.Date = quote.getHeader().getUtcTimeStamp(QuickFix.Fields.Tags.SendingTime);
             
             // Snapshot and depth messages go out once per incoming message, after all entries are
             // processed. They are sent as copies, so listeners never hold the shared instance.

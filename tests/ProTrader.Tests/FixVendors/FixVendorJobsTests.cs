@@ -17,7 +17,7 @@ namespace ProTrader.Tests.FixVendors
     /// through the login screen's steps against the stand-in FIX counterparty.
     /// </summary>
     [Collection("VendorServices")]
-    public class FixVendorJobsTests : IClassFixture<FixAcceptorFixture>, IMessageListener
+    public class FixVendorJobsTests : IClassFixture<FixAcceptorFixture>, IMessageListener, IQuoteListener
     {
         private readonly FixAcceptorFixture _acceptor;
         private readonly List<Message> _messages = new List<Message>();
@@ -29,6 +29,7 @@ namespace ProTrader.Tests.FixVendors
         }
 
         void IMessageListener.newMessage(Message message) { lock (_messages) _messages.Add(message); }
+        void IQuoteListener.newQuote(QuoteMessage message) { lock (_messages) _messages.Add(message); }
 
         private static T Wait<T>(Func<T> get)
         {
@@ -57,6 +58,17 @@ namespace ProTrader.Tests.FixVendors
             app.ConnectionList.Add(conn);
             app.ConnectionList.ActiveConnection.Add(conn);
             return conn;
+        }
+
+        /// <summary>The login screen's Hotspot settings for the acceptor at the address.</summary>
+        private static Hashtable HotspotSettings(string address)
+        {
+            Hashtable settings = VendorServices.GetOrderLoginParameters("Hotspot FXi");
+            ((DynProperty)settings["Price"]).Value = address;
+            ((DynProperty)settings["Orders"]).Value = address;
+            ((DynProperty)settings["PricePassword"]).Value = FixAcceptorFixture.Password;
+            ((DynProperty)settings["OrdersPassword"]).Value = FixAcceptorFixture.Password;
+            return settings;
         }
 
         /// <summary>A TT stream logged in as trader1, quoting ABC, with the account it lists.</summary>
@@ -177,18 +189,30 @@ namespace ProTrader.Tests.FixVendors
         }
 
         [Fact]
+        public void HotspotTradePrintsReachTheCacheWithTheirSymbolAndTime()
+        {
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            Connection conn = FixConnection(app, "Hotspot", "Hotspot FXi", "bravoro", "", HotspotSettings(_acceptor.Address));
+            Assert.Null(app.ConnectionList.StartConnect("Hotspot", false));
+            try
+            {
+                // Last Trades on EUR/USD takes the symbol's trade prints from the quote cache; each carries the quote's time.
+                app.MultiDataCache.newMessage("Hotspot", conn.QuoteStream.GetInstrumentMessage("EUR/USD"));
+                app.MultiDataCache.GetQuoteCache("Hotspot").addListener("EUR/USD", this, Quote3Message.Service);
+                Assert.NotNull(WaitFor<Quote3Message>(t => t.Symbol == "EUR/USD" && t.UTCTime > DateTime.UtcNow.AddDays(-1)));
+            }
+            finally { app.ConnectionList.DisconnectAll(); }
+        }
+
+        [Fact]
         public void HotspotSessionEndedByTheCounterpartyIsTheConnectionsLoss()
         {
             // A counterparty of the test's own, stopped under the logged-in connection.
             FixAcceptorFixture acceptor = new FixAcceptorFixture();
             BaseApplication app = new BaseApplication();
             app.InitMultiAppBase();
-            Hashtable settings = VendorServices.GetOrderLoginParameters("Hotspot FXi");
-            ((DynProperty)settings["Price"]).Value = acceptor.Address;
-            ((DynProperty)settings["Orders"]).Value = acceptor.Address;
-            ((DynProperty)settings["PricePassword"]).Value = FixAcceptorFixture.Password;
-            ((DynProperty)settings["OrdersPassword"]).Value = FixAcceptorFixture.Password;
-            Connection conn = FixConnection(app, "Hotspot", "Hotspot FXi", "bravoro", "", settings);
+            Connection conn = FixConnection(app, "Hotspot", "Hotspot FXi", "bravoro", "", HotspotSettings(acceptor.Address));
             try
             {
                 // The user's disconnect is told once, by the disconnect itself, and is no loss.
