@@ -72,8 +72,8 @@ internal class ConnectionManager : IDisposable
 	}
 
 	/// <summary>
-	/// Uses the address and ports stored by Connect; if no Connect call has happened yet, ports is
-	/// null and the resulting exception is caught and logged.
+	/// Uses the address and ports stored by Connect; if no Connect call has happened yet, or
+	/// DisconnectAll has run since, ports is null and the resulting exception is caught and logged.
 	/// </summary>
 	private void OnLevel1ConnectionLost()
 	{
@@ -187,6 +187,7 @@ internal class ConnectionManager : IDisposable
 		{
 			try
 			{
+				socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 				socket.Connect(host, portList[2]);
 			}
 			catch (Exception)
@@ -197,8 +198,14 @@ internal class ConnectionManager : IDisposable
 		return result;
 	}
 
-	internal void DisconnectAll()
+	/// <summary>
+	/// The ports are dropped first, so a stream that the feed closes on its closing command is not
+	/// connected again by its ConnectionLost. True only for the first call after a Connect.
+	/// </summary>
+	internal bool DisconnectAll()
 	{
+		bool wasConnected = System.Threading.Interlocked.Exchange(ref ports, null) != null;
+		socket.Close();
 		IQFNetStream[] streams = GetStreams();
 		for (int i = 0; i < streams.Length; i ++)
 		{
@@ -209,6 +216,7 @@ internal class ConnectionManager : IDisposable
 				streams[i].Disconnect();
 			}
 		}
+		return wasConnected;
 	}
 
 	internal bool IsConnected()

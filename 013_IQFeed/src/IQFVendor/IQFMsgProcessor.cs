@@ -53,6 +53,8 @@ namespace IQFVendor {
             this._lookupBuffer = new NotifyingMessageProcessor(name);
             this._lookupBuffer.AddMessageCompletedHandler(new EventHandler(this.OnLookupCompleted));
             this._stream = new ConnectionManager(this, _messageBuffer, _lookupBuffer, name);
+            this._stream.GetLevel1Stream().ConnectionLost += delegate { this.OnStreamLost(1); };
+            this._stream.GetLevel2Stream().ConnectionLost += delegate { this.OnStreamLost(2); };
             this._timeStamp = DateTime.UtcNow;
             this._symbolsTable = new Dictionary<string, QuoteBuilder>();
             this._container = new BaseITSContainer(this);
@@ -833,6 +835,32 @@ namespace IQFVendor {
                 // socket.
                 IQFNetStream stream2 = (stream == 2) ? this._stream.GetLevel2Stream() : this._stream.GetLevel1Stream();
                 stream2.Write(cmd);
+            }
+        }
+
+        /// <summary>
+        /// Runs on the lost stream's reader after ConnectionManager's handler has connected it
+        /// again. The watched symbols' legs are still active, so they are asked for again here; if
+        /// the feed stays broken, the streams are closed and the connection is told once.
+        /// </summary>
+        private void OnStreamLost(int stream)
+        {
+            if (this._stream.IsConnected())
+            {
+                lock (this._symbolsTable)
+                {
+                    foreach (KeyValuePair<string, QuoteBuilder> sym in this._symbolsTable)
+                    {
+                        if (stream == 2 ? sym.Value.IsLegActive(2) : (sym.Value.IsLegActive(1) || sym.Value.IsLegActive(4) || sym.Value.IsLegActive(8)))
+                        {
+                            this.SendCommand(stream, string.Format("w{0}\r\n", sym.Key));
+                        }
+                    }
+                }
+            }
+            else if (this._stream.DisconnectAll() && (OnDisconnectDel != null))
+            {
+                OnDisconnectDel(this);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -141,6 +142,32 @@ namespace ProTrader.Tests.IQFeed
             Assert.Equal(TimeSpan.FromMinutes(5), list[1].LeftTime - list[0].LeftTime);
             Assert.True(list.Select(b => b.Close).Distinct().Count() > 100);
             Assert.All(list, b => Assert.True(b.Low <= Math.Min(b.Open, b.Close) && Math.Max(b.Open, b.Close) <= b.High));
+        }
+
+        [Fact]
+        public void QuotesComeAgainAfterTheFeedDropsTheLevel1Stream()
+        {
+            app.MultiDataCache.GetQuoteCache("IQF").addListener("IBM", this, Quote1Message.Service);
+            Assert.NotNull(Wait(() => { lock (quotes) return quotes.OfType<Quote1Message>().FirstOrDefault(); }));
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            object manager = conn.QuoteStream.GetType().GetField("_stream", flags).GetValue(conn.QuoteStream);
+            CommonLib.Net.NetworkStream level1 = (CommonLib.Net.NetworkStream)manager.GetType().GetMethod("GetLevel1Stream", flags).Invoke(manager, null);
+            // Raised after the plug-in has connected the stream again: later quotes come on the new connection.
+            bool dropped = false;
+            level1.ConnectionLost += () => { lock (quotes) { quotes.Clear(); dropped = true; } };
+            // The feed closes a connection on its closing command.
+            level1.Write("x\r\n");
+            Assert.NotNull(Wait(() => { lock (quotes) return dropped ? quotes.OfType<Quote1Message>().FirstOrDefault() : null; }));
+        }
+
+        [Fact]
+        public void TheUsersDisconnectLeavesNoConnectionToTheFeed()
+        {
+            int[] ports = { server.Port(0), server.Port(1), server.Port(2) };
+            Func<string> closed = () => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Any(c => c.State == TcpState.Established && ports.Contains(c.RemoteEndPoint.Port)) ? null : "closed";
+            Assert.Null(closed());
+            conn.Disconnect();
+            Assert.NotNull(Wait(closed));
         }
     }
 
