@@ -22,6 +22,7 @@
 // Bars ("CHART symbol minutes days": the last bars up to now, at most 100; "CHARTRANGE symbol from to
 // DAILY|WEEKLY|MONTHLY": one bar per period) come as one line "BARS open,high,low,close,volume,second,day;...",
 // closing at the symbol's last price; "BARS " (none) for an unknown symbol. It listens on 127.0.0.1 only.
+// Dispose closes its clients, as a stopped server does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -57,6 +58,7 @@ namespace AmeritradeServer
         readonly Dictionary<string, Position> positions = new Dictionary<string, Position>();
         readonly Random random = new Random();
         readonly Timer ticker;
+        readonly List<TcpClient> clients = new List<TcpClient>();
         double cash = 100000;
         int orderNumber;
 
@@ -95,7 +97,7 @@ namespace AmeritradeServer
                 return last.ContainsKey(symbol) ? last[symbol] : double.NaN;
         }
 
-        public void Dispose() { ticker.Dispose(); listener.Stop(); }
+        public void Dispose() { ticker.Dispose(); listener.Stop(); lock (clients) clients.ForEach(c => c.Close()); }
 
         public static void Main(string[] args)
         {
@@ -113,6 +115,7 @@ namespace AmeritradeServer
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
+                    lock (clients) clients.Add(client);
                     new Thread(() => { try { Serve(client); } catch (Exception) { } client.Close(); }) { IsBackground = true }.Start();
                 }
             }

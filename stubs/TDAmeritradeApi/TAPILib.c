@@ -2,7 +2,8 @@
    through DortaDor.TAPILibInvoke: sessions with their callbacks, login site and credentials, start/stop,
    level 1 subscriptions. It talks a plain line protocol to the stand-in AmeritradeServer on 127.0.0.1:
      client: "LOGIN user password", "SUB symbols service", "UNSUB symbols service", "LOGOUT"
-     server: "STATUS old new" (StreamStatus codes: 3 login failed, 4 logged in),
+     server: "STATUS old new" (StreamStatus codes: 3 login failed, 4 logged in); the server's close of a
+             logged-in session closes the socket and gives the status callback 7 (connection died),
              "QUOTE symbol bid ask last high low open prevclose volume bidsize asksize lastsize seconds"
    A quote is handed to the level 1 callback (dictionary id 13) as the record Fun.getL1Message reads.
      client: "ORDER mode request" (the vendor's key=value~ request)
@@ -423,7 +424,16 @@ static void *reader(void *arg)
             ssize_t n = recv(fd, buffer + length, sizeof(buffer) - 1 - length, 0);
             if (n <= 0)
             {
+                status_cb cb = (status_cb)s->callbacks[10];
+                int lost = s->loggedIn;
                 s->loggedIn = 0;
+                if (lost)
+                {
+                    s->fd = -1;
+                    close(fd);
+                    if (cb)
+                        cb(10, session, 4, 7);
+                }
                 return NULL;
             }
             length += n;
@@ -533,8 +543,8 @@ int LogoutX(int session)
     session_t *s = get(session);
     if (!s)
         return -1;
-    send_line(s, "LOGOUT");
     s->loggedIn = 0;
+    send_line(s, "LOGOUT");
     return 0;
 }
 

@@ -7,6 +7,7 @@
 // last price every 200 ms. A symbol it does not know is answered with a recap record (type 3) whose
 // response status (field 3848) says "not enough data", and a chart request for it with a chart record
 // carrying only that status. It listens on 127.0.0.1 only.
+// Dispose closes its clients, as a stopped server does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +34,7 @@ namespace PrinobexFeedServer
         readonly Dictionary<string, double> last = new Dictionary<string, double>();
         readonly Random random = new Random();
         readonly Timer ticker;
+        readonly List<TcpClient> clients = new List<TcpClient>();
 
         public PrinobexFeedServer(string user, string password)
         {
@@ -65,7 +67,7 @@ namespace PrinobexFeedServer
                 return last.ContainsKey(symbol) ? last[symbol] : double.NaN;
         }
 
-        public void Dispose() { ticker.Dispose(); listener.Stop(); }
+        public void Dispose() { ticker.Dispose(); listener.Stop(); lock (clients) clients.ForEach(c => c.Close()); }
 
         public static void Main(string[] args)
         {
@@ -83,6 +85,7 @@ namespace PrinobexFeedServer
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
+                    lock (clients) clients.Add(client);
                     new Thread(() => { try { Serve(client); } catch (Exception) { } client.Close(); }) { IsBackground = true }.Start();
                 }
             }

@@ -3,6 +3,7 @@
    stand-in PrinobexFeedServer on 127.0.0.1), TApiReadRecord hands over one record in the feed's layout
    (30-byte header, then 7-byte fields), CApiSymbolRequest and TApiSendCommand pass requests on.
    The server sends each record as a text line: "REC msgType secType exchange symbol id:type:value ...".
+   The server's close ends the connection and comes as a record of type 4, security type 7 (connection lost).
    Doubles and strings travel in a record as 32-bit addresses (the library was 32-bit): the stand-in keeps
    them in a ring of memory mapped below 2 GB. */
 #include <stdint.h>
@@ -146,6 +147,14 @@ int TApiReadRecord(unsigned char *buffer)
     while (sock >= 0 && !(end = memchr(line, '\n', lineLength)))
     {
         ssize_t n = recv(sock, line + lineLength, sizeof(line) - 1 - lineLength, 0);
+        if (n == 0 || (n < 0 && errno == ECONNRESET))
+        {
+            close_connection();
+            memset(buffer, 0, 30);
+            buffer[0] = 4;
+            buffer[2] = 7;
+            return 1;
+        }
         if (n <= 0)
             return 0;
         lineLength += n;

@@ -92,6 +92,7 @@ namespace TelveRex
         }
         private void OnLostConnection(object command)
         {
+            connStatus = NEWS;
             if (OnDisconnect != null)
             {
                 OnDisconnect(this);

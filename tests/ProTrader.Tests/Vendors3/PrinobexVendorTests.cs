@@ -94,6 +94,24 @@ namespace ProTrader.Tests.Vendors3
             finally { stream.Dispose(); }
         }
 
+        /// <summary>The server's close reaches the connection as a lost connection (the type 4, security type 7 record), and the stream reads disconnected.</summary>
+        [Fact]
+        public void AClosedServerLeavesTheConnectionLost()
+        {
+            Connection conn = new Connection { Name = "PRINOBEX", useOneServer = true, OrdersVendor = "PRINOBEX", OrdersUseLoginPwd = true,
+                OrdersLogin = "feeduser", OrdersPassword = "secret", OrdersServerURL = "127.0.0.1" };
+            BaseApplication app = VendorSessionTests.App(conn, null);
+            try
+            {
+                Assert.Null(app.ConnectionList.StartConnect("PRINOBEX", false));
+                server.Dispose();
+                for (DateTime end = DateTime.Now.AddSeconds(10); conn.Connected != Connection.CONNECTION_LOST && DateTime.Now < end; Thread.Sleep(50)) { }
+                Assert.Equal(Connection.CONNECTION_LOST, conn.Connected);
+                Assert.False(conn.OrderStream.Connected);
+            }
+            finally { app.ConnectionList.DisconnectAll(); }
+        }
+
         [Fact]
         public void RefusedLogonLeavesTheStreamDisconnected()
         {
