@@ -296,6 +296,7 @@ namespace IBVendor
 				{
 					g_conn.cancelNewsBulletins();
 					g_conn.disconnect();
+					fd = true;
 					// The workstation forgets the subscriptions; its executions come again at the next login.
 					m_marketData.Clear();
 					m_requestData.Clear();

@@ -140,6 +140,31 @@ namespace ProTrader.Tests.IBVendor
         }
 
         [Fact]
+        public void ClosedWorkstationIsTheConnectionsLoss()
+        {
+            BaseApplication app;
+            Connection conn = NewConnection(out app);
+            try
+            {
+                // The user's disconnect is no loss.
+                Assert.Null(app.ConnectionList.StartConnect("IB", false));
+                app.ConnectionList.DisconnectAll();
+                Assert.Equal("disconnected", conn.Connected);
+                // Logged in again, the workstation closes the connection (the control's event, on its thread).
+                Assert.Null(app.ConnectionList.StartConnect("IB", false));
+                AxTws tws = (AxTws)conn.OrderStream.GetType().GetField("g_conn", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                EventHandler closed = (EventHandler)typeof(AxTws).GetField("connectionClosed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tws);
+                Action close = () => closed(tws, EventArgs.Empty);
+                typeof(AxTws).GetMethod("Post", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tws, new object[] { close });
+                Assert.NotNull(WaitFor(() => conn.Connected == "connection.lost" ? conn.Connected : null));
+            }
+            finally
+            {
+                app.ConnectionList.DisconnectAll();
+            }
+        }
+
+        [Fact]
         public void RefusedConnectIsAFailedConnectAndALaterOneGetsIn()
         {
             BaseApplication app;

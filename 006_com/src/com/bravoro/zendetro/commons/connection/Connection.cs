@@ -876,6 +876,9 @@ namespace com.bravoro.zendetro.commons.connection
 	
 					fOrderStream.OnConnect += new ConnectStateDelegate(fOrderStream_OnConnect);
 					fOrderStream.VendorMessage += new VendorMessageDelegate(VendorMessageEvent);
+					// A vendor may hand out the same stream at each login (IB's one processor): the last
+					// login's handler goes first, or a loss is told twice and read as a disconnect.
+					fOrderStream.OnDisconnect -= new ConnectStateDelegate(fOrderStream_OnDisconnect);
 					fOrderStream.OnDisconnect += new ConnectStateDelegate(fOrderStream_OnDisconnect);
 					fOrderStream.OnMessageSndRcv += new MessageSndRcvDelegate(OrderMessageEvent);
 	
