@@ -7,7 +7,7 @@
 // at least one lot are answered "ADDED id" and reported "Working" (a market order is then "Filled" at the
 // offer or bid, a limit order when the moving price reaches it), others "ERROR reason";
 // "CANCEL id" reports a working order "Cancelled", "AMEND id lots price" reports it "Working" with its new lots
-// and price. It listens on 127.0.0.1 only.
+// and price. A logon is told the fills made so far. It listens on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +33,8 @@ namespace PATSServer
         readonly Timer ticker;
         class Working { public string Id, Order, Side, Type; public double Price; public int Lots; public StreamWriter Owner; }
         readonly Dictionary<string, Working> working = new Dictionary<string, Working>();
+        /// <summary>The fills made for the user, told again at each logon.</summary>
+        readonly List<string> fills = new List<string>();
 
         public PATSServer(int hostPort, int pricePort, string user, string password)
         {
@@ -80,9 +82,16 @@ namespace PATSServer
                     if (o.Type == "LIMIT" && (o.Side == "B" ? bid + 0.25 <= o.Price : bid >= o.Price))
                     {
                         working.Remove(o.Id);
-                        Report(o.Owner, string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", o.Id, o.Order, o.Lots, o.Price));
+                        Fill(o.Owner, string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", o.Id, o.Order, o.Lots, o.Price));
                     }
                 }
+        }
+
+        void Fill(StreamWriter writer, string line)
+        {
+            lock (fills)
+                fills.Add(line);
+            Report(writer, line);
         }
 
         static void Report(StreamWriter writer, string line)
@@ -154,6 +163,9 @@ namespace PATSServer
                 {
                     Report(writer, "STATUS 1 Logon succeeded");
                     Report(writer, "CONTRACTS " + string.Join(",", Contracts));
+                    lock (fills)
+                        foreach (string fill in fills)
+                            Report(writer, fill);
                 }
             }
         }
@@ -181,7 +193,7 @@ namespace PATSServer
                 Report(writer, "ADDED " + id);
                 Report(writer, "ORDER " + id + " " + order + " Working 0 0");
                 if (f[4] == "MARKET")
-                    Report(writer, string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", id, order, lots, f[2] == "B" ? bid + 0.25 : bid));
+                    Fill(writer, string.Format(CultureInfo.InvariantCulture, "ORDER {0} {1} Filled {2} {3}", id, order, lots, f[2] == "B" ? bid + 0.25 : bid));
                 else
                     working[id] = new Working { Id = id, Order = order, Side = f[2], Type = f[4], Lots = lots, Price = double.Parse(f[5], CultureInfo.InvariantCulture), Owner = writer };
             }

@@ -40,6 +40,8 @@ namespace PATSVendor
         private LogonStatus logonStatus = LogonStatus.ptInvalidLogonState;
         private string logonReason = "";
         private AutoResetEvent logonDone = new AutoResetEvent(false);
+        /// <summary>Set once the logon's load is sent; order states the host tells at logon (its fills) wait for it.</summary>
+        private ManualResetEvent loaded = new ManualResetEvent(false);
         /// <summary>The net position per contract: signed lots and average price.</summary>
         private Hashtable positions = new Hashtable();
 
@@ -93,6 +95,7 @@ namespace PATSVendor
             load.Add(done);
             foreach (Message message in load)
                 NotifyListeners(message);
+            loaded.Set();
             if (OnConnect != null)
                 OnConnect(this);
             return true;
@@ -374,6 +377,7 @@ namespace PATSVendor
         /// </summary>
         private void OnOrder(string orderId, string contract, bool buy, int lots, string orderType, double price, string state, int filled, double averagePrice)
         {
+            loaded.WaitOne();
             if (state == "Working" || state == "Queued" || state == "PartFilled")
             {
                 OpenOrderMessage order = new OpenOrderMessage();
@@ -401,6 +405,8 @@ namespace PATSVendor
                 trade.Price = (float)averagePrice;
                 trade.OrderType = OrderType(orderType);
                 NotifyListeners(trade);
+                // The contract comes first: at logon the terminal does not yet add instruments by name.
+                NotifyListeners(cache.GetInstrumentMessage(contract));
                 NotifyListeners(FillPosition(contract, buy ? filled : -filled, averagePrice));
             }
             else
