@@ -19,6 +19,8 @@ namespace DalriRia
 			// messages.
 			m_msg.Mode = 1;
 			m_msg.AddListener(this);
+			// A lost quote stream is told to the connection, which listens to this vendor.
+			m_msg.OnDisconnect += delegate { if (onDisconnect != null) onDisconnect(this); };
 		}
 
 

@@ -49,7 +49,7 @@ namespace DalriRia
         private string m_EncryptedPassword = "NO_HASH";
 
         private bool m_EnableReconnect = true;
-        private int m_ReconnectInterval;
+        private int m_ReconnectInterval = 1000;
 
         private Hashtable m_FundamentalSubscriptions = new Hashtable();
         private Hashtable m_QuoteTwoSubscriptions = new Hashtable();
@@ -507,15 +507,14 @@ namespace DalriRia
                     }
                 }
             }
-            // Resubscribe and OnConnect run only when an OnConnect handler is attached. With no
-            // handler, the saved symbols are not re-sent after reconnecting.
-            if (connected && OnConnect != null)
+            if (connected)
             {
                 Logger.log("Reconnect(object state) Before Resubscribe event. ");
                 Resubscribe();
                 Logger.log("Reconnect(object state) After Resubscribe event. ");
                 Logger.log("Reconnect(object state) Before OnConnect event. ");
-                OnConnect(this);
+                if (OnConnect != null)
+                    OnConnect(this);
                 Logger.log("Reconnect(object state) After OnConnect event. ");
             }
         }

@@ -60,7 +60,7 @@ namespace DalriRia
         private bool enableReconnect;
         private int mode;
         private ConnectStateDelegate onConnect;
-        private ConnectStateDelegate onDisconnect;
+        protected ConnectStateDelegate onDisconnect;
         private MessageSndRcvDelegate onMessageSndRcv;
         private MIROLIAFixHistoryStream historyStream;
         private Vendor.data.MiroliaITSContainer instrumentsContainer;

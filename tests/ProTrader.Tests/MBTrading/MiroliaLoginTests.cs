@@ -44,11 +44,12 @@ namespace ProTrader.Tests.MBTrading
             return found;
         }
 
-        [Fact]
-        public void MiroliaIIQuotesOnEachLoginOfASession()
+        static readonly string[] names = { "MBT_COMMGR_TYPE", "MBT_USER", "MBT_PASSWORD", "MBT_SYMBOLS" };
+
+        /// <summary>A "MIROLIA II" connection through the COM stand-in (the environment it sets is restored from saved), its quote address pointed at the permission server.</summary>
+        Connection MiroliaII(out BaseApplication app, out string[] saved)
         {
-            string[] names = { "MBT_COMMGR_TYPE", "MBT_USER", "MBT_PASSWORD", "MBT_SYMBOLS" };
-            string[] saved = names.Select(Environment.GetEnvironmentVariable).ToArray();
+            saved = names.Select(Environment.GetEnvironmentVariable).ToArray();
             string[] values = { typeof(MbtComMgr).AssemblyQualifiedName, "demo", "secret", "IBM=210.10" };
             for (int i = 0; i < names.Length; i++)
                 Environment.SetEnvironmentVariable(names[i], values[i]);
@@ -58,7 +59,7 @@ namespace ProTrader.Tests.MBTrading
                 new Thread(() => { invoker = new Control(); invoker.CreateControl(); ready.Set(); Application.Run(); }) { IsBackground = true }.Start();
                 Assert.True(ready.WaitOne(30000));
             }
-            BaseApplication app = new BaseApplication();
+            app = new BaseApplication();
             app.FMainGUIInvoker = invoker;
             app.InitMultiAppBase();
             Connection conn = new Connection();
@@ -73,6 +74,15 @@ namespace ProTrader.Tests.MBTrading
             ((DynProperty)conn.OrdersSettings["quoteAddress"]).Value = "127.0.0.1:" + server.PermissionPort;
             app.ConnectionList.Add(conn);
             app.ConnectionList.ActiveConnection.Add(conn);
+            return conn;
+        }
+
+        [Fact]
+        public void MiroliaIIQuotesOnEachLoginOfASession()
+        {
+            BaseApplication app;
+            string[] saved;
+            Connection conn = MiroliaII(out app, out saved);
             try
             {
                 // A refused login, then the right one; then File › disconnect and a third login.
@@ -90,6 +100,35 @@ namespace ProTrader.Tests.MBTrading
                     Assert.True(Wait(() => { lock (messages) return messages.OfType<Quote2Message>().FirstOrDefault(m => m.Symbol == "IBM"); }) != null, "level 2 at login " + login);
                     app.ConnectionList.DisconnectAll();
                 }
+            }
+            finally
+            {
+                app.ConnectionList.DisconnectAll();
+                for (int i = 0; i < names.Length; i++)
+                    Environment.SetEnvironmentVariable(names[i], saved[i]);
+            }
+        }
+
+        [Fact]
+        public void MiroliaIIQuotesComeBackAfterItsQuoteServerRestarts()
+        {
+            BaseApplication app;
+            string[] saved;
+            Connection conn = MiroliaII(out app, out saved);
+            conn.OrdersPassword = "secret";
+            try
+            {
+                Assert.Null(app.ConnectionList.StartConnect("II", false));
+                conn.OrderStream.AddListener(this);
+                conn.QuoteStream.Subscribe("IBM", new object[] { 1 });
+                Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "IBM"); }));
+                // The stand-in stops: the connection learns of the loss while the stream retries.
+                server.Dispose();
+                Assert.True(Wait(() => conn.Connected == Connection.CONNECTION_LOST), "the loss reaches the connection");
+                lock (messages) messages.Clear();
+                // Started again on the same quote port, the stream logs on again and asks for IBM again.
+                using (new MBTradingServer("demo", "secret", new Dictionary<string, double> { { "IBM", 210.1 } }))
+                    Assert.True(Wait(() => { lock (messages) return messages.OfType<Quote1Message>().FirstOrDefault(m => m.Symbol == "IBM"); }) != null, "quotes after the restart");
             }
             finally
             {
