@@ -121,12 +121,14 @@ namespace MBTrading
         // Logon "L" (100 login, 101 password, or 133 as the vendor sends it for MIROLIA_HASH), then "S" subscriptions
         // and "U" unsubscriptions (1003 symbol, 2000 service): level 1 (20000) is answered with a "1" quote,
         // level 2 (20001) with an ask and a bid "2" row per market maker; both again each time the price moves.
+        // A logged-in client gets a "9" heartbeat every 10 s, so its watchdog hears from a live feed while nothing is watched.
         void Quotes(TcpClient client, Stream s)
         {
             char code;
             Dictionary<string, string> m;
             HashSet<string> level1 = new HashSet<string>(), level2 = new HashSet<string>();
-            bool open = true;
+            bool open = true, loggedIn = false;
+            int ticks = 0;
             new Thread(() =>
             {
                 try
@@ -138,6 +140,7 @@ namespace MBTrading
                         {
                             foreach (string symbol in level1) { Move(symbol); Send(s, Level1(symbol)); }
                             foreach (string symbol in level2) Send(s, Level2(symbol));
+                            if (loggedIn && ++ticks % 20 == 0) Send(s, "9|100=" + user + "\n");
                         }
                     }
                 }
@@ -150,7 +153,7 @@ namespace MBTrading
                     string symbol = Field(m, "1003") ?? "", service = Field(m, "2000");
                     lock (s)
                         if (code == 'L')
-                            Send(s, Field(m, "100") == user && (Field(m, "101") ?? Field(m, "133")) == password ? "G|100=" + user + "\n" : "D|103=Invalid login or password\n");
+                            Send(s, (loggedIn = Field(m, "100") == user && (Field(m, "101") ?? Field(m, "133")) == password) ? "G|100=" + user + "\n" : "D|103=Invalid login or password\n");
                         else if (!prices.ContainsKey(symbol))
                             continue;
                         else if (code == 'S' && service == "20000" && level1.Add(symbol))
