@@ -17,7 +17,7 @@ namespace ProTrader.Tests.Screens2
 {
     /// <summary>
     /// The terminal logged in to EMULATOR (TerminalScreensTests' terminal, its own application domain): the watchlist's
-    /// add symbol through the instruments lookup, and a watchlist row dragged onto a chart.
+    /// add symbol through the instruments lookup, a watchlist row dragged onto a chart, and its rows through a later populate.
     /// </summary>
     public class WatchlistLookupTests : IClassFixture<WatchlistLookupTests.Terminal>
     {
@@ -79,6 +79,24 @@ namespace ProTrader.Tests.Screens2
                 pick.Dispose();
                 Infor added = Row("EUR/USD");
                 return (added != null && added.instrument == Instrument("EUR/USD")) + " " + BaseApplication.App.MultiDataCache.getSortedInstruments().Count(i => i.Name.Trim() == "EUR/USD");
+            }
+
+            /// <summary>
+            /// A watchlist of every symbol with its GBP/USD row removed, then populated again as the main window's
+            /// onLoadCache does after a reconnect: the symbols of its rows.
+            /// </summary>
+            public string RowsAfterARepopulate()
+            {
+                Watchlist();
+                InformerPanel panel = TradePanel.TradePanelInstance.addInformerPanel(true, true);
+                panel.ShowAllSymbols = true;
+                panel.list2.table.ClearSelection();
+                ((DataGridViewRow)panel.list2.rowItems[panel.list2.rowsList.OfType<Infor>().First(i => i.instrument.Name.Trim() == "GBP/USD").ItemId]).Selected = true;
+                panel.removeSymbol(null, null);
+                panel.populate();
+                string rows = string.Join(",", panel.list2.rowsList.OfType<Infor>().Select(i => i.instrument.Name.Trim()));
+                panel.Close();
+                return rows;
             }
 
             static IEnumerable<Node> Nodes(NodeCollection nodes)
@@ -148,6 +166,12 @@ namespace ProTrader.Tests.Screens2
         public void SymbolAddedFromTheLookupIsTheQuotedInstrument()
         {
             Assert.Equal("True 1", probe.AddFromLookup());
+        }
+
+        [Fact]
+        public void RowsChangedByTheUserStayThroughAReconnectsPopulate()
+        {
+            Assert.Equal("EUR/USD", probe.RowsAfterARepopulate());
         }
 
         [Fact]

@@ -1050,6 +1050,9 @@ namespace com.bravoro.zendetro.gui.panel
             if (!Utils.LoadCache)
                 return;
 
+            // A later populate (a reconnect) rebuilds the rows shown now, not the loaded workspace's.
+            if (firstPopulate)
+                userInstruments = Properties;
             firstPopulate = true;
             this.list2.BeginUpdate();
             this.list2.StartTransaction();
