@@ -21,12 +21,8 @@ namespace ProTrader.Tests.Vendors3
             using (AmeritradeServer.AmeritradeServer server = new AmeritradeServer.AmeritradeServer(0, "trader", "secret"))
             using (Form form = new Form { Height = 200 })
             {
-                form.Show();
-                Connection conn = new Connection { Name = "Ameritrade", useOneServer = true, OrdersVendor = "Ameritrade", OrdersUseLoginPwd = true,
-                    OrdersLogin = "trader", OrdersPassword = "secret", OrdersServerURL = server.Address };
-                BaseApplication app = VendorSessionTests.App(conn, null);
-                // As the main window does, which is the vendor's invoker.
-                app.MainGUIInvoker = form;
+                Connection conn;
+                BaseApplication app = AmeritradeCloseTests.App(server, form, out conn);
                 try
                 {
                     Assert.Null(app.ConnectionList.StartConnect("Ameritrade", false));
