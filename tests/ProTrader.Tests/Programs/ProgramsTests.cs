@@ -58,6 +58,8 @@ namespace ProTrader.Tests.Programs
                 BaseApplication.App.ConnectionList.XmlSettings = doc.DocumentElement;
                 com.bravoro.zendetro.gui.NetTrader window = com.bravoro.zendetro.gui.NetTrader.getInstance();
                 bool connected = BaseApplication.TestApplication.TryConnectByCommandLine(new[] { "\\c", "EMULATOR" });
+                // An instrument the toolbar's symbol lookup is filled with at start, before the colour link is set.
+                ((System.Collections.Generic.List<string>)typeof(com.bravoro.zendetro.gui.NetTrader).GetField("symbolNames", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).Add("EUR/USD");
                 window.initialize(new NetTraderStarter());
                 window.Show(); // as Application.Run(window) does
                 Application.DoEvents();

@@ -257,11 +257,14 @@ namespace com.bravoro.zendetro.gui
         {
             InitToolbars();
             // The names gathered before the lookups existed are loaded with a clear, and then the
-            // buffers are emptied so they are not loaded again.
+            // buffers are emptied so they are not loaded again. A fill's selection is no pick made
+            // by the user, so isPanelVisible keeps it from being broadcast.
+            isPanelVisible = true;
             instrumentLookup.AddItemsWithClear(symbolNames.ToArray(), true, null);
             symbolNames.Clear();
             accountGroupLookup.AddItemsWithClear(accountNames.ToArray(), true, null);
             accountNames.Clear();
+            isPanelVisible = false;
             // Every CustomToolStrip in the four docking panels is collected once. The Contains
             // check stops duplicates, and the list drives both tooltip localisation and the
             // show/hide context menu.
@@ -456,9 +459,8 @@ namespace com.bravoro.zendetro.gui
         private void OnSymbolsSelectionChanged(String symbol)
         {
             // Only a pick made by the user in the toolbar lookup is passed on; changes made
-            // through changeLookupSymbol arrive with isPanelVisible set and stop here. The cast of
-            // GroupsToolBarButton1.Tag throws if no colour link has been set yet, since the Tag is
-            // then null.
+            // through changeLookupSymbol, and the fills at start (before InitColorMenu sets the
+            // colour link that the cast reads), arrive with isPanelVisible set and stop here.
             if (!isPanelVisible && TradePanel.TradePanelInstance != null)
             {
                 TradePanel.TradePanelInstance.changeSymbolLinked(null, instrumentLookup.SelectedItems, (int)GroupsToolBarButton1.Tag);
@@ -466,8 +468,7 @@ namespace com.bravoro.zendetro.gui
         }
         private void OnAccountsSelectionChanged(String symbol)
         {
-            // Mirrors OnSymbolsSelectionChanged for accounts; the same null Tag cast rule applies
-            // to the colour link.
+            // Mirrors OnSymbolsSelectionChanged for accounts.
             if (!isPanelVisible && TradePanel.TradePanelInstance != null)
             {
                 TradePanel.TradePanelInstance.changeAccountLinked(null, accountGroupLookup.SelectedItems, (int)GroupsToolBarButton1.Tag);
