@@ -242,7 +242,7 @@ namespace FixAcceptor
             def.SetField(new SecurityID("ID-" + request.GetString(Tags.Symbol)));
             def.SetField(new SecurityExchange(Exchange));
             def.SetField(new Currency("USD"));
-            def.SetField(new StringField(16452, "0.25"));
+            def.SetField(new StringField(16452, Bids.ContainsKey(request.GetString(Tags.Symbol)) ? Tick(request.GetString(Tags.Symbol)).ToString(System.Globalization.CultureInfo.InvariantCulture) : "0.25"));
             def.SetField(new StringField(16454, "1"));
             return def;
         }
