@@ -235,14 +235,16 @@ namespace FixAcceptor
 
         private Message SecurityDefinition(Message request)
         {
+            string symbol = request.GetString(Tags.Symbol);
+            bool known = Bids.ContainsKey(symbol);
             Message def = Reply("d");
             Copy(request, def, Tags.SecurityReqID, Tags.Symbol, Tags.SecurityType, Tags.MaturityMonthYear);
             def.SetField(new SecurityResponseID("SD" + Interlocked.Increment(ref _nextId)));
-            def.SetField(new SecurityResponseType(Bids.ContainsKey(request.GetString(Tags.Symbol)) ? 1 : 6));
-            def.SetField(new SecurityID("ID-" + request.GetString(Tags.Symbol)));
+            def.SetField(new SecurityResponseType(known ? 1 : 6));
+            def.SetField(new SecurityID("ID-" + symbol));
             def.SetField(new SecurityExchange(Exchange));
             def.SetField(new Currency("USD"));
-            def.SetField(new StringField(16452, Bids.ContainsKey(request.GetString(Tags.Symbol)) ? Tick(request.GetString(Tags.Symbol)).ToString(System.Globalization.CultureInfo.InvariantCulture) : "0.25"));
+            def.SetField(new StringField(16452, known ? Tick(symbol).ToString(System.Globalization.CultureInfo.InvariantCulture) : "0.25"));
             def.SetField(new StringField(16454, "1"));
             return def;
         }
