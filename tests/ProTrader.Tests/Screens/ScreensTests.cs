@@ -1,21 +1,25 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using Alerts;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.screen;
+using com.bravoro.zendetro.message;
 using NetTrader.controls.screen.filter;
 using Xunit;
 
 namespace ProTrader.Tests.Screens
 {
     /// <summary>
-    /// The screens library's tables, table alerts and the multistation login screen, through
-    /// their own classes: rows are report TableRows (symbol, price).
+    /// The screens library's tables, table alerts, the multistation login screen and a closed
+    /// order entry, through their own classes: rows are report TableRows (symbol, price).
     /// </summary>
     [Collection("VendorServices")]
     public class ScreensTests
@@ -137,6 +141,38 @@ namespace ProTrader.Tests.Screens
                 Assert.Equal("False", settings.Attributes["savelogin"].Value);
                 Assert.Equal("Demo", list.ActiveConnection[0].Name);
             }
+        }
+
+        [Fact]
+        public void ClosedOrderEntryIsNotCalledWhenAReconnectAddsAnInstrument()
+        {
+            // The order entry's depth section is built for the first active connection.
+            Connection connection = new Connection();
+            connection.Name = "RECONNECT";
+            BaseApplication.App.ConnectionList.Add(connection);
+            BaseApplication.App.ConnectionList.ActiveConnection.Add(connection);
+            MultiDataCache cache = BaseApplication.App.MultiDataCache;
+            cache.AddCache(connection.Name);
+            using (Form window = new Form())
+            {
+                DefaultOrderEntryPanel orderEntry = new DefaultOrderEntryPanel(cache, BaseApplication.App.Settings);
+                window.Controls.Add(orderEntry);
+                window.Show();
+                orderEntry.Destroy(); // as closing its panel does, before the window is disposed
+            }
+
+            // The vendor's connecting thread adds the instrument; nothing may throw back into it.
+            Exception error = null;
+            Thread connecting = new Thread(delegate()
+            {
+                InstrumentMessage instrument = new InstrumentMessage();
+                instrument.Name = "EUR/USD";
+                try { cache.newMessage("RECONNECT", instrument); }
+                catch (Exception e) { error = e; }
+            });
+            connecting.Start();
+            connecting.Join();
+            Assert.Null(error);
         }
     }
 }

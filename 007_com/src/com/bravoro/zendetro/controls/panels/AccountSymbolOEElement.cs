@@ -598,6 +598,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// </summary>
         public void Destroy()
         {
+            base.Destroy();
             if (multiDataCache != null)
             {
                 multiDataCache.AccountsGroupManager.UpdateAccountGroups -= OnCacheChanged;

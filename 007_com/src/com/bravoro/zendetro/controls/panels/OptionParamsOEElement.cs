@@ -1067,6 +1067,7 @@ namespace com.bravoro.zendetro.controls.panels
 
         public void Destroy()
         {
+            base.Destroy();
             UnsubscribeDayOptionPrice(Symbol);
 
             if (cell != null && cell is Cell) ((Cell)cell).Destroy();

@@ -1594,6 +1594,7 @@ namespace com.bravoro.zendetro.controls.panels
 
         public override void Destroy()
         {
+            base.Destroy();
             if (this.cell != null && this.cell is Cell)
             {
                 ((Cell)this.cell).Destroy();
