@@ -78,6 +78,25 @@ namespace ProTrader.Tests.Core
             Assert.True(app.MultiDataCache.isAllowed("FUNCTION_CHART", null));
             Assert.False(app.MultiDataCache.isAllowed("FUNCTION_NEWS", null));
         }
+
+        [Fact]
+        public void NameOfAClassTheFirstConnectionHasNoSettingsForIsAnsweredByTheNext()
+        {
+            IQuoteStream integral = new Integral.IntegralMsgProcessor("Integral FX", 2);
+            Vendor.CoreFeedStream feed = new Vendor.CoreFeedStream();
+            MultiDataCache multi = new MultiDataCache();
+            multi.OnAskForQuoteStream += name => name == "Integral" ? (IBaseStream)integral : feed;
+            multi.AddCache("Integral");
+            multi.AddCache(Feed);
+            integral.InitRules(multi.GetDataCache("Integral").RuleSet);
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = "XYZ";
+            multi.newMessage(Feed, im);
+
+            IInstrument instr = multi.getInstrumentByName("XYZ");
+            Assert.NotNull(instr);
+            Assert.Same(multi.GetDataCache(Feed), instr.DataCache);
+        }
     }
 }
 

@@ -102,9 +102,9 @@ namespace com.bravoro.zendetro.cache
     }
 
     public virtual InstrumentMessage GetInstrumentMessage(string name) {
-      // settings is used without a null check, so the resolved class must have an entry or this
-      // throws.
+      // A class with no settings here answers null, as for a name this container does not know.
       BaseInstrumentTypeSettings settings = GetSettingsByName(name);
+      if (settings == null) return null;
       InstrumentMessage message = new InstrumentMessage();
       message.Name = name;
       message.LotSize = settings.LotSize;
