@@ -400,13 +400,13 @@ namespace com.bravoro.zendetro.gui
         }
 
         /// <summary>
-        /// Fills the account lookup with user entries from UsersList and account group names. Group
-        /// names are put in square brackets so a group can be told apart from a login with the same
-        /// text. For example, group "Retail" is listed as "[Retail]".
+        /// Fills the account lookup with the accounts, named as the panels name them, and account
+        /// group names. Group names are put in square brackets so a group can be told apart from an
+        /// account with the same text. For example, group "Retail" is listed as "[Retail]".
         /// </summary>
         protected virtual void PopulateAccounts()
         {
-            System.Collections.ArrayList arr = this.App.MultiDataCache.UsersList;
+            System.Collections.ArrayList arr = new System.Collections.ArrayList(this.App.MultiDataCache.getSortedAccounts());
             string[] dispNames = this.App.MultiDataCache.AccountsGroupManager.GetGroupsName();
             // This edits the array returned by GetGroupsName in place. The brackets are added once
             // per call, before either branch uses the names.
@@ -415,7 +415,7 @@ namespace com.bravoro.zendetro.gui
                 dispNames[i] = "[" + dispNames[i] + "]";
             }
 
-            // With no lookup control, the list holds users first and groups after. The lookup
+            // With no lookup control, the list holds accounts first and groups after. The lookup
             // below uses the opposite order.
             if (this.accountGroupLookup == null)
             {
@@ -429,8 +429,8 @@ namespace com.bravoro.zendetro.gui
             }
             else
             {
-                // The current login's user is preselected when the data cache has one. Otherwise
-                // null is passed, so nothing is preselected.
+                // The current login's account is preselected when the data cache has its user.
+                // Otherwise null is passed, so nothing is preselected.
                 cache.User u = null;
                 if (this.App.MultiDataCache.DCache != null)
                 {
@@ -439,24 +439,27 @@ namespace com.bravoro.zendetro.gui
                 string[] userItems = new string[arr.Count];
                 for (int i = 0; i < arr.Count; i++)
                     userItems[i] = arr[i].ToString();
-                // Groups are copied to the start of the combined array and users after them. The
+                // Groups are copied to the start of the combined array and accounts after them. The
                 // lookup shows them in this order.
                 string[] array = new string[userItems.Length + dispNames.Length];
                 dispNames.CopyTo(array, 0);
                 userItems.CopyTo(array, dispNames.Length);
 
-                this.accountGroupLookup.AddItemsWithClear(array, true, u != null ? u.ToString() : null);
+                this.accountGroupLookup.AddItemsWithClear(array, true, u != null ? u.Account.ToString() : null);
             }
         }
 
         /// <summary>
         /// Accounts are filled before symbols. Both lists are rebuilt from the current cache on
-        /// every call.
+        /// every call. As at start, the fills' selection is no pick made by the user, so
+        /// isPanelVisible keeps it from being broadcast.
         /// </summary>
         public virtual void Populate()
         {
+            isPanelVisible = true;
             this.PopulateAccounts();
             this.PopulateSymbols();
+            isPanelVisible = false;
         }
         /// <summary>
         /// Writing this property goes through setServerStarted, so the flag and the start and stop
