@@ -5,7 +5,9 @@
 // data request a snapshot (bid and offer, and the last fill on the symbol as a trade where it asks for
 // trades) and, while subscribed, a new snapshot as the price moves
 // (each request apart by its MDReqID, which an unsubscribe names to end it);
-// TT's gateway status request the market's gateways; Hotspot's position request the session's fills;
+// TT's gateway status request the market's gateways; Hotspot's position request and TT's (of type 1)
+// the session's fills as position records; TT's order status request the session's working orders
+// and Integral's order mass status request these and its fills as execution reports;
 // a new order an execution report (new; a market order then fills at the bid or offer, a limit order
 // once the offer (buy) or the bid (sell) reaches its price), a cancel of a working order a cancelled
 // execution report. An unknown symbol is rejected (security response 6, market data
@@ -47,7 +49,7 @@ namespace FixAcceptor
         private int _nextId;
         /// <summary>Live market data subscriptions: request, symbol group, session.</summary>
         private readonly List<Tuple<Message, Group, SessionID>> _subscriptions = new List<Tuple<Message, Group, SessionID>>();
-        /// <summary>The fills sent, with their session: Hotspot's position request gets them back.</summary>
+        /// <summary>The fills sent, with their session: the position requests and Integral's order mass status request get them back.</summary>
         private readonly List<Tuple<Message, SessionID>> _fills = new List<Tuple<Message, SessionID>>();
         /// <summary>Working (not filled, not cancelled) orders by OrderID, with their session.</summary>
         private readonly Dictionary<string, Tuple<Message, SessionID>> _working = new Dictionary<string, Tuple<Message, SessionID>>();
@@ -150,8 +152,9 @@ namespace FixAcceptor
                 case "F":
                     Session.SendToTarget(Cancel(message), sessionID);
                     break;
+                case "UAN" when message.GetInt(16724) == 1:
                 case "HS5":
-                    // Hotspot's position request: each fill of the session as a position record.
+                    // Hotspot's position request, TT's of type 1: each fill of the session as a position record.
                     List<Tuple<Message, SessionID>> fills;
                     lock (_fills) fills = _fills.FindAll(f => f.Item2.Equals(sessionID));
                     foreach (Tuple<Message, SessionID> fill in fills)
@@ -164,6 +167,17 @@ namespace FixAcceptor
                         position.SetField(new IntField(16727, fills.Count));
                         Session.SendToTarget(position, sessionID);
                     }
+                    break;
+                case "H":
+                case "AF":
+                    // TT's order status request: each order still working for the session; Integral's order
+                    // mass status request: these and the session's fills, from which Integral builds its positions.
+                    List<Tuple<Message, SessionID>> reports;
+                    lock (_working) reports = new List<Tuple<Message, SessionID>>(_working.Values);
+                    if (message.Header.GetString(Tags.MsgType) == "AF")
+                        lock (_fills) reports.AddRange(_fills);
+                    foreach (Tuple<Message, SessionID> r in reports.FindAll(f => f.Item2.Equals(sessionID)))
+                        Session.SendToTarget(new Message(r.Item1), sessionID);
                     break;
                 case "UAR":
                     // TT's gateway status request: the one market's price, order and fill servers are up.

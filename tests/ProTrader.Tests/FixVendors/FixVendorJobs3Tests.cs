@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using com.bravoro.zendetro;
+using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
@@ -13,7 +14,8 @@ namespace ProTrader.Tests.FixVendors
 {
     /// <summary>
     /// A watchlist row's quotes while other screens take and drop services of its symbol, as the
-    /// quote cache asks the FIX vendors against the stand-in FIX counterparty.
+    /// quote cache asks the FIX vendors against the stand-in FIX counterparty, and what a new login
+    /// lists of an earlier session's trading.
     /// </summary>
     [Collection("VendorServices")]
     public class FixVendorJobs3Tests : IClassFixture<FixAcceptorFixture>, IMessageListener
@@ -61,6 +63,64 @@ namespace ProTrader.Tests.FixVendors
                 Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC"));
             }
             finally { stream.Disconnect(); }
+        }
+
+        /// <summary>TT: a login after an earlier session's fill and working limit order lists both in the connection's cache.</summary>
+        [Fact]
+        public void TTLoginListsTheEarlierSessionsPositionAndWorkingOrder()
+        {
+            // The earlier session: a market buy of 3 ABC that fills, a limit buy far under the market that works.
+            IOrderStream stream = VendorServices.GetOrderStream("TT");
+            stream.AddListener(this);
+            Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
+            parameters["user"] = "trader2";
+            parameters["password"] = FixAcceptorFixture.Password;
+            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
+            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
+            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            try
+            {
+                AccountStatusMessage account = WaitFor<AccountStatusMessage>(a => true);
+                ((IQuoteStream)stream).Subscribe("ABC", new object[] { 1 });
+                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0));
+                Hashtable order = new Hashtable { { "bstrSymbol", "ABC" }, { "bstrMarket", "XCHG" }, { "pAcc", account.FullAccString }, { "lBuySell", 10000 },
+                                                  { "lVolume", 3 }, { "dPrice", 0.0 }, { "lOrdType", 10031 }, { "lTif", 10011 } };
+                Assert.Equal("", stream.PlaceOrder(order));
+                Assert.NotNull(WaitFor<PositionMessage>(p => p.Symbol == "ABC"));
+                order["lOrdType"] = 10030;
+                order["dPrice"] = 50.0;
+                stream.PlaceOrder(order);
+                Assert.NotNull(WaitFor<OpenOrderMessage>(o => o.Symbol == "ABC"));
+            }
+            finally { stream.Disconnect(); }
+
+            // The new login, as the login screen makes it: the position (once) and the order reach the cache.
+            BaseApplication app = new BaseApplication();
+            app.InitMultiAppBase();
+            Connection conn = new Connection();
+            conn.Name = "TT";
+            conn.useOneServer = true;
+            conn.OrdersVendor = "TT";
+            conn.OrdersUseLoginPwd = true;
+            conn.OrdersLogin = "trader2";
+            conn.OrdersPassword = FixAcceptorFixture.Password;
+            conn.OrdersSettings = VendorServices.GetOrderLoginParameters("TT");
+            ((DynProperty)conn.OrdersSettings["Price"]).Value = _acceptor.Address;
+            ((DynProperty)conn.OrdersSettings["Orders"]).Value = _acceptor.Address;
+            app.ConnectionList.Add(conn);
+            app.ConnectionList.ActiveConnection.Add(conn);
+            Assert.Null(app.ConnectionList.StartConnect("TT", false));
+            try
+            {
+                BaseDataCache cache = app.MultiDataCache.GetDataCache("TT");
+                for (DateTime end = DateTime.Now.AddSeconds(10); (cache.PositionsCount == 0 || cache.ActiveOrdersList(false).Count == 0) && DateTime.Now < end; Thread.Sleep(50)) { }
+                Thread.Sleep(1000);
+                Position position = (Position)Assert.Single(cache.PositionsList);
+                Assert.Equal("ABC", position.Symbol);
+                Assert.Equal(3, position.Amount);
+                Assert.Equal(50, ((Order)Assert.Single(cache.ActiveOrdersList(false))).Price);
+            }
+            finally { app.ConnectionList.DisconnectAll(); }
         }
 
         /// <summary>Integral: order entry leaving EUR/USD drops a service the row does not hold; the row's quotes go on.</summary>
