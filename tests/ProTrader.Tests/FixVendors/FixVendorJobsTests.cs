@@ -71,13 +71,13 @@ namespace ProTrader.Tests.FixVendors
             return settings;
         }
 
-        /// <summary>A TT stream logged in as trader1, quoting ABC, with the account it lists.</summary>
-        private IOrderStream TTStream(out Quote1Message quote, out AccountStatusMessage account)
+        /// <summary>A TT stream logged in as the user, quoting ABC, with the account it lists.</summary>
+        private IOrderStream TTStream(string user, out Quote1Message quote, out AccountStatusMessage account)
         {
             IOrderStream stream = VendorServices.GetOrderStream("TT");
             stream.AddListener(this);
             Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
-            parameters["user"] = "trader1";
+            parameters["user"] = user;
             parameters["password"] = FixAcceptorFixture.Password;
             ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
             ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
@@ -99,7 +99,7 @@ namespace ProTrader.Tests.FixVendors
         {
             Quote1Message quote;
             AccountStatusMessage account;
-            IOrderStream stream = TTStream(out quote, out account);
+            IOrderStream stream = TTStream("trader1", out quote, out account);
             try
             {
                 Assert.Equal("", stream.PlaceOrder(Order(account, 10031, 0)));
@@ -115,7 +115,8 @@ namespace ProTrader.Tests.FixVendors
         {
             Quote1Message quote;
             AccountStatusMessage account;
-            IOrderStream stream = TTStream(out quote, out account);
+            // trader2: the acceptor lists trader1's earlier fill at login, into which this one would be merged.
+            IOrderStream stream = TTStream("trader2", out quote, out account);
             try
             {
                 stream.PlaceOrder(Order(account, 10030, quote.Ask + 10));
