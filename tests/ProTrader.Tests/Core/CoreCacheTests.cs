@@ -5,7 +5,9 @@ using System.Threading;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
 using com.bravoro.zendetro.commons.connection;
+using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.message;
+using com.bravoro.zendetro.util;
 using Xunit;
 
 namespace ProTrader.Tests.Core
@@ -82,13 +84,7 @@ namespace ProTrader.Tests.Core
         [Fact]
         public void NameOfAClassTheFirstConnectionHasNoSettingsForIsAnsweredByTheNext()
         {
-            IQuoteStream integral = new Integral.IntegralMsgProcessor("Integral FX", 2);
-            Vendor.CoreFeedStream feed = new Vendor.CoreFeedStream();
-            MultiDataCache multi = new MultiDataCache();
-            multi.OnAskForQuoteStream += name => name == "Integral" ? (IBaseStream)integral : feed;
-            multi.AddCache("Integral");
-            multi.AddCache(Feed);
-            integral.InitRules(multi.GetDataCache("Integral").RuleSet);
+            MultiDataCache multi = IntegralThenFeed();
             InstrumentMessage im = new InstrumentMessage();
             im.Name = "XYZ";
             multi.newMessage(Feed, im);
@@ -96,6 +92,43 @@ namespace ProTrader.Tests.Core
             IInstrument instr = multi.getInstrumentByName("XYZ");
             Assert.NotNull(instr);
             Assert.Same(multi.GetDataCache(Feed), instr.DataCache);
+        }
+
+        /// <summary>Two connections' caches: Integral's first, the in-test feed's second.</summary>
+        static MultiDataCache IntegralThenFeed()
+        {
+            IQuoteStream integral = new Integral.IntegralMsgProcessor("Integral FX", 2);
+            Vendor.CoreFeedStream feed = new Vendor.CoreFeedStream();
+            MultiDataCache multi = new MultiDataCache();
+            multi.OnAskForQuoteStream += name => name == "Integral" ? (IBaseStream)integral : feed;
+            multi.AddCache("Integral");
+            multi.AddCache(Feed);
+            integral.InitRules(multi.GetDataCache("Integral").RuleSet);
+            return multi;
+        }
+
+        [Fact]
+        public void OrderForTheSecondConnectionsAccountTakesThatConnectionsRoute()
+        {
+            MultiDataCache multi = IntegralThenFeed();
+            RouteMessage route = new RouteMessage();
+            route.Name = "XCHG";
+            multi.newMessage(Feed, route);
+            AccountStatusMessage account = new AccountStatusMessage();
+            account.BstrAccount = "trader1";
+            multi.newMessage(Feed, account);
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = "ABC";
+            multi.newMessage(Feed, im);
+
+            // As a watchlist row's order: no route of its own, the account of the second connection.
+            SessionSettings settings = new SessionSettings("", "", "brending", null);
+            OrderEntryBase entry = new OrderEntryBase(multi, settings);
+            entry.Account = "trader1";
+            entry.Route = null;
+            entry.Parse(new Hashtable { { "lBuySell", 10000 }, { "lVolume", 1.0 }, { "bstrSymbol", "ABC" },
+                { "dPrice", 99.75 }, { "lOrdType", OrdType.WTS_ODT_LIMIT }, { "lTif", 10011 } });
+            Assert.Equal("XCHG", entry.PrepareData(null, settings)[OrderEntryBase.VALUE_ROUTE]);
         }
     }
 }

@@ -1036,17 +1036,19 @@ namespace com.bravoro.zendetro.controls.panels
 
             if (multiDataCache != null)
             {
-                if (multiDataCache.RoutesArray.Length > 0)
+                // The routes of the connection the order's account belongs to.
+                string[] routes = GetFirstAccount().DataCache.RoutesArray;
+                if (routes.Length > 0)
                 {
-                    for (int i = 0; i < multiDataCache.RoutesArray.Length; i++)
+                    for (int i = 0; i < routes.Length; i++)
                     {
-                        if (multiDataCache.RoutesArray[i] == Utils.defPlacementRoute)
+                        if (routes[i] == Utils.defPlacementRoute)
                         {
                             Route = Utils.defPlacementRoute;
                             return;
                         }
                     }
-                    Route = multiDataCache.RoutesArray[0];
+                    Route = routes[0];
                 }
                 else Route = "";
             }
