@@ -174,5 +174,42 @@ namespace ProTrader.Tests.Screens
             connecting.Join();
             Assert.Null(error);
         }
+
+        [Fact]
+        public void QuoteListenerBoundBeforeDisconnectGetsQuotesAfterConnect()
+        {
+            BaseApplication app = BaseApplication.App;
+            MultiDataCache cache = app.MultiDataCache;
+            Connection connection = new Connection();
+            connection.Name = "REBOUND";
+            app.ConnectionList.Add(connection);
+            app.ConnectionList.ActiveConnection.Add(connection);
+            cache.AddCache(connection.Name);
+            InstrumentMessage instrument = new InstrumentMessage();
+            instrument.Name = "EUR/USD";
+            cache.newMessage(connection.Name, instrument);
+            Infor row = new Infor(cache.GetDataCache(connection.Name).getInstrumentByName("EUR/USD"), app, null, app.Settings);
+
+            // File > disconnect (untick, Apply), then connect (tick, Apply), as the connection list runs them.
+            app.ConnectionList.ActiveConnection.Remove(connection);
+            cache.RefactorCache(app.ConnectionList.ActiveConnection);
+            app.ConnectionList.ActiveConnection.Add(connection);
+            List<string> asked = new List<string>();
+            OnQuoteSubscribeDelegate subscribe = (sender, symbols, services, extendedParams) => asked.AddRange(symbols);
+            cache.OnSubscribe += subscribe;
+            cache.AddCache(connection.Name);
+            cache.InitCache(connection.Name, null);
+            cache.OnSubscribe -= subscribe;
+            cache.newMessage(connection.Name, instrument);
+
+            Quote1Message quote = new Quote1Message("EUR/USD");
+            quote.Bid = 1.2345f;
+            quote.Ask = 1.2347f;
+            cache.newMessage(connection.Name, quote);
+            for (int i = 0; i < 100 && row.Bid != quote.Bid; i++)
+                Thread.Sleep(50);
+            Assert.Contains("EUR/USD", asked);
+            Assert.Equal(quote.Bid, row.Bid);
+        }
     }
 }

@@ -37,6 +37,9 @@ namespace com.bravoro.zendetro
         private readonly List<string> FNames = new List<string>();
         private readonly Dictionary<string, BaseDataCache> FDataCaches = new Dictionary<string, BaseDataCache>();
         private readonly Dictionary<string, QuoteCache> FQuoteCaches = new Dictionary<string, QuoteCache>();
+        // Quote caches of connections taken out of the list, kept with their listeners (charts,
+        // quotes tables, order entries) for the connection's next cache pair.
+        private readonly Dictionary<string, QuoteCache> FDroppedQuoteCaches = new Dictionary<string, QuoteCache>();
 
         private BaseDataCache FOfflineDataCache;
         private QuoteCache FOfflineQuoteCache;
@@ -235,16 +238,21 @@ namespace com.bravoro.zendetro
         }
 
         /// <summary>
-        /// Creates the cache pair for a connection; an existing pair is kept.
+        /// Creates the cache pair for a connection; an existing pair is kept. A connection added
+        /// again gets back its dropped quote cache, so its listeners are asked for again at
+        /// InitCache as after a lost connection.
         /// </summary>
         public void AddCache(string name)
         {
+            QuoteCache qc;
             lock (FSync)
             {
                 if (FDataCaches.ContainsKey(name))
                     return;
+                if (FDroppedQuoteCaches.TryGetValue(name, out qc))
+                    FDroppedQuoteCaches.Remove(name);
             }
-            QuoteCache qc = CreateQuoteCache(name);
+            qc = qc != null ? AttachQuoteCache(qc) : CreateQuoteCache(name);
             BaseDataCache dc = new BaseDataCache(qc, false);
             dc.VendorName = name;
             dc.ParentMultiCache = this;
@@ -287,11 +295,13 @@ namespace com.bravoro.zendetro
                 FNames.Remove(name);
                 FDataCaches.Remove(name);
                 FQuoteCaches.Remove(name);
+                FDroppedQuoteCaches[name] = qc;
             }
             DetachDataCache(dc);
             DetachQuoteCache(qc);
+            // The dropped cache's orders and positions leave the kept quote cache.
+            dc.clean();
             dc.Dispose();
-            qc.Dispose();
         }
 
         /// <summary>
@@ -306,7 +316,8 @@ namespace com.bravoro.zendetro
                 dc.InitCache(pTable);
             if (onInitCache != null)
                 onInitCache(dc, EventArgs.Empty);
-            // Symbols whose listeners outlived a lost connection are asked for again.
+            // Symbols whose listeners outlived a lost connection, or its disconnect and connect,
+            // are asked for again.
             GetQuoteCache(name).Resubscribe();
         }
 
@@ -315,6 +326,11 @@ namespace com.bravoro.zendetro
             QuoteCache qc = new QuoteCache();
             qc.VendorName = name;
             qc.ParentMultiCache = this;
+            return AttachQuoteCache(qc);
+        }
+
+        private QuoteCache AttachQuoteCache(QuoteCache qc)
+        {
             qc.OnSubscribe += new OnQuoteSubscribeDelegate(QuoteCache_OnSubscribe);
             qc.OnUnsubscribe += new OnQuoteSubscribeDelegate(QuoteCache_OnUnsubscribe);
             qc.OnReload += new ReloadDelegate(QuoteCache_OnReload);
@@ -1725,6 +1741,8 @@ namespace com.bravoro.zendetro
                 RemoveInstrumentGroup(mi);
             foreach (string name in VendorNames)
                 RemoveCache(name);
+            foreach (QuoteCache qc in FDroppedQuoteCaches.Values)
+                qc.Dispose();
             if (FOfflineDataCache != null)
             {
                 DetachDataCache(FOfflineDataCache);

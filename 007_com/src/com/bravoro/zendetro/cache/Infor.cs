@@ -32,7 +32,9 @@ namespace com.bravoro.zendetro.cache
 			newName = newName.ToUpper();
 			if (instrument!= null) 
 			{
-				if (newName ==  instrument.Name)
+				// The same name keeps the row, unless its instrument's cache was dropped since
+				// (disconnect, then connect): the current cache's instrument replaces it.
+				if (newName ==  instrument.Name && instrument.DataCache == application.MultiDataCache.GetDataCache(instrument.DataCache.VendorName))
 				{
 					return;
 				}
