@@ -96,8 +96,10 @@ namespace ProTrader.Tests.IQFeed
             Assert.Equal("NASDAQ", msft.Market);
             Assert.Equal("INTL BUSINESS MACHINES", ibm.Company);
             // Level 2 comes on its own port: a bid and an ask per market maker.
+            // The first of each side come from one update, so the ask stands above the bid whatever the price did since.
             Quote2Message depth = Wait(() => { lock (quotes) return quotes.OfType<Quote2Message>().FirstOrDefault(q => q.Symbol == "IBM" && q.MMID == "ARCA" && q.Side == 2); });
-            Assert.True(depth.Price > ibm.LastPice);
+            Quote2Message depthBid = Wait(() => { lock (quotes) return quotes.OfType<Quote2Message>().FirstOrDefault(q => q.Symbol == "IBM" && q.MMID == "ARCA" && q.Side == 1); });
+            Assert.True(depth.Price > depthBid.Price);
             // Time and sales: each trade print carries the last price.
             Quote3Message trade = Wait(() => { lock (quotes) return quotes.OfType<Quote3Message>().FirstOrDefault(q => q.Symbol == "IBM"); });
             Assert.InRange(trade.Price, 210.1 * 0.98, 210.1 * 1.02);
