@@ -97,18 +97,10 @@ namespace ProTrader.Tests.FixVendors
             // The new login, as the login screen makes it: the position (once) and the order reach the cache.
             BaseApplication app = new BaseApplication();
             app.InitMultiAppBase();
-            Connection conn = new Connection();
-            conn.Name = "TT";
-            conn.useOneServer = true;
-            conn.OrdersVendor = "TT";
-            conn.OrdersUseLoginPwd = true;
-            conn.OrdersLogin = "trader2";
-            conn.OrdersPassword = FixAcceptorFixture.Password;
-            conn.OrdersSettings = VendorServices.GetOrderLoginParameters("TT");
-            ((DynProperty)conn.OrdersSettings["Price"]).Value = _acceptor.Address;
-            ((DynProperty)conn.OrdersSettings["Orders"]).Value = _acceptor.Address;
-            app.ConnectionList.Add(conn);
-            app.ConnectionList.ActiveConnection.Add(conn);
+            Hashtable settings = VendorServices.GetOrderLoginParameters("TT");
+            ((DynProperty)settings["Price"]).Value = _acceptor.Address;
+            ((DynProperty)settings["Orders"]).Value = _acceptor.Address;
+            FixVendorJobsTests.FixConnection(app, "TT", "TT", "trader2", FixAcceptorFixture.Password, settings);
             Assert.Null(app.ConnectionList.StartConnect("TT", false));
             try
             {

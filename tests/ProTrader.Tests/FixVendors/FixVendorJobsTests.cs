@@ -45,7 +45,7 @@ namespace ProTrader.Tests.FixVendors
         }
 
         /// <summary>A connection of the application to the acceptor, with the login screen's settings.</summary>
-        private static Connection FixConnection(BaseApplication app, string name, string vendor, string user, string password, Hashtable settings)
+        internal static Connection FixConnection(BaseApplication app, string name, string vendor, string user, string password, Hashtable settings)
         {
             Connection conn = new Connection();
             conn.Name = name;
