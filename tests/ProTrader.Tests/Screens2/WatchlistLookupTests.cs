@@ -99,6 +99,29 @@ namespace ProTrader.Tests.Screens2
                 return rows;
             }
 
+            /// <summary>
+            /// A symbol box as the order entry's (UsualBehaviour false) holding USD/CHF and USD/JPY, on a shown form:
+            /// "U" typed in it, then Escape. Whether its suggestion popup shows after each.
+            /// </summary>
+            public string TypeABeginningTwoSymbolsShare()
+            {
+                Form form = new Form();
+                AdvancedComboBox box = new AdvancedComboBox();
+                box.UsualBehaviour = false;
+                box.AllowMultySelect = false;
+                box.Items.AddRange(new object[] { "USD/CHF", "USD/JPY" });
+                form.Controls.Add(box);
+                form.Show();
+                box.Focus();
+                Form popup = (Form)typeof(AdvancedComboBox).GetField("toolTip", Any).GetValue(box);
+                typeof(AdvancedComboBox).GetMethod("OnKeyPress", Any).Invoke(box, new object[] { new KeyPressEventArgs('U') });
+                string shown = popup.Visible + " ";
+                typeof(AdvancedComboBox).GetMethod("OnKeyDown", Any).Invoke(box, new object[] { new KeyEventArgs(Keys.Escape) });
+                shown += popup.Visible;
+                form.Close();
+                return shown;
+            }
+
             static IEnumerable<Node> Nodes(NodeCollection nodes)
             {
                 foreach (Node node in nodes)
@@ -172,6 +195,12 @@ namespace ProTrader.Tests.Screens2
         public void RowsChangedByTheUserStayThroughAReconnectsPopulate()
         {
             Assert.Equal("EUR/USD", probe.RowsAfterARepopulate());
+        }
+
+        [Fact]
+        public void ABeginningTwoSymbolsShareShowsTheirPopup()
+        {
+            Assert.Equal("True False", probe.TypeABeginningTwoSymbolsShare());
         }
 
         [Fact]

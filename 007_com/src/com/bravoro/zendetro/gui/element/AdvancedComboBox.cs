@@ -477,8 +477,16 @@ namespace com.bravoro.zendetro.gui.element
             tooltopItems.Sort();
             toolTip.SetItems(tooltopItems);
 
+            // Mono's user32 has no ShowWindow, and its SetWindowPos leaves the popup where it is: the popup then
+            // places and shows itself, and the focus it takes goes back to the box.
             if (!toolTip.Visible)
-                ShowWindow(toolTip.Handle, SW_SHOWNOACTIVATE);
+                try { ShowWindow(toolTip.Handle, SW_SHOWNOACTIVATE); }
+                catch (EntryPointNotFoundException)
+                {
+                    toolTip.Bounds = new Rectangle(this.Parent.PointToScreen(new Point(Left, Bottom - 1)), new Size(Width, 100));
+                    toolTip.Show();
+                    Focus();
+                }
 
             // While the popup is open, a 100 ms timer watches position and focus, and a thread
             // mouse hook closes the popup on a left click.
@@ -688,8 +696,9 @@ namespace com.bravoro.zendetro.gui.element
                     // The delegate is kept in a field so the garbage collector cannot collect it
                     // while native code still calls it.
                     hookproc = new HookProc(MouseHookProc);
-                    hookStr = SetWindowsHookEx(WH_MOUSE,
-                          hookproc, IntPtr.Zero, AppDomain.GetCurrentThreadId());
+                    // Mono's user32 has no hooks: the popup then goes without one.
+                    try { hookStr = SetWindowsHookEx(WH_MOUSE,
+                          hookproc, IntPtr.Zero, AppDomain.GetCurrentThreadId()); } catch (EntryPointNotFoundException) { return; }
                     if (hookStr == 0)
                     {
                         MessageBox.Show("SetWindowsHookEx Failed");
