@@ -29,6 +29,12 @@ namespace com.bravoro.zendetro.gui.element
 			Controls.Add(list);
 		}
 
+		// WS_POPUP: Mono then shows the popup as a window that no window manager places or activates.
+		protected override CreateParams CreateParams
+		{
+			get { CreateParams cp = base.CreateParams; cp.Style |= unchecked((int)0x80000000); return cp; }
+		}
+
 		protected override bool ShowWithoutActivation
 		{
 			get { return true; }
