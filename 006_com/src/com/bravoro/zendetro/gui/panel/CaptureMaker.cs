@@ -122,8 +122,21 @@ namespace com.bravoro.zendetro.gui.panel {
                 if(ctl.Visible != vis)
                     ctl.Visible = vis;
             } else {
-                result = CaptureMaker.Window(ctl.Handle, r);
+                // Mono has no user32/gdi32 capture: the control's screen rectangle is then read from the screen.
+                try { result = CaptureMaker.Window(ctl.Handle, r); } catch (EntryPointNotFoundException) { result = CaptureMaker.FromScreen(sr); }
             }
+            return result;
+        }
+
+        static Bitmap FromScreen(Rectangle sr) {
+            // The area a menu just closed left (popup.makeshot's) is repainted only as its X events are read.
+            Application.DoEvents();
+            Bitmap result = new Bitmap(sr.Width, sr.Height);
+            // X reads nothing off the screen: only the part on it is copied, and the rest stays empty.
+            Rectangle on = Rectangle.Intersect(sr, SystemInformation.VirtualScreen);
+            if(!on.IsEmpty)
+                using(Graphics g = Graphics.FromImage(result))
+                    g.CopyFromScreen(on.Location, new Point(on.X - sr.X, on.Y - sr.Y), on.Size);
             return result;
         }
 		
