@@ -882,8 +882,17 @@ namespace com.bravoro.zendetro.gui.element
                 this.CreateControl();
             }
 
-            SetParent(this.Handle, IntPtr.Zero);
-            ShowWindow(this.Handle, 1);
+            try
+            {
+                SetParent(this.Handle, IntPtr.Zero);
+                ShowWindow(this.Handle, 1);
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // Mono's user32 has neither call: the form shows itself, taking the focus, since while a
+                // dialog is modal Mono closes no form but the active one and its timer's close would be lost.
+                this.Show();
+            }
         }
 
         // static members
