@@ -2125,7 +2125,7 @@ namespace com.bravoro.zendetro.cash.indicators
             // Relative names are saved under the files folder of the terminal path, and the folder
             // is created when missing.
             if (!Path.IsPathRooted(path))
-                path = this.terminalPath(null) + @"\files\" + path;
+                path = Path.Combine((String)this.terminalPath(null), "files", path);
             String dir = Path.GetDirectoryName(path);
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
