@@ -486,8 +486,8 @@ namespace DortaDor
                 foreach (Message msg in messages)
                 {
                     // Quote times are shifted forward by TimezoneDifference in place on the
-                    // message object, before it is handed on.
-                    if (msg is QuoteMessage)
+                    // message object, once, before it is handed to the first listener.
+                    if (msg is QuoteMessage && l == listenersToNotify[0])
                     {
                         QuoteMessage quo = (QuoteMessage)msg;
                         quo.cTime = quo.cTime.AddHours(TimezoneDifference);
@@ -658,6 +658,7 @@ namespace DortaDor
                 parameters["failReason"] = result;
                 return false;
             }
+            pingReceived = false;
             result = TAPIError(TAPILibInvoke.Start(_session));
             if (result != null)
             {
@@ -1438,9 +1439,14 @@ namespace DortaDor
         protected virtual ArrayList GetAccounts()
         {
             ArrayList list = new ArrayList();
+            List<PositionMessage> allPositions = new List<PositionMessage>();
+            bool positionsRequested = false;
             // Clearing first means a failed or empty account list leaves no accounts. The polling
             // timer then does nothing.
-            accounts.Clear();
+            lock (accounts)
+            {
+                accounts.Clear();
+            }
             // The same 102400 figure is the capacity passed to the native call. Keep both values
             // equal.
             StringBuilder strBuilder = new StringBuilder(102400);
@@ -1482,7 +1488,10 @@ namespace DortaDor
                         LORDATECAccountStatusMessage accountStatus = CreateAccountStatusMessage(state, info);
                         // The key is the state Caption. Dictionary.Add throws if two ids return
                         // the same Caption, and the rest of the list is lost.
-                        accounts.Add(state.Caption, state);
+                        lock (accounts)
+                        {
+                            accounts.Add(state.Caption, state);
+                        }
                         if (!list.Contains(accountStatus))
                         {
                             list.Add(accountStatus);
@@ -1491,9 +1500,19 @@ namespace DortaDor
                         // map.
                         if (positionCount >= 0)
                         {
-                            list.AddRange(RequestPositions(mapId, positionCount));
+                            List<PositionMessage> accountPositions = RequestPositions(mapId, positionCount);
+                            allPositions.AddRange(accountPositions);
+                            positionsRequested = true;
+                            list.AddRange(accountPositions);
                         }
                     }
+                }
+            }
+            if (positionsRequested)
+            {
+                lock (positions)
+                {
+                    SubmitPositions(allPositions);
                 }
             }
             return list;
@@ -1604,7 +1623,12 @@ namespace DortaDor
             {
                 // Each pass re-requests symbols, balances and positions, and the last order status
                 // per account. The results come back through the registered callbacks.
-                foreach (Header state in accounts.Values)
+                Header[] states;
+                lock (accounts)
+                {
+                    states = AccountStates;
+                }
+                foreach (Header state in states)
                 {
                     TAPILibInvoke.RequestSubscribeSymbol(_session, state.Caption, "");
                     TAPILibInvoke.RequestBalancesAndPositions(_session, state.Caption);
@@ -1673,7 +1697,7 @@ namespace DortaDor
         {
             List<PositionMessage> result = new List<PositionMessage>();
             // The buffer is sized for count records of the position record size. A failed read
-            // returns an empty list, and the cache is left untouched.
+            // returns an empty list. The caller merges all accounts into the cache.
             IntPtr positionsPtr = Marshal.AllocHGlobal(count * ContactRecord.Size());
             try
             {
@@ -1681,7 +1705,6 @@ namespace DortaDor
                 if (nError == 0)
                 {
                     result = CreatePositionMessages(positionsPtr, count);
-                    SubmitPositions(result);
                 }
             }
             catch (Exception)

@@ -89,6 +89,39 @@ namespace ProTrader.Tests.Vendors3
             Assert.False(quotes.Connected);
         }
 
+        class Listener : IMessageListener
+        {
+            public readonly List<Message> Messages = new List<Message>();
+            public void newMessage(Message message) { lock (Messages) Messages.Add(message); }
+        }
+
+        [Fact]
+        public void ASecondListenerGetsTheQuoteAtTheSameTime()
+        {
+            IQuoteStream quotes = VendorServices.GetQuoteStream("Ameritrade");
+            Listener second = new Listener();
+            quotes.AddListener(this);
+            quotes.AddListener(second);
+            Assert.True(quotes.Connect(LoginParameters("secret", true)));
+            try
+            {
+                Assert.True(quotes.Subscribe("IBM", new object[] { 1 }));
+                Quote1Message quote = Wait<Quote1Message>(m => m.Symbol == "IBM");
+                Assert.NotNull(quote);
+                bool handed = false;
+                for (DateTime end = DateTime.Now.AddSeconds(5); !handed && DateTime.Now < end; Thread.Sleep(50))
+                    lock (second.Messages) handed = second.Messages.Contains(quote);
+                Assert.True(handed);
+                // Both listeners are handed the quote shifted once from the server's clock to UTC.
+                Assert.InRange((quote.cTime - DateTime.UtcNow).TotalMinutes, -2, 2);
+            }
+            finally
+            {
+                quotes.RemoveListener(second);
+                quotes.Disconnect();
+            }
+        }
+
         T Wait<T>(Func<T, bool> match) where T : Message
         {
             T found = null;
