@@ -30,11 +30,11 @@ internal struct TableGroup
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=10)]
     internal TableInfo[] SixthRow;
     /// <summary>
-    /// The 44-byte prefix is Reference 16, Ordinal 4, Alias 12 and Group 12. It is followed by 60
-    /// entries, so 44 + 60 × 28 = 1724 bytes. The total follows TableInfo.Size() automatically.
+    /// The 44-byte prefix is Reference 16, Ordinal 4, Alias 12 and Group 12. It is padded to 48, so
+    /// that the 60 entries of TableInfo.Size() (32) are aligned to 8: 48 + 60 × 32 = 1968 bytes.
     /// </summary>
     internal static int Size()
     {
-        return (0x2c + (0x3c * TableInfo.Size()));
+        return Marshal.SizeOf(typeof(TableGroup));
     }
 }

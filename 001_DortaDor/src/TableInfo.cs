@@ -13,12 +13,13 @@ internal struct TableInfo
     private byte[] rawValue;
     internal long Timestamp;
     /// <summary>
-    /// Counts 12 text bytes, 8 raw value bytes and an 8-byte Timestamp, which gives 28 (0x1C).
+    /// Reports the marshalled size: 12 text bytes, 8 raw value bytes, padding that aligns the
+    /// 8-byte Timestamp to 8, and the Timestamp itself.
     /// TableGroup.Size() builds on this number.
     /// </summary>
     internal static int Size()
     {
-        return 0x1c;
+        return Marshal.SizeOf(typeof(TableInfo));
     }
 
     /// <summary>
