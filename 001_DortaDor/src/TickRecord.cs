@@ -12,9 +12,9 @@ internal struct TickRecord {
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string TickSource;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string TickFlag;
 
-    byte[] priceBytes;
-    byte[] volumeBytes;
-    byte[] yieldBytes;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] byte[] priceBytes;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] byte[] volumeBytes;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] byte[] yieldBytes;
 
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)] internal string Comment;
 
