@@ -916,8 +916,9 @@ namespace AutomaticUpdateAgent
                 }
 
                 MemoryStream ms = new MemoryStream();
-                HttpWebResponse res = (HttpWebResponse)req.GetResponse();
-                Stream stream = res.GetResponseStream();
+                using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())
+                using (Stream stream = res.GetResponseStream())
+                {
 
                 byte[] buffer = new byte[40960];
                 int bytesRead = 0;
@@ -926,12 +927,15 @@ namespace AutomaticUpdateAgent
                     bytesRead = stream.Read(buffer, 0, 40960);
                     ms.Write(buffer, 0, bytesRead);
                 } while (bytesRead > 0);
+                }
                 string path = brendingCachePath + Path.GetFileName(url);
-                FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
+                using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
+                {
                 byte[] buff = ms.GetBuffer();
                 fs.Write(buff, 0, (int)ms.Length);
                 fs.Flush();
                 fs.Close();
+                }
                 return path;
             }
             catch
