@@ -53,7 +53,7 @@ namespace GDI32
                     {
                         int[] temp = this._bits[i];
                         this._bits[i] = new int[value];
-                        for (int j = 0; j < temp.Length; j++)
+                        for (int j = 0; j < temp.Length && j < value; j++)
                         {
                             this._bits[i][j] = temp[j];
                         }
