@@ -46,10 +46,13 @@ namespace MarkerPresets
                 propertyList2.Add(new DynProperty("CanDr", canDrag2, DynPropertyType.bool_0, "hidden"));
                 propertyList2.Add(new DynProperty("xText", xText, DynPropertyType.integer, "hidden"));
                 propertyList2.Add(new DynProperty("Y", points[0][1], DynPropertyType.real, "General"));
-                // Every read of Properties uses up a fresh counter value and reassigns ID, so
-                // reading twice gives two different ids.
-                chart2.ChartHost.currentAlertToolId++;
-                ID = chart2.ChartHost.currentAlertToolId.ToString();
+                // A fresh counter value is used only when no ID is set yet, so
+                // later reads keep the same id.
+                if (string.IsNullOrEmpty(ID))
+                {
+                    chart2.ChartHost.currentAlertToolId++;
+                    ID = chart2.ChartHost.currentAlertToolId.ToString();
+                }
                 propertyList2.Add(new DynProperty("AlertsRelation", ID, DynPropertyType.text, "hidden"));
                 return propertyList2;
             }
@@ -89,6 +92,10 @@ namespace MarkerPresets
             if (!string.IsNullOrEmpty(relation))
             {
                 ID = relation;
+                // A kept ID must not be handed out again to a line added later.
+                int id;
+                if (int.TryParse(relation, out id) && id > chart2.ChartHost.currentAlertToolId)
+                    chart2.ChartHost.currentAlertToolId = id;
             }
             RecalculatePosition();
             chart2.Refresh();
