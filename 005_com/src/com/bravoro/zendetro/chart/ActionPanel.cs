@@ -542,11 +542,15 @@ namespace com.bravoro.zendetro.chart
 		{
 			if (active != null)
 			{
-				// A double click on the remove or edit button acts as a single click, so a double
-				// click on remove does not also open the editor.
+				// A double click on the edit button acts as a single click; on the remove button its
+				// first click has already removed the action, so it does nothing more and does not
+				// also open the editor.
 				if (active.removeButtonBounds.Contains(e.Location) || active.editButtonBounds.Contains(e.Location))
 				{
-					OnMouseClick(e);
+					if (active.editButtonBounds.Contains(e.Location))
+					{
+						OnMouseClick(e);
+					}
 					return;
 				}
 				Edit(active);
