@@ -78,6 +78,7 @@ namespace com.bravoro.zendetro.chart {
 			// 
 			// cancelButton
 			// 
+			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.cancelButton.Location = new System.Drawing.Point(150, 63);
 			this.cancelButton.Name = "cancelButton";
 			this.cancelButton.Size = new System.Drawing.Size(75, 23);
@@ -89,6 +90,7 @@ namespace com.bravoro.zendetro.chart {
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.CancelButton = this.cancelButton;
 			this.ClientSize = new System.Drawing.Size(267, 115);
 			this.Controls.Add(this.cancelButton);
 			this.Controls.Add(this.okButton);
