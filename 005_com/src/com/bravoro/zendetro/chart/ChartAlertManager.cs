@@ -288,13 +288,13 @@ namespace com.bravoro.zendetro.chart
 						for (int k = 0; k < Alerts[i].ConditionsList[j].Conditions.Count; k++) {
 							if (Alerts[i].ConditionsList[j].Conditions[k].Object1.relation != null) {
 								flag = true;
-								NeedObject_eventsHandler(Alerts[i].ConditionsList[j].Conditions[k].Object1.relation);
+								OnNeedAO(Alerts[i].ConditionsList[j].Conditions[k].Object1.relation);
 								if (Alerts[i].ConditionsList[j].Conditions[k].Object1.relation.AlertObject == null)
 									Alerts[i].ConditionsList[j].Conditions[k].Object1.relation = null;
 							}
 							if (Alerts[i].ConditionsList[j].Conditions[k].Object2.relation != null) {
 								flag = true;
-								NeedObject_eventsHandler(Alerts[i].ConditionsList[j].Conditions[k].Object2.relation);
+								OnNeedAO(Alerts[i].ConditionsList[j].Conditions[k].Object2.relation);
 								if (Alerts[i].ConditionsList[j].Conditions[k].Object2.relation.AlertObject == null)
 									Alerts[i].ConditionsList[j].Conditions[k].Object2.relation = null;
 							}
