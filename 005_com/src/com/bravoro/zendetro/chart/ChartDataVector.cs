@@ -58,6 +58,7 @@ namespace com.bravoro.zendetro.chart
                 if (index >= 0 && index < nDataLen)
                 {
                     index = dataExtender.GetIndexOfRealTime(index);
+                    if (index == -1) return 0;
                     return cash[0][index];
                 }
                 else
