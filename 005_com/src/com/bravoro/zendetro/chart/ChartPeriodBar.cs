@@ -333,7 +333,7 @@ namespace com.bravoro.zendetro.chart
 			{
 				chart.ChartHost.RefreshChart();
 			}
-			else if (currentToolbarElement != null)
+			else if (currentToolbarElement != null && currentToolbarElement.Minutes != -2)
 			{
 				// Period buttons store their length in minutes, so a click sets SelectedPeriod to
 				// 0 for ticks, 60 for one hour or 1440 for a day; "more" sets -1, and the period
