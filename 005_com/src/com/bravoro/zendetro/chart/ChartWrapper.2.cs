@@ -509,10 +509,10 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
             if (chart.GetCurrentData() == null)
                 return;
             int i;
-            // Index of the bar that gets the color: the last element of the first series minus
-            // BarsToRight. With 500 bars and BarsToRight 20 the colored bar is 479, so the color
-            // sits on the last real bar and not on the empty space kept to its right.
-            i = chart.GetCurrentData()[0].Length - 1 - chart.BarsToRight;
+            // Index of the bar that gets the color: the last element of the first series. The
+            // empty space kept to its right by BarsToRight is not part of the data, so with 500
+            // bars the colored bar is 499, the last real bar.
+            i = chart.GetCurrentData()[0].Length - 1;
             // An empty Color means "clear": the entry for that bar is removed, and nothing happens
             // if it has none. Any other color adds or replaces the entry for that index.
             if (arg0.IsEmpty)
