@@ -686,6 +686,7 @@ namespace com.bravoro.zendetro.chart
                 // is then re-added as a closed trade with the close time and price.
                 TradeMarker marker = new TradeMarker(order.FullOrderId, 0, order.Instrument.FullName, order.Price, order.UTCDateTime.Ticks, order.Account.ToString(), order.AmountView, order.BuySell == 10000, order.OrderType == 10073, true, "", panelContext.positionMenu, order.DataCache, BaseApplication.App.Settings, "");
                 removeTrade(order.FullOrderId);
+                marker.Data = data;
                 marker.CloseTime = order.CloseTime.Ticks;
                 marker.ClosePrice = order.Price;
                 addTradeClosed(marker);
