@@ -522,7 +522,10 @@ namespace com.bravoro.zendetro.chart
             if (allSymbols)
             {
                 string symbol = Symbol;
-                AddScript(module, (ArrayList)null, symbol);
+                if (!AddScript(module, (ArrayList)null, symbol))
+                {
+                    return;
+                }
                 // The first add has already applied the user's choices to the module, so its
                 // properties are reused for every copy.
                 ArrayList properties = module.Properties;
