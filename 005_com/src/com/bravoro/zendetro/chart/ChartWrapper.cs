@@ -128,7 +128,7 @@ namespace com.bravoro.zendetro.chart
 			get { return chart.GetTesterMode (); }
 			// The strategy and order menu items are hidden while the mode is on and shown when it
 			// is off. Each item is skipped if it has not been created.
-			set { chart.SetTesterMode(true);
+			set { chart.SetTesterMode(value);
 				if (strategiesItem != null)
 					strategiesItem.Visible = !value;
 				if (setOrderItem != null)
