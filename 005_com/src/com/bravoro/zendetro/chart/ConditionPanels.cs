@@ -215,16 +215,21 @@ namespace com.bravoro.zendetro.chart
 			if( isOrOperation)
 			{	
 				// Coming from AND mode, the first list holds every condition, so splitting it
-				// gives one list per condition. Coming from OR mode, only the first list's
-				// conditions are kept.
-				ChartAlertConditionList OrList = alert.ConditionsList[0];
+				// gives one list per condition. Coming from OR mode, every list is split the
+				// same way, so all conditions are kept.
+				List<ChartAlertConditionList> oldLists = new List<ChartAlertConditionList>();
+				for( int idx=0;idx<alert.ConditionsList.Count;idx++)
+					oldLists.Add( alert.ConditionsList[idx] );
 				alert.ConditionsList.Clear();
 
-				for( int a=0;a<OrList.Conditions.Count;a++)
+				foreach( ChartAlertConditionList OrList in oldLists )
 				{
-					ChartAlertConditionList list = new ChartAlertConditionList( alert );
-					list.Conditions.Add( OrList.Conditions[a] );
-					alert.ConditionsList.Add( list );
+					for( int a=0;a<OrList.Conditions.Count;a++)
+					{
+						ChartAlertConditionList list = new ChartAlertConditionList( alert );
+						list.Conditions.Add( OrList.Conditions[a] );
+						alert.ConditionsList.Add( list );
+					}
 				}
 			}
 			else
