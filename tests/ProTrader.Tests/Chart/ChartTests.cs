@@ -271,6 +271,35 @@ namespace ProTrader.Tests.Chart
 
             Assert.Same(indicator, alerts.Alerts[0].ConditionsList[0].Conditions[0].Object1.Object);
         }
+
+        [Fact]
+        public void OrderActionSavedWithoutItsOptionalPricesIsSavedAgain()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            ChartAlertManager alerts = wrapper.chartAlertManager;
+            // A market order action as saved without StopPrice, ConfirmMessage, StopLoss and TakeProfit.
+            OrderChartAlertAction action = new OrderChartAlertAction();
+            System.Xml.XmlElement saved = action.XmlSettings;
+            saved.SetAttribute("Account", "demo");
+            saved.SetAttribute("Symbol", Symbol);
+            saved.SetAttribute("Route", "");
+            saved.SetAttribute("Operation", "1");
+            saved.SetAttribute("Duration", "0");
+            saved.SetAttribute("OrderType", "1");
+            saved.SetAttribute("Amount", "1");
+            saved.SetAttribute("Price", "0");
+            saved.SetAttribute("BoundOrder", "");
+            action.XmlSettings = saved;
+            alerts.CreateDefaultAlert().AddAction(action);
+
+            alerts.XmlSettings = alerts.XmlSettings;
+
+            OrderChartAlertAction restored = Assert.IsType<OrderChartAlertAction>(alerts.Alerts[0].ActionsList[0]);
+            Assert.Equal(Symbol, restored.XmlSettings.GetAttribute("Symbol"));
+            Assert.False(restored.XmlSettings.HasAttribute("StopLoss"));
+        }
     }
 
     /// <summary>The screen around a chart (007's chart panel in the program), reduced to what the chart asks.</summary>

@@ -259,12 +259,16 @@ namespace com.bravoro.zendetro.chart
                     node.SetAttribute("Amount", ((double)orderParams[VALUE_AMOUNT]).ToString());
                     node.SetAttribute("Price", ((double)orderParams[VALUE_PRICE]).ToString());
                     node.SetAttribute("BoundOrder", (string)orderParams[VALUE_BOUNDORDER]);
-                    node.SetAttribute("StopPrice", ((double)orderParams[VALUE_STOPPRICE]).ToString());
-                    // This uses ToString rather than a cast, so a null confirm message here throws
-                    // NullReferenceException.
-                    node.SetAttribute("ConfirmMessage", orderParams[VALUE_CONFIRMMESSAGE].ToString());
-                    node.SetAttribute("StopLoss", ((double) orderParams[VALUE_STOPLOSS]).ToString());
-                    node.SetAttribute("TakeProfit", ((double) orderParams[VALUE_TAKEPROFIT]).ToString());
+                    if (orderParams[VALUE_STOPPRICE] != null)
+                        node.SetAttribute("StopPrice", ((double)orderParams[VALUE_STOPPRICE]).ToString());
+                    // This uses ToString rather than a cast, so a null confirm message is left out
+                    // of the element.
+                    if (orderParams[VALUE_CONFIRMMESSAGE] != null)
+                        node.SetAttribute("ConfirmMessage", orderParams[VALUE_CONFIRMMESSAGE].ToString());
+                    if (orderParams[VALUE_STOPLOSS] != null)
+                        node.SetAttribute("StopLoss", ((double) orderParams[VALUE_STOPLOSS]).ToString());
+                    if (orderParams[VALUE_TAKEPROFIT] != null)
+                        node.SetAttribute("TakeProfit", ((double) orderParams[VALUE_TAKEPROFIT]).ToString());
                 }
                 return node;
             }
