@@ -306,6 +306,10 @@ namespace com.bravoro.zendetro.chart
             {
                 index = data[0].Length - 1;
             }
+            if (index < 0)
+            {
+                index = 0;
+            }
             switch (dragZone)
             {
                 case DragZone.LeftBorder:
@@ -372,6 +376,10 @@ namespace com.bravoro.zendetro.chart
                         else
                         {
                             SelectionEnd = chart.bgu();
+                        }
+                        if (SelectionEnd > data[0].Length - 1)
+                        {
+                            SelectionEnd = data[0].Length - 1;
                         }
                         rangeChanged(this, null);
                     }
