@@ -75,7 +75,7 @@ namespace com.bravoro.zendetro.chart {
 		}
 		public override string ToScript() {
 			// Double quotes are escaped so the path stays a single string literal in the script.
-			return "PlaySound(\""+soundPath.Replace("\"","\\\"")+"\");";
+			return "PlaySound(\""+soundPath.Replace("\\","\\\\").Replace("\"","\\\"")+"\");";
 		}
 		public override string ToScriptMQL() {
 			return ToScript();
