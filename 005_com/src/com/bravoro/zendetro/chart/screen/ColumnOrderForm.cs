@@ -101,8 +101,9 @@ namespace com.bravoro.zendetro.chart.screen
                 labs[i].DragEnter+=new DragEventHandler(Lb_MouseDown);
                 labs[i].DragDrop+=new DragEventHandler(Lb_DragDrop);
             }
-            // This replaces the caller's column order with the default one, and it happens in the
+            // When the caller has no column order yet, the default one is used; it is set in the
             // constructor, before the dialog is shown.
+            if(settings.Columns==null||settings.Columns.Count==0){
             settings.Columns=new List<PriceBarField>();
             settings.Columns.Add(PriceBarField.Date);
             settings.Columns.Add(PriceBarField.Open);
@@ -110,8 +111,9 @@ namespace com.bravoro.zendetro.chart.screen
             settings.Columns.Add(PriceBarField.Low);
             settings.Columns.Add(PriceBarField.High);
             settings.Columns.Add(PriceBarField.Volume);
+            }
 
-            // These calls come last, after settings, the two maps, the labels' Tags and the reset
+            // These calls come last, after settings, the two maps, the labels' Tags and the
             // column list are all in place.
             setNm(settings.IncludeHeader);
             Lb_DragDrop();

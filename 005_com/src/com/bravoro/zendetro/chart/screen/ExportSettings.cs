@@ -22,7 +22,7 @@ namespace com.bravoro.zendetro.chart.screen
 			UseLocalTime=true;
             Prefix="";
             IncludeHeader=false;
-            // This is the same order ColumnOrderForm resets Columns to.
+            // This is the same order ColumnOrderForm gives Columns when it has none.
             Columns=new List<PriceBarField>();
             Columns.Add(PriceBarField.Date);
             Columns.Add(PriceBarField.Open);
