@@ -141,7 +141,7 @@ namespace CommonLib
                         break;
                     // The event is reset under the same lock that Push takes. A Push after the
                     // unlock therefore sets it again, and no wake-up is lost.
-                    if (proctab.Count > 0)
+                    if (enabled && proctab.Count > 0)
                         message = proctab.Dequeue();
                     else
                         bSet(true);
