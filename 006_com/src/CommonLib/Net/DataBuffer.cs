@@ -144,7 +144,8 @@ namespace CommonLib.Net
         
         public int SearchBytes(byte[] what)
         {
-            return SearchBytes(m_cBuffer, what);
+            int r = SearchBytes(m_cBuffer, what);
+            return ((r >= 0) && (r + what.Length <= m_iBufferPos)) ? r : -1;
         }
 
         public void Append(byte[] buffer)
