@@ -215,9 +215,9 @@ namespace ProTrader.Tests.IQFeed
             object manager = Activator.CreateInstance(type, flags, null, new object[] { null, null, null, "again" }, null);
             type.GetMethod("Connect", flags).Invoke(manager, new object[] { "127.0.0.1", new[] { port, port, port } });
             // Level 1, dropped by the server, comes back from its ConnectionLost; once its old reader has ended, the state
-            // reads Disconnected under the new connection.
+            // reads Connected under the new connection.
             CommonLib.Net.ReceiveStream level1 = (CommonLib.Net.ReceiveStream)type.GetMethod("GetLevel1Stream", flags).Invoke(manager, null);
-            for (int i = 0; i < 100 && !(kept.Count == 5 && level1.Connected && level1.State == CommonLib.Net.ConnectState.Disconnected); i++) Thread.Sleep(50);
+            for (int i = 0; i < 100 && !(kept.Count == 5 && level1.Connected && level1.State == CommonLib.Net.ConnectState.Connected); i++) Thread.Sleep(50);
             Assert.Equal(5, kept.Count);
             type.GetMethod("DisconnectAll", flags).Invoke(manager, null);
             Assert.All((CommonLib.Net.ReceiveStream[])type.GetMethod("GetStreams", flags).Invoke(manager, null), stream => Assert.False(stream.Connected));

@@ -188,7 +188,9 @@ namespace CommonLib.Net
 			if ( !FDisposed )
 				CallOnConnectionLost();
 			//间接由接收线程修改
-			FState = ConnectState.Disconnected;
+			// A handler that connected again has started a new reader, which now owns the state.
+			if ( FReadThread == null )
+				FState = ConnectState.Disconnected;
 		}
 		private readonly object FDataLock = new Object();
 
@@ -418,6 +420,7 @@ namespace CommonLib.Net
 			catch(Exception)
 			{
 				FSocket = null;
+				SetState(ConnectState.Disconnected);
 				return false;
 			}
 			// If the first packet fails, the socket is closed and no read thread is started.
@@ -430,6 +433,7 @@ namespace CommonLib.Net
 			{
 				CloseSocket(FSocket);
 				FSocket = null;
+				SetState(ConnectState.Disconnected);
 				return false;
 			}
 			StartReadThread();
@@ -466,6 +470,7 @@ namespace CommonLib.Net
 			catch(Exception)
 			{
 				FSocket = null;
+				SetState(ConnectState.Disconnected);
 				return false;
 			}
 			try
@@ -477,6 +482,7 @@ namespace CommonLib.Net
 			{
 				CloseSocket(FSocket);
 				FSocket = null;
+				SetState(ConnectState.Disconnected);
 				return false;
 			}
 			StartReadThread();
@@ -495,8 +501,7 @@ namespace CommonLib.Net
 		public virtual void Disconnect()
 		{
 			// Disconnecting state must be set before stopping the reader so that Read leaves
-			// closing the socket to this path. A reader that ended after a reconnect from
-			// ConnectionLost leaves the state Disconnected under a connected socket.
+			// closing the socket to this path.
 			if(FState!=ConnectState.Disconnected || FSocket != null)
 			{
 				SetState(ConnectState.Disconnecting);
