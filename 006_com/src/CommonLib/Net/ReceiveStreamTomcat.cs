@@ -126,8 +126,8 @@ public class ReceiveStreamTomcat :IDisposable {
      * <summary>當線程啟動時執行機個方法，連接遠程數據流等等。</summary>
      */
     private void MsocketLoop() {
-        // SetState only acts on ReadError, so this call changes nothing in this class. It lets an
-        // overriding subclass see the attempt begin before any network work.
+        // SetState records the attempt here. It also lets an overriding subclass see the attempt
+        // begin before any network work.
         SetState( ConnectState.Connecting );
 
         IPAddress address1;
@@ -159,7 +159,7 @@ public class ReceiveStreamTomcat :IDisposable {
             } // if ()
 
             socket = new Socket(
-                AddressFamily.Unspecified, SocketType.Stream,
+                this._rendpoint.AddressFamily, SocketType.Stream,
                 ProtocolType.Tcp );
 
             // connect to remote endpoint.
@@ -182,6 +182,7 @@ public class ReceiveStreamTomcat :IDisposable {
             // Any failure while resolving or connecting clears all targets, so reconnecting needs
             // a fresh Connect call with the target again.
             this._mdata_socket = null;
+            this.mdata_receive = null;
             this._rtarghost = null;
             this._rtargport = 0;
             this._rendpoint = null;
@@ -204,6 +205,7 @@ public class ReceiveStreamTomcat :IDisposable {
             // --
 
             this._mdata_socket = null;
+            this.mdata_receive = null;
             this._rtarghost = null;
             this._rtargport = 0;
             this._rendpoint = null;
@@ -239,6 +241,9 @@ public class ReceiveStreamTomcat :IDisposable {
                     } // if
                 } // if
             } // while
+
+            this.mdata_receive = null;
+            this.SetState( ConnectState.ReadError );
         } catch ( Exception ) {
             // Closing the socket from MthreadStop makes Receive throw and lands here too. SetState
             // then skips cleanup and ConnectionLost when a Disconnect is in progress.
@@ -500,9 +505,13 @@ public class ReceiveStreamTomcat :IDisposable {
                 this._rtargport = 0;
                 this._rendpoint = null;
 
+                this._State = state;
+
                 // 引發連接丟失事件。
                 this.CallOnConnectionLost();
             } // if()
+        } else {
+            this._State = state;
         } // if
     } // SetState
 
