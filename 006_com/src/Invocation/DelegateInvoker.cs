@@ -47,7 +47,8 @@ namespace Invocation
       invokeDelegate = new AsyncInvokeDelegate(asyncResult.acv);
       // The delegate's own BeginInvoke runs the call on a thread-pool thread without a completion
       // callback, with asyncState as its state.
-      return invokeDelegate.BeginInvoke(method, args, null, asyncState);
+      invokeDelegate.BeginInvoke(method, args, null, asyncState);
+      return asyncResult;
     }
 
     public object EndInvoke(IAsyncResult result) {
