@@ -233,7 +233,9 @@ namespace VELBEREL.Senders
 				else if(IsAlive)	// buffer is empty
 				{
 					GenerateNotification(SenderNotificationCode.ThreadSuspended, this);
-					thread.Suspend();
+					lock(this.queueMes)
+						if(queueMes.Count == 0 && alive)
+							Monitor.Wait(this.queueMes);
 					//	will wakeup at next MessageIn
 				}
 			}
@@ -261,6 +263,8 @@ namespace VELBEREL.Senders
 				// loop.
 				if(IsSuspended)
 					thread.Resume();
+				lock(this.queueMes)
+					Monitor.PulseAll(this.queueMes);
 			}
 		}
 		#endregion
@@ -599,13 +603,14 @@ namespace VELBEREL.Senders
 					}
 				}
 				queueMes.Enqueue(message);
+				Monitor.Pulse(this.queueMes);
 			}
 			GenerateNotification(SenderNotificationCode.MessageReceived, this, Interlocked.Increment(ref msgR), MsgSent, MsgFailed);
 			if((r & (1 << SENDER_FLAGS_BUFFER_FULL)) > 0)
 				GenerateNotification(SenderNotificationCode.BufferOverflow, this);
 			if((r & (1 << SENDER_FLAGS_MES_DROPPED)) > 0)
 				GenerateNotification(SenderNotificationCode.MessageDropped, this, MsgReceived, MsgSent, Interlocked.Increment(ref msgF));
-			// Wakes the worker that suspended itself on an empty buffer or after a failed
+			// Wakes the worker that suspended itself after a failed
 			// reconnect.
 			if(IsSuspended)
 			{
