@@ -130,6 +130,45 @@ namespace ProTrader.Tests.Core
                 { "dPrice", 99.75 }, { "lOrdType", OrdType.WTS_ODT_LIMIT }, { "lTif", 10011 } });
             Assert.Equal("XCHG", entry.PrepareData(null, settings)[OrderEntryBase.VALUE_ROUTE]);
         }
+
+        [Fact]
+        public void TicketPositionUpdatedToZeroIsRemovedAndNotAddedAgain()
+        {
+            MultiDataCache multi = IntegralThenFeed();
+            AccountStatusMessage account = new AccountStatusMessage();
+            account.BstrAccount = "trader1";
+            multi.newMessage(Feed, account);
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = "ABC";
+            multi.newMessage(Feed, im);
+            PositionMessage open = new PositionMessage();
+            open.PositionId = "T1";
+            open.Symbol = "ABC";
+            open.Account = "trader1";
+            open.Amount = 2;
+            open.OpenPrice = 10;
+            open.StopLossOrderId = "-1";
+            open.TakeProfitOrderId = "-1";
+            multi.newMessage(Feed, open);
+            Assert.Single(multi.PositionsList);
+
+            int added = 0, removed = 0;
+            multi.AddPositionEvent += (cache, pos) => added++;
+            multi.RemovePositionEvent += (cache, pos) => removed++;
+            PositionMessage closed = new PositionMessage();
+            closed.PositionId = "T1";
+            closed.Symbol = "ABC";
+            closed.Account = "trader1";
+            closed.Amount = 0;
+            closed.OpenPrice = 10;
+            closed.StopLossOrderId = "-1";
+            closed.TakeProfitOrderId = "-1";
+            multi.newMessage(Feed, closed);
+
+            Assert.Equal(1, removed);
+            Assert.Equal(0, added);
+            Assert.Empty(multi.PositionsList);
+        }
     }
 }
 

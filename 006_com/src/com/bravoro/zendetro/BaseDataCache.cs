@@ -370,7 +370,7 @@ namespace com.bravoro.zendetro
                         // Same exposure value as initial margin. Any exception here is logged and
                         // gives margin 0.
                         mC.ProcessPosition(iInstr.Name, amount, iInstr.LotSize * amount * p * cP, operation, p);
-                        margin += mC.getMarginSupp(acc.getCrossPrice());
+                        margin += mC.getMarginSupp(acc != null ? acc.getCrossPrice() : 1f);
                     }
                     catch (Exception e)
                     {
@@ -521,20 +521,21 @@ namespace com.bravoro.zendetro
                         supp[mCounter.Instrument.Exp2] = mCounter.Instrument.InitMarginCallSize25;
                         // Leverage falls back to 1 when the instrument ignores user leverage or
                         // the account leverage is 0, which also keeps the divisions below finite.
-                        // The local keeps that value for the rest of this loop.
+                        // The value applies to this instrument only.
+                        float lev = leverage;
                         if (!mCounter.Instrument.UseUserLeverage || leverage == 0)
-                            leverage = 1.0f;
+                            lev = 1.0f;
                         // Exposure for one key is summed across instruments, so two instruments
                         // that share Exp1 are netted together.
                         if (table.ContainsKey(mCounter.Instrument.Exp1))
-                            table[mCounter.Instrument.Exp1] = (double)table[mCounter.Instrument.Exp1] + mCounter.exp1 / leverage;
+                            table[mCounter.Instrument.Exp1] = (double)table[mCounter.Instrument.Exp1] + mCounter.exp1 / lev;
                         else
-                            table[mCounter.Instrument.Exp1] = (double)(mCounter.exp1 / leverage);
+                            table[mCounter.Instrument.Exp1] = (double)(mCounter.exp1 / lev);
 
                         if (table.ContainsKey(mCounter.Instrument.Exp2))
-                            table[mCounter.Instrument.Exp2] = (double)table[mCounter.Instrument.Exp2] + mCounter.exp2 / leverage;
+                            table[mCounter.Instrument.Exp2] = (double)table[mCounter.Instrument.Exp2] + mCounter.exp2 / lev;
                         else
-                            table[mCounter.Instrument.Exp2] = (double)(mCounter.exp2 / leverage);
+                            table[mCounter.Instrument.Exp2] = (double)(mCounter.exp2 / lev);
                     }
                 }
                 // Second pass over cross exposure keys. A net negative amount adds margin; a net
@@ -677,7 +678,7 @@ namespace com.bravoro.zendetro
                 foreach (Account acc in accList.Values)
                 {
                     User u = acc.User;
-                    if (u.Account != null)
+                    if (u != null && u.Account != null)
                     {
                         float levWar = u.Account.WarningLevel;
                         float levTrade = u.Account.TradingLevel;
@@ -747,7 +748,7 @@ namespace com.bravoro.zendetro
                     }
                     // The result array is sized to accList, one slot per account, in the order the
                     // account table enumerates.
-                    localAccounts[j++] = u.Account;
+                    localAccounts[j++] = u != null ? u.Account : acc;
                 }
             }
             catch (Exception)
@@ -5181,6 +5182,7 @@ namespace com.bravoro.zendetro
                             o.Dispose();
                         }
                     }
+                    return;
                 }
             }
             // "-1" as the SL id means no stop. A price of 0 or less also keeps a child from being
