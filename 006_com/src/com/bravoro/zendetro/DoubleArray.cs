@@ -56,7 +56,7 @@ namespace com.bravoro.zendetro {
 			{
 				double current = this[i];
 				// Matches by equality without using ==, so NaN is never found.
-				if(!(current < value) && !(current > value))
+				if(!double.IsNaN(value) && !(current < value) && !(current > value))
 				{
 					return i;
 				}
