@@ -54,7 +54,7 @@ namespace com.bravoro.zendetro
                         if (i == 0)
                             this.dataArray[i][item[i].Length - 1] = CashItemProperty[i][item[i].Length - 1];
                         else
-                            this.dataArray[i][item[i].Length - 1] = 100.0 / this.dataArray[i][0] * (item[i][item[i].Length - 1] - this.dataArray[i][0]);
+                            this.dataArray[i][item[i].Length - 1] = 100.0 / item[i][0] * (item[i][item[i].Length - 1] - item[i][0]);
                     }
                     else
                     {
@@ -89,13 +89,16 @@ namespace com.bravoro.zendetro
         {
             firstPrice = 0;
             dataArray = new DoubleVector[item.Length];
+            arrLen = item.Length;
             for (int index = 0; index < item.Length; index++)
             {
                 dataArray[index] = new DoubleVector(item[index].Length);
                 try
                 {
-                    // firstPrice is 0 here, so this ratio is positive infinity in double
-                    // arithmetic rather than an exception.
+                    // firstPrice is the first value of this series; a zero first price gives an
+                    // infinite ratio in double arithmetic rather than an exception.
+                    if (item[index].Length > 0)
+                        firstPrice = item[index][0];
                     double dynHigh = 100.0 / firstPrice;
                     for (int j = 0; j < item[index].Length; j++)
                     {
