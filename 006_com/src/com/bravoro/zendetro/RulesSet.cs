@@ -189,13 +189,13 @@ namespace com.bravoro.zendetro{
 		{
 			object checkResult;
 			if ((checkResult=GetRuleValue(name, brendingRuleSet))!=null)
-				return (float)checkResult;
+				return checkResult is float ? (float)checkResult : 0;
 
 			if ((checkResult=GetRuleValue(name, specRuleSet))!=null)
-				return (float)checkResult;
+				return checkResult is float ? (float)checkResult : 0;
 
 			if ((checkResult=GetRuleValue(name, specMisc))!=null)
-				return (float)checkResult;
+				return checkResult is float ? (float)checkResult : 0;
 			
 			// Returns 0 when no set holds the rule.
 			return 0;
