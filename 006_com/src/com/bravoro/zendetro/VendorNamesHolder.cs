@@ -52,9 +52,9 @@ namespace com.bravoro.zendetro
             return vendorNames[VendorStreamType.HistoryStream];
         }
         public bool CheckVendor(String vendor) {
-            return   (vendorNames[VendorStreamType.OrderStream] == vendor)
-                || (vendorNames[VendorStreamType.HistoryStream] == vendor)
-                || (vendorNames[VendorStreamType.QuoteStream] == vendor);
+            return   (vendorNames.ContainsKey(VendorStreamType.OrderStream) && vendorNames[VendorStreamType.OrderStream] == vendor)
+                || (vendorNames.ContainsKey(VendorStreamType.HistoryStream) && vendorNames[VendorStreamType.HistoryStream] == vendor)
+                || (vendorNames.ContainsKey(VendorStreamType.QuoteStream) && vendorNames[VendorStreamType.QuoteStream] == vendor);
         }
     }
 }
