@@ -304,8 +304,8 @@ namespace com.bravoro.zendetro
 
 
     /// <summary>
-    /// Wraps the fields in a SOAP addQuotes envelope and posts it. Field values are concatenated
-    /// without XML escaping, so text containing '&lt;' or '&amp;' changes the envelope. request1
+    /// Wraps the fields in a SOAP addQuotes envelope and posts it. Field values are XML-escaped
+    /// before they are placed in the envelope. request1
     /// and method are not used to build the call; request1 only appears in the log.
     /// </summary>
     public static String SendHTTPRequest1(string request1, string directory, string method, string connectTo, 
@@ -317,12 +317,12 @@ namespace com.bravoro.zendetro
                        "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\n" +
                        "<soapenv:Body>\n" +
                        "<ns1:addQuotes soapenv:encodingStyle=\"http://schemas.xmlsoap.org/soap/encoding/\" xmlns:ns1=\"http://soapinterop.org/\">\n"+
-                       "<login xsi:type=\"xsd:string\">" + login + "</login>\n"+
-                       "<password xsi:type=\"xsd:string\">" + password + "</password>\n"+
-                        "<instrumentName xsi:type=\"xsd:string\">" + instrumentName + "</instrumentName>\n" +
-                        "<periodName xsi:type=\"xsd:string\">" + periodName + "</periodName>" +
-                        "<routeName xsi:type=\"xsd:string\">" + routeName + "</routeName>\n" +
-                        "<quotes xsi:type=\"xsd:string\">" + quotes + "</quotes>\n" +    
+                       "<login xsi:type=\"xsd:string\">" + System.Security.SecurityElement.Escape(login) + "</login>\n"+
+                       "<password xsi:type=\"xsd:string\">" + System.Security.SecurityElement.Escape(password) + "</password>\n"+
+                        "<instrumentName xsi:type=\"xsd:string\">" + System.Security.SecurityElement.Escape(instrumentName) + "</instrumentName>\n" +
+                        "<periodName xsi:type=\"xsd:string\">" + System.Security.SecurityElement.Escape(periodName) + "</periodName>" +
+                        "<routeName xsi:type=\"xsd:string\">" + System.Security.SecurityElement.Escape(routeName) + "</routeName>\n" +
+                        "<quotes xsi:type=\"xsd:string\">" + System.Security.SecurityElement.Escape(quotes) + "</quotes>\n" +    
                         "</ns1:addQuotes>\n" +
                         "</soapenv:Body>\n" +
                         "</soapenv:Envelope>\n"
@@ -340,9 +340,9 @@ namespace com.bravoro.zendetro
 
         string result = "";
 
-        // Encoded as ASCII, so non-ASCII characters in any field become '?'; ContentLength is
+        // Encoded as UTF-8 to match the envelope declaration; ContentLength is
         // taken from these bytes so it matches what is written.
-        byte[] RequestBytes = System.Text.ASCIIEncoding.ASCII.GetBytes(request2);
+        byte[] RequestBytes = Encoding.UTF8.GetBytes(request2);
         HttpWebRequest wreq = WebRequest.Create(address) as HttpWebRequest;
 
         if ((proxyAddress!=null)&&(proxyAddress!=""))
@@ -470,6 +470,7 @@ namespace com.bravoro.zendetro
       }
 
       string stringStream = "";
+      Decoder decoder = Encoding.UTF8.GetDecoder();
       try
       {
         byte[] bytes = new byte[65536];
@@ -479,9 +480,11 @@ namespace com.bravoro.zendetro
           length = stream.Read(bytes, 0, bytes.Length);
           if (length > 0)
           {
-            // Each 64 KB chunk is decoded on its own, so a multi-byte UTF-8 character split across
-            // two reads is decoded wrongly.
-            stringStream += Encoding.UTF8.GetString(bytes,0,length);
+            // A stateful decoder carries a multi-byte UTF-8 character split across
+            // two reads over to the next chunk.
+            char[] chars = new char[decoder.GetCharCount(bytes,0,length)];
+            decoder.GetChars(bytes,0,length,chars,0);
+            stringStream += new string(chars);
           }
         } while (length > 0);
       }
