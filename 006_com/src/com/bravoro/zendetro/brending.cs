@@ -512,9 +512,10 @@ namespace com.bravoro.zendetro
 
 				HttpWebResponse wrs = (HttpWebResponse)wr.GetResponse();
 				Stream s = wrs.GetResponseStream();
+				FileStream fs = null;
 				try
 				{
-					FileStream fs = new FileStream(temppath + Path.GetFileName(relativePath), FileMode.Create);
+					fs = new FileStream(temppath + Path.GetFileName(relativePath), FileMode.Create);
 					Byte[] buff = new Byte[40960];
 					Int32 readed;
 					do
@@ -528,6 +529,13 @@ namespace com.bravoro.zendetro
 				}
 				catch
 				{
+					if (fs != null)
+					{
+						fs.Close();
+					}
+					wrs.Close();
+					File.Delete(temppath + Path.GetFileName(relativePath));
+					return null;
 				}
 				wrs.Close();
 
