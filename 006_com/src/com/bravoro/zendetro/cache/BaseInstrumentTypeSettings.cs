@@ -131,7 +131,7 @@ namespace com.bravoro.zendetro.cache
                 }
                 else
                 {
-                    ost = Math.Ceiling((double)min / (double)lotStep);
+                    ost = (double)Math.Ceiling(min / lotStep);
                     min = (decimal)ost * lotStep;
                 }
             }
@@ -143,7 +143,7 @@ namespace com.bravoro.zendetro.cache
                 }
                 else
                 {
-                    ost = (double)max / (double)lotStep;
+                    ost = (double)Math.Truncate(max / lotStep);
                     max = (decimal)Math.Truncate(ost) * lotStep;
                 }
             }
