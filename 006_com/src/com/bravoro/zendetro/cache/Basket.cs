@@ -309,7 +309,7 @@ namespace com.bravoro.zendetro.cache
 		private float LocateBestQuantity(float needSubTot, float leftPoint, float rightPoint, float totPerUnit)
 		{
 			float newPoint = ((rightPoint - leftPoint) / 2);
-			if (newPoint > 0)
+			if ((newPoint > 0) && (leftPoint + newPoint > leftPoint) && (leftPoint + newPoint < rightPoint))
 			{
 				float newSubTot = totPerUnit*(leftPoint + newPoint);
 				if (newSubTot < needSubTot)
@@ -866,6 +866,11 @@ namespace com.bravoro.zendetro.cache
 			if (basketOrder.Type == ORDER_TYPE_MARKET)
 			{
 				Account account = (Account) myApplication.MultiDataCache.GetAccountById(OperAccount);
+				if (account == null)
+				{
+					textOut = "Unknown error";
+					return false;
+				}
 				xml = account.DataCache.OrderExecutor.OpenMarketOrder(
 					basketOrder.Instrument.Name,
 					basketOrder.Action,
@@ -879,6 +884,11 @@ namespace com.bravoro.zendetro.cache
 			else
 			{
 				Account account = (Account) myApplication.MultiDataCache.GetAccountById(OperAccount);
+				if (account == null)
+				{
+					textOut = "Unknown error";
+					return false;
+				}
 				xml = account.DataCache.OrderExecutor.OpenDelayedOrder(
 					basketOrder.Instrument.Name,
 					basketOrder.Action,
@@ -898,6 +908,10 @@ namespace com.bravoro.zendetro.cache
 			if (xml != null)
 			{
 				textOut = ParseSubmitResult(xml);
+				if ((xml.IndexOf("token") > 0) && (textOut != null))
+				{
+					PutToken(textOut, basketOrder);
+				}
 				return true;
 			}
 			textOut = "Unknown error";
