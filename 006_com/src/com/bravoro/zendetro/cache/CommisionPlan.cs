@@ -71,7 +71,7 @@ namespace com.bravoro.zendetro.cache
 								commLevel.setMaxOrd((float)System.Convert.ToDouble(commSplit[7], numberFormat));
 
 								// The free amount is optional; when it is missing or bad, the
-								// level keeps zero.
+								// level keeps -1, which means no free amount.
 								try 
 								{
 									commLevel.setFreeCommAmount((float)System.Convert.ToDouble(commSplit[8], numberFormat));
@@ -257,7 +257,7 @@ namespace com.bravoro.zendetro.cache
 		// Максимум за поръчка
 		private float maxOrd;
 
-		private float freeCommAmount;
+		private float freeCommAmount = -1;
 
 		public CommisionLevel()
 		{
@@ -431,7 +431,7 @@ namespace com.bravoro.zendetro.cache
 			}
             
 			// The commission becomes zero when the free amount is greater than -0.9999 and below
-			// amount; with the default of zero, any positive amount gives zero.
+			// amount; the default of -1 leaves the commission as calculated.
 			if ((getFreeCommAmount() + 1) > 0.0001 && getFreeCommAmount() < amount)
 				commisionSize = 0;
 
