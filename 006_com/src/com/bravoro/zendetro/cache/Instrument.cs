@@ -237,8 +237,8 @@ namespace com.bravoro.zendetro.cache
 		{
 			DecimalFormat df = new DecimalFormat();
 			df.GroupingUsed = true;
-			df.setMaximumFractionDigits(this._precision);
-			df.setMinimumFractionDigits(this._precision);
+			df.setMaximumFractionDigits(this.getPrecision());
+			df.setMinimumFractionDigits(this.getPrecision());
 			// A step of 0 or less leaves the price as given. Example: step 0.25 gives koef 4, and
 			// 10.3 becomes 41.2, rounds to 41, giving 10.25; the result is then formatted to the
 			// precision and parsed back.
