@@ -88,10 +88,15 @@ namespace com.bravoro.zendetro.cache
                     _Qty = m_MaximalAmount;
                 else if (_Qty < m_MinimalAmount)
                     _Qty = m_MinimalAmount;
-                // Rounds down, never up. Example: Qty 7.5 with LotStep 2 gives 7.5/2 = 3.75,
+                // Rounds down, and up by one step only if rounding down falls below the minimum.
+                // Example: Qty 7.5 with LotStep 2 gives 7.5/2 = 3.75,
                 // truncated to 3, so Qty becomes 6. A zero step skips this.
                 if (m_LotStep != 0 && _Qty / m_LotStep - (int)(_Qty / m_LotStep) > 0) //correct Qty by multiple of Step
+                {
                     _Qty = (int)(_Qty / m_LotStep) * m_LotStep;
+                    if (_Qty < m_MinimalAmount)
+                        _Qty += m_LotStep;
+                }
             }
         }
 
@@ -233,13 +238,15 @@ namespace com.bravoro.zendetro.cache
                 int _maxDeciamalPosition2 = _strValue.LastIndexOf(",");
                 int _maxDeciamalPosition = _maxDeciamalPosition1 > _maxDeciamalPosition2 ? _maxDeciamalPosition1 : _maxDeciamalPosition2;
                 // Trailing zeros are trimmed only when there is a separator; otherwise the
-                // position is -1 and the result is the full length. Example: "0.0100" becomes
+                // position is -1 and the result is zero. Example: "0.0100" becomes
                 // "0.01" and gives 2.
                 if (_maxDeciamalPosition > 0)
                 {
                     while (_strValue.EndsWith("0"))
                         _strValue = _strValue.Remove(_strValue.Length - 1);
                 }
+                else if (_maxDeciamalPosition < 0)
+                    return 0;
                 return (_strValue.Length - _maxDeciamalPosition - 1);
             }
         }
