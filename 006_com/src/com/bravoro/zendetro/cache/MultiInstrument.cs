@@ -24,13 +24,13 @@ namespace com.bravoro.zendetro.cache
         }
 
         /// <summary>
-        /// Index 0 and any index outside 1..Count-1 return the group's own name rather than a
-        /// member name.
+        /// Index 0 and any index outside 1..instruments.Count-1 return the group's own name rather
+        /// than a member name.
         /// </summary>
         internal string this[int index] {
             get {
                 lock (instruments) {
-                    return ((index > 0) && (index < base.Count)) ? instruments[index].Name : base.FName;
+                    return ((index > 0) && (index < instruments.Count)) ? instruments[index].Name : base.FName;
                 }
             }
         }
@@ -1051,8 +1051,8 @@ namespace com.bravoro.zendetro.cache
         }
 
         /// <summary>
-        /// Stops listening to the multi cache and disposes every member as well, so members shared
-        /// elsewhere are disposed too.
+        /// Stops listening to the multi cache and detaches from every member. The members stay
+        /// with the multi cache that owns them.
         /// </summary>
         public override void Dispose()
         {
@@ -1064,7 +1064,7 @@ namespace com.bravoro.zendetro.cache
             
             foreach (IInstrument instrc in instruments)
             {
-                instrc.Dispose();
+                instrc.Update -= OnUpdate;
             }
             instruments.Clear();
         }
