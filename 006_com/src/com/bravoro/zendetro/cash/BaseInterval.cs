@@ -285,10 +285,9 @@ namespace com.bravoro.zendetro.cash {
 		protected virtual void FromStream(Stream stream) {
 			FPeriod=ReadInt(stream);
 
-			// Only the left time is stored. The right edge is rebuilt from the period with a zero
-			// server offset, so daily bars read back are aligned to the unshifted day.
-			// InitDateTimeBords also sets FPeriod again.
-			InitDateTimeBords(new DateTime(ReadLong(stream)),FPeriod,ref FLeftTime,ref FRightTime,0);
+			// Only the left time is stored. The right edge is rebuilt from the period length.
+			FLeftTime=ReadLong(stream);
+			FRightTime=FLeftTime+GetIntervalLength(FPeriod);
 
 			double open=ReadDouble(stream);
 			double close=ReadDouble(stream);
@@ -751,7 +750,7 @@ namespace com.bravoro.zendetro.cash {
 					time=new DateTime(o3.UTCTime.Year,o3.UTCTime.Month,o3.UTCTime.Day,
 						o3.UTCTime.Hour,o3.UTCTime.Minute,o3.UTCTime.Second,0).Ticks;
 					if(time>=FLeftTime) {
-						if(time<FRightTime) {
+						if(FPeriod<0 || time<FRightTime) {
 							if(FPeriod>=0) {
 								AddQuote(o3);
 								return 0;
