@@ -107,6 +107,25 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void LastBarIsReadOnceTheHistoryPassesItsLimit()
+        {
+            ArrayList data = new ArrayList();
+            for (int i = 0; i < 5; i++)
+                data.Add(new BaseInterval(new double[] { Start.AddMinutes(i).Ticks, 1.1, 1.1 + i / 1000.0, 1.2, 1.0, 10 + i }, 1, 0));
+            CashItem item = new CashItem("T28/USD", 1, 1, null, false);
+            // A series keeps only its limit of bars; the older ones are trimmed.
+            item.HistoryLimit = 3;
+            item.Reload(data, 1, false, 0);
+
+            Assert.Equal(3, item.Count);
+            Assert.Equal(1.104, item[PriceType.Close, FieldType.Bid], 6);
+            Assert.Equal(Start.AddMinutes(4), item.OpenTime);
+            Assert.Equal(Start.AddMinutes(5), item.CloseTime);
+            Assert.Equal(14, item.GetVolume(FieldType.Bid));
+            Assert.Equal(13, item.GetVolume(1));
+        }
+
+        [Fact]
         public void RowsDraggedFromATableAreHandedOnByTheChart()
         {
             BaseApplication app;

@@ -235,6 +235,17 @@ namespace com.bravoro.zendetro.cash
             catch
             {
                 Utils.log("CashItem::ReloadHistorycallback() fail to load data!", new object[0]);
+                System.Collections.ArrayList pending = new System.Collections.ArrayList();
+                lock (this.FLoadSynchonizer)
+                {
+                    pending.AddRange(this.FReloadHistoryCallbackQueue);
+                    this.FReloadHistoryCallbackQueue.Clear();
+                    this.loading = false;
+                }
+                foreach (EventHandler pendingHandler in pending)
+                {
+                    pendingHandler(this, new LoadedItemArgs(this));
+                }
             }
         }
         protected void OnHistoryReload()
@@ -925,7 +936,7 @@ namespace com.bravoro.zendetro.cash
             {
                 return -1L;
             }
-            return this.GetOpenTime(this.FCount - 1);
+            return this.GetOpenTime(this.Count - 1);
         }
         public DateTime OpenTime
         {
@@ -966,7 +977,7 @@ namespace com.bravoro.zendetro.cash
             {
                 return -1L;
             }
-            return this.GetCloseTime(this.FCount - 1);
+            return this.GetCloseTime(this.Count - 1);
         }
         public DateTime CloseTime
         {
@@ -1087,7 +1098,7 @@ namespace com.bravoro.zendetro.cash
                 {
                     return 0.0;
                 }
-                return this[this.FCount - 1, priceType, fieldType];
+                return this[this.Count - 1, priceType, fieldType];
             }
         }
         public double this[int index, PriceType priceType]
@@ -1249,11 +1260,11 @@ namespace com.bravoro.zendetro.cash
             int startIndex = this.FindInterval(startTime);
             if (startIndex == -1)
             {
-                startIndex = this.FCount - 1;
+                startIndex = this.Count - 1;
             }
             double num = this[startIndex, soursePriceType];
             index = 0;
-            for (int i = startIndex - 1; i >= ((startIndex - 1) - maxBarsBack); i--)
+            for (int i = startIndex - 1; (i >= 0) && (i >= ((startIndex - 1) - maxBarsBack)); i--)
             {
                 double num3 = this[i, soursePriceType];
                 if (((priceType == PriceType.High) && (num3 > num)) || ((priceType == PriceType.Low) && (num3 < num)))
@@ -1288,7 +1299,7 @@ namespace com.bravoro.zendetro.cash
             {
                 return 0;
             }
-            return this.GetVolume(this.FCount - 1, fieldType);
+            return this.GetVolume(this.Count - 1, fieldType);
         }
         public int GetVolume()
         {
@@ -1304,7 +1315,6 @@ namespace com.bravoro.zendetro.cash
         }
         public int GetVolume(int index)
         {
-            index += this.Offset;
             switch (this.itemType)
             {
                 case 1:
