@@ -24,6 +24,9 @@ namespace com.bravoro.zendetro.cash {
 			if(symbols != null) {
 				if(symbols.Length > 0) {
 					result = symbols[0];
+					if(result != null && result.Contains("|")) {
+						result = "(" + result + ")";
+					}
 					for(int i=1; i<symbols.Length; i++) {
 						string symbol = symbols[i];
 						if(symbol.Contains("|")) {
@@ -370,17 +373,19 @@ namespace com.bravoro.zendetro.cash {
 		/// every component has data from that point.
 		/// </summary>
 		private int CalcBarCount() {
-			FCount = 0;
-			FCashArray.Clear();
-			FNonEmptyCashArray.Clear();
-			long minLastTimeTicks = DateTime.MinValue.Ticks;
-			for(int i=0; i<FCashItemArray.Count; i++) {
-				long t = FCashItemArray[i].GetOpenTime(0);
-				if(t>minLastTimeTicks) {
-					minLastTimeTicks = t;
+			lock(FLoadSynchonizer) {
+				FCount = 0;
+				FCashArray.Clear();
+				FNonEmptyCashArray.Clear();
+				long minLastTimeTicks = DateTime.MinValue.Ticks;
+				for(int i=0; i<FCashItemArray.Count; i++) {
+					long t = FCashItemArray[i].GetOpenTime(0);
+					if(t>minLastTimeTicks) {
+						minLastTimeTicks = t;
+					}
 				}
+				return CalcBarCount(minLastTimeTicks);
 			}
-			return CalcBarCount(minLastTimeTicks);
 		}
 		private int CalcBarCount(long timeTicks) {
 			lock(FCashItemArray) {
