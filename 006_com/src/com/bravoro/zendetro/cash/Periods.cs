@@ -137,12 +137,11 @@ namespace com.bravoro.zendetro.cash
             {
                 if (period == DAY) // для выделения базового дневного бара
                 {
-                    // A custom one-day period is built from HOUR bars with barsCount = DAY (1440),
-                    // not from 24.
+                    // A custom one-day period is built from HOUR bars, 24 of them.
                     if (isCustom) // custom бар
                     {                        
                         basePeriod = HOUR;
-                        barsCount = DAY;
+                        barsCount = DAY / HOUR;
                         return;
                     }
                 }
@@ -292,7 +291,7 @@ namespace com.bravoro.zendetro.cash
 
         public static String[] GetPeriodNames()
         {
-            // Name order here puts month before week, while DecodePeriodCode maps index 8 to WEEK
+            // Name order here matches DecodePeriodCode, which maps index 8 to WEEK
             // and 9 to MONTH.
             String[] names = new String[11];
             names[0] = Resources.getResource("chart.tic.1tic.name");
@@ -303,8 +302,8 @@ namespace com.bravoro.zendetro.cash
             names[5] = Resources.getResource("chart.tic.1hour.name");
             names[6] = Resources.getResource("chart.tic.4hour.name");
             names[7] = Resources.getResource("chart.tic.1day.name");
-            names[8] = Resources.getResource("chart.tic.month.name");
-            names[9] = Resources.getResource("chart.tic.week.name");
+            names[8] = Resources.getResource("chart.tic.week.name");
+            names[9] = Resources.getResource("chart.tic.month.name");
             names[10] = Resources.getResource("chart.tic.year.name");
 
             return names;
