@@ -587,10 +587,9 @@ namespace com.bravoro.zendetro.cash.alerts
 			}
 			foreach(AlertCondition cond in oConds)
 			{
-				// Assumes both indicators of each condition are PTLIndicator; in this second loop
-				// a null from the cast is not guarded.
+				// Indicators that are not PTLIndicator are skipped, as in the first loop.
 				PTLIndicator ind = cond.Ind1 as PTLIndicator;
-				if(ind.IsInvokatible("OnQuote"))
+				if(ind!=null && ind.IsInvokatible("OnQuote"))
 				{
 					// Indicators that handle OnQuote are rebuilt by replaying count bars. The
 					// others get their own Refresh, and failures there are ignored.
@@ -600,14 +599,14 @@ namespace com.bravoro.zendetro.cash.alerts
 						ind.OnQuote(false);
 					}
 				}
-				else
+				else if(ind!=null)
 				{
 					try{ind.Invoke("Refresh", new Object[]{});}
 					catch(Exception){}
 				}
 
 				ind = cond.Ind2 as PTLIndicator;
-				if(ind.IsInvokatible("OnQuote"))
+				if(ind!=null && ind.IsInvokatible("OnQuote"))
 				{
 					for(int i=0;i<count;i++)
 					{
@@ -615,7 +614,7 @@ namespace com.bravoro.zendetro.cash.alerts
 						ind.OnQuote(false);
 					}
 				}
-				else
+				else if(ind!=null)
 				{
 					try{ind.Invoke("Refresh", new Object[]{});}
 					catch(Exception){}
