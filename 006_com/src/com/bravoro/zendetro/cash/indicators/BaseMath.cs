@@ -74,7 +74,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			// returned as it is.
 			double oldVal = vector[shift];
 			double ratio = 1.0/period;
-			for(int k=0;k<period && i<vector.Length && oldVal>0;i++)
+			for(int k=0;k<period && i<=shift && oldVal>0;i++)
 			{
 				double v = vector[shift-i];
 				if(!skipZeroes || Math.Abs(v) > 0)
@@ -103,7 +103,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			// over 6,5,4 gives (18+10+4)/6 ≈ 5.33.
 			int weight = period;
 			double wk = 1.0/period;
-			for(;weight>0 && i<vector.Length;i++)
+			for(;weight>0 && i<=shift;i++)
 			{
 				double v = vector[shift-i];
 				if(!skipZeroes || Math.Abs(v) > 0)
@@ -145,7 +145,7 @@ namespace com.bravoro.zendetro.cash.indicators
 					isFirstEma = false;
 				}
 				else
-					ret = (sum-ret+vector[x])/period;
+					ret = (sum-ret+vector[vector.Length-1-x])/period;
 			}
 			return ret;
 		}
