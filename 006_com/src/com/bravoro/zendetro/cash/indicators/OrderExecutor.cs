@@ -1874,7 +1874,7 @@ namespace com.bravoro.zendetro.cash.indicators
 				{
 					pos["OrderOpenPrice"] = (double) 0;
 				}
-				if (!pos.ContainsKey("OrderOpenTime"))
+				if (!pos.ContainsKey("OrderOpenTime") && instrument.LastQuote != null)
 				{
 					pos["OrderOpenTime"] = instrument.LastQuote.Date.Ticks;
 				}
@@ -2141,10 +2141,10 @@ namespace com.bravoro.zendetro.cash.indicators
                 List<string> ticketNumbers = strat.ParseTickets(ids);
                 for (int i = 0; i < ticketNumbers.Count; i++)
                 {
-					Order currentOrder = DataCache.getOrderById(ids); 
+					Order currentOrder = DataCache.getOrderById(ticketNumbers[i]); 
                     if (currentOrder != null)
                     {
-                        response = CancelOrder(ids, currentOrder.Symbol, DataCache.VendorName);
+                        response = CancelOrder(ticketNumbers[i], currentOrder.Symbol, DataCache.VendorName);
                     }
 			    }
             }
@@ -2186,7 +2186,7 @@ namespace com.bravoro.zendetro.cash.indicators
                     if (tp != null)
                         CancelOrder(tp.OrderNumber, o.Instrument.Name, "");
 
-                    string ticket = this.OpenDelayedOrder(o.Instrument.Name, o.BuySell, takeProfit, -1, isSL ? CLOSE_LIMIT_TYPE : CLOSE_STOP_TYPE, (double)0, o.Account, o.Route, o.OrderNumber, "", (double)0, (double)0, (double)0, 0.0D);
+                    string ticket = this.OpenDelayedOrder(o.Instrument.Name, o.BuySell, takeProfit, -1, isSL ? CLOSE_STOP_TYPE : CLOSE_LIMIT_TYPE, (double)0, o.Account, o.Route, o.OrderNumber, "", (double)0, (double)0, (double)0, 0.0D);
                     return ticket != null && ticket != "";
                 }
             }
@@ -2211,27 +2211,31 @@ namespace com.bravoro.zendetro.cash.indicators
                 {
                     // A quantity of 0, a tif of -1, a price of 0 and an empty bindTo all mean keep
                     // the order's current value.
+                    double orderQuantity = quantity;
+                    int orderTif = tif;
+                    double orderPrice = price;
+                    string orderBindTo = bindTo;
                     if (quantity == 0)
                     {
-                        quantity = order.Amount;
+                        orderQuantity = order.Amount;
                     }
                     if (tif == -1)
                     {
-                        tif = order.TimeInForce;
+                        orderTif = order.TimeInForce;
                     }
                     if (price == 0)
                     {
-                        price = order.Price;
+                        orderPrice = order.Price;
                     }
                     if (bindTo == "")
-                        bindTo = order.BindTo;
+                        orderBindTo = order.BindTo;
 
-                    string responce = ReplaceOrder(ticketNumbers[i], order.Symbol, quantity, 0, order.OrderType, tif, price, 0, bindTo, order.Account, order.BuySell, 0, DataCache.VendorName, null);
+                    string responce = ReplaceOrder(ticketNumbers[i], order.Symbol, orderQuantity, 0, order.OrderType, orderTif, orderPrice, 0, orderBindTo, order.Account, order.BuySell, 0, DataCache.VendorName, null);
                     updateresult &= ExtractTicket(responce) != "";
                 }
                 else
                 {
-                    order = DataCache.ParentMultiCache.getPositionById(ids);
+                    order = DataCache.ParentMultiCache.getPositionById(ticketNumbers[i]);
                     if (order == null)
                     {
                         return false;
