@@ -112,6 +112,8 @@ namespace com.bravoro.zendetro.cash.indicators
                         // An input with an empty Comment is named by its cached key instead.
                         // callBack uses the same fallback to find the property again, so the two
                         // rules must stay in step.
+                        if (p == null)
+                            continue;
                         if (p.Name == "")
                             p.Name = getCachedName(prop);
                         p.IsEditable = true;
@@ -443,7 +445,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		private object MinDeltaBinding(object[] args)
 		{
             Strategy strategy = (this) as Strategy;
-			// Unlike Digits and Point, this looks up the symbol passed in args[0], not the
+			// Like Digits and Point, this looks up the symbol passed in args[0], not the
 			// strategy's own symbol.
 			com.bravoro.zendetro.cache.IInstrument instrument = strategy.AccountValue.DataCache.getInstrumentByName((string)args[0]);
 			
@@ -476,13 +478,13 @@ namespace com.bravoro.zendetro.cash.indicators
                 case ((int)FieldValueTypes.VALUE_ASK):
 					return  atThisTF[PriceType.Close, FieldType.Ask];
                 case ((int)FieldValueTypes.VALUE_POINT):
-					instrument = st.AccountValue.DataCache.getInstrumentByName(st.Symbol);
+					instrument = st.AccountValue.DataCache.getInstrumentByName(atThisSymb);
 					return (instrument != null)? Math.Pow(10.0, -instrument.getPrecision()):-1;
                 case ((int)FieldValueTypes.VALUE_DIGITS):
-					instrument = st.AccountValue.DataCache.getInstrumentByName(st.Symbol);
+					instrument = st.AccountValue.DataCache.getInstrumentByName(atThisSymb);
 					return (instrument != null)? instrument.getPrecision():0;
                 case ((int)FieldValueTypes.VALUE_SPREAD):
-					return atThisTF[PriceType.Close,FieldType.Bid] - atThisTF[PriceType.Close, FieldType.Ask];
+					return atThisTF[PriceType.Close, FieldType.Ask] - atThisTF[PriceType.Close,FieldType.Bid];
 				case ((int)FieldValueTypes.VALUE_STOPLEVEL): return 1;
 				case ((int)FieldValueTypes.VALUE_LOTSIZE):
 				case ((int)FieldValueTypes.VALUE_TICKVALUE):
