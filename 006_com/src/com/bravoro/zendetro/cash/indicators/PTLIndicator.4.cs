@@ -462,10 +462,11 @@ namespace  com.bravoro.zendetro.cash.indicators
 			string symbol = ((string)(eSpecifyQTYInc[0]) == "") ? Symbol : ((string)(eSpecifyQTYInc[0]));
 			int period = (((int)(eSpecifyQTYInc[1])) == 0) ? Period : ((int)(eSpecifyQTYInc[1])) - 1;
 			int mode = 0;
-			int shift = (((int)(eSpecifyQTYInc[3])));
+			int shift = (((int)(eSpecifyQTYInc[4])));
 			int sourceType = 0;
-			object[] parameters = new object[1];
-			parameters[0] = (((int)(eSpecifyQTYInc[2])));
+			object[] parameters = new object[2];
+			parameters[0] = ((double)((int)(eSpecifyQTYInc[2])));
+			parameters[1] = ((double)((int)(eSpecifyQTYInc[3])));
 			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
