@@ -759,7 +759,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // The indicator name is passed as this exact string literal. The engine looks
              // indicators up by name, so the literal must match the name registered there
              // character for character.
-             _dbl = this.hi( "iAС", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
+             _dbl = this.hi( "iAC", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
              return _dbl;
         }
 
