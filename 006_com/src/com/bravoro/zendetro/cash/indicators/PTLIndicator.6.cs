@@ -343,7 +343,7 @@ namespace com.bravoro.zendetro.cash.indicators
 		}
 		private object CallSetDoubleParameter(object[] args)
 		{
-			gn[(int)args[1]] = (int)args[0];
+			gn[(int)args[1]] = (double)args[0];
 			return null;
 		}
 		private object CallSetIntParameter(object[] args)
