@@ -1219,11 +1219,17 @@ namespace com.bravoro.zendetro.cash.indicators
       {
         if (Monitor.TryEnter(updateLocker))
         {
-          RecalcSubIndicators(callBound);
-          if (Enabled > Strategy.DISABLED && SetStatus(DateTime.UtcNow) == StrategyMode.Running &&
-            strategyTaskProcessor.Count == 0)
-            strategyTaskProcessor.Push(callBound);
-          Monitor.Exit(updateLocker);
+          try
+          {
+            RecalcSubIndicators(callBound);
+            if (Enabled > Strategy.DISABLED && SetStatus(DateTime.UtcNow) == StrategyMode.Running &&
+              strategyTaskProcessor.Count == 0)
+              strategyTaskProcessor.Push(callBound);
+          }
+          finally
+          {
+            Monitor.Exit(updateLocker);
+          }
         }
       }
       else
