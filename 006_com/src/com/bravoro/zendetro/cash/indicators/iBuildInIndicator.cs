@@ -493,7 +493,7 @@ namespace com.bravoro.zendetro.cash.indicators
                 case "iEnvelopes": return new iEnvelopes((int)list[0], (int)list[1], (double)list[2], (PriceType)(int)list[3]);
                 case "iForce": return new iForce((int)list[0], (int)list[1], (PriceType)(int)list[2]);
                 case "iFractals": return new iFractals();
-                case "iGator": return new iGator((int)list[0], (int)list[1], (int)list[2], (int)list[3], (int)list[4], (int)list[5], (int)list[5], (PriceType)(int)list[6]);
+                case "iGator": return new iGator((int)list[0], (int)list[1], (int)list[2], (int)list[3], (int)list[4], (int)list[5], (int)list[6], (PriceType)(int)list[7]);
                 case "iIchimoku": return new iIchimoku((int)list[0], (int)list[1], (int)list[2]);
                 case "iMA": return new iMA((int)list[0], (int)list[1]);
                 // Unlike the other cases, list[3] is unboxed straight to PriceType, which needs a
