@@ -33,5 +33,28 @@ namespace ProTrader.Tests.Indicators
             // With no more bars than the period the average is not computed.
             Assert.Equal(0.0, bi.GetValue(3), 9);
         }
+
+        // One-minute bars with the given closes (high/low one above/below), loaded into a series that holds the indicator.
+        private static void Load(IIndicator indicator, double[] closes)
+        {
+            CashItem item = new CashItem("EURUSD", 1, 1, null, false);
+            item.AddInd(indicator);
+            ArrayList data = new ArrayList();
+            DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
+            for (int i = 0; i < closes.Length; i++)
+                data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + 1, closes[i] - 1, 10 }, 1, 0));
+            item.Reload(data, 1, false, 0);
+        }
+
+        [Fact]
+        public void CommodityChannelIndexMeasuresDeviationFromTheCurrentAverage()
+        {
+            // Period 3, simple average, close prices: "iCCIEx" with its three arguments.
+            iBuildInIndicator cci = (iBuildInIndicator)iBuildInIndicator.CreateIndicator("iCCIEx", 0, new object[] { 3, (int)PriceType.Close, 0 });
+            Load(cci, new double[] { 1, 2, 4, 3, 5, 9 });
+
+            // Closes 9 5 3 around their average 17/3: mean deviation 20/9, so (9 - 17/3) / (0.015 * 20/9) = 100.
+            Assert.Equal(100.0, cci.GetValue(0), 9);
+        }
     }
 }

@@ -32,8 +32,8 @@ namespace com.bravoro.zendetro.cash.indicators
         private int mMaPeriod;
         private int mMaType;
         /// <summary>
-        /// Average of the applied price; the deviation sum below compares prices against its value
-        /// at the same bar offset.
+        /// Average of the applied price; the deviation sum below compares prices against its
+        /// current value.
         /// </summary>
         private iMAEx yMaThis;
 
@@ -108,15 +108,15 @@ namespace com.bravoro.zendetro.cash.indicators
             yMaThis.OnQuote(callBound);
 
             int Bar = Count;
-            // More than MaPeriod bars are required so that every offset the loop reads has an
-            // average behind it.
+            // More than MaPeriod bars are required so that the average and every price offset the
+            // loop reads exist.
             if (Parent != null && Bar > mMaPeriod)
             {
                 int i = 0;
                 double DivMA = 0;
                 for (i = 0; i < MaPeriod; i++)
                 {
-                    DivMA += System.Math.Abs(GetPrice(PriceType, i) - yMaThis.GetValue(i));
+                    DivMA += System.Math.Abs(GetPrice(PriceType, i) - yMaThis.GetValue());
                 }
 
                 // Mean absolute deviation scaled by the constant 0.015. Example: deviations
