@@ -93,7 +93,7 @@ namespace com.bravoro.zendetro.cash.indicators
     public override void NextBar(bool callBound) {
       fMa.NextBar(callBound);
       fSlowMa.NextBar(callBound);
-      // One slot per bar; OnQuote overwrites the last slot with the current MACD value.
+      // One slot per bar; OnQuote overwrites the last slot with the current signal value.
       fSignalAlertCalcVector.Add(0);
       base.NextBar(callBound);
     }
@@ -103,12 +103,12 @@ namespace com.bravoro.zendetro.cash.indicators
     /// 1.2. It reads the previous slot, so at least two bars must exist.
     /// </summary>
     private double GetFastAndSlowValue(double eSpecifyQTYInc) {
-      fSignalAlertCalcVector[fSignalAlertCalcVector.Length - 1] =
-        eSpecifyQTYInc;
       double iAvgPrev = fSignalAlertCalcVector[fSignalAlertCalcVector.Length - 1 - 1];
-      return (iAvgPrev +
+      double iAvg = (iAvgPrev +
               (2.0 / (SignalPeriod + 1)) *
               (eSpecifyQTYInc - iAvgPrev));
+      fSignalAlertCalcVector[fSignalAlertCalcVector.Length - 1] = iAvg;
+      return iAvg;
     }
 
     public override void OnQuote(bool callBound) {
