@@ -47,6 +47,17 @@ namespace ProTrader.Tests.Indicators
         }
 
         [Fact]
+        public void LinearWeightedAverageWeighsTheCurrentBarMost()
+        {
+            // Period 3, linear weighted (method 3), no shift, close prices: "iMAEx" with its four arguments.
+            iBuildInIndicator lwma = (iBuildInIndicator)iBuildInIndicator.CreateIndicator("iMAEx", 0, new object[] { 3, 3, 0, PriceType.Close });
+            Load(lwma, new double[] { 1, 2, 3, 4, 5, 6 });
+
+            Assert.Equal(32.0 / 6, lwma.GetValue(0), 9);   // (3*6 + 2*5 + 1*4) / 6
+            Assert.Equal(26.0 / 6, lwma.GetValue(1), 9);   // (3*5 + 2*4 + 1*3) / 6
+        }
+
+        [Fact]
         public void CommodityChannelIndexMeasuresDeviationFromTheCurrentAverage()
         {
             // Period 3, simple average, close prices: "iCCIEx" with its three arguments.

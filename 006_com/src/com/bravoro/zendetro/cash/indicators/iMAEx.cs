@@ -218,7 +218,7 @@ namespace com.bravoro.zendetro.cash.indicators
                 // linear weighting
                 for (int i = period; i > 0; i--)
                 {
-                    dSum += i * GetPrice(PriceType, i);
+                    dSum += i * GetPrice(PriceType, period - i);
                     dDivisor += i;
                 }
                 SetValue(0, dSum / dDivisor);
