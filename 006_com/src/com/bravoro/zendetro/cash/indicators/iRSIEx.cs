@@ -92,6 +92,7 @@ namespace com.bravoro.zendetro.cash.indicators
             // The walk starts at the current price, so the first step compares it with bar 0 and
             // yields a zero move.
             double prevClose = GetPrice(PriceType);
+            if (prevClose > 0) PrevClose = prevClose;
 
             double curClose;
             double price;
