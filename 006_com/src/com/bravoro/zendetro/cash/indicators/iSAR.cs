@@ -108,6 +108,7 @@ namespace com.bravoro.zendetro.cash.indicators
                     if (ssar >= ysm)
                     {
                         ssar = System.Math.Max(vs, r);
+                        sac = this.Step;
                         r = vs;
                         fmaxx = ysm;
                         n = 1;
@@ -131,6 +132,7 @@ namespace com.bravoro.zendetro.cash.indicators
                     if (ssar <= vs)
                     {
                         ssar = System.Math.Min(fmaxx, ysm);
+                        sac = this.Step;
                         fmaxx = ysm;
                         r = vs;
                         n = 0;
