@@ -358,7 +358,7 @@ namespace com.bravoro.zendetro.chart {
 		protected override void WndProc(ref System.Windows.Forms.Message m) {
 			if (m.Msg == WM_MOUSEWHEEL) {
 				if (this.chart.CashItem != null) {
-					if (m.WParam.ToInt32() < 0) {
+					if (unchecked((int)m.WParam.ToInt64()) < 0) {
 						// The wheel first goes to a selected Fibonacci object; the bars scroll
 						// only when MoveFiboHorizontal reports that nothing was moved.
 						if (!chart.MoveFiboHorizontal(false)) {

@@ -31,7 +31,7 @@ namespace com.bravoro.zendetro.controls.element
             {
                 // The high word of WParam holds the signed wheel delta, so a positive Int32 means
                 // scrolling up. A zero delta is treated as a step down.
-                if (m.WParam.ToInt32() > 0)
+                if (unchecked((int)m.WParam.ToInt64()) > 0)
                 {
                     increment();
                 }

@@ -62,7 +62,7 @@ namespace com.bravoro.zendetro.controls.element
             {
                 if (m.Msg == WM_MOUSEWHEEL && this.Enabled)
                 {
-                    if (m.WParam.ToInt32() > 0)
+                    if (unchecked((int)m.WParam.ToInt64()) > 0)
                         UpButton();
                     else
                         DownButton();
