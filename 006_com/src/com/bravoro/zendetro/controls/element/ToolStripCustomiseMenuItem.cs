@@ -108,13 +108,14 @@ namespace com.bravoro.zendetro.controls.element
 		void VisibledOrderValidate()
 		{
 			ToolStripItem l_item=null;
-			// The loop reads Items[i+1], so a hidden separator in the last position with a
-			// visible, non-separator item just before it indexes past the end.
+			// The loop reads Items[i+1] only when a next item exists, so a separator in the
+			// last position is never shown again by the first check.
 			for(int i = 1; i<tsi.Owner.Items.Count; i++)
 			{
 				if(tsi.Owner.Items[i] is ToolStripSeparator
 				&& !tsi.Owner.Items[i].Visible
 				&& tsi.Owner.Items[i-1].Visible && !(tsi.Owner.Items[i-1] is ToolStripSeparator) 
+				&& i+1<tsi.Owner.Items.Count
 				&& tsi.Owner.Items[i+1].Visible && !(tsi.Owner.Items[i+1] is ToolStripSeparator))
 				{
 					if(tsi.Owner.Items[i] is AccessToolStripItem)
