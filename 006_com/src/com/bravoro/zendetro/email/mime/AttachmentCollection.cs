@@ -46,7 +46,7 @@ namespace com.bravoro.zendetro.email.mime
 		public Attachment AddNew(string filename,MimeMediaType mediatype,string subtype,string encoder )
 		{			
 			// Opens the file for reading; the stream is closed by the overload below once read.
-			FileStream fs = new FileStream( filename, FileMode.Open );
+			FileStream fs = new FileStream( filename, FileMode.Open, FileAccess.Read );
 			// Only backslash counts as a separator; with none, the whole string is used as the
 			// name.
 			int i = filename.LastIndexOf("\\") + 1;
