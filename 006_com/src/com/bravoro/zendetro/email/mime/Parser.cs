@@ -280,15 +280,17 @@ namespace com.bravoro.zendetro.email.mime
 						// Find the next boundary
 						while ( true )
 						{
-							// The body runs until two dashes appear just after offset, or to the
-							// end of the data.
+							// The body runs until two dashes and the boundary appear just after
+							// offset, or to the end of the data.
 							if ( offset + 2 >= data.Length )
 							{
 								offset = data.Length;
 								break;
 							}
 
-							if ( ( data[ offset + 1 ] == '-' ) && ( data[ offset + 2 ] == '-' ) )
+							if ( ( data[ offset + 1 ] == '-' ) && ( data[ offset + 2 ] == '-' ) &&
+								( offset + 3 + boundary.Length <= data.Length ) &&
+								( boundary == System.Text.Encoding.ASCII.GetString( data, offset + 3, boundary.Length ) ) )
 							{
 								// Found the next Mime boundary
 
