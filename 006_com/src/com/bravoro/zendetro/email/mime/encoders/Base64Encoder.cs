@@ -14,7 +14,7 @@ namespace com.bravoro.zendetro.email.mime.encoders
 		{
 			StringBuilder dataBuilder = new StringBuilder();
 			string resultStr;
-			resultStr =Convert.ToBase64String(data);
+			resultStr =Convert.ToBase64String(data, Base64FormattingOptions.InsertLineBreaks);
 			// The Base64 text is pure ASCII, so the system code page gives the same bytes.
 			return Encoding.Default.GetBytes( resultStr );
 		}
