@@ -23,10 +23,15 @@ namespace com.bravoro.zendetro.email.mime.encoders {
         /// <returns></returns>
         public byte[] Encode(byte[] data) {
             StringBuilder encodedText = new StringBuilder();
+            int lineStart = 0;
             for (int cnt = 0; cnt < data.Length; cnt++) {
                 // Printable bytes 33 to 126 are copied as they are, except '=' (61). Everything
-                // else, including spaces and line breaks, becomes =XX, so a space becomes =20. No
-                // soft line breaks are added.
+                // else, including spaces and line breaks, becomes =XX, so a space becomes =20. A
+                // soft line break keeps each line within 76 characters.
+                if (encodedText.Length - lineStart >= 73) {
+                    encodedText.Append("=\r\n");
+                    lineStart = encodedText.Length;
+                }
                 if ((data[cnt] >= 33 && data[cnt] <= 60) || (data[cnt] >= 62 && data[cnt] <= 126)) {
                     encodedText.Append((char)data[cnt]);
                 }
@@ -47,7 +52,7 @@ namespace com.bravoro.zendetro.email.mime.encoders {
         public byte[] Decode(byte[] data) {
             //Detach the data into lines
             string text = Encoding.ASCII.GetString(data);
-            // Splitting on '\n' drops the line breaks themselves from the output.
+            // Line feeds removed by the split are restored after each hard line break.
             string[] lines = text.Split(new char[] { '\n' });
 
             StringBuilder whole_data = new StringBuilder();
@@ -70,10 +75,13 @@ namespace com.bravoro.zendetro.email.mime.encoders {
                         whole_data.Append(chars[cnt2]);
                     }
                 }
+                if (cnt < lines.Length - 1 && !lines[cnt].TrimEnd('\r').EndsWith("=")) {
+                    whole_data.Append('\n');
+                }
             }
 
-            // ASCII output turns any decoded byte above 127 into '?'.
-            return Encoding.ASCII.GetBytes(whole_data.ToString());
+            // Latin-1 output keeps each decoded byte value as it is.
+            return Encoding.GetEncoding(28591).GetBytes(whole_data.ToString());
         }
 
         /// <summary>
