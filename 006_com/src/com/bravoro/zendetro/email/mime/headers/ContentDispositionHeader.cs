@@ -11,9 +11,8 @@ namespace com.bravoro.zendetro.email.mime.headers
 	{
 		private string type;
 		/// <summary>
-		/// Parse and the two-argument constructor fill this field, but ToString writes the base
-		/// Parameters, and FileName's setter writes there too, so a name set through FileName is
-		/// not read back by its getter.
+		/// Parse and the two-argument constructor fill this field and the base Parameters, which
+		/// ToString writes; FileName's setter writes to both, so its getter reads the name back.
 		/// </summary>
 		private System.Collections.Specialized.StringDictionary parameters;
 
@@ -29,6 +28,13 @@ namespace com.bravoro.zendetro.email.mime.headers
 		{
 			this.type = type;
 			this.parameters = parameters;
+			if(parameters != null)
+			{
+				foreach(System.Collections.DictionaryEntry entry in parameters)
+				{
+					AddParameter((string)entry.Key,(string)entry.Value);
+				}
+			}
 		}
 		#region Overriden Methods
 		public override void Parse()
@@ -40,14 +46,19 @@ namespace com.bravoro.zendetro.email.mime.headers
 			type = valuePairs[0];
 			parameters = new System.Collections.Specialized.StringDictionary();
 
-			// Each segment after the first must contain '='; without one IndexOf returns -1 and
-			// Substring throws. A repeated key also throws.
+			// Each segment after the first is split at its '='; a segment without one is
+			// skipped. A repeated key also throws.
 			for(int index =1; index < valuePairs.Length ; index++)
 			{
 				int indexof = valuePairs[index].IndexOf("=");
+				if(indexof < 0)
+				{
+					continue;
+				}
 				string key =  valuePairs[index].Substring(0,indexof).Trim();
 				string value = valuePairs[index].Substring(indexof+1).Trim();
 				this.parameters.Add(key,value);
+				AddParameter(key,value);
 			}
 		}
 		
@@ -62,6 +73,11 @@ namespace com.bravoro.zendetro.email.mime.headers
 			set
 			{
 				AddParameter("filename",value);
+				if(parameters == null)
+				{
+					parameters = new System.Collections.Specialized.StringDictionary();
+				}
+				parameters["filename"] = value;
 			}
 		}
 		public string MessagePartType
