@@ -204,7 +204,7 @@ namespace com.bravoro.zendetro.email.mime.headers
                     case "us-ascii":
                         return System.Text.Encoding.ASCII;
                     case "iso-8859-1":
-                        return System.Text.Encoding.Default;
+                        return System.Text.Encoding.GetEncoding("iso-8859-1");
                     case "unicodefffe":
                         return System.Text.Encoding.BigEndianUnicode;
                     case "utf-16":
@@ -220,7 +220,7 @@ namespace com.bravoro.zendetro.email.mime.headers
 
 			set
 			{
-				Charset = value.EncodingName;
+				Charset = value.WebName;
 			}
 		}
 
@@ -254,6 +254,8 @@ namespace com.bravoro.zendetro.email.mime.headers
 					else
 					{
 						// We have parameters
+						if (parts[index].Trim().Length == 0)
+							continue;
 						int indexOfEquals = parts[index].IndexOf("=");
 						// A parameter without "=" makes IndexOf return -1, and the resulting
 						// Substring throw is caught below. A repeated parameter name throws from
