@@ -110,9 +110,9 @@ namespace com.bravoro.zendetro.email.mime.headers
 					break;
 
 				case "iso-8859-1":
-					// Unknown charsets and iso-8859-1 both fall back to the system default code
-					// page, so results depend on the machine.
-					ourEncoding = System.Text.Encoding.Default;
+					// Unknown charsets fall back to the system default code page, so results for
+					// them depend on the machine.
+					ourEncoding = System.Text.Encoding.GetEncoding("iso-8859-1");
 					break;
 
 				case "unicodefffe":
@@ -137,14 +137,14 @@ namespace com.bravoro.zendetro.email.mime.headers
 			{
 				case "q":
 					Encoder = MessageBodyEncoding.GetInstance().GetEncoder("Quoted-Printable");
-					// The encoded text is turned into bytes with the target charset before
-					// decoding, then the decoded bytes are read back with the same charset.
-					encodedValue= Encoder.Decode(ourEncoding.GetBytes(NameValuePair[3]));
+					// The encoded text is turned into ASCII bytes before decoding, then the
+					// decoded bytes are read back with the target charset.
+					encodedValue= Encoder.Decode(System.Text.Encoding.ASCII.GetBytes(NameValuePair[3].Replace("_", "=20")));
 					decodedString = ourEncoding.GetString(encodedValue);
 					break;
 				case "b":
 					Encoder = MessageBodyEncoding.GetInstance().GetEncoder("Base64");
-					encodedValue=Encoder.Decode(ourEncoding.GetBytes(NameValuePair[3]));
+					encodedValue=Encoder.Decode(System.Text.Encoding.ASCII.GetBytes(NameValuePair[3]));
 					decodedString = ourEncoding.GetString(encodedValue);
 					break;
 				default :
