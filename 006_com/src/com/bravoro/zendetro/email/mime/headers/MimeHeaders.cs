@@ -73,6 +73,10 @@ namespace com.bravoro.zendetro.email.mime.headers
                 // A body may itself contain colons; parts after the first are joined back with
                 // ":", so "Date: 10:30" keeps "10:30".
                 String[] headerParts = header.Split(HEADER_NAME_SEPARATOR);
+                if (headerParts.Length < 2)
+                {
+                    continue;
+                }
                 if (headerParts.Length > 2) 
                 {
                     for (int i = 2; i<headerParts.Length;i++) 
@@ -85,8 +89,8 @@ namespace com.bravoro.zendetro.email.mime.headers
                 cHeader = SupportedHeaders.GetInstance().GetHeader(headerParts[0].ToLower((new System.Globalization.CultureInfo("en-Us"))));
                 if (cHeader != null)
                 {
-                    // A segment with no colon gives a one-element array, so headerParts[1] throws
-                    // here or in the generic branch.
+                    // A segment with no colon was skipped above, so headerParts[1] exists
+                    // here and in the generic branch.
                     cHeader.SetHeaderBody(headerParts[1].Trim());
                     cHeader.Parse();
                     this.Add(cHeader);
