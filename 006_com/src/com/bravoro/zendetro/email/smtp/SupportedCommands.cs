@@ -50,18 +50,18 @@ namespace com.bravoro.zendetro.email.smtp
 		}
 
 		/// <summary>
-		/// The indexer does not lower-case its key, so "HELO" misses the entry that
+		/// The indexer lower-cases its key, so "HELO" finds the entry that
 		/// Contains("HELO") reports as present.
 		/// </summary>
 		public SmtpCommand this[string commandName] 
 		{ 
 			get
 			{
-				return (SmtpCommand)_commands[commandName];
+				return (SmtpCommand)_commands[commandName.ToLower(new System.Globalization.CultureInfo("en-US"))];
 			}
 			set
 			{
-				_commands[commandName] = value;
+				_commands[commandName.ToLower(new System.Globalization.CultureInfo("en-US"))] = value;
 			}
 		}
 
