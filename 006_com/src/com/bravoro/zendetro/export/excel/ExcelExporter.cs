@@ -125,11 +125,11 @@ namespace com.bravoro.zendetro.export.excel
 				// The terminating zero is part of the data poked to the cell.
 				byte[] bytes = enc.GetBytes( slast + "\0" );
 
-                // Only the first '.' byte is turned into ','. The value is sent with a comma
-                // decimal mark, the same mark that ParseSingle also accepts.
-                for (int i = 0; i < bytes.Length; i++)
+                // For a numeric value, only the first '.' character is turned into ','. The value is
+                // sent with a comma decimal mark, the same mark that ParseSingle also accepts.
+                for (int i = 0; i + 1 < bytes.Length; i += 2)
                 { 
-					if (bytes[i]=='.')
+					if (bytes[i]=='.' && bytes[i + 1]==0 && ParseSingle( ref slast ))
 					{
 						bytes[i] = (byte)',';
 						break;
@@ -766,12 +766,12 @@ namespace com.bravoro.zendetro.export.excel
 						wb_setname( FileName.Trim() );
 					}
 				}
-				// FileName is replaced by the book's actual name. Both the DDE topic and the close
-				// handler compare against it.
-				if ( wb_getname() != 0 )
-				{
-					return -1;
-				}
+			}
+			// FileName is replaced by the book's actual name. Both the DDE topic and the close
+			// handler compare against it.
+			if ( wb_getname() != 0 )
+			{
+				return -1;
 			}
 
 			// Get/Create sheet with specified name
