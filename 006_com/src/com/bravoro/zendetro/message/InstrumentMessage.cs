@@ -539,6 +539,7 @@ namespace com.bravoro.zendetro.message {
 			instrumentMessage.initMarginCallSize = this.initMarginCallSize;
 			instrumentMessage.hedgedMarginCallSize = this.hedgedMarginCallSize;
 			instrumentMessage.devider = this.devider;
+			instrumentMessage.priceIncrement = this.priceIncrement;
 		}
 	}
 }
