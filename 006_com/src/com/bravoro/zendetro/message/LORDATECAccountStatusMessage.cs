@@ -84,10 +84,28 @@ namespace com.bravoro.zendetro.message
 			accountMsg.ShortStockValue = ShortStockValue;
 			accountMsg.ShortStockValueChange = ShortStockValueChange;
 			accountMsg.StockBuyingPower = StockBuyingPower;
-			// The permission and feed flags from AMEXDelayed to Unified are not copied, nor are
-			// OptTradingAuth, Professional and Timeout. A copied message keeps the target's own
-			// values for these.
+			// The permission and feed flags from AMEXDelayed to Unified are copied as well, and so
+			// are OptTradingAuth, Professional and Timeout.
 			accountMsg.UnsettledCash = UnsettledCash;
+			accountMsg.AMEXDelayed = AMEXDelayed;
+			accountMsg.APEX = APEX;
+			accountMsg.Associated = Associated;
+			accountMsg.Express = Express;
+			accountMsg.Level1 = Level1;
+			accountMsg.Level2 = Level2;
+			accountMsg.MarginTrading = MarginTrading;
+			accountMsg.NASDAQDelayed = NASDAQDelayed;
+			accountMsg.NYSEDelayed = NYSEDelayed;
+			accountMsg.OPRADelayed = OPRADelayed;
+			accountMsg.OptDirect = OptDirect;
+			accountMsg.OptionTrading = OptionTrading;
+			accountMsg.StkDirect = StkDirect;
+			accountMsg.StockTrading = StockTrading;
+			accountMsg.StreamingNews = StreamingNews;
+			accountMsg.Unified = Unified;
+			accountMsg.OptTradingAuth = OptTradingAuth;
+			accountMsg.Professional = Professional;
+			accountMsg.Timeout = Timeout;
 		}
 
 		/// <summary>
@@ -1330,8 +1348,7 @@ namespace com.bravoro.zendetro.message
 			
 		}
 		/// <summary>
-		/// The fields from here to the end are private to this class and are not copied by
-		/// CopyMessageTo.
+		/// The fields from here to the end are private to this class.
 		/// </summary>
 		private bool Unified0 = false;
 		
