@@ -122,6 +122,7 @@ namespace com.bravoro.zendetro.message
 			odm.price = price;
 			odm.comment = comment;
 			odm.orderType = orderType;
+			odm.closeTime = closeTime;
 		}
 	}
 }
