@@ -34,6 +34,7 @@ namespace com.bravoro.zendetro.util
 		public unsafe bool FillStruct (IntPtr p, int start)
 		{
 			try{
+				if (pBlock == null) return false;
 				int mSize = Size;
 				byte * ref_ = (byte*) p.ToPointer();
 				for (int i = 0; i < mSize; i++)
@@ -61,7 +62,10 @@ namespace com.bravoro.zendetro.util
 
 		public virtual void Dispose()
 		{
+			if (intPtr == IntPtr.Zero) return;
 			Marshal.FreeHGlobal(intPtr);
+			intPtr = IntPtr.Zero;
+			unsafe { pBlock = null; }
 		}
 	}
 }
