@@ -43,10 +43,9 @@ namespace com.bravoro.zendetro.util
                       ((ulong)((ulong)data[from++] << 32) & 0xFF00000000) |
                       ((ulong)((ulong)data[from++] << 40) & 0xFF0000000000) |
                       ((ulong)((ulong)data[from++] << 48) & 0xFF000000000000));
-            // The eighth byte is read but left out of the result, so bits 56 to 63 are always
-            // zero.
-            long hi = data[from++] << 56;
-            return (long)result;
+            // The eighth byte is read and placed in bits 56 to 63 of the result.
+            ulong hi = (ulong)data[from++] << 56;
+            return (long)(result | hi);
         }
         /**
         * Конвертация отдает время таймзоны
