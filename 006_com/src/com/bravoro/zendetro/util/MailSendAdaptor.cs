@@ -41,6 +41,9 @@ namespace com.bravoro.zendetro.util
             if (progId != null && progId.Length > 0 )
             {
                 progId = progId.Replace( "\"", "" );
+                int exeEnd = progId.IndexOf( ".exe", StringComparison.OrdinalIgnoreCase );
+                if (exeEnd >= 0)
+                    progId = progId.Substring( 0, exeEnd + 4 );
                 progId = Path.GetDirectoryName(progId) + "\\" + Path.GetFileNameWithoutExtension(progId);
                 Process p = System.Diagnostics.Process.Start(progId);
                 // Waits up to 2 seconds for the started mail client to become idle.
