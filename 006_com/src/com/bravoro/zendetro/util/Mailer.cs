@@ -174,8 +174,8 @@ namespace com.bravoro.zendetro.util
         /// </param>
         private static void SendMailCallback(object state)
         {
-            // Every failure inside the send, including a bad cast of the state array, is swallowed
-            // by the outer catch, so the callback is never called in those cases.
+            // Every failure inside the send, including a bad cast of the state array, is caught
+            // by the outer catch, which still reports it through the callback when one is given.
             try
             {
             Object[] array = (Object[])state;
@@ -272,7 +272,7 @@ namespace com.bravoro.zendetro.util
                 for (int i = 0; i < attachments2.Length; i++)
                {
                 // A missing image file throws here, and the outer catch drops the whole send
-                // without calling the callback.
+                // and reports the error through the callback.
                 LinkedResource res = new LinkedResource(attachments2[i]);
                 // Set the resource content id
                 res.ContentId = "companylogo"+i;
@@ -330,6 +330,12 @@ namespace com.bravoro.zendetro.util
                 {
                     res["result"] = ex.Message;
                 }
+                finally
+                {
+                    mail.Dispose();
+                    IDisposable disposableSmtp = smtp as IDisposable;
+                    if (disposableSmtp != null) disposableSmtp.Dispose();
+                }
                 try
                 {
                     // An exception thrown by the callback is swallowed so that it cannot escape
@@ -341,8 +347,21 @@ namespace com.bravoro.zendetro.util
                 }
             }
 
-            }catch
+            }catch (Exception err)
             {
+                try
+                {
+                    SendMailCallbackDelegate errCallBack = ((Object[])state)[1] as SendMailCallbackDelegate;
+                    if (errCallBack != null)
+                    {
+                        Hashtable errRes = new Hashtable();
+                        errRes["result"] = err.Message;
+                        errCallBack(errRes);
+                    }
+                }
+                catch
+                {
+                }
             }
         }
 
@@ -363,7 +382,7 @@ namespace com.bravoro.zendetro.util
 
         public static bool BeginSend(string[] address, string subject, string text, Bitmap bm, SendMailCallbackDelegate callBack)
         {
-            // Every call gets the same temp path, so a second screenshot can overwrite the first
+            // Every call gets its own temp path, so a second screenshot cannot overwrite the first
             // before the earlier mail has read it.
             string filename = TmpFileName;
             try
@@ -387,7 +406,7 @@ namespace com.bravoro.zendetro.util
             get
             {
                 System.Threading.Thread.Sleep(2);
-                return System.IO.Path.GetTempPath( ) + "shot" + ".bmp";
+                return System.IO.Path.GetTempPath( ) + "shot" + Guid.NewGuid().ToString("N") + ".bmp";
             }
         }
         public static void SendBugReport(string header, string comments, Image[] images)
@@ -415,8 +434,8 @@ namespace com.bravoro.zendetro.util
 
             try
             {
-                // Logging is paused while the log file is read; if the read throws, ResumeLog
-                // below is skipped and logging stays paused.
+                // Logging is paused while the log file is read; ResumeLog in the finally below
+                // runs even if the read throws.
                 if (Logger.FInstance != null)
                     Logger.FInstance.PauseLog();
 
@@ -449,8 +468,6 @@ namespace com.bravoro.zendetro.util
                 {
                     text = File.ReadAllText(Application.StartupPath + "\\event.logs");
                 }
-                if (Logger.FInstance != null)
-                    Logger.FInstance.ResumeLog();
 
                 // The log tail is written to a temp copy and that copy is attached, not the live
                 // log file.
@@ -459,6 +476,11 @@ namespace com.bravoro.zendetro.util
             }
             catch
             {
+            }
+            finally
+            {
+                if (Logger.FInstance != null)
+                    Logger.FInstance.ResumeLog();
             }
 
 
