@@ -10,8 +10,7 @@ namespace com.bravoro.zendetro.util
     {
         /// <summary>
         /// Template for a new configuration file; each {NAME} placeholder is filled by SaveProxy
-        /// through plain string replacement, so a value holding quotes or angle brackets ends up in
-        /// the text unescaped.
+        /// through string replacement, with text values escaped for XML first.
         /// </summary>
         public static string PROG_INI_TEMPLATE = "<?xml version=\"1.0\" ?>" +
             "<!--  \" ProTrader configuration file\" -->" +
@@ -110,12 +109,12 @@ namespace com.bravoro.zendetro.util
                 // Other settings from the old file are not carried over; the user, server and list
                 // entries come back empty.
                 string xmlStr = PROG_INI_TEMPLATE;
-                xmlStr = xmlStr.Replace("{PROXYADDRESS}", proxyAddress);
-                xmlStr = xmlStr.Replace("{PROXYPORT}", proxyPort);
-                xmlStr = xmlStr.Replace("{PROXYUSER}", proxyUser);
+                xmlStr = xmlStr.Replace("{PROXYADDRESS}", System.Security.SecurityElement.Escape(proxyAddress));
+                xmlStr = xmlStr.Replace("{PROXYPORT}", System.Security.SecurityElement.Escape(proxyPort));
+                xmlStr = xmlStr.Replace("{PROXYUSER}", System.Security.SecurityElement.Escape(proxyUser));
                 // The placeholder is spelled PROXYPASWORD in both the template and this call; the
                 // two must stay the same.
-                xmlStr = xmlStr.Replace("{PROXYPASWORD}", proxyPass);
+                xmlStr = xmlStr.Replace("{PROXYPASWORD}", System.Security.SecurityElement.Escape(proxyPass));
                 xmlStr = xmlStr.Replace("{PROXYENABLED}", proxyEnabled.ToString());
                 xmlStr = xmlStr.Replace("{PROXYAUTHOR}", proxyAuthor.ToString());
 
