@@ -586,11 +586,15 @@ namespace com.bravoro.zendetro.util
 				{
 					int start = str.IndexOf("$", pos);
 					pos = str.IndexOf(" ", start);
+					if (pos < 0)
+						pos = str.Length;
 					string key = str.Substring(start, pos - start);
 					string val = getResource(key);
 					string head = str.Substring(0, start);
 					string tail = str.Substring(pos, str.Length - pos);
 					str = head + val + tail;
+					if (tail.Length == 0)
+						break;
 				}
 			}
 			catch (Exception)
