@@ -17,5 +17,15 @@ namespace ProTrader.Tests.Programs
             Assert.True(box.Visible);
             box.Close();
         }
+
+        /// <summary>An error whose code is not a number is shown the same way.</summary>
+        [Fact]
+        public void ServerErrorWithATextCodeOpensTheMessageBox()
+        {
+            Assert.Equal("Order rejected", Utils.ProcessResponceCallback("<error code=\"E5\">Order rejected</error>"));
+            AdvancedMessageBox box = Application.OpenForms.OfType<AdvancedMessageBox>().Single();
+            Assert.True(box.Visible);
+            box.Close();
+        }
     }
 }

@@ -217,7 +217,7 @@ namespace com.bravoro.zendetro.util
 		/// <summary>
 		/// An id to the builder alert panel.
 		/// </summary>
-		public const string NAME_BUILDER_ALERT_PANEL = "BUILDERWATCHPANEL";
+		public const string NAME_BUILDER_ALERT_PANEL = "BUILDERALERTPANEL";
 		/// <summary>
 		/// An id to the builder editors panel.
 		/// </summary>
@@ -1726,9 +1726,10 @@ namespace com.bravoro.zendetro.util
 					{
 						return error;
 					}
-					// The code attribute must be numeric; an empty or non-numeric code throws
-					// FormatException from Int32.Parse.
-					System.Int32 errCode = System.Int32.Parse(errorCode);
+					// An empty or non-numeric code is read as 0, which shows the message like any
+					// other unlisted code.
+					System.Int32 errCode;
+					System.Int32.TryParse(errorCode, out errCode);
 
 					switch (errCode)
 					{
@@ -3046,7 +3047,8 @@ namespace com.bravoro.zendetro.util
 				string nextMessage = null;
 				lock (soundQueue)
 				{
-					nextMessage = (string)soundQueue.Dequeue();
+					if (soundQueue.Count > 0)
+						nextMessage = (string)soundQueue.Dequeue();
 				}
 				if (nextMessage != null)
 				{

@@ -1042,8 +1042,12 @@ namespace com.bravoro.zendetro.gui.element {
                     String text = Utils.getTagValue(message, "error");
                     String answerCode = Utils.getAttribute(message, "error", "code");
 
-                    // A non-numeric code throws FormatException from here, which is not caught.
-                    int code = int.Parse(answerCode);
+                    // A missing or non-numeric code is logged with the server's error text.
+                    int code;
+                    if (!int.TryParse(answerCode, out code)) {
+                        this.SendMessageToEventLog("Sending order: " + text);
+                        return;
+                    }
                     switch (code) {
                         case (int)EnumerateErrorCode.ERROR_CODE_SUCCESS:
                         case (int) EnumerateErrorCode.ERROR_CODE_PE_SUCCESS:
