@@ -81,6 +81,8 @@ namespace com.bravoro.zendetro.xmlmessage
 				return "";
 			int index2=xml.IndexOf(">",index1)+1;
 			index1=xml.IndexOf("</"+tag,index2);
+			if (index1<0)
+				return "";
 			return xml.Substring(index2,index1-index2);
 		}
 
@@ -102,7 +104,7 @@ namespace com.bravoro.zendetro.xmlmessage
 					endIndex + 3 + endTag.Length - index);
 				tagList.Add(xmlMes);
 				
-				response = response.Substring(endIndex+2+tag.Length);
+				response = response.Substring(endIndex+2+endTag.Length);
 			}
 			return tagList;
 		}
