@@ -1180,7 +1180,10 @@ namespace Alerts
                 {
                     condList.Conditions.Add(this.temporaryConditionList.Conditions[i]);
                 }
-                this.alert.Conditions.ConditionLists.Add(condList);
+                if (condList.Conditions.Count > 0)
+                {
+                    this.alert.Conditions.ConditionLists.Add(condList);
+                }
             }
         }
 
