@@ -181,7 +181,7 @@ namespace Alerts
 		
 		/// <summary>
 		/// Summary text such as: Price Greater "10" (Disabled). In Column mode an unset
-		/// ColumnIndex2 of -1 throws here.
+		/// ColumnIndex2 of -1 shows as "<None>".
 		/// </summary>
 		public override string ToString()
 		{
@@ -191,7 +191,7 @@ namespace Alerts
 			}
 			if (this.condition.checkingType == ConditionCheckingType.Column)
 			{
-				return this.ColumnName + " " + Alerts.Condition.GetConditionTypeName(this.ConditionType) + " " + columns[this.condition.ColumnIndex2].ToString() + (this.condition.Enabled?"":" (Disabled)");
+				return this.ColumnName + " " + Alerts.Condition.GetConditionTypeName(this.ConditionType) + " " + this.ColumnName2 + (this.condition.Enabled?"":" (Disabled)");
 			}
 			return "";
 		}
