@@ -31,6 +31,14 @@ namespace Alerts
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && m_accountSymbolPanel != null)
+            {
+                string symbol = m_accountSymbolPanel.Symbol;
+                if (symbol != null && symbol.Trim().Length > 0)
+                {
+                    BaseApplication.App.MultiDataCache.removeListener(symbol.Trim(), this.m_commonOrderPanel, 1);
+                }
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -190,8 +198,8 @@ namespace Alerts
                 BaseApplication.App.MultiDataCache.isAllowed("FUNCTION_BINDEDORDERS", null);
 
             {
-                // Routes come from the currently selected account; params parsed later can switch
-                // the account without reloading routes.
+                // Routes come from the currently selected account; ParseParamTable reloads them
+                // when it switches the account.
                 Account account = BaseApplication.App.MultiDataCache.GetAccountById(m_accountSymbolPanel.Account);
                 if (account != null)
                 {
@@ -360,13 +368,18 @@ namespace Alerts
                 return;
             }
 
+            // Account is set before symbol, so the symbol change handler runs against the requested
+            // account, and routes are reloaded for it.
+            if (rderEntryBase.ContainsKey("account"))
+            {
+                m_accountSymbolPanel.Account = (string)rderEntryBase["account"];
+                Account account = BaseApplication.App.MultiDataCache.GetAccountById(m_accountSymbolPanel.Account);
+                if (account != null)
+                    PopulateRoutes(account.DataCache.RoutesArray);
+            }
+
             if (rderEntryBase.ContainsKey("symbol"))
                 m_accountSymbolPanel.Symbol = (string)rderEntryBase["symbol"];
-
-            // Symbol is set before account, so the symbol change handler runs against the previous
-            // account.
-            if (rderEntryBase.ContainsKey("account"))
-                m_accountSymbolPanel.Account = (string)rderEntryBase["account"];
 
             if (rderEntryBase.ContainsKey("route"))
                 Route = (string)rderEntryBase["route"];
