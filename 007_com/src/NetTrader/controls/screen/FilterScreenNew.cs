@@ -88,6 +88,7 @@ namespace NetTrader.controls.screen
                 // Each condition is copied into a new filter, so edits made here leave the
                 // caller's filter untouched unless GetFilter is used after OK.
                 NewComparer comparer = new NewComparer(filter[index].ColIndex, filter[index].Code, filter[index].What);
+                comparer.Enabled = filter[index].Enabled;
                 editedFilter.Add(comparer);
             }
             editedFilter.FilterEnabled = filter.FilterEnabled;
@@ -106,6 +107,7 @@ namespace NetTrader.controls.screen
                 orRadioButton.Checked = true;
             }
             enableFilterCheckBox.Checked = filter.FilterEnabled;
+            applyToOld.Checked = !filter.IsNewItemsFiltered;
             Text = Resources.getResource("message_filter.title");
             enableFilterCheckBox.Text = Resources.getResource("message_filter.enable");
             applyButton.Text = Resources.getResource("message_filter.apply");
