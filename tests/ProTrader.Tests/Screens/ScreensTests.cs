@@ -84,6 +84,24 @@ namespace ProTrader.Tests.Screens
         }
 
         [Fact]
+        public void FilterLessDropsRowsEqualToTheValue()
+        {
+            TableRow low = Row("EURUSD", "1.2"), equal = Row("GBPUSD", "1.5");
+            SelectedTableNew table = new SelectedTableNew(new LockableMenu(), new string[] { "Symbol", "Price" },
+                new double[] { 80, 80 }, true, new int[] { 0, SelectedTableNew.COL_SIMPLE_NUMERIC }, new bool[2], -1, new string[] { "Symbol", "Price" });
+            table.addItem(low);
+            table.addItem(equal);
+
+            Filter filter = new Filter(table.FColIndexer);
+            filter.Add(new NewComparer(1, GARRIVIKComparer.LESS, "1.5"));
+            table.SetFilter(filter);
+            table.startFilter();
+
+            Assert.True(table.isRowVisible(low));
+            Assert.False(table.isRowVisible(equal));
+        }
+
+        [Fact]
         public void TableAlertFiresOnMatchingRowOnly()
         {
             List<string> filled = new List<string>();

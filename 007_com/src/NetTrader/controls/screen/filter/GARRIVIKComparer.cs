@@ -130,9 +130,9 @@ namespace NetTrader.controls.screen.filter
 					if(type==STRING) 
 						return source.CompareTo(what) < 0;
 					else if(type==NUMERIC)
-						return !compareNumeric(source, what);
+						return compareNumeric(what, source);
 					else
-						return !compareDate(source, what);
+						return compareDate(what, source);
 			}
 			return false;
 		}
@@ -140,7 +140,7 @@ namespace NetTrader.controls.screen.filter
         private bool CompareLike(string source, string what, int type)
         {
             // convert to regexps
-            what = what.Replace('?', '.').Replace("*", ".*");
+            what = Regex.Escape(what).Replace(@"\?", ".").Replace(@"\*", ".*");
             if (code == EQUAL || code == NOTEQUAL)
                 what = "^" + what + "$";
             // Wildcard matching always ignores case, unlike the plain conditions.
