@@ -323,7 +323,8 @@ namespace com.bravoro.zendetro.cache
         {
             // Removing a new delegate works because delegates built on the same target and method
             // compare equal. It detaches the handler added in the constructor.
-            currentAccount.Update -= new EventHandler(account_Update);
+            if (currentAccount != null)
+                currentAccount.Update -= new EventHandler(account_Update);
         }
 
         private void account_Update(object _KeyDown, EventArgs a)
@@ -869,7 +870,7 @@ namespace com.bravoro.zendetro.cache
 			else if (value is int)
 				return MoneyFormat.FormatLong((int) value);
 			else if (value is float)
-				return currentAccount.formatPrice((float) value);
+				return currentAccount == null ? MoneyFormat.FormatDouble((float) value) : currentAccount.formatPrice((float) value);
 			else if (value is DateTime)
 				return ((DateTime)value).ToString();
 			// Bools and any other type fall back to ToString. A null value shows as an empty
