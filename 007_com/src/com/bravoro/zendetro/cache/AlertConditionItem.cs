@@ -152,9 +152,8 @@ namespace com.bravoro.zendetro.cache
 					num = (double)this.getValue(6, null);
 					return this.FormatValue(num);
 				case 7:
-					// Column 7 is labelled from the absolute difference in column 6, not the
-					// percentage that getValue returns.
-					num = (double)this.getValue(6, null);
+					// Column 7 is labelled from the percentage that getValue returns.
+					num = (double)this.getValue(7, null);
 					return this.FormatValue(num);
 				case 8:
 					if (!((bool)this.getValue(8, null)))
