@@ -605,6 +605,10 @@ namespace com.bravoro.zendetro.cache
 					return -1;
 				return 0;
 			}
+			if (o1 is long)
+				return ((long) o1).CompareTo((long) o2);
+			if (o1 is double)
+				return ((double) o1).CompareTo((double) o2);
 			return o1.ToString().CompareTo(o2.ToString());
 		}
 
