@@ -147,7 +147,7 @@ namespace com.bravoro.zendetro.cache
 
         public virtual int ColumnCount(Hashtable rt)
         {
-            return 15;
+            return 16;
         }
 
         public override string ToString()
