@@ -300,9 +300,9 @@ namespace com.bravoro.zendetro.cache
 					{
 						if (m_brokDialog.Closed)
 							return false;
-						// The editor always starts at "Market", whatever order type the dialog
-						// holds.
-						initValue = "Market";
+						// The editor starts at the order type the dialog holds; any type other
+						// than Limit starts at "Market".
+						initValue = (m_brokDialog.OrderType == 10030) ? "Limit" : "Market";
 						dynPropType = 3;	// That is variants dynPropType;
                         // The order type can only be changed while State is 1, and the choice is
                         // limited to the two listed types.
