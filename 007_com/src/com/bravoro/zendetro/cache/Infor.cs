@@ -146,6 +146,7 @@ namespace com.bravoro.zendetro.cache
                 this.instrument.DataCache.QuoteController.addListener(instrument.Name, this, 1, new object[0]);
                 this.instrument.DataCache.QuoteController.addListener(instrument.Name, this, 4, new object[0]);
                 PrevClose = instr.Close;
+                inforRenamed(instrument.Name);
             }
         }
 		
@@ -196,7 +197,9 @@ namespace com.bravoro.zendetro.cache
                     {
                         int count = ind.Count;
                         // Shows the newest value of the chosen data line; an indicator with no
-                        // data would fail at index -1.
+                        // data shows 0.
+                        if (count < 1)
+                            return 0f;
                         return (float)ind.Data[index][count - 1];
                     }
                 }
@@ -232,6 +235,7 @@ namespace com.bravoro.zendetro.cache
                 PTLIndicator ind = (PTLIndicator)_indicators[i];                
                 if (ind.Key == key)
                 {
+                    instrument.DataCache.QuoteController.RemoveIndicator(ind);
                     _indicators.Remove(ind);
                     indicators.Remove(ind.Key);
                     return;
