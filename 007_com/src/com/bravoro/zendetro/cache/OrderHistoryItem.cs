@@ -281,6 +281,10 @@ namespace com.bravoro.zendetro.cache
 				}
 				return 0;
 			}
+			if (@object is double)
+			{
+				return ((double)@object).CompareTo(Convert.ToDouble(object2));
+			}
 			return @object.ToString().CompareTo(object2.ToString());
 		}
 
