@@ -167,14 +167,13 @@ namespace com.bravoro.zendetro.cache
                 {
                     int sign = 1;
 
-                    // order is read here before the null check below, so a null order fails at
-                    // this point rather than returning 0.
-                    if (order.BuySell != 10000)
+                    // A null order keeps the sign at 1 and falls through to return 0 below.
+                    if (order != null && order.BuySell != 10000)
                     {
                         sign = -1;
                     }
 
-                    if (order.Amount < 0 && sign < 0)
+                    if (order != null && order.Amount < 0 && sign < 0)
                     {
                         sign = 1;
                     }
@@ -365,10 +364,9 @@ namespace com.bravoro.zendetro.cache
                     }
                     return "";
                 }
-                // No null check here, so a null order throws.
                 case 0x18:
                 {
-                    return order.Comment;
+                    return (order == null ? "" : order.Comment);
                 }
                 case 0x19:
                 {
@@ -467,7 +465,7 @@ namespace com.bravoro.zendetro.cache
                     // Orders attached as stop-loss or take-profit to a position are labelled "S/L
                     // for" or "T/P for" that position. This applies only when the FUNCTION_SLTP
                     // rule allows it. Otherwise the generic type text from getValue is used.
-                    if (((DataCacheBusinessObject)this.order).DataCache.RuleSet.isAllowed("FUNCTION_SLTP", rulesTable))
+                    if (this.order != null && ((DataCacheBusinessObject)this.order).DataCache.RuleSet.isAllowed("FUNCTION_SLTP", rulesTable))
                     {
                         Order c = null;
                         // A failed position lookup is swallowed, and the label then falls back to
