@@ -133,6 +133,7 @@ namespace com.bravoro.zendetro.cache
 			this.everbuyPositions = 0f;
 			this.eversellPositions = 0f;
 		
+			lock(positions.SyncRoot)
 			foreach(Position p in positions.Values) 
 			{
 				profit += p.getProfitValue(false);
@@ -215,7 +216,7 @@ namespace com.bravoro.zendetro.cache
 					// A flat position would divide by zero, so the break-even price is reported as
 					// 0.
 					if(this.buyPositions-this.sellPositions == 0)
-						return 0;
+						return 0f;
 					// Break-even price: buy cost minus sell proceeds over net size, e.g. buy 3 at
 					// 10 and sell 1 at 12 gives (30 - 12) / 2 = 9.
 					return Math.Abs((this.buyPositions*this.everbuyPositions-
