@@ -264,11 +264,11 @@ namespace com.bravoro.zendetro.cache
 				    // Sign of the shown quantity. It stays positive only when BuySell is 10000;
 				    // otherwise it is negated, unless Amount is already negative.
 				    int k = 1;
-                    if ( fPosOrder.BuySell != 10000 )
+                    if ( fPosOrder != null && fPosOrder.BuySell != 10000 )
                         k = -1;
                     // Avoids negating twice: with BuySell not 10000, Amount 5 shows -5 and Amount
                     // -5 also shows -5.
-                    if (fPosOrder.Amount < 0 && k < 0)
+                    if (fPosOrder != null && fPosOrder.Amount < 0 && k < 0)
                         k = 1;
                     if (fPosOrder != null)
                     {
@@ -416,9 +416,9 @@ namespace com.bravoro.zendetro.cache
 				case 51:
                     return ((fPosOrder != null ) ? fPosOrder.Commission : 0);
                 case 52:
-                    return fPosOrder.Comment;
+                    return fPosOrder != null ? fPosOrder.Comment : "";
 				case 53:
-                    return fPosOrder.Route;
+                    return fPosOrder != null ? fPosOrder.Route : "";
                 case 54:
                     // Instrument type name, with the put/call description appended for options
                     // after a slash.
@@ -449,7 +449,7 @@ namespace com.bravoro.zendetro.cache
             switch (column)
             {
                 case 3:
-                    return (fPosOrder != null ? fPosOrder.Instrument.formatPrice(fPosOrder.Price) : fPosOrder.Instrument.formatPrice(0));
+                    return (fPosOrder != null ? fPosOrder.Instrument.formatPrice(fPosOrder.Price) : "");
                 case 2:
                     // The quantity arrives as whatever numeric type the position's arithmetic
                     // produced; anything that is not a float is shown with plain ToString.
