@@ -150,7 +150,7 @@ namespace com.bravoro.zendetro.cache
 		
 		public virtual void  fireUpdate()
 		{
-			System.Collections.IEnumerator it = listeners.GetEnumerator();
+			System.Collections.IEnumerator it = listeners.ToArray().GetEnumerator();
 			while (it.MoveNext())
 			{
 				IItemListener l = (IItemListener) it.Current;

@@ -14,7 +14,7 @@ namespace com.bravoro.zendetro.cache
 	{
 		/// <summary>
 		/// Synchronized so that add and remove from different threads do not corrupt the list;
-		/// iteration in fireUpdate is not covered by that lock.
+		/// fireUpdate iterates over a copy taken under that lock.
 		/// </summary>
 		private ArrayList m_listeners = ArrayList.Synchronized(new ArrayList(10));
 
@@ -232,7 +232,7 @@ namespace com.bravoro.zendetro.cache
 		/// </summary>
 		public virtual void fireUpdate()
 		{
-			System.Collections.IEnumerator lit = m_listeners.GetEnumerator();
+			System.Collections.IEnumerator lit = m_listeners.ToArray().GetEnumerator();
 			while(lit.MoveNext())
 			{
 				IItemListener l = (IItemListener)lit.Current;
