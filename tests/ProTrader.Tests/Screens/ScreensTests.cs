@@ -129,6 +129,15 @@ namespace ProTrader.Tests.Screens
         }
 
         [Fact]
+        public void ReportFloatCellShowsEveryDigitOfALargeAmount()
+        {
+            object value;
+            string label = Row("EURUSD", "1234567.89").getColumnLabel(1, null, out value);
+
+            Assert.Equal(1234567.89.ToString("N2"), label);
+        }
+
+        [Fact]
         public void MultistationLoginReadsSavedConnectionsAndReturnsSettings()
         {
             ConnectionList original = new ConnectionList();

@@ -31,6 +31,8 @@ namespace com.bravoro.zendetro.cache
 
         private string[] rawTexts;
 
+        private double[] floatValues;
+
         private static int itemCounter;
 
         private bool isTotal;
@@ -75,6 +77,7 @@ namespace com.bravoro.zendetro.cache
             this.columnTypes = new int[types.Length];
             this.links = new Hashtable[types.Length];
             this.rawTexts = new string[types.Length];
+            this.floatValues = new double[types.Length];
             // A "tc" node fills every column with its own "name" attribute as a string, and
             // columnCount stays the child count, not types.Length.
             if (xmlNode.Name == "tc")
@@ -121,8 +124,9 @@ namespace com.bravoro.zendetro.cache
                         if (Helper.fq(xmlNode2.InnerText, out num2))
                         {
                             // Stored as float, so long decimals lose precision: "1234567.89"
-                            // becomes 1234568 before formatting.
+                            // becomes 1234568; the label formats the double kept alongside.
                             this.values.Add((float) num2);
+                            this.floatValues[i] = num2;
                         }
                         else
                         {
@@ -232,7 +236,7 @@ namespace com.bravoro.zendetro.cache
                     int num4 = text.Length - num;
                     decimalFormat.setMaximumFractionDigits(num4);
                     decimalFormat.setMinimumFractionDigits(num4);
-                    result = decimalFormat.FormatDouble((double) ((float) obj));
+                    result = decimalFormat.FormatDouble(this.floatValues[column]);
                 }
                 catch (Exception)
                 {
