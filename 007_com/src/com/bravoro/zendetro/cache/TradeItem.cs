@@ -159,7 +159,12 @@ namespace com.bravoro.zendetro.cache
 			  		return 0;
 			}
 		
-			// Any other type, such as the double size, falls back to comparing text, where "10"
+			else if(o1 is double)
+			{
+				return ((double)o1).CompareTo((double)o2);
+			}
+		
+			// Any other type falls back to comparing text, where "10"
 			// sorts before "9".
 			return o1.ToString().CompareTo(o2.ToString());
 		}
