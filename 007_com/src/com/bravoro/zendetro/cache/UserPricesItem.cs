@@ -518,8 +518,7 @@ namespace com.bravoro.zendetro.cache
             }
             else if (o1 is float)
             {
-                // Float differences below 0.001 truncate to 0 and sort as equal; double columns
-                // fall through to the ToString comparison.
+                // Float differences below 0.001 truncate to 0 and sort as equal.
                 return (int)(((float)o1 - (float)o2) * 1000);
             }
             else if (o1 is DateTime)
@@ -534,6 +533,10 @@ namespace com.bravoro.zendetro.cache
                     return 1;
                 else
                     return 0;
+            }
+            else if (o1 is double)
+            {
+                return ((double)o1).CompareTo((double)o2);
             }
             else
             {
