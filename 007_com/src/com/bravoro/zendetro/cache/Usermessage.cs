@@ -78,8 +78,8 @@ namespace com.bravoro.zendetro.cache
       // Pin "-1" means a broadcast, shown as "ALL"; a pin with no known user is shown as "dealer".
       if (n.Pin != "-1")
       {
-        // DataCache is read here without a null check, unlike the vendor test above.
-        User user = n.DataCache.getUserById(n.Pin);
+        // With no DataCache the user is unknown, as in the vendor test above.
+        User user = n.DataCache != null ? n.DataCache.getUserById(n.Pin) : null;
         if (user != null) from = user.FullLogin;
         else from = "dealer"+vendorPrefix;
       }
@@ -90,7 +90,7 @@ namespace com.bravoro.zendetro.cache
 
       if (n.TargetPin != "-1")
       {
-        User user = n.DataCache.getUserById(n.TargetPin);
+        User user = n.DataCache != null ? n.DataCache.getUserById(n.TargetPin) : null;
         if (user != null) target = user.FullLogin;
         else target = "dealer"+vendorPrefix;
       }
