@@ -765,7 +765,7 @@ namespace com.bravoro.zendetro.controls
             // The UTF-8 writer puts a byte order mark before the XML, and it decodes to one
             // leading character that LoadXml would reject, so the first character is dropped
             // before parsing.
-            string strConfg = (Encoding.UTF8.GetString(s.GetBuffer())).Remove(0, 1);
+            string strConfg = (Encoding.UTF8.GetString(s.GetBuffer(), 0, (int)s.Length)).Remove(0, 1);
 
             System.Xml.XmlDocument newDockConfig = new System.Xml.XmlDocument();            
             newDockConfig.LoadXml(strConfg);
