@@ -99,6 +99,27 @@ namespace ProTrader.Tests.Screens2
         }
 
         /// <summary>
+        /// A saved editor layout restored after its file was deleted: the panel closes without an
+        /// error instead of placing the caret in an editor that no longer exists.
+        /// </summary>
+        [Fact]
+        public void LayoutOfADeletedFileIsRestoredWithoutError()
+        {
+            string file = Path.Combine(root, "Gone.ptl");
+            File.WriteAllText(file, "global int n = 0;\nfunction void OnQuote() entry\n{\n  n = n + 1;\n};\n");
+            Solution solution;
+            EditorsPanel panel = Open(file, out solution);
+            System.Xml.XmlElement layout = panel.XmlSettings;
+            File.Delete(file);
+
+            EditorsPanel restored = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { BaseApplication.App, solution }, null);
+            restored.XmlSettings = layout;
+
+            Assert.Null(Call(restored, "GetEditor"));
+        }
+
+        /// <summary>
         /// A script opened in the editor panel, edited there (a line commented) and
         /// saved with File › Save: the file holds the edited text.
         /// </summary>

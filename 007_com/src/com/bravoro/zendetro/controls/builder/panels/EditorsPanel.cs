@@ -385,9 +385,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
                     else if (item.Name == "position")
                     {
                         string[] sizeInfo = item.InnerText.Split(new char[] { 'x' });
-                        // A position is applied only if it has exactly three parts. Non-numeric
-                        // parts make int.Parse throw.
-                        if (sizeInfo.Length == 3)
+                        // A position is applied only if the editor still exists and it has exactly
+                        // three parts. Non-numeric parts make int.Parse throw.
+                        if ((sizeInfo.Length == 3) && (elm != null))
                         {
                             elm.GoToLine(int.Parse(sizeInfo[0]));
                             Point pt = new Point(int.Parse(sizeInfo[1]), int.Parse(sizeInfo[2]));
