@@ -196,14 +196,12 @@ public class FunctionsLookup : BaseItemLookup
 				// root.
 				aTooltipArgs = descriptor.IntelliSenseText.Split(new[] {'\n', ';', ':'});
 				
-				// The check is "more than 4" while part 5 is read below; a text splitting into
-				// exactly five parts passes this check and then fails on part 5.
 				if (aTooltipArgs.Length > 4)
 					category = aTooltipArgs[2].Trim();
 				else
 					category = null;
 				node.Tag = new LookupItem(descriptor, false, node.Text);
-				node.Tooltip = (category == null) ? descriptor.IntelliSenseText :
+				node.Tooltip = (category == null || aTooltipArgs.Length < 6) ? descriptor.IntelliSenseText :
 					aTooltipArgs[0].TrimEnd('\r') + "\r\n" + aTooltipArgs[5].Trim();
 				
 				if (category == null)
@@ -291,7 +289,7 @@ public class FunctionsLookup : BaseItemLookup
 					if (category == null || category.ToLower() != "hidden")
 					{
 						node.Tag = new LookupItem(aDescriptor, false, node.Text);
-						node.Tooltip = (category == null) ? aDescriptor.IntelliSenseText :
+						node.Tooltip = (category == null || aTooltipArgs.Length < 6) ? aDescriptor.IntelliSenseText :
 							aTooltipArgs[0].TrimEnd('\r') + "\r\n" + aTooltipArgs[5].Trim();
 					
 						if (category == null)
@@ -368,7 +366,7 @@ public class FunctionsLookup : BaseItemLookup
 		            if( category == null || category.ToLower() != "hidden" )
 		            {
 		            	node.Tag = new LookupItem(descriptor, false, node.Text);
-		            	node.Tooltip = (category == null) ? descriptor.IntelliSenseText :
+		            	node.Tooltip = (category == null || aTooltipArgs.Length < 6) ? descriptor.IntelliSenseText :
 			                aTooltipArgs[0].TrimEnd('\r') + "\r\n" + aTooltipArgs[5].Trim();
 		            	
 			            if (category == null)
