@@ -104,6 +104,8 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 tester.AfterRestart -= tester_AfterRestarted;
             }
             tester = null;
+            if (Builder.Instance != null)
+                Builder.Instance.Debugger.Tester.BeforeStarted -= new SimpleHandler(tester_BeforeStart);
 
             base.destroy();
         }
