@@ -390,7 +390,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             {
                 DataGridViewRow row = watchGrid.Rows[e.RowIndex];
 
-                if (row.Cells[0].Value != null && row.Cells[1].Value != null)
+                if (storageItem != null && row.Cells[0].Value != null && row.Cells[1].Value != null)
                 {
                     string id = row.Cells[0].Value.ToString();
                     string value  = row.Cells[1].Value.ToString();
