@@ -427,7 +427,35 @@ namespace com.bravoro.zendetro.controls.builder.screens
         public static void Edit(IndicatorModuleOptions indicatorOptions)
         {
             IndicatorLineManager form = new IndicatorLineManager(indicatorOptions);
-            form.ShowDialog();
+            System.Collections.Generic.List<IndicatorLine> original = form.GetLines;
+            System.Collections.Generic.List<IndicatorLine> saved = new System.Collections.Generic.List<IndicatorLine>();
+            foreach (IndicatorLine line in original)
+            {
+                IndicatorLine copy = new IndicatorLine(line.Name);
+                copy.Color = line.Color;
+                copy.Width = line.Width;
+                copy.Style = line.Style;
+                saved.Add(copy);
+            }
+            if (form.ShowDialog() == DialogResult.OK)
+            {
+                System.Collections.Generic.List<IndicatorLine> lines = form.GetLines;
+                indicatorOptions.Lines.Clear();
+                foreach (IndicatorLine line in lines)
+                {
+                    indicatorOptions.Lines.Add(line);
+                }
+            }
+            else
+            {
+                for (int i = 0; i < original.Count; ++i)
+                {
+                    original[i].Name = saved[i].Name;
+                    original[i].Color = saved[i].Color;
+                    original[i].Width = saved[i].Width;
+                    original[i].Style = saved[i].Style;
+                }
+            }
         }
 
         void linesListBox_DrawItem(Object ob, DrawListViewItemEventArgs ea)
