@@ -169,8 +169,10 @@ namespace com.bravoro.zendetro.controls.element
 		{
 
 
+			bool wasSelected=this.TabPageFromPoint(e.Location)!=null && this.TabPageFromPoint(e.Location).Selected;
 			base.OnMouseDown (e);
 			if(!this._Icons) return;
+			if(this.TabPageFromPoint(e.Location)!=null && !wasSelected) return;
 			if(this.TabPageFromPoint(e.Location)!=null)
 			{
 				Rectangle titleRec=this.TabPageFromPoint(e.Location).TitleRec;
