@@ -129,26 +129,27 @@ namespace com.bravoro.zendetro.controls.element {
 
                 // reset font
                 if (myFont.Size != newFont.Size)
-                    myFont = newFont;
+                    myFont = new Font(newFont.FontFamily, newFont.Size - 1, newFont.Style);
                 this.Invalidate();
                 return;
             }
 
             //label is larger than label box, get smaller
-            newFont = new Font(newFont.FontFamily, newFont.Size - 1, newFont.Style);
+            newFont = new Font(newFont.FontFamily, Math.Max(newFont.Size - 1, 1f), newFont.Style);
             lblSize = myGraphics.MeasureString(Text, newFont);
-            // If one step down already fits, the current font is kept.
+            // If one step down already fits, that font is used.
             if ((lblSize.Width < this.Width && lblSize.Height < this.Height)) {
+                myFont = newFont;
                 this.Invalidate();
                 return;
             }
 
             // loop reduce font size by 1
             do {
-                // Steps down until the text is strictly smaller in both dimensions.
-                newFont = new Font(newFont.FontFamily, newFont.Size - 1, newFont.Style);
+                // Steps down until the text is strictly smaller in both dimensions or the size reaches 1 point.
+                newFont = new Font(newFont.FontFamily, Math.Max(newFont.Size - 1, 1f), newFont.Style);
                 lblSize = myGraphics.MeasureString(Text, newFont);
-            } while (!(lblSize.Width < this.Width && lblSize.Height < this.Height));
+            } while (!(lblSize.Width < this.Width && lblSize.Height < this.Height) && newFont.Size > 1);
 
             // reset font
             if (myFont.Size != newFont.Size)
