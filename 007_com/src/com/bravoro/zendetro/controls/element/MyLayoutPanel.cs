@@ -179,10 +179,9 @@ namespace com.bravoro.zendetro.controls.element
                     nextLeft = this.CellPadding.Left;
                     if (!needHide)
                     {
-                        // On a wrap, if the row is already in place (or ten or more cells are
-                        // done) and no update is pending, the rest is assumed correct and layout
-                        // stops early.
-                        if (i >= 10 || (cells[i].Location.X == nextLeft && cells[i].Location.Y == nextTop))
+                        // On a wrap, if the row is already in place and no update is pending,
+                        // the rest is assumed correct and layout stops early.
+                        if (cells[i].Location.X == nextLeft && cells[i].Location.Y == nextTop)
                         {
                             if (!needUpdate)
                             {
@@ -334,6 +333,9 @@ namespace com.bravoro.zendetro.controls.element
                 c.CellBeginEdit -= new Cell.CellBeginEditHandler(Cell_BeginEdit);
                 c.DragDropForPanel -= new Cell.DragDropForPanelHandler(Cell_InternalDragDrop);
                 c.DragDropForPanelEnter -= new Cell.DragDropForPanelHandler(Cell_InternalDragDropEnter);
+                _CellToPaintSize.Remove(c);
+                if (edittingCell == c)
+                    edittingCell = null;
             }
             control.Dispose();
 
