@@ -745,7 +745,8 @@ namespace com.bravoro.zendetro.controls.element {
 			ArrayList arrayList = multiDataCache.NewsList;
 			for(int i = 0;i < arrayList.Count;i++){
 				News news = arrayList[i] as News;
-				if(news != null && CheckNews(news, true))
+				if(news != null && news.DateTimeUTC >= (DateTime) properties["fromDate"] &&
+					news.DateTimeUTC <= (DateTime) properties["toDate"] && CheckNews(news, false))
 					list.Add(news);
 			}
 			if(properties["resultNewsList"] != null) {
@@ -796,10 +797,10 @@ namespace com.bravoro.zendetro.controls.element {
 				String t = subjectTextBox.Text;
 				String[] ss = t.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 				String str = "";
-				// The trimmed keywords are joined with no separator, so "oil, gold" is sent as
-				// "oilgold". The local filter in CheckNews still treats them as separate words.
+				// The trimmed keywords are joined with commas, so "oil, gold" is sent as
+				// "oil,gold". The local filter in CheckNews also treats them as separate words.
 				for(int i = 0;i<ss.Length;i++) {
-					str += ss[i].TrimEnd().TrimStart();
+					str += (i > 0 ? "," : "") + ss[i].TrimEnd().TrimStart();
 				}
 				properties["searchText"] = str;
 			} else {
