@@ -141,7 +141,7 @@ namespace com.bravoro.zendetro.controls.element
 
         /// <summary>
         /// Rounds to the nearest multiple of roundTo, but never returns less than one step in
-        /// magnitude: RoundTo(0.3, 1) gives 1, and RoundTo(-5, 1) gives 1, not -5. A zero step or a
+        /// magnitude: RoundTo(0.3, 1) gives 1, and RoundTo(-0.3, 1) gives -1. A zero step or a
         /// zero number is returned unchanged.
         /// </summary>
         public static decimal RoundTo(decimal number, decimal roundTo)
@@ -152,10 +152,10 @@ namespace com.bravoro.zendetro.controls.element
                 return number;
             decimal result = Math.Round(number / roundTo) * roundTo;
 
-            // Any result whose magnitude is not above roundTo, including every negative result,
-            // becomes +roundTo.
+            // Any result whose magnitude is not above roundTo becomes one step with the sign of
+            // the number.
             if (!(Math.Abs(result) > roundTo))
-                return roundTo;
+                return number < 0 ? -roundTo : roundTo;
             else
                 return result;
         }
