@@ -56,6 +56,7 @@ namespace com.bravoro.zendetro.controls.panels
                 marketPanel.Visible = value;
                 marketTab2.Visible = true;
                 marketTab.Visible = false;
+                marketTab3.Visible = false;
             }
         }
         private bool eventEnabled = true;
@@ -362,6 +363,10 @@ namespace com.bravoro.zendetro.controls.panels
         public void TrySelectRoute(string route)
         {
             string name = symbolsLookup.SelectedItems;
+            if (name == null)
+            {
+                return;
+            }
             if (name.Contains(":"))
             {
                 name = name.Substring(0, name.LastIndexOf(":"));
