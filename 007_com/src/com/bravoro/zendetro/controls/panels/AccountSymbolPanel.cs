@@ -87,6 +87,12 @@ namespace com.bravoro.zendetro.controls.panels
 		{
 			if( disposing )
 			{
+				if (app != null)
+				{
+					app.MultiDataCache.AccountsGroupManager.UpdateAccountGroups -= new UpdateAccountGroupsHandler(AccountsGroupManager_UpdateAccountGroups);
+					if (symbol != null)
+						app.MultiDataCache.removeListener(symbol, this, QuoteFields.__ALL__);
+				}
 				if(components != null)
 				{
 					components.Dispose();
@@ -734,11 +740,11 @@ namespace com.bravoro.zendetro.controls.panels
 			get
 			{
 				if (tabControl1.SelectedTab == null) return "";
-				return getTradeByName((string)tabControl1.SelectedTab.Tag);
+				return (string)tabControl1.SelectedTab.Tag;
 			}
 			set
 			{
-				string tabName = getNameByTrade(value);
+				string tabName = value;
 				foreach (Crownwood.DotNetMagic.Controls.TabPage tp in tabControl1.TabPages)
 				{
 					if (((String)tp.Tag) == tabName)
