@@ -1314,8 +1314,11 @@ namespace com.bravoro.zendetro.controls.panels
 					if (list2 != null && list2.table != null)
 					{
                         // The trigger count in the title is updated after the list changes.
-                        titleToolStrip.HasTrigger = list2.alerts.Count > 0;
-                        titleToolStrip.triggerStr = list2.alerts.Count.ToString();
+                        if (titleToolStrip != null)
+                        {
+                            titleToolStrip.HasTrigger = list2.alerts.Count > 0;
+                            titleToolStrip.triggerStr = list2.alerts.Count.ToString();
+                        }
 						list2.table.Refresh();
 					}
 				}
