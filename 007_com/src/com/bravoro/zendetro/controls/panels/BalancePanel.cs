@@ -168,6 +168,8 @@ namespace com.bravoro.zendetro.controls.panels
 						positionBalance.addPosition(position);
 						list2.addItem(positionBalance);
 					}
+					else
+						return;
 				}
 				else
 				{
