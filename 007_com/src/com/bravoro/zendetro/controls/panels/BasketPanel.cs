@@ -122,6 +122,7 @@ namespace com.bravoro.zendetro.controls.panels
 		/// </summary>
 		public void updateAccounts()
 		{
+			object operAccount = FBasket.OperAccount;
 			Account[] accounts = FApp.MultiDataCache.getSortedAccounts();
 			string[] acc = new string[ accounts.Length ];
 			for (int i = 0; i < accounts.Length; i++)
@@ -133,13 +134,13 @@ namespace com.bravoro.zendetro.controls.panels
 			if (FBottomPanel.accountCombobox.Items.Count > 0)
 			{
 				// Selecting index 0 raises SelectedIndexChanged, which writes that account into
-				// FBasket.OperAccount, so OperAccount may already be set by the time it is checked
-				// below.
+				// FBasket.OperAccount, so the account the basket had is read before the list is
+				// refilled.
 				FBottomPanel.accountCombobox.SelectedIndex = 0;
 			}
-			if (FBasket.OperAccount != null)
+			if (operAccount != null)
 			{
-				FBottomPanel.accountCombobox.SelectedItem = FBasket.OperAccount;
+				FBottomPanel.accountCombobox.SelectedItem = operAccount;
 			}
 			else
 			{
@@ -835,7 +836,7 @@ namespace com.bravoro.zendetro.controls.panels
 				FBottomPanel.bpCommitedLabel.ForeColor = System.Drawing.Color.Red;
 			}
 
-			FBottomPanel.maxBpCommitNumeric.Value = (decimal)(double)basket.MaxBpCommited;
+			FBottomPanel.maxBpCommitNumeric.Value = Math.Min((decimal)(double)basket.MaxBpCommited, FBottomPanel.maxBpCommitNumeric.Maximum);
 			FBottomPanel.percCommitedLabel.Text = df.FormatDouble( basket.CommitedPercent );
 			FBottomPanel.currentBPLabel.Text = df.FormatDouble( basket.CurrentBP );
 			FBottomPanel.autoButton.Text = Resources.getResource(basket.Auto?"BasketPanel.AutoOn":"BasketPanel.AutoOff");
@@ -885,7 +886,7 @@ namespace com.bravoro.zendetro.controls.panels
 			// The &= keeps controls that the mode switch disabled still disabled when BP is
 			// positive.
 			FBottomPanel.autoButton.Enabled &= isNonZero;
-			FBottomPanel.routeButton.Enabled &= isNonZero;
+			FBottomPanel.routeButton.Enabled = isNonZero && FRoutes != null;
 			FBottomPanel.maxBpCommitedLabel.Enabled &= isNonZero;
 			FBottomPanel.maxBpCommitNumeric.Enabled &= isNonZero;
 			FBottomPanel.distWeightButton.Enabled &= isNonZero;
