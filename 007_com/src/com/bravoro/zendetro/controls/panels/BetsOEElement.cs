@@ -86,6 +86,7 @@ namespace com.bravoro.zendetro.controls.panels {
     // check run, so both see the new values.
     set {
     	this.InnerSelectedInstrument = value;
+    	this.OptionQuote = null;
     	UpdatePrices();
     	OnUpdateComment();
     	OnupdateErrors();
@@ -259,6 +260,7 @@ namespace com.bravoro.zendetro.controls.panels {
     			marketPriceLabel.Text = SelectedInstrument.formatPrice(quote.Ask);
     		}
     		this.Quote = quote;
+    		OnupdateErrors();
     	}
     	
     	/// <summary>
@@ -267,6 +269,7 @@ namespace com.bravoro.zendetro.controls.panels {
     	/// </summary>
     	public void NewOptionQuote(com.bravoro.zendetro.message.Quote4Message quote) {
     		if (quote == null) {
+    			this.OptionQuote = null;
     			betKLabel.Text = "Odd: Not available";
     			betPriceLabel.Text = "--";
     			betPriceLabel.Refresh();
@@ -306,12 +309,12 @@ namespace com.bravoro.zendetro.controls.panels {
     	}
     
     	/// <summary>
-    	/// A weekend expiry is pushed to the following Monday. For a weekday, new_date is today,
-    	/// which lies below MinDate, so neither branch applies and the value stays as it is. If
+    	/// A weekend expiry is pushed to the following Monday. For a weekday, new_date is the
+    	/// chosen value itself, so the value stays as it is. If
     	/// Monday is past MaxDate, the value is clamped to MaxDate.
     	/// </summary>
     	private void OnCheckTime(object _KeyDown, EventArgs a) {
-    		DateTime new_date = DateTime.Now;
+    		DateTime new_date = expDateTimePicker.Value;
     		if (expDateTimePicker.Value.DayOfWeek == DayOfWeek.Saturday) {
     			new_date = expDateTimePicker.Value.AddDays(2);
     		}
