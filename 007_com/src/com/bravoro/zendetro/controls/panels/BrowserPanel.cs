@@ -102,7 +102,7 @@ namespace com.bravoro.zendetro.controls.panels {
                 ArrayList list = base.Properties;
                 // Whichever is shown, URL or HTML, is stored under the same "url" key, so callBack
                 // restores it through setUrl.
-                if (webBrowser1.Url != null)
+                if (webBrowser1.Url != null && !string.Equals(webBrowser1.Url.OriginalString, "about:blank", StringComparison.OrdinalIgnoreCase))
                     list.Add(new DynProperty("url", webBrowser1.Url.OriginalString, DynProperty.PropertyType.HIDDEN, "hidden"));
                 else if (webBrowser1.DocumentText != null)
                     list.Add(new DynProperty("url", webBrowser1.DocumentText, DynProperty.PropertyType.HIDDEN, "hidden"));
