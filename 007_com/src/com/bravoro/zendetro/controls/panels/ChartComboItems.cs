@@ -48,6 +48,7 @@ namespace com.bravoro.zendetro.controls.panels
 			// Throws if obj is not a StrikeLevel.
 			float figure1 = ((StrikeLevel)obj).getStrikePrice();
 			float figure2 = strikePrice;
+			if(figure1 == figure2) return 0;
 
 			if(figure1 < figure2)
 			{
@@ -91,7 +92,8 @@ namespace com.bravoro.zendetro.controls.panels
 			int cl2Seed = cl2.getExpYear() * 10000 + cl2.getExpMonth() * 100 + cl2.getExpDay();
 
 			// Earlier expirations sort first.
-			if(cl1Seed <= cl2Seed)
+			if(cl1Seed == cl2Seed) return 0;
+			if(cl1Seed < cl2Seed)
 			{
 				return -1;
 			}
