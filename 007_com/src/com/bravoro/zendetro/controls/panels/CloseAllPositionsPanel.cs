@@ -60,6 +60,11 @@ namespace com.bravoro.zendetro.controls.panels
 
 		protected override void Dispose( bool disposing )
 		{
+			if (disposing && allRecords != null)
+			{
+				((IDisposable)this).Dispose();
+				return;
+			}
 			if( disposing && components != null )
 			{
 				components.Dispose();
@@ -683,7 +688,7 @@ namespace com.bravoro.zendetro.controls.panels
 		/// </summary>
 		private void selectedTable_AfterCheckItem(ITableItem item)
 		{
-			selectedTable_ItemMouseDoubleClick(item, 0, !((CloseItem)item).IsChecked);
+			selectedTable_ItemMouseDoubleClick(item, 0, ((CloseItem)item).IsChecked);
 		}
 
 		/// <summary>
@@ -1214,6 +1219,7 @@ namespace com.bravoro.zendetro.controls.panels
 
             checkTimer.Enabled = false;
             checkTimer.Dispose();
+            Dispose();
         }
 
         /// <summary>
@@ -1223,7 +1229,7 @@ namespace com.bravoro.zendetro.controls.panels
         private void groupIDComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             string groupId = groupIDComboBox.SelectedItem != null ? (string)groupIDComboBox.SelectedItem : null;
-            if (groupId != null && allRecords != null)
+            if (groupId != null && allRecords != null && GroupChecked)
             {
                 allRecords.Clear();
                 selectedTable.clearAll();
