@@ -95,6 +95,7 @@ public class ColorsSettingsNew : ICaller{
 		}
 		public virtual ArrayList Properties{
 			get{
+				if (p.list2 == null) return new ArrayList();
 				Cell c = p.list2.GetCellInstance();
 				return c.ColorProperties;
 			}
