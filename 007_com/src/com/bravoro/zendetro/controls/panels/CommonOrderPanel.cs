@@ -840,6 +840,7 @@ namespace com.bravoro.zendetro.controls.panels
                 }
                 this.orderDateVisible = value;
                 this.dateOrderCheckBox.Visible = value;
+                this.dateOrderPicker.Visible = value;
                 this.manualPriceLabel.Visible = value;
                 this.manualPriceNumeric.Visible = value;
             }
