@@ -178,7 +178,7 @@ namespace com.bravoro.zendetro.controls.panels
 			// 
 			// activateTimePicker
 			// 
-			this.activateTimePicker.CustomFormat = "hh:mm  EDT";
+			this.activateTimePicker.CustomFormat = "HH:mm  EDT";
 			this.activateTimePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
 			this.activateTimePicker.Location = new System.Drawing.Point(177, 40);
 			this.activateTimePicker.Name = "activateTimePicker";
@@ -312,7 +312,7 @@ namespace com.bravoro.zendetro.controls.panels
 			// 
 			// wvapExpirePicker
 			// 
-			this.wvapExpirePicker.CustomFormat = "hh:mm  EDT";
+			this.wvapExpirePicker.CustomFormat = "HH:mm  EDT";
 			this.wvapExpirePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
 			this.wvapExpirePicker.Location = new System.Drawing.Point(190, 42);
 			this.wvapExpirePicker.Name = "wvapExpirePicker";
@@ -333,7 +333,7 @@ namespace com.bravoro.zendetro.controls.panels
 			// 
 			// wvapActivatePicker
 			// 
-			this.wvapActivatePicker.CustomFormat = "hh:mm  EDT";
+			this.wvapActivatePicker.CustomFormat = "HH:mm  EDT";
 			this.wvapActivatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
 			this.wvapActivatePicker.Location = new System.Drawing.Point(190, 17);
 			this.wvapActivatePicker.Name = "wvapActivatePicker";
@@ -850,7 +850,7 @@ namespace com.bravoro.zendetro.controls.panels
 				if (wev)
 					TimeActivate = this.wvapActivatePicker.Value.Ticks;
 				
-				if (wev)
+				if (this.wvapExpireCheckBox.Checked)
 					TimeExpire = this.wvapExpirePicker.Value.Ticks;
 			}
 			
