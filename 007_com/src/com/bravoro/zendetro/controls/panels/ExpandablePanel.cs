@@ -322,7 +322,9 @@ namespace com.bravoro.zendetro.controls.panels
 							// For side docking, a collapsed panel is shrunk again to the header
 							// width, since the previous size was along the other axis.
 							if (!Expanded) {
+								System.Drawing.Rectangle savedLeft = FRectangle;
 								DoCollapse();
+								FRectangle = savedLeft;
 							}
 							break;
 						case System.Windows.Forms.DockStyle.Right :
@@ -332,7 +334,9 @@ namespace com.bravoro.zendetro.controls.panels
 							collapsePanel.SendToBack();							
 							if (objControl != null) objControl.Dock = FReversedHeader ? System.Windows.Forms.DockStyle.Left : System.Windows.Forms.DockStyle.Right;
 							if (!Expanded) {
+								System.Drawing.Rectangle savedRight = FRectangle;
 								DoCollapse();
+								FRectangle = savedRight;
 							}
 							break;
 					}
