@@ -163,18 +163,20 @@ namespace com.bravoro.zendetro.controls.panels
         }
 
         /// <summary>
-        /// Returns true when filtering is off. The result starts as true, so under the Or rule it
-        /// stays true for every position; under other rules each column 2 comparer must equal the
-        /// account number.
+        /// Returns true when filtering is off. Under the Or rule the result starts as false and any
+        /// column 2 comparer equal to the account number shows the position; under other rules each
+        /// column 2 comparer must equal the account number. With no column 2 comparer it shows.
         /// </summary>
         public bool isShown(Position p)
         {
             if (!list2.filter.FilterEnabled) return true;
-            bool result = true;
+            bool result = list2.filter.FilteringRule != FilteringRule.Or;
+            bool have = false;
 
             foreach (NewComparer c in list2.filter.getFilterCollection())
                 if (c.ColIndex == 2)
                 {
+                    have = true;
                     if (list2.filter.FilteringRule ==  FilteringRule.Or)
                     {
                         result |= c.What == ((Order)p).Account.AcctNumber;
@@ -184,7 +186,7 @@ namespace com.bravoro.zendetro.controls.panels
                         result &= c.What == ((Order)p).Account.AcctNumber;
                     }
                 }
-            return result;
+            return result || !have;
 
         }
        
