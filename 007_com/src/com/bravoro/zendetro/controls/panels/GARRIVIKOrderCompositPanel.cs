@@ -58,7 +58,7 @@ namespace com.bravoro.zendetro.controls.panels
 				openPosPlacePanel_1 = new InformerCell(new Infor(null, BaseApplication.App, null, FApp.Settings));
 			}
 
-			if (com.bravoro.zendetro.util.Const.getFXBoardType() == ifxBrdType.KMC_IFX_BRD_INTEGRALL)
+			else if (com.bravoro.zendetro.util.Const.getFXBoardType() == ifxBrdType.KMC_IFX_BRD_INTEGRALL)
 			{
 				openPosPlacePanel_1 = new InformerCellIntegrall(new Infor(null, BaseApplication.App, null, FApp.Settings));
 			}
@@ -760,7 +760,7 @@ namespace com.bravoro.zendetro.controls.panels
 				
 				if (newSymbol != null && newSymbol.Trim().Length > 0)
 				{
-					Account account = FApp.MultiDataCache.GetAccountById((string)clientCombobox.SelectedItem);
+					Account account = GetAccount();
 					string symb = newSymbol.Trim();
 					FApp.MultiDataCache.addListener(symb, this, (int) MessageType.MT_QUOTE);
 			
@@ -796,7 +796,7 @@ namespace com.bravoro.zendetro.controls.panels
 
 		private void UpdateDelayedPrices(string instr)
 		{
-			Account account = FApp.MultiDataCache.GetAccountById((string)clientCombobox.SelectedItem);
+			Account account = GetAccount();
 			int pricePrecision = account.DataCache.getPricePrecision(instr);
 			decimal priceIncr = (decimal)account.DataCache.getPriceIncrement(instr);
 			
