@@ -720,7 +720,7 @@ namespace com.bravoro.zendetro.controls.panels
 
     /// <summary>
     /// The four edge flags come first, then each hosted panel's own properties in the order top,
-    /// bottom, right, left. Entries are added to the list returned by base.Properties.
+    /// bottom, right, left, main. Entries are added to the list returned by base.Properties.
     /// </summary>
     public override ArrayList Properties
     {
@@ -741,6 +741,9 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 			if (_onLeft!=null){
 				ret.AddRange(_onLeft.Properties);
+			}
+			if (_onMain!=null){
+				ret.AddRange(_onMain.Properties);
 			}
 
         return ret;
@@ -777,6 +780,9 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 			if (_onLeft!=null){
 				_onLeft.callBack(properties);
+			}
+			if (_onMain!=null){
+				_onMain.callBack(properties);
 			}
 
       base.callBack(properties);
