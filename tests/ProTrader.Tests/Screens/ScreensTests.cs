@@ -238,5 +238,40 @@ namespace ProTrader.Tests.Screens
             Assert.Contains("EUR/USD", asked);
             Assert.Equal(quote.Bid, row.Bid);
         }
+
+        [Fact]
+        public void MarketOrderValueFollowsTheQuantityTyped()
+        {
+            BaseApplication app = BaseApplication.App;
+            MultiDataCache cache = app.MultiDataCache;
+            Connection connection = new Connection();
+            connection.Name = "NOMINAL";
+            app.ConnectionList.Add(connection);
+            app.ConnectionList.ActiveConnection.Add(connection);
+            cache.AddCache(connection.Name);
+            InstrumentMessage instrument = new InstrumentMessage();
+            instrument.Name = "EUR/USD";
+            cache.newMessage(connection.Name, instrument);
+            AccountStatusMessage status = new AccountStatusMessage();
+            status.BstrAccount = "nominal";
+            cache.newMessage(connection.Name, status);
+            Quote1Message quote = new Quote1Message("EUR/USD");
+            quote.Bid = 1.25f;
+            quote.Ask = 1.25f;
+            cache.newMessage(connection.Name, quote);
+            Account account = cache.GetAccountById("nominal");
+
+            // The market order section without a hosted cell: the user types 2 into its quantity box.
+            using (MarketOrderPanel panel = new MarketOrderPanel())
+            {
+                panel.App = app;
+                panel.setAccount("nominal");
+                panel.Symbol = "EUR/USD";
+                panel.Amount = 2;
+                Label bidValue = (Label)typeof(MarketOrderPanel).GetField("bidValueLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+                Assert.NotNull(account);
+                Assert.NotEqual(account.formatPrice(0d), bidValue.Text);
+            }
+        }
     }
 }

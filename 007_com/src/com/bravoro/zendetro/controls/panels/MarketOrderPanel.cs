@@ -165,6 +165,11 @@ namespace com.bravoro.zendetro.controls.panels
             return amount;
         }
 
+        private double getCurrentAmount()
+        {
+            return fxElement != null ? amount : (double)qtyNumeric.Value;
+        }
+
         /// <summary>
         /// When commissions are hidden, rows 1, 2, 5 and 6 (nominal value, lot size/expiry, fees,
         /// commission) collapse to zero height. Rows 3 and 4 with the margins stay visible. Row 0
@@ -333,6 +338,8 @@ namespace com.bravoro.zendetro.controls.panels
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && app != null && symbol != null)
+                app.MultiDataCache.removeListener(symbol, this, QUOTE_MESSAGE_CODE);
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -927,7 +934,7 @@ namespace com.bravoro.zendetro.controls.panels
         public void setMargins()
         {
             Account account = app.MultiDataCache.GetAccountById(this.account);
-            float qtyF = (float)getAmount();
+            float qtyF = (float)getCurrentAmount();
             if (!app.Settings.ShowLots)
                 qtyF = qtyF / account.DataCache.getLotSize(symbol, null);
 
@@ -1116,8 +1123,8 @@ namespace com.bravoro.zendetro.controls.panels
         }
 
         /// <summary>
-        /// The quantity comes from getAmount(), which holds the amount last reported by the hosted
-        /// cell, not from qtyNumeric. When ShowLots is off, the amount is in units and is divided
+        /// The quantity is the amount last reported by the hosted cell, or qtyNumeric when no cell
+        /// is hosted. When ShowLots is off, the amount is in units and is divided
         /// by the lot size. For example, 1000 units with a lot size of 100 gives 10 lots, and 10 *
         /// 100 * price 1.25 * cross 1 shows 1250. Nothing is updated while the account is unknown.
         /// </summary>
@@ -1126,7 +1133,7 @@ namespace com.bravoro.zendetro.controls.panels
             Account account = app.MultiDataCache.GetAccountById(this.account);
             if (account != null)
             {
-                float qtyF = (float)getAmount();
+                float qtyF = (float)getCurrentAmount();
                 if (!app.Settings.ShowLots)
                     qtyF = qtyF / account.DataCache.getLotSize(symbol, null);
 

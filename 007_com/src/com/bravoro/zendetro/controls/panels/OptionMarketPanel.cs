@@ -553,6 +553,13 @@ namespace com.bravoro.zendetro.controls.panels{
             if (App != null && account != null && thesymbol != null && thesymbol.Length > 0)
                 account.DataCache.QuoteController.addListener(thesymbol, this, 8);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                removeListenerForSymbol(currSymbol);
+            base.Dispose(disposing);
+        }
         public void PopulateRoutes(string[] routes)
         {
             routeCombobox.Items.Clear();
