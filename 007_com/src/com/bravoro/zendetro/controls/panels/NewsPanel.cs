@@ -553,11 +553,15 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 url = itemsno.Content.Trim();
             }
-            if (bpanel == null && BaseApplication.App.Settings.UseExternalBrowser)
+            Uri webUri;
+            string link = url.IndexOf("www.") > -1 && url.IndexOf("www.") < 6 && url.IndexOf("://") < 0 ? "http://" + url : url;
+            if (bpanel == null && BaseApplication.App.Settings.UseExternalBrowser
+                && Uri.TryCreate(link, UriKind.Absolute, out webUri)
+                && (webUri.Scheme == Uri.UriSchemeHttp || webUri.Scheme == Uri.UriSchemeHttps))
             {
                 try
                 {
-                    ProcessStartInfo sInfo = new ProcessStartInfo(url);
+                    ProcessStartInfo sInfo = new ProcessStartInfo(link);
                     Process.Start(sInfo);
                     return;
                 }
