@@ -114,7 +114,7 @@ namespace com.bravoro.zendetro.controls.panels
                 }
                 else
                 {
-                    this.SetTemplate(OrderEntryTemplatesID.Standard);
+                    this.SetTemplate(AllowedTemplates.Contains(OrderEntryTemplatesID.Standard) ? OrderEntryTemplatesID.Standard : AllowedTemplates[0]);
                 }
             }
             else
@@ -461,7 +461,7 @@ namespace com.bravoro.zendetro.controls.panels
                 try
                 {
                     list = base.Properties;
-                }catch(Exception){}
+                }catch(Exception){ list = new ArrayList(); }
                 
                 if (list != null)
                 {                
@@ -734,6 +734,11 @@ namespace com.bravoro.zendetro.controls.panels
             if (String.IsNullOrEmpty(newVal))
             {
                 return;
+            }
+
+            if (SymbolChangeChanged != null)
+            {
+                SymbolChangeChanged(newVal);
             }
 
             // Inside a composite panel the composite is linked, so every panel in the group
