@@ -765,10 +765,9 @@ namespace com.bravoro.zendetro.controls.panels
 
         private void OnSubmitOrder_Market(object sender, Hashtable ht)
         {
-            // The amount held before the fields are overwritten from the panel is captured here.
-            // That earlier value, not the panel's amount, is what gets written into the listener's
-            // data below.
-            double tmp = Amount;
+            // The amount entered in the panel is captured here, before PrepareData converts Amount.
+            // That value is what gets written into the listener's data below.
+            double tmp = (double)ht["amount"];
             Symbol = (String)ht["symbol"];
             Operation = (int)ht["operation"];
             OrderType = (int)ht["orderType"];
@@ -803,7 +802,7 @@ namespace com.bravoro.zendetro.controls.panels
 
         private void OnSubmitOrder_Common(object sender, Hashtable ht)
         {
-            double tmp = Amount;
+            double tmp = (double)ht["amount"];
             Symbol = accSymbPanel.Symbol;
             Operation = (int)ht["operation"];
             OrderType = (int)ht["orderType"];
