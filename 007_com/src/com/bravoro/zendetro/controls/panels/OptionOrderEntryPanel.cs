@@ -1418,6 +1418,7 @@ namespace com.bravoro.zendetro.controls.panels
 		{
 			if( disposing )
 			{
+				removeQuote(symbolOption);
 				if(components != null)
 				{
 					components.Dispose();
