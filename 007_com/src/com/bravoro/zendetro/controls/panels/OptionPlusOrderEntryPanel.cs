@@ -1001,18 +1001,25 @@ namespace com.bravoro.zendetro.controls.panels
                         0;
                 }
             }
-            // Code 10000 buys at the put ask. Anything else sells at the put bid.
+            // Code 10000 buys at the ask. Anything else sells at the bid. A call first leg uses
+            // the call prices, otherwise the put prices are used.
+            bool firstLegCall =
+                (contractType == ContractType.Hedge &&
+                    ((OptionDescriptionItem) hedgeOptionType.SelectedItem).OptionCode == 0) ||
+                (contractType == ContractType.Single &&
+                    typeConbobox.SelectedItem != null &&
+                    ((OptionDescriptionItem) typeConbobox.SelectedItem).OptionCode == 0);
             if (Operation == 10000)
             {
                 Price =
                     (double)
-                        putAsk;
+                        (firstLegCall ? callAsk : putAsk);
             }
             else
             {
                 Price =
                     (double)
-                        putBid;
+                        (firstLegCall ? callBid : putBid);
             }
             if (contractType==ContractType.Hedge)
             {
@@ -1121,6 +1128,9 @@ namespace com.bravoro.zendetro.controls.panels
                                 .SelectedItem
                                 .ToString()
                         );
+                    Price =
+                        (double)
+                            (Operation == 10000 ? cashAsk : cashBid);
                     PrepareData(
                         null ,
                         sessionSettings
@@ -1206,13 +1216,13 @@ namespace com.bravoro.zendetro.controls.panels
                 {
                     Price =
                         (double)
-                            putAsk;
+                            callAsk;
                 }
                 else
                 {
                     Price =
                         (double)
-                            putBid;
+                            callBid;
                 }
                 // CondType 0 marks the second leg as a call. The first combined leg was sent with
                 // 1.
@@ -2249,7 +2259,7 @@ namespace com.bravoro.zendetro.controls.panels
                     if (quote.StrikePrice.ToString(
                             "N4"
                         ) ==
-                            putStrikePriceNumeric.Value.ToString(
+                            (contractType == ContractType.Single ? strikePriceNumeric : putStrikePriceNumeric).Value.ToString(
                                 "N4"
                             )
                         )
@@ -2753,9 +2763,9 @@ namespace com.bravoro.zendetro.controls.panels
                         {
                             total -= callAsk;
                         }
-                        // total × amount is added to total, so the result is total × (1 + amount).
-                        // Example: total 2 and amount 10 give 22.
-                        total += (float) (total * amount);
+                        // total is multiplied by amount.
+                        // Example: total 2 and amount 10 give 20.
+                        total = (float) (total * amount);
                         valueLabel.Text = account.formatPrice((double) total);
                         break;
                     }
@@ -2783,7 +2793,7 @@ namespace com.bravoro.zendetro.controls.panels
                             total -= callAsk;
                         }
                         valueLabel.Text = account.formatPrice((double) total);
-                        total += (float) (total * amount);
+                        total = (float) (total * amount);
                         decimal hedgeAmount =
                             hedgeAmountNumeric.Value;
                         // Without lot display the hedge amount is in units. It is divided by the
