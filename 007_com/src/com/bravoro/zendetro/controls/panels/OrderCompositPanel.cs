@@ -727,9 +727,9 @@ namespace com.bravoro.zendetro.controls.panels
 			this.marketOrderPanel.Enabled = false;
 			this.closePositionPanel.Enabled = false;
 			this.accountSymbolPanel.Enabled = false;
-			// par["account"] comes from GetAccountById and is cast and dereferenced without a null
-			// check, so an unknown id throws here while the controls are still disabled.
-			if (((Account)par["account"]).DataCache.OrderExecutor.ClosePosition(par, new OrderStreamCallback(enableControls))) {
+			// par["account"] comes from GetAccountById; an unknown id falls through to the message
+			// below and the controls are enabled again.
+			if (par["account"] != null && ((Account)par["account"]).DataCache.OrderExecutor.ClosePosition(par, new OrderStreamCallback(enableControls))) {
 				return;
 			}
 			MessageBox.Show(Resources.getResource("Disconnected!"));
@@ -756,9 +756,11 @@ namespace com.bravoro.zendetro.controls.panels
 			else
 				dstAccounts = new string[] {accountSymbolPanel.Account};
 
+			bool sent = false;
 			foreach (string accId in dstAccounts) {
 				ht["symbol"] = this.accountSymbolPanel.Symbol;
 				Account acc = FApp.MultiDataCache.GetAccountById(accId);
+				sent |= acc != null;
 				if ( acc != null )
 					if (!acc.DataCache.OrderExecutor.OpenMarketOrderOption((string)ht["symbol"], (int)ht["operation"], acc.DataCache.ProcessAmount((double)ht["amount"], (string) ht["symbol"], FApp.Settings), (double) ht["strikePrice"], (int) ht["expMonth"], (int) ht["expYear"], (int) ht["expDay"], (double) ht["price"], (string) ht["route"],  acc, (int) ht["optType"],
 						(string) "", new OrderStreamCallback(enableControls))
@@ -770,6 +772,13 @@ namespace com.bravoro.zendetro.controls.panels
 						this.optionMarketPanel.Enabled = true;
 						this.accountSymbolPanel.Enabled = true;
 				} 
+			}
+			if ( !sent ) {
+				this.commonOrderPanel.Enabled = true;
+				this.marketOrderPanel.Enabled = true;
+				this.closePositionPanel.Enabled = true;
+				this.optionMarketPanel.Enabled = true;
+				this.accountSymbolPanel.Enabled = true;
 			}
 		}
 
