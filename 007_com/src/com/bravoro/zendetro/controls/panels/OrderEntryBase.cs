@@ -1079,9 +1079,9 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 // Groups and index instruments need the coefficient dialog to split the quantity.
                 // The dialog's result ends the loop on the first such entry.
-                if (m_accountsAndParams[m_i].group != null || multiDataCache.IsMultiInstrument(Symbol))
+                if (m_accountsAndParams[m_i].group != null || (multiDataCache != null && multiDataCache.IsMultiInstrument(Symbol)))
                 {
-                    if (multiDataCache.IsMultiInstrument(Symbol))
+                    if (multiDataCache != null && multiDataCache.IsMultiInstrument(Symbol))
                     {
                         SymbolGroup index_ = (SymbolGroup)multiDataCache.GetMultiInstrument(Symbol);
                         // An index with no symbols cannot be split, so the order is stopped before
@@ -1147,7 +1147,7 @@ namespace com.bravoro.zendetro.controls.panels
             }
 
             IInstrument instr = account.DataCache.getInstrumentByName(Symbol);
-            Quote1Message q = instr.LastQuote;
+            Quote1Message q = instr != null ? instr.LastQuote : null;
 
             String errMsg = "";
             // The price-side checks are skipped in expert mode and whenever there is no quote.
