@@ -93,6 +93,7 @@ namespace com.bravoro.zendetro.controls.panels
                     if (_symbol != null && this.Account != null) {
                         this.Account.DataCache.QuoteController.removeListener(_symbol.Name, this, 1);
                     }
+                    _symbol = value;
                     if (value != null && this.Account != null) {
                         this.Account.DataCache.QuoteController.addListener(value.Name, this, 1);
                         // The last known quote is pushed at once, so the panel fills without
@@ -101,14 +102,13 @@ namespace com.bravoro.zendetro.controls.panels
                             this.newQuote(value.LastQuote);
                         }
                     }
-                    _symbol = value;
                 }
 			}
 		}
 
         /// <summary>
-        /// The label passed in is recoloured in place. The account's level fields must be non-zero
-        /// for the ratios to be finite.
+        /// The label passed in is recoloured in place. The trading and warning levels must be
+        /// non-zero for their ratios to be finite.
         /// </summary>
         public void setColor(float initMarginAF, Account Account, Label initMarginA)
         {
@@ -117,7 +117,12 @@ namespace com.bravoro.zendetro.controls.panels
             // the margin expressed as a percentage of that level. Example: margin 500 with
             // MarginLevel 50 gives 500 / 50 * 100 = 1000, so equity of 1000 or less turns the
             // label pink.
-            if ((double)initMarginAF / (double)Account.MarginLevel * 100d >= Account.Balance + Account.Profit)
+            float marginLevel = Account.MarginLevel;
+            if (marginLevel == 0)
+                marginLevel = 100;
+            if (Utils.showLevelsAsBalance)
+                marginLevel = 100;
+            if ((double)initMarginAF / (double)marginLevel * 100d >= Account.Balance + Account.Profit)
             {
                 initMarginA.BackColor = Color.FromArgb(250, 218, 223);
                 return;
