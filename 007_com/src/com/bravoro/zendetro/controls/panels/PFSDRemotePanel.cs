@@ -809,7 +809,17 @@ namespace com.bravoro.zendetro.controls.panels
 				// Selecting index 0 here raises SelectedIndexChanged, which sends SetAverage to
 				// the server unless Syncronize is set.
 				if (maAllCombobox.Items.Count > 0)
-					maAllCombobox.SelectedIndex = 0;
+				{
+					Syncronize = true;
+					try
+					{
+						maAllCombobox.SelectedIndex = 0;
+					}
+					finally
+					{
+						Syncronize = false;
+					}
+				}
 			}
 
 		}
