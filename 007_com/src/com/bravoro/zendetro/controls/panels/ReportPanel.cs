@@ -236,7 +236,7 @@ namespace com.bravoro.zendetro.controls.panels
         }
         private void printMultyTable_Print(object sender, System.Drawing.Printing.PrintPageEventArgs e)
         {
-            if (rTable[0].HeaderBitmap == null)
+            if (rTable[0].HeaderBitmap == null && lastPanel != null)
             {
                 // Header height is fixed at 110 px; width follows the page margins.
                 rTable[0].HeaderBitmap = lastPanel.GetHeaderBitmap(e.MarginBounds.Width, 110);
