@@ -438,7 +438,7 @@ namespace com.bravoro.zendetro.controls.panels {
                     TimeActivate = vwapActivatePicker.Value.Ticks;
                 }
 
-                if (isVWAPEnabled) {
+                if (vwapExpireCheckBox.Checked) {
                     TimeExpire = vwapExpirePicker.Value.Ticks;
                 }
             }
@@ -752,7 +752,7 @@ namespace com.bravoro.zendetro.controls.panels {
             BaseDataCache result = null;
             if (multiDataCache != null) {
                 if (sessionSettings != null) {
-                    multiDataCache.GetDataCache(sessionSettings.VendorNameQuotes);
+                    result = multiDataCache.GetDataCache(sessionSettings.VendorNameQuotes);
                 }
                 if (result == null) {
                     result = multiDataCache.DCache;
@@ -1056,7 +1056,7 @@ namespace com.bravoro.zendetro.controls.panels {
             // activateTimePicker
             // 
             activateTimePicker.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            activateTimePicker.CustomFormat = "hh:mm  EDT";
+            activateTimePicker.CustomFormat = "HH:mm  EDT";
             activateTimePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             activateTimePicker.Location = new System.Drawing.Point(192, 50);
             activateTimePicker.Name = "activateTimePicker";
@@ -1129,7 +1129,7 @@ namespace com.bravoro.zendetro.controls.panels {
             // vwapActivatePicker
             // 
             vwapActivatePicker.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            vwapActivatePicker.CustomFormat = "hh:mm  EDT";
+            vwapActivatePicker.CustomFormat = "HH:mm  EDT";
             vwapActivatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             vwapActivatePicker.Location = new System.Drawing.Point(190, 22);
             vwapActivatePicker.Name = "wvapActivatePicker";
@@ -1140,7 +1140,7 @@ namespace com.bravoro.zendetro.controls.panels {
             // vwapExpirePicker
             // 
             vwapExpirePicker.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            vwapExpirePicker.CustomFormat = "hh:mm  EDT";
+            vwapExpirePicker.CustomFormat = "HH:mm  EDT";
             vwapExpirePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             vwapExpirePicker.Location = new System.Drawing.Point(190, 49);
             vwapExpirePicker.Name = "wvapExpirePicker";
