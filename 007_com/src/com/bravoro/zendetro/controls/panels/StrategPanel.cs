@@ -52,10 +52,6 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 
 
-			this.list2.TypesOfItems = new Type[] { typeof(StrategyItem) };
-			this.list2.DropOperation += new Const.OnDropOperation (list1_DropOperation);
-
-
 			this.VisName = Resources.getResource("panel.strategies");
 
 			this.dockState = State.DockBottom;
