@@ -130,14 +130,19 @@ namespace com.bravoro.zendetro.controls.panels
         {
             LoginScreenBase lg = null;
             {
-                // Only screen types 0 and 1 build a dialog here.
-                if (Const.getLoginScreenType() == 0)
+                // Screen type 1 builds the PowerTrader dialog and type 2 the multistation one; any
+                // other type builds the standard one.
+                if (Const.getLoginScreenType() != 1 && Const.getLoginScreenType() != 2)
                 {
                     lg = new LoginScrNew(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, false);
                 }
                 else if (Const.getLoginScreenType() == 1)
                 {
                     lg = new LoginScreenPowerTrader(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, false);
+                }
+                else
+                {
+                    lg = new LoginScreenMultistation(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, false);
                 }
                 if (lg != null)
                 {
