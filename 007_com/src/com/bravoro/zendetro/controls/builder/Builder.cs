@@ -3232,8 +3232,8 @@ namespace com.bravoro.zendetro.controls.builder
                 result.Line = offset;
                 result.Panel = editor;
                 result.Context = what;
-                result.Length = editor.GetEditor().GetColumnByOffset(offset);
-                result.Column = what.Length;
+                result.Column = editor.GetEditor().GetColumnByOffset(offset);
+                result.Length = what.Length;
             }
             catch
             {

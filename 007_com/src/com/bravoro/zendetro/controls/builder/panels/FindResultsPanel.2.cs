@@ -9,7 +9,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
     /// The results half of the find results panel: one line per hit (file, line number and the
     /// text of that line); a double-click on a line selects its hit in its editor.
     /// A FindResult holds the hit's text offset in Line and the length of the searched text in
-    /// Column (as Builder.CreateFindResult fills it).
+    /// Length (as Builder.CreateFindResult fills it).
     /// </summary>
     partial class FindResultsPanel
     {
@@ -50,7 +50,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             if (result.Panel == null || result.Panel.GetEditor() == null)
                 return;
             result.Panel.ActivatePanel();
-            result.Panel.GetEditor().SelectOffsetRange(result.Line, result.Column);
+            result.Panel.GetEditor().SelectOffsetRange(result.Line, result.Length);
         }
     }
 }
