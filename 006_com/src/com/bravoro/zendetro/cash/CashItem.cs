@@ -213,15 +213,7 @@ namespace com.bravoro.zendetro.cash
                         callback(this, new LoadedItemArgs(this));
                     }
                 }
-                // Callbacks that queued during loading are copied and cleared under the lock but
-                // run outside it, so a callback can start another reload without deadlocking.
-                System.Collections.ArrayList list2 = new System.Collections.ArrayList();
-                lock (this.FLoadSynchonizer)
-                {
-                    list2.AddRange(this.FReloadHistoryCallbackQueue);
-                    this.FReloadHistoryCallbackQueue.Clear();
-                    this.loading = false;
-                }
+                System.Collections.ArrayList list2 = this.TakeQueuedCallbacks();
                 this.OnHistoryReload();
                 foreach (EventHandler handler2 in list2)
                 {
@@ -235,18 +227,25 @@ namespace com.bravoro.zendetro.cash
             catch
             {
                 Utils.log("CashItem::ReloadHistorycallback() fail to load data!", new object[0]);
-                System.Collections.ArrayList pending = new System.Collections.ArrayList();
-                lock (this.FLoadSynchonizer)
-                {
-                    pending.AddRange(this.FReloadHistoryCallbackQueue);
-                    this.FReloadHistoryCallbackQueue.Clear();
-                    this.loading = false;
-                }
-                foreach (EventHandler pendingHandler in pending)
+                foreach (EventHandler pendingHandler in this.TakeQueuedCallbacks())
                 {
                     pendingHandler(this, new LoadedItemArgs(this));
                 }
             }
+        }
+
+        // Callbacks that queued during loading are copied and cleared under the lock but
+        // run outside it, so a callback can start another reload without deadlocking.
+        private System.Collections.ArrayList TakeQueuedCallbacks()
+        {
+            System.Collections.ArrayList list = new System.Collections.ArrayList();
+            lock (this.FLoadSynchonizer)
+            {
+                list.AddRange(this.FReloadHistoryCallbackQueue);
+                this.FReloadHistoryCallbackQueue.Clear();
+                this.loading = false;
+            }
+            return list;
         }
         protected void OnHistoryReload()
         {
