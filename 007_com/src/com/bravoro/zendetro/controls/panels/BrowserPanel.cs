@@ -69,12 +69,10 @@ namespace com.bravoro.zendetro.controls.panels {
         public static void ProcessLink(String url) {
             if (BaseApplication.App.Settings.UseExternalBrowser) {
                 try {
-                    string link = url;
-                    if (!IsWebLink(link) && url.IndexOf(@"www.") > -1 && url.IndexOf(@"www.") < 6)
-                        link = @"http://" + url;
+                    string link = WebLink(url);
                     // Only absolute http or https links are handed to the shell. Other text is
                     // ignored, and any failure to start the process is swallowed.
-                    if (IsWebLink(link)) {
+                    if (link != null) {
                         System.Diagnostics.ProcessStartInfo startInfo =
                             new System.Diagnostics.ProcessStartInfo(link);
                         System.Diagnostics.Process.Start(startInfo);
@@ -89,6 +87,17 @@ namespace com.bravoro.zendetro.controls.panels {
                     p.setUrl(url);
                 }
             }
+        }
+
+        /// <summary>
+        /// The link for an external browser: url itself when it is an absolute http or https link,
+        /// a www. address with http:// put in front, otherwise null.
+        /// </summary>
+        internal static string WebLink(String url) {
+            string link = url;
+            if (!IsWebLink(link) && url.IndexOf(@"www.") > -1 && url.IndexOf(@"www.") < 6)
+                link = @"http://" + url;
+            return IsWebLink(link) ? link : null;
         }
 
         private static bool IsWebLink(String url) {

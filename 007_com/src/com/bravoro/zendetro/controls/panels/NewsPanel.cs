@@ -553,11 +553,8 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 url = itemsno.Content.Trim();
             }
-            Uri webUri;
-            string link = url.IndexOf("www.") > -1 && url.IndexOf("www.") < 6 && url.IndexOf("://") < 0 ? "http://" + url : url;
-            if (bpanel == null && BaseApplication.App.Settings.UseExternalBrowser
-                && Uri.TryCreate(link, UriKind.Absolute, out webUri)
-                && (webUri.Scheme == Uri.UriSchemeHttp || webUri.Scheme == Uri.UriSchemeHttps))
+            string link = BrowserPanel.WebLink(url);
+            if (bpanel == null && BaseApplication.App.Settings.UseExternalBrowser && link != null)
             {
                 try
                 {
