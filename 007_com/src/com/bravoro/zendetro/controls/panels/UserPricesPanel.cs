@@ -356,10 +356,12 @@ namespace com.bravoro.zendetro.controls.panels
                     }
                 }
 
-                // The requests are sent one by one on the UI thread. If a send throws,
-                // setEnable(true) is skipped and the buttons stay disabled. OnApplyClick catches
-                // the exception and only shows the error text.
+                // The requests are sent one by one on the UI thread. If a send throws, the
+                // buttons are enabled again and OnApplyClick catches the exception and shows the
+                // error text.
                 setEnable(false);
+                try
+                {
                 foreach (Hashtable reqObj in req)
                 {
                     const string lastUpdateKeyFormat = "{0}${1}";
@@ -387,7 +389,11 @@ namespace com.bravoro.zendetro.controls.panels
 
                     sendMessage2(threadParams);
                 }
-                setEnable(true);
+                }
+                finally
+                {
+                    setEnable(true);
+                }
 
             }
         }
@@ -658,13 +664,13 @@ namespace com.bravoro.zendetro.controls.panels
 
         void OnUpdateGroups(object sender, EventArgs e)
         {
-            // With no current selection the list is not refreshed on drop-down. This happens when
-            // the group list was empty at start-up.
+            // With no current selection the list is still refreshed on drop-down, and no group is
+            // selected until the user picks one. This happens when the group list was empty at
+            // start-up.
             object selected = comboBoxGroup.SelectedItem;
 
             // Items are matched by reference to the rebuilt list. If the group objects are
             // recreated, the first group is selected instead.
-            if (selected == null) return;
 
             List<UserGroupMessage> userGroups = FApp.MultiDataCache.UserGroupList; 
             comboBoxGroup.Items.Clear();
@@ -677,9 +683,9 @@ namespace com.bravoro.zendetro.controls.panels
             // Setting the selection again would raise SelectedValueChanged. The update flag stops
             // that from reloading the data.
             update = true;
-            if (comboBoxGroup.Items.Contains(selected))
+            if (selected != null && comboBoxGroup.Items.Contains(selected))
                 comboBoxGroup.SelectedItem = selected;
-            else if (userGroups.Count > 0)
+            else if (selected != null && userGroups.Count > 0)
                 comboBoxGroup.SelectedItem = userGroups[0];
             update = false;
         }
