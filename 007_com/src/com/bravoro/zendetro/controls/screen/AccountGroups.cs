@@ -43,6 +43,7 @@ namespace com.bravoro.zendetro.controls.screen
         private ToolStripMenuItem removeAccountToolStripMenuItem;
         private SelectedTableNew ctTable;
         private object[] amountModes = { "Fixed", "Percentage","By Balance" };
+        private bool transactionFinished = false;
 
         protected override void Dispose( bool disposing )
         {
@@ -779,8 +780,7 @@ namespace com.bravoro.zendetro.controls.screen
         }
 
         /// <summary>
-        /// Drop handler for the table. Each TreeNode is removed from CurrentGroup, the group of the
-        /// current selection, not necessarily the node's own root.
+        /// Drop handler for the table. Each TreeNode is removed from the group of its own root node.
         /// </summary>
         private void removeAccounts(object[] nodes)
         {
@@ -789,7 +789,7 @@ namespace com.bravoro.zendetro.controls.screen
                 if (nodes[i] is TreeNode)
                 {
                     string name = ((TreeNode)nodes[i]).Text;
-                    this.CurrentGroup.RemoveAccount(name);
+                    ((AccountRow)FindGroupNode((TreeNode)nodes[i]).Tag).Group.RemoveAccount(name);
                     ((TreeNode)nodes[i]).Remove();
                 }
             }
@@ -813,12 +813,24 @@ namespace com.bravoro.zendetro.controls.screen
         private void button1_Click(object sender, EventArgs e)
         {
             currentManager.FinishTransaction(true);
+            transactionFinished = true;
             this.DialogResult = DialogResult.OK;
         }
 
         private void button2_Click(object sender, EventArgs e)
         {
             currentManager.FinishTransaction(false);
+            transactionFinished = true;
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (!transactionFinished)
+            {
+                currentManager.FinishTransaction(false);
+                transactionFinished = true;
+            }
+            base.OnFormClosed(e);
         }
 
         #region DragDrop
