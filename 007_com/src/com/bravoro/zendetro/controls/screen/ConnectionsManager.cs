@@ -855,15 +855,15 @@ namespace com.bravoro.zendetro.controls.screen
 
         /// <summary>
         /// Refreshes each settings button from VendorServices for the currently selected vendor.
-        /// When a table is returned, it replaces the button's Tag, so the Tag loaded from the
-        /// connection is superseded. When null is returned, the button's visibility and Tag stay as
-        /// they were.
+        /// When a table is returned and the button has no Tag yet, it becomes the button's Tag, so
+        /// a Tag loaded from the connection is kept. Otherwise the button's visibility and Tag stay
+        /// as they were.
         /// </summary>
         private void button1_Click()
         {
             // orders
             Hashtable table = VendorServices.GetOrderLoginParameters((string) vendor.SelectedItem);
-            if (table != null)
+            if (table != null && orderSettingsButton.Tag == null)
             {
                 orderSettingsButton.Visible = hasParameters(table);
                 orderSettingsButton.Tag = table;
@@ -871,7 +871,7 @@ namespace com.bravoro.zendetro.controls.screen
 
             // quotes
             table = VendorServices.GetQuoteLoginParameters((string) vendor2.SelectedItem);
-            if (table != null)
+            if (table != null && quoteSettingsButton.Tag == null)
             {
                 quoteSettingsButton.Visible = hasParameters(table);
                 quoteSettingsButton.Tag = table;
@@ -879,7 +879,7 @@ namespace com.bravoro.zendetro.controls.screen
 
             // history
             table = VendorServices.GetHistoryLoginParameters((string) vendor3.SelectedItem);
-            if (table != null)
+            if (table != null && historySettingsButton.Tag == null)
             {
                 historySettingsButton.Visible = hasParameters(table);
                 historySettingsButton.Tag = table;
