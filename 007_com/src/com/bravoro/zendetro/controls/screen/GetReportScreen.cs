@@ -599,8 +599,8 @@ namespace com.bravoro.zendetro.controls.screen
 
         /// <summary>
         /// Builds one parameter table per data cache, keyed by that cache, so accounts spread over
-        /// several connections produce one request each. Any exception is swallowed, leaving the
-        /// dialog unchanged.
+        /// several connections produce one request each. Any exception is shown to the user and
+        /// the controls are enabled again.
         /// </summary>
         private void getReportButton_Click(object sender, EventArgs e)
         {
@@ -800,8 +800,10 @@ namespace com.bravoro.zendetro.controls.screen
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                setActive(true);
+                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
