@@ -303,8 +303,8 @@ namespace com.bravoro.zendetro.controls.screen
 				else if (groups[i].AllocationType == AllocationType.Proportional)
 				{
 					// Accounts missing from the cache add nothing to the total and keep whatever
-					// amount they held before. If every balance is zero the division yields NaN or
-					// infinity.
+					// amount they held before. If the balances sum to zero each account gets zero
+					// before clamping.
 					double totalBalance = 0;
 					List<Account> accs = new List<Account>(list.Count);
 					for (int j = 0; j < list.Count; j++)
@@ -321,7 +321,7 @@ namespace com.bravoro.zendetro.controls.screen
 							{
 								// Share of the group's balance, so balances 3000 and 1000 with
 								// amount 8 give 6 and 2.
-								list[j].symbolsAmount[symbols[l]] = accs[j].Balance / totalBalance * amount;
+								list[j].symbolsAmount[symbols[l]] = totalBalance != 0 ? accs[j].Balance / totalBalance * amount : 0;
 							}
 					}
 					accs.Clear();
@@ -397,7 +397,7 @@ namespace com.bravoro.zendetro.controls.screen
 						ModOfAmount);
 					//To units
 					if (!BaseApplication.App.Settings.ShowLots)
-						accounts[i].symbolsAmount[symbols[l]] *= instrument.LotSize;
+						accounts[i].symbolsAmount[symbols[l]] *= BaseApplication.App.MultiDataCache.getLotSize(symbols[l], null);
 				}
 			}
 			#endregion
