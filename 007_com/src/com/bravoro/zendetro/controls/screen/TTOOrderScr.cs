@@ -106,6 +106,8 @@ namespace com.bravoro.zendetro.controls.screen
 
 			// Increment and DecimalPlaces are set above, before the values are assigned, so the
 			// numeric controls show the value at the instrument's precision.
+			if (balance > upperTrigger.Maximum)
+				upperTrigger.Maximum = balance * 2;
 			upperTrigger.Value = ( balance );
 
 
@@ -115,6 +117,8 @@ namespace com.bravoro.zendetro.controls.screen
 			if (balance < (decimal)new double())
 				balance = (decimal)new double();
 
+			if (balance > lowerTrigger.Maximum)
+				lowerTrigger.Maximum = balance * 2;
 			lowerTrigger.Value = ( balance  );
 
 			// The last cached quote seeds price so the dialog does not wait for the next tick.
