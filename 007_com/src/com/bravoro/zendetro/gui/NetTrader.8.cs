@@ -182,16 +182,17 @@ namespace com.bravoro.zendetro.gui
                         if (o is string)
                         {
                             string str2 = (string) o;
+                            App.MultiDataCache.ServerProperties[entry2.Key] = str2;
                             continue;
                         }
                         if (o is bool)
                         {
-                            o.ToString().ToLower();
+                            App.MultiDataCache.ServerProperties[entry2.Key] = o.ToString().ToLower();
                             continue;
                         }
                         if (o is int)
                         {
-                            o.ToString().ToLower();
+                            App.MultiDataCache.ServerProperties[entry2.Key] = o.ToString().ToLower();
                         }
                     }
                     return;
@@ -327,12 +328,14 @@ namespace com.bravoro.zendetro.gui
 
         public void mainMenu_actions_panel_properties_Click(object sender, EventArgs e)
         {
-            ActiveWorkSpace.ActivePanel.clickProperties(null, null);
+            if (ActiveWorkSpace.ActivePanel != null)
+                ActiveWorkSpace.ActivePanel.clickProperties(null, null);
         }
 
         public void mainMenu_actions_filter_Click(object sender, EventArgs e)
         {
-            ActiveWorkSpace.ActivePanel.clickFilter(null, null);
+            if (ActiveWorkSpace.ActivePanel != null)
+                ActiveWorkSpace.ActivePanel.clickFilter(null, null);
         }
 
         /// <summary>
@@ -553,7 +556,7 @@ namespace com.bravoro.zendetro.gui
 
         public void mainMenu_actions_export_Click(object sender, EventArgs e)
         {
-            if (this.ActiveWorkSpace != null)
+            if ((this.ActiveWorkSpace != null) && (this.ActiveWorkSpace.ActivePanel != null))
             {
                 IChartPanel activePanel = this.ActiveWorkSpace.ActivePanel as IChartPanel;
                 if (activePanel != null)
