@@ -45,9 +45,8 @@ namespace com.bravoro.zendetro.gui
 			if (this.ActiveWorkSpace != null && this.ActiveWorkSpace.Panels.Count > 0)
 			{
 				ArrayList items = new ArrayList();
-				// Build into a scratch list and retry the whole pass if enumerating the panel
-				// collection throws, so the menu never shows a half-built list. This loop has no
-				// retry limit: it spins until one full pass over the panels succeeds.
+				// Build into a scratch list and drop the panel entries if enumerating the panel
+				// collection throws, so the menu never shows a half-built list. The pass runs once.
 				while (true)
 				{
 					items.Clear();
@@ -65,7 +64,7 @@ namespace com.bravoro.zendetro.gui
 					}
 					catch (Exception)
 					{
-						continue;
+						items.Clear();
 					}
 					break;
 				}
@@ -75,7 +74,7 @@ namespace com.bravoro.zendetro.gui
 				}
 				// The separator under the layout commands shows only when at least one panel entry
 				// follows it.
-				this.menuWindows_separator2.Visible = true;
+				this.menuWindows_separator2.Visible = items.Count > 0;
 				return;
 			}
 			// With no workspace or no panels the list is just the layout commands, and a trailing
