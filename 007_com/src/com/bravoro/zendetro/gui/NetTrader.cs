@@ -322,7 +322,7 @@ namespace com.bravoro.zendetro.gui
         {
             get
             {
-                return TradePanel.TradePanelInstance.VisualStyle;
+                return TradePanel.TradePanelInstance != null ? TradePanel.TradePanelInstance.VisualStyle : base.Style;
             }
             // Applies the style to the form, to the shared trade panel when one exists, to the
             // workspace tabs and to the status bar, so all of them look the same.
