@@ -565,7 +565,7 @@ namespace com.bravoro.zendetro.gui.element
                 if (MultySelectChanged != null)
                     MultySelectChanged(this.Text);
             }
-            catch { }
+            catch { skipChangeEvent = false; }
         }
 
         private void toolTip_LostFocuse(string item)
@@ -753,10 +753,9 @@ namespace com.bravoro.zendetro.gui.element
             //根据不同的鼠标消息进行处理
             if (wParam.ToInt32() == WM_LBUTTONDOWN) //鼠标点击
             {
-                HideToolTip();
-                // A non-zero return blocks the click from reaching its window, so the click that
-                // closes the popup is not passed on.
-                return -1;
+                // A click outside the popup closes it; the click itself is always passed on.
+                if (!toolTip.Bounds.Contains(new Point(MyMouseHookStruct.CursorPosition.x, MyMouseHookStruct.CursorPosition.y)))
+                    HideToolTip();
             }
             return CallNextHookEx(hookStr, nCode, wParam, lParam);
         }
