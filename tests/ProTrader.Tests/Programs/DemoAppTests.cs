@@ -34,5 +34,18 @@ namespace ProTrader.Tests.Programs
                 }
             }
         }
+
+        /// <summary>An empty grid showing its total row, regrouped: one total row, not a stray one and a new one.</summary>
+        [Fact]
+        public void EmptyGridKeepsOneTotalRowThroughARegroup()
+        {
+            using (AdvancedDataGridView grid = new AdvancedDataGridView { AllowUserToAddRows = false })
+            {
+                grid.Columns.Add(new AdvancedDataGridViewTextBoxColumn("", "", AdvancedDataGridViewTextBoxColumnSortRule.None));
+                grid.ShowTotal = true;
+                grid.RegroupRows();
+                Assert.Single(grid.Rows.Cast<DataGridViewRow>());
+            }
+        }
     }
 }

@@ -1206,8 +1206,11 @@ namespace com.bravoro.zendetro.gui.element {
         // Each time true is assigned, a new total row is built and appended.
         if (value) {
           CreateTotals();
-        } else if (TotalRow != null)
-          removeRowSimple(TotalRow);
+        } else if (TotalRow != null) {
+          TotalDataGridViewRow totalRow = TotalRow;
+          showTotal = false;
+          removeRowSimple(totalRow);
+        }
         showTotal = value;
       }
     }
@@ -1289,7 +1292,7 @@ namespace com.bravoro.zendetro.gui.element {
           }
 
         if (column.TotalType == AdvancedDataGridViewTextBoxColumnTotalType.Average)
-          totalValue /= RowsCount;
+          totalValue /= RowsCountWithoutGroups;
         System.Globalization.NumberFormatInfo format = new System.Globalization.NumberFormatInfo();
         // Two decimals are shown only for a fractional result, with a space as the group
         // separator. For example, 1234.5 becomes "1 234.50" and 1234 becomes "1 234".
@@ -1725,7 +1728,7 @@ namespace com.bravoro.zendetro.gui.element {
     }
 
     public void SetGroupedColumn(int index, int groupColumnDirection) {
-      SetGrouping(0, groupColumnDirection);
+      SetGrouping(0, index);
 
     }
 
@@ -2083,13 +2086,13 @@ namespace com.bravoro.zendetro.gui.element {
 
     protected override void OnCellMouseEnter(DataGridViewCellEventArgs e) {
       base.OnCellMouseEnter(e);
-      if (allowColumnFiltering && e.RowIndex == -1) {
+      if (allowColumnFiltering && e.RowIndex == -1 && e.ColumnIndex != -1) {
         InvalidateCell(Columns[e.ColumnIndex].HeaderCell);
       }
     }
     protected override void OnCellMouseLeave(DataGridViewCellEventArgs e) {
       base.OnCellMouseLeave(e);
-      if (allowColumnFiltering && e.RowIndex == -1) {
+      if (allowColumnFiltering && e.RowIndex == -1 && e.ColumnIndex != -1) {
         InvalidateCell(Columns[e.ColumnIndex].HeaderCell);
       }
     }
@@ -2708,13 +2711,17 @@ namespace com.bravoro.zendetro.gui.element {
     protected override void OnEditingControlShowing(DataGridViewEditingControlShowingEventArgs e) {
       if (CurrentCell is NumericUpDownCell) {
         NumericUpDown numeric = e.Control as NumericEditingControl;
-        if (numeric != null)
+        if (numeric != null) {
+          numeric.ValueChanged -= numeric_ValueChanged;
           numeric.ValueChanged += numeric_ValueChanged;
+        }
       }
       if (CurrentCell is AdvancedDataGridViewComboBoxCell) {
         AdvancedDataGridViewComboBoxEditingControl comboBox = e.Control as AdvancedDataGridViewComboBoxEditingControl;
-        if (comboBox != null)
+        if (comboBox != null) {
+          comboBox.SelectedIndexChanged -= comboBox_SelectedIndexChanged;
           comboBox.SelectedIndexChanged += comboBox_SelectedIndexChanged;
+        }
       }
 
       base.OnEditingControlShowing(e);
@@ -3521,11 +3528,10 @@ namespace com.bravoro.zendetro.gui.element {
                   result = string.Compare(row1.Cells[columnIndex].Value.ToString(), row2.Cells[columnIndex].Value.ToString()) * (int)sortDirections[columnIndex];
                   break;
                 case AdvancedDataGridViewTextBoxColumnSortRule.Numeric: {
-                    // Numeric columns are unboxed straight to double. A cell holding an int or
-                    // float goes to the outer catch, which shows a message box and returns 0 for
-                    // the pair.
-                    double value1 = (double)row1.Cells[columnIndex].Value;
-                    double value2 = (double)row2.Cells[columnIndex].Value;
+                    // Numeric columns are converted to double, so cells holding an int or float
+                    // compare by value.
+                    double value1 = Convert.ToDouble(row1.Cells[columnIndex].Value);
+                    double value2 = Convert.ToDouble(row2.Cells[columnIndex].Value);
                     if (value1 > value2)
                       result = 1;
                     else if (value1 < value2)
