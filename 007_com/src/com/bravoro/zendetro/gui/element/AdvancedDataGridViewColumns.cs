@@ -18,9 +18,9 @@ namespace com.bravoro.zendetro.gui.element
         {
             Keys keyCode = (Keys)(int)msg.WParam & Keys.KeyCode;
 
-            // Handles both key-down (0x100) and character (0x102) messages, so the row move is not
-            // left to default handling.
-            if (msg.Msg == 0x100 || msg.Msg == 0x0102)
+            // Handles key-down (0x100) messages, and character (0x102) messages for Enter, so the
+            // row move is not left to default handling.
+            if (msg.Msg == 0x100 || (msg.Msg == 0x0102 && keyCode == Keys.Return))
             {
                 switch (keyCode)
                 {
