@@ -340,6 +340,7 @@ namespace com.bravoro.zendetro.gui.element
 				e.Graphics.RotateTransform(-90);
 				e.Graphics.TranslateTransform(-ownRect.Height, 0);
 				ownRect.Width = this.ClientRectangle.Height;
+				ownRect.Height = this.ClientRectangle.Width;
 				ownRect.Y += 1;
 
 				e.Graphics.DrawString(Text, this.Font, active ? activeBrush : brPassive, ownRect, TextFormat);
