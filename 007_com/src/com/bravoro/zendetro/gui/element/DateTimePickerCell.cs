@@ -51,8 +51,8 @@ namespace com.bravoro.zendetro.gui.element
             }
 
 
-            // Value must be a boxed DateTime; a null or other type throws.
-            value.Value = (DateTime)Value;
+            // A null or non-DateTime value falls back to the default new-row value.
+            value.Value = Value is DateTime ? (DateTime)Value : (DateTime)DefaultNewRowValue;
         }
         public override Type EditType
         {
