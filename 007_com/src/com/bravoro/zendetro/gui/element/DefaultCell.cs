@@ -71,7 +71,8 @@ namespace com.bravoro.zendetro.gui.element
 				values[i] = item.getColumnLabel(i, null, out lastValue);
 			}
  // The title strip shows the label of column 0.
- name = item.getColumnLabel(0, null, out lastValue);
+ if (item != null)
+ 	name = item.getColumnLabel(0, null, out lastValue);
  this.Refresh();
 		}
 		protected override void OnPaint(PaintEventArgs e)
@@ -188,6 +189,7 @@ namespace com.bravoro.zendetro.gui.element
 				if (txtDescShort != null)
 				{
 					string newShortDesc = txtDescShort.Text.Trim();
+					CloseEditBox();
 					if(newShortDesc == "")
 					{
 						base.OnRemoveItem();
@@ -199,9 +201,22 @@ namespace com.bravoro.zendetro.gui.element
 			}
 			else
 			{
+				CloseEditBox();
 				if(item == null)
 					base.OnRemoveItem();
 			}
+		}
+
+		private void CloseEditBox()
+		{
+			if (txtDescShort == null)
+				return;
+			TextBox box = txtDescShort;
+			txtDescShort = null;
+			box.KeyDown -= new KeyEventHandler(txtDescShort_KeyDown);
+			box.LostFocus -= new EventHandler(txtDescShort_LostFocus);
+			this.Controls.Remove(box);
+			box.Dispose();
 		}
 
 		/// <summary>
