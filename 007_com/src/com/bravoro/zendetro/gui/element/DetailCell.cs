@@ -102,8 +102,8 @@ namespace com.bravoro.zendetro.gui.element {
         private string[] splittedPrice = new string[3];
 
         public DetailCell() : base() {
-            // DataGridView is still null during construction, so this gives null; SetValue fills
-            // it in later when needed.
+            // DataGridView is still null during construction, so this gives null; SetValue or
+            // Paint fills it in later when needed.
             _adgv = DataGridView as AdvancedDataGridView;
             sf = new StringFormat();
             sf.Alignment = StringAlignment.Near;
@@ -141,9 +141,11 @@ namespace com.bravoro.zendetro.gui.element {
                     else
                         return;
                 } else if (_barType == AdvancedDataGridViewTextBoxColumnViewModeBarType.RelativeColumn) {
-                    // The value is read from this column at the row held in BarTypeRelativeColumn.
+                    // The value is read from the column held in BarTypeRelativeColumn at this row.
                     // Any type other than float, double, int or long leaves max at 0.
-                    _relativeValue = _adgv[ColumnIndex, _barTypeRelativeColumn].Value;
+                    if (_adgv == null)
+                        _adgv = DataGridView as AdvancedDataGridView;
+                    _relativeValue = _adgv[_barTypeRelativeColumn, rowIndex].Value;
                     if (_relativeValue != null) {
                         if (_relativeValue is float)
                             max = (float)_relativeValue;
