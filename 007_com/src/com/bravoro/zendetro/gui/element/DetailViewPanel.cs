@@ -50,6 +50,12 @@ namespace com.bravoro.zendetro.gui.element
 				{
 					components.Dispose();
 				}
+
+				if (currentItem != null)
+				{
+					currentItem.removeItemListener(this);
+					currentItem = null;
+				}
 			}
 			base.Dispose( disposing );
 		}
