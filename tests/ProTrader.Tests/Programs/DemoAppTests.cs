@@ -47,5 +47,20 @@ namespace ProTrader.Tests.Programs
                 Assert.Single(grid.Rows.Cast<DataGridViewRow>());
             }
         }
+
+        /// <summary>Three grouping levels: a collapsed subgroup, its parent collapsed and opened again. The subgroup's own subgroup header stays hidden.</summary>
+        [Fact]
+        public void ReopenedGroupKeepsTheHeadersUnderACollapsedSubgroupHidden()
+        {
+            GroupDataGridViewRow top = new GroupDataGridViewRow(), middle = new GroupDataGridViewRow(), bottom = new GroupDataGridViewRow();
+            bottom.assignRows.Add(new DataGridViewRow());
+            middle.assignRows.Add(bottom);
+            top.assignRows.Add(middle);
+            middle.Collapse = true;
+            top.Collapse = true;
+            top.Collapse = false;
+            Assert.True(middle.Visible);
+            Assert.False(bottom.Visible);
+        }
     }
 }

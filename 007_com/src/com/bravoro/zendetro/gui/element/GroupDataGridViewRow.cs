@@ -184,7 +184,7 @@ namespace com.bravoro.zendetro.gui.element
             for (a = 0; a < row.assignRows.Count; a++)
             {
                 if (row.assignRows[a] is GroupDataGridViewRow)
-                    ProcessChildGroupes((GroupDataGridViewRow)row.assignRows[a], visible);
+                    ProcessChildGroupes((GroupDataGridViewRow)row.assignRows[a], visible && !row.Collapsed);
                 else
                 {
                     if (visible)
