@@ -46,7 +46,7 @@ namespace com.bravoro.zendetro.gui.element {
         public void Clear(GroupLevelEnum groupLevel)
         {
             int startingIndex = (int)groupLevel;
-            for (int i = startingIndex; i < (3-startingIndex); i++)
+            for (int i = startingIndex; i < 3; i++)
                 GroupIndex[i] = -1;
         }
 
