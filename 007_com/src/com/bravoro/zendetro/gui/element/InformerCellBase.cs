@@ -49,7 +49,7 @@ namespace com.bravoro.zendetro.gui.element
 		/// <summary>
 		/// Return Price for buy or sell action
 		/// </summary>
-		/// <param name="m_lBuySell">BUY(10001) or SELL</param>
+		/// <param name="m_lBuySell">SELL(10001) or BUY(10000)</param>
 		/// <returns>price value</returns>
 		protected virtual double GetPrice(int m_lBuySell)
 		{
@@ -60,8 +60,8 @@ namespace com.bravoro.zendetro.gui.element
 				return 0;
 			}
 
-			// 10001 is a buy, and a buy is priced at the Bid. Every other value is priced at the
-			// Ask.
+			// 10001 is a sell, and a sell is priced at the Bid. Every other value (a buy) is priced
+			// at the Ask.
 			return m_lBuySell == 10001 ? infor.instrument.LastQuote.Bid : infor.instrument.LastQuote.Ask;
 		}
 
