@@ -364,7 +364,7 @@ namespace com.bravoro.zendetro.gui.element
 			if (r != null)
 			{
 				IInstrument selected = BaseApplication.App.MultiDataCache.getInstrumentByName(r);
-				if (selected != null)
+				if (selected != null && item != null)
 				{
 					((Infor)item).changeSymbol(selected.Name);
 					UpdateData();
