@@ -63,6 +63,30 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void SymbolDraggedFromTheLookupIsTheInstrumentNotItsCaption()
+        {
+            Open();
+            InstrumentTypeMessage fx = new InstrumentTypeMessage();
+            fx.TypeId = 1;
+            fx.TypeName = "FX";
+            feed.newMessage(fx);
+            InstrumentMessage gbp = new InstrumentMessage();
+            gbp.Name = "GBP/USD";
+            gbp.TypeId = 1;
+            gbp.Descr = "Emulated";
+            feed.newMessage(gbp);
+            ProTrader.Tests.Screens2.Branding.Load();
+            InstrumentsLookup lookup = new InstrumentsLookup();
+            lookup.CreateControl();
+            lookup.NeedToSelect = "GBP/USD";
+            lookup.Populate();
+
+            // The node reads "GBP/USD (Emulated)"; the drag hands over the instrument's own name.
+            Assert.Equal(new[] { "GBP/USD" }, lookup.getSelectedSymbols().ToArray());
+            lookup.Dispose();
+        }
+
+        [Fact]
         public void DraggingTheRangeOverviewMovesTheViewByTheDraggedBars()
         {
             Open();

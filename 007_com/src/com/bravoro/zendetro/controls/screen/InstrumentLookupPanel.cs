@@ -48,6 +48,12 @@ namespace com.bravoro.zendetro.controls.screen
             instrumentsLookup.Tick();
         }
 
+        public override void destroy()
+        {
+            instrumentsLookup.Destroy();
+            base.destroy();
+        }
+
         void instrumentsLookup_DialogModeResult(DialogResult res)
         {
             DialogResult = res;

@@ -98,6 +98,15 @@ namespace com.bravoro.zendetro.gui.element
 			BaseApplication.App.MultiDataCache.AddMultiInstrument -= new StringHandler(multiInstrument_Added);
 			BaseApplication.App.MultiDataCache.RemoveMultiInstrument -= new StringHandler(_advancedSearch_CriteriaChanged);
 			BaseApplication.App.MultiDataCache.RenameMultiInstrumentEvent -= new StringStringHandler(_advancedSearch_CriteriaChanged);
+			System.Collections.ArrayList ins = BaseApplication.App.MultiDataCache.GetInstrumentListByType();
+			for (int i = 0; i < ins.Count; i++)
+			{
+				IInstrument instrument = ins[i] as IInstrument;
+				if (instrument != null)
+				{
+					instrument.Update -= new EventHandler(instrument_update);
+				}
+			}
 		}
 
 		void updateTypeList()
@@ -190,6 +199,7 @@ namespace com.bravoro.zendetro.gui.element
 			ht_type.Clear();
 
 			currentRefIndex = 0;
+			NeedToSelectNodes = null;
 
 			Node nodeMultiInstrs = null;
 
@@ -701,6 +711,7 @@ namespace com.bravoro.zendetro.gui.element
 			{
 				node.Text = node.Text + " (" + instrument.getCompanyName() + ")";
 			}
+			instrument.Update -= new EventHandler(instrument_update);
 			instrument.Update += new EventHandler(instrument_update);
 		}
 
@@ -759,9 +770,14 @@ namespace com.bravoro.zendetro.gui.element
 			{
 				for (int i = 0; i < treeView.SelectedNodes.Count; i++)
 				{
-					if (!((LookupItem)treeView.SelectedNodes[i].Tag).IsGroup)
+					LookupItem item = (LookupItem)treeView.SelectedNodes[i].Tag;
+					if (!item.IsGroup)
 					{
-						result.Add(treeView.SelectedNodes[i].Text);
+						if (item.IsRef)
+						{
+							item = (LookupItem)((Node)item.Value).Tag;
+						}
+						result.Add(item.Value.ToString());
 					}
 				}
 			}
