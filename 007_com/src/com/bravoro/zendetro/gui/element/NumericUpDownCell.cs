@@ -130,6 +130,7 @@ namespace com.bravoro.zendetro.gui.element
             // part.
             if (value != null && value.Length > 0 && !char.IsNumber(value[0]) && value[0] != '-')
             {
+                this.value = value;
                 priceParts[0] = value;
                 priceParts[1] = "";
                 priceParts[2] = "";
@@ -281,7 +282,7 @@ namespace com.bravoro.zendetro.gui.element
         }
         public override object DefaultNewRowValue
         {
-            get { return 0; }
+            get { return 0.0; }
         }
     }
     #endregion
