@@ -26,13 +26,24 @@ namespace com.bravoro.zendetro.gui.element
 
 		public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
 		{
-			base.InitializeEditingControl (rowIndex, initialFormattedValue, dataGridViewCellStyle);
+			object raw = GetValue(rowIndex);
+			base.InitializeEditingControl (rowIndex, raw == null ? "" : raw.ToString(), dataGridViewCellStyle);
 			// The editing control exists only after the base call, so the mask must be set
 			// afterwards.
 			TextBox tbox = DataGridView.EditingControl as TextBox;
 			if (tbox != null)
 			{
 				tbox.PasswordChar = '*';
+			}
+		}
+
+		public override void DetachEditingControl()
+		{
+			TextBox tbox = DataGridView == null ? null : DataGridView.EditingControl as TextBox;
+			base.DetachEditingControl();
+			if (tbox != null)
+			{
+				tbox.PasswordChar = '\0';
 			}
 		}
 	}
