@@ -364,7 +364,8 @@ namespace com.bravoro.zendetro.gui.element
                     {
                         // Only the first info line is searched. Once the "Comments:" marker is
                         // stripped, this is usually the comment text.
-                        string info = GetInfo(xml)[1];
+                        string[] infoLines = GetInfo(xml);
+                        string info = infoLines.Length > 0 ? infoLines[0] : "";
                         info = info.Replace("Comments:", "");
                         if (!IsMatch(sorted[i], pattern) && !IsMatch(info, pattern))
                         {
