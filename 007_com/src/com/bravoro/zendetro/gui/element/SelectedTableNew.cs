@@ -2048,7 +2048,7 @@ namespace com.bravoro.zendetro.gui.element
 							ExportExcelRow(2, item);
 							lock(excelRows) {
 								for(int i = 0; i < table.Rows.Count; i++) {
-									excelRows[table.Rows[i].Tag] = i+2;
+									excelRows[table.Rows[i].Tag] = i+3;
 								}
 							}
 						}
