@@ -121,7 +121,7 @@ namespace com.bravoro.zendetro.gui.element
         }
         public override object DefaultNewRowValue
         {
-            get { return 0; }
+            get { return 0.0; }
         }
 
     }
