@@ -61,7 +61,9 @@ namespace com.bravoro.zendetro.gui.element {
 
             Rectangle b = cellBounds;
             b.Y += 2;
-            // The cast assumes value is a boxed int. A null or DBNull value would throw here.
+            // Only a boxed int value is drawn; a null or DBNull value leaves the cell empty.
+            if (!(value is int))
+                return;
             DrawEntry(graphics, (int)value, b, cellStyle.ForeColor, (int)value);
         }
         public override void DetachEditingControl() {
