@@ -36,7 +36,7 @@ namespace com.bravoro.zendetro.gui.element
         {
             get
             {
-                if (fformatedValue != null) return false;
+                if (fformatedValue == null) return false;
                 return true;
             }
         }
