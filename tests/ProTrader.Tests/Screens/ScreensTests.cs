@@ -273,5 +273,23 @@ namespace ProTrader.Tests.Screens
                 Assert.NotEqual(account.formatPrice(0d), bidValue.Text);
             }
         }
+
+        [Fact]
+        public void DoubleClickOnAConfirmationsCaptionKeepsItsTitle()
+        {
+            System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (com.bravoro.zendetro.controls.screen.ConfirmationScreen screen = new com.bravoro.zendetro.controls.screen.ConfirmationScreen())
+            {
+                TitleToolStrip strip = (TitleToolStrip)screen.GetType().GetField("titleToolStrip", any).GetValue(screen);
+                ToolStripItem caption = (ToolStripItem)typeof(TitleToolStrip).GetField("captionLabel", any).GetValue(strip);
+                strip.SetBounds(0, 0, 300, 19);
+                strip.PerformLayout();
+                Point inside = new Point(caption.Bounds.Left + caption.Bounds.Width / 2, caption.Bounds.Top + caption.Bounds.Height / 2);
+
+                // A dialog's title has no panel name to edit: the double click leaves the caption as it was.
+                typeof(TitleToolStrip).GetMethod("OnMouseDoubleClick", any).Invoke(strip, new object[] { new MouseEventArgs(MouseButtons.Left, 2, inside.X, inside.Y, 0) });
+                Assert.True(caption.Available);
+            }
+        }
     }
 }

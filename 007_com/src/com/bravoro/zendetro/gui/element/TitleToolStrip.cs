@@ -733,7 +733,8 @@ namespace com.bravoro.zendetro.gui.element
 
         /// <summary>
         /// Writes back only when the text actually changed, so Renamed is set only by a real edit.
-        /// Cancelling leaves VisName untouched. Both paths restore the caption label.
+        /// Cancelling leaves VisName untouched and puts it back in the box, so the focus loss as the
+        /// box hides commits nothing. Both paths restore the caption label.
         /// </summary>
         private void rename_Finish(bool commit)
         {
@@ -741,6 +742,10 @@ namespace com.bravoro.zendetro.gui.element
             {
                 ((ApplicationPanelNew)currentForm).VisName = renameTextBox.Text;
                 ((ApplicationPanelNew)currentForm).Renamed = true;
+            }
+            else if (!commit)
+            {
+                renameTextBox.Text = ((ApplicationPanelNew)currentForm).VisName;
             }
 
             renameTextBox.Visible = false;
@@ -753,6 +758,8 @@ namespace com.bravoro.zendetro.gui.element
         /// </summary>
         private void showRenameBox()
         {
+            if (!(currentForm is ApplicationPanelNew))
+                return;
             captionLabel.Visible = false;
             renameTextBox.Visible = true;
             renameTextBox.Text = ((ApplicationPanelNew)currentForm).VisName;
