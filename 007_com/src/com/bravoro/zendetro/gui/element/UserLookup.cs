@@ -545,7 +545,7 @@ namespace com.bravoro.zendetro.gui.element {
                 int status = advancedSearchUserLookup.UserStatus;
                 if (status != -1)
                 {
-                    if (status == (int)user.Status)
+                    if (status != (int)user.Status)
                         return;
                 }
 
