@@ -92,5 +92,18 @@ namespace ProTrader.Tests.Screens2
             Assert.Contains("EUR/USD", Column(positionRow, 0) + " " + Column(positionRow, 1) + " " + Column(positionRow, 2));
             PlatformExecution.AlertEvent -= AlertPanel.AddAlert; // the static handler each TradePanel adds
         }
+
+        [Fact]
+        public void DetailPanelWithoutASymbolTakesChangedSettings()
+        {
+            Branding.Load();
+            IMessageListener feed;
+            BaseApplication app = Connect(out feed);
+            MainWindow.Get();
+            com.bravoro.zendetro.gui.panel.DetailPanel detail = new com.bravoro.zendetro.gui.panel.DetailPanel(app, null);
+            detail.UpdateSettings(true); // as the settings dialog does for every open panel
+            detail.destroy();
+            detail.Dispose();
+        }
     }
 }

@@ -302,7 +302,8 @@ namespace com.bravoro.zendetro.gui.panel {
         }
         public override void UpdateSettings(bool showLots) {
             base.UpdateSettings(showLots);
-            // This reads instrument.Name without checking instrument for null.
+            // Nothing is refreshed while no instrument is selected.
+            if (instrument == null) return;
             Quote3Message[] l = com.bravoro.zendetro.BaseApplication.App.MultiDataCache.GetTrades(instrument.Name);
             if (l != null && l.Length > 0) {
                 newQuote(l[l.Length - 1]);
@@ -739,6 +740,8 @@ namespace com.bravoro.zendetro.gui.panel {
         /// instrument's DataCache.QuoteController.
         /// </summary>
         public override void destroy() {
+            if (FApp != null)
+                FApp.MultiDataCache.OnAddInstrumentEvent -= new OnAddInstrumentDelegate(OnAddInstrument);
             if (instrument != null && FApp!=null) {
                 FApp.MultiDataCache.removeListener(instrument.Name, this, QuoteMessage.Quote1Type);
                 FApp.MultiDataCache.removeListener(instrument.Name, this, QuoteMessage.Quote3Type);
