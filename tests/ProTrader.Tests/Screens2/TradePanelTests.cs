@@ -105,5 +105,37 @@ namespace ProTrader.Tests.Screens2
             detail.destroy();
             detail.Dispose();
         }
+
+        [Fact]
+        public void LadderKeepsItsAsksWhenTheFarthestAskIsHidden()
+        {
+            Branding.Load();
+            IMessageListener feed;
+            BaseApplication app = Connect(out feed);
+            InstrumentMessage instrument = new InstrumentMessage();
+            instrument.Name = "EUR/USD";
+            feed.newMessage(instrument);
+            com.bravoro.zendetro.gui.panel.Level2Panel ladder = new com.bravoro.zendetro.gui.panel.Level2Panel("", null);
+            ladder.ViewMode = com.bravoro.zendetro.gui.panel.Level2ViewMode.SingleGrid;
+            ladder.Instrument = app.MultiDataCache.getInstrumentByName("EUR/USD"); // subscribes to the book
+            ladder.marketMakersVisibility["HIDE"] = false; // as the market-maker filter sets it
+            foreach (string quote in new[] { "ARCA 2 1.21", "HIDE 2 1.22", "ARCA 1 1.19" })
+            {
+                string[] part = quote.Split(' ');
+                Quote2Message level = new Quote2Message();
+                level.Symbol = "EUR/USD";
+                level.MMID = part[0];
+                level.Side = int.Parse(part[1]);
+                level.Price = float.Parse(part[2], System.Globalization.CultureInfo.InvariantCulture);
+                level.Size = 1;
+                feed.newMessage(level);
+            }
+            com.bravoro.zendetro.cash.Level2CashItem book = ladder.Instrument.DataCache.QuoteController.GetLevel2Cash("EUR/USD");
+            for (int i = 0; i < 100 && book.Asks.Count + book.Bids.Count < 3; i++)
+                System.Threading.Thread.Sleep(50);
+            ladder.DoUpdate();
+            Assert.Equal(2, ladder.FSingleGrid.Rows.Count); // the ARCA ask above the ARCA bid
+            ladder.Dispose();
+        }
     }
 }

@@ -643,6 +643,10 @@ namespace com.bravoro.zendetro.gui.panel {
         /// rows in total.
         /// </summary>
         private void UpdateSingleGrid(AdvancedDataGridView grid, Level2Collection asks, Level2Collection bids) {
+            if (grid.InvokeRequired) {
+                grid.BeginInvoke((MethodInvoker)delegate { UpdateSingleGrid(grid, asks, bids); });
+                return;
+            }
             EnsureRowCount(FSingleGrid.Rows, Math.Min(asks.Count + bids.Count, 500));
             int shown = 0;
 
@@ -660,7 +664,7 @@ namespace com.bravoro.zendetro.gui.panel {
                 while (true) {
                     Level2Item askItem = asks.Current;
                     if (askItem != null) {
-                        if (shown >= 250)
+                        if (shown >= 250 || askRow < 0)
                             break;
                         Quote2Message askQuote = askItem.Quote;
 
@@ -687,7 +691,7 @@ namespace com.bravoro.zendetro.gui.panel {
                             askRow--;
                             shown++;
                         } else {
-                            grid.Rows.RemoveAt(--askRow);
+                            grid.Rows.RemoveAt(askRow--);
                         }
                     }
                     if (!asks.HasNext()) {
@@ -1328,7 +1332,14 @@ namespace com.bravoro.zendetro.gui.panel {
                     }
                     break;
                 case 4:
-                    if (gridView == FSingleGrid && clickSymbol != null && symbol != null) {
+                    if (gridView == FSingleGrid)
+                        goto default;
+                    break;
+                case 6:
+                    // In the two-grid view column 6 is the route, not the price.
+                    if (gridView != FSingleGrid)
+                        goto default;
+                    if (clickSymbol != null && symbol != null) {
                         clickSymbol(this, new PriceClickArgs(symbol,
                            Single.Parse(gridView[e.ColumnIndex, e.RowIndex].Value.ToString()), clickedMMID, 0, ""));
                     }
