@@ -30,6 +30,8 @@ namespace com.bravoro.zendetro.gui.panel
 		
 		private AdvancedDataGridView headerGrid;
 		
+		private AdvancedDataGridView menuGrid;
+		
 
 		public OptionsPanel(com.bravoro.zendetro.BaseApplication app):base(app)
 		{
@@ -319,6 +321,7 @@ namespace com.bravoro.zendetro.gui.panel
 		{
             if (this.headerGrid != null)
             {
+                this.menuGrid = this.headerGrid;
                 this.headerGrid.ColumnHeaderContextMenu.Show(Cursor.Position);
                 // The remembered grid is cleared after one use, so a later right-click outside the
                 // header shows the panel menu.
@@ -335,12 +338,12 @@ namespace com.bravoro.zendetro.gui.panel
 		
 		public override void  clickColumnManager(Object sender, System.EventArgs e)
 		{
-			if (this.headerGrid != null)
+			if (this.menuGrid != null)
 			{
-				ColumnsManagerScreen ColumnsManagerScreen = new ColumnsManagerScreen(this.headerGrid.Columns, this.VisName);
+				ColumnsManagerScreen ColumnsManagerScreen = new ColumnsManagerScreen(this.menuGrid.Columns, this.VisName);
 				if (ColumnsManagerScreen.ShowDialog() == DialogResult.OK)
 				{
-                    this.headerGrid.SetColumnsProperties(ColumnsManagerScreen.GetColumnCollection);
+                    this.menuGrid.SetColumnsProperties(ColumnsManagerScreen.GetColumnCollection);
 				}
 			}
 			return;
