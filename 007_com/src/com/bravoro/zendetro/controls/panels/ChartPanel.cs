@@ -1687,6 +1687,7 @@ namespace com.bravoro.zendetro.controls.panels
 				else
 				{
 					ApplicationPanelNew newPanel = TradePanel.TradePanelInstance.addNewOrderPanel(true, true);
+					if (newPanel == null) return;
 					newPanel.changeSymbol(getSymbol(), false);
 					IOrderCompositPanel orderPanel = newPanel as IOrderCompositPanel;
 					if(orderPanel != null)

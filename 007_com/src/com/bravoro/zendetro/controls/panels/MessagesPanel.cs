@@ -165,6 +165,7 @@ namespace com.bravoro.zendetro.controls.panels
 					break;
 				case UserActionType.Order:
 					ApplicationPanelNew panelOrder = TradePanel.TradePanelInstance.addNewOrderPanel(true, true);
+					if (panelOrder == null) break;
 					panelOrder.changeSymbol(Utils.defaultSymbol, true);
 					// Composite order panels take the short Login, others take FullLogin through
 					// changeAccount.

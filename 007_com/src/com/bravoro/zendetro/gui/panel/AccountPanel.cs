@@ -450,6 +450,7 @@ namespace com.bravoro.zendetro.gui.panel {
                     ApplicationPanelNew addNewOrderPanel =
                         TradePanel.TradePanelInstance.
                             addNewOrderPanel(true, true);
+                    if (addNewOrderPanel == null) return;
                     addNewOrderPanel.changeSymbol(
                         Utils.defaultSymbol, true);
                     if (addNewOrderPanel is

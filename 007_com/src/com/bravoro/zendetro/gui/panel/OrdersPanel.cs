@@ -1113,9 +1113,10 @@ namespace com.bravoro.zendetro.gui.panel
                 string symbol = order.Instrument.Name;
                 if ((tradePanel != null) && (symbol != null) && (symbol.Length > 0))
                     tradePanel.changeSymbol(symbol, false);
-                // tradePanel is checked for null only before changeSymbol. This call assumes
-                // addNewOrderPanel returned a panel.
-                tradePanel.changeAccount(order.Account.FullAccString, false);
+                // tradePanel is checked for null before changeSymbol and before this call, since
+                // addNewOrderPanel may return no panel.
+                if (tradePanel != null)
+                    tradePanel.changeAccount(order.Account.FullAccString, false);
                 if (tradePanel is IOrderCompositPanel)
                     ((IOrderCompositPanel)tradePanel).SetClosePosId("#" + order.OrderNumber);
             }

@@ -1227,6 +1227,7 @@ namespace com.bravoro.zendetro.gui.panel
             {
                 com.bravoro.zendetro.controls.panels.TradePanel tradePanel = controls.panels.TradePanel.TradePanelInstance;
                 controls.panels.ApplicationPanelNew pane = tradePanel.addNewOrderPanel(true, true);
+                if (pane == null) return;
                 pane.changeSymbol(position.Instrument.Name, true);
                 ((controls.panels.IOrderCompositPanel)pane).SetAccount(position.Account.FullAccString);
                 ((controls.panels.IOrderCompositPanel)pane).SetClosePosId("#" + position.OrderNumber);
