@@ -947,7 +947,7 @@ public QuoteRowItem( com.bravoro.zendetro.BaseApplication app ): base( app )
 }
 public override int ColumnCount(Hashtable rt)
 {
-return 5;
+return 6;
 }
 public override string getColumnLabel(int column, Hashtable rt, out object o)
 {
