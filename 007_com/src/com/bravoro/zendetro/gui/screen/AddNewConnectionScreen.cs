@@ -597,15 +597,14 @@ namespace com.bravoro.zendetro.gui.screen
 				return;
 			}
 			IEnumerator en = null;
-			// Single-instance vendors reject any existing connection with the same vendor,
-			// including the one being edited.
+			// Single-instance vendors reject any other existing connection with the same vendor.
 			if (connectionInfo.OnlyOneInstance)
 			{
 				en = connectionList.GetEnumerator();
 				while (en.MoveNext())
 				{
 					Connection connection = (Connection)en.Current;
-					if (connection.OrdersVendor == connectionInfo.Name)
+					if (connection.OrdersVendor == connectionInfo.Name && connection != Connection)
 					{
 						MessageBox.Show("You cann't create second instance of " + connectionInfo.Name + ".");
 						return;
@@ -672,7 +671,7 @@ namespace com.bravoro.zendetro.gui.screen
 			string adress = server.Text;
 			// Without a scheme, the Secure checkbox decides between https and http; addresses
 			// starting with "localhost:" are passed through unchanged.
-			if (!adress.StartsWith("http://") && !adress.StartsWith("localhost:"))
+			if (!adress.StartsWith("http://") && !adress.StartsWith("https://") && !adress.StartsWith("localhost:"))
 			{
 				if (ssl.Checked)
 				{
