@@ -261,7 +261,7 @@ namespace com.bravoro.zendetro.gui.screen
             scrolled = false;
             // Puts the selected entry about 20 px from the left edge, then repaints and nudges
             // through moveY(1) so the scroll clamps apply before the final invalidate.
-            leftPosition = -(rList[selected].X - 20);
+            leftPosition -= rList[selected].X - 20;
             OnPaint(e);
             moveY(1);
             OnPaint(e);
