@@ -522,7 +522,7 @@ namespace com.bravoro.zendetro.gui.screen
         {
             InitializeComponent();
             // Remember GUI invoker window
-            LocalDataStoreSlot slot = Thread.AllocateNamedDataSlot("GUI_INVOKER");
+            LocalDataStoreSlot slot = Thread.GetNamedDataSlot("GUI_INVOKER");
             Thread.SetData(slot, this);
         }
 
@@ -747,15 +747,21 @@ namespace com.bravoro.zendetro.gui.screen
             
             Thread thread = null;
             // kill if thread running
-            if (connThreads.ContainsKey(_KeyDown))
+            lock (connThreads)
             {
-                thread = (Thread)connThreads[_KeyDown];
+                if (connThreads.ContainsKey(_KeyDown))
+                {
+                    thread = (Thread)connThreads[_KeyDown];
+                }
             }
             if (thread != null)
             {
                 thread.Abort();
                 thread = null;
-                connThreads.Remove(_KeyDown);
+                lock (connThreads)
+                {
+                    connThreads.Remove(_KeyDown);
+                }
             }
             refreshState();
         }
@@ -1481,11 +1487,14 @@ namespace com.bravoro.zendetro.gui.screen
                 t.Name = "Connecting: " + conn.Name;
                 // Replaces any thread stored earlier for the same connection, so Add never throws
                 // on a duplicate key.
-                if (this.connThreads.ContainsKey(conn))
+                lock (this.connThreads)
                 {
-                    this.connThreads.Remove(conn);
+                    if (this.connThreads.ContainsKey(conn))
+                    {
+                        this.connThreads.Remove(conn);
+                    }
+                    this.connThreads.Add(conn, t);
                 }
-                this.connThreads.Add(conn, t);
 			}
 		}
 
@@ -1493,13 +1502,20 @@ namespace com.bravoro.zendetro.gui.screen
         {
             Connection conn = (Connection)_KeyDown;
 
-            if (connThreads.ContainsKey(conn))
+            Thread thread = null;
+            lock (connThreads)
             {
-                Thread thread = (Thread)connThreads[conn];
+                if (connThreads.ContainsKey(conn))
+                {
+                    thread = (Thread)connThreads[conn];
+                    connThreads.Remove(conn);
+                }
+            }
+            if (thread != null)
+            {
                 thread.Abort();
                 thread.Join(); //Waits for the connecting thread to finish its cleanup
                 thread = null;
-                connThreads.Remove(conn);
             }
         }
 
@@ -1519,11 +1535,14 @@ namespace com.bravoro.zendetro.gui.screen
             conn.Disconnect();
 
             ConnectionPanelBase panel = GetConnectionPanel(conn);
-            // GetConnectionPanel returns null when no panel shows this connection, and this line
-            // would then throw.
-            panel.ConnectingNow = false;
-            panel.errorMessage = null;
-            panel.UpdateConnectionState();
+            // GetConnectionPanel returns null when no panel shows this connection; the panel
+            // update is then skipped.
+            if (panel != null)
+            {
+                panel.ConnectingNow = false;
+                panel.errorMessage = null;
+                panel.UpdateConnectionState();
+            }
 
             connectionsArray.Remove(conn);
             this.refreshState();
@@ -1535,8 +1554,12 @@ namespace com.bravoro.zendetro.gui.screen
         public void CancelConnectAll()
         {
             // 1. Create backup array
-            Connection[] connections = new Connection[this.connThreads.Count];
-            this.connThreads.Keys.CopyTo(connections, 0);
+            Connection[] connections;
+            lock (this.connThreads)
+            {
+                connections = new Connection[this.connThreads.Count];
+                this.connThreads.Keys.CopyTo(connections, 0);
+            }
 
             // 2. Cancel each connection;
             for (int i = 0; i < connections.Length; i++)
