@@ -776,7 +776,11 @@ namespace com.bravoro.zendetro.gui.screen
 			{
 				text = text.Replace(" BID : ", "");
 			}
-			Utils.SetNumericValue(SetOpenPriceBox, Convert.ToDecimal(text));
+			decimal value;
+			if (decimal.TryParse(text, out value))
+			{
+				Utils.SetNumericValue(SetOpenPriceBox, value);
+			}
 		}
 
 		private void ModifyOrderButton(object _KeyDown, EventArgs a)
@@ -786,7 +790,7 @@ namespace com.bravoro.zendetro.gui.screen
 			Quote1Message quote = order.Instrument.LastQuote;
 			int ot = Const.getOrderTypeByName((string)orderTypeCombobox.SelectedItem);
 			string errorMess = "";
-			if (!Utils.expertMode)
+			if (!Utils.expertMode && quote != null)
 			{
 				if (ot == 10073)
 				{
@@ -811,7 +815,7 @@ namespace com.bravoro.zendetro.gui.screen
 							errorMess = "Limit Sell order price should be more then Market Bid price";
 						}
 					}
-					else if (order.BuySell == 10000 && price > quote.Bid)
+					else if (order.BuySell == 10000 && price > quote.Ask)
 					{
 						errorMess = "Limit Buy order price should be less then Market Ask price";
 					}
