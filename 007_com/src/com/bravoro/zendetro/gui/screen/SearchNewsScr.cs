@@ -115,6 +115,7 @@ namespace com.bravoro.zendetro.gui.screen
 			//
 			this.Controls.Add(this.inSubjectContentCheckBox);
 			this.Controls.Add(this.inSubjectCheckBox);
+			this.Controls.Add(this.onlyImportantCheckBox);
 			this.Controls.Add(this.fromDatePicker);
 			this.Controls.Add(this.beginLabel);
 			this.Controls.Add(this.toDatePicker);
