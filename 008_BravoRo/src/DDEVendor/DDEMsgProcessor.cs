@@ -120,7 +120,9 @@ namespace DDEVendor
     /// </summary>
     public bool Subscribe(String symbol, Object[] services)
     {
-      foreach (QuoteItem qi in FInstruments)
+      QuoteItem[] instruments;
+      lock (this) instruments = FInstruments.ToArray();
+      foreach (QuoteItem qi in instruments)
       {
         if (qi.Symbol==symbol)
         {
@@ -253,7 +255,7 @@ namespace DDEVendor
     #region PRICE
  
     /// <summary>
-    /// Rebuilt by LoadSymbols on every connect, and read by the advise threads without a lock.
+    /// Rebuilt by LoadSymbols on every connect, and read by the advise threads under the same lock.
     /// </summary>
     private List<QuoteItem> FInstruments = new List<QuoteItem>();
     private ExcelDDEHotConnection DDEHotLink = null;
@@ -448,6 +450,8 @@ namespace DDEVendor
       AdviseEventArgs args = AdviseEvent as AdviseEventArgs;
       Quote1Message message = new Quote1Message();
       QuoteItem qm = new QuoteItem();
+      lock (this)
+      {
       foreach (QuoteItem item in FInstruments)
       {
         double Data = 0;
@@ -489,6 +493,7 @@ namespace DDEVendor
 
           qm = item;
         }
+      }
       }
 
       // _isSend coalesces updates. The first update arms the flag and waits one second. If a
