@@ -33,7 +33,7 @@ namespace DDEVendor.Items
 
     /// <summary>
     /// Default settings for a new instrument. A cell is written as "topic item", split at the
-    /// single space.
+    /// last space.
     /// </summary>
     static public System.Collections.ArrayList DefaultProps
     {
@@ -64,24 +64,24 @@ namespace DDEVendor.Items
       try
       {
         String cell = (String)DynProperty.getPropValue(props, "Bid Cell");
-        String[] keys = cell.Split(' ');
-        // Needs exactly one space. A topic containing a space, such as a workbook name with a
-        // space, is skipped.
-        if (keys.Length == 2)
+        int split = cell.LastIndexOf(' ');
+        // Split at the last space, so a topic containing a space, such as a workbook name with a
+        // space, is kept whole.
+        if (split >= 0)
         {
-          BidTopic = keys[0];
-          BidKey = keys[1];
+          BidTopic = cell.Substring(0, split);
+          BidKey = cell.Substring(split + 1);
         }
       }
       catch (Exception) { }
       try
       {
         String cell = (String)DynProperty.getPropValue(props, "Ask Cell");
-        String[] keys = cell.Split(' ');
-        if (keys.Length == 2)
+        int split = cell.LastIndexOf(' ');
+        if (split >= 0)
         {
-          AskTopic = keys[0];
-          AskKey = keys[1];
+          AskTopic = cell.Substring(0, split);
+          AskKey = cell.Substring(split + 1);
         }
       }
       catch (Exception) { }
