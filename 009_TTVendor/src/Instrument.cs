@@ -54,9 +54,9 @@ namespace TTVendor
                 msg.getGroup(1, nomd);
                 Symbol = nomd.getField(Tags.Symbol).ToString();
                 SecType = nomd.getField(Tags.SecurityType).ToString();
-                // Whether a date is present is tested on the message, but the value is read from
+                // Whether a date is present is tested on the entry, and the value is read from
                 // the entry.
-                Date = msg.isSetField(Tags.MaturityMonthYear) ? nomd.getField(Tags.MaturityMonthYear).ToString() : "";
+                Date = nomd.isSetField(Tags.MaturityMonthYear) ? nomd.getField(Tags.MaturityMonthYear).ToString() : "";
                 LocalName = nomd.getField(Tags.SecurityID).ToString();
                 Exchange = nomd.getField(Tags.SecurityExchange).ToString();
             }
