@@ -594,6 +594,7 @@ namespace TTVendor
 
         public virtual bool Subscribe(string symbol, object[] services)
         {
+            lock (FSessions)
             lock (FSubscrItem)
             {
                 int service = (int)services[0];
@@ -631,6 +632,7 @@ namespace TTVendor
 
         public virtual bool Unsubscribe(string symbol, object[] services)
         {
+            lock (FSessions)
             lock (FSubscrItem)
             {
                 int service = (int)services[0];
@@ -932,7 +934,7 @@ namespace TTVendor
             msgOrder.setChar(59, (sbyte)tif);
             // GTD orders get a fixed ExpireTime (432).
             if (lTif == 10012)
-                msgOrder.setUtcTimeStamp(432, new DateTime(2010, 1, 1));
+                msgOrder.setUtcTimeStamp(432, new DateTime(2100, 1, 1));
 
             this.SendMessage(msgOrder, FOrderId);
 
@@ -996,6 +998,8 @@ namespace TTVendor
             // Positions are looked up by the symbol key exactly as stored from execution reports.
             if (pm == null)
                 return String.Format(ERROR, "Cannot find the position on \"" + symbol + "\"");
+            if (pm.Amount == 0)
+                return POSITION_CLOSED;
 
             paramsTable["bstrSymbol"] = pm.Symbol;
             // The account is taken from the "account" key and passed on as "pAcc", which
@@ -1072,7 +1076,7 @@ namespace TTVendor
                 msgReplace.setString(204, msgOrder.getString(204));
                 msgReplace.setString(54, msgOrder.getString(54));
                 if (msgOrder.isSetField(432))
-                    msgReplace.setString(431, msgOrder.getString(432));
+                    msgReplace.setString(432, msgOrder.getString(432));
                 msgReplace.setString(55, msgOrder.getString(55));
                 msgReplace.setString(48, msgOrder.getString(48));
                 msgReplace.setString(207, msgOrder.getString(207));
@@ -1390,7 +1394,9 @@ namespace TTVendor
                     // volume-weighted average. For example, 10 at 100 plus 5 at 106 gives (1000 +
                     // 530) / 15 = 102. Opposite-sign fills only net the amount and keep the old
                     // open price.
-                    if (Math.Sign(oldPos.Amount) == Math.Sign(position.Amount))
+                    if (oldPos.Amount == 0)
+                        oldPos.OpenPrice = position.OpenPrice;
+                    else if (Math.Sign(oldPos.Amount) == Math.Sign(position.Amount))
                     {
                         if (recalcOpenPrice)
                             oldPos.OpenPrice = (oldPos.OpenPrice * oldPos.Amount + position.OpenPrice * position.Amount) /
@@ -1514,7 +1520,7 @@ namespace TTVendor
                 }
                 // Type 1 replies carrying tag 77 are merged as positions with price averaging.
                 // Type 2 replies only update realised P&L on an already cached position, which is
-                // looked up by the value of tag 48.
+                // looked up by symbol.
                 if (msg.getInt(16724) == 1
                     && msg.isSetField(77))
                 {
@@ -1524,7 +1530,7 @@ namespace TTVendor
                 else if (msg.getInt(16724) == 2
                     && msg.isSetField(16210))
                 {
-                    string symbol = msg.getString(48);
+                    string symbol = QuoteItem.GetSymbol(msg);
                     com.bravoro.zendetro.message.PositionMessage pm = GetPosition(symbol);
                     if (pm != null)
                         pm.RealisedPNL = (float)msg.getDouble(16210);
@@ -1826,26 +1832,39 @@ namespace TTVendor
                 // that were never subscribed are ignored.
                 string type = msg.getString(167);
                 string key = GetKey(symbol, type);
-                if (FSubscrItem.ContainsKey(key))
-                    FSubscrItem[key].newMessage(secDef, FITSContainer);
+                bool known;
+                lock (FSubscrItem)
+                {
+                    known = FSubscrItem.ContainsKey(key);
+                    if (known)
+                        FSubscrItem[key].newMessage(secDef, FITSContainer);
+                }
+                if (known)
+                    UpdatePositionMesages(secDef);
             }
             else if (msg is QuickFix42.MarketDataIncrementalRefresh) // 35=X
             {
                 Instrument ins = new Instrument((QuickFix42.MarketDataIncrementalRefresh)msg);
                 string key = GetKey(ins.Name, ins.SecType);
-                if (FSubscrItem.ContainsKey(key))
-                    FSubscrItem[key].newQuote(msg);
+                lock (FSubscrItem)
+                {
+                    if (FSubscrItem.ContainsKey(key))
+                        FSubscrItem[key].newQuote(msg);
+                }
             }
             else if (msg is QuickFix42.MarketDataSnapshotFullRefresh) // 35=W
             {
                 Instrument ins = new Instrument((QuickFix42.MarketDataSnapshotFullRefresh)msg);
                 string key = GetKey(ins.Name, ins.SecType);
-                if (FSubscrItem.ContainsKey(key))
+                lock (FSubscrItem)
                 {
-                    if (this.Connected)
-                        FSubscrItem[key].newQuote(msg);
-                    else
-                        FSubscrItem[key].newQuote(msg);
+                    if (FSubscrItem.ContainsKey(key))
+                    {
+                        if (this.Connected)
+                            FSubscrItem[key].newQuote(msg);
+                        else
+                            FSubscrItem[key].newQuote(msg);
+                    }
                 }
             }
             else if (msg is QuickFix42.MarketDataRequestReject

@@ -127,6 +127,9 @@ namespace HotspotVendor
 
         public override bool Subscribe(string symbol, Object[] services)
         {
+            // Held like ProcessMessage holds it, so the map never changes while a message reads it.
+            lock (FSessions)
+            {
             QuoteItem item;
             if(!this.FSubscrItem.ContainsKey(symbol))
             {
@@ -140,11 +143,13 @@ namespace HotspotVendor
             this.FSubscrItem[symbol].Subscribe(service);
             
             return true;
+            }
         }
 
         public override bool Unsubscribe(string symbol, Object[] services)
         {
             int service = (int)services[0];
+            lock (FSessions)
             if (FSubscrItem.ContainsKey(symbol))
             {
                 

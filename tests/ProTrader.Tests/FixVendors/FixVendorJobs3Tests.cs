@@ -115,6 +115,37 @@ namespace ProTrader.Tests.FixVendors
             finally { app.ConnectionList.DisconnectAll(); }
         }
 
+        /// <summary>TT: closing a position that a sell has brought back to nought sends no order.</summary>
+        [Fact]
+        public void TTClosingAFlatPositionSendsNoOrder()
+        {
+            IOrderStream stream = VendorServices.GetOrderStream("TT");
+            stream.AddListener(this);
+            Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
+            parameters["user"] = "trader1";
+            parameters["password"] = FixAcceptorFixture.Password;
+            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
+            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
+            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            try
+            {
+                AccountStatusMessage account = WaitFor<AccountStatusMessage>(a => true);
+                ((IQuoteStream)stream).Subscribe("ABC", new object[] { 1 });
+                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0));
+                Hashtable order = new Hashtable { { "bstrSymbol", "ABC" }, { "bstrMarket", "XCHG" }, { "pAcc", account.FullAccString }, { "lBuySell", 10000 },
+                                                  { "lVolume", 2 }, { "dPrice", 0.0 }, { "lOrdType", 10031 }, { "lTif", 10011 } };
+                Assert.Equal("", stream.PlaceOrder(order));
+                PositionMessage position = WaitFor<PositionMessage>(p => p.Symbol == "ABC" && p.Amount == 2);
+                order["lBuySell"] = 10001;
+                Assert.Equal("", stream.PlaceOrder(order));
+                Assert.NotNull(WaitFor<PositionMessage>(p => p == position && p.Amount == 0));
+                Assert.Equal("<position-closed/>", stream.ClosePosition(new Hashtable { { "symbol", "ABC" }, { "account", account.FullAccString } }));
+                Thread.Sleep(500);
+                Assert.Equal(0, position.Amount);
+            }
+            finally { stream.Disconnect(); }
+        }
+
         /// <summary>Integral: order entry leaving EUR/USD drops a service the row does not hold; the row's quotes go on.</summary>
         [Fact]
         public void IntegralRowQuotesGoOnWhenAnotherServiceLeaves()
