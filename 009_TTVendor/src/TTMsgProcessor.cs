@@ -1871,10 +1871,9 @@ namespace TTVendor
                 || msg is QuickFix42.BusinessMessageReject
                 || msg is QuickFix42.OrderCancelReject)
             {
-                string reject = msg.getString(58);
+                string reject = msg.isSetField(58) ? msg.getString(58) : "";
                 // Rejects with the text "Unknown MDReqID" are not shown. Every other reject text
-                // is shown to the user. getString throws when tag 58 is absent, and that exception
-                // is logged by OnProcess.
+                // is shown to the user; a reject without tag 58 shows an empty text.
                 if (reject != "Unknown MDReqID")
                     com.bravoro.zendetro.util.Utils.ShowErrorResponceMessage(reject);
             }

@@ -228,7 +228,7 @@ namespace HotspotVendor
             else if (msg is QuickFix42.MarketDataRequestReject || msg is QuickFix42.BusinessMessageReject
                      || msg is QuickFix42.OrderCancelReject)
             {
-                string text = ((QuickFix42.Message)msg).getString(QFields.Tags.Text);
+                string text = msg.isSetField(QFields.Tags.Text) ? ((QuickFix42.Message)msg).getString(QFields.Tags.Text) : "";
                 // The reply "Unknown MDReqID" is expected after an unsubscribe and is not shown to
                 // the user.
                 if (text != "Unknown MDReqID")
