@@ -312,6 +312,7 @@ namespace Integral
         /// </summary>
         public override bool Subscribe(string symbol, object[] services)
         {
+            lock (FSessions)
             lock (FSubscrItem)
             {
                 if (!FSubscrItem.ContainsKey(symbol))
@@ -334,6 +335,7 @@ namespace Integral
         /// </summary>
         public override bool Unsubscribe(string symbol, object[] services)
         {            
+            lock (FSessions)
             lock (FSubscrItem)
             {                
                 int serviceId = (int)services[0];
@@ -519,11 +521,11 @@ namespace Integral
                 }
                 else if (status == '5')//Replaced
                 {
-                    RemoveOrderMessage rom = GetRemoveOrderMessage(msg);
+                    OpenOrderMessage oom = GetOOM(msg);
 
-                    RemoveOrder(rom.Token);
+                    AddOrder(oom.OrderNumber, msg);
 
-                    NotifyListeners(rom);
+                    NotifyListeners(oom);
                 }                
                 else if (status == '8')//Rejected
                 {
@@ -851,8 +853,14 @@ namespace Integral
             {                  
                 // Snapshots for symbols without a subscription are dropped.
                 string symbol = msg.getString(Tags.Symbol);             
-                if (FSubscrItem.ContainsKey(symbol))
-                    FSubscrItem[symbol].newQuote(msg);          
+                TTVendor.QuoteItem item = null;
+                lock (FSubscrItem)
+                {
+                    if (FSubscrItem.ContainsKey(symbol))
+                        item = FSubscrItem[symbol];
+                }
+                if (item != null)
+                    item.newQuote(msg);          
             }
             else if (type == "8")//Execution report
             {
