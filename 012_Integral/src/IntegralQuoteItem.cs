@@ -13,6 +13,7 @@ class IntegralQuoteItem : TTVendor.QuoteItem
 {
     private String symbol;
     private String senderSubId;
+    private String requestId;
 
     private String bidEntryId;
     internal String GetBidEntryId()
@@ -134,14 +135,18 @@ class IntegralQuoteItem : TTVendor.QuoteItem
             }
         }
 
-        // Levels missing from this snapshot are marked closed with price 0. These are the same
-        // objects that were already sent on.
+        // Levels missing from this snapshot are marked closed with price 0 and sent on again to
+        // depth subscribers.
         foreach (String mmid in askMessageCache.Keys)
         {
             if (!newAskMessages.ContainsKey(mmid))
             {
                 askMessageCache[mmid].Closed = true;
                 askMessageCache[mmid].Price = 0;
+                if (FSubscrServices.Contains(2))
+                {
+                    OnMessageRecieve(askMessageCache[mmid]);
+                }
             }
         }
 
@@ -154,6 +159,10 @@ class IntegralQuoteItem : TTVendor.QuoteItem
             {
                 bidMessageCache[mmid].Closed = true;
                 bidMessageCache[mmid].Price = 0;
+                if (FSubscrServices.Contains(2))
+                {
+                    OnMessageRecieve(bidMessageCache[mmid]);
+                }
             }
         }
 
@@ -185,7 +194,11 @@ class IntegralQuoteItem : TTVendor.QuoteItem
         QuickFix43.MarketDataRequest.NoRelatedSym group = new QuickFix43.MarketDataRequest.NoRelatedSym();
         group.setField(new StringField(55, symbol));
         group.setField(new IntField(460, 4));
-        group.setField(new StringField(262, GetNextId().ToString()));
+        if (isSubscribe || requestId == null)
+        {
+            requestId = GetNextId().ToString();
+        }
+        group.setField(new StringField(262, requestId));
         group.setField(new CharField(263, isSubscribe ? '1' : '2'));
         group.setField(new IntField(264, 0));
         group.setField(new IntField(265, 0));
