@@ -187,6 +187,7 @@ internal class ConnectionManager : IDisposable
 		{
 			try
 			{
+				socket.Close();
 				socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 				socket.Connect(host, portList[2]);
 			}
