@@ -173,7 +173,7 @@ internal class IQFNetStream : NetworkStream {
 	/// <summary>
 	/// Rescans the whole buffer on each append. Each complete non-empty line is removed from the
 	/// buffer, along with its newline, and handed on. A trailing partial line stays in the buffer
-	/// for the next append. Empty lines are skipped and are not cut.
+	/// for the next append. Empty lines are not handed on, but their newline is cut.
 	/// </summary>
 	protected override void OnAppendData() {
 		StringBuilder bStream = base.GetData();
@@ -187,6 +187,8 @@ internal class IQFNetStream : NetworkStream {
 					if(processor != null) {
 						processor.Push(msg);
 					}
+				} else {
+					base.CutData(1);
 				}
 				msg = new StringBuilder(bStream.Length);
 			} else {

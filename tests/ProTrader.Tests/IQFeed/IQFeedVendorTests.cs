@@ -223,5 +223,33 @@ namespace ProTrader.Tests.IQFeed
             Assert.All((CommonLib.Net.ReceiveStream[])type.GetMethod("GetStreams", flags).Invoke(manager, null), stream => Assert.False(stream.Connected));
             server.Stop();
         }
+
+        [Fact]
+        public void EmptyLinesLeaveTheLinesAfterThemWhole()
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            int port = ((IPEndPoint)server.LocalEndpoint).Port;
+            List<string> lines = new List<string>();
+            Type type = Assembly.Load("IQFeedVendor").GetType("IQFNetStream", true);
+            CommonLib.Net.NetworkStream stream = (CommonLib.Net.NetworkStream)Activator.CreateInstance(type, "lines");
+            using (CommonLib.BufferedProcessor processor = new CommonLib.BufferedProcessor("lines"))
+            {
+                processor.Process += m => { lock (lines) lines.Add(m.ToString()); };
+                type.GetMethod("SetProcessor").Invoke(stream, new object[] { processor });
+                Assert.True(stream.Connect("127.0.0.1", port));
+                using (Socket feed = server.AcceptSocket())
+                {
+                    // Two empty lines between messages: each line after them comes once and whole.
+                    feed.Send(System.Text.Encoding.ASCII.GetBytes("A\n\n\nBC\n"));
+                    Thread.Sleep(300);
+                    feed.Send(System.Text.Encoding.ASCII.GetBytes("D\n"));
+                    for (int i = 0; i < 100 && !lines.Contains("D"); i++) Thread.Sleep(50);
+                    stream.Disconnect();
+                }
+            }
+            server.Stop();
+            Assert.Equal(new[] { "A", "BC", "D" }, lines);
+        }
     }
 }
