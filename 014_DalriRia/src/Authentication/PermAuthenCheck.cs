@@ -126,9 +126,10 @@ namespace DalriRia.Authentication
         /// <param name="source">the source where we search inner tag for</param>
         public static string GetInnerXml(string tagName, string source)
         {
-            // When the opening tag is at index 0 or missing, tag1 ends up not positive after the
-            // scan and null is returned. A tag that starts the source is therefore never found.
+            // A missing opening tag gives null.
             int tag1 = source.IndexOf("<" + tagName);
+            if (tag1 < 0)
+                return null;
             int lastTag1 = tag1;
             // The scan leaves tag1 one past the first '>' after the opening tag, so the result
             // starts at the inner content. For example, with "x<A k=1>5,6,</A>" the result is
@@ -210,8 +211,8 @@ namespace DalriRia.Authentication
 
             try
             {
-                // A new socket is opened for every call. It is shut down only on the exception
-                // path.
+                // A new socket is opened for every call. It is shut down before the method
+                // returns.
                 conn = new Socket(AddressFamily.Unspecified, SocketType.Stream, ProtocolType.Tcp);
                 IPEndPoint endPoint;
                 lock (this)
@@ -245,6 +246,9 @@ namespace DalriRia.Authentication
                 // refusal both lead to the null return at the end.
                 if (response != null && !response.StartsWith("D"))
                 {
+                    // A reply that lacks either opening tag is refused.
+                    if (response.IndexOf("<AcctMRU") < 0 || response.IndexOf("<MiroliaRoutes") < 0)
+                        return null;
                     string accountNumbers = GetInnerXml("AcctMRU", response);
 
                     // A trailing comma is dropped so that Split in Intersect does not yield an
@@ -269,6 +273,9 @@ namespace DalriRia.Authentication
             {
                 // Every exception becomes a null result, so callers cannot tell a network failure
                 // from a refusal.
+            }
+            finally
+            {
                 ShutdownSocketSilent(conn);
             }
             return null;

@@ -34,6 +34,12 @@ namespace ProTrader.Tests.MBTrading
 
         public void Dispose() { server.Dispose(); }
 
+        [Fact]
+        public void APermissionReplyWithoutATagHasNoInnerXml()
+        {
+            Assert.Null(DalriRia.Authentication.PermAuthenCheck.GetInnerXml("MiroliaRoutes", "G|105=127.0.0.1;120=<AcctMRU>demo1,</AcctMRU>"));
+        }
+
         void IMessageListener.newMessage(Message message) { lock (messages) messages.Add(message); }
 
         static T Wait<T>(Func<T> get)
