@@ -32,15 +32,15 @@ namespace DalriRia
         public const byte QSBARBIT_CLOSE = 128;
 
         /// <summary>
-        /// Returns the index of the first zero byte, or the array length when there is none.
-        /// Decoding then starts at that zero byte itself, not after it.
+        /// Returns the index just past the first zero byte, or the array length when there is none.
+        /// Decoding then starts after that zero byte.
         /// </summary>
         private static int SkipTimeZoneData(byte[] lpTimeZone, int index)
         {
             for (; index < lpTimeZone.Length && lpTimeZone[index] != 0; index++)
             {
             }
-            return index;
+            return index < lpTimeZone.Length ? index + 1 : index;
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace DalriRia
 
                         if ((ucBits0 & QSBARBIT_VOLUME) > 0)
                         {
-                            lpBuf = M3DecompressBytes(0x01, ucMapByte, lpBuf, lpData, 36, m3Bar.Data, 4);
+                            lpBuf = M3DecompressBytes(0x10, ucMapByte, lpBuf, lpData, 36, m3Bar.Data, 4);
                         }
                     }
                     else
@@ -141,7 +141,7 @@ namespace DalriRia
                         if ((ucBits0 & QSBARBIT_DNVOL) > 0)
                         {
                             //get to M3BarStruct and go forward 4 bytes
-                            lpBuf = M3DecompressBytes(0x01, ucMapByte, lpBuf, lpData, 44, m3Bar.Data, 4);
+                            lpBuf = M3DecompressBytes(0x10, ucMapByte, lpBuf, lpData, 44, m3Bar.Data, 4);
                         }
                     }
 
