@@ -36,7 +36,7 @@ namespace DalriRia
         /// TCHAR[68]
         private string _szPassword = "";
         /// long[10]
-        private uint[] _dwUserInfo;
+        private uint[] _dwUserInfo = new uint[10];
 
         public uint dwLength
         {
@@ -284,7 +284,7 @@ namespace DalriRia
             SetString(byteArray, startOffset, 68, _szPassword);
             startOffset += 68;
             // dwUserInfo must be set to an array of at least ten elements before writing. When the
-            // header is built by hand rather than read, the field is null and this loop throws.
+            // header is built by hand rather than read, the field holds ten zero words by default.
             for (int i = 0; i < 10; i++)
             {
                 SetInt(byteArray, startOffset, _dwUserInfo[i]);
