@@ -390,6 +390,7 @@ namespace DalriRia
 			else
 				return false;
 
+			_connected = true;
 			if (OnConnect != null)
 				OnConnect((IBaseStream)this);
 			return true;
@@ -397,6 +398,7 @@ namespace DalriRia
 
 		public void Disconnect()
 		{
+			_connected = false;
 			if (OnDisconnect != null)
 				OnDisconnect((IBaseStream)this);
 		}
