@@ -184,7 +184,7 @@ namespace DalriRia
 		#region Thread Routines
 		/// <summary>
 		/// Only the first call starts the background reader. A later call while a reader exists
-		/// goes to the socket-closing overload instead.
+		/// closes the given socket with the socket-closing overload and fails.
 		/// </summary>
 		private void beginPermission(Socket sock)
 		{
@@ -197,7 +197,10 @@ namespace DalriRia
 				_receivingThread.Start();
 			}
 			else
+			{
 				receivingThreadFunc(sock);
+				throw new Exception("Permission server. Already connected.");
+			}
 		}	
 
 		private void endPermission()
@@ -207,18 +210,18 @@ namespace DalriRia
 		}
 
 		/// <summary>
-		/// Ignores its argument and closes the current _sock. Shutdown and Close are guarded
+		/// Closes the given socket. Shutdown and Close are guarded
 		/// separately so a failure in one does not stop the other.
 		/// </summary>
 		private void receivingThreadFunc(Socket sock)
 		{
 			try
 			{
-				_sock.Shutdown(SocketShutdown.Both);
+				sock.Shutdown(SocketShutdown.Both);
 			} catch (Exception) {};
 			try
 			{
-				_sock.Close();
+				sock.Close();
 			} catch (Exception) {};
 
 		}
@@ -226,14 +229,18 @@ namespace DalriRia
 
 		#region Reveiving Thread Object
 		/// <summary>
-		/// Clears the cached session data before reading. After the loop ends it resets the socket,
+		/// Clears the cached session data, apart from the login and password, before reading. After the loop ends it resets the socket,
 		/// buffer and thread fields so a new OpenPermissionServer can start a fresh reader.
 		/// </summary>
 		private void receivingThreadFunc()
 		{
 			byte[] buffer = new byte[_bufferSize];
 			int nonexistDataCounter = 0;
+			string login = _login;
+			string password = _password;
 			endConnected();
+			_login = login;
+			_password = password;
 
 			try
 			{
@@ -287,6 +294,11 @@ namespace DalriRia
 			while (true)
 			{
 				string text = _receivingTextBuilder.ToString();
+				if (text.Length > 0 && text[0] == '\n')
+				{
+					_receivingTextBuilder.Remove(0, 1);
+					continue;
+				}
 				string log = "";
 				int logon_end = text.IndexOf("\r\n");
 
@@ -431,8 +443,8 @@ namespace DalriRia
 			if (_orderAddress == null)
 				_orderAddress = "";
 
-			// Field 119 is the server's time of day. A value later than the current UTC time is
-			// taken to belong to yesterday. Example: server 23:59:50 at UTC 00:00:05 gives a
+			// Field 119 is the server's time of day. A value more than half a day later than the
+			// current UTC time is taken to belong to yesterday. Example: server 23:59:50 at UTC 00:00:05 gives a
 			// correction of +15 seconds.
 			string field = getFieldValue(msg, "119");
 			if (field != null)
@@ -443,7 +455,7 @@ namespace DalriRia
 				DateTime dt = DateTime.UtcNow;
 				int permServerScds = permDateTime.Hour * 3600 + permDateTime.Minute * 60 + permDateTime.Second;
 				int localScds = dt.Hour * 3600 + dt.Minute * 60 + dt.Second;
-				if (permServerScds > localScds)
+				if (permServerScds - localScds > 12 * 3600)
 				{
 					DateTime dt2 = new DateTime(dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second);
 					dt2 = dt2.AddDays(-1);
@@ -518,7 +530,7 @@ namespace DalriRia
 						InstrumentMessage message = new InstrumentMessage();
 						message.Name = node.Attributes["Symbol"].Value;
 						message.PointSize = (float)double.Parse(node.Attributes["pipDecimal"].Value.Replace(',', '.'), numFmt);
-						message.Precision = (byte)getPrecision(node.Attributes["pipDecimal"].Value);
+						message.Precision = (byte)getPrecision(node.Attributes["pipDecimal"].Value.Replace(',', '.'));
 						message.TypeId = (byte)MIROLIAInstrumentType.CURRENCY;
 						arraylist.Add(message);
 					}
@@ -578,7 +590,7 @@ namespace DalriRia
 						message.Name = node.Attributes["Symbol"].Value;
 						message.LotSize = int.Parse(node.Attributes["contractSize"].Value);
 						message.PointSize = (float)double.Parse(node.Attributes["Increment"].Value.Replace(',', '.'), numFmt);
-						message.Precision = (byte)getPrecision(node.Attributes["Increment"].Value);
+						message.Precision = (byte)getPrecision(node.Attributes["Increment"].Value.Replace(',', '.'));
 						message.TypeId = (byte)MIROLIAInstrumentType.CURRENCY;
 						addConractMonthList(arraylist, message);
 						
@@ -608,7 +620,7 @@ namespace DalriRia
 			{
 				// A correction of zero falls back to the plain UTC clock.
 				if (_serverTimeCorrection != 0)
-					return DateTime.Now.AddTicks(_serverTimeCorrection);
+					return DateTime.UtcNow.AddTicks(-_serverTimeCorrection);
 				return DateTime.UtcNow;
 			}
 		}
@@ -617,7 +629,7 @@ namespace DalriRia
 		{
 			if (_serverTimeCorrection != 0)
 				return dt.AddTicks(_serverTimeCorrection);
-			return DateTime.UtcNow;
+			return dt;
 		}
 
 		public InstrumentMessage[] ForexList
