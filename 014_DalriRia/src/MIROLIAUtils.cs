@@ -31,8 +31,7 @@ namespace DalriRia
 		}
 
 		/// <summary>
-		/// Parses only "HH:mm:ss[.fff]" and attaches today's local date, so a stamp just before
-		/// midnight can land on the wrong day.
+		/// Parses only "HH:mm:ss[.fff]" and attaches today's UTC date.
 		/// </summary>
 		public bool ParseFIXUtcTimeStamp(string strrDateTime, ref DateTime dt)
 		{
@@ -41,7 +40,7 @@ namespace DalriRia
 			try
 			{
 				strTime = strrDateTime.Split(new Char[]{':'});
-				dt = DateTime.Now;
+				dt = DateTime.UtcNow;
 				dt = new DateTime(dt.Year, dt.Month, dt.Day,
 								  int.Parse(strTime[0]), int.Parse(strTime[1]), int.Parse(strTime[2].Split(new Char[]{',', '.'})[0]));			
 			}
