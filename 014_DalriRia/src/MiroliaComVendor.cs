@@ -1588,7 +1588,7 @@ namespace DalriRia
                 BstrCustomer = (string)Utils.GetProperty(pAcct, "Customer"),
                 DailyRealizedPL = (double)Utils.GetProperty(pAcct, "DailyRealizedPL"),
                 MMRMultiplier = (double)Utils.GetProperty(pAcct, "MMRMultiplier"),
-                MMRUsed = (double)Utils.GetProperty(pAcct, "MMRMultiplier"),
+                MMRUsed = (double)Utils.GetProperty(pAcct, "MMRUsed"),
                 MorningCash = (double)Utils.GetProperty(pAcct, "MorningCash"),
                 MorningEquity = (double)Utils.GetProperty(pAcct, "MorningEquity"),
                 MorningExcess = (double)Utils.GetProperty(pAcct, "MorningExcess"),

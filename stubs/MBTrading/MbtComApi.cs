@@ -270,6 +270,7 @@ namespace MBTrading
         public double CurrentExcess { get { return CurrentEquity; } }
         public double DailyRealizedPL { get; set; }
         public double MMRMultiplier { get { return 1; } }
+        public double MMRUsed { get { return 0; } }
         public string SemiDelimited { get { return Bank + ";" + Branch + ";" + Customer + ";" + Account; } }
         public bool PermedForCADEquities { get { return false; } }
         public bool PermedForEquities { get { return true; } }

@@ -200,6 +200,7 @@ namespace ProTrader.Tests.MBTrading
                 // The order client's account reaches the cache; a market buy fills into a position.
                 Account account = Wait(() => app.MultiDataCache.GetAccountByNumber("demo1"));
                 Assert.NotNull(account);
+                Assert.Equal(0, ((IMBTAccount)account).MMRUsed);
                 Hashtable order = new Hashtable { { "bstrSymbol", "IBM" }, { "lBuySell", 10000 }, { "lVolume", 10 }, { "lOrdType", 10031 }, { "lTif", 10008 }, { "pAcc", account } };
                 Assert.DoesNotContain("error", conn.OrderStream.PlaceOrder(order));
                 Assert.NotNull(Wait(() => { lock (messages) return messages.OfType<PositionMessage>().FirstOrDefault(m => m.Symbol == "IBM" && m.Amount > 0); }));
