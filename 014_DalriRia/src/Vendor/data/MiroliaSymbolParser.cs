@@ -350,7 +350,7 @@ namespace Vendor.data
                 case 0:
                     return 2;
                 case 1:
-                    days = 0;
+                    days = 60;
                     return 1;
                 case 5:
                     days = 300;
