@@ -445,6 +445,11 @@ namespace VeldeVo
                 {
                     System.Console.WriteLine("GARRIVIK Dialog Holder Response reader {0} ", exp.Message);
                 }
+                finally
+                {
+                    resultStream.Close();
+                    res.Close();
+                }
 
                 if (respString != null)
                 {
