@@ -450,7 +450,12 @@ namespace VeldeVo.Emulator
                     {
                     } while (checkInterval.CheckTime(origFS));
 
-                    SaveHistoryPartToEndOfFile(origFS, tempFS);
+                    if (!SaveHistoryPartToEndOfFile(origFS, tempFS))
+                    {
+                        CloseFileStream(origFS);
+                        CloseFileStream(tempFS);
+                        return false;
+                    }
                     CloseFileStream(origFS);
                     DeleteFile(historyDir + fileName);
                 }
