@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Security;
 using System.Xml;
 
 namespace VeldeVo.Emulator.Reports
@@ -46,7 +47,7 @@ namespace VeldeVo.Emulator.Reports
             string result = "<tr>";
             foreach (object o in elements)
             {
-                result += ("<td>" + o.ToString() + "</td>");
+                result += ("<td>" + SecurityElement.Escape(o.ToString()) + "</td>");
             }
             return result + "</tr>";
         }
