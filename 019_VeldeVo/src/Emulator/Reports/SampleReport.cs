@@ -210,7 +210,7 @@ namespace VeldeVo.Emulator.Reports
                     }
 
                     if (maxLosingPeriod == mawWLossCount)
-                        sumCount = maxLossf = Math.Max(sumCount, maxLossf);
+                        sumCount = maxLossf = Math.Min(sumCount, maxLossf);
 
                     if (maxProfitablePeriod == maxProfitCount)
                         sumSample = maxProfitf = Math.Max(sumSample, maxProfitf);
