@@ -510,9 +510,9 @@ namespace VeldeVo.Emulator
                                             {
                                                 int key = int.Parse(hashtable["bstrBoundTo"].ToString());
                                                 Hashtable hashtable2 = null;
-                                                if (orders.ContainsKey(key))
+                                                if (orders.ContainsKey(key.ToString()))
                                                 {
-                                                    hashtable2 = (Hashtable)orders[key];
+                                                    hashtable2 = (Hashtable)orders[key.ToString()];
                                                 }
                                                 else if (positions.ContainsKey(key))
                                                 {
@@ -531,7 +531,7 @@ namespace VeldeVo.Emulator
                                 }
                                 break;
                         }
-                        if (flag3)
+                        if (flag3 && quoteMessage.cSize != 0 && double.Parse(hashtable["lVolume"].ToString()) != 0.0)
                         {
                             try
                             {
@@ -912,9 +912,9 @@ namespace VeldeVo.Emulator
             {
                 hashtable = (Hashtable)orders[orderId];
             }
-            else if (orders.ContainsKey(orderId))
+            else if (int.TryParse(orderId.ToString(), out int posId) && positions.ContainsKey(posId))
             {
-                hashtable = (Hashtable)positions[orderId];
+                hashtable = (Hashtable)positions[posId];
             }
             if (hashtable != null)
             {
@@ -1296,6 +1296,10 @@ namespace VeldeVo.Emulator
             {
                 return;
             }
+            if (instruments == null)
+            {
+                instruments = new Hashtable();
+            }
             instruments[im.Name] = im;
         }
 
@@ -1318,7 +1322,7 @@ namespace VeldeVo.Emulator
             hashtable["Balance"] = currentAccount.getCash();
             hashtable["FloatingBalance"] = currentAccount.getLive();
             hashtable["Deposit"] = currentAccount.getDeposit();
-            hashtable["Maximum loss level"] = currentAccount.getDeposit();
+            hashtable["Maximum loss level"] = currentAccount.getMaximumLossLevel();
             return hashtable;
         }
 
@@ -1490,6 +1494,10 @@ namespace VeldeVo.Emulator
                     {
                         onConnect(this);
                     }
+                    if (!value && onDisconnect != null)
+                    {
+                        onDisconnect(this);
+                    }
                     connected = value;
                 }
             }
@@ -1578,14 +1586,17 @@ namespace VeldeVo.Emulator
                 this.user = "demo";
                 List<Connection> activeConnection = BaseApplication.App.ConnectionList.ActiveConnection;
                 Connection connection = (activeConnection.Count > 0) ? activeConnection[0] : null;
-                connection.OrdersUseLoginPwd = true;
-                connection.OrdersLogin = "demo";
-                if (!connection.useOneServer)
+                if (connection != null)
                 {
-                    connection.QuotesUseLoginPwd = true;
-                    connection.QuotesLogin = "demo";
-                    connection.HistoryUseLoginPwd = true;
-                    connection.HistoryLogin = "demo";
+                    connection.OrdersUseLoginPwd = true;
+                    connection.OrdersLogin = "demo";
+                    if (!connection.useOneServer)
+                    {
+                        connection.QuotesUseLoginPwd = true;
+                        connection.QuotesLogin = "demo";
+                        connection.HistoryUseLoginPwd = true;
+                        connection.HistoryLogin = "demo";
+                    }
                 }
                 SetParameters(parameters);
             }

@@ -155,6 +155,31 @@ namespace ProTrader.Tests.Emulator
         }
 
         [Fact]
+        public void StopLossBoundToPendingOrder_ClosesItsPosition()
+        {
+            SetPrice(1.0);
+            int from = Received.Count;
+            string id = Id(Emulator.PlaceOrder(Order(10030, 0.5, 0.0)));
+            Hashtable stop = Order(10072, 0.45, 0.0);
+            stop["bstrBoundTo"] = id;
+            Emulator.PlaceOrder(stop);
+            SetPrice(0.3);
+            Wait<PositionMessage>(from, m => m.PositionId == id);
+            Wait<ClosePositionMessage>(from, m => m.CloseOrderId == id);
+        }
+
+        [Fact]
+        public void ReplaceOfOpenPosition_IsAccepted()
+        {
+            SetPrice(1.0);
+            int from = Received.Count;
+            string id = Id(Emulator.PlaceOrder(Order(10031, 1.0, 0.0)));
+            Wait<PositionMessage>(from, m => m.PositionId == id);
+            Assert.Equal(id, Emulator.ReplaceOrder(id, new Hashtable { { "lQuantity", 1.0 }, { "dPrice", 1.0 }, { "lTif", 10008 }, { "bstrBoundTo", "-1" } }));
+            Emulator.ClosePosition(new Hashtable { { "posId", id } });
+        }
+
+        [Fact]
         public void CancelOfUnknownOrder_IsRefusedWithItsToken()
         {
             string reply = null;
