@@ -31,7 +31,7 @@ namespace VeldeVo.FX.Processors
             result.Exp2 = ConvertUtil.convertBytesToString(data, 17 + 33 + 11 + FOffset, data[17 + 33 + 10 + FOffset]);
             result.TypeId = data[17 + 33 + 11 + FOffset + 16];
 			
-            if (data.Length > 80)
+            if (data.Length >= 17 + 33 + 11 + FOffset + 16 + 1 + 20)
             {
                 result.Open = ConvertUtil.convertBytesToFloat(data, 17 + 33 + 11 + FOffset + 16 + 1);
                 result.Hight = ConvertUtil.convertBytesToFloat(data, 17 + 33 + 11 + FOffset + 16 + 1 + 4);
