@@ -112,7 +112,7 @@ namespace VeldeVo.FX.Processors
 			if (message.LastSize == 0)
 				message.LastSize = 1;
 
-			if (data.Length > offset)
+			if (offset > 0 && data.Length > offset)
 			{
 				code = com.bravoro.zendetro.util.ConvertUtil.convertBytesToInt(data, offset);
 				offset += 4;
