@@ -256,12 +256,12 @@ namespace VeldeVo
             OnReceiveMessage();
             if(data != null)
             {
-                // Result stays null when the length check fails, and the callback is skipped
-                // entirely when all four attempts return nothing.
+                // Result stays null when the length check fails or when all four attempts return
+                // nothing.
                 logic.Result = GetHistoryArray(data, logic.Period, IsForex(logic.Symbol));
-                if(logic.AsyncCallback != null)
-                    logic.AsyncCallback.Invoke(logic);
             }
+            if(logic.AsyncCallback != null)
+                logic.AsyncCallback.Invoke(logic);
         }
         #endregion bug recovery services
         #region IHistoryStream Members
@@ -391,9 +391,13 @@ namespace VeldeVo
                 }
                 if(result)
                 {
+                    if(FPFSStream != null && FPFSStream != stream)
+                        FPFSStream.Dispose();
                     FDilaogHolder = holder;
                     FPFSStream = stream;
                 }
+                else if(stream != null)
+                    stream.Dispose();
             }
             // The connect event is raised outside the lock so handlers can call back into this
             // object.
