@@ -115,13 +115,14 @@ namespace VeldeVo
         // Main reader thread's method.
         private void readerMethod()
         {
+            Stream stream = FSocket;
             try
             {
                 clearBuffer();
-                while (readerThread != null)
+                while (readerThread == Thread.CurrentThread)
                 {
                     byte[] buffer = getReadBuffer();
-                    int readBytes = FSocket.Read(buffer, 0, buffer.Length);
+                    int readBytes = stream.Read(buffer, 0, buffer.Length);
                     if (readBytes > 0)
                     {
                         OnNetworkData(buffer, readBytes);
@@ -140,9 +141,13 @@ namespace VeldeVo
             {
             }
 
+            // A newer reader owns the connection now; leave its state alone
+            if (readerThread != null && readerThread != Thread.CurrentThread)
+                return;
+
             if (FConnectState != ConnectState.CONNECT_BEGIN)
             {
-                SeparateThread.QueueUserWorkItem(new WaitCallback(this.forceClose), FSocket);
+                SeparateThread.QueueUserWorkItem(new WaitCallback(this.forceClose), stream);
                 FSocket = null;
             }
 
@@ -472,7 +477,7 @@ namespace VeldeVo
                          else
                          {
                              //it's not enough to get the complete message
-                             return;
+                             break;
                          }
                     }
                     else
@@ -484,7 +489,7 @@ namespace VeldeVo
                         else
                         {
                             //it's not enough to get the complete message
-                            return;
+                            break;
                         }
                     }
 
