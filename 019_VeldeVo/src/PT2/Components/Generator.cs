@@ -627,7 +627,9 @@ namespace VeldeVo.PT2.Components
 			catch (Exception)
 			{
 			}
-			// Rebuilds the quote from the new price but does not pick a new target or bounds.
+			// Picks a new target and bounds from the new price, then rebuilds the quote.
+			target = price;
+			nextVolatility();
 			InitLevel1AndTrade();
 		}
 	}
