@@ -354,7 +354,8 @@ namespace VeldeVo.PT2
         {
             RequestState req = ( RequestState ) state;
             CallOnMsgSndRcv( MessageType.Request );
-            req.result__ = SendRequest( DialogHolder, req.query_, DialogHolder.TimeOut);
+            DialogHolder holder = DialogHolder;
+            req.result__ = holder != null ? SendRequest( holder, req.query_, holder.TimeOut) : null;
             CallOnMsgSndRcv( MessageType.Response );
             //call callback function
             if ( req.callback_ != null )
