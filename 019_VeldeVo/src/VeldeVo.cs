@@ -93,7 +93,7 @@ namespace VeldeVo
 
         private void mainLoop()
         {
-            while (IsContinue)
+            while (IsContinue && thread == Thread.CurrentThread)
             {
                 ArrayList repo = new ArrayList();
 
@@ -305,27 +305,38 @@ namespace VeldeVo
 
         public void AddListener(IMessageListener listener)
         {
-            if (!listeners.Contains(listener))
+            lock (listeners)
             {
-                listeners.Add(listener);
+                if (!listeners.Contains(listener))
+                {
+                    listeners.Add(listener);
+                }
             }
         }
 
         public void RemoveListener(IMessageListener listener)
         {
-            if (listeners.Contains(listener))
+            lock (listeners)
             {
-                listeners.Remove(listener);
+                if (listeners.Contains(listener))
+                {
+                    listeners.Remove(listener);
+                }
             }
         }
 
         protected virtual void NotifyListeners(ArrayList msg)
         {
-            for (int i = 0; i < listeners.Count; i++)
+            object[] snapshot;
+            lock (listeners)
+            {
+                snapshot = listeners.ToArray();
+            }
+            for (int i = 0; i < snapshot.Length; i++)
             {
                 foreach (Message message in msg)
                 {
-                    ((IMessageListener)listeners[i]).newMessage((message));
+                    ((IMessageListener)snapshot[i]).newMessage((message));
                 }
             }
             for (int i = 0; i < msg.Count; i++)
