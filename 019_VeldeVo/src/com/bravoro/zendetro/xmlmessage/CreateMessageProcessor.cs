@@ -81,8 +81,8 @@ namespace com.bravoro.zendetro.xmlmessage
             orderMessage.Amount = fTemp;
 
             tempBuff = ResponseProcessor.getAttribute(xmlText, "order", "price");
-            // If the price fails to parse, Price keeps the amount's value, because fTemp still
-            // holds it.
+            // fTemp is reset first, so if the price fails to parse, Price gets 0.
+            fTemp = 0;
             Utils.TryParseFloat(tempBuff, ref fTemp);
             orderMessage.Price = fTemp;
 
