@@ -108,8 +108,8 @@ namespace PTLCompilerServices.PTLRipper
             System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             System.IO.StreamReader sr = new System.IO.StreamReader(fs);
             string all = sr.ReadToEnd();
-            // Splits only on '\n', so a trailing '\r' stays on the comment and is removed by Trim.
-            string[] lines = all.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            // Splits on both '\r' and '\n', so blank lines with either line ending are dropped.
+            string[] lines = all.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             string[] parts;
             DefaultFunction df;
             foreach (string line in lines)
