@@ -73,5 +73,31 @@ namespace ProTrader.Tests.BuilderJobs
             Assert.True(solution.PackFiles(new[] { pcm }, pack));
             Assert.True(new FileInfo(pack).Length > 0);
         }
+
+        [Fact]
+        public void PackedModulesUnpackWithTheirTextIntact()
+        {
+            // A pack as PackFiles writes it: each module's XML saved in turn, then encrypted.
+            string comment = "\u0418\u043d\u0434\u0438\u043a\u0430\u0442\u043e\u0440 ??? \u20ac";
+            MemoryStream parts = new MemoryStream();
+            foreach (string name in new[] { "Alpha", "Beta" })
+            {
+                System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                doc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?><module><generalInfo><projectName>" + name
+                            + "</projectName><projectComments>" + comment + "</projectComments></generalInfo></module>");
+                doc.Save(parts);
+            }
+            string pack = Path.Combine(root, "text.pack");
+            File.WriteAllBytes(pack, SharedHelper.EncryptString(parts.ToArray()));
+
+            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
+            Assert.True(solution.UnPackFiles(pack, true));
+            foreach (string name in new[] { "Alpha", "Beta" })
+            {
+                System.Xml.XmlDocument doc = null;
+                Assert.Equal(0, SharedHelper.GetXmlFromFile(Path.Combine(root, name + ".pcm"), ref doc));
+                Assert.Equal(comment, doc.GetElementsByTagName("projectComments")[0].InnerText);
+            }
+        }
     }
 }

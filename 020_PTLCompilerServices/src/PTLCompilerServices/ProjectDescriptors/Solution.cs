@@ -453,12 +453,12 @@ namespace PTLCompilerServices.ProjectDescriptors {
         if(file!=null)
           file.Close();
       }
-      // The decrypted bytes are read as ASCII, so any non-ASCII character in the XML becomes '?'.
+      // The decrypted bytes are read as UTF-8, so non-ASCII characters in the XML are kept.
       // Each part is then written back as UTF-8.
-      string encrStr = Encoding.ASCII.GetString(source, 0, source.Length);
+      string encrStr = Encoding.UTF8.GetString(source, 0, source.Length);
 
       //удаляем искусственный заголовок
-      encrStr = encrStr.Replace("???", "");
+      encrStr = encrStr.Replace("\uFEFF", "");
 
       string dir = Path.GetDirectoryName(packName);
 
