@@ -83,5 +83,47 @@ namespace ProTrader.Tests.PTLRuntimeTests
             Assert.Contains("StackRangeError", message);
             Assert.Equal(RuntimeMode.rmStopMode, proc.RuntimeMode);
         }
+
+        [Fact]
+        public void FileWriteWritesItsValuesAsOneCsvLine()
+        {
+            // Csv() opens the file, writes "x" and 1.5 to it with FileWrite and closes it.
+            string path = System.IO.Path.GetTempFileName();
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(@"<module>
+  <generalInfo><projectName>Csv</projectName><projectType>Indicator</projectType></generalInfo>
+  <dataSegment>
+    <dataItem address='Csv.h' dataType='Int' value='0' />
+    <dataItem address='Csv.n' dataType='Int' value='0' />
+  </dataSegment>
+  <codeSegment codeSegmentName='Csv.Main'>
+    <codeItem order='0' opCode='1' op1='" + path + @"' type1='String' />
+    <codeItem order='1' opCode='1' op1='2' type1='Int' />
+    <codeItem order='2' opCode='1545' op1='system.FileOpen.String.Int' op2='False' type2='Boolean' op3='2' type3='Int' />
+    <codeItem order='3' opCode='10' op1='Csv.h' />
+    <codeItem order='4' opCode='2' op1='Csv.h' />
+    <codeItem order='5' opCode='1' op1='x' type1='String' />
+    <codeItem order='6' opCode='1' op1='1.5' type1='Double' />
+    <codeItem order='7' opCode='1545' op1='system.FileWrite.Int.OPEN_PARAMS' op2='False' type2='Boolean' op3='3' type3='Int' />
+    <codeItem order='8' opCode='10' op1='Csv.n' />
+    <codeItem order='9' opCode='2' op1='Csv.h' />
+    <codeItem order='10' opCode='1545' op1='system.FileClose.Int' op2='False' type2='Boolean' op3='1' type3='Int' />
+    <codeItem order='11' opCode='2' op1='Csv.n' />
+    <codeItem order='12' opCode='1539' op1='False' type1='Boolean' op2='0' type2='Int' />
+  </codeSegment>
+  <entryPoints>
+    <entryPoint funcName='Main' segment='Csv.Main' offset='0' retValue='Int' />
+  </entryPoints>
+  <runtimeOptions arraybase='0' />
+</module>");
+            Processor proc = null;
+            Assert.Equal(ProcessorCreationCodes.CreatedOK, Processor.CreateFromXml("Csv.xml", doc, ref proc));
+            try
+            {
+                proc.Invoke("Main");
+                Assert.Equal("x;1.5\r\n", System.IO.File.ReadAllText(path));
+            }
+            finally { System.IO.File.Delete(path); }
+        }
     }
 }

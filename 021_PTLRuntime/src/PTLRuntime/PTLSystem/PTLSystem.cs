@@ -1877,8 +1877,8 @@ namespace PTLRuntime.PTLSystem
         
         private static object FileCSVWrite(object[] args)
         {
-            // The handle arrives boxed as a double here and is truncated to an int.
-            return FileSessionRegistry.Instance.Write((int)((double)args[0]), args, 1);
+            // The handle may arrive boxed as an int or a double, and is truncated to an int.
+            return FileSessionRegistry.Instance.Write((int)System.Convert.ToDouble(args[0]), args, 1);
         }
         
         /// <summary>
