@@ -98,7 +98,7 @@ namespace PTLRuntime.Shared {
 
                 return doc;
             } catch(Exception) {
-                return doc;
+                return null;
             }
         }
         internal static bool SaveCompiledUnit(string fileName, string xmlFileName, IXmlSerializible compiledUnit) {
