@@ -258,10 +258,9 @@ namespace QuateNor
        public UInt16        nFieldId;
        public Byte          bValueType;
        /// <summary>
-       /// SizeConst is given with U1, which marshals a single byte rather than a fixed array, so
-       /// SizeConst has no effect here.
+       /// Marshalled inline as a fixed array of SizeConst bytes.
        /// </summary>
-       [ MarshalAs( UnmanagedType.U1, SizeConst = 4) ]
+       [ MarshalAs( UnmanagedType.ByValArray, SizeConst = 4) ]
        public Byte[]        bMarketCenter;
   };
 
