@@ -697,11 +697,16 @@ namespace TelveRex
                     if (connStatus != QUOTE_MSG)
                         return;
                     // The key is "symbol$service", so keyParts[1] is the service number from
-                    // Subscribe. It is passed where the security type goes, and the symbol is the
-                    // original one, not the renamed one.
+                    // Subscribe. The security type and the renamed symbol are derived from them
+                    // the same way Subscribe derives them.
                     string[] keyParts = key.Split('$');
+                    string symbol = keyParts[0];
+                    ushort type;
+                    ArrayList exchange;
+                    if (!GetServiceAndExch(new object[] { int.Parse(keyParts[1]) }, ref symbol, out type, out exchange))
+                        continue;
                     foreach (byte b in symbolsToSubscribe[key])
-                        FGarlavioListener.SymbolRequest(keyParts[0], UInt16.Parse(keyParts[1]), b, 0, 5u, 5);
+                        FGarlavioListener.SymbolRequest(symbol, type, b, 0, 5u, 5);
                 }
             }
         }
