@@ -84,8 +84,12 @@ namespace TelveRex
         internal ArrayList GetIntervals()
 		{
             // Copies the list so callers can enumerate it while rows are still being added. The
-            // copy is taken without locking intervals.
-            ArrayList result = new ArrayList(intervals);
+            // copy is taken while holding the lock on intervals.
+            ArrayList result;
+            lock (intervals)
+            {
+                result = new ArrayList(intervals);
+            }
             return result;
 		}
 
