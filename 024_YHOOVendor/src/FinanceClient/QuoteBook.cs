@@ -138,12 +138,12 @@ namespace FinanceClient
                 {
                     var d = row[i].ToString().Replace("\"", "");
                     // A column whose text matches the previous row is skipped entirely, so its
-                    // handler runs only on a change.
+                    // handler runs only on a change; date and time columns always run.
                     if (oldRespond[i] != d)
                     {
                         oldRespond[i] = d;
                     }
-                    else
+                    else if (row.Table.Columns[i].Caption != "d1" && row.Table.Columns[i].Caption != "t1")
                     {
                         continue;
                     }

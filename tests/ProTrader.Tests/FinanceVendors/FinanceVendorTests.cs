@@ -64,6 +64,26 @@ namespace ProTrader.Tests.FinanceVendors
             Assert.Equal(0f, unknown.Bid);
         }
 
+        [Fact]
+        public void YahooQuoteKeepsTheTradeTimeWhenDateAndTimeRepeat()
+        {
+            IQuoteStream quotes = VendorServices.GetQuoteStream("Yahoo!Finance");
+            quotes.AddListener(this);
+            Assert.True(quotes.Connect(new Hashtable()));
+            try
+            {
+                // Each subscription polls at once, so the second poll repeats the date and time of the first.
+                Assert.True(quotes.Subscribe("IBM", new object[] { 1 }));
+                Assert.True(quotes.Subscribe("IBM", new object[] { 2 }));
+            }
+            finally { quotes.Disconnect(); }
+            Quote1Message[] ibm;
+            lock (messages) ibm = messages.OfType<Quote1Message>().Where(m => m.Symbol == "IBM").ToArray();
+            Assert.True(ibm.Length >= 2);
+            // The trade time comes to the minute ("3:05pm") on the trade date.
+            Assert.All(ibm, m => Assert.Equal(0, m.Date.Ticks % TimeSpan.TicksPerMinute));
+        }
+
         float[] IbmPrices()
         {
             lock (messages) return messages.OfType<Quote1Message>().Where(m => m.Symbol == "IBM").Select(m => m.LastPice).Distinct().ToArray();
