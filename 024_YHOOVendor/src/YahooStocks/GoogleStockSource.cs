@@ -265,8 +265,9 @@ namespace YahooStocks
 	        }
 
             // create string from all values
-            string ret = price + "," + open + "," + high + "," + low + "," + volume + "," +
-                    afterHours + "," + change + "," + lastTradeDate + "," + lastTradeTime;
+            string ret = price.Replace(",", "") + "," + open.Replace(",", "") + "," + high.Replace(",", "") + "," +
+                    low.Replace(",", "") + "," + volume + "," +
+                    afterHours.Replace(",", "") + "," + change.Replace(",", "") + "," + lastTradeDate + "," + lastTradeTime;
             return ret;
         }
 
