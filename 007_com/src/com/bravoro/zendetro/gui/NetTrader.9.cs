@@ -46,27 +46,22 @@ namespace com.bravoro.zendetro.gui
 			{
 				ArrayList items = new ArrayList();
 				// Build into a scratch list and drop the panel entries if enumerating the panel
-				// collection throws, so the menu never shows a half-built list. The pass runs once.
-				while (true)
+				// collection throws, so the menu never shows a half-built list.
+				try
+				{
+					foreach (ApplicationPanelNew current in this.ActiveWorkSpace.Panels)
+					{
+						CustomToolStripMenuItem value = new CustomToolStripMenuItem(current.Text);
+						value.Tag = current;
+						value.Click += new EventHandler(this.OnPanelMenuItemClick);
+						// Only the workspace's active panel gets a check mark.
+						value.Checked = (this.ActiveWorkSpace.ActivePanel == current);
+						items.Add(value);
+					}
+				}
+				catch (Exception)
 				{
 					items.Clear();
-					try
-					{
-						foreach (ApplicationPanelNew current in this.ActiveWorkSpace.Panels)
-						{
-							CustomToolStripMenuItem value = new CustomToolStripMenuItem(current.Text);
-							value.Tag = current;
-							value.Click += new EventHandler(this.OnPanelMenuItemClick);
-							// Only the workspace's active panel gets a check mark.
-							value.Checked = (this.ActiveWorkSpace.ActivePanel == current);
-							items.Add(value);
-						}
-					}
-					catch (Exception)
-					{
-						items.Clear();
-					}
-					break;
 				}
 				foreach (ToolStripItem toolStripItem in items)
 				{
