@@ -32,14 +32,8 @@ namespace ProTrader.Tests.Chart
             Assert.Equal(49, grid.GetLastBar());
         }
 
-        public void Dispose()
-        {
-            if (wrapper != null)
-                wrapper.Dispose();
-        }
-
-        [Fact]
-        public void SymbolComparedFromTheLookupJoinsTheChartWhichKeepsItsOwn()
+        /// <summary>The chart opened, and GBP/USD (described "Emulated") of type FX sent by its feed, for the lookup.</summary>
+        private void OpenWithGbpUsd()
         {
             Open();
             InstrumentTypeMessage fx = new InstrumentTypeMessage();
@@ -52,6 +46,18 @@ namespace ProTrader.Tests.Chart
             gbp.Descr = "Emulated";
             feed.newMessage(gbp);
             ProTrader.Tests.Screens2.Branding.Load();
+        }
+
+        public void Dispose()
+        {
+            if (wrapper != null)
+                wrapper.Dispose();
+        }
+
+        [Fact]
+        public void SymbolComparedFromTheLookupJoinsTheChartWhichKeepsItsOwn()
+        {
+            OpenWithGbpUsd();
             InstrumentsLookup lookup = new InstrumentsLookup();
             lookup.NeedToSelect = "GBP/USD";
             lookup.Populate();
@@ -65,17 +71,7 @@ namespace ProTrader.Tests.Chart
         [Fact]
         public void SymbolDraggedFromTheLookupIsTheInstrumentNotItsCaption()
         {
-            Open();
-            InstrumentTypeMessage fx = new InstrumentTypeMessage();
-            fx.TypeId = 1;
-            fx.TypeName = "FX";
-            feed.newMessage(fx);
-            InstrumentMessage gbp = new InstrumentMessage();
-            gbp.Name = "GBP/USD";
-            gbp.TypeId = 1;
-            gbp.Descr = "Emulated";
-            feed.newMessage(gbp);
-            ProTrader.Tests.Screens2.Branding.Load();
+            OpenWithGbpUsd();
             InstrumentsLookup lookup = new InstrumentsLookup();
             lookup.CreateControl();
             lookup.NeedToSelect = "GBP/USD";

@@ -107,6 +107,17 @@ namespace ProTrader.Tests.Core
             return multi;
         }
 
+        /// <summary>The in-test feed's account trader1 and its symbol ABC.</summary>
+        static void AccountAndSymbol(MultiDataCache multi)
+        {
+            AccountStatusMessage account = new AccountStatusMessage();
+            account.BstrAccount = "trader1";
+            multi.newMessage(Feed, account);
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = "ABC";
+            multi.newMessage(Feed, im);
+        }
+
         [Fact]
         public void OrderForTheSecondConnectionsAccountTakesThatConnectionsRoute()
         {
@@ -114,12 +125,7 @@ namespace ProTrader.Tests.Core
             RouteMessage route = new RouteMessage();
             route.Name = "XCHG";
             multi.newMessage(Feed, route);
-            AccountStatusMessage account = new AccountStatusMessage();
-            account.BstrAccount = "trader1";
-            multi.newMessage(Feed, account);
-            InstrumentMessage im = new InstrumentMessage();
-            im.Name = "ABC";
-            multi.newMessage(Feed, im);
+            AccountAndSymbol(multi);
 
             // As a watchlist row's order: no route of its own, the account of the second connection.
             SessionSettings settings = new SessionSettings("", "", "brending", null);
@@ -131,39 +137,32 @@ namespace ProTrader.Tests.Core
             Assert.Equal("XCHG", entry.PrepareData(null, settings)[OrderEntryBase.VALUE_ROUTE]);
         }
 
+        /// <summary>trader1's position T1 on ABC, opened at 10 with no stop-loss or take-profit order, as its ticket reports it.</summary>
+        static PositionMessage TicketPosition(float amount)
+        {
+            PositionMessage position = new PositionMessage();
+            position.PositionId = "T1";
+            position.Symbol = "ABC";
+            position.Account = "trader1";
+            position.Amount = amount;
+            position.OpenPrice = 10;
+            position.StopLossOrderId = "-1";
+            position.TakeProfitOrderId = "-1";
+            return position;
+        }
+
         [Fact]
         public void TicketPositionUpdatedToZeroIsRemovedAndNotAddedAgain()
         {
             MultiDataCache multi = IntegralThenFeed();
-            AccountStatusMessage account = new AccountStatusMessage();
-            account.BstrAccount = "trader1";
-            multi.newMessage(Feed, account);
-            InstrumentMessage im = new InstrumentMessage();
-            im.Name = "ABC";
-            multi.newMessage(Feed, im);
-            PositionMessage open = new PositionMessage();
-            open.PositionId = "T1";
-            open.Symbol = "ABC";
-            open.Account = "trader1";
-            open.Amount = 2;
-            open.OpenPrice = 10;
-            open.StopLossOrderId = "-1";
-            open.TakeProfitOrderId = "-1";
-            multi.newMessage(Feed, open);
+            AccountAndSymbol(multi);
+            multi.newMessage(Feed, TicketPosition(2));
             Assert.Single(multi.PositionsList);
 
             int added = 0, removed = 0;
             multi.AddPositionEvent += (cache, pos) => added++;
             multi.RemovePositionEvent += (cache, pos) => removed++;
-            PositionMessage closed = new PositionMessage();
-            closed.PositionId = "T1";
-            closed.Symbol = "ABC";
-            closed.Account = "trader1";
-            closed.Amount = 0;
-            closed.OpenPrice = 10;
-            closed.StopLossOrderId = "-1";
-            closed.TakeProfitOrderId = "-1";
-            multi.newMessage(Feed, closed);
+            multi.newMessage(Feed, TicketPosition(0));
 
             Assert.Equal(1, removed);
             Assert.Equal(0, added);

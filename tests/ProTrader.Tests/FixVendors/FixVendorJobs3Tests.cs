@@ -39,6 +39,30 @@ namespace ProTrader.Tests.FixVendors
             return found;
         }
 
+        /// <summary>TT's order stream logged in to the stand-in counterparty as the given trader.</summary>
+        private IOrderStream ConnectTT(string user)
+        {
+            IOrderStream stream = VendorServices.GetOrderStream("TT");
+            stream.AddListener(this);
+            Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
+            parameters["user"] = user;
+            parameters["password"] = FixAcceptorFixture.Password;
+            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
+            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
+            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            return stream;
+        }
+
+        /// <summary>Once the account and ABC's first quote have come, a market buy of ABC for that account.</summary>
+        private Hashtable MarketBuyOfABC(IOrderStream stream, int volume)
+        {
+            AccountStatusMessage account = WaitFor<AccountStatusMessage>(a => true);
+            ((IQuoteStream)stream).Subscribe("ABC", new object[] { 1 });
+            Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0));
+            return new Hashtable { { "bstrSymbol", "ABC" }, { "bstrMarket", "XCHG" }, { "pAcc", account.FullAccString }, { "lBuySell", 10000 },
+                                   { "lVolume", volume }, { "dPrice", 0.0 }, { "lOrdType", 10031 }, { "lTif", 10011 } };
+        }
+
         /// <summary>TT: an order on ABC takes and drops service 8 (an option request of ABC); the row's quotes go on.</summary>
         [Fact]
         public void TTRowQuotesGoOnAfterAnOrdersOptionRequest()
@@ -70,21 +94,10 @@ namespace ProTrader.Tests.FixVendors
         public void TTLoginListsTheEarlierSessionsPositionAndWorkingOrder()
         {
             // The earlier session: a market buy of 3 ABC that fills, a limit buy far under the market that works.
-            IOrderStream stream = VendorServices.GetOrderStream("TT");
-            stream.AddListener(this);
-            Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
-            parameters["user"] = "trader2";
-            parameters["password"] = FixAcceptorFixture.Password;
-            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
-            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
-            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            IOrderStream stream = ConnectTT("trader2");
             try
             {
-                AccountStatusMessage account = WaitFor<AccountStatusMessage>(a => true);
-                ((IQuoteStream)stream).Subscribe("ABC", new object[] { 1 });
-                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0));
-                Hashtable order = new Hashtable { { "bstrSymbol", "ABC" }, { "bstrMarket", "XCHG" }, { "pAcc", account.FullAccString }, { "lBuySell", 10000 },
-                                                  { "lVolume", 3 }, { "dPrice", 0.0 }, { "lOrdType", 10031 }, { "lTif", 10011 } };
+                Hashtable order = MarketBuyOfABC(stream, 3);
                 Assert.Equal("", stream.PlaceOrder(order));
                 Assert.NotNull(WaitFor<PositionMessage>(p => p.Symbol == "ABC"));
                 order["lOrdType"] = 10030;
@@ -119,27 +132,16 @@ namespace ProTrader.Tests.FixVendors
         [Fact]
         public void TTClosingAFlatPositionSendsNoOrder()
         {
-            IOrderStream stream = VendorServices.GetOrderStream("TT");
-            stream.AddListener(this);
-            Hashtable parameters = VendorServices.GetOrderLoginParameters("TT");
-            parameters["user"] = "trader1";
-            parameters["password"] = FixAcceptorFixture.Password;
-            ((DynProperty)parameters["Price"]).Value = _acceptor.Address;
-            ((DynProperty)parameters["Orders"]).Value = _acceptor.Address;
-            Assert.True(stream.Connect(parameters), (string)parameters["failReason"]);
+            IOrderStream stream = ConnectTT("trader1");
             try
             {
-                AccountStatusMessage account = WaitFor<AccountStatusMessage>(a => true);
-                ((IQuoteStream)stream).Subscribe("ABC", new object[] { 1 });
-                Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Ask != 0));
-                Hashtable order = new Hashtable { { "bstrSymbol", "ABC" }, { "bstrMarket", "XCHG" }, { "pAcc", account.FullAccString }, { "lBuySell", 10000 },
-                                                  { "lVolume", 2 }, { "dPrice", 0.0 }, { "lOrdType", 10031 }, { "lTif", 10011 } };
+                Hashtable order = MarketBuyOfABC(stream, 2);
                 Assert.Equal("", stream.PlaceOrder(order));
                 PositionMessage position = WaitFor<PositionMessage>(p => p.Symbol == "ABC" && p.Amount == 2);
                 order["lBuySell"] = 10001;
                 Assert.Equal("", stream.PlaceOrder(order));
                 Assert.NotNull(WaitFor<PositionMessage>(p => p == position && p.Amount == 0));
-                Assert.Equal("<position-closed/>", stream.ClosePosition(new Hashtable { { "symbol", "ABC" }, { "account", account.FullAccString } }));
+                Assert.Equal("<position-closed/>", stream.ClosePosition(new Hashtable { { "symbol", "ABC" }, { "account", order["pAcc"] } }));
                 Thread.Sleep(500);
                 Assert.Equal(0, position.Amount);
             }

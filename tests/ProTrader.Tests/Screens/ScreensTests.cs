@@ -33,6 +33,17 @@ namespace ProTrader.Tests.Screens
                 new BaseApplication().InitMultiAppBase();
         }
 
+        /// <summary>A connection of the given name in the application's list, made active, with its cache added.</summary>
+        private static Connection ActiveConnection(string name)
+        {
+            Connection connection = new Connection();
+            connection.Name = name;
+            BaseApplication.App.ConnectionList.Add(connection);
+            BaseApplication.App.ConnectionList.ActiveConnection.Add(connection);
+            BaseApplication.App.MultiDataCache.AddCache(name);
+            return connection;
+        }
+
         private static TableRow Row(string symbol, string price)
         {
             XmlDocument doc = new XmlDocument();
@@ -174,12 +185,8 @@ namespace ProTrader.Tests.Screens
         public void ClosedOrderEntryIsNotCalledWhenAReconnectAddsAnInstrument()
         {
             // The order entry's depth section is built for the first active connection.
-            Connection connection = new Connection();
-            connection.Name = "RECONNECT";
-            BaseApplication.App.ConnectionList.Add(connection);
-            BaseApplication.App.ConnectionList.ActiveConnection.Add(connection);
+            Connection connection = ActiveConnection("RECONNECT");
             MultiDataCache cache = BaseApplication.App.MultiDataCache;
-            cache.AddCache(connection.Name);
             using (Form window = new Form())
             {
                 DefaultOrderEntryPanel orderEntry = new DefaultOrderEntryPanel(cache, BaseApplication.App.Settings);
@@ -207,11 +214,7 @@ namespace ProTrader.Tests.Screens
         {
             BaseApplication app = BaseApplication.App;
             MultiDataCache cache = app.MultiDataCache;
-            Connection connection = new Connection();
-            connection.Name = "REBOUND";
-            app.ConnectionList.Add(connection);
-            app.ConnectionList.ActiveConnection.Add(connection);
-            cache.AddCache(connection.Name);
+            Connection connection = ActiveConnection("REBOUND");
             InstrumentMessage instrument = new InstrumentMessage();
             instrument.Name = "EUR/USD";
             cache.newMessage(connection.Name, instrument);
@@ -244,11 +247,7 @@ namespace ProTrader.Tests.Screens
         {
             BaseApplication app = BaseApplication.App;
             MultiDataCache cache = app.MultiDataCache;
-            Connection connection = new Connection();
-            connection.Name = "NOMINAL";
-            app.ConnectionList.Add(connection);
-            app.ConnectionList.ActiveConnection.Add(connection);
-            cache.AddCache(connection.Name);
+            Connection connection = ActiveConnection("NOMINAL");
             InstrumentMessage instrument = new InstrumentMessage();
             instrument.Name = "EUR/USD";
             cache.newMessage(connection.Name, instrument);

@@ -60,6 +60,13 @@ namespace ProTrader.Tests.Screens2
             return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
+        /// <summary>A new editor panel of the application on the solution, made by its non-public constructor.</summary>
+        private static EditorsPanel NewEditorsPanel(BaseApplication app, Solution solution)
+        {
+            return (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
+        }
+
         /// <summary>The script file opened in a new editor panel of the application, as File › Open does.</summary>
         private EditorsPanel Open(string file, out Solution solution)
         {
@@ -68,8 +75,7 @@ namespace ProTrader.Tests.Screens2
             app.InitMultiAppBase();
             MainWindow.Get();
             solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
-            EditorsPanel panel = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
-                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { app, solution }, null);
+            EditorsPanel panel = NewEditorsPanel(app, solution);
             Call(panel, "SetFileName", file);
             return panel;
         }
@@ -112,8 +118,7 @@ namespace ProTrader.Tests.Screens2
             System.Xml.XmlElement layout = panel.XmlSettings;
             File.Delete(file);
 
-            EditorsPanel restored = (EditorsPanel)Activator.CreateInstance(typeof(EditorsPanel),
-                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { BaseApplication.App, solution }, null);
+            EditorsPanel restored = NewEditorsPanel(BaseApplication.App, solution);
             restored.XmlSettings = layout;
 
             Assert.Null(Call(restored, "GetEditor"));
