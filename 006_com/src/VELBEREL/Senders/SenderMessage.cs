@@ -63,12 +63,12 @@ namespace VELBEREL.Senders {
 
         public void PrepareMessage(Quote quote) {            
             string sMessage = quote.ToString();
-            // The length is the UTF-8 byte count of the message, and only
-            // its low 16 bits are sent; 300 bytes gives bytes 44 and 1.
-            int tmpMessageLen = encoding.GetByteCount(sMessage);
             // The "000" prefix reserves three bytes that are overwritten below: a type byte of 1,
             // then the length as low byte and high byte.
             ByteMessage = encoding.GetBytes("000" + sMessage);
+            // The length is the UTF-8 byte count of the message after the prefix, and only
+            // its low 16 bits are sent; 300 bytes gives bytes 44 and 1.
+            int tmpMessageLen = ByteMessage.Length - 3;
             ByteMessage[0] = 1;
             ByteMessage[1] = (byte)(tmpMessageLen & 0xFF);
             ByteMessage[2] = (byte)((tmpMessageLen >> 8) & 0xFF);

@@ -52,9 +52,7 @@ namespace com.bravoro.zendetro
             return vendorNames[VendorStreamType.HistoryStream];
         }
         public bool CheckVendor(String vendor) {
-            return   (vendorNames.ContainsKey(VendorStreamType.OrderStream) && vendorNames[VendorStreamType.OrderStream] == vendor)
-                || (vendorNames.ContainsKey(VendorStreamType.HistoryStream) && vendorNames[VendorStreamType.HistoryStream] == vendor)
-                || (vendorNames.ContainsKey(VendorStreamType.QuoteStream) && vendorNames[VendorStreamType.QuoteStream] == vendor);
+            return vendorNames.ContainsValue(vendor);
         }
     }
 }

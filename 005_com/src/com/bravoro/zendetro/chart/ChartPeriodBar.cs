@@ -336,12 +336,11 @@ namespace com.bravoro.zendetro.chart
 			else if (currentToolbarElement != null && currentToolbarElement.Minutes != -2)
 			{
 				// Period buttons store their length in minutes, so a click sets SelectedPeriod to
-				// 0 for ticks, 60 for one hour or 1440 for a day; "more" sets -1, and the period
-				// label and refresh both carry -2.
+				// 0 for ticks, 60 for one hour or 1440 for a day; "more" sets -1 and raises the
+				// change event too. The period label and refresh both carry -2, so a click on the
+				// label changes nothing.
 				SelectedPeriod = currentToolbarElement.Minutes;
-				// The -2 check keeps a click on the period label from raising the change event;
-				// "more" (-1) still raises it.
-				if (changedPeriod != null && SelectedPeriod != -2)
+				if (changedPeriod != null)
 				{
 					changedPeriod(null,null);
 				}

@@ -121,7 +121,6 @@ namespace com.bravoro.zendetro.cache
         /// </summary>
         public void SetMainParams(decimal min, decimal max, decimal lotStep)        
         {
-            double ost = 0; 
             if (min != -1 && lotStep != -1)
             {
                 // A minimum below one step is raised to a single step.
@@ -131,8 +130,7 @@ namespace com.bravoro.zendetro.cache
                 }
                 else
                 {
-                    ost = (double)Math.Ceiling(min / lotStep);
-                    min = (decimal)ost * lotStep;
+                    min = Math.Ceiling(min / lotStep) * lotStep;
                 }
             }
             if (max != -1 && lotStep != -1)
@@ -143,8 +141,7 @@ namespace com.bravoro.zendetro.cache
                 }
                 else
                 {
-                    ost = (double)Math.Truncate(max / lotStep);
-                    max = (decimal)Math.Truncate(ost) * lotStep;
+                    max = Math.Truncate(max / lotStep) * lotStep;
                 }
             }
             if (min != -1)

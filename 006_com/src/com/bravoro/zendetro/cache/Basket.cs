@@ -863,14 +863,14 @@ namespace com.bravoro.zendetro.cache
 		private bool SubmitBasketOrder(BasketOrder basketOrder, ref string textOut)
 		{
 			string xml = null;
+			Account account = (Account) myApplication.MultiDataCache.GetAccountById(OperAccount);
+			if (account == null)
+			{
+				textOut = "Unknown error";
+				return false;
+			}
 			if (basketOrder.Type == ORDER_TYPE_MARKET)
 			{
-				Account account = (Account) myApplication.MultiDataCache.GetAccountById(OperAccount);
-				if (account == null)
-				{
-					textOut = "Unknown error";
-					return false;
-				}
 				xml = account.DataCache.OrderExecutor.OpenMarketOrder(
 					basketOrder.Instrument.Name,
 					basketOrder.Action,
@@ -883,12 +883,6 @@ namespace com.bravoro.zendetro.cache
 			}
 			else
 			{
-				Account account = (Account) myApplication.MultiDataCache.GetAccountById(OperAccount);
-				if (account == null)
-				{
-					textOut = "Unknown error";
-					return false;
-				}
 				xml = account.DataCache.OrderExecutor.OpenDelayedOrder(
 					basketOrder.Instrument.Name,
 					basketOrder.Action,

@@ -1062,11 +1062,7 @@ namespace com.bravoro.zendetro.cache
             }
             FMultiCache = null;
             
-            foreach (IInstrument instrc in instruments)
-            {
-                instrc.Update -= OnUpdate;
-            }
-            instruments.Clear();
+            Clear();
         }
 
         private void RecalculateQuote(Message message)

@@ -654,24 +654,13 @@ namespace com.bravoro.zendetro.cache
                     Quote4Message q4mess = (Quote4Message)mess;
                     if (q4mess.StrikePrice == this.StrikePrice && q4mess.ExpMonth == ExpMonth && q4mess.ExpDay == ExpDay && q4mess.ExpYear == ExpYear && q4mess.PutCall == PutCall)
                     {
-                        // When ExpDay is nonzero, a long closes at the bid and a short at the ask;
-                        // the open side takes the opposite.
-                        if (ExpDay != 0)
-                        {
-                            CurPriceClose = (this.BuySell == 10000) ?
-                                q4mess.Bid : q4mess.Ask;
-                            lastPriceUpdated = true;
-                            CurPriceOpen = (this.BuySell == 10000) ?
-                                q4mess.Ask : q4mess.Bid;
-                        }
-                        else
-                        {
-                            CurPriceClose = (this.BuySell == 10000) ?
-                                q4mess.Bid : q4mess.Ask;
-                            lastPriceUpdated = true;
-                            CurPriceOpen = (this.BuySell == 10000) ?
-                                q4mess.Ask : q4mess.Bid;
-                        }
+                        // A long closes at the bid and a short at the ask; the open side takes the
+                        // opposite.
+                        CurPriceClose = (this.BuySell == 10000) ?
+                            q4mess.Bid : q4mess.Ask;
+                        lastPriceUpdated = true;
+                        CurPriceOpen = (this.BuySell == 10000) ?
+                            q4mess.Ask : q4mess.Bid;
 
                         calcProfit();
                         OnUpdate();

@@ -176,15 +176,16 @@ namespace com.bravoro.zendetro.util
         {
             // Every failure inside the send, including a bad cast of the state array, is caught
             // by the outer catch, which still reports it through the callback when one is given.
+            SendMailCallbackDelegate callBack = null;
             try
             {
             Object[] array = (Object[])state;
 
-                Object[] conn = (Object[])array[0];
-
             // The callback may be null; bug reports queue it as null, so every call to it is
             // guarded.
-            SendMailCallbackDelegate callBack = (SendMailCallbackDelegate)array[1];
+            callBack = (SendMailCallbackDelegate)array[1];
+                Object[] conn = (Object[])array[0];
+
             string file = null;
             MailMessage mail = new MailMessage();
             bool bugreport = false;
@@ -333,8 +334,7 @@ namespace com.bravoro.zendetro.util
                 finally
                 {
                     mail.Dispose();
-                    IDisposable disposableSmtp = smtp as IDisposable;
-                    if (disposableSmtp != null) disposableSmtp.Dispose();
+                    smtp.Dispose();
                 }
                 try
                 {
@@ -349,15 +349,11 @@ namespace com.bravoro.zendetro.util
 
             }catch (Exception err)
             {
+                Hashtable errRes = new Hashtable();
+                errRes["result"] = err.Message;
                 try
                 {
-                    SendMailCallbackDelegate errCallBack = ((Object[])state)[1] as SendMailCallbackDelegate;
-                    if (errCallBack != null)
-                    {
-                        Hashtable errRes = new Hashtable();
-                        errRes["result"] = err.Message;
-                        errCallBack(errRes);
-                    }
+                    if (callBack != null) callBack(errRes);
                 }
                 catch
                 {

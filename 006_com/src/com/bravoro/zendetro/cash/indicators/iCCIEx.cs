@@ -114,9 +114,10 @@ namespace com.bravoro.zendetro.cash.indicators
             {
                 int i = 0;
                 double DivMA = 0;
+                double ma = yMaThis.GetValue();
                 for (i = 0; i < MaPeriod; i++)
                 {
-                    DivMA += System.Math.Abs(GetPrice(PriceType, i) - yMaThis.GetValue());
+                    DivMA += System.Math.Abs(GetPrice(PriceType, i) - ma);
                 }
 
                 // Mean absolute deviation scaled by the constant 0.015. Example: deviations
@@ -127,7 +128,7 @@ namespace com.bravoro.zendetro.cash.indicators
                 // value stays.
                 if (DivMA > 0)
                 {
-                    SetValue(0, (GetPrice(PriceType) - yMaThis.GetValue()) / DivMA);
+                    SetValue(0, (GetPrice(PriceType) - ma) / DivMA);
                 }
             }
         }

@@ -211,6 +211,15 @@ namespace com.bravoro.zendetro.email.mime
 		}
 
 		/// <summary>
+		/// True when the boundary string stands in the data at the given position.
+		/// </summary>
+		static bool BoundaryAt( byte[] data, int position, string boundary )
+		{
+			return ( boundary != null ) && ( position + boundary.Length <= data.Length ) &&
+				( boundary == System.Text.Encoding.ASCII.GetString( data, position, boundary.Length ) );
+		}
+
+		/// <summary>
 		/// Walks boundary lines, reads each part's headers and body, and recurses into nested
 		/// multipart parts; msg.Parts always ends with one part added in advance, which the closing
 		/// boundary removes.
@@ -241,8 +250,7 @@ namespace com.bravoro.zendetro.email.mime
 
 					// The boundary string must follow straight after the two dashes; any other
 					// dash line is passed over.
-					if ( ( boundary == null ) || ( boundaryStart + 1 + boundary.Length > data.Length ) ||
-						( boundary != System.Text.Encoding.ASCII.GetString( data, boundaryStart + 1, boundary.Length ) ) )
+					if ( !Parser.BoundaryAt( data, boundaryStart + 1, boundary ) )
 					{
 						isBoundary = false;
 					}
@@ -288,9 +296,7 @@ namespace com.bravoro.zendetro.email.mime
 								break;
 							}
 
-							if ( ( data[ offset + 1 ] == '-' ) && ( data[ offset + 2 ] == '-' ) &&
-								( offset + 3 + boundary.Length <= data.Length ) &&
-								( boundary == System.Text.Encoding.ASCII.GetString( data, offset + 3, boundary.Length ) ) )
+							if ( ( data[ offset + 1 ] == '-' ) && ( data[ offset + 2 ] == '-' ) && Parser.BoundaryAt( data, offset + 3, boundary ) )
 							{
 								// Found the next Mime boundary
 

@@ -32,11 +32,18 @@ namespace com.bravoro.zendetro.email.smtp
 			_commands.Add("quit", new SmtpCommand("QUIT"));
 			_commands.Add("ehlo", new SmtpCommand("EHLO"));
 		}
+		/// <summary>
+		/// Keys are lower-cased with a fixed culture so lookup does not depend on the user's
+		/// locale.
+		/// </summary>
+		static string Key(string commandName)
+		{
+			return commandName.ToLower(new System.Globalization.CultureInfo("en-US"));
+		}
+
 		public void Add(SmtpCommand command)
 		{
-			// Keys are lower-cased with a fixed culture so lookup does not depend on the user's
-			// locale.
-			string lower_case_command_name = command.Command.ToLower(new System.Globalization.CultureInfo("en-US"));
+			string lower_case_command_name = Key(command.Command);
 			// A duplicate name is ignored, so the first registered command for a verb wins.
 			if (!_commands.Contains(lower_case_command_name) )
 			{
@@ -46,7 +53,7 @@ namespace com.bravoro.zendetro.email.smtp
 
 		public bool Contains(string commandName)
 		{
-			return _commands.Contains(commandName.ToLower(new System.Globalization.CultureInfo("en-US")));
+			return _commands.Contains(Key(commandName));
 		}
 
 		/// <summary>
@@ -57,11 +64,11 @@ namespace com.bravoro.zendetro.email.smtp
 		{ 
 			get
 			{
-				return (SmtpCommand)_commands[commandName.ToLower(new System.Globalization.CultureInfo("en-US"))];
+				return (SmtpCommand)_commands[Key(commandName)];
 			}
 			set
 			{
-				_commands[commandName.ToLower(new System.Globalization.CultureInfo("en-US"))] = value;
+				_commands[Key(commandName)] = value;
 			}
 		}
 

@@ -78,7 +78,8 @@ namespace com.bravoro.zendetro.export.excel
 				string	slast    = obj.ToString().Replace("\n", " ");
 				string	sprecise; 
 				double	slastval, sprecval;
-				if ( ParseSingle( ref slast ) == true )
+				bool	isNumber = ParseSingle( ref slast );
+				if ( isNumber == true )
 				{
 					sprecise = enc.GetString( dde.Request( sCell, itemTO, 1000 ) );
 					// The reply from Request ends in a line break and a terminator. Both are
@@ -122,19 +123,10 @@ namespace com.bravoro.zendetro.export.excel
 					}
 				}
 
-				// The terminating zero is part of the data poked to the cell.
-				byte[] bytes = enc.GetBytes( slast + "\0" );
-
-                // For a numeric value, only the first '.' character is turned into ','. The value is
-                // sent with a comma decimal mark, the same mark that ParseSingle also accepts.
-                for (int i = 0; i + 1 < bytes.Length; i += 2)
-                { 
-					if (bytes[i]=='.' && bytes[i + 1]==0 && ParseSingle( ref slast ))
-					{
-						bytes[i] = (byte)',';
-						break;
-					}
-				}
+				// The terminating zero is part of the data poked to the cell. A numeric value holds
+				// at most one '.', and it is sent with a comma decimal mark, the same mark that
+				// ParseSingle also accepts.
+				byte[] bytes = enc.GetBytes( ( isNumber ? slast.Replace( '.', ',' ) : slast ) + "\0" );
 
 				dde.Poke( sCell, bytes, itemTO, 1000 );
 			}
