@@ -437,6 +437,34 @@ namespace com.bravoro.zendetro.controls.panels
 		private SelectedTableNew _list2;
 
 		/// <summary>
+		/// Whether a row of the account passes list2's filter on the account column. Without a
+		/// filter, or with no comparer on that column, everything shows. Or needs one comparer
+		/// equal to the account, and And needs all of them. The account is read only when a
+		/// comparer on the column asks for it.
+		/// </summary>
+		protected bool IsAccountShown(int column, Func<string> account)
+		{
+			if (!list2.filter.FilterEnabled)
+				return true;
+			bool res = true;
+			if (list2.filter.FilteringRule == FilteringRule.Or)
+				res = false;
+			bool have = false;
+			foreach (NewComparer nc in list2.filter.getFilterCollection())
+			{
+				if (nc.ColIndex == column)
+				{
+					have = true;
+					if (list2.filter.FilteringRule == FilteringRule.Or)
+						res = res || nc.What == account();
+					else
+						res = res && nc.What == account();
+				}
+			}
+			return res || !have;
+		}
+
+		/// <summary>
 		/// Title bar color of the active panel.
 		/// </summary>
 		public Color ActiveCaptionColor

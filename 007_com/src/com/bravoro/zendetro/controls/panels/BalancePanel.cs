@@ -317,28 +317,8 @@ namespace com.bravoro.zendetro.controls.panels
 		}
 		public bool isShown(Position p)
 		{
-			// Without a filter everything shows. Or needs one column-14 value equal to the
-			// account, and And needs all of them. With no column-14 comparers it returns true.
-			if (!list2.filter.FilterEnabled)
-				return true;
-			bool res = true;
-			if (list2.filter.FilteringRule == FilteringRule.Or)
-				res = false;
-			bool have = false;
-			foreach (NewComparer nc in list2.filter.getFilterCollection())
-			{
-				if (nc.ColIndex == 14)
-				{
-					have = true;
-					if (list2.filter.FilteringRule == FilteringRule.Or)
-						res = res || nc.What == p.Account.ToString();
-					else
-						res = res && nc.What == p.Account.ToString();
-				}
-			}
-			if (!have)
-				res = true;
-			return res;
+			// The account is compared with the column-14 comparers.
+			return IsAccountShown(14, () => p.Account.ToString());
 		}
 
 		public override void populate()

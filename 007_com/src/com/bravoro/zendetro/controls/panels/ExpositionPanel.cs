@@ -163,31 +163,12 @@ namespace com.bravoro.zendetro.controls.panels
         }
 
         /// <summary>
-        /// Returns true when filtering is off. Under the Or rule the result starts as false and any
-        /// column 2 comparer equal to the account number shows the position; under other rules each
-        /// column 2 comparer must equal the account number. With no column 2 comparer it shows.
+        /// The account number is compared with the column 2 comparers, as BalancePanel compares
+        /// its account column.
         /// </summary>
         public bool isShown(Position p)
         {
-            if (!list2.filter.FilterEnabled) return true;
-            bool result = list2.filter.FilteringRule != FilteringRule.Or;
-            bool have = false;
-
-            foreach (NewComparer c in list2.filter.getFilterCollection())
-                if (c.ColIndex == 2)
-                {
-                    have = true;
-                    if (list2.filter.FilteringRule ==  FilteringRule.Or)
-                    {
-                        result |= c.What == ((Order)p).Account.AcctNumber;
-                    }
-                    else
-                    {
-                        result &= c.What == ((Order)p).Account.AcctNumber;
-                    }
-                }
-            return result || !have;
-
+            return IsAccountShown(2, () => ((Order)p).Account.AcctNumber);
         }
        
 
