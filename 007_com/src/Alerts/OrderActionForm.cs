@@ -33,11 +33,7 @@ namespace Alerts
         {
             if (disposing && m_accountSymbolPanel != null)
             {
-                string symbol = m_accountSymbolPanel.Symbol;
-                if (symbol != null && symbol.Trim().Length > 0)
-                {
-                    BaseApplication.App.MultiDataCache.removeListener(symbol.Trim(), this.m_commonOrderPanel, 1);
-                }
+                RemoveQuoteListener(m_accountSymbolPanel.Symbol);
             }
             if (disposing && (components != null))
             {
@@ -197,16 +193,9 @@ namespace Alerts
                 BaseApplication.App.MultiDataCache.isAllowed("FUNCTION_USERSADMIN", null) &&
                 BaseApplication.App.MultiDataCache.isAllowed("FUNCTION_BINDEDORDERS", null);
 
-            {
-                // Routes come from the currently selected account; ParseParamTable reloads them
-                // when it switches the account.
-                Account account = BaseApplication.App.MultiDataCache.GetAccountById(m_accountSymbolPanel.Account);
-                if (account != null)
-                {
-                    string[] routes = account.DataCache.RoutesArray;
-                    PopulateRoutes(routes);
-                }
-            }
+            // Routes come from the currently selected account; ParseParamTable reloads them when
+            // it switches the account.
+            PopulateAccountRoutes();
 
             // Runs last so the values it sets override the defaults filled in above.
             ParseParamTable(param);
@@ -217,20 +206,41 @@ namespace Alerts
         #region public
 
         /// <summary>
+        /// The order entry stops listening to the symbol's quotes.
+        /// </summary>
+        private void RemoveQuoteListener(string symbol)
+        {
+            if (symbol != null && symbol.Trim().Length > 0)
+            {
+                // The symbol is trimmed to match the key used when it was added.
+                BaseApplication.App.MultiDataCache.removeListener(
+                        symbol.Trim(),
+                        this.m_commonOrderPanel,
+                        1
+                );
+            }
+        }
+
+        /// <summary>
+        /// The route list is filled with the routes of the selected account, when it is known.
+        /// </summary>
+        private void PopulateAccountRoutes()
+        {
+            Account account = BaseApplication.App.MultiDataCache.GetAccountById(m_accountSymbolPanel.Account);
+            if (account != null)
+            {
+                string[] routes = account.DataCache.RoutesArray;
+                PopulateRoutes(routes);
+            }
+        }
+
+        /// <summary>
         /// Moves the quote subscription from the old symbol to the new one, then refreshes bind
         /// targets and amount limits.
         /// </summary>
         private void OnSymbolChange(object _KeyDown, string newSymbol, string currentSymbol)
         {
-            if (currentSymbol != null && currentSymbol.Trim().Length > 0)
-            {
-                // The symbol is trimmed to match the key used when it was added.
-                BaseApplication.App.MultiDataCache.removeListener(
-                        currentSymbol.Trim(),
-                        this.m_commonOrderPanel,
-                        1
-                );
-            }
+            RemoveQuoteListener(currentSymbol);
             if (newSymbol != null && newSymbol.Trim().Length > 0)
             {
                 Account account = BaseApplication.App.MultiDataCache.GetAccountById(m_accountSymbolPanel.Account);
@@ -373,9 +383,7 @@ namespace Alerts
             if (rderEntryBase.ContainsKey("account"))
             {
                 m_accountSymbolPanel.Account = (string)rderEntryBase["account"];
-                Account account = BaseApplication.App.MultiDataCache.GetAccountById(m_accountSymbolPanel.Account);
-                if (account != null)
-                    PopulateRoutes(account.DataCache.RoutesArray);
+                PopulateAccountRoutes();
             }
 
             if (rderEntryBase.ContainsKey("symbol"))

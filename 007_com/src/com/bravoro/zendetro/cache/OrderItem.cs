@@ -165,32 +165,32 @@ namespace com.bravoro.zendetro.cache
                 // and a sell of -3 also shows -3.
                 case 5:
                 {
+                    // A null order shows 0.
+                    if (order == null)
+                    {
+                        return 0;
+                    }
                     int sign = 1;
 
-                    // A null order keeps the sign at 1 and falls through to return 0 below.
-                    if (order != null && order.BuySell != 10000)
+                    if (order.BuySell != 10000)
                     {
                         sign = -1;
                     }
 
-                    if (order != null && order.Amount < 0 && sign < 0)
+                    if (order.Amount < 0 && sign < 0)
                     {
                         sign = 1;
                     }
-                    if (order != null)
-                    {
 
-                        // When lots are hidden, the amount is converted to units via the
-                        // instrument's lot size and rounded to int. For example, 2.5 lots × 1000
-                        // gives 2500. Otherwise the value stays in lots with its own numeric type,
-                        // which getColumnLabel formats differently.
-                        if (!sessionSettings.ShowLots)
-                        {
-                            return (int)Math.Round(order.Amount * order.Instrument.getLotSize(order.isOption(), order.PutCall)) * sign;
-                        }
-                        return (order.Amount * sign);
+                    // When lots are hidden, the amount is converted to units via the
+                    // instrument's lot size and rounded to int. For example, 2.5 lots × 1000
+                    // gives 2500. Otherwise the value stays in lots with its own numeric type,
+                    // which getColumnLabel formats differently.
+                    if (!sessionSettings.ShowLots)
+                    {
+                        return (int)Math.Round(order.Amount * order.Instrument.getLotSize(order.isOption(), order.PutCall)) * sign;
                     }
-                    return 0;
+                    return (order.Amount * sign);
                 }
                 case 6:
                 {

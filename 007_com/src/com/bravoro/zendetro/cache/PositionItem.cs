@@ -261,25 +261,23 @@ namespace com.bravoro.zendetro.cache
                         return null;
                     return fPosOrder.Account;
 			    case 2:
+                    if (fPosOrder == null)
+                        return 0f;
 				    // Sign of the shown quantity. It stays positive only when BuySell is 10000;
 				    // otherwise it is negated, unless Amount is already negative.
 				    int k = 1;
-                    if ( fPosOrder != null && fPosOrder.BuySell != 10000 )
+                    if ( fPosOrder.BuySell != 10000 )
                         k = -1;
                     // Avoids negating twice: with BuySell not 10000, Amount 5 shows -5 and Amount
                     // -5 also shows -5.
-                    if (fPosOrder != null && fPosOrder.Amount < 0 && k < 0)
+                    if (fPosOrder.Amount < 0 && k < 0)
                         k = 1;
-                    if (fPosOrder != null)
-                    {
-                        // In units mode the lot count is multiplied by the lot size. For example,
-                        // 2 lots of size 100 show 200, or -200 on the other side.
-                        if (!sessionSettings.ShowLots)
-                            return fPosOrder.Amount * fPosOrder.Instrument.getLotSize(fPosOrder.isOption(), fPosOrder.PutCall) * k ;
-                        else
-                            return fPosOrder.Amount * k;
-                    }
-                    return 0f;
+                    // In units mode the lot count is multiplied by the lot size. For example,
+                    // 2 lots of size 100 show 200, or -200 on the other side.
+                    if (!sessionSettings.ShowLots)
+                        return fPosOrder.Amount * fPosOrder.Instrument.getLotSize(fPosOrder.isOption(), fPosOrder.PutCall) * k ;
+                    else
+                        return fPosOrder.Amount * k;
 			    case 3:
 				    return ((fPosOrder != null ) ? fPosOrder.Price : 0);
 			    case 4:

@@ -135,15 +135,6 @@ namespace com.bravoro.zendetro.controls.element {
             }
 
             //label is larger than label box, get smaller
-            newFont = new Font(newFont.FontFamily, Math.Max(newFont.Size - 1, 1f), newFont.Style);
-            lblSize = myGraphics.MeasureString(Text, newFont);
-            // If one step down already fits, that font is used.
-            if ((lblSize.Width < this.Width && lblSize.Height < this.Height)) {
-                myFont = newFont;
-                this.Invalidate();
-                return;
-            }
-
             // loop reduce font size by 1
             do {
                 // Steps down until the text is strictly smaller in both dimensions or the size reaches 1 point.

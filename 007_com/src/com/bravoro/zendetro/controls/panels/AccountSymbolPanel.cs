@@ -690,16 +690,6 @@ namespace com.bravoro.zendetro.controls.panels
 		}
 
 		/// <summary>
-		/// The name maps back to a trade by its prefix alone. "Options on Equity" gives OPTIONS,
-		/// while "Equity Orders", null and anything else give SPOT.
-		/// </summary>
-		public string getTradeByName(string name)
-		{
-			string ret = "SPOT";
-			if (name != null && name.IndexOf("Options on") > -1) ret = "OPTIONS";
-			return ret;
-		}
-		/// <summary>
 		/// The tab text is built from the current market. With "Equity" selected, SPOT gives
 		/// "Equity Orders" and OPTIONS gives "Options on Equity". Any other trade gives "".
 		/// </summary>
@@ -744,10 +734,9 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 			set
 			{
-				string tabName = value;
 				foreach (Crownwood.DotNetMagic.Controls.TabPage tp in tabControl1.TabPages)
 				{
-					if (((String)tp.Tag) == tabName)
+					if (((String)tp.Tag) == value)
 					{
                         ignoreChanges = true;
                         tabControl1.SelectedTab = tp;

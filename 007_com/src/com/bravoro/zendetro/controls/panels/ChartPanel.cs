@@ -474,12 +474,16 @@ namespace com.bravoro.zendetro.controls.panels
 	        if (position != null)
 	        {
 	            if (modifyMenu != null)
+	            {
 	                modifyMenu.Visible = position.DataCache.RuleSet.isAllowed("FUNCTION_POSITIONSADMIN", null);
-	            if (modifyMenu != null) modifyMenu.Enabled = true;
+	                modifyMenu.Enabled = true;
+	            }
 
 	            if (rollbackMenu != null)
+	            {
 	                rollbackMenu.Visible = position.DataCache.RuleSet.isAllowed("FUNCTION_POSITIONSADMIN", null);
-	            if (rollbackMenu != null) rollbackMenu.Enabled = true;
+	                rollbackMenu.Enabled = true;
+	            }
 	            if (slSetMenu != null) slSetMenu.Enabled = true;
 	            if (tpSetMenu != null) tpSetMenu.Enabled = true;
 

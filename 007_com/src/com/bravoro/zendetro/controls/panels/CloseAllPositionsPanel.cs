@@ -15,7 +15,7 @@ namespace com.bravoro.zendetro.controls.panels
 	/// <summary>
 	/// Summary description for CloseAllPositionsPanel.
 	/// </summary>
-	public class CloseAllPositionsPanel : ExpandablePanel, IDisposable
+	public class CloseAllPositionsPanel : ExpandablePanel
 	{
 		private System.ComponentModel.IContainer components;
 		private Panel placePanel;
@@ -62,8 +62,7 @@ namespace com.bravoro.zendetro.controls.panels
 		{
 			if (disposing && allRecords != null)
 			{
-				((IDisposable)this).Dispose();
-				return;
+				ReleaseSubscriptions();
 			}
 			if( disposing && components != null )
 			{
@@ -400,7 +399,7 @@ namespace com.bravoro.zendetro.controls.panels
 
         /// <summary>
         /// orders picks which cache events the panel subscribes to and whether it cancels orders or
-        /// closes positions. IDisposable.Dispose must undo the same set of subscriptions.
+        /// closes positions. ReleaseSubscriptions must undo the same set of subscriptions.
         /// </summary>
         public CloseAllPositionsPanel(MultiDataCache multyDataCache, bool orders)
 			: base()
@@ -1197,7 +1196,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// Each -= builds a new delegate for the same method and target. Delegate equality makes
         /// this remove the subscription added in the constructor.
         /// </summary>
-        void IDisposable.Dispose()
+        private void ReleaseSubscriptions()
         {
             if (orders)
             {
@@ -1219,7 +1218,6 @@ namespace com.bravoro.zendetro.controls.panels
 
             checkTimer.Enabled = false;
             checkTimer.Dispose();
-            Dispose();
         }
 
         /// <summary>

@@ -322,9 +322,7 @@ namespace com.bravoro.zendetro.controls.panels
 							// For side docking, a collapsed panel is shrunk again to the header
 							// width, since the previous size was along the other axis.
 							if (!Expanded) {
-								System.Drawing.Rectangle savedLeft = FRectangle;
-								DoCollapse();
-								FRectangle = savedLeft;
+								CollapseKeepingBounds();
 							}
 							break;
 						case System.Windows.Forms.DockStyle.Right :
@@ -334,9 +332,7 @@ namespace com.bravoro.zendetro.controls.panels
 							collapsePanel.SendToBack();							
 							if (objControl != null) objControl.Dock = FReversedHeader ? System.Windows.Forms.DockStyle.Left : System.Windows.Forms.DockStyle.Right;
 							if (!Expanded) {
-								System.Drawing.Rectangle savedRight = FRectangle;
-								DoCollapse();
-								FRectangle = savedRight;
+								CollapseKeepingBounds();
 							}
 							break;
 					}
@@ -370,6 +366,17 @@ namespace com.bravoro.zendetro.controls.panels
 				objControl.Visible = true;
 			else
 				this.SetBounds(FRectangle.X, FRectangle.Y, FRectangle.Width, FRectangle.Height);
+		}
+
+		/// <summary>
+		/// Collapses again while keeping the expanded bounds that a later expand restores, which a
+		/// second DoCollapse would otherwise overwrite with the header size.
+		/// </summary>
+		private void CollapseKeepingBounds()
+		{
+			System.Drawing.Rectangle saved = FRectangle;
+			DoCollapse();
+			FRectangle = saved;
 		}
 
 		/// <summary>

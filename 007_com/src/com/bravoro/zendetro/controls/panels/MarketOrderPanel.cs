@@ -162,11 +162,6 @@ namespace com.bravoro.zendetro.controls.panels
 
         public double getAmount()
         {
-            return amount;
-        }
-
-        private double getCurrentAmount()
-        {
             return fxElement != null ? amount : (double)qtyNumeric.Value;
         }
 
@@ -934,7 +929,7 @@ namespace com.bravoro.zendetro.controls.panels
         public void setMargins()
         {
             Account account = app.MultiDataCache.GetAccountById(this.account);
-            float qtyF = (float)getCurrentAmount();
+            float qtyF = (float)getAmount();
             if (!app.Settings.ShowLots)
                 qtyF = qtyF / account.DataCache.getLotSize(symbol, null);
 
@@ -1133,7 +1128,7 @@ namespace com.bravoro.zendetro.controls.panels
             Account account = app.MultiDataCache.GetAccountById(this.account);
             if (account != null)
             {
-                float qtyF = (float)getCurrentAmount();
+                float qtyF = (float)getAmount();
                 if (!app.Settings.ShowLots)
                     qtyF = qtyF / account.DataCache.getLotSize(symbol, null);
 

@@ -773,13 +773,8 @@ namespace com.bravoro.zendetro.controls.panels
 						this.accountSymbolPanel.Enabled = true;
 				} 
 			}
-			if ( !sent ) {
-				this.commonOrderPanel.Enabled = true;
-				this.marketOrderPanel.Enabled = true;
-				this.closePositionPanel.Enabled = true;
-				this.optionMarketPanel.Enabled = true;
-				this.accountSymbolPanel.Enabled = true;
-			}
+			if ( !sent )
+				enableControls(null);
 		}
 
 		public string InstrumType

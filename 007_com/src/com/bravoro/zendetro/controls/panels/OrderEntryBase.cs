@@ -1075,13 +1075,14 @@ namespace com.bravoro.zendetro.controls.panels
         /// <returns>true - coefficients accepted</returns>
         private bool ShowGroupCoefficientsScreen(List<AccountInfo> m_accountsAndParams, double qty)
         {
+            bool isMultiInstrument = multiDataCache != null && multiDataCache.IsMultiInstrument(Symbol);
             for (int m_i = 0; m_i < m_accountsAndParams.Count; m_i++)
             {
                 // Groups and index instruments need the coefficient dialog to split the quantity.
                 // The dialog's result ends the loop on the first such entry.
-                if (m_accountsAndParams[m_i].group != null || (multiDataCache != null && multiDataCache.IsMultiInstrument(Symbol)))
+                if (m_accountsAndParams[m_i].group != null || isMultiInstrument)
                 {
-                    if (multiDataCache != null && multiDataCache.IsMultiInstrument(Symbol))
+                    if (isMultiInstrument)
                     {
                         SymbolGroup index_ = (SymbolGroup)multiDataCache.GetMultiInstrument(Symbol);
                         // An index with no symbols cannot be split, so the order is stopped before

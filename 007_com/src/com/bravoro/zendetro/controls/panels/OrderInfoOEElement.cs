@@ -107,6 +107,21 @@ namespace com.bravoro.zendetro.controls.panels
 		}
 
         /// <summary>
+        /// The account's margin level, or 100 when it is 0 or the levels are shown as balance.
+        /// </summary>
+        private static float MarginLevelShown(Account account)
+        {
+            float marginLevel = account.MarginLevel;
+            if (marginLevel == 0)
+                marginLevel = 100;
+            if (Utils.showLevelsAsBalance)
+            {
+                marginLevel = 100;
+            }
+            return marginLevel;
+        }
+
+        /// <summary>
         /// The label passed in is recoloured in place. The trading and warning levels must be
         /// non-zero for their ratios to be finite.
         /// </summary>
@@ -117,11 +132,7 @@ namespace com.bravoro.zendetro.controls.panels
             // the margin expressed as a percentage of that level. Example: margin 500 with
             // MarginLevel 50 gives 500 / 50 * 100 = 1000, so equity of 1000 or less turns the
             // label pink.
-            float marginLevel = Account.MarginLevel;
-            if (marginLevel == 0)
-                marginLevel = 100;
-            if (Utils.showLevelsAsBalance)
-                marginLevel = 100;
+            float marginLevel = MarginLevelShown(Account);
             if ((double)initMarginAF / (double)marginLevel * 100d >= Account.Balance + Account.Profit)
             {
                 initMarginA.BackColor = Color.FromArgb(250, 218, 223);
@@ -228,13 +239,7 @@ namespace com.bravoro.zendetro.controls.panels
             string accountNumber = this.Account.AcctNumber;
             string routeName = this.Route;
 
-            float marginLevel = this.Account.MarginLevel;
-            if (marginLevel == 0)
-                marginLevel = 100;
-            if (Utils.showLevelsAsBalance)
-            {
-                marginLevel = 100;
-            }
+            float marginLevel = MarginLevelShown(this.Account);
             // The ask-side column uses the 10000 argument and the bid-side column uses 10001. Keep
             // each pair matched with its A/B label.
             float initAskF = (float)Account.DataCache.getTotalMargin(Account, true, Symbol.Name, (float)lots, 10000, Utils.showFullMarginInOE);

@@ -132,11 +132,12 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 // Screen type 1 builds the PowerTrader dialog and type 2 the multistation one; any
                 // other type builds the standard one.
-                if (Const.getLoginScreenType() != 1 && Const.getLoginScreenType() != 2)
+                int screenType = Const.getLoginScreenType();
+                if (screenType != 1 && screenType != 2)
                 {
                     lg = new LoginScrNew(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, false);
                 }
-                else if (Const.getLoginScreenType() == 1)
+                else if (screenType == 1)
                 {
                     lg = new LoginScreenPowerTrader(BaseApplication.App.ConnectionList, BaseApplication.App.MultiDataCache, false);
                 }

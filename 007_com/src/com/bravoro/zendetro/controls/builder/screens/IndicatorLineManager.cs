@@ -363,9 +363,8 @@ namespace com.bravoro.zendetro.controls.builder.screens
             : this()
         {
             this.indicatorOptions = indicatorOptions;
-            // copyOptions refers to the same object, so the IndicatorLine objects edited here are
-            // the indicator's own. Property changes land on them immediately. Added or removed
-            // lines exist only in the list view, which GetLines reads back.
+            // copyOptions refers to the same object, but the list view holds copies of its lines,
+            // so edits, added and removed lines reach the indicator only through GetLines.
             this.copyOptions = this.indicatorOptions;
             LoadLines();
         }
@@ -377,7 +376,10 @@ namespace com.bravoro.zendetro.controls.builder.screens
             for (int i = 0; i < copyOptions.Lines.Count; ++i)
             {
                 ListViewItem item = new ListViewItem(copyOptions.Lines[i].Name);
-                item.Tag = copyOptions.Lines[i];
+                IndicatorLine line = copyOptions.Lines[i];
+                IndicatorLine copy = new IndicatorLine(line.Name, line.Color, line.Style, line.Width, line.Symbol);
+                copy.Visible = line.Visible;
+                item.Tag = copy;
                 linesListBox.Items.Add(item);
             }
             // Selecting the first row raises SelectedIndexChanged, which loads currentLine and the
@@ -427,34 +429,10 @@ namespace com.bravoro.zendetro.controls.builder.screens
         public static void Edit(IndicatorModuleOptions indicatorOptions)
         {
             IndicatorLineManager form = new IndicatorLineManager(indicatorOptions);
-            System.Collections.Generic.List<IndicatorLine> original = form.GetLines;
-            System.Collections.Generic.List<IndicatorLine> saved = new System.Collections.Generic.List<IndicatorLine>();
-            foreach (IndicatorLine line in original)
-            {
-                IndicatorLine copy = new IndicatorLine(line.Name);
-                copy.Color = line.Color;
-                copy.Width = line.Width;
-                copy.Style = line.Style;
-                saved.Add(copy);
-            }
             if (form.ShowDialog() == DialogResult.OK)
             {
-                System.Collections.Generic.List<IndicatorLine> lines = form.GetLines;
                 indicatorOptions.Lines.Clear();
-                foreach (IndicatorLine line in lines)
-                {
-                    indicatorOptions.Lines.Add(line);
-                }
-            }
-            else
-            {
-                for (int i = 0; i < original.Count; ++i)
-                {
-                    original[i].Name = saved[i].Name;
-                    original[i].Color = saved[i].Color;
-                    original[i].Width = saved[i].Width;
-                    original[i].Style = saved[i].Style;
-                }
+                indicatorOptions.Lines.AddRange(form.GetLines);
             }
         }
 
