@@ -1,4 +1,4 @@
-// Build tool: compiles the language core packages (020_PTLCompilerServices/Packages/*.ptl) into the *.pcm
+// Build tool: compiles the language core packages (PTLCompilerServices/Packages/*.ptl) into the *.pcm
 // files beside them with the Builder's own compiler. Build in bin: mcs -out:corepack.exe -r:PTLCompilerServices.dll
 // -r:PTLRuntime.dll -r:com.bravoro.zendetro.dll corepack.cs; run: mkdir -p X/Packages; mono corepack.exe SRC_DIR X/Packages
 using System; using System.IO;
