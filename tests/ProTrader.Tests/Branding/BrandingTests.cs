@@ -10,7 +10,7 @@ namespace ProTrader.Tests.Branding
         [Fact]
         public void BrandingPlugInGivesRulesUrlsAndImages()
         {
-            ProTrader.Tests.Screens2.Branding.Load();
+            ProTrader.Tests.Screens.Branding.Load();
 
             Assert.Equal("1", ImageLists.GetBrending("brending").BrendingRules["FUNCTION_MULTI_CONNECTION"]);
             Assert.Equal(com.bravoro.zendetro.client.Const.analysisURL, Const.getAnalysisURL("brending", "demo"));

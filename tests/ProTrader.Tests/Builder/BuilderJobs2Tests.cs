@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using com.bravoro.zendetro.controls.builder.panels;
 using com.bravoro.zendetro.controls.builder.screens;
 using ProTrader.Tests.Programs;
-using Settings = ProTrader.Tests.Screens2.BuilderEditorsTests.Settings;
+using Settings = ProTrader.Tests.Screens.BuilderEditorsTests.Settings;
 using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
 using PTLCompilerServices.ProjectDescriptors.Interfaces;

@@ -76,7 +76,7 @@ namespace ProTrader.Tests.Chart
     /// <summary>A key pressed on the terminal's chart acts once.</summary>
     public class ChartKeysTests : IClassFixture<ChartKeysTests.Terminal>
     {
-        public class Probe : ProTrader.Tests.Screens2.TerminalScreensTests.Probe
+        public class Probe : ProTrader.Tests.Screens.TerminalScreensTests.Probe
         {
             /// <summary>The chart's bar width before and after one + key on the chart of a chart panel.</summary>
             public string ZoomInKey()
@@ -91,7 +91,7 @@ namespace ProTrader.Tests.Chart
             }
         }
 
-        public class Terminal : ProTrader.Tests.Screens2.TerminalScreensTests.Terminal
+        public class Terminal : ProTrader.Tests.Screens.TerminalScreensTests.Terminal
         {
             public Terminal() : base(typeof(Probe))
             {

@@ -7,7 +7,7 @@ using com.bravoro.zendetro.chart;
 using com.bravoro.zendetro.gui.panel;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
-using ProTrader.Tests.Screens2;
+using ProTrader.Tests.Screens;
 using Xunit;
 
 namespace ProTrader.Tests.Chart

@@ -126,7 +126,7 @@ namespace ProTrader.Tests.Chart
             Directory.CreateDirectory(Path.Combine(root, "Packages"));
             try
             {
-                Solution solution = new Solution(new Screens2.BuilderEditorsTests.Settings { Root = root }, new CreateProjectScreen(null));
+                Solution solution = new Solution(new Screens.BuilderEditorsTests.Settings { Root = root }, new CreateProjectScreen(null));
                 BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
                 using (CreateProjectScreen screen = new CreateProjectScreen(solution))
                 {

@@ -45,7 +45,7 @@ namespace ProTrader.Tests.Chart
             gbp.TypeId = 1;
             gbp.Descr = "Emulated";
             feed.newMessage(gbp);
-            ProTrader.Tests.Screens2.Branding.Load();
+            ProTrader.Tests.Screens.Branding.Load();
         }
 
         public void Dispose()

@@ -34,9 +34,9 @@ namespace ProTrader.Tests.Chart
         {
             BaseApplication app;
             IMessageListener feed;
-            ProTrader.Tests.Screens2.Branding.Load();
+            ProTrader.Tests.Screens.Branding.Load();
             new ChartTests().OpenChart(out app, out feed);
-            ProTrader.Tests.Screens2.MainWindow.Get();
+            ProTrader.Tests.Screens.MainWindow.Get();
             TradePanel before = TradePanel.TradePanelInstance;
             Control mainWindow = ChartThreadTests.MainWindow(app);
             try

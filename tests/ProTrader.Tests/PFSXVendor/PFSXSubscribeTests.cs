@@ -58,7 +58,7 @@ namespace ProTrader.Tests.PFSXVendor
         [Fact]
         public void AWatchedSymbolIsQuotedAgainAfterALostConnectionIsReconnected()
         {
-            ProTrader.Tests.Screens2.Branding.Load(); // the panel's icons
+            ProTrader.Tests.Screens.Branding.Load(); // the panel's icons
             FXServer.FXServer server = new FXServer.FXServer(0, "trader", "secret");
             Connection conn = new Connection { Name = "PFSX", useOneServer = true, OrdersVendor = "PFSX I", OrdersUseLoginPwd = true,
                 OrdersLogin = "trader", OrdersPassword = "secret", OrdersServerURL = server.Address };

@@ -1,6 +1,6 @@
 using System.Linq;
 using com.bravoro.zendetro.gui.panel;
-using ProTrader.Tests.Screens2;
+using ProTrader.Tests.Screens;
 using Xunit;
 
 namespace ProTrader.Tests.Workspaces

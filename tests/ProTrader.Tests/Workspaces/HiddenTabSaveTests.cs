@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using com.bravoro.zendetro.controls;
-using ProTrader.Tests.Screens2;
+using ProTrader.Tests.Screens;
 using Xunit;
 
 namespace ProTrader.Tests.Workspaces

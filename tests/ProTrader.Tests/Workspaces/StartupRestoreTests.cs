@@ -10,7 +10,7 @@ using com.bravoro.zendetro.controls;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.gui.panel;
 using ProTrader.Tests.Programs;
-using ProTrader.Tests.Screens2;
+using ProTrader.Tests.Screens;
 using Xunit;
 
 namespace ProTrader.Tests.Workspaces

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using com.bravoro.zendetro.controls;
 using com.bravoro.zendetro.controls.panels;
-using ProTrader.Tests.Screens2;
+using ProTrader.Tests.Screens;
 using Xunit;
 
 namespace ProTrader.Tests.Workspaces

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using com.bravoro.zendetro.controls;
 using Crownwood.DotNetMagic.Docking;
-using ProTrader.Tests.Screens2;
+using ProTrader.Tests.Screens;
 using Xunit;
 
 namespace ProTrader.Tests.Workspaces

@@ -13,7 +13,7 @@ using com.bravoro.zendetro.util;
 using Crownwood.DotNetMagic.Controls;
 using Xunit;
 
-namespace ProTrader.Tests.Screens2
+namespace ProTrader.Tests.Screens
 {
     /// <summary>
     /// The terminal logged in to EMULATOR (TerminalScreensTests' terminal, its own application domain): the watchlist's

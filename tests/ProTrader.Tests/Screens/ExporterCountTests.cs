@@ -6,7 +6,7 @@ using System.Threading;
 using CommonLib.Export;
 using Xunit;
 
-namespace ProTrader.Tests.Screens2
+namespace ProTrader.Tests.Screens
 {
     /// <summary>Tools › Export data: the exporter's sent count, as its panel shows it ("export.sent").</summary>
     public class ExporterCountTests

@@ -11,7 +11,7 @@ using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.message;
 using Xunit;
 
-namespace ProTrader.Tests.Screens2
+namespace ProTrader.Tests.Screens
 {
     /// <summary>
     /// TradePanel on a core connected to the in-test feed (Vendor.VendorServices of the core

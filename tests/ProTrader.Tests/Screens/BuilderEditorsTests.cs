@@ -15,7 +15,7 @@ using PTLRuntime;
 using PTLRuntime.Shared;
 using Xunit;
 
-namespace ProTrader.Tests.Screens2
+namespace ProTrader.Tests.Screens
 {
     /// <summary>
     /// The Builder's editor panel: a script file is opened into a module of the solution (its

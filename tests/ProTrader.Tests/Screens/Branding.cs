@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using com.bravoro.zendetro.util;
 
-namespace ProTrader.Tests.Screens2
+namespace ProTrader.Tests.Screens
 {
     /// <summary>The panels' images come from the branding plug-in beside the test assembly, as beside the program.</summary>
     internal static class Branding
@@ -24,7 +24,7 @@ namespace ProTrader.Tests.Screens2
     }
 }
 
-namespace ProTrader.Tests.Screens2
+namespace ProTrader.Tests.Screens
 {
     using System.Reflection;
 

@@ -11,7 +11,7 @@ using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using Xunit;
 
-namespace ProTrader.Tests.Screens2
+namespace ProTrader.Tests.Screens
 {
     /// <summary>Screens › panel.strategies and panel.quotes.</summary>
     [Collection("VendorServices")]
