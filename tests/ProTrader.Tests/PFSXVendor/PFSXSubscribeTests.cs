@@ -62,7 +62,7 @@ namespace ProTrader.Tests.PFSXVendor
             FXServer.FXServer server = new FXServer.FXServer(0, "trader", "secret");
             Connection conn = new Connection { Name = "PFSX", useOneServer = true, OrdersVendor = "PFSX I", OrdersUseLoginPwd = true,
                 OrdersLogin = "trader", OrdersPassword = "secret", OrdersServerURL = server.Address };
-            BaseApplication app = ProTrader.Tests.Vendors3.VendorSessionTests.App(conn, null);
+            BaseApplication app = ProTrader.Tests.Vendors.VendorSessionTests.App(conn, null);
             QuoteListener listener = new QuoteListener();
             try
             {

@@ -6,7 +6,7 @@ using com.bravoro.zendetro.gui.element;
 using com.bravoro.zendetro.gui.panel;
 using Xunit;
 
-namespace ProTrader.Tests.Vendors3
+namespace ProTrader.Tests.Vendors
 {
     /// <summary>The options panel's chain, fed by the Ameritrade plug-in from its stand-in server.</summary>
     [Collection("VendorServices")]

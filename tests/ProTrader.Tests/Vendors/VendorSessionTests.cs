@@ -11,7 +11,7 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using Xunit;
 
-namespace ProTrader.Tests.Vendors3
+namespace ProTrader.Tests.Vendors
 {
     /// <summary>
     /// Second logins in one session and the jobs of a session that follow one another: each vendor

@@ -10,7 +10,7 @@ using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
 using Xunit;
 
-namespace ProTrader.Tests.Vendors3
+namespace ProTrader.Tests.Vendors
 {
     /// <summary>
     /// The PATS plug-in, found by the plug-in loader, logging on through the PATS API stand-in to the

@@ -12,7 +12,7 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using Xunit;
 
-namespace ProTrader.Tests.Vendors3
+namespace ProTrader.Tests.Vendors
 {
     /// <summary>
     /// The Ameritrade plug-in, found by the plug-in loader; its TAPILib.dll calls go to the libTAPILib.so

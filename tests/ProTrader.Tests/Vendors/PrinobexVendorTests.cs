@@ -11,7 +11,7 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using Xunit;
 
-namespace ProTrader.Tests.Vendors3
+namespace ProTrader.Tests.Vendors
 {
     /// <summary>
     /// The PRINOBEX plug-in, found by the plug-in loader; its TickerApi.dll calls go to the libTickerApi.so
