@@ -8,13 +8,13 @@ using PTLCompilerServices.ProjectDescriptors;
 using PTLRuntime.Shared;
 using Xunit;
 
-namespace ProTrader.Tests.BuilderJobs3
+namespace ProTrader.Tests.BuilderRetestAndWatch
 {
     /// <summary>
     /// The Builder's strategy tester and debugger: a second test of the same strategy, and a
     /// variable edited in the watch at a breakpoint.
     /// </summary>
-    public class BuilderJobs3Tests
+    public class BuilderRetestAndWatchTests
     {
         public class Probe : BuilderDebug.BuilderDebugTests.Probe
         {
@@ -64,7 +64,7 @@ namespace ProTrader.Tests.BuilderJobs3
         {
             AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
             setup.ShadowCopyFiles = "false";
-            AppDomain domain = AppDomain.CreateDomain("builder-jobs3", null, setup);
+            AppDomain domain = AppDomain.CreateDomain("builder-watch", null, setup);
             try
             {
                 return job((Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName));
@@ -80,7 +80,7 @@ namespace ProTrader.Tests.BuilderJobs3
         {
             AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
             setup.ShadowCopyFiles = "false";
-            AppDomain domain = AppDomain.CreateDomain("builder-jobs3-tester", null, setup);
+            AppDomain domain = AppDomain.CreateDomain("builder-retest", null, setup);
             try
             {
                 string[] state = ((BuilderTester.BuilderTesterTests.Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(BuilderTester.BuilderTesterTests.Probe).FullName)).Run(2);

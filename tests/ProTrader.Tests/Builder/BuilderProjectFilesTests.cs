@@ -17,15 +17,15 @@ using PTLRuntime;
 using PTLRuntime.Shared;
 using Xunit;
 
-namespace ProTrader.Tests.BuilderJobs2
+namespace ProTrader.Tests.BuilderProjectFiles
 {
     /// <summary>
     /// More of the Builder's project jobs: a saved project reopened under the machine's locale,
     /// and the explorer showing a project the new-project screen adds.
     /// </summary>
-    public class BuilderJobs2Tests
+    public class BuilderProjectFilesTests
     {
-        static BuilderJobs2Tests()
+        static BuilderProjectFilesTests()
         {
             PTLRuntime.PTLSystem.PTLSystem system = new PTLRuntime.PTLSystem.PTLSystem(true);
             LanguagesDesciptor.SetExecutors(system, system);
