@@ -18,12 +18,12 @@ namespace ProTrader.Tests.FixVendors
     /// lists of an earlier session's trading.
     /// </summary>
     [Collection("VendorServices")]
-    public class FixVendorJobs3Tests : IClassFixture<FixAcceptorFixture>, IMessageListener
+    public class FixVendorServicesAndPositionsTests : IClassFixture<FixAcceptorFixture>, IMessageListener
     {
         private readonly FixAcceptorFixture _acceptor;
         private readonly List<Message> _messages = new List<Message>();
 
-        public FixVendorJobs3Tests(FixAcceptorFixture acceptor)
+        public FixVendorServicesAndPositionsTests(FixAcceptorFixture acceptor)
         {
             _acceptor = acceptor;
             VendorServices.LoadVendors(acceptor.Dir);
