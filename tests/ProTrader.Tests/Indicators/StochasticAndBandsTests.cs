@@ -4,7 +4,7 @@ using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
 using Xunit;
 
-namespace ProTrader.Tests.CoreContracts
+namespace ProTrader.Tests.Indicators
 {
     public class StochasticAndBandsTests
     {
