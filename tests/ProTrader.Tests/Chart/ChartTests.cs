@@ -302,7 +302,7 @@ namespace ProTrader.Tests.Chart
         }
     }
 
-    /// <summary>The screen around a chart (007's chart panel in the program), reduced to what the chart asks.</summary>
+    /// <summary>The screen around a chart (the screens library's chart panel in the program), reduced to what the chart asks.</summary>
     internal class TestPanelContext : IPanelContext
     {
         private readonly SessionSettings settings;

@@ -24,7 +24,7 @@ namespace ProTrader.Tests.Screens
     /// </summary>
     public class BuilderEditorsTests : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "h007b-builder-" + Guid.NewGuid().ToString("N"));
+        private readonly string root = Path.Combine(Path.GetTempPath(), "builder-editors-" + Guid.NewGuid().ToString("N"));
 
         internal class Settings : ICompilerSettings
         {
