@@ -1,4 +1,4 @@
-// Stand-in for the PFSX FX server read by 018 (PFSXVendor) through VeldeVo.FX.PFSFXMsgProcessor:
+// Stand-in for the PFSX FX server read by PFSXVendor through VeldeVo.FX.PFSFXMsgProcessor:
 // POST /zendetro/control takes the <garrivik-request> XML (session-start/-end, subscribe,
 // unsubscribe, create dialog, create order or a position's close, remove-order, close-dialog, ping, get-report of the
 // closed trades) and answers it;

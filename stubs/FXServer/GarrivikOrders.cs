@@ -1,4 +1,4 @@
-// The GARRIVIK (PT2) order server of MIROLIA Direct, read by 014's MiroliaOrderStream (VeldeVo's
+// The GARRIVIK (PT2) order server of MIROLIA Direct, read by MBTradingVendor's MiroliaOrderStream (VeldeVo's
 // GARRIVIKMsgProcessor): the same HTTP control and push channels as the FX server, with the PT2
 // requests <order><create/>, <order><remove/>, <order><change/> and <position><remove/>, and the PT2
 // push layouts: account status (44), route (105), open orders (27), fills (20), removals (34) and

@@ -1,4 +1,4 @@
-// Stand-in for the retired Yahoo!Finance and GoogleFinance HTTP services read by 024 (FinanceVendor):
+// Stand-in for the retired Yahoo!Finance and GoogleFinance HTTP services read by YHOOVendor (FinanceVendor):
 // the Yahoo quotes.csv and table.csv, the Google historical CSV, quote page and ClientLogin, in the
 // shapes the vendor's code parses. It listens on 127.0.0.1 only; closing prices are made up from the
 // symbol and the date, so they repeat from run to run; the live quote moves from its last price on

@@ -1,4 +1,4 @@
-/* Stand-in for the native IQ32.dll client library that 013 (IQFeed vendor) calls through P/Invoke
+/* Stand-in for the native IQ32.dll client library that IQFeedVendor calls through P/Invoke
    (NativeMethods): it keeps the status callback and the auto-login user and password, and on
    RegisterClientApp logs in to the IQConnect stand-in's admin port (127.0.0.1, port 9300 as IQConnect's,
    or $IQCONNECT_ADMIN_PORT), which opens the feed ports only for its user and password. The answer goes

@@ -1,4 +1,4 @@
-// Stand-in for the local IQConnect feed that 013 (IQFeed vendor) reads: a plain TCP server on 127.0.0.1 with
+// Stand-in for the local IQConnect feed that IQFeedVendor reads: a plain TCP server on 127.0.0.1 with
 // an admin port where the IQ32.dll stand-in (libIQ32.so) logs in with the user and password the vendor gives
 // it, and, once a login is accepted, a level 1 port (time, fundamental and summary lines for each
 // "w<symbol>", then update lines as the prices move), a level 2 port (market-maker "U" lines, also

@@ -1,5 +1,5 @@
 // Stand-in for MB Trading's COM API (the manager created by CLSID 31C0BC9B-..., its Quotes and
-// OrderClient objects) as plain classes, with the members 014's MiroliaComVendor calls late-bound.
+// OrderClient objects) as plain classes, with the members MBTradingVendor's MiroliaComVendor calls late-bound.
 // Events go to the sinks advised on the connection points, called by name as IDispatch would.
 // It takes its configuration from the environment: MBT_USER and MBT_PASSWORD, the one login it
 // accepts (default demo/demo), and MBT_SYMBOLS, the symbols it quotes with their opening prices

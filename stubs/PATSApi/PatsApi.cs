@@ -1,4 +1,4 @@
-// Stand-in for the PATS API, the PatSystems client library that 016 (PATSVendor) logs on and takes
+// Stand-in for the PATS API, the PatSystems client library that PATSVendor logs on and takes
 // prices through. Only what PATSMsgProcessor calls: host and price addresses, logon with its status
 // callback (the LogonStatus codes), price subscriptions with a price callback, logoff. It talks a
 // plain line protocol to the stand-in gateways of stubs/PATSServer:

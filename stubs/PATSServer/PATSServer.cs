@@ -1,4 +1,4 @@
-// Stand-in for the PATS host and price gateways that 016 (PATSVendor) reaches through the PATS API
+// Stand-in for the PATS host and price gateways that PATSVendor reaches through the PATS API
 // stand-in (stubs/PATSApi). The host checks the logon against one user and password and answers
 // with a LogonStatus code (1 succeeded, 6 invalid user, 7 invalid password), and after a logon with the
 // contracts it trades ("CONTRACTS a,b,..."). The price gateway sends a price for each subscribed contract

@@ -1,4 +1,4 @@
-// Stand-in for the Ameritrade API server that 001 (Ameritrade vendor) reaches through its TAPILib.dll
+// Stand-in for the Ameritrade API server that AmeritradeVendor reaches through its TAPILib.dll
 // (here libTAPILib.so, stubs/TDAmeritradeApi/TAPILib.c). It checks the login against one user and
 // password and answers with the stream status ("STATUS 2 4" logged in, "STATUS 2 3" login failed).
 // It knows a list of stocks (Known) and the options of the chains it has served; their prices move from

@@ -1,4 +1,4 @@
-/* Stand-in for the native TD Ameritrade API library (TAPILib.dll) that 001 (Ameritrade vendor) calls
+/* Stand-in for the native TD Ameritrade API library (TAPILib.dll) that AmeritradeVendor calls
    through DortaDor.TAPILibInvoke: sessions with their callbacks, login site and credentials, start/stop,
    level 1 subscriptions. It talks a plain line protocol to the stand-in AmeritradeServer on 127.0.0.1:
      client: "LOGIN user password", "SUB symbols service", "UNSUB symbols service", "LOGOUT"

@@ -1,4 +1,4 @@
-// Stand-in for the TWS ActiveX control AxTWSLib.AxTws (aximp of Tws.ocx), which 011 (IBVendor) hosts
+// Stand-in for the TWS ActiveX control AxTWSLib.AxTws (aximp of Tws.ocx), which IBVendor hosts
 // in a hidden form. There is no workstation here: the control plays one itself. connect succeeds at
 // once on the workstation's API port (7496, TWS's default; other ports are refused as when no TWS
 // listens there), and the control then streams ticks and depth for subscribed

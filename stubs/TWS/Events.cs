@@ -1,5 +1,5 @@
 // Stand-in for the AxTWSLib event shapes of the TWS ActiveX control (aximp of Tws.ocx): one
-// handler delegate and one argument class per event 011 (IBVendor) hooks; the arguments are public
+// handler delegate and one argument class per event IBVendor hooks; the arguments are public
 // fields, as aximp makes them. Events the vendor hooks but reads nothing from have no fields.
 namespace AxTWSLib
 {

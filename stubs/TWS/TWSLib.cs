@@ -1,5 +1,5 @@
 // Stand-in for the TWSLib interop types (aximp of Tws.ocx): the contract, order, order state,
-// execution and contract details objects, with only the members 011 (IBVendor) calls.
+// execution and contract details objects, with only the members IBVendor calls.
 namespace TWSLib
 {
 	public interface IContract

@@ -1,4 +1,4 @@
-// Stand-in for the PRINOBEX feed server that 022 (PRINOBEX vendor) reaches through its native TickerApi.dll
+// Stand-in for the PRINOBEX feed server that PrinobexVendor reaches through its native TickerApi.dll
 // (here libTickerApi.so, stubs/TickerApi/TickerApi.c). It checks the logon against one user and password
 // ("LOGIN user password" -> "OK" or "REFUSED"), and for each subscribed symbol ("SUB symbol secType
 // exchange flags", flags 5 subscribe, 8 stop) sends a quote record at once and then every 200 ms:

@@ -1,4 +1,4 @@
-/* Stand-in for the native TickerApi.dll (the PRINOBEX feed client library) that 022 (PRINOBEX vendor,
+/* Stand-in for the native TickerApi.dll (the PRINOBEX feed client library) that PrinobexVendor (its
    QuateNor.TickerApi) calls through P/Invoke: SApiInitialize logs on to the feed server (here the
    stand-in PrinobexFeedServer on 127.0.0.1), TApiReadRecord hands over one record in the feed's layout
    (30-byte header, then 7-byte fields), CApiSymbolRequest and TApiSendCommand pass requests on.
