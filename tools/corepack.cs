@@ -4,7 +4,7 @@
 using System; using System.IO;
 using PTLCompilerServices.Languages; using PTLCompilerServices.ProjectDescriptors;
 using PTLCompilerServices.ProjectDescriptors.Interfaces; using PTLRuntime.Shared;
-class P : ICompilerSettings, IBaseInformation, IExternalEditor {
+class CorePackage : ICompilerSettings, IBaseInformation, IExternalEditor {
   string name, src, outDir;
   public string GetAbstractPath(string p) { return p; }
   public string GetRealPath(string p) { return p.Replace("[%PROGRAM%]", outDir + "/..").Replace('\\', '/'); }
@@ -25,7 +25,7 @@ class P : ICompilerSettings, IBaseInformation, IExternalEditor {
     LanguagesDesciptor.SetExecutors(new com.bravoro.zendetro.cash.indicators.PlatformExecution(), system);
     int rc = 0;
     foreach (string file in Directory.GetFiles(a[0], "*.ptl")) {
-      P p = new P { name = Path.GetFileNameWithoutExtension(file), src = File.ReadAllText(file), outDir = Path.GetFullPath(a[1]) };
+      CorePackage p = new CorePackage { name = Path.GetFileNameWithoutExtension(file), src = File.ReadAllText(file), outDir = Path.GetFullPath(a[1]) };
       Solution s = new Solution(p, p);
       s.AddModule((IInformation)p);
       ProjectModule m = (ProjectModule)s.GetModuleByName(p.name);

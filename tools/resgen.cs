@@ -20,7 +20,7 @@ using System; using System.Drawing; using System.Resources; using System.Windows
     si.SetType(typeof(ImageListStreamer)); si.AddValue("Data", enc.ToArray());
   }
 }
-class P {
+class ResGen {
   static void Main(string[] a) {
     using (var w = new ResourceWriter(a[0])) {
       for (int i = 1; i < a.Length; i++) {
