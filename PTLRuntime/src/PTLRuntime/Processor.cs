@@ -379,7 +379,7 @@ namespace PTLRuntime
             if (ds != null)
                 if (ds.Limit() > 0)
                 {
-                    Hashtable locals = (Hashtable)ds.ak(ds.Count());
+                    Hashtable locals = (Hashtable)ds.GetAt(ds.Count());
                     foreach (object item in locals.Keys)
                     {
                         result[item] = new DataReference(item.ToString(), locals);
@@ -700,7 +700,7 @@ namespace PTLRuntime
                             varName = result.Operand1;
                             // A register with the same name as a global takes precedence. The same
                             // lookup order applies to opcodes 5, 7, 10, 13 and 15.
-                            DataStack.Add(RegisterStorage.vs(varName) ? RegisterStorage.hk(varName) : dataStore.cb(varName));
+                            DataStack.Add(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
                             break;
                         }
                     case 17:
@@ -715,7 +715,7 @@ namespace PTLRuntime
                                 // prefixed with this project's name binds to the global data area.
                                 // The resulting DataReference lets the callee write back through
                                 // it.
-                                locals = key.StartsWith("local.") ? RegisterStorage.ak(RegisterStorage.Limit() - 1) as Hashtable : dataStore.cb();
+                                locals = key.StartsWith("local.") ? RegisterStorage.GetAt(RegisterStorage.Limit() - 1) as Hashtable : dataStore.cb();
 
                                 if (locals == null)
                                 {
@@ -802,7 +802,7 @@ namespace PTLRuntime
                         }
                     case 3:
                         {
-                            DataStack.Add(DataStack.ak(CallLevel - (int)result.Operand1));
+                            DataStack.Add(DataStack.GetAt(CallLevel - (int)result.Operand1));
                             break;
                         }
                     case 4:
@@ -810,7 +810,7 @@ namespace PTLRuntime
                             // When the argument slot already holds a reference, its value is
                             // pushed, except for arrays: their reference is pushed so that later
                             // indexed opcodes can reach the array itself.
-                            varArgs = DataStack.ak(CallLevel - (int)result.Operand1);
+                            varArgs = DataStack.GetAt(CallLevel - (int)result.Operand1);
                             reference = varArgs as IReferenceProxy;
                             if (reference == null)
                             {
@@ -821,7 +821,7 @@ namespace PTLRuntime
                                     // This path handles an argument slot that does not hold a
                                     // reference; the key is built from Operand1, which is the slot
                                     // offset.
-                                    locals = key.StartsWith("local.") ? RegisterStorage.ak(0) as Hashtable : dataStore.cb();
+                                    locals = key.StartsWith("local.") ? RegisterStorage.GetAt(0) as Hashtable : dataStore.cb();
 
                                     if (locals == null)
                                     {
@@ -858,7 +858,7 @@ namespace PTLRuntime
                     case 5:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.vs(varName) ? RegisterStorage.hk(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
                             // The array base comes from the arraybase runtime option. The final
                             // flag is false only when killexceptions was given.
                             accessor.ValidateAt(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
@@ -867,7 +867,7 @@ namespace PTLRuntime
                     case 7:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.vs(varName) ? RegisterStorage.hk(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
                             // The Checked variants (7, 8, 15, 16) receive the same arguments as
                             // their unchecked counterparts and differ only in the accessor method
                             // they call.
@@ -876,14 +876,14 @@ namespace PTLRuntime
                         }
                     case 6:
                         {
-                            reference = (IReferenceProxy)DataStack.ak(CallLevel - (int)result.Operand1);
+                            reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
                             accessor.ValidateAt(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
                     case 8:
                         {
-                            reference = (IReferenceProxy)DataStack.ak(CallLevel - (int)result.Operand1);
+                            reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
                             accessor.ValidateAtChecked(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
@@ -896,9 +896,9 @@ namespace PTLRuntime
                     case 10:
                         {
                             varName = result.Operand1;
-                            if (RegisterStorage.vs(varName))
+                            if (RegisterStorage.HasRegister(varName))
                             {
-                                RegisterStorage.hk(varName, DataStack.Pop());
+                                RegisterStorage.SetRegister(varName, DataStack.Pop());
                             }
                             else
                             {
@@ -911,12 +911,12 @@ namespace PTLRuntime
                             // The value is written into the argument slot CallLevel - Operand1, so
                             // an assignment to a parameter changes only the copy on this frame's
                             // stack.
-                            DataStack.am(CallLevel - (int)result.Operand1, DataStack.Pop());
+                            DataStack.SetAt(CallLevel - (int)result.Operand1, DataStack.Pop());
                             break;
                         }
                     case 12:
                         {
-                            reference = (IReferenceProxy)DataStack.ak(CallLevel - (int)result.Operand1);
+                            reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             // The slot holds a reference, so the store goes through to the
                             // caller's variable or to the platform.
                             reference.SetValue(DataStack.Pop());
@@ -925,7 +925,7 @@ namespace PTLRuntime
                     case 13:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.vs(varName) ? RegisterStorage.hk(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
                             // The value to store is popped first; index arguments, if any, are
                             // then read from the stack by the accessor.
                             accessor.WriteAt(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
@@ -934,20 +934,20 @@ namespace PTLRuntime
                     case 15:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.vs(varName) ? RegisterStorage.hk(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
                             accessor.WriteAtChecked(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
                     case 14:
                         {
-                            reference = (IReferenceProxy)DataStack.ak(CallLevel - (int)result.Operand1);
+                            reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
                             accessor.WriteAt(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
                     case 16:
                         {
-                            reference = (IReferenceProxy)DataStack.ak(CallLevel - (int)result.Operand1);
+                            reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
                             accessor.WriteAtChecked(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
@@ -2309,7 +2309,7 @@ namespace PTLRuntime
                         {
                             // Declares a register in the current frame with a type, an initial
                             // value and optional array dimensions.
-                            RegisterStorage.hk(result.Operand1, (PTLDataTypes)result.Operand2, result.Operand3, (int[])result.Operand4);
+                            RegisterStorage.DeclareRegister(result.Operand1, (PTLDataTypes)result.Operand2, result.Operand3, (int[])result.Operand4);
                             Index++;
                             break;
                         }
@@ -2378,7 +2378,7 @@ namespace PTLRuntime
                             // A code segment array on top of the stack identifies a saved call
                             // frame. Without one this is a return from the outermost function, and
                             // userFunctionCalled ends the loop in Invoke.
-                            if (DataStack.Limit() > 0 && DataStack.hk() is CodeItem[])
+                            if (DataStack.Limit() > 0 && DataStack.Peek() is CodeItem[])
                             {
                                 CS = (CodeItem[])DataStack.Pop();
                                 Index = (int)DataStack.Pop();
@@ -2392,7 +2392,7 @@ namespace PTLRuntime
                             // Operand2 is passed on after the frame has been restored, so it acts
                             // on the stack as the caller sees it. The popped return value is
                             // pushed back afterwards so it stays on top.
-                            DataStack.hl((int)result.Operand2);
+                            DataStack.Release((int)result.Operand2);
                             DataStack.Add(varResult);
                             break;
                         }
@@ -2404,7 +2404,7 @@ namespace PTLRuntime
                             }
                             // Unlike 1539, a frame is restored here only when the stack holds more
                             // than two entries, which is the size of one complete frame.
-                            if ((DataStack.Limit() > 2) && (DataStack.hk() is CodeItem[]))
+                            if ((DataStack.Limit() > 2) && (DataStack.Peek() is CodeItem[]))
                             {
                                 CS = (CodeItem[])DataStack.Pop();
                                 Index = (int)DataStack.Pop();
@@ -2414,7 +2414,7 @@ namespace PTLRuntime
                             {
                                 userFunctionCalled = true;
                             }
-                            DataStack.hl((int)result.Operand2);
+                            DataStack.Release((int)result.Operand2);
                             break;
                         }
                     case 1545:
@@ -2440,7 +2440,7 @@ namespace PTLRuntime
                             {
                                 RegisterStorage.Pop();
                             }
-                            DataStack.hl((int)result.Operand2);
+                            DataStack.Release((int)result.Operand2);
                             DataStack.Add(varResult);
                             break;
                         }
@@ -2450,7 +2450,7 @@ namespace PTLRuntime
                             {
                                 RegisterStorage.Pop();
                             }
-                            DataStack.hl((int)result.Operand2);
+                            DataStack.Release((int)result.Operand2);
                             break;
                         }
                 }
@@ -2661,7 +2661,7 @@ namespace PTLRuntime
                 // and a stack limit of 10, slots 7, 8 and 9 are copied.
                 for (int i = numOfPar - 1; i >= 0; i--)
                 {
-                    parameters[i] = stack.ak(len - 1 - (numOfPar - 1 - i));
+                    parameters[i] = stack.GetAt(len - 1 - (numOfPar - 1 - i));
                 }
             }
             else

@@ -7,7 +7,7 @@ namespace App.StackErrors {
         }
 
         // Limit() is the number of items held; Count() is the index of the top item (Limit() - 1),
-        // which is what the processor stores as a call level and reads back with ak().
+        // which is what the processor stores as a call level and reads back with GetAt().
         public int Limit() {
             return top + 1;
         }
@@ -25,8 +25,8 @@ namespace App.StackErrors {
         }
 
         public object this[int index] {
-            get { return ak(index); }
-            set { am(index, value); }
+            get { return GetAt(index); }
+            set { SetAt(index, value); }
         }
 
         public void Add(object item) {
@@ -50,28 +50,28 @@ namespace App.StackErrors {
         }
 
         // Reads the item at an absolute position (0 is the bottom).
-        internal object ak(int index) {
+        internal object GetAt(int index) {
             if (index < 0 || index > top)
                 throw new Errors.PTLException(StackErrorCode.StackRangeError, "Stack index " + index + " out of range");
             return items[index];
         }
 
         // Writes the item at an absolute position.
-        internal void am(int index, object value) {
+        internal void SetAt(int index, object value) {
             if (index < 0 || index > top)
                 throw new Errors.PTLException(StackErrorCode.StackRangeError, "Stack index " + index + " out of range");
             items[index] = value;
         }
 
         // Peeks at the top item.
-        internal object hk() {
+        internal object Peek() {
             if (top < 0)
                 throw new Errors.PTLException(StackErrorCode.StackEmpty, "Stack is empty");
             return items[top];
         }
 
         // Drops the given number of items from the top.
-        internal void hl(int count) {
+        internal void Release(int count) {
             if (count < 0 || count > top + 1)
                 throw new Errors.PTLException(StackErrorCode.StackReleaseError, "Unable to release " + count + " items");
             for (int i = 0; i < count; i++)
@@ -85,13 +85,13 @@ namespace App.StackErrors {
         }
 
         // True when the current register frame holds the name.
-        internal bool vs(object name) {
+        internal bool HasRegister(object name) {
             System.Collections.Hashtable frame = CurrentFrame();
             return frame != null && frame.ContainsKey(name);
         }
 
         // Reads a register of the current frame.
-        internal object hk(object name) {
+        internal object GetRegister(object name) {
             System.Collections.Hashtable frame = CurrentFrame();
             if (frame == null)
                 throw new Errors.PTLException(StackErrorCode.StackEmpty, "No register frame");
@@ -99,7 +99,7 @@ namespace App.StackErrors {
         }
 
         // Writes a register of the current frame.
-        internal void hk(object name, object value) {
+        internal void SetRegister(object name, object value) {
             System.Collections.Hashtable frame = CurrentFrame();
             if (frame == null)
                 throw new Errors.PTLException(StackErrorCode.StackEmpty, "No register frame");
@@ -108,20 +108,20 @@ namespace App.StackErrors {
 
         // Declares a register in the current frame: a scalar with its initial value, or, when
         // dimensions are given, an array of that type filled with the initial value.
-        internal void hk(object name, PTLRuntime.Shared.PTLDataTypes dataType, object initialValue, int[] dimensions) {
+        internal void DeclareRegister(object name, PTLRuntime.Shared.PTLDataTypes dataType, object initialValue, int[] dimensions) {
             if (dimensions != null && dimensions.Length > 0)
-                hk(name, new ArrayValue(dataType, dimensions, initialValue));
+                SetRegister(name, new ArrayValue(dataType, dimensions, initialValue));
             else
-                hk(name, initialValue);
+                SetRegister(name, initialValue);
         }
 
         // Frame data for the debugger's "FP n" slots.
         internal object GetFrameData(int offset) {
-            return ak(offset);
+            return GetAt(offset);
         }
 
         internal void SetFrameData(int offset, object value) {
-            am(offset, value);
+            SetAt(offset, value);
         }
     }
 }
