@@ -692,7 +692,7 @@ namespace PTLRuntime
                             //имя массива, в котором находится имя необходимой переменной
                             string str1 = fullName.Substring(0, fullName.IndexOf("."));
                             //добавляем нужный указатель
-                            DataStack.Add(importRegistry.vq(this, str1, fullName));
+                            DataStack.Add(importRegistry.GetIncludeConstant(this, str1, fullName));
                             break;
                         }
                     case 2:
@@ -755,7 +755,7 @@ namespace PTLRuntime
                                         // first call already returns 0, the array is empty and
                                         // typed as double.
                                         values = new ArrayList();
-                                        udp = importRegistry.hg(this, name);
+                                        udp = importRegistry.GetInclude(this, name);
                                         oldRunMode = udp.RuntimeMode;
                                         // The included processor is switched to run mode while it
                                         // is read, so its breakpoints and exception handling in
@@ -771,7 +771,7 @@ namespace PTLRuntime
                                         while (true)
                                         {
                                             indexArgs[0] = counter++;
-                                            varArgs = importRegistry.hg(udp, memberName, indexArgs);
+                                            varArgs = importRegistry.InvokeInclude(udp, memberName, indexArgs);
                                             if (Convert.ToDouble(varArgs) <= 0)
                                             {
                                                 break;
@@ -791,7 +791,7 @@ namespace PTLRuntime
                                         // A scalar member is read through the getter
                                         // "?.module.get_member" with no arguments, once, when the
                                         // instruction runs.
-                                        varArgs = importRegistry.hg(this, false, name, "?." + name + ".get_" + memberName, new object[0]);
+                                        varArgs = importRegistry.InvokeLibrary(this, false, name, "?." + name + ".get_" + memberName, new object[0]);
                                         dataReference = new DataReference(key, varArgs);
                                     }
                                     DataStack.Add(dataReference);
@@ -2350,7 +2350,7 @@ namespace PTLRuntime
 
                                 //обработка внешних функций
 
-                                returnValue = importRegistry.hg(this, funcName, DataStack);
+                                returnValue = importRegistry.InvokeImport(this, funcName, DataStack);
 
                                 // A null result means the function produced nothing, so nothing is
                                 // pushed. Compiled code must not expect a value from a call that
@@ -2723,7 +2723,7 @@ namespace PTLRuntime
         /// </summary>
         public static void AddSearchDirectory(string newDirectory)
         {
-            importRegistry.hg(newDirectory);
+            importRegistry.AddSearchDirectory(newDirectory);
         }
 
         internal Dictionary<string, Processor> GetIncludes()
@@ -2754,12 +2754,12 @@ namespace PTLRuntime
             }
             try
             {
-                Processor include = importRegistry.hg(this, module);
+                Processor include = importRegistry.GetInclude(this, module);
                 RuntimeMode oldRunMode = include.RuntimeMode;
                 // The included processor reads in run mode. Any failure returns null, so callers
                 // cannot tell a failure from a null value.
                 include.RuntimeMode = RuntimeMode.rmRunMode;
-                object value = importRegistry.hg(include, module + "." + name, args);
+                object value = importRegistry.InvokeInclude(include, module + "." + name, args);
                 include.RuntimeMode = oldRunMode;
                 return value;
             }

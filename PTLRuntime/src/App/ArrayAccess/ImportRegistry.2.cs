@@ -20,24 +20,24 @@ namespace App.ArrayAccess {
         private const string OpenParams = "OPEN_PARAMS";
 
         // The extra search directories, in the order they were added.
-        private List<string> vp() {
+        private List<string> CreateSearchDirectories() {
             return new List<string>();
         }
 
         /// <summary>
         /// Adds a directory to search for modules.
         /// </summary>
-        internal void hg(string directory) {
-            lock (importedLibraries) {
-                if (!importedLibraries.Contains(directory))
-                    importedLibraries.Add(directory);
+        internal void AddSearchDirectory(string directory) {
+            lock (searchDirectories) {
+                if (!searchDirectories.Contains(directory))
+                    searchDirectories.Add(directory);
             }
         }
 
         /// <summary>
         /// The included module of the given name, loaded on first use.
         /// </summary>
-        internal Processor hg(Processor proc, string module) {
+        internal Processor GetInclude(Processor proc, string module) {
             Dictionary<string, Processor> includes = proc.GetIncludes();
             Processor include;
             if (!includes.TryGetValue(module, out include)) {
@@ -50,7 +50,7 @@ namespace App.ArrayAccess {
         /// <summary>
         /// Calls an entry point or exported function of a loaded module.
         /// </summary>
-        internal object hg(Processor include, string funcName, object[] args) {
+        internal object InvokeInclude(Processor include, string funcName, object[] args) {
             return include.Invoke(funcName, args);
         }
 
@@ -58,7 +58,7 @@ namespace App.ArrayAccess {
         /// Calls a function of a native library or of a module; a leading "?." of the name is
         /// dropped.
         /// </summary>
-        internal object hg(Processor proc, bool isDll, string libName, string name, object[] args) {
+        internal object InvokeLibrary(Processor proc, bool isDll, string libName, string name, object[] args) {
             if (name.StartsWith("?."))
                 name = name.Substring(2);
             if (isDll) {
@@ -70,13 +70,13 @@ namespace App.ArrayAccess {
                 }
                 return emitter.Invoke(name, args);
             }
-            return hg(proc, libName).Invoke(name, args);
+            return GetInclude(proc, libName).Invoke(name, args);
         }
 
         /// <summary>
         /// Calls an outside function, taking its arguments off the stack.
         /// </summary>
-        internal object hg(Processor proc, string funcName, ValueStack stack) {
+        internal object InvokeImport(Processor proc, string funcName, ValueStack stack) {
             Caching.ImportDescriptor descriptor = GetDescriptor(funcName);
             int count = descriptor.ParamCount;
             if (count < 0)
@@ -86,17 +86,17 @@ namespace App.ArrayAccess {
                 args[i] = stack.Pop();
 
             if (descriptor.IsDll)
-                return hg(proc, true, descriptor.LibraryName, descriptor.EntryPointName, args);
+                return InvokeLibrary(proc, true, descriptor.LibraryName, descriptor.EntryPointName, args);
             if (descriptor.LibraryName == "system" || descriptor.LibraryName == "platform")
                 return proc.Invoke(proc, funcName, args);
-            return hg(proc, descriptor.LibraryName).Invoke(funcName, args);
+            return GetInclude(proc, descriptor.LibraryName).Invoke(funcName, args);
         }
 
         /// <summary>
         /// A constant exported by an included module.
         /// </summary>
-        internal object vq(Processor proc, string module, string fullName) {
-            return hg(proc, module).GetConstant(fullName);
+        internal object GetIncludeConstant(Processor proc, string module, string fullName) {
+            return GetInclude(proc, module).GetConstant(fullName);
         }
 
         private Caching.ImportDescriptor GetDescriptor(string funcName) {
@@ -135,8 +135,8 @@ namespace App.ArrayAccess {
             string own = proc.GetFileName();
             if (!string.IsNullOrEmpty(own))
                 folders.Add(Path.GetDirectoryName(Path.GetFullPath(own)));
-            lock (importedLibraries)
-                folders.AddRange(importedLibraries);
+            lock (searchDirectories)
+                folders.AddRange(searchDirectories);
             if (System.Reflection.Assembly.GetEntryAssembly() != null) {
                 folders.Add(SharedHelper.GetLoadFolder(LoadFolderType.General));
                 folders.Add(SharedHelper.GetLoadFolder(LoadFolderType.Module));

@@ -1,10 +1,10 @@
 namespace App.ArrayAccess {
     internal partial class ImportRegistry {
-        private System.Collections.Generic.List<string> importedLibraries;
+        private System.Collections.Generic.List<string> searchDirectories;
         private System.Collections.Generic.Dictionary<string,Caching.ImportDescriptor> descriptors;
         internal ImportRegistry() {
             descriptors = new System.Collections.Generic.Dictionary<string,Caching.ImportDescriptor>();
-            importedLibraries = vp();
+            searchDirectories = CreateSearchDirectories();
         }
     }
 }

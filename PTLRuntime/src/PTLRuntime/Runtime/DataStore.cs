@@ -79,7 +79,7 @@ namespace PTLRuntime.Shared
             ImportRegistry registry = Processor.GetImportRegistry();
             Processor include;
             if (string.IsNullOrEmpty(id))
-                include = registry.hg(top, module);
+                include = registry.GetInclude(top, module);
             else
             {
                 string key = module + "|" + id;
