@@ -690,9 +690,9 @@ namespace PTLRuntime
                             // ArgumentOutOfRangeException.
                             string fullName = result.Operand1.ToString();
                             //имя массива, в котором находится имя необходимой переменной
-                            string str1 = fullName.Substring(0, fullName.IndexOf("."));
+                            string module = fullName.Substring(0, fullName.IndexOf("."));
                             //добавляем нужный указатель
-                            DataStack.Add(importRegistry.GetIncludeConstant(this, str1, fullName));
+                            DataStack.Add(importRegistry.GetIncludeConstant(this, module, fullName));
                             break;
                         }
                     case 2:
