@@ -2959,10 +2959,10 @@ namespace PTLRuntime
                 {
                     foreach (XmlNode item in docElements[0].ChildNodes)
                     {
-                        EntryPointInfo bf = EntryPointInfo.ho(item);
-                        bf.ho(proc.ProjectName);
-                        if (bf != null)
-                            proc.exportedFunctions.Add(bf.Key, bf);
+                        EntryPointInfo export = EntryPointInfo.ReadExport(item);
+                        export.QualifyName(proc.ProjectName);
+                        if (export != null)
+                            proc.exportedFunctions.Add(export.Key, export);
                     }
                 }
 

@@ -29,7 +29,7 @@ namespace App.ArrayAccess
     /// Reads an exported function: the same attributes as an entry point (funcName, segment,
     /// offset, retValue).
     /// </summary>
-    internal static EntryPointInfo ho(System.Xml.XmlNode xmlNode)
+    internal static EntryPointInfo ReadExport(System.Xml.XmlNode xmlNode)
     {
       return new EntryPointInfo(xmlNode.Attributes["funcName"].Value, xmlNode.Attributes["segment"].Value,
         System.Int32.Parse(xmlNode.Attributes["offset"].Value),
@@ -40,7 +40,7 @@ namespace App.ArrayAccess
     /// Qualifies the function name with the module name ("module.func..."), the form other
     /// modules call it by.
     /// </summary>
-    internal void ho(string projectName)
+    internal void QualifyName(string projectName)
     {
       if (!string.IsNullOrEmpty(projectName) && !FunctName.StartsWith(projectName + "."))
         FunctName = projectName + "." + FunctName;
