@@ -600,7 +600,7 @@ namespace PTLRuntime
                 InputVarDescriptor input = GetInputParameter((string)item.Key);
                 if (input == null)
                 {
-                    dataStore.cb(item.Key, ((DataItem)item.Value).bc());
+                    dataStore.cb(item.Key, ((DataItem)item.Value).GetInitialValue());
                 }
             }
         }
@@ -783,7 +783,7 @@ namespace PTLRuntime
                                         arrayValue = new ArrayValue(values, resType, false);
                                         // The array built here is wrapped in a DataReference and
                                         // pushed in place of a plain value.
-                                        arrayValue.bw(true);
+                                        arrayValue.SetSeries(true);
                                         dataReference = new DataReference(key, arrayValue);
                                     }
                                     else
@@ -2888,10 +2888,10 @@ namespace PTLRuntime
                 proc.DataTable = new Hashtable();
                 foreach (XmlNode childNode in tdv_data_Area.ChildNodes)
                 {
-                    DataItem dataItem = DataItem.bc(proc, childNode);
+                    DataItem dataItem = DataItem.FromXml(proc, childNode);
                     // Duplicate addresses make Hashtable.Add throw, so the whole load fails with
                     // InvalidFormat.
-                    dataSpace.Add(dataItem.Address, dataItem.bc());
+                    dataSpace.Add(dataItem.Address, dataItem.GetInitialValue());
                     proc.DataTable.Add(dataItem.Address, dataItem);
                 }
 
@@ -2915,7 +2915,7 @@ namespace PTLRuntime
                         CodeItem[] tdv_code_Area = new CodeItem[item.ChildNodes.Count];
                         foreach (XmlNode childNode1 in item.ChildNodes)
                         {
-                            CodeItem codeItem = CodeItem.cj(proc, childNode1);
+                            CodeItem codeItem = CodeItem.FromXml(proc, childNode1);
                             tdv_code_Area[codeItem.OrderNumber] = codeItem;
                         }
                         // Segment names must be unique; a duplicate throws.
@@ -3183,7 +3183,7 @@ namespace PTLRuntime
                 {
                     if (profileTable != null)
                     {
-                        profileTable.cu();
+                        profileTable.Start();
                     }
                     try
                     {
@@ -3206,7 +3206,7 @@ namespace PTLRuntime
                         // that ended with an exception.
                         if (profileTable != null)
                         {
-                            profileTable.cu(m);
+                            profileTable.Stop(m);
                         }
                     }
                 }

@@ -82,7 +82,7 @@ namespace App.StackErrors
         }
 
         // Marks the array as a series, i.e. one built from values supplied from outside the script.
-        internal void bw(bool value)
+        internal void SetSeries(bool value)
         {
             series = value;
         }

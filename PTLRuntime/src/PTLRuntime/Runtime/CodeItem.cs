@@ -26,7 +26,7 @@ namespace PTLRuntime.Shared
         /// <summary>
         /// Reads one instruction of a code segment.
         /// </summary>
-        internal static CodeItem cj(Processor proc, XmlNode node)
+        internal static CodeItem FromXml(Processor proc, XmlNode node)
         {
             CodeItem item = new CodeItem();
             string op = node.Attributes["opCode"].Value;

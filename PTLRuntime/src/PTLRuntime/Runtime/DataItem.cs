@@ -31,7 +31,7 @@ namespace PTLRuntime.Shared
         /// <summary>
         /// Reads a data segment entry.
         /// </summary>
-        internal static DataItem bc(Processor proc, XmlNode node)
+        internal static DataItem FromXml(Processor proc, XmlNode node)
         {
             DataItem item = new DataItem();
             item.address = node.Attributes["address"].Value;
@@ -49,7 +49,7 @@ namespace PTLRuntime.Shared
         /// <summary>
         /// The initial value: a scalar, or a new array filled with it.
         /// </summary>
-        internal object bc()
+        internal object GetInitialValue()
         {
             if (dimensions == null)
                 return value;

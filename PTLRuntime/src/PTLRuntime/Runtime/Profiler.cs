@@ -19,13 +19,13 @@ namespace PTLRuntime.Shared
         }
 
         // Starts timing one run.
-        internal void cu()
+        internal void Start()
         {
             startTicks = DateTime.Now.Ticks;
         }
 
-        // Ends the run begun by cu(), counting the steps it made.
-        internal void cu(int stepCount)
+        // Ends the run begun by Start(), counting the steps it made.
+        internal void Stop(int stepCount)
         {
             calls++;
             steps += stepCount;
