@@ -240,7 +240,7 @@ namespace PTLRuntime
             InputVarDescriptor descriptor = (InputVarDescriptor)inputParameters[index];
             // Value is refreshed from the data store on each request, so the descriptor reflects
             // the current value and not the one loaded from XML.
-            descriptor.Value = dataStore.cb((object)descriptor.AddressKey);
+            descriptor.Value = dataStore.GetValue((object)descriptor.AddressKey);
             return descriptor;
         }
 
@@ -255,7 +255,7 @@ namespace PTLRuntime
             {
                 if (descriptor.AddressKey == address)
                 {
-                    descriptor.Value = dataStore.cb((object)descriptor.AddressKey);
+                    descriptor.Value = dataStore.GetValue((object)descriptor.AddressKey);
                     return descriptor;
                 }
             }
@@ -264,7 +264,7 @@ namespace PTLRuntime
 
         internal object GetValue(string address)
         {
-            return dataStore.cb((object)address);
+            return dataStore.GetValue((object)address);
         }
 
         /// <summary>
@@ -287,54 +287,54 @@ namespace PTLRuntime
                     case PTLDataTypes.String:
                         {
                             value = Convert.ToString(value);
-                            updateDiagram = ((string)dataStore.cb((object)name) != (string)value);
+                            updateDiagram = ((string)dataStore.GetValue((object)name) != (string)value);
                             break;
                         }
                     case PTLDataTypes.Int:
                         {
                             value = Convert.ToInt32(value);
-                            updateDiagram = ((int)dataStore.cb((object)name) != (int)value);
+                            updateDiagram = ((int)dataStore.GetValue((object)name) != (int)value);
                             break;
                         }
                     case PTLDataTypes.Double:
                         {
                             value = Convert.ToDouble(value);
-                            updateDiagram = ((double)dataStore.cb((object)name) != (double)value);
+                            updateDiagram = ((double)dataStore.GetValue((object)name) != (double)value);
                             break;
                         }
                     case PTLDataTypes.DateTime:
                         {
                             value = Convert.ToInt64(value);
-                            updateDiagram = ((long)dataStore.cb((object)name) != (long)value);
+                            updateDiagram = ((long)dataStore.GetValue((object)name) != (long)value);
                             break;
                         }
                     case PTLDataTypes.Boolean:
                         {
                             value = Convert.ToBoolean(value);
-                            updateDiagram = ((bool)dataStore.cb((object)name) != (bool)value);
+                            updateDiagram = ((bool)dataStore.GetValue((object)name) != (bool)value);
                             break;
                         }
                     case PTLDataTypes.Char:
                         {
                             value = Convert.ToChar(value);
-                            updateDiagram = ((char)dataStore.cb((object)name) != (char)value);
+                            updateDiagram = ((char)dataStore.GetValue((object)name) != (char)value);
                             break;
                         }
                     case PTLDataTypes.Color:
                         {
                             value = Convert.ToInt32(value);
-                            updateDiagram = ((int)dataStore.cb((object)name) != (int)value);
+                            updateDiagram = ((int)dataStore.GetValue((object)name) != (int)value);
                             break;
                         }
                 }
-                dataStore.cb((object)name, value);
+                dataStore.SetValue((object)name, value);
                 // The return value is true only when the converted value differs from the stored
                 // one.
                 return updateDiagram;
             }
             // A name that is not an input is still stored, and true is returned as if it had
             // changed.
-            dataStore.cb((object)name, value);
+            dataStore.SetValue((object)name, value);
             return true;
         }
 
@@ -372,9 +372,9 @@ namespace PTLRuntime
             Hashtable result = new Hashtable();
             // Globals are listed first. Locals with the same key replace them, so the snapshot
             // shows the innermost value.
-            foreach (object var in dataStore.cb().Keys)
+            foreach (object var in dataStore.GetVariables().Keys)
             {
-                result[var] = new DataReference(var.ToString(), dataStore.cb());
+                result[var] = new DataReference(var.ToString(), dataStore.GetVariables());
             }
             if (ds != null)
                 if (ds.Limit() > 0)
@@ -585,7 +585,7 @@ namespace PTLRuntime
         {
             dataStore = value;
             // The store is told about this processor right after assignment.
-            dataStore.cb(this);
+            dataStore.SetOwner(this);
         }
 
         /// <summary>
@@ -600,7 +600,7 @@ namespace PTLRuntime
                 InputVarDescriptor input = GetInputParameter((string)item.Key);
                 if (input == null)
                 {
-                    dataStore.cb(item.Key, ((DataItem)item.Value).GetInitialValue());
+                    dataStore.SetValue(item.Key, ((DataItem)item.Value).GetInitialValue());
                 }
             }
         }
@@ -700,7 +700,7 @@ namespace PTLRuntime
                             varName = result.Operand1;
                             // A register with the same name as a global takes precedence. The same
                             // lookup order applies to opcodes 5, 7, 10, 13 and 15.
-                            DataStack.Add(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
+                            DataStack.Add(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
                             break;
                         }
                     case 17:
@@ -715,7 +715,7 @@ namespace PTLRuntime
                                 // prefixed with this project's name binds to the global data area.
                                 // The resulting DataReference lets the callee write back through
                                 // it.
-                                locals = key.StartsWith("local.") ? RegisterStorage.GetAt(RegisterStorage.Limit() - 1) as Hashtable : dataStore.cb();
+                                locals = key.StartsWith("local.") ? RegisterStorage.GetAt(RegisterStorage.Limit() - 1) as Hashtable : dataStore.GetVariables();
 
                                 if (locals == null)
                                 {
@@ -821,7 +821,7 @@ namespace PTLRuntime
                                     // This path handles an argument slot that does not hold a
                                     // reference; the key is built from Operand1, which is the slot
                                     // offset.
-                                    locals = key.StartsWith("local.") ? RegisterStorage.GetAt(0) as Hashtable : dataStore.cb();
+                                    locals = key.StartsWith("local.") ? RegisterStorage.GetAt(0) as Hashtable : dataStore.GetVariables();
 
                                     if (locals == null)
                                     {
@@ -858,7 +858,7 @@ namespace PTLRuntime
                     case 5:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
                             // The array base comes from the arraybase runtime option. The final
                             // flag is false only when killexceptions was given.
                             accessor.ValidateAt(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
@@ -867,7 +867,7 @@ namespace PTLRuntime
                     case 7:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
                             // The Checked variants (7, 8, 15, 16) receive the same arguments as
                             // their unchecked counterparts and differ only in the accessor method
                             // they call.
@@ -902,7 +902,7 @@ namespace PTLRuntime
                             }
                             else
                             {
-                                dataStore.cb(varName, DataStack.Pop());
+                                dataStore.SetValue(varName, DataStack.Pop());
                             }
                             break;
                         }
@@ -925,7 +925,7 @@ namespace PTLRuntime
                     case 13:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
                             // The value to store is popped first; index arguments, if any, are
                             // then read from the stack by the accessor.
                             accessor.WriteAt(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
@@ -934,7 +934,7 @@ namespace PTLRuntime
                     case 15:
                         {
                             varName = result.Operand1;
-                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.cb(varName));
+                            accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
                             accessor.WriteAtChecked(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
@@ -3076,11 +3076,11 @@ namespace PTLRuntime
                 }
 
                 Hashtable snapshot = new Hashtable();
-                foreach (string key in dataStore.cb().Keys)
+                foreach (string key in dataStore.GetVariables().Keys)
                 {
                     // Only value types are stored. Strings, arrays and references are left out, so
                     // they are missing from the history.
-                    ValueType value = dataStore.cb()[key] as ValueType;
+                    ValueType value = dataStore.GetVariables()[key] as ValueType;
                     if (value != null)
                     {
                         snapshot[key] = value;

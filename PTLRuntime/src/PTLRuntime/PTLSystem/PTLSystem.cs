@@ -495,7 +495,7 @@ namespace PTLRuntime.PTLSystem
             // Frame 1 holds the values compared against the global frame's current ones. A
             // crossing is a change of order between those two snapshots.
             Hashtable htParams1 = _mainProcessor.GetHistory(1);
-            Hashtable htParams2 = _mainProcessor.GetDataStore().cb();
+            Hashtable htParams2 = _mainProcessor.GetDataStore().GetVariables();
 
             // With no earlier frame there is nothing to compare, so no crossing is reported.
             if (htParams1 == null)

@@ -27,7 +27,7 @@ namespace PTLRuntime.Shared
         /// <summary>
         /// The variables.
         /// </summary>
-        internal Hashtable cb()
+        internal Hashtable GetVariables()
         {
             return data;
         }
@@ -35,7 +35,7 @@ namespace PTLRuntime.Shared
         /// <summary>
         /// Binds the store to its processor.
         /// </summary>
-        internal void cb(Processor processor)
+        internal void SetOwner(Processor processor)
         {
             owner = processor;
         }
@@ -43,7 +43,7 @@ namespace PTLRuntime.Shared
         /// <summary>
         /// The value of a variable.
         /// </summary>
-        internal object cb(object key)
+        internal object GetValue(object key)
         {
             if (data.ContainsKey(key))
                 return data[key];
@@ -55,7 +55,7 @@ namespace PTLRuntime.Shared
         /// <summary>
         /// Sets the value of a variable.
         /// </summary>
-        internal void cb(object key, object value)
+        internal void SetValue(object key, object value)
         {
             if (!data.ContainsKey(key) && owner != null && IsOutside(key))
                 owner.SetProperty(owner, (string)key, value);
