@@ -240,7 +240,7 @@ namespace PTLRuntime
             InputVarDescriptor descriptor = (InputVarDescriptor)inputParameters[index];
             // Value is refreshed from the data store on each request, so the descriptor reflects
             // the current value and not the one loaded from XML.
-            descriptor.Value = dataStore.GetValue((object)descriptor.AddressKey);
+            descriptor.Value = dataStore.GetValue(descriptor.AddressKey);
             return descriptor;
         }
 
@@ -255,7 +255,7 @@ namespace PTLRuntime
             {
                 if (descriptor.AddressKey == address)
                 {
-                    descriptor.Value = dataStore.GetValue((object)descriptor.AddressKey);
+                    descriptor.Value = dataStore.GetValue(descriptor.AddressKey);
                     return descriptor;
                 }
             }
@@ -264,7 +264,7 @@ namespace PTLRuntime
 
         internal object GetValue(string address)
         {
-            return dataStore.GetValue((object)address);
+            return dataStore.GetValue(address);
         }
 
         /// <summary>
@@ -287,54 +287,54 @@ namespace PTLRuntime
                     case PTLDataTypes.String:
                         {
                             value = Convert.ToString(value);
-                            updateDiagram = ((string)dataStore.GetValue((object)name) != (string)value);
+                            updateDiagram = ((string)dataStore.GetValue(name) != (string)value);
                             break;
                         }
                     case PTLDataTypes.Int:
                         {
                             value = Convert.ToInt32(value);
-                            updateDiagram = ((int)dataStore.GetValue((object)name) != (int)value);
+                            updateDiagram = ((int)dataStore.GetValue(name) != (int)value);
                             break;
                         }
                     case PTLDataTypes.Double:
                         {
                             value = Convert.ToDouble(value);
-                            updateDiagram = ((double)dataStore.GetValue((object)name) != (double)value);
+                            updateDiagram = ((double)dataStore.GetValue(name) != (double)value);
                             break;
                         }
                     case PTLDataTypes.DateTime:
                         {
                             value = Convert.ToInt64(value);
-                            updateDiagram = ((long)dataStore.GetValue((object)name) != (long)value);
+                            updateDiagram = ((long)dataStore.GetValue(name) != (long)value);
                             break;
                         }
                     case PTLDataTypes.Boolean:
                         {
                             value = Convert.ToBoolean(value);
-                            updateDiagram = ((bool)dataStore.GetValue((object)name) != (bool)value);
+                            updateDiagram = ((bool)dataStore.GetValue(name) != (bool)value);
                             break;
                         }
                     case PTLDataTypes.Char:
                         {
                             value = Convert.ToChar(value);
-                            updateDiagram = ((char)dataStore.GetValue((object)name) != (char)value);
+                            updateDiagram = ((char)dataStore.GetValue(name) != (char)value);
                             break;
                         }
                     case PTLDataTypes.Color:
                         {
                             value = Convert.ToInt32(value);
-                            updateDiagram = ((int)dataStore.GetValue((object)name) != (int)value);
+                            updateDiagram = ((int)dataStore.GetValue(name) != (int)value);
                             break;
                         }
                 }
-                dataStore.SetValue((object)name, value);
+                dataStore.SetValue(name, value);
                 // The return value is true only when the converted value differs from the stored
                 // one.
                 return updateDiagram;
             }
             // A name that is not an input is still stored, and true is returned as if it had
             // changed.
-            dataStore.SetValue((object)name, value);
+            dataStore.SetValue(name, value);
             return true;
         }
 
