@@ -21,7 +21,7 @@ namespace Metadata {
 		private Hashtable m_table;
 
 		internal LanguageConverter(ProgramLanguage lang) : this() {
-			dh(lang);
+			LoadTemplates(lang);
 		}
 
 		internal LanguageConverter() {

@@ -26,7 +26,7 @@ namespace Compilation
 		/// <summary>
 		/// Reads an exported constant of a compiled module ("expConst" entry).
 		/// </summary>
-		internal static SymbolEntry jp(System.Xml.XmlNode node)
+		internal static SymbolEntry FromXml(System.Xml.XmlNode node)
 		{
 			PTLDataTypes dataType = DescriptorBases.DescriptorBase.ParseType(node.Attributes["dataType"].Value);
 			return new SymbolEntry(node.Attributes["fullName"].Value, dataType,
@@ -37,7 +37,7 @@ namespace Compilation
 		/// <summary>
 		/// The constant's descriptor, named without its module.
 		/// </summary>
-		internal DescriptorBases.DescriptorBase yr()
+		internal DescriptorBases.DescriptorBase ToDescriptor()
 		{
 			DescriptorBases.Constant2 constant = new DescriptorBases.Constant2();
 			int dot = _fullName.LastIndexOf('.');

@@ -189,7 +189,7 @@ namespace DescriptorBases
 		/// <summary>
 		/// Descriptor of an input parameter of a compiled module.
 		/// </summary>
-		internal static Variable2 pz(InputVarDescriptor input)
+		internal static Variable2 FromInput(InputVarDescriptor input)
 		{
 			Variable2 variable = new Variable2();
 			string address = input.AddressKey;
@@ -262,7 +262,7 @@ namespace DescriptorBases
 		/// The entry's funcName is the name followed by the argument types
 		/// ("Calc.Double.Int", "Fill.ref1.Double").
 		/// </summary>
-		internal static FunctionInfo ph(XmlNode node)
+		internal static FunctionInfo FromXml(XmlNode node)
 		{
 			FunctionInfo info = new FunctionInfo();
 			EntryPointDescriptor entry = EntryPointDescriptor.FromXml(node);
@@ -278,7 +278,7 @@ namespace DescriptorBases
 		/// <summary>
 		/// The descriptor of the function as seen from other modules.
 		/// </summary>
-		internal DescriptorBase zl(string moduleName)
+		internal DescriptorBase ToDescriptor(string moduleName)
 		{
 			Execution.FunctionDescriptor function = new Execution.FunctionDescriptor(moduleName, _name, _returnType);
 			function.FunctType = PTLFuncType.PTLExtensibleFunction;
@@ -326,7 +326,7 @@ namespace DescriptorBases
 			_dataType = DescriptorBase.ParseType(node.Attributes["dataType"].Value);
 		}
 
-		internal DescriptorBase aad()
+		internal DescriptorBase ToDescriptor()
 		{
 			Variable2 variable = new Variable2();
 			int dot = _address.LastIndexOf('.');

@@ -14,7 +14,7 @@ namespace Metadata
 		/// Fills the table from the language's conversion templates ("from\tto\ttemplate" lines);
 		/// a language without templates keeps an empty table.
 		/// </summary>
-		internal void dh(ProgramLanguage lang)
+		internal void LoadTemplates(ProgramLanguage lang)
 		{
 			m_language = lang;
 			m_table.Clear();

@@ -711,10 +711,10 @@ namespace PTLCompilerServices.ProjectDescriptors {
       FunctionInfo functionInfo;
       if(node != null){
         foreach(XmlNode currentNode in node.ChildNodes){
-          functionInfo = FunctionInfo.ph(currentNode);
+          functionInfo = FunctionInfo.FromXml(currentNode);
           // TryAdd is used everywhere here, so symbols with duplicate entries do not fail the
           // load.
-          collection.TryAdd(functionInfo.zl(Name));
+          collection.TryAdd(functionInfo.ToDescriptor(Name));
         }
       }
 
@@ -724,7 +724,7 @@ namespace PTLCompilerServices.ProjectDescriptors {
       if (node != null) {
         foreach (XmlNode currentNode in node.ChildNodes) {
           variableSpec = new VariableSpec(currentNode);
-          collection.TryAdd(variableSpec.aad());
+          collection.TryAdd(variableSpec.ToDescriptor());
         }
       }
 
@@ -736,7 +736,7 @@ namespace PTLCompilerServices.ProjectDescriptors {
           inputVariableDescriptor = InputVarDescriptor.FromXml(
             null,
             currentNode);
-          collection.TryAdd(Variable2.pz(inputVariableDescriptor));
+          collection.TryAdd(Variable2.FromInput(inputVariableDescriptor));
         }
       }
 
@@ -745,8 +745,8 @@ namespace PTLCompilerServices.ProjectDescriptors {
       SymbolEntry symbolEntry;
       if(node!=null){
         foreach(XmlNode currentNode in node.ChildNodes){
-          symbolEntry = SymbolEntry.jp(currentNode);
-          collection.TryAdd(symbolEntry.yr());
+          symbolEntry = SymbolEntry.FromXml(currentNode);
+          collection.TryAdd(symbolEntry.ToDescriptor());
         }
       }
 
