@@ -48,10 +48,10 @@ namespace CodeGeneration
 		/// Does not call the CompilationContext base constructor, so Context is set here after the
 		/// base defaults are built.
 		/// </summary>
-		internal ModuleTranslator(CompilationContext sa, ProjectModule pm)
+		internal ModuleTranslator(CompilationContext context, ProjectModule pm)
 		{
 			_language = LanguagesDesciptor.Instance.GetLanguageDefinition(ProgramLanguage.CB);
-			Context = sa;
+			Context = context;
 			_projModule = pm;
 			Writer = SyntaxRegistry.GetRules(ProgramLanguage.CB);
 			_binaryOperations = new Hashtable();

@@ -25,9 +25,9 @@ namespace Execution
 		/// <summary>
 		/// XL uses the plain syntax rules; every other language uses the compiled ones.
 		/// </summary>
-		internal CodeGenerator(CompilationContext sa, ProgramLanguage language)
+		internal CodeGenerator(CompilationContext context, ProgramLanguage language)
 		{
-			_context = sa;
+			_context = context;
 			_converter = new LanguageConverter(language);
 			if (language == ProgramLanguage.XL)
 			{

@@ -18,7 +18,7 @@ namespace Expressions
 		private const string UNKNOWN_FUNCTION = "%UNKNOWN_FUNCTION%";
 		private const string BRAKET_WAS_ADDED = "%BRAKET_WAS_ADDED%";
 
-		internal ExpressionTranslator(CompilationContext sa) : base(sa)
+		internal ExpressionTranslator(CompilationContext context) : base(context)
 		{
 			TokenSource.AddIgnored("el.");
 			_internalWords = new List<string>();

@@ -42,9 +42,9 @@ namespace Metadata
 		/// Runs the parameterless constructor first, so every stack and list exists before Context
 		/// is assigned.
 		/// </summary>
-		internal TranslatorBase(CompilationContext sa) : this()
+		internal TranslatorBase(CompilationContext context) : this()
 		{
-			Context = sa;
+			Context = context;
 		}
 
 		internal TranslatorBase()
