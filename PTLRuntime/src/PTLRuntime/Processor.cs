@@ -659,16 +659,16 @@ namespace PTLRuntime
             char charResult;
             Color colorResult;
             object o1, o2;
-            bool flagMulti;
+            bool rightOperand;
             DataReference dataReference;
             ArrayList values;
-            Processor udp;
+            Processor include;
             RuntimeMode oldRunMode;
             object[] indexArgs;
             int counter;
             PTLDataTypes resType;
             ArrayValue arrayValue;
-            Hashtable arr;
+            Hashtable switchTable;
             string funcName;
             object returnValue;
 
@@ -755,13 +755,13 @@ namespace PTLRuntime
                                         // first call already returns 0, the array is empty and
                                         // typed as double.
                                         values = new ArrayList();
-                                        udp = importRegistry.GetInclude(this, name);
-                                        oldRunMode = udp.RuntimeMode;
+                                        include = importRegistry.GetInclude(this, name);
+                                        oldRunMode = include.RuntimeMode;
                                         // The included processor is switched to run mode while it
                                         // is read, so its breakpoints and exception handling in
                                         // test mode do not fire; its own mode is restored
                                         // afterwards.
-                                        udp.RuntimeMode = RuntimeMode.rmRunMode;
+                                        include.RuntimeMode = RuntimeMode.rmRunMode;
                                         indexArgs = new object[1];
 
                                         counter = 0;
@@ -771,14 +771,14 @@ namespace PTLRuntime
                                         while (true)
                                         {
                                             indexArgs[0] = counter++;
-                                            varArgs = importRegistry.InvokeInclude(udp, memberName, indexArgs);
+                                            varArgs = importRegistry.InvokeInclude(include, memberName, indexArgs);
                                             if (Convert.ToDouble(varArgs) <= 0)
                                             {
                                                 break;
                                             }
                                             values.Add(varArgs);
                                         }
-                                        udp.RuntimeMode = oldRunMode;
+                                        include.RuntimeMode = oldRunMode;
                                         resType = SharedHelper.GetPTLTypeFromType(values.Count > 0 ? values[0].GetType() : typeof(double));
                                         arrayValue = new ArrayValue(values, resType, false);
                                         // The array built here is wrapped in a DataReference and
@@ -1495,9 +1495,9 @@ namespace PTLRuntime
                             // Both operands are already on the stack, so logical AND and OR here
                             // never short-circuit; any side effects of the right side have already
                             // happened.
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            boolArgs = boolArgs ? flagMulti : false;
+                            boolArgs = boolArgs ? rightOperand : false;
                             DataStack.Add(boolArgs);
                             break;
                         }
@@ -1511,9 +1511,9 @@ namespace PTLRuntime
                         }
                     case 515:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            boolArgs = boolArgs ? true : flagMulti;
+                            boolArgs = boolArgs ? true : rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
@@ -1527,9 +1527,9 @@ namespace PTLRuntime
                         }
                     case 517:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            boolArgs ^= flagMulti;
+                            boolArgs ^= rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
@@ -1589,129 +1589,129 @@ namespace PTLRuntime
                         {
                             // Mixed AND and OR treat any non-zero int or double as true. For
                             // doubles, NaN != 0, so NaN counts as true.
-                            flagMulti = (int)DataStack.Pop() != 0;
+                            rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (bool)DataStack.Pop();
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 531:
                         {
-                            flagMulti = (double)DataStack.Pop() != 0;
+                            rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (bool)DataStack.Pop();
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 532:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (int)DataStack.Pop() != 0;
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 533:
                         {
-                            flagMulti = (double)DataStack.Pop() != 0;
+                            rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 550:
                         {
-                            flagMulti = (int)DataStack.Pop() != 0;
+                            rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 534:
                         {
-                            flagMulti = (int)DataStack.Pop() != 0;
+                            rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 535:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (double)DataStack.Pop() != 0;
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 536:
                         {
-                            flagMulti = (double)DataStack.Pop() != 0;
+                            rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
-                            boolArgs = boolArgs && flagMulti;
+                            boolArgs = boolArgs && rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 537:
                         {
-                            flagMulti = (int)DataStack.Pop() != 0;
+                            rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (bool)DataStack.Pop();
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 544:
                         {
-                            flagMulti = (double)DataStack.Pop() != 0;
+                            rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (bool)DataStack.Pop();
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 545:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (int)DataStack.Pop() != 0;
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 546:
                         {
-                            flagMulti = (double)DataStack.Pop() != 0;
+                            rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 547:
                         {
-                            flagMulti = (int)DataStack.Pop() != 0;
+                            rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 548:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (double)DataStack.Pop() != 0;
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 549:
                         {
-                            flagMulti = (double)DataStack.Pop() != 0;
+                            rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
                     case 551:
                         {
-                            flagMulti = (int)DataStack.Pop() != 0;
+                            rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
-                            boolArgs = boolArgs || flagMulti;
+                            boolArgs = boolArgs || rightOperand;
                             DataStack.Add(boolArgs);
                             break;
                         }
@@ -1734,9 +1734,9 @@ namespace PTLRuntime
                         }
                     case 770:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            boolResult = (boolArgs == flagMulti);
+                            boolResult = (boolArgs == rightOperand);
                             DataStack.Add(boolResult);
                             break;
                         }
@@ -1830,9 +1830,9 @@ namespace PTLRuntime
                         }
                     case 782:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            boolResult = (boolArgs != flagMulti);
+                            boolResult = (boolArgs != rightOperand);
                             DataStack.Add(boolResult);
                             break;
                         }
@@ -1873,34 +1873,34 @@ namespace PTLRuntime
                         }
                     case 801:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
                             // bool.CompareTo orders false before true, so false < true is true.
-                            intResult = boolArgs.CompareTo(flagMulti);
+                            intResult = boolArgs.CompareTo(rightOperand);
                             DataStack.Add(intResult < 0);
                             break;
                         }
                     case 802:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            intResult = boolArgs.CompareTo(flagMulti);
+                            intResult = boolArgs.CompareTo(rightOperand);
                             DataStack.Add(intResult <= 0);
                             break;
                         }
                     case 803:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            intResult = boolArgs.CompareTo(flagMulti);
+                            intResult = boolArgs.CompareTo(rightOperand);
                             DataStack.Add(intResult > 0);
                             break;
                         }
                     case 804:
                         {
-                            flagMulti = (bool)DataStack.Pop();
+                            rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
-                            intResult = boolArgs.CompareTo(flagMulti);
+                            intResult = boolArgs.CompareTo(rightOperand);
                             DataStack.Add(intResult >= 0);
                             break;
                         }
@@ -2266,10 +2266,10 @@ namespace PTLRuntime
                             // double 1.0 are different keys. A missing key goes to the default
                             // offset in Operand2.
                             varResult = DataStack.Pop();
-                            arr = (Hashtable)result.Operand1;
-                            if (arr.ContainsKey(varResult))
+                            switchTable = (Hashtable)result.Operand1;
+                            if (switchTable.ContainsKey(varResult))
                             {
-                                Index = (int)arr[varResult];
+                                Index = (int)switchTable[varResult];
                             }
                             else
                             {
@@ -2912,14 +2912,14 @@ namespace PTLRuntime
                         // The array is sized by the number of children and filled by OrderNumber.
                         // Order numbers must therefore run from 0 to count-1; a gap leaves a null
                         // slot, and a number out of range throws.
-                        CodeItem[] tdv_code_Area = new CodeItem[item.ChildNodes.Count];
-                        foreach (XmlNode childNode1 in item.ChildNodes)
+                        CodeItem[] segmentCode = new CodeItem[item.ChildNodes.Count];
+                        foreach (XmlNode childNode in item.ChildNodes)
                         {
-                            CodeItem codeItem = CodeItem.FromXml(proc, childNode1);
-                            tdv_code_Area[codeItem.OrderNumber] = codeItem;
+                            CodeItem codeItem = CodeItem.FromXml(proc, childNode);
+                            segmentCode[codeItem.OrderNumber] = codeItem;
                         }
                         // Segment names must be unique; a duplicate throws.
-                        segments.Add(SegmentName, tdv_code_Area);
+                        segments.Add(SegmentName, segmentCode);
                     }
                     proc.CodeSegmentTable = segments;
                 }

@@ -494,35 +494,35 @@ namespace PTLRuntime.PTLSystem
 
             // Frame 1 holds the values compared against the global frame's current ones. A
             // crossing is a change of order between those two snapshots.
-            Hashtable htParams1 = _mainProcessor.GetHistory(1);
-            Hashtable htParams2 = _mainProcessor.GetDataStore().GetVariables();
+            Hashtable earlierFrame = _mainProcessor.GetHistory(1);
+            Hashtable currentFrame = _mainProcessor.GetDataStore().GetVariables();
 
             // With no earlier frame there is nothing to compare, so no crossing is reported.
-            if (htParams1 == null)
+            if (earlierFrame == null)
             {
                 return false;
             }
 
             // Variables are stored under "ProjectName.name", so the lookup key has the same
             // prefix.
-            object _value1 = htParams1[_mainProcessor.ProjectName + "." + variable1];
+            object _value1 = earlierFrame[_mainProcessor.ProjectName + "." + variable1];
 
             // A name that is not found is read as a numeric literal. Text that is neither a known
             // variable nor a number makes double.Parse throw a FormatException.
             if (_value1 == null)
                 _value1 = double.Parse(variable1);
 
-            object _value2 = htParams1[_mainProcessor.ProjectName + "." + variable2];
+            object _value2 = earlierFrame[_mainProcessor.ProjectName + "." + variable2];
 
             if (_value2 == null)
                 _value2 = double.Parse(variable2);
 
-            object _value1_ = htParams2[_mainProcessor.ProjectName + "." + variable1];
+            object _value1_ = currentFrame[_mainProcessor.ProjectName + "." + variable1];
 
             if (_value1_ == null)
                 _value1_ = double.Parse(variable1);
 
-            object _value2_ = htParams2[_mainProcessor.ProjectName + "." + variable2];
+            object _value2_ = currentFrame[_mainProcessor.ProjectName + "." + variable2];
 
             if (_value2_ == null)
                 _value2_ = double.Parse(variable2);
