@@ -1331,22 +1331,22 @@ namespace PTLRuntime.PTLSystem
         private static object MathModDoubleDouble(object[] fcArguments)
         {
             // The % operator keeps the sign of the dividend, so -7 % 3 gives -1.
-            return (double)(((double)fcArguments[0]) % (double)fcArguments[1]);
+            return (double)fcArguments[0] % (double)fcArguments[1];
         }
 
         private static object MathModDoubleInt(object[] fcArguments)
         {
-            return (double)(((double)fcArguments[0]) % ((int)fcArguments[1]));
+            return (double)fcArguments[0] % (int)fcArguments[1];
         }
 
         private static object MathModIntDouble(object[] fcArguments)
         {
-            return (double)(((int)fcArguments[0]) % ((double)fcArguments[1]));
+            return (int)fcArguments[0] % (double)fcArguments[1];
         }
 
         private static object MathModIntInt(object[] fcArguments)
         {
-            return (double)(((int)fcArguments[0]) % ((int)fcArguments[1]));
+            return (double)((int)fcArguments[0] % (int)fcArguments[1]);
         }
 
         private static object MathPowDoubleDouble(object[] fcArguments)
@@ -1855,12 +1855,12 @@ namespace PTLRuntime.PTLSystem
 
         private static object FileWriteDouble(object[] args)
         {
-            return FileSessionRegistry.Instance.Write((int)args[0], (object)((double)args[1]), (int)args[2], false);
+            return FileSessionRegistry.Instance.Write((int)args[0], (double)args[1], (int)args[2], false);
         }
 
         private static object FileWriteInt(object[] args)
         {
-            return FileSessionRegistry.Instance.Write((int)args[0], (object)((int)args[1]), (int)args[2], true);
+            return FileSessionRegistry.Instance.Write((int)args[0], (int)args[1], (int)args[2], true);
         }
 
         private static object FileWriteString(object[] args)
@@ -2884,13 +2884,13 @@ namespace PTLRuntime.PTLSystem
         [XMLDescriptor("<function name=\"FileWriteDouble\" type=\"Int\" comment=\"Group: File; Type: All; The function writes a double value with floating point to a binary file;\" >\t<arg name=\"handler\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" />\t<arg name=\"value\" type=\"Double\" size=\"0\" mode=\"ParamByVal\" />\t<arg name=\"size\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" /></function>")]
         private object FileWriteDoubleXml(object[] args)
         {
-            return FileSessionRegistry.Instance.Write((int)args[0], (object)((double)args[1]), (int)args[2], false);
+            return FileSessionRegistry.Instance.Write((int)args[0], (double)args[1], (int)args[2], false);
         }
 
         [XMLDescriptor("<function name=\"FileWriteInteger\" type=\"Int\" comment=\"Group: File; Type: All; The function writes the integer value to a binary file.;\" >\t<arg name=\"handler\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" />\t<arg name=\"value\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" />\t<arg name=\"size\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" /></function>")]
         private object FileWriteIntegerXml(object[] args)
         {
-            return FileSessionRegistry.Instance.Write((int)args[0], (object)((int)args[1]), (int)args[2], true);
+            return FileSessionRegistry.Instance.Write((int)args[0], (int)args[1], (int)args[2], true);
         }
 
         [XMLDescriptor("<function name=\"FileWriteString\" type=\"Int\" comment=\"Group: File; Type: All; The function writes the string to a binary file from the current file position.;\" >\t<arg name=\"handler\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" />\t<arg name=\"value\" type=\"String\" size=\"0\" mode=\"ParamByVal\" />\t<arg name=\"size\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" /></function>")]
