@@ -209,9 +209,9 @@ namespace PTLRuntime.Shared
 		/// </summary>
 		public int CompareTo(object obj)
 		{
-			InputVarDescriptor item2 = (InputVarDescriptor) obj;
+			InputVarDescriptor other = (InputVarDescriptor) obj;
 
-			return this.orderNumber - item2.orderNumber;
+			return this.orderNumber - other.orderNumber;
 		}
 
 		#endregion
