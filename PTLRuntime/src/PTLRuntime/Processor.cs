@@ -365,9 +365,9 @@ namespace PTLRuntime
         /// <summary>
         /// Метод отвечает за сбор внутренних переменных Processor-а.
         /// </summary>
-        /// <param name="ds"></param>
+        /// <param name="registerStack"></param>
         /// <returns></returns>
-        internal Hashtable genSnapShot(ValueStack ds)
+        internal Hashtable genSnapShot(ValueStack registerStack)
         {
             Hashtable result = new Hashtable();
             // Globals are listed first. Locals with the same key replace them, so the snapshot
@@ -376,10 +376,10 @@ namespace PTLRuntime
             {
                 result[var] = new DataReference(var.ToString(), dataStore.GetVariables());
             }
-            if (ds != null)
-                if (ds.Limit() > 0)
+            if (registerStack != null)
+                if (registerStack.Limit() > 0)
                 {
-                    Hashtable locals = (Hashtable)ds.GetAt(ds.Count());
+                    Hashtable locals = (Hashtable)registerStack.GetAt(registerStack.Count());
                     foreach (object item in locals.Keys)
                     {
                         result[item] = new DataReference(item.ToString(), locals);
@@ -388,14 +388,14 @@ namespace PTLRuntime
             return result;
         }
 
-        private Hashtable genSnapShot(ValueStack ds, ValueStack es, int calls)
+        private Hashtable genSnapShot(ValueStack registerStack, ValueStack dataStack, int calls)
         {
-            Hashtable result = genSnapShot(ds);
+            Hashtable result = genSnapShot(registerStack);
             // The call slots are listed only when the stack holds at least as many entries as the
             // call depth.
-            if (es.Limit() >= calls)
+            if (dataStack.Limit() >= calls)
                 for (int i = 0; i < calls; i++)
-                    result["FP " + i] = new StackSlotReference(es, i);
+                    result["FP " + i] = new StackSlotReference(dataStack, i);
             return result;
         }
 
