@@ -107,8 +107,7 @@ namespace PTLCompilerServices.Languages
                 Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(fileName);
                 if (stream == null)
                     return null;
-                StreamReader reader = new StreamReader(stream);
-                return reader;
+                return new StreamReader(stream);
             }
             catch (NullReferenceException)
             {

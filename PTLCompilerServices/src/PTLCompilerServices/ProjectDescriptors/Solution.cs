@@ -86,8 +86,7 @@ namespace PTLCompilerServices.ProjectDescriptors {
     /// <summary>Возвращает все модули всех типов</summary>
     public List<Module> Modules {
       get {
-        var list = new List<Module>(m_modules.Values);
-        return list;
+        return new List<Module>(m_modules.Values);
       }
     }
 

@@ -28,8 +28,7 @@ namespace PTLRuntime.PTLSystem
             // Alpha is dropped. Red sits in the low byte and blue in the high byte: R=1, G=2, B=3
             // gives 1 + 512 + 196608 = 197121.
             Color c = Color.FromArgb(color);
-            int rgb = c.R + c.G * 0x100 + c.B * 0x10000;
-            return rgb;
+            return c.R + c.G * 0x100 + c.B * 0x10000;
         }
         
         protected static bool IsDate(string datetime)

@@ -280,8 +280,7 @@ namespace PTLRuntime.Shared {
             for (int i=0;i<index;++i)
                 retStr += "[]";
             retStr = retStr.Replace("][", ",");
-            Type result = Type.GetType(retStr);
-            return result;
+            return Type.GetType(retStr);
         }
         public static PTLDataTypes GetPTLTypeFromType(Type type) {
             if (type == typeof(int)) {
