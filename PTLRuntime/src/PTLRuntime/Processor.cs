@@ -678,12 +678,12 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 1:
+                    case OpCode.PushConst:
                         {
                             DataStack.Add(result.Operand1);
                             break;
                         }
-                    case 18:
+                    case OpCode.PushExternalConst:
                         {
                             // The registry key is everything before the first dot of the full
                             // name. A name without a dot makes Substring throw
@@ -695,7 +695,7 @@ namespace PTLRuntime
                             DataStack.Add(importRegistry.GetIncludeConstant(this, module, fullName));
                             break;
                         }
-                    case 2:
+                    case OpCode.PushData:
                         {
                             varName = result.Operand1;
                             // A register with the same name as a global takes precedence. The same
@@ -703,7 +703,7 @@ namespace PTLRuntime
                             DataStack.Add(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
                             break;
                         }
-                    case 17:
+                    case OpCode.PushDataByRef:
                         {
                             varName = result.Operand1;
                             key = varName.ToString();
@@ -800,12 +800,12 @@ namespace PTLRuntime
 
                             break;
                         }
-                    case 3:
+                    case OpCode.PushParamByVal:
                         {
                             DataStack.Add(DataStack.GetAt(CallLevel - (int)result.Operand1));
                             break;
                         }
-                    case 4:
+                    case OpCode.PushParamByRef:
                         {
                             // When the argument slot already holds a reference, its value is
                             // pushed, except for arrays: their reference is pushed so that later
@@ -855,7 +855,7 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 5:
+                    case OpCode.PushDataAsArray:
                         {
                             varName = result.Operand1;
                             accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
@@ -864,7 +864,7 @@ namespace PTLRuntime
                             accessor.ValidateAt(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
-                    case 7:
+                    case OpCode.PushDataAsArraySave:
                         {
                             varName = result.Operand1;
                             accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
@@ -874,26 +874,26 @@ namespace PTLRuntime
                             accessor.ValidateAtChecked(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
-                    case 6:
+                    case OpCode.PushParamAsArray:
                         {
                             reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
                             accessor.ValidateAt(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
-                    case 8:
+                    case OpCode.PushParamAsArraySave:
                         {
                             reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
                             accessor.ValidateAtChecked(DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
-                    case 9:
+                    case OpCode.SinglePop:
                         {
                             DataStack.Pop();
                             break;
                         }
-                    case 10:
+                    case OpCode.PopData:
                         {
                             varName = result.Operand1;
                             if (RegisterStorage.HasRegister(varName))
@@ -906,7 +906,7 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 11:
+                    case OpCode.PopParamByVal:
                         {
                             // The value is written into the argument slot CallLevel - Operand1, so
                             // an assignment to a parameter changes only the copy on this frame's
@@ -914,7 +914,7 @@ namespace PTLRuntime
                             DataStack.SetAt(CallLevel - (int)result.Operand1, DataStack.Pop());
                             break;
                         }
-                    case 12:
+                    case OpCode.PopParamByRef:
                         {
                             reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             // The slot holds a reference, so the store goes through to the
@@ -922,7 +922,7 @@ namespace PTLRuntime
                             reference.SetValue(DataStack.Pop());
                             break;
                         }
-                    case 13:
+                    case OpCode.PopDataAsArray:
                         {
                             varName = result.Operand1;
                             accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
@@ -931,21 +931,21 @@ namespace PTLRuntime
                             accessor.WriteAt(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
-                    case 15:
+                    case OpCode.PopDataAsArraySave:
                         {
                             varName = result.Operand1;
                             accessor = (IValueAccessor)(RegisterStorage.HasRegister(varName) ? RegisterStorage.GetRegister(varName) : dataStore.GetValue(varName));
                             accessor.WriteAtChecked(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
-                    case 14:
+                    case OpCode.PopParamAsArray:
                         {
                             reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
                             accessor.WriteAt(DataStack.Pop(), DataStack, (int)result.Operand2, arrayBase, !killExceptions);
                             break;
                         }
-                    case 16:
+                    case OpCode.PopParamAsArraySave:
                         {
                             reference = (IReferenceProxy)DataStack.GetAt(CallLevel - (int)result.Operand1);
                             accessor = (IValueAccessor)reference.GetValue();
@@ -964,7 +964,7 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 129:
+                    case OpCode.MinusDouble:
                         {
                             // Binary operators pop the right operand first. For 135, pushing 7.0
                             // and then 2.0 leaves 5.0.
@@ -973,7 +973,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 130:
+                    case OpCode.MinusInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intArgs = -intArgs;
@@ -982,7 +982,7 @@ namespace PTLRuntime
                         }
                     // Opcode 181 also appears among the logic codes. Which case runs depends on
                     // which OpCode class claims 181 first in this if-chain.
-                    case 181:
+                    case OpCode.MinusBoolean:
                         {
                             boolArgs = (bool)DataStack.Pop();
                             // True becomes -1 and false becomes 0.
@@ -990,7 +990,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs);
                             break;
                         }
-                    case 131:
+                    case OpCode.AddDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -998,7 +998,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 132:
+                    case OpCode.AddDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1006,7 +1006,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 133:
+                    case OpCode.AddIntDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1014,7 +1014,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 134:
+                    case OpCode.AddIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1024,7 +1024,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs);
                             break;
                         }
-                    case 135:
+                    case OpCode.SubDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1034,7 +1034,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 136:
+                    case OpCode.SubDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1042,7 +1042,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 137:
+                    case OpCode.SubIntDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1050,7 +1050,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 138:
+                    case OpCode.SubIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1058,7 +1058,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs);
                             break;
                         }
-                    case 139:
+                    case OpCode.MulDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1066,7 +1066,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 140:
+                    case OpCode.MulDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1074,7 +1074,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 141:
+                    case OpCode.MulIntDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1082,7 +1082,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 142:
+                    case OpCode.MulIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1090,7 +1090,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs);
                             break;
                         }
-                    case 143:
+                    case OpCode.DivDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1098,7 +1098,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 144:
+                    case OpCode.DivDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1106,7 +1106,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 145:
+                    case OpCode.DivIntDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1114,7 +1114,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 146:
+                    case OpCode.DivIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1127,7 +1127,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs);
                             break;
                         }
-                    case 147:
+                    case OpCode.AddStringString:
                         {
                             strArgs = (string)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1135,7 +1135,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 148:
+                    case OpCode.AddStringDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1145,7 +1145,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 149:
+                    case OpCode.AddDoubleString:
                         {
                             strResult = (string)DataStack.Pop();
                             doubleArgs = (double)DataStack.Pop();
@@ -1153,7 +1153,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 150:
+                    case OpCode.AddStringInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1161,7 +1161,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 151:
+                    case OpCode.AddIntString:
                         {
                             strResult = (string)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1169,7 +1169,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 152:
+                    case OpCode.AddStringBoolean:
                         {
                             boolArgs = (bool)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1177,7 +1177,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 153:
+                    case OpCode.AddBooleanString:
                         {
                             strResult = (string)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1185,7 +1185,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 154:
+                    case OpCode.AddStringColor:
                         {
                             colorResult = Color.FromArgb((int)DataStack.Pop());
                             // The colour text is "#" followed by alpha, green and blue in
@@ -1197,7 +1197,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 155:
+                    case OpCode.AddColorString:
                         {
                             strArgs = (string)DataStack.Pop();
                             colorResult = Color.FromArgb((int)DataStack.Pop());
@@ -1206,7 +1206,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 156:
+                    case OpCode.AddStringDateTime:
                         {
                             // The value is read as DateTime ticks and formatted with the current
                             // culture. Ticks outside the DateTime range throw.
@@ -1216,7 +1216,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 157:
+                    case OpCode.AddDateTimeString:
                         {
                             strArgs = (string)DataStack.Pop();
                             strResult = new DateTime((long)DataStack.Pop()).ToString();
@@ -1224,7 +1224,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 158:
+                    case OpCode.AddStringChar:
                         {
                             charArgs = (char)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1232,7 +1232,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 159:
+                    case OpCode.AddCharString:
                         {
                             strResult = (string)DataStack.Pop();
                             charArgs = (char)DataStack.Pop();
@@ -1240,7 +1240,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 192:
+                    case OpCode.AddCharChar:
                         {
                             charResult = (char)DataStack.Pop();
                             charArgs = (char)DataStack.Pop();
@@ -1248,7 +1248,7 @@ namespace PTLRuntime
                             DataStack.Add(strResult);
                             break;
                         }
-                    case 160: // используется, если пытаемся сложить что-то непонятное.
+                    case OpCode.AddDifferentType: // используется, если пытаемся сложить что-то непонятное.
                         {
                             // This is the fallback for mixed operands without a dedicated opcode.
                             // Both sides are joined as text, the left one first; a null operand
@@ -1258,7 +1258,7 @@ namespace PTLRuntime
                             DataStack.Add(o2.ToString() + o1.ToString());
                             break;
                         }
-                    case 161:
+                    case OpCode.AddBooleanBoolean:
                         {
                             // Booleans count as 1 and 0 in mixed arithmetic, so true + true gives
                             // the int 2.
@@ -1267,133 +1267,133 @@ namespace PTLRuntime
                             DataStack.Add(intArgs + intResult);
                             break;
                         }
-                    case 162:
+                    case OpCode.AddBooleanInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs + intResult);
                             break;
                         }
-                    case 163:
+                    case OpCode.AddBooleanDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs + doubleResult);
                             break;
                         }
-                    case 164:
+                    case OpCode.AddIntBoolean:
                         {
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
                             intArgs = (int)DataStack.Pop();
                             DataStack.Add(intArgs + intResult);
                             break;
                         }
-                    case 165:
+                    case OpCode.AddDoubleBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
                             DataStack.Add(doubleResult + intArgs);
                             break;
                         }
-                    case 166:
+                    case OpCode.SubBooleanBoolean:
                         {
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs - intResult);
                             break;
                         }
-                    case 167:
+                    case OpCode.SubBooleanInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs - intResult);
                             break;
                         }
-                    case 168:
+                    case OpCode.SubBooleanDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs - doubleResult);
                             break;
                         }
-                    case 169:
+                    case OpCode.SubIntBoolean:
                         {
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
                             intArgs = (int)DataStack.Pop();
                             DataStack.Add(intArgs - intResult);
                             break;
                         }
-                    case 170:
+                    case OpCode.SubDoubleBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
                             DataStack.Add(doubleResult - intArgs);
                             break;
                         }
-                    case 171:
+                    case OpCode.MulBooleanBoolean:
                         {
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs * intResult);
                             break;
                         }
-                    case 172:
+                    case OpCode.MulBooleanInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs * intResult);
                             break;
                         }
-                    case 173:
+                    case OpCode.MulBooleanDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs * doubleResult);
                             break;
                         }
-                    case 174:
+                    case OpCode.MulIntBoolean:
                         {
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
                             intArgs = (int)DataStack.Pop();
                             DataStack.Add(intArgs * intResult);
                             break;
                         }
-                    case 175:
+                    case OpCode.MulDoubleBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
                             DataStack.Add(doubleResult * intArgs);
                             break;
                         }
-                    case 176:
+                    case OpCode.DivBooleanBoolean:
                         {
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs / intResult);
                             break;
                         }
-                    case 177:
+                    case OpCode.DivBooleanInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs / intResult);
                             break;
                         }
-                    case 178:
+                    case OpCode.DivBooleanDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             DataStack.Add(intArgs / doubleResult);
                             break;
                         }
-                    case 179:
+                    case OpCode.DivIntBoolean:
                         {
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
                             intArgs = (int)DataStack.Pop();
                             DataStack.Add(intArgs / intResult);
                             break;
                         }
-                    case 180:
+                    case OpCode.DivDoubleBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
@@ -1409,7 +1409,7 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 256:
+                    case OpCode.RaiseDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1417,7 +1417,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 257:
+                    case OpCode.RaiseDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1425,7 +1425,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 258:
+                    case OpCode.RaiseIntDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1433,7 +1433,7 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult);
                             break;
                         }
-                    case 259:
+                    case OpCode.RaiseIntInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1441,7 +1441,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 260:
+                    case OpCode.IntDivDoubleDouble:
                         {
                             intArgs = (int)(double)DataStack.Pop();
                             intResult = (int)(double)DataStack.Pop();
@@ -1449,7 +1449,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 261:
+                    case OpCode.IntDivDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (int)(double)DataStack.Pop();
@@ -1457,7 +1457,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 262:
+                    case OpCode.IntDivIntDouble:
                         {
                             intArgs = (int)(double)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1465,7 +1465,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 263:
+                    case OpCode.IntDivIntInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1473,7 +1473,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 264:
+                    case OpCode.ResidueIntInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1490,7 +1490,7 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 513:
+                    case OpCode.AndBooleanBoolean:
                         {
                             // Both operands are already on the stack, so logical AND and OR here
                             // never short-circuit; any side effects of the right side have already
@@ -1501,7 +1501,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 514:
+                    case OpCode.AndIntInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1509,7 +1509,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 515:
+                    case OpCode.OrBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1517,7 +1517,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 516:
+                    case OpCode.OrIntInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1525,7 +1525,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 517:
+                    case OpCode.XorBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1533,7 +1533,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 518:
+                    case OpCode.XorIntInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -1541,28 +1541,28 @@ namespace PTLRuntime
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 519:
+                    case OpCode.NotInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intResult = ~intResult;
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 520:
+                    case OpCode.NotBoolean:
                         {
                             boolResult = (bool)DataStack.Pop();
                             boolResult = !boolResult;
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 181:
+                    case OpCode.MinusBoolean:
                         {
                             boolArgs = (bool)DataStack.Pop();
                             intResult = boolArgs ? -1 : 0;
                             DataStack.Add(intResult);
                             break;
                         }
-                    case 521:
+                    case OpCode.NotIntGetBool:
                         {
                             intResult = (int)DataStack.Pop();
                             // The result is true for every value except 1: 0 gives true, 1 gives
@@ -1571,21 +1571,21 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 528:
+                    case OpCode.NotDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             boolResult = doubleArgs != 1;
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 529:
+                    case OpCode.NotString:
                         {
                             // The operand is discarded and true is pushed whatever it was.
                             DataStack.Pop();
                             DataStack.Add(true);
                             break;
                         }
-                    case 530:
+                    case OpCode.AndBooleanInt:
                         {
                             // Mixed AND and OR treat any non-zero int or double as true. For
                             // doubles, NaN != 0, so NaN counts as true.
@@ -1595,7 +1595,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 531:
+                    case OpCode.AndBooleanDouble:
                         {
                             rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (bool)DataStack.Pop();
@@ -1603,7 +1603,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 532:
+                    case OpCode.AndIntBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (int)DataStack.Pop() != 0;
@@ -1611,7 +1611,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 533:
+                    case OpCode.AndIntDouble:
                         {
                             rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
@@ -1619,7 +1619,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 550:
+                    case OpCode.AndIntIntGetBool:
                         {
                             rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
@@ -1627,7 +1627,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 534:
+                    case OpCode.AndDoubleInt:
                         {
                             rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
@@ -1635,7 +1635,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 535:
+                    case OpCode.AndDoubleBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (double)DataStack.Pop() != 0;
@@ -1643,7 +1643,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 536:
+                    case OpCode.AndDoubleDouble:
                         {
                             rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
@@ -1651,7 +1651,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 537:
+                    case OpCode.OrBooleanInt:
                         {
                             rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (bool)DataStack.Pop();
@@ -1659,7 +1659,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 544:
+                    case OpCode.OrBooleanDouble:
                         {
                             rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (bool)DataStack.Pop();
@@ -1667,7 +1667,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 545:
+                    case OpCode.OrIntBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (int)DataStack.Pop() != 0;
@@ -1675,7 +1675,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 546:
+                    case OpCode.OrIntDouble:
                         {
                             rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
@@ -1683,7 +1683,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 547:
+                    case OpCode.OrDoubleInt:
                         {
                             rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
@@ -1691,7 +1691,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 548:
+                    case OpCode.OrDoubleBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (double)DataStack.Pop() != 0;
@@ -1699,7 +1699,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 549:
+                    case OpCode.OrDoubleDouble:
                         {
                             rightOperand = (double)DataStack.Pop() != 0;
                             boolArgs = (double)DataStack.Pop() != 0;
@@ -1707,7 +1707,7 @@ namespace PTLRuntime
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 551:
+                    case OpCode.OrIntIntGetBool:
                         {
                             rightOperand = (int)DataStack.Pop() != 0;
                             boolArgs = (int)DataStack.Pop() != 0;
@@ -1724,7 +1724,7 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 769:
+                    case OpCode.CmpEquIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1732,7 +1732,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 770:
+                    case OpCode.CmpEquBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1740,7 +1740,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 771:
+                    case OpCode.CmpEquLessIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1748,7 +1748,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 772:
+                    case OpCode.CmpEquMoreIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1756,7 +1756,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 773:
+                    case OpCode.CmpLessDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1764,7 +1764,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 774:
+                    case OpCode.CmpLessDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1772,7 +1772,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 775:
+                    case OpCode.CmpLessIntDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1780,7 +1780,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 776:
+                    case OpCode.CmpLessIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1788,7 +1788,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 777:
+                    case OpCode.CmpMoreDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1796,7 +1796,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 778:
+                    case OpCode.CmpMoreDoubleInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1804,7 +1804,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 779:
+                    case OpCode.CmpMoreIntDouble:
                         {
                             doubleResult = (double)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1812,7 +1812,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 780:
+                    case OpCode.CmpMoreIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1820,7 +1820,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 781:
+                    case OpCode.CmpNotEquIntInt:
                         {
                             intResult = (int)DataStack.Pop();
                             intArgs = (int)DataStack.Pop();
@@ -1828,7 +1828,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 782:
+                    case OpCode.CmpNotEquBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1836,7 +1836,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 783:
+                    case OpCode.CmpEquStringString:
                         {
                             strResult = (string)DataStack.Pop();
                             strArgs = (string)DataStack.Pop();
@@ -1847,7 +1847,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 784:
+                    case OpCode.CmpNotEquStringString:
                         {
                             strResult = (string)DataStack.Pop();
                             strArgs = (string)DataStack.Pop();
@@ -1855,7 +1855,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 785:
+                    case OpCode.CmpEquCharChar:
                         {
                             charArgs = (char)DataStack.Pop();
                             charResult = (char)DataStack.Pop();
@@ -1863,7 +1863,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 786:
+                    case OpCode.CmpNotEquCharChar:
                         {
                             charArgs = (char)DataStack.Pop();
                             charResult = (char)DataStack.Pop();
@@ -1871,7 +1871,7 @@ namespace PTLRuntime
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 801:
+                    case OpCode.CmpLessBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1880,7 +1880,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult < 0);
                             break;
                         }
-                    case 802:
+                    case OpCode.CmpEquLessBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1888,7 +1888,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult <= 0);
                             break;
                         }
-                    case 803:
+                    case OpCode.CmpMoreBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1896,7 +1896,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult > 0);
                             break;
                         }
-                    case 804:
+                    case OpCode.CmpEquMoreBooleanBoolean:
                         {
                             rightOperand = (bool)DataStack.Pop();
                             boolArgs = (bool)DataStack.Pop();
@@ -1904,7 +1904,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult >= 0);
                             break;
                         }
-                    case 805:
+                    case OpCode.CmpEquDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1912,14 +1912,14 @@ namespace PTLRuntime
                             DataStack.Add(doubleResult == doubleArgs);
                             break;
                         }
-                    case 806:
+                    case OpCode.CmpNotEquDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
                             DataStack.Add(doubleResult != doubleArgs);
                             break;
                         }
-                    case 807:
+                    case OpCode.CmpEquLessDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1930,7 +1930,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult <= 0);
                             break;
                         }
-                    case 808:
+                    case OpCode.CmpEquMoreDoubleDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1938,7 +1938,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult >= 0);
                             break;
                         }
-                    case 809:
+                    case OpCode.CmpLessStringString:
                         {
                             strArgs = (string)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1946,7 +1946,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult < 0);
                             break;
                         }
-                    case 810:
+                    case OpCode.CmpEquLessStringString:
                         {
                             strArgs = (string)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1954,7 +1954,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult <= 0);
                             break;
                         }
-                    case 811:
+                    case OpCode.CmpMoreStringString:
                         {
                             strArgs = (string)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1962,7 +1962,7 @@ namespace PTLRuntime
                             DataStack.Add(intResult > 0);
                             break;
                         }
-                    case 812:
+                    case OpCode.CmpEquMoreStringString:
                         {
                             strArgs = (string)DataStack.Pop();
                             strResult = (string)DataStack.Pop();
@@ -1970,21 +1970,21 @@ namespace PTLRuntime
                             DataStack.Add(intResult >= 0);
                             break;
                         }
-                    case 813:
+                    case OpCode.CmpEquDoubleInt:
                         {
                             intResult = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
                             DataStack.Add(doubleResult == intResult);
                             break;
                         }
-                    case 814:
+                    case OpCode.CmpNotEquDoubleInt:
                         {
                             intResult = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
                             DataStack.Add(doubleResult != intResult);
                             break;
                         }
-                    case 815:
+                    case OpCode.CmpEquLessDoubleInt:
                         {
                             intResult = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -1995,7 +1995,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs <= 0);
                             break;
                         }
-                    case 816:
+                    case OpCode.CmpEquMoreDoubleInt:
                         {
                             intResult = (int)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
@@ -2004,21 +2004,21 @@ namespace PTLRuntime
                             DataStack.Add(intArgs >= 0);
                             break;
                         }
-                    case 817:
+                    case OpCode.CmpEquIntDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
                             DataStack.Add(intResult == doubleArgs);
                             break;
                         }
-                    case 818:
+                    case OpCode.CmpNotEquIntDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
                             DataStack.Add(intResult != doubleArgs);
                             break;
                         }
-                    case 819:
+                    case OpCode.CmpEquLessIntDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -2027,7 +2027,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs <= 0);
                             break;
                         }
-                    case 820:
+                    case OpCode.CmpEquMoreIntDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             intResult = (int)DataStack.Pop();
@@ -2036,7 +2036,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs >= 0);
                             break;
                         }
-                    case 821:
+                    case OpCode.CmpEquBooleanInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             // Booleans are compared as 1 and 0, so true == 1 is true and true > 0
@@ -2046,7 +2046,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs == 0);
                             break;
                         }
-                    case 822:
+                    case OpCode.CmpNotEquBooleanInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2054,7 +2054,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs != 0);
                             break;
                         }
-                    case 823:
+                    case OpCode.CmpLessBooleanInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2062,7 +2062,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs < 0);
                             break;
                         }
-                    case 824:
+                    case OpCode.CmpEquLessBooleanInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2070,7 +2070,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs <= 0);
                             break;
                         }
-                    case 825:
+                    case OpCode.CmpMoreBooleanInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2078,7 +2078,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs > 0);
                             break;
                         }
-                    case 826:
+                    case OpCode.CmpEquMoreBooleanInt:
                         {
                             intArgs = (int)DataStack.Pop();
                             intResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2086,7 +2086,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs >= 0);
                             break;
                         }
-                    case 827:
+                    case OpCode.CmpEquBooleanDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2094,7 +2094,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs == 0);
                             break;
                         }
-                    case 828:
+                    case OpCode.CmpNotEquBooleanDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2102,7 +2102,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs != 0);
                             break;
                         }
-                    case 829:
+                    case OpCode.CmpLessBooleanDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2110,7 +2110,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs < 0);
                             break;
                         }
-                    case 830:
+                    case OpCode.CmpEquLessBooleanDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2118,7 +2118,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs <= 0);
                             break;
                         }
-                    case 831:
+                    case OpCode.CmpMoreBooleanDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2126,7 +2126,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs > 0);
                             break;
                         }
-                    case 832:
+                    case OpCode.CmpEquMoreBooleanDouble:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (bool)DataStack.Pop() ? 1 : 0;
@@ -2134,7 +2134,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs >= 0);
                             break;
                         }
-                    case 833:
+                    case OpCode.CmpEquIntBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             intResult = (int)DataStack.Pop();
@@ -2142,7 +2142,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs == 0);
                             break;
                         }
-                    case 834:
+                    case OpCode.CmpNotEquIntBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             intResult = (int)DataStack.Pop();
@@ -2150,7 +2150,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs != 0);
                             break;
                         }
-                    case 835:
+                    case OpCode.CmpLessIntBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             intResult = (int)DataStack.Pop();
@@ -2158,7 +2158,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs < 0);
                             break;
                         }
-                    case 836:
+                    case OpCode.CmpEquLessIntBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             intResult = (int)DataStack.Pop();
@@ -2166,7 +2166,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs <= 0);
                             break;
                         }
-                    case 837:
+                    case OpCode.CmpMoreIntBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             intResult = (int)DataStack.Pop();
@@ -2174,7 +2174,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs > 0);
                             break;
                         }
-                    case 838:
+                    case OpCode.CmpEquMoreIntBoolean:
                         {
                             intArgs = (bool)DataStack.Pop() ? 1 : 0;
                             intResult = (int)DataStack.Pop();
@@ -2182,7 +2182,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs >= 0);
                             break;
                         }
-                    case 839:
+                    case OpCode.CmpEquDoubleBoolean:
                         {
                             doubleArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
@@ -2190,7 +2190,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs == 0);
                             break;
                         }
-                    case 840:
+                    case OpCode.CmpNotEquDoubleBoolean:
                         {
                             doubleArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
@@ -2198,7 +2198,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs != 0);
                             break;
                         }
-                    case 841:
+                    case OpCode.CmpLessDoubleBoolean:
                         {
                             doubleArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
@@ -2206,7 +2206,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs < 0);
                             break;
                         }
-                    case 842:
+                    case OpCode.CmpEquLessDoubleBoolean:
                         {
                             doubleArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
@@ -2214,7 +2214,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs <= 0);
                             break;
                         }
-                    case 843:
+                    case OpCode.CmpMoreDoubleBoolean:
                         {
                             doubleArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
@@ -2222,7 +2222,7 @@ namespace PTLRuntime
                             DataStack.Add(intArgs > 0);
                             break;
                         }
-                    case 844:
+                    case OpCode.CmpEquMoreDoubleBoolean:
                         {
                             doubleArgs = (bool)DataStack.Pop() ? 1 : 0;
                             doubleResult = (double)DataStack.Pop();
@@ -2239,14 +2239,14 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 1025:
+                    case OpCode.Jump:
                         {
                             // Jumps set Index directly and never add one; Operand1 is an absolute
                             // offset in the current segment.
                             Index = (int)result.Operand1;
                             break;
                         }
-                    case 1026:
+                    case OpCode.JFalse:
                         {
                             boolResult = (bool)DataStack.Pop();
                             // 1026 jumps when the popped value is false, and 1027 jumps when it is
@@ -2254,13 +2254,13 @@ namespace PTLRuntime
                             Index = boolResult ? Index + 1 : (int)result.Operand1;
                             break;
                         }
-                    case 1027:
+                    case OpCode.JTrue:
                         {
                             boolResult = (bool)DataStack.Pop();
                             Index = boolResult ? (int)result.Operand1 : Index + 1;
                             break;
                         }
-                    case 1028:
+                    case OpCode.JCase:
                         {
                             // The switch table is keyed by the boxed value, so an int 1 and a
                             // double 1.0 are different keys. A missing key goes to the default
@@ -2286,7 +2286,7 @@ namespace PTLRuntime
                 // Outside test mode debug opcodes only advance the index.
                 if (runtimeMode == RuntimeMode.rmTestMode)
                 {
-                    if (result.OpCode == 1281)
+                    if (result.OpCode == OpCode.BreakPoint)
                     {
                         // The breakpoint position is recorded even when BreakMode is 0. Exceptions
                         // therefore report the last position passed, and the debugger is only
@@ -2305,7 +2305,7 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 1537:
+                    case OpCode.CreateLocalVariable:
                         {
                             // Declares a register in the current frame with a type, an initial
                             // value and optional array dimensions.
@@ -2313,7 +2313,7 @@ namespace PTLRuntime
                             Index++;
                             break;
                         }
-                    case 1542:
+                    case OpCode.CreateLocalDataArea:
                         {
                             // Opens a new register frame for a function's locals; a return with
                             // Operand1 true closes it.
@@ -2321,7 +2321,7 @@ namespace PTLRuntime
                             Index++;
                             break;
                         }
-                    case 1538:
+                    case OpCode.Call:
                         {
                             //переход к адресу при вызове функции
                             if ((int)result.Operand2 > -1)
@@ -2364,7 +2364,7 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 1539:
+                    case OpCode.Ret:
                         {
                             varResult = DataStack.Pop();
 
@@ -2396,7 +2396,7 @@ namespace PTLRuntime
                             DataStack.Add(varResult);
                             break;
                         }
-                    case 1540:
+                    case OpCode.RetVoid:
                         {
                             if ((bool)result.Operand1)
                             {
@@ -2417,7 +2417,7 @@ namespace PTLRuntime
                             DataStack.Release((int)result.Operand2);
                             break;
                         }
-                    case 1545:
+                    case OpCode.CallSystemFunction:
                         {
                             // Operand2 decides whether the arguments are copied (true) or popped
                             // (false), and Operand3 is how many there are. A null result pushes
@@ -2431,7 +2431,7 @@ namespace PTLRuntime
                             Index++;
                             break;
                         }
-                    case 1541:
+                    case OpCode.Finish:
                         {
                             // The value is taken off before the stack is unwound and pushed back
                             // afterwards, so it survives the unwinding and ends up on top.
@@ -2444,7 +2444,7 @@ namespace PTLRuntime
                             DataStack.Add(varResult);
                             break;
                         }
-                    case 1543:
+                    case OpCode.FinishVoid:
                         {
                             if ((bool)result.Operand1)
                             {
@@ -2462,14 +2462,14 @@ namespace PTLRuntime
             {
                 switch (result.OpCode)
                 {
-                    case 2305:
+                    case OpCode.ChTypeIntDouble:
                         {
                             intArgs = (int)DataStack.Pop();
                             doubleArgs = intArgs;
                             DataStack.Add(doubleArgs);
                             break;
                         }
-                    case 2306:
+                    case OpCode.ChTypeDoubleString:
                         {
                             varArgs = DataStack.Pop();
                             // Values that are already strings pass through unchanged; anything
@@ -2485,7 +2485,7 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 2307:
+                    case OpCode.ChTypeIntString:
                         {
                             varArgs = DataStack.Pop();
                             if (varArgs is string)	// no need for translation
@@ -2499,7 +2499,7 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 2308:
+                    case OpCode.ChTypeBoolString:
                         {
                             boolArgs = (bool)DataStack.Pop();
                             intArgs = boolArgs ? 1 : 0;
@@ -2507,7 +2507,7 @@ namespace PTLRuntime
                             DataStack.Add(strArgs);
                             break;
                         }
-                    case 2311:
+                    case OpCode.ChTypeCharString:
                         {
                             varArgs = DataStack.Pop();
                             if (varArgs is string)	// no need for translation
@@ -2521,7 +2521,7 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 2309:
+                    case OpCode.ChTypeColorString:
                         {
                             varArgs = DataStack.Pop();
                             if (varArgs is string)	// no need for translation
@@ -2536,7 +2536,7 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 2310:
+                    case OpCode.ChTypeTimeString:
                         {
                             varArgs = DataStack.Pop();
                             if (varArgs is string)	// no need for translation
@@ -2550,14 +2550,14 @@ namespace PTLRuntime
                             }
                             break;
                         }
-                    case 2312:
+                    case OpCode.ChTypeDoubleBool:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             boolArgs = doubleArgs != 0;
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 2313:
+                    case OpCode.ChTypeStringDouble:
                         {
                             strArgs = (string)DataStack.Pop();
                             // The parse uses the current culture and throws FormatException on
@@ -2566,42 +2566,42 @@ namespace PTLRuntime
                             DataStack.Add(doubleArgs);
                             break;
                         }
-                    case 2314:
+                    case OpCode.ChTypeStringBool:
                         {
                             strArgs = (string)DataStack.Pop();
                             boolArgs = bool.Parse(strArgs);
                             DataStack.Add(boolArgs);
                             break;
                         }
-                    case 2315:
+                    case OpCode.ChTypeBoolDouble:
                         {
                             boolArgs = (bool)DataStack.Pop();
                             doubleArgs = boolArgs ? 1 : 0;
                             DataStack.Add(doubleArgs);
                             break;
                         }
-                    case 2316:
+                    case OpCode.ChTypeBoolInt:
                         {
                             boolArgs = (bool)DataStack.Pop();
                             intArgs = boolArgs ? 1 : 0;
                             DataStack.Add(intArgs);
                             break;
                         }
-                    case 2317:
+                    case OpCode.ChTypeStringInt:
                         {
                             strArgs = (string)DataStack.Pop();
                             intArgs = int.Parse(strArgs);
                             DataStack.Add(intArgs);
                             break;
                         }
-                    case 2318:
+                    case OpCode.ChTypeIntBool:
                         {
                             intResult = (int)DataStack.Pop();
                             boolResult = intResult != 0;
                             DataStack.Add(boolResult);
                             break;
                         }
-                    case 2319:
+                    case OpCode.ChTypeDoubleInt:
                         {
                             doubleArgs = (double)DataStack.Pop();
                             // The cast truncates toward zero: 3.9 gives 3 and -3.9 gives -3.
@@ -2621,10 +2621,10 @@ namespace PTLRuntime
 
             #endregion
 
-            // Opcodes 1541 and 1543 always end the stepping loop. Every other opcode ends it only
+            // Finish and FinishVoid always end the stepping loop. Every other opcode ends it only
             // when a return found no saved call frame (userFunctionCalled). Invoke keeps stepping
             // while this method returns false.
-            if (result.OpCode != 1541 && result.OpCode != 1543)
+            if (result.OpCode != OpCode.Finish && result.OpCode != OpCode.FinishVoid)
             {
                 return userFunctionCalled;
             }
