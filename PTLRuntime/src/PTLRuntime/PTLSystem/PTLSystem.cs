@@ -2552,13 +2552,13 @@ namespace PTLRuntime.PTLSystem
         [XMLDescriptor("  <function name=\"DateTimeToInt\" type=\"Int\" comment=\"Group: Convert; Type: All; Converts the datetime value to the integer;\">    <arg name=\"time\" type=\"DateTime\" size=\"0\" mode=\"ParamByVal\" comment=\"system.TimeToInt.DateTime.A1\" />  </function>")]
         private static object DateTimeToInt(object[] args)
         {
-            return EmptyHolder.TicksToInt((long)args[0]);
+            return TicksConverter.TicksToInt((long)args[0]);
         }
 
         [XMLDescriptor("  <function name=\"IntToDateTime\" type=\"DateTime\" comment=\"Group: Convert; Type: All; Converts the integer value to the datatime type;\">    <arg name=\"time\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" comment=\"system.IntToTime.Int.A1\" />  </function>")]
         private static object IntToDateTime(object[] args)
         {
-            return EmptyHolder.IntToTicks((int)args[0]);
+            return TicksConverter.IntToTicks((int)args[0]);
         }
 
         [XMLDescriptor("  <function name=\"CharToInt\" type=\"Int\" comment=\"Group: Convert; Type: All; Converts the character value to the integer;\">    <arg name=\"symbol\" type=\"Char\" size=\"0\" mode=\"ParamByVal\" comment=\"system.CharToInt.Char.A1\" />  </function>")]
@@ -2600,13 +2600,13 @@ namespace PTLRuntime.PTLSystem
         [XMLDescriptor("  <function name=\"DateToJulianDate\" type=\"Int\" comment=\"Group: Convert; Type: All; Returns the number of days for specified .Net datetime in Julian calendar;\">    <arg name=\"time\" type=\"DateTime\" size=\"0\" mode=\"ParamByVal\" comment=\"system.DateToJulianDate.DateTime.A1\" />  </function>")]
         private static object DateToJulianDateXml(object[] args)
         {
-            return EmptyHolder.TicksToJulian((long)args[0]);
+            return TicksConverter.TicksToJulian((long)args[0]);
         }
 
         [XMLDescriptor("  <function name=\"DateFromJulianDate\" type=\"DateTime\" comment=\"Group: Convert; Type: All; Return the .Net time for specified number of days in Jilian calendar;\">    <arg name=\"time\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" comment=\"system.DateToJulianDate.DateTime.A1\" />  </function>")]
         private static object DateFromJulianDateXml(object[] args)
         {
-            return EmptyHolder.JulianToTicks((int)args[0]);
+            return TicksConverter.JulianToTicks((int)args[0]);
         }
 
         [XMLDescriptor("\t<function name=\"StringGetChar\" type=\"Char\" comment=\"Group: Strings; Type: All; Returns the character in the specified position from the string;\" >\t\t<arg name=\"baseString\" type=\"String\" size=\"0\" mode=\"ParamByVal\" />\t\t<arg name=\"index\" type=\"Int\" size=\"0\" mode=\"ParamByVal\" />\t</function>\t")]

@@ -4,12 +4,12 @@ using PTLRuntime.Shared;
 
 namespace App.StackErrors
 {
-    class EmptyHolder
+    class TicksConverter
     {
         /// <summary>
         /// Holds no state; this constructor does nothing.
         /// </summary>
-        public EmptyHolder()
+        public TicksConverter()
         {
         }
 
