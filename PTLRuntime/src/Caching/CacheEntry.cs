@@ -26,12 +26,12 @@ namespace Caching
     {
       // Expects the three-line layout written by ToString. A message containing '\n' is cut off at
       // the first line break.
-      string[] strArray = node.Split('\n');
-      _key = strArray[0];
+      string[] lines = node.Split('\n');
+      _key = lines[0];
       // Uses current-culture parsing to match ToString's current-culture format. Text produced
       // under another culture may not parse.
-      _time = System.DateTime.Parse(strArray[1]);
-      _message = strArray[2];
+      _time = System.DateTime.Parse(lines[1]);
+      _message = lines[2];
     }
 
     #endregion
