@@ -658,7 +658,7 @@ namespace PTLRuntime
             char charArgs;
             char charResult;
             Color colorResult;
-            object o1, o2;
+            object right, left;
             bool rightOperand;
             DataReference dataReference;
             ArrayList values;
@@ -1253,9 +1253,9 @@ namespace PTLRuntime
                             // This is the fallback for mixed operands without a dedicated opcode.
                             // Both sides are joined as text, the left one first; a null operand
                             // throws.
-                            o1 = DataStack.Pop();
-                            o2 = DataStack.Pop();
-                            DataStack.Add(o2.ToString() + o1.ToString());
+                            right = DataStack.Pop();
+                            left = DataStack.Pop();
+                            DataStack.Add(left.ToString() + right.ToString());
                             break;
                         }
                     case OpCode.AddBooleanBoolean:
