@@ -966,7 +966,7 @@ namespace PTLRuntime
                 {
                     case OpCode.MinusDouble:
                         {
-                            // Binary operators pop the right operand first. For 135, pushing 7.0
+                            // Binary operators pop the right operand first. For SubDoubleDouble, pushing 7.0
                             // and then 2.0 leaves 5.0.
                             doubleResult = (double)DataStack.Pop();
                             doubleResult = -doubleResult;
@@ -980,8 +980,8 @@ namespace PTLRuntime
                             DataStack.Add(intArgs);
                             break;
                         }
-                    // Opcode 181 also appears among the logic codes. Which case runs depends on
-                    // which OpCode class claims 181 first in this if-chain.
+                    // MinusBoolean also appears among the logic codes. Which case runs depends on
+                    // which OpCode class claims MinusBoolean first in this if-chain.
                     case OpCode.MinusBoolean:
                         {
                             boolArgs = (bool)DataStack.Pop();
@@ -1028,7 +1028,7 @@ namespace PTLRuntime
                         {
                             doubleArgs = (double)DataStack.Pop();
                             doubleResult = (double)DataStack.Pop();
-                            // The int and double variants mirror this order. In 137 the double on
+                            // The int and double variants mirror this order. In SubIntDouble the double on
                             // top is the right side, so int 10 under double 2.5 gives 7.5.
                             doubleResult = doubleResult - doubleArgs;
                             DataStack.Add(doubleResult);
@@ -1122,8 +1122,8 @@ namespace PTLRuntime
                             // versions give Infinity or NaN instead. The exception reaches Invoke.
                             intArgs /= intResult;
                             // Division by a boolean works like division by 1 or 0: a false divisor
-                            // throws in 176, 177 and 179, and gives Infinity or NaN in 178 and
-                            // 180.
+                            // throws in DivBooleanBoolean, DivBooleanInt and DivIntBoolean, and gives Infinity
+                            // or NaN in DivBooleanDouble and DivDoubleBoolean.
                             DataStack.Add(intArgs);
                             break;
                         }
@@ -1566,7 +1566,7 @@ namespace PTLRuntime
                         {
                             intResult = (int)DataStack.Pop();
                             // The result is true for every value except 1: 0 gives true, 1 gives
-                            // false, 2 gives true. 528 follows the same rule for doubles.
+                            // false, 2 gives true. NotDouble follows the same rule for doubles.
                             boolResult = intResult != 1;
                             DataStack.Add(boolResult);
                             break;
@@ -1840,7 +1840,7 @@ namespace PTLRuntime
                         {
                             strResult = (string)DataStack.Pop();
                             strArgs = (string)DataStack.Pop();
-                            // String equality is ordinal, while the ordering opcodes 809–812 use
+                            // String equality is ordinal, while the string ordering opcodes use
                             // CompareTo, which is culture-sensitive. Two strings can therefore
                             // compare as neither less nor greater and still not be equal.
                             boolResult = (strResult == strArgs);
@@ -2249,7 +2249,7 @@ namespace PTLRuntime
                     case OpCode.JFalse:
                         {
                             boolResult = (bool)DataStack.Pop();
-                            // 1026 jumps when the popped value is false, and 1027 jumps when it is
+                            // JFalse jumps when the popped value is false, and JTrue jumps when it is
                             // true.
                             Index = boolResult ? Index + 1 : (int)result.Operand1;
                             break;
@@ -2328,8 +2328,8 @@ namespace PTLRuntime
                             {
                                 // Call frame layout, bottom to top: the caller's CallLevel, the
                                 // return index, the caller's code segment. CallLevel then points
-                                // at the slot just above the saved CallLevel. The returns in 1539
-                                // and 1540 pop these three back in reverse order, so the push
+                                // at the slot just above the saved CallLevel. The returns Ret
+                                // and RetVoid pop these three back in reverse order, so the push
                                 // order here must not change.
                                 DataStack.Add(CallLevel);
                                 CallLevel = DataStack.Count();
@@ -2369,7 +2369,7 @@ namespace PTLRuntime
                             varResult = DataStack.Pop();
 
                             // Operand1 says whether the function opened its own register frame
-                            // (1542). When true, that frame is dropped before control returns.
+                            // (CreateLocalDataArea). When true, that frame is dropped before control returns.
                             if ((bool)result.Operand1) //needClearAssocArray
                             {
                                 RegisterStorage.Pop();
@@ -2402,7 +2402,7 @@ namespace PTLRuntime
                             {
                                 RegisterStorage.Pop();
                             }
-                            // Unlike 1539, a frame is restored here only when the stack holds more
+                            // Unlike Ret, a frame is restored here only when the stack holds more
                             // than two entries, which is the size of one complete frame.
                             if ((DataStack.Limit() > 2) && (DataStack.Peek() is CodeItem[]))
                             {
@@ -2561,7 +2561,7 @@ namespace PTLRuntime
                         {
                             strArgs = (string)DataStack.Pop();
                             // The parse uses the current culture and throws FormatException on
-                            // text it cannot read. 2314 and 2317 throw the same way.
+                            // text it cannot read. ChTypeStringBool and ChTypeStringInt throw the same way.
                             doubleArgs = double.Parse(strArgs);
                             DataStack.Add(doubleArgs);
                             break;
