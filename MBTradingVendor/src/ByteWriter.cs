@@ -2,7 +2,7 @@ using DalriRia;
 
 namespace DalriRia
 {
-    public class Class1
+    public class ByteWriter
     {
         /// <summary>
         /// Writes the low 32 bits little-endian. Higher bits of l are dropped.
