@@ -181,8 +181,8 @@ namespace DalriRia
             {
                 foreach (object[] objArray in list)
                 {
-                    string str = (string) objArray[0];
-                    switch (str)
+                    string methodName = (string) objArray[0];
+                    switch (methodName)
                     {
                         case "_AdviseGroup":
                             com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseGroupCallback(this._AdviseGroup), (object[]) objArray[1]);
@@ -586,36 +586,36 @@ namespace DalriRia
 
         public int CancelOrder(string ordNum, ref string ordTok)
         {
-            int num;
+            int result;
             try
             {
-                object obj2 = this.orderClient;
+                object client = this.orderClient;
                 object[] args = new object[] { ordNum, "" };
                 ParameterModifier modifier = new ParameterModifier(args.Length);
                 // The last argument is marked by-ref, so InvokeMember copies the token written by
                 // COM back into args.
                 modifier[args.Length - 1] = true;
                 ParameterModifier[] modifiers = new ParameterModifier[] { modifier };
-                bool flag = (bool) obj2.GetType().InvokeMember("Cancel", BindingFlags.InvokeMethod, null, obj2, args, modifiers, null, null);
+                bool accepted = (bool) client.GetType().InvokeMember("Cancel", BindingFlags.InvokeMethod, null, client, args, modifiers, null, null);
                 ordTok = (string) args[args.Length - 1];
                 this.CallOnMsgSndRcv(MessageType.OUT);
                 // Return codes are 0 when COM accepted the call, -1 when it returned false, and 1
                 // when the call threw. PlaceOrder and the others treat only 0 as success.
-                num = flag ? 0 : -1;
+                result = accepted ? 0 : -1;
             }
             catch (Exception)
             {
-                num = 1;
+                result = 1;
             }
-            return num;
+            return result;
         }
 
         public int ChangeOrder(string orderNumber, int quantity, int displayQuantity, int ordType, int tif, double price, double stopLimit, ref string respToken)
         {
-            int num;
+            int result;
             try
             {
-                object obj2 = this.orderClient;
+                object client = this.orderClient;
                 object[] args = new object[10];
                 args[0] = orderNumber;
                 args[1] = quantity;
@@ -631,16 +631,16 @@ namespace DalriRia
                 // The by-ref token is in the tenth slot. Slots 7 and 8 are sent as 0.0.
                 modifier[args.Length - 1] = true;
                 ParameterModifier[] modifiers = new ParameterModifier[] { modifier };
-                bool flag = (bool)obj2.GetType().InvokeMember("Replace", BindingFlags.InvokeMethod, null, obj2, args, modifiers, null, null);
+                bool accepted = (bool)client.GetType().InvokeMember("Replace", BindingFlags.InvokeMethod, null, client, args, modifiers, null, null);
                 respToken = (string)args[args.Length - 1];
                 this.CallOnMsgSndRcv(MessageType.OUT);
-                num = flag ? 0 : -1;
+                result = accepted ? 0 : -1;
             }
             catch (Exception)
             {
-                num = 1;
+                result = 1;
             }
-            return num;
+            return result;
         }
 
         public int CancelAllOrder(string accNumber, ref string ordTok)
@@ -743,7 +743,7 @@ namespace DalriRia
 
         public int SubmitOrder(int buySell, int volume, string symbol, double price, double stopPrice, int tif, int capacity, int ordType, int volType, int displayQty, object acct, string market, string prefMMID, double priceOther, double priceOther2, DateTime timeActivate, DateTime timeExpire, int expMonth, int expYear, double strikePrice, int condType, int priceVsSpeed, ref string ordToken)
         {
-            int num;
+            int result;
             try
             {
                 object[] args = new object[] { buySell, volume, symbol, price, stopPrice, tif, capacity, ordType, volType, displayQty, acct, market, prefMMID, priceOther, priceOther2, timeActivate, timeExpire, expMonth, expYear, strikePrice, condType, priceVsSpeed, "" };
@@ -752,17 +752,17 @@ namespace DalriRia
                 // Submit signature exactly.
                 modifier[args.Length - 1] = true;
                 ParameterModifier[] modifiers = new ParameterModifier[] { modifier };
-                bool flag = (bool) this.orderClient.GetType().InvokeMember("Submit", BindingFlags.InvokeMethod, null, this.orderClient, args, modifiers, null, null);
+                bool accepted = (bool) this.orderClient.GetType().InvokeMember("Submit", BindingFlags.InvokeMethod, null, this.orderClient, args, modifiers, null, null);
                 this.CallOnMsgSndRcv(MessageType.OUT);
                 ordToken = (string) args[args.Length - 1];
                 Logger.WriteLog("TOKEN!!!: {0}", new object[] { ordToken });
-                num = flag ? 0 : -1;
+                result = accepted ? 0 : -1;
             }
             catch (Exception)
             {
-                num = 1;
+                result = 1;
             }
-            return num;
+            return result;
         }
 
         public LoginResult DoLogin()
@@ -1010,38 +1010,38 @@ namespace DalriRia
             this.DoLogout();
             string user = (string)paramTable["user"];
             string password = (string)paramTable["password"];
-            object obj2 = paramTable["memId"];
+            object value = paramTable["memId"];
             // The default member id is 425, the same as the field default, used when no memId is
             // given.
             int memberId = 425;
-            if (obj2 != null)
+            if (value != null)
             {
-                if (obj2 is DynProperty)
+                if (value is DynProperty)
                 {
-                    memberId = (int)((DynProperty) obj2).Value;
+                    memberId = (int)((DynProperty) value).Value;
                 }
-                else if (obj2 is int)
+                else if (value is int)
                 {
-                    memberId = (int) obj2;
+                    memberId = (int) value;
                 }
                 else
                 {
-                    memberId = int.Parse(obj2.ToString());
+                    memberId = int.Parse(value.ToString());
                 }
             }
             string hostId = "0";
-            obj2 = paramTable["hostVersion"];
-            if (obj2 is DynProperty)
+            value = paramTable["hostVersion"];
+            if (value is DynProperty)
             {
-                hostId = (string)((DynProperty) obj2).Value;
+                hostId = (string)((DynProperty) value).Value;
             }
-            else if (obj2 != null)
+            else if (value != null)
             {
-                hostId = obj2.ToString();
+                hostId = value.ToString();
             }
             // The history stream below is connected whether or not the broker login succeeds.
-            bool flag = this.DoLogin(memberId, user, password, hostId) == LoginResult.OK;
-            if (flag)
+            bool loggedIn = this.DoLogin(memberId, user, password, hostId) == LoginResult.OK;
+            if (loggedIn)
             {
                 this.login = user;
                 this.password = password;
@@ -1049,44 +1049,44 @@ namespace DalriRia
                 this.hostId = hostId;
                 this.OnSuccessfulConnect();
             }
-            string str = "";
-            obj2 = paramTable["historyAddress"];
-            if (obj2 is DynProperty)
+            string historyAddress = "";
+            value = paramTable["historyAddress"];
+            if (value is DynProperty)
             {
-                str = (string)((DynProperty) obj2).Value;
+                historyAddress = (string)((DynProperty) value).Value;
             }
-            else if (obj2 != null)
+            else if (value != null)
             {
-                str = obj2.ToString();
+                historyAddress = value.ToString();
             }
             Hashtable hashtable = new Hashtable();
-            hashtable["address"] = str;
-            string str2 = "";
-            obj2 = paramTable["historyLogin"];
-            if (obj2 is DynProperty)
+            hashtable["address"] = historyAddress;
+            string historyLogin = "";
+            value = paramTable["historyLogin"];
+            if (value is DynProperty)
             {
-                str2 = (string) ((DynProperty) obj2).Value;
+                historyLogin = (string) ((DynProperty) value).Value;
             }
-            else if (obj2 != null)
+            else if (value != null)
             {
-                str2 = obj2.ToString();
+                historyLogin = value.ToString();
             }
             // A blank history login falls back to the trading user, and a blank history password
             // falls back to the trading password. Values are trimmed.
-            hashtable["user"] = ((str2 != null) && (str2.Trim() != "")) ? str2.Trim() : user;
-            string str3 = "";
-            obj2 = paramTable["historyPassword"];
-            if (obj2 is DynProperty)
+            hashtable["user"] = ((historyLogin != null) && (historyLogin.Trim() != "")) ? historyLogin.Trim() : user;
+            string historyPassword = "";
+            value = paramTable["historyPassword"];
+            if (value is DynProperty)
             {
-                str3 = (string) ((DynProperty) obj2).Value;
+                historyPassword = (string) ((DynProperty) value).Value;
             }
-            else if (obj2 != null)
+            else if (value != null)
             {
-                str3 = obj2.ToString();
+                historyPassword = value.ToString();
             }
-            hashtable["password"] = ((str3 != null) && (str3.Trim() != "")) ? str3.Trim() : password;
+            hashtable["password"] = ((historyPassword != null) && (historyPassword.Trim() != "")) ? historyPassword.Trim() : password;
             this.historyStream.Connect(hashtable);
-            return (this.connected = flag);
+            return (this.connected = loggedIn);
         }
 
         public virtual void Disconnect()
@@ -1234,11 +1234,11 @@ namespace DalriRia
                 Name = (string)Utils.GetProperty(pRoute, "Name"),
                 Exchanges = ""
             };
-            foreach (string str in exchanges)
+            foreach (string exchange in exchanges)
             {
-                if ((bool)Utils.InvokeMethod(pRoute, "IsExchangeSupported", new object[] { str }))
+                if ((bool)Utils.InvokeMethod(pRoute, "IsExchangeSupported", new object[] { exchange }))
                 {
-                    routeMessage.Exchanges = routeMessage.Exchanges + str + ",";
+                    routeMessage.Exchanges = routeMessage.Exchanges + exchange + ",";
                 }
             }
             // Example: a route supporting NYSE and AMEX gives "NYSE,AMEX". A route supporting none
@@ -1278,11 +1278,11 @@ namespace DalriRia
             var list = new ArrayList();
             try
             {
-                object obj2 = Utils.GetProperty(this.orderClient, "Routes");
-                int num = (int) Utils.GetProperty(obj2, "Count");
-                for (int i = 0; i < num; i++)
+                object routes = Utils.GetProperty(this.orderClient, "Routes");
+                int count = (int) Utils.GetProperty(routes, "Count");
+                for (int i = 0; i < count; i++)
                 {
-                    RouteMessage item = this.GetRouteMessage(Utils.GetIndexedProperty(obj2, "Item", new object[] { i }));
+                    RouteMessage item = this.GetRouteMessage(Utils.GetIndexedProperty(routes, "Item", new object[] { i }));
                     // Routes without any allowed time-in-force are left out of the list.
                     if (item.IsTIFExist)
                     {
@@ -1363,11 +1363,11 @@ namespace DalriRia
             ArrayList list = new ArrayList();
             try
             {
-                object obj2 = Utils.GetProperty(this.orderClient, "Routes");
-                int num = (int) Utils.GetProperty(obj2, "Count");
-                for (int i = 0; i < num; i++)
+                object routes = Utils.GetProperty(this.orderClient, "Routes");
+                int count = (int) Utils.GetProperty(routes, "Count");
+                for (int i = 0; i < count; i++)
                 {
-                    object pRoute = Utils.GetIndexedProperty(obj2, "Item", new object[] { i });
+                    object pRoute = Utils.GetIndexedProperty(routes, "Item", new object[] { i });
                     // Only routes whose names appear in the given list are kept. The list order
                     // follows the broker, not the caller.
                     if (hashtable.ContainsKey(Utils.GetProperty(pRoute, "Name")))
@@ -1447,8 +1447,8 @@ namespace DalriRia
         {
             try
             {
-                object obj2 = this.orderClient;
-                object objA = Utils.GetProperty(obj2, "Accounts");
+                object client = this.orderClient;
+                object objA = Utils.GetProperty(client, "Accounts");
                 return Utils.InvokeMethod(objA, "Find", new object[] { bank, branch, customer, accNum });
             }
             catch (Exception)
@@ -1461,14 +1461,14 @@ namespace DalriRia
         {
             try
             {
-                object obj2 = Utils.GetProperty(this.orderClient, "Accounts");
-                int num = (int) Utils.GetProperty(obj2, "Count");
-                for (int i = 0; i < num; i++)
+                object accounts = Utils.GetProperty(this.orderClient, "Accounts");
+                int count = (int) Utils.GetProperty(accounts, "Count");
+                for (int i = 0; i < count; i++)
                 {
-                    object obj3 = Utils.GetIndexedProperty(obj2, "Item", new object[] { i });
-                    if (((string) Utils.GetProperty(obj3, "Account")) == accNumber)
+                    object account = Utils.GetIndexedProperty(accounts, "Item", new object[] { i });
+                    if (((string) Utils.GetProperty(account, "Account")) == accNumber)
                     {
-                        return obj3;
+                        return account;
                     }
                 }
             }
@@ -1483,32 +1483,32 @@ namespace DalriRia
             ArrayList list = new ArrayList();
             try
             {
-                object obj3 = Utils.GetProperty(this.orderClient, "Accounts");
-                int num = (int) Utils.GetProperty(obj3, "Count");
-                for (int i = 0; i < num; i++)
+                object accounts = Utils.GetProperty(this.orderClient, "Accounts");
+                int count = (int) Utils.GetProperty(accounts, "Count");
+                for (int i = 0; i < count; i++)
                 {
-                    MIROLIAAccountStatusMessage accstatmsg = CreateAccountStatusMessage(Utils.GetIndexedProperty(obj3, "Item", new object[] { i }));
-                    bool flag;
+                    MIROLIAAccountStatusMessage accstatmsg = CreateAccountStatusMessage(Utils.GetIndexedProperty(accounts, "Item", new object[] { i }));
+                    bool matchedLogin;
                     // With a single account, that account becomes the login and gets role 0. With
                     // several, the one whose customer matches the login, case-insensitively and by
                     // substring, gets role 2. The login then changes to that account's full
                     // string, which later affects CheckUser matching.
-                    if (num == 1)
+                    if (count == 1)
                     {
                         this.login = accstatmsg.FullAccString;
-                        flag = false;
+                        matchedLogin = false;
                     }
                     else if ((this.Login == accstatmsg.Customer) || (this.Login.IndexOf(accstatmsg.Customer, StringComparison.OrdinalIgnoreCase) > -1))
                     {
                         this.login = accstatmsg.FullAccString;
-                        flag = true;
+                        matchedLogin = true;
                     }
                     else
                     {
-                        flag = false;
+                        matchedLogin = false;
                     }
                     // Role 2 marks the account matched to the login, and role 0 marks the rest.
-                    accstatmsg.Role = (byte) (flag ? 2 : 0);
+                    accstatmsg.Role = (byte) (matchedLogin ? 2 : 0);
                     accstatmsg.Login = accstatmsg.FullAccString;
                     accstatmsg.Pin = accstatmsg.BstrAccount;
                     list.Add(accstatmsg);
@@ -1546,23 +1546,23 @@ namespace DalriRia
         public ArrayList GetAccounts(string[] accFullStrings)
         {
             Hashtable hashtable = new Hashtable();
-            foreach (string str in accFullStrings)
+            foreach (string accFullString in accFullStrings)
             {
-                hashtable[str] = str;
+                hashtable[accFullString] = accFullString;
             }
             ArrayList list = new ArrayList();
             try
             {
-                object obj2 = Utils.GetProperty(this.orderClient, "Accounts");
-                int num = (int) Utils.GetProperty(obj2, "Count");
-                for (int i = 0; i < num; i++)
+                object accounts = Utils.GetProperty(this.orderClient, "Accounts");
+                int count = (int) Utils.GetProperty(accounts, "Count");
+                for (int i = 0; i < count; i++)
                 {
-                    object obj3 = Utils.GetIndexedProperty(obj2, "Item", new object[] { i });
+                    object account = Utils.GetIndexedProperty(accounts, "Item", new object[] { i });
                     // The key must match the full "bank:branch:customer:account" form exactly.
-                    string key = Utils.GetProperty(obj3, "Bank") + ":" + Utils.GetProperty(obj3, "Branch") + ":" + Utils.GetProperty(obj3, "Customer") + ":" + Utils.GetProperty(obj3, "Account");
+                    string key = Utils.GetProperty(account, "Bank") + ":" + Utils.GetProperty(account, "Branch") + ":" + Utils.GetProperty(account, "Customer") + ":" + Utils.GetProperty(account, "Account");
                     if (hashtable.ContainsKey(key))
                     {
-                        list.Add(CreateAccountStatusMessage(obj3));
+                        list.Add(CreateAccountStatusMessage(account));
                     }
                 }
             }
@@ -1633,21 +1633,21 @@ namespace DalriRia
             try
             {
                 object client = this.orderClient;
-                object obj2 = Utils.GetProperty(client, "OpenOrders");
-                int num = (int) Utils.GetProperty(obj2, "Count");
+                object orders = Utils.GetProperty(client, "OpenOrders");
+                int count = (int) Utils.GetProperty(orders, "Count");
                 // Count is read before the null check, so a null client throws first and the
                 // method returns null.
                 if (client != null)
                 {
                     ArrayList list = new ArrayList();
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < count; i++)
                     {
-                        object obj3 = Utils.GetIndexedProperty(obj2, "Item", new object[] { i });
-                        object obj4 = Utils.GetProperty(obj3, "Account");
-                        string str = (string) Utils.GetProperty(obj4, "Account");
-                        if (str == miroliaAccNumber)
+                        object order = Utils.GetIndexedProperty(orders, "Item", new object[] { i });
+                        object account = Utils.GetProperty(order, "Account");
+                        string accNumber = (string) Utils.GetProperty(account, "Account");
+                        if (accNumber == miroliaAccNumber)
                         {
-                            list.Add(this.CreateOpenOrderMessage(obj3));
+                            list.Add(this.CreateOpenOrderMessage(order));
                         }
                     }
                     return list;
@@ -1666,11 +1666,11 @@ namespace DalriRia
                 if (this.orderClient != null)
                 {
                     ArrayList list = new ArrayList();
-                    object obj2 = Utils.GetProperty(this.orderClient, "OpenOrders");
-                    int num = (int) Utils.GetProperty(obj2, "Count");
-                    for (int i = 0; i < num; i++)
+                    object orders = Utils.GetProperty(this.orderClient, "OpenOrders");
+                    int count = (int) Utils.GetProperty(orders, "Count");
+                    for (int i = 0; i < count; i++)
                     {
-                        list.Add(this.CreateOpenOrderMessage(Utils.GetIndexedProperty(obj2, "Item", new object[] { i })));
+                        list.Add(this.CreateOpenOrderMessage(Utils.GetIndexedProperty(orders, "Item", new object[] { i })));
                     }
                     return list;
                 }
@@ -1684,8 +1684,8 @@ namespace DalriRia
         private OpenOrderMessage CreateOpenOrderMessage(object pOrd)
         {
             OpenOrderMessage message = new OpenOrderMessage();
-            object obj2 = Utils.GetProperty(pOrd, "Account");
-            message.Account = (string) Utils.GetProperty(obj2, "Account");
+            object account = Utils.GetProperty(pOrd, "Account");
+            message.Account = (string) Utils.GetProperty(account, "Account");
             message.Acknowledged = (bool) Utils.GetProperty(pOrd, "Acknowledged");
             message.BuySell = (int) Utils.GetProperty(pOrd, "BuySell");
             message.Capacity = (int) Utils.GetProperty(pOrd, "Capacity");
@@ -1732,19 +1732,19 @@ namespace DalriRia
             try
             {
                 object client = this.orderClient;
-                object obj2 = Utils.GetProperty(client, "Positions");
-                int num = (int) Utils.GetProperty(obj2, "Count");
+                object positions = Utils.GetProperty(client, "Positions");
+                int count = (int) Utils.GetProperty(positions, "Count");
                 if (client != null)
                 {
                     ArrayList list = new ArrayList();
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < count; i++)
                     {
-                        object obj3 = Utils.GetIndexedProperty(obj2, "Item", new object[] { i });
-                        object obj4 = Utils.GetProperty(obj3, "Account");
-                        string str = (string) Utils.GetProperty(obj4, "Account");
-                        if (str == miroliaAccNumber)
+                        object position = Utils.GetIndexedProperty(positions, "Item", new object[] { i });
+                        object account = Utils.GetProperty(position, "Account");
+                        string accNumber = (string) Utils.GetProperty(account, "Account");
+                        if (accNumber == miroliaAccNumber)
                         {
-                            list.Add(this.CreatePositionMessage(obj3));
+                            list.Add(this.CreatePositionMessage(position));
                         }
                     }
                     return list;
@@ -1763,11 +1763,11 @@ namespace DalriRia
                 if (this.orderClient != null)
                 {
                     ArrayList list = new ArrayList();
-                    object obj2 = Utils.GetProperty(this.orderClient, "Positions");
-                    int num = (int) Utils.GetProperty(obj2, "Count");
-                    for (int i = 0; i < num; i++)
+                    object positions = Utils.GetProperty(this.orderClient, "Positions");
+                    int count = (int) Utils.GetProperty(positions, "Count");
+                    for (int i = 0; i < count; i++)
                     {
-                        list.Add(this.CreatePositionMessage(Utils.GetIndexedProperty(obj2, "Item", new object[] { i })));
+                        list.Add(this.CreatePositionMessage(Utils.GetIndexedProperty(positions, "Item", new object[] { i })));
                     }
                     return list;
                 }
@@ -1781,8 +1781,8 @@ namespace DalriRia
         private PositionMessage CreatePositionMessage(object pPos)
         {
             PositionMessage message = new PositionMessage();
-            object obj2 = Utils.GetProperty(pPos, "Account");
-            message.Account = (string) Utils.GetProperty(obj2, "Account");
+            object account = Utils.GetProperty(pPos, "Account");
+            message.Account = (string) Utils.GetProperty(account, "Account");
             message.CloseableShares = (float) ((int) Utils.GetProperty(pPos, "CloseableShares"));
             message.Amount = (float) ((int) Utils.GetProperty(pPos, "IntradayPosition"));
             message.OpenPrice = (float) ((double) Utils.GetProperty(pPos, "IntradayPrice"));
@@ -1936,8 +1936,8 @@ namespace DalriRia
             try
             {
                 object accounts = client.GetType().InvokeMember("Accounts", BindingFlags.GetProperty, null, client, null);
-                int num = (int) accounts.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, accounts, null);
-                for (int i = 0; i < num; i++)
+                int count = (int) accounts.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, accounts, null);
+                for (int i = 0; i < count; i++)
                 {
                     object account = accounts.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, accounts, new object[] { i });
                     account.GetType().InvokeMember("Load", BindingFlags.InvokeMethod, null, account, null);
@@ -1959,28 +1959,28 @@ namespace DalriRia
                 ArrayList messages = new ArrayList();
                 string accNum = (string) Utils.GetProperty(pAcct, "Account");
                 ArrayList collection = this.GetOpenOrders(accNum);
-                foreach (object obj2 in collection)
+                foreach (object order in collection)
                 {
-                    messages.Add(obj2);
+                    messages.Add(order);
                 }
                 collection = this.GetOpenPositions(accNum);
-                foreach (object obj3 in collection)
+                foreach (object position in collection)
                 {
-                    messages.Add(obj3);
+                    messages.Add(position);
                 }
                 string[] accounts = new string[] { accNum };
                 collection = this.GetOrderHistories(accounts);
-                foreach (object obj4 in collection)
+                foreach (object history in collection)
                 {
-                    messages.Add(obj4);
+                    messages.Add(history);
                 }
                 AccountStatusMessage item = CreateAccountStatusMessage(pAcct);
                 // The account status is moved to the front so listeners see the account before its
                 // orders, positions and history.
                 messages.Insert(0, item);
-                foreach (PFMessage message2 in messages)
+                foreach (PFMessage message in messages)
                 {
-                    this.NotifyListeners(message2);
+                    this.NotifyListeners(message);
                     this.CallOnMsgSndRcv(MessageType.IN);
                 }
             }
@@ -2424,14 +2424,14 @@ namespace DalriRia
             OrderHistoryMessage message = new OrderHistoryMessage();
             try
             {
-                object obj2 = h.GetType().InvokeMember("Account", BindingFlags.GetProperty, null, h, null);
-                message.Account = (string) obj2.GetType().InvokeMember("Account", BindingFlags.GetProperty, null, obj2, null);
+                object account = h.GetType().InvokeMember("Account", BindingFlags.GetProperty, null, h, null);
+                message.Account = (string) account.GetType().InvokeMember("Account", BindingFlags.GetProperty, null, account, null);
                 message.BuySell = (int) h.GetType().InvokeMember("BuySell", BindingFlags.GetProperty, null, h, null);
                 message.Capacity = (int) h.GetType().InvokeMember("Capacity", BindingFlags.GetProperty, null, h, null);
-                string str = (string) h.GetType().InvokeMember("Date", BindingFlags.GetProperty, null, h, null);
+                string dateOrTime = (string) h.GetType().InvokeMember("Date", BindingFlags.GetProperty, null, h, null);
                 // Date and Time are parsed with the current culture. A parse failure drops the
                 // whole history entry.
-                message.Date = DateTime.Parse(str);
+                message.Date = DateTime.Parse(dateOrTime);
                 message.DiscPrice = (float) ((double) h.GetType().InvokeMember("DiscPrice", BindingFlags.GetProperty, null, h, null));
                 message.DisplayQuantity = (int) h.GetType().InvokeMember("DisplayQuantity", BindingFlags.GetProperty, null, h, null);
                 message.Event = (string) h.GetType().InvokeMember("Event", BindingFlags.GetProperty, null, h, null);
@@ -2445,8 +2445,8 @@ namespace DalriRia
                 message.RemoteId = (string) h.GetType().InvokeMember("RemoteID", BindingFlags.GetProperty, null, h, null);
                 message.StopLimit = (float) ((double) h.GetType().InvokeMember("StopLimit", BindingFlags.GetProperty, null, h, null));
                 message.Symbol = (string) h.GetType().InvokeMember("Symbol", BindingFlags.GetProperty, null, h, null);
-                str = (string) h.GetType().InvokeMember("Time", BindingFlags.GetProperty, null, h, null);
-                message.Time = DateTime.Parse(str);
+                dateOrTime = (string) h.GetType().InvokeMember("Time", BindingFlags.GetProperty, null, h, null);
+                message.Time = DateTime.Parse(dateOrTime);
                 message.UTCDateTime = (DateTime) h.GetType().InvokeMember("UTCDateTime", BindingFlags.GetProperty, null, h, null);
                 message.TimeInForce = (int) h.GetType().InvokeMember("TimeInForce", BindingFlags.GetProperty, null, h, null);
                 message.TraderId = (string) h.GetType().InvokeMember("TraderID", BindingFlags.GetProperty, null, h, null);
@@ -2466,11 +2466,11 @@ namespace DalriRia
             try
             {
                 object client = this.orderClient;
-                object obj3 = client.GetType().InvokeMember("OrderHistories", BindingFlags.GetProperty, null, client, null);
-                int num = (int)obj3.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, obj3, null);
-                for (int i = 0; i < num; i++)
+                object histories = client.GetType().InvokeMember("OrderHistories", BindingFlags.GetProperty, null, client, null);
+                int count = (int)histories.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, histories, null);
+                for (int i = 0; i < count; i++)
                 {
-                    OrderHistoryMessage item = this.GetOrderHistory(obj3.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, obj3, new object[] { i }));
+                    OrderHistoryMessage item = this.GetOrderHistory(histories.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, histories, new object[] { i }));
                     if (item != null)
                     {
                         list.Add(item);
@@ -2486,19 +2486,19 @@ namespace DalriRia
         public ArrayList GetOrderHistories(string[] accounts)
         {
             Hashtable hashtable = new Hashtable();
-            foreach (string str in accounts)
+            foreach (string account in accounts)
             {
-                hashtable[str] = str;
+                hashtable[account] = account;
             }
             ArrayList list = new ArrayList();
             try
             {
                 object client = this.orderClient;
-                object obj3 = client.GetType().InvokeMember("OrderHistories", BindingFlags.GetProperty, null, client, null);
-                int num = (int)obj3.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, obj3, null);
-                for (int i = 0; i < num; i++)
+                object histories = client.GetType().InvokeMember("OrderHistories", BindingFlags.GetProperty, null, client, null);
+                int count = (int)histories.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, histories, null);
+                for (int i = 0; i < count; i++)
                 {
-                    OrderHistoryMessage message = this.GetOrderHistory(obj3.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, obj3, new object[] { i }));
+                    OrderHistoryMessage message = this.GetOrderHistory(histories.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, histories, new object[] { i }));
                     // Histories that fail to convert come back null and are skipped, so one bad
                     // entry does not drop the rest.
                     if ((message != null) && hashtable.ContainsKey(message.Account))
@@ -2519,8 +2519,8 @@ namespace DalriRia
             {
                 try
                 {
-                    object obj2 = Utils.GetProperty(this.comMgr, "Quotes");
-                    enumConnectionState state = (enumConnectionState) Utils.GetProperty(obj2, "ConnectionState");
+                    object quotes = Utils.GetProperty(this.comMgr, "Quotes");
+                    enumConnectionState state = (enumConnectionState) Utils.GetProperty(quotes, "ConnectionState");
                     return state == enumConnectionState.csLoggedIn;
                 }
                 catch (Exception)
@@ -2536,8 +2536,8 @@ namespace DalriRia
             {
                 try
                 {
-                    object obj2 = Utils.GetProperty(this.comMgr, "OrderClient");
-                    return (bool) Utils.InvokeMethod(obj2, "IsConnected", null);
+                    object orderClient = Utils.GetProperty(this.comMgr, "OrderClient");
+                    return (bool) Utils.InvokeMethod(orderClient, "IsConnected", null);
                 }
                 catch (Exception)
                 {
@@ -2608,9 +2608,9 @@ namespace DalriRia
             try
             {
                 Logger.WriteLog("MIROLIA Interface. Subscribing {0} on {1}.", new object[] { ticker, serviceFlags });
-                object obj2 = this.quotes;
+                object quotes = this.quotes;
                 object[] args = new object[] { pNoitfy, ticker, serviceFlags };
-                Utils.InvokeVoidMethod(obj2, "AdviseSymbol", args);
+                Utils.InvokeVoidMethod(quotes, "AdviseSymbol", args);
                 Logger.WriteLog("MIROLIA Interface. Subscribed GetQuotes() {0} on {1}.", new object[] { ticker, serviceFlags });
             }
             catch (Exception exception)
@@ -2627,12 +2627,12 @@ namespace DalriRia
                 // subscribed.
                 for (int i = 0; i < ticker.Length; i++)
                 {
-                    object obj2 = this.quotes;
+                    object quotes = this.quotes;
                     object[] args = new object[3];
                     args[0] = pNoitfy;
                     args[1] = ticker[i];
                     args[2] = serviceFlags[i];
-                    Utils.InvokeVoidMethod(obj2, "AdviseSymbol", args);
+                    Utils.InvokeVoidMethod(quotes, "AdviseSymbol", args);
                     this.CallOnMsgSndRcv(MessageType.OUT);
                 }
             }
@@ -2646,9 +2646,9 @@ namespace DalriRia
         {
             try
             {
-                object obj2 = this.quotes;
+                object quotes = this.quotes;
                 object[] args = new object[] { pNoitfy, ticker, serviceFlags };
-                Utils.InvokeVoidMethod(obj2, "UnadviseSymbol", args);
+                Utils.InvokeVoidMethod(quotes, "UnadviseSymbol", args);
             }
             catch (Exception exception)
             {
@@ -2713,12 +2713,12 @@ namespace DalriRia
             {
                 for (int i = 0; i < ticker.Length; i++)
                 {
-                    object obj2 = this.quotes;
+                    object quotes = this.quotes;
                     object[] args = new object[3];
                     args[0] = pNoitfy;
                     args[1] = ticker[i];
                     args[2] = serviceFlags[i];
-                    Utils.InvokeVoidMethod(obj2, "UnadviseSymbol", args);
+                    Utils.InvokeVoidMethod(quotes, "UnadviseSymbol", args);
                     this.CallOnMsgSndRcv(MessageType.OUT);
                 }
             }
