@@ -63,13 +63,13 @@ class IntegralQuoteItem : TTVendor.QuoteItem
 
             quote.getGroup((uint)i, entries);
             msg.Price = (float)Utils.ParseDouble(entries.getField(270));
-            String flag = entries.getField(269);
+            String entryType = entries.getField(269);
             // A FIX entry type of 0 is a bid and maps to Side 2; 1 is an offer and maps to Side 1.
-            if (flag == "0")
+            if (entryType == "0")
             {
                 msg.Side = 2;
             }
-            else if (flag == "1")
+            else if (entryType == "1")
             {
                 msg.Side = 1;
             }

@@ -113,7 +113,7 @@ namespace IQFVendor {
 
         public bool Connect(System.Collections.Hashtable parameters)
         {
-            bool flag = false;
+            bool connected = false;
 
             string userName = (string) parameters["user"];
             string password = (string) parameters["password"];
@@ -124,11 +124,11 @@ namespace IQFVendor {
             string serverAddress = "";
             // These are the default ports in the order ConnectionManager.Connect expects them.
             // They are overridden only by a port list in the address parameter.
-            int[] numArray = new int[] { 5009, 9200, 9100 };
-            if (this.GetIQFeedTCPPort(parameters, ref serverAddress, ref numArray))
+            int[] ports = new int[] { 5009, 9200, 9100 };
+            if (this.GetIQFeedTCPPort(parameters, ref serverAddress, ref ports))
             {
-                flag = this._stream.Connect(serverAddress, numArray);
-                if (!flag)
+                connected = this._stream.Connect(serverAddress, ports);
+                if (!connected)
                 {
                     parameters["failReason"] = "Couldn't connect to data feed.";
                 }
@@ -143,13 +143,13 @@ namespace IQFVendor {
             {
                 parameters["failReason"] = "Invalid address";
             }
-            if (flag)
+            if (connected)
             {
                 // Type settings and allowed periods are pushed before OnConnect subscribers run,
                 // so handlers see them already in place.
                 OnSuccessfulConnect();
             }
-            return flag;
+            return connected;
         }
 
         public bool Connected
@@ -489,7 +489,7 @@ namespace IQFVendor {
                     // contracts. Other lines in the lookup reply are ignored.
                     if (strs.Length == 7)
                     {
-                        string str2 = strs[2];
+                        string underlier = strs[2];
                         string symbol = strs[0] + " " + strs[1];
                         DateTime time;
                         // The day is forced to 1, so only month and year are used. If parsing
@@ -509,14 +509,14 @@ namespace IQFVendor {
                         // Each contract is subscribed as service 8 before Init. The subscription
                         // creates the QuoteBuilder that the next line indexes.
                         this.SubscribeInternal(symbol, 8);
-                        this._symbolsTable[symbol].setOptionParams(str2, time.Month, time.Year, ptype, strikePrice);
+                        this._symbolsTable[symbol].setOptionParams(underlier, time.Month, time.Year, ptype, strikePrice);
 
-                        if (!_optionChains.ContainsKey(str2))
+                        if (!_optionChains.ContainsKey(underlier))
                         {
-                            _optionChains.Add(str2, new List<string>());
+                            _optionChains.Add(underlier, new List<string>());
                         }
                         // A contract listed twice in a reply is added to the chain list twice.
-                        _optionChains[str2].Add(symbol);
+                        _optionChains[underlier].Add(symbol);
                     }
                 }
             }
@@ -958,7 +958,7 @@ namespace IQFVendor {
                 QuoteBuilder sym = this._symbolsTable[symbol];
                 // The remove command is sent only if a leg was actually deactivated. The builder
                 // is dropped once no legs remain, even when nothing was sent.
-                bool flag = sym.IsLegActive(service) ? sym.DeactivateLeg(service) : false;
+                bool deactivated = sym.IsLegActive(service) ? sym.DeactivateLeg(service) : false;
                 if (sym.DataTypesCountZero)
                 {
                     sym.RemoveListener(new DataHandler(this.OnQuote));
@@ -967,7 +967,7 @@ namespace IQFVendor {
                         this._symbolsTable.Remove(symbol);
                     }
                 }
-                if (flag)
+                if (deactivated)
                 {
                     this.SendCommand(service, string.Format("r{0}\r\n", symbol));
                     this.MessageSndRcv(MessageType.OUT);
@@ -1193,13 +1193,13 @@ namespace IQFVendor {
                 }
                 this._stream.GetHistoryStream().Write(request);
                 this.MessageSndRcv(MessageType.OUT);
-                int num = 0;
+                int attempts = 0;
                 // The reply is waited on for at most HistoryPollAttempts * HistoryPollIntervalMs,
                 // which is 5 seconds. After that, whatever partial text has arrived is parsed.
-                while (!_messageBuffer.ResievingComplete && (num < HistoryPollAttempts))
+                while (!_messageBuffer.ResievingComplete && (attempts < HistoryPollAttempts))
                 {
                     Thread.Sleep(HistoryPollIntervalMs);
-                    num++;
+                    attempts++;
                 }
                 string resp = _messageBuffer.TakeMessageText().Trim();
                 this.MessageSndRcv(MessageType.IN);
@@ -1213,16 +1213,16 @@ namespace IQFVendor {
         private void GetCorrectMessage(ref ArrayList ar, string resp, string symbol, int periodId)
         {
             var strs = resp.Split(new string[] { "\r" }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string str in strs)
+            foreach (string row in strs)
             {
-                string[] strs2 = str.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                string[] fields = row.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                 // Rows with fewer than seven fields are skipped. Because of RemoveEmptyEntries, a
                 // row with empty fields can shift its columns or fall below seven and be dropped.
-                if (strs2.Length >= 7)
+                if (fields.Length >= 7)
                 {
                     var numArray = new double[6];
                     DateTime time;
-                    if ((strs2[0] == "") || !DateTime.TryParse(strs2[0], out time))
+                    if ((fields[0] == "") || !DateTime.TryParse(fields[0], out time))
                     {
                         time = this._timeStamp;
                     }
@@ -1230,30 +1230,30 @@ namespace IQFVendor {
                     // share one UTC scale. An unparsable or empty date falls back to the last
                     // server timestamp rather than dropping the row.
                     numArray[0] = time.AddHours((double) -this._timeZone).Ticks;
-                    int num2;
+                    int volume;
                     // Period 0 is tick history. It fills only the slots at index 1 and 2 and the
                     // volume slot, leaving slots 3 and 4 at zero.
                     if (periodId == 0)
                     {
-                        numArray[1] = CommonLib.Utils.ParseDouble(strs2[4]);
-                        numArray[2] = CommonLib.Utils.ParseDouble(strs2[5]);
-                        if ((strs2[2] != "") && int.TryParse(strs2[2], out num2))
+                        numArray[1] = CommonLib.Utils.ParseDouble(fields[4]);
+                        numArray[2] = CommonLib.Utils.ParseDouble(fields[5]);
+                        if ((fields[2] != "") && int.TryParse(fields[2], out volume))
                         {
-                            numArray[5] = num2;
+                            numArray[5] = volume;
                         }
                     }
                     else
                     {
-                        numArray[3] = CommonLib.Utils.ParseDouble(strs2[1]);
-                        numArray[4] = CommonLib.Utils.ParseDouble(strs2[2]);
-                        numArray[1] = CommonLib.Utils.ParseDouble(strs2[3]);
-                        numArray[2] = CommonLib.Utils.ParseDouble(strs2[4]);
+                        numArray[3] = CommonLib.Utils.ParseDouble(fields[1]);
+                        numArray[4] = CommonLib.Utils.ParseDouble(fields[2]);
+                        numArray[1] = CommonLib.Utils.ParseDouble(fields[3]);
+                        numArray[2] = CommonLib.Utils.ParseDouble(fields[4]);
                         // Intraday rows carry one more column before volume than daily, weekly or
                         // monthly rows, so volume is read from index 6 instead of 5.
-                        var volumnString = Periods.IsIntraday(periodId) ? strs2[6] : strs2[5];
-                        if ((volumnString != "") && int.TryParse(volumnString, out num2))
+                        var volumnString = Periods.IsIntraday(periodId) ? fields[6] : fields[5];
+                        if ((volumnString != "") && int.TryParse(volumnString, out volume))
                         {
-                            numArray[5] = num2;
+                            numArray[5] = volume;
                         }
                     }
                     var item = new BaseInterval(numArray, periodId, _timeZone);

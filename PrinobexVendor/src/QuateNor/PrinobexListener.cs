@@ -288,9 +288,9 @@ namespace QuateNor
         internal void RequestSymbolString(string symbol, int depth)
         {
             dir = symbol;
-            string str1 = "DbaseRequest /GeoRegion={0} /Category={1} /StartAt={2} /ReqFund /ActReal";
-            string command1 = String.Format(str1, depth, 2, symbol);
-            string command2 = String.Format(str1, depth, 6, symbol);
+            string commandFormat = "DbaseRequest /GeoRegion={0} /Category={1} /StartAt={2} /ReqFund /ActReal";
+            string command1 = String.Format(commandFormat, depth, 2, symbol);
+            string command2 = String.Format(commandFormat, depth, 6, symbol);
             TickerApi.TApiSendCommand(command1);
             TickerApi.TApiSendCommand(command2);
         }
