@@ -36,7 +36,7 @@ namespace QuateNor
         /// </summary>
         private Hashtable secListCache = new Hashtable();
 
-        private string dir = "";
+        private string requestedSymbol = "";
         private ArrayList securityList = new ArrayList();
         /// <summary>
         /// MaxValue means no security-list scan is active. While a scan runs, this field and
@@ -279,7 +279,7 @@ namespace QuateNor
 
         internal string RequestSymbolString()
         {
-            return dir;
+            return requestedSymbol;
         }
         /// <summary>
         /// Sends two database requests with the same parameters, category 2 and category 6. The
@@ -287,7 +287,7 @@ namespace QuateNor
         /// </summary>
         internal void RequestSymbolString(string symbol, int depth)
         {
-            dir = symbol;
+            requestedSymbol = symbol;
             string commandFormat = "DbaseRequest /GeoRegion={0} /Category={1} /StartAt={2} /ReqFund /ActReal";
             string command1 = String.Format(commandFormat, depth, 2, symbol);
             string command2 = String.Format(commandFormat, depth, 6, symbol);

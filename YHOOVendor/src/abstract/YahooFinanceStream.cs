@@ -48,7 +48,7 @@ namespace @abstract
 
         private VendorMessageDelegate vendorMessageDelegate;
 
-        private System.Threading.Timer t;
+        private System.Threading.Timer updateTimer;
 
         int interval_delay;
 
@@ -173,7 +173,7 @@ namespace @abstract
 
             // A due time of 0 makes the first poll run at once. Later polls follow every
             // interval_delay milliseconds, on a thread-pool thread.
-            t = new System.Threading.Timer(this.UpdateQuotes, null, 0, interval_delay);
+            updateTimer = new System.Threading.Timer(this.UpdateQuotes, null, 0, interval_delay);
 
             _connected = true;
 
@@ -190,9 +190,9 @@ namespace @abstract
 
         public void Disconnect()
         {
-            t.Dispose();
+            updateTimer.Dispose();
 
-            t = null;
+            updateTimer = null;
             _connected = false;
 
             if (onDisconnectDelegate != null)
