@@ -1146,7 +1146,7 @@ namespace IBVendor
 				// A delete is sent as price 0. Closed is derived from the price, so a genuine zero
 				// price is also reported as closed.
 				case 2: // delete
-					quote.Price = (float)0;
+					quote.Price = 0;
 					break;
 				case 0: // insert
 					break;
