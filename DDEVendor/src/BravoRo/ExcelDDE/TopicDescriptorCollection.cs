@@ -12,7 +12,7 @@ namespace BravoRo.ExcelDDE
     {
         Hashtable _topications = new Hashtable();
         ArrayList _tArray = new ArrayList();
-        IntPtr topicString = IntPtr.Zero;
+        IntPtr conversation = IntPtr.Zero;
         string topic;
         uint id_inst;
 
@@ -48,7 +48,7 @@ namespace BravoRo.ExcelDDE
             uint dwResult = 0;
             IntPtr hData = UnsafeNative.DdeClientTransaction(
                 System.IntPtr.Zero, 0,
-                this.topicString_m(), hszItem,
+                this.GetConversation(), hszItem,
                 UnsafeNative.CF_TEXT,
                 UnsafeNative.XTYP_ADVSTART,
                 1000,
@@ -91,7 +91,7 @@ namespace BravoRo.ExcelDDE
                 uint dwResult = 0;
                 IntPtr hData = UnsafeNative.DdeClientTransaction(
                     System.IntPtr.Zero, 0,
-                    this.topicString_m(), hszItem,
+                    this.GetConversation(), hszItem,
                     UnsafeNative.CF_TEXT,
                     UnsafeNative.XTYP_ADVSTOP,
                     1000,
@@ -152,26 +152,25 @@ namespace BravoRo.ExcelDDE
             }
         }
     
-        internal uint id_inst_m()
+        internal uint GetInstanceId()
         {
             return id_inst;
         }
-        internal void id_inst_m(uint value)
+        internal void SetInstanceId(uint value)
         {
             this.id_inst = value;
         }
 
         /// <summary>
-        /// Despite its name, this holds the conversation handle from DdeConnect, not a string
-        /// handle.
+        /// The conversation handle from DdeConnect.
         /// </summary>
-        internal IntPtr topicString_m()
+        internal IntPtr GetConversation()
         {
-            return topicString;
+            return conversation;
         }
-        internal void topicString_m(IntPtr value)
+        internal void SetConversation(IntPtr value)
         {
-            this.topicString = value;
+            this.conversation = value;
         }
     
         public string Topic
@@ -226,10 +225,10 @@ namespace BravoRo.ExcelDDE
                 return Result.AlreadyExists;
             }
 
-            IntPtr hszServer = UnsafeNative.DdeCreateStringHandle(this.id_inst_m(), server, UnsafeNative.CP_WINANSI);
-            IntPtr hszTopic = UnsafeNative.DdeCreateStringHandle(this.id_inst_m(), topic, UnsafeNative.CP_WINANSI);
+            IntPtr hszServer = UnsafeNative.DdeCreateStringHandle(this.GetInstanceId(), server, UnsafeNative.CP_WINANSI);
+            IntPtr hszTopic = UnsafeNative.DdeCreateStringHandle(this.GetInstanceId(), topic, UnsafeNative.CP_WINANSI);
 
-            IntPtr hConv = UnsafeNative.DdeConnect(this.id_inst_m(), hszServer, hszTopic, IntPtr.Zero);
+            IntPtr hConv = UnsafeNative.DdeConnect(this.GetInstanceId(), hszServer, hszTopic, IntPtr.Zero);
 
             // Set even when the connect fails, so Request always goes to the most recently
             // attempted conversation, whatever topic it was.
@@ -237,15 +236,15 @@ namespace BravoRo.ExcelDDE
 
             if (hConv != IntPtr.Zero)
             {
-                descriptor.id_inst_m(this.id_inst_m());
-                descriptor.topicString_m(hConv);
+                descriptor.SetInstanceId(this.GetInstanceId());
+                descriptor.SetConversation(hConv);
 
                 _htTopicDescriptors.Add(topic, descriptor);
                 _tArray.Add(descriptor);
             }
 
-            UnsafeNative.DdeFreeStringHandle(this.id_inst_m(), hszServer);
-            UnsafeNative.DdeFreeStringHandle(this.id_inst_m(), hszTopic);
+            UnsafeNative.DdeFreeStringHandle(this.GetInstanceId(), hszServer);
+            UnsafeNative.DdeFreeStringHandle(this.GetInstanceId(), hszTopic);
 
             // Server and topic handles are freed in both outcomes because the conversation does
             // not need them after connecting.
@@ -258,7 +257,7 @@ namespace BravoRo.ExcelDDE
         /// </summary>
         public byte[] Request(string item, int timeout)
         {
-            IntPtr hszItem = UnsafeNative.DdeCreateStringHandle(this.id_inst_m(), item, UnsafeNative.CP_WINANSI);
+            IntPtr hszItem = UnsafeNative.DdeCreateStringHandle(this.GetInstanceId(), item, UnsafeNative.CP_WINANSI);
 
             try
             {
@@ -288,7 +287,7 @@ namespace BravoRo.ExcelDDE
             }
             finally
             {
-                UnsafeNative.DdeFreeStringHandle(this.id_inst_m(), hszItem);
+                UnsafeNative.DdeFreeStringHandle(this.GetInstanceId(), hszItem);
             }
         }
 
@@ -299,8 +298,8 @@ namespace BravoRo.ExcelDDE
             {
                 // Advise loops are stopped before the conversation they run on is closed.
                 descriptor.Dispose();
-                IntPtr topicString = descriptor.topicString_m();
-                UnsafeNative.DdeDisconnect(topicString);
+                IntPtr conversation = descriptor.GetConversation();
+                UnsafeNative.DdeDisconnect(conversation);
                 _htTopicDescriptors.Remove(topic);
                 _tArray.Remove(descriptor);
 
@@ -360,11 +359,11 @@ namespace BravoRo.ExcelDDE
             get { return (TopicDescriptor)_tArray[index]; }
         }
 
-        internal uint id_inst_m()
+        internal uint GetInstanceId()
         {
             return id_inst;
         }
-        internal void id_inst_m(uint value)
+        internal void SetInstanceId(uint value)
         {
             this.id_inst = value;
         }
