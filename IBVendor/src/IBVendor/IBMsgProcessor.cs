@@ -2273,7 +2273,7 @@ namespace IBVendor
 			return true;
 		}
 
-		private string GetI_Bar_Size_Setting(int index, int period)
+		private string GetDurationString(int index, int period)
 		{
 			// Minutes is index times period; GetHistory passes (period, count). Up to one day is
 			// expressed in seconds: 5 × 60 gives "18000 S". Longer spans count back across 07:00
@@ -2300,7 +2300,7 @@ namespace IBVendor
 			// The argument is not used; the end date is always the current local time.
 			return IntervalBuilder.FromDateTime(DateTime.Now);
 		}
-		private string GetII_Bar_Size_Setting(int period)
+		private string GetBarSizeSetting(int period)
 		{
 			if (period == 1)
 				return "1 min";
@@ -2325,9 +2325,9 @@ namespace IBVendor
 			lock (m_marketData)
 			{
 				string forDate = this.ConvertStartDateToString(from);
-				string stepDate = this.GetI_Bar_Size_Setting(period, count);
+				string stepDate = this.GetDurationString(period, count);
 				string internalSymbol = GetSubscribedId(symbol, historyType);
-				string timePeriod = GetII_Bar_Size_Setting(period);
+				string timePeriod = GetBarSizeSetting(period);
 				if (!m_marketData.ContainsKey(internalSymbol))
 				{
 					GetContractDetails(symbol, 4);
