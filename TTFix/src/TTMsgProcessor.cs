@@ -927,7 +927,7 @@ namespace TTVendor
             char side = lBuySell == 10000 ? '1' : '2';
             msgOrder.setChar(54, (sbyte)side);
 
-            // OpenClose (77) is always 'O'. GetOOM treats 'O' as an active order.
+            // OpenClose (77) is always 'O'. GetOpenOrderMessage treats 'O' as an active order.
             msgOrder.setChar(77, (sbyte)'O');
 
             char tif = GetTif(lTif);
@@ -1046,7 +1046,7 @@ namespace TTVendor
 
             int lOrdType = paramsTable.ContainsKey("lOrdType") ? (int)paramsTable["lOrdType"] : 0;
 
-            // The terminal's token is the gateway OrderID (tag 37), as set in GetOOM.
+            // The terminal's token is the gateway OrderID (tag 37), as set in GetOpenOrderMessage.
             string orderId = token.ToString();
 
             QuickFix42.OrderCancelReplaceRequest msgReplace = new QuickFix42.OrderCancelReplaceRequest();
@@ -1547,7 +1547,7 @@ namespace TTVendor
                 char status = (char)msg.getChar(39);
                 if (status == '0') // QuickFix.fields.OrdStatus.NEW
                 {
-                    com.bravoro.zendetro.message.OpenOrderMessage oom = GetOOM(msg);
+                    com.bravoro.zendetro.message.OpenOrderMessage oom = GetOpenOrderMessage(msg);
                     // Working orders are keyed by gateway OrderID (37). A replace or partial fill
                     // overwrites the cached report, so ReplaceOrder and GetOrders see the latest
                     // values.
@@ -1556,7 +1556,7 @@ namespace TTVendor
                 }
                 else if (status == '1') // QuickFix.fields.OrdStatus.PARTIALLY_FILLED
                 {
-                    com.bravoro.zendetro.message.OpenOrderMessage oom = GetOOM(msg);
+                    com.bravoro.zendetro.message.OpenOrderMessage oom = GetOpenOrderMessage(msg);
                     AddOrder(oom.OrderNumber, msg);
                     NotifyListeners(oom);
                     // Partial and full fills add only the last fill quantity (32) to the position,
@@ -1585,7 +1585,7 @@ namespace TTVendor
                 }
                 else if (status == '5') // QuickFix.fields.OrdStatus.REPLACED
                 {
-                    com.bravoro.zendetro.message.OpenOrderMessage oom = GetOOM(msg);
+                    com.bravoro.zendetro.message.OpenOrderMessage oom = GetOpenOrderMessage(msg);
                     AddOrder(oom.OrderNumber, msg);
                     NotifyListeners(oom);
                 }
@@ -1647,7 +1647,7 @@ namespace TTVendor
             }
         }
 
-        protected com.bravoro.zendetro.message.OpenOrderMessage GetOOM(QuickFix42.ExecutionReport msg)
+        protected com.bravoro.zendetro.message.OpenOrderMessage GetOpenOrderMessage(QuickFix42.ExecutionReport msg)
         {
             com.bravoro.zendetro.message.OpenOrderMessage oom = new com.bravoro.zendetro.message.OpenOrderMessage();
             oom.Token = oom.OrderNumber = msg.getString(37);

@@ -359,7 +359,7 @@ namespace Integral
         /// Builds the open-order view from an execution report. Token and OrderNumber are both the
         /// venue OrderID, which is also the key for the order cache and for later removal.
         /// </summary>
-        protected OpenOrderMessage GetOOM(QuickFix43.ExecutionReport msg)
+        protected OpenOrderMessage GetOpenOrderMessage(QuickFix43.ExecutionReport msg)
         {
             OpenOrderMessage oom = new OpenOrderMessage();
             oom.Token = oom.OrderNumber = msg.getString(Tags.OrderID);
@@ -408,7 +408,7 @@ namespace Integral
         }
 
         /// <summary>
-        /// Only Token carries data. It must equal the OrderID that GetOOM uses as Token, so that
+        /// Only Token carries data. It must equal the OrderID that GetOpenOrderMessage uses as Token, so that
         /// the terminal removes the same order.
         /// </summary>
         protected RemoveOrderMessage GetRemoveOrderMessage(QuickFix43.ExecutionReport msg)
@@ -470,7 +470,7 @@ namespace Integral
 
                 if (status == '0')//New
                 {
-                    OpenOrderMessage oom = GetOOM(msg);
+                    OpenOrderMessage oom = GetOpenOrderMessage(msg);
 
                     // The raw report is cached under the venue OrderID. CancelOrder and
                     // ReplaceOrder read ClOrdID, Side and Symbol from it.
@@ -480,7 +480,7 @@ namespace Integral
                 }                
                 else if (status == '1')//Partially filled
                 {
-                    OpenOrderMessage oom = GetOOM(msg);
+                    OpenOrderMessage oom = GetOpenOrderMessage(msg);
 
                     AddOrder(oom.OrderNumber, msg);
 
@@ -521,7 +521,7 @@ namespace Integral
                 }
                 else if (status == '5')//Replaced
                 {
-                    OpenOrderMessage oom = GetOOM(msg);
+                    OpenOrderMessage oom = GetOpenOrderMessage(msg);
 
                     AddOrder(oom.OrderNumber, msg);
 
