@@ -254,11 +254,11 @@ namespace DalriRia
 			m3RemoteReq.h.hHist			= 0;
 			//symbol
 			m3RemoteReq.h.szSymbol		= symbol;
-			int pr = 0;
+			int timePeriod = 0;
 			//type period
-			m3RemoteReq.h.iFileType		= MIROLIAHistoryUtils.m2p(period, ref pr);
+			m3RemoteReq.h.iFileType		= MIROLIAHistoryUtils.GetFileType(period, ref timePeriod);
 			m3RemoteReq.h.lStartTime	= 0;
-			m3RemoteReq.h.lTimePeriod	= pr;
+			m3RemoteReq.h.lTimePeriod	= timePeriod;
 			m3RemoteReq.h.dwMax			= (uint)count;
 			m3RemoteReq.h.bCompress		= 1;
 

@@ -16,18 +16,18 @@ namespace DalriRia
         /// The request's file type and time period for a period in minutes, read the way
         /// MIROLIAHistoryStream.ProcessResponce reads the answer: 0 daily, 1440 weekly, else minutes.
         /// </summary>
-        public static int m2p(int period, ref int pr)
+        public static int GetFileType(int period, ref int timePeriod)
         {
             switch (period)
             {
                 case 0:
-                    pr = (int)Periods.BarPeriod.Day;
+                    timePeriod = (int)Periods.BarPeriod.Day;
                     return (int)Interop.HistoryType.DailyBars;
                 case 1440:
-                    pr = (int)Periods.BarPeriod.Week;
+                    timePeriod = (int)Periods.BarPeriod.Week;
                     return (int)Interop.HistoryType.DailyBars;
                 default:
-                    pr = period;
+                    timePeriod = period;
                     return (int)Interop.HistoryType.MinuteBars;
             }
         }
