@@ -13,29 +13,29 @@ internal struct Block
     /// character. Longer text is cut off when it is copied to native memory.
     /// </summary>
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
-    internal string Title;
+    internal string Account;
     /// <summary>
     /// UnmanagedType.Bool is a 4-byte integer, not a 1-byte value, so each flag adds 4 bytes to the
     /// record.
     /// </summary>
     [MarshalAs(UnmanagedType.Bool)]
-    internal bool IsVisible;
-    internal int Level;
+    internal bool DayTrader;
+    internal int RoundTrips;
     [MarshalAs(UnmanagedType.Bool)]
-    internal bool IsLocked;
+    internal bool ClosingTransactionsOnly;
     [MarshalAs(UnmanagedType.Bool)]
-    internal bool IsHidden;
+    internal bool InCall;
     [MarshalAs(UnmanagedType.Bool)]
-    internal bool IsReadOnly;
+    internal bool InPotentialCall;
     /// <summary>
     /// Each value is kept as 8 raw bytes, not as a double field. This keeps the byte layout exact
     /// and avoids alignment padding, because a byte array aligns on 1 byte.
     /// </summary>
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure01;
+    private byte[] rawCashBalance;
     /// <summary>
-    /// Byte count of the whole record: Title 32, five 4-byte fields (four flags and Level) 20,
-    /// fifty 8-byte values 400, Notes 320. That gives 772, which is 0x304. Keep this in step with
+    /// Byte count of the whole record: Account 32, five 4-byte fields (four flags and RoundTrips) 20,
+    /// fifty 8-byte values 400, Reserved 320. That gives 772, which is 0x304. Keep this in step with
     /// the fields.
     /// </summary>
     internal static int Size()
@@ -47,307 +47,307 @@ internal struct Block
     /// Reads the 8 bytes as an IEEE double in the machine's byte order. This throws if the array is
     /// null, as it is on a default instance that was never filled from native memory.
     /// </summary>
-    internal double Measure01()
+    internal double CashBalance()
     {
-        return BitConverter.ToDouble(this.rawMeasure01, 0);
+        return BitConverter.ToDouble(this.rawCashBalance, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure02;
-    internal double Measure02()
+    private byte[] rawCashBalanceChange;
+    internal double CashBalanceChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure02, 0);
+        return BitConverter.ToDouble(this.rawCashBalanceChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure03;
-    internal double Measure03()
+    private byte[] rawMoneyMarketBalance;
+    internal double MoneyMarketBalance()
     {
-        return BitConverter.ToDouble(this.rawMeasure03, 0);
+        return BitConverter.ToDouble(this.rawMoneyMarketBalance, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure04;
-    internal double Measure04()
+    private byte[] rawMoneyMarketBalanceChange;
+    internal double MoneyMarketBalanceChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure04, 0);
+        return BitConverter.ToDouble(this.rawMoneyMarketBalanceChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure05;
-    internal double Measure05()
+    private byte[] rawLongStockValue;
+    internal double LongStockValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure05, 0);
+        return BitConverter.ToDouble(this.rawLongStockValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure06;
-    internal double Measure06()
+    private byte[] rawLongStockValueChange;
+    internal double LongStockValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure06, 0);
+        return BitConverter.ToDouble(this.rawLongStockValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure07;
-    internal double Measure07()
+    private byte[] rawLongOptionValue;
+    internal double LongOptionValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure07, 0);
+        return BitConverter.ToDouble(this.rawLongOptionValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure08;
-    internal double Measure08()
+    private byte[] rawLongOptionValueChange;
+    internal double LongOptionValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure08, 0);
+        return BitConverter.ToDouble(this.rawLongOptionValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure09;
-    internal double Measure09()
+    private byte[] rawShortOptionValue;
+    internal double ShortOptionValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure09, 0);
+        return BitConverter.ToDouble(this.rawShortOptionValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure10;
-    internal double Measure10()
+    private byte[] rawShortOptionValueChange;
+    internal double ShortOptionValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure10, 0);
+        return BitConverter.ToDouble(this.rawShortOptionValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure11;
-    internal double Measure11()
+    private byte[] rawMutualFundValue;
+    internal double MutualFundValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure11, 0);
+        return BitConverter.ToDouble(this.rawMutualFundValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure12;
-    internal double Measure12()
+    private byte[] rawMutualFundValueChange;
+    internal double MutualFundValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure12, 0);
+        return BitConverter.ToDouble(this.rawMutualFundValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure13;
-    internal double Measure13()
+    private byte[] rawBondValue;
+    internal double BondValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure13, 0);
+        return BitConverter.ToDouble(this.rawBondValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure14;
-    internal double Measure14()
+    private byte[] rawBondValueChange;
+    internal double BondValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure14, 0);
+        return BitConverter.ToDouble(this.rawBondValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure15;
-    internal double Measure15()
+    private byte[] rawAccountValue;
+    internal double AccountValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure15, 0);
+        return BitConverter.ToDouble(this.rawAccountValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure16;
-    internal double Measure16()
+    private byte[] rawAccountValueChange;
+    internal double AccountValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure16, 0);
+        return BitConverter.ToDouble(this.rawAccountValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure17;
-    internal double Measure17()
+    private byte[] rawPendingDeposits;
+    internal double PendingDeposits()
     {
-        return BitConverter.ToDouble(this.rawMeasure17, 0);
+        return BitConverter.ToDouble(this.rawPendingDeposits, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure18;
-    internal double Measure18()
+    private byte[] rawPendingDepositsChange;
+    internal double PendingDepositsChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure18, 0);
+        return BitConverter.ToDouble(this.rawPendingDepositsChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure19;
-    internal double Measure19()
+    private byte[] rawShortBalance;
+    internal double ShortBalance()
     {
-        return BitConverter.ToDouble(this.rawMeasure19, 0);
+        return BitConverter.ToDouble(this.rawShortBalance, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure20;
-    internal double Measure20()
+    private byte[] rawShortBalanceChange;
+    internal double ShortBalanceChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure20, 0);
+        return BitConverter.ToDouble(this.rawShortBalanceChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure21;
-    internal double Measure21()
+    private byte[] rawMarginBalance;
+    internal double MarginBalance()
     {
-        return BitConverter.ToDouble(this.rawMeasure21, 0);
+        return BitConverter.ToDouble(this.rawMarginBalance, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure22;
-    internal double Measure22()
+    private byte[] rawMarginBalanceChange;
+    internal double MarginBalanceChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure22, 0);
+        return BitConverter.ToDouble(this.rawMarginBalanceChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure23;
-    internal double Measure23()
+    private byte[] rawShortStockValue;
+    internal double ShortStockValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure23, 0);
+        return BitConverter.ToDouble(this.rawShortStockValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure24;
-    internal double Measure24()
+    private byte[] rawShortStockValueChange;
+    internal double ShortStockValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure24, 0);
+        return BitConverter.ToDouble(this.rawShortStockValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure25;
-    internal double Measure25()
+    private byte[] rawLongMarginableValue;
+    internal double LongMarginableValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure25, 0);
+        return BitConverter.ToDouble(this.rawLongMarginableValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure26;
-    internal double Measure26()
+    private byte[] rawLongMarginableValueChange;
+    internal double LongMarginableValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure26, 0);
+        return BitConverter.ToDouble(this.rawLongMarginableValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure27;
-    internal double Measure27()
+    private byte[] rawShortMarginableValue;
+    internal double ShortMarginableValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure27, 0);
+        return BitConverter.ToDouble(this.rawShortMarginableValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure28;
-    internal double Measure28()
+    private byte[] rawShortMarginableValueChange;
+    internal double ShortMarginableValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure28, 0);
+        return BitConverter.ToDouble(this.rawShortMarginableValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure29;
-    internal double Measure29()
+    private byte[] rawMarginEquity;
+    internal double MarginEquity()
     {
-        return BitConverter.ToDouble(this.rawMeasure29, 0);
+        return BitConverter.ToDouble(this.rawMarginEquity, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure30;
-    internal double Measure30()
+    private byte[] rawMarginEquityChange;
+    internal double MarginEquityChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure30, 0);
+        return BitConverter.ToDouble(this.rawMarginEquityChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure31;
-    internal double Measure31()
+    private byte[] rawEquityPercentage;
+    internal double EquityPercentage()
     {
-        return BitConverter.ToDouble(this.rawMeasure31, 0);
+        return BitConverter.ToDouble(this.rawEquityPercentage, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure32;
-    internal double Measure32()
+    private byte[] rawEquityPercentageChange;
+    internal double EquityPercentageChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure32, 0);
+        return BitConverter.ToDouble(this.rawEquityPercentageChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure33;
-    internal double Measure33()
+    private byte[] rawMaintenanceRequirement;
+    internal double MaintenanceRequirement()
     {
-        return BitConverter.ToDouble(this.rawMeasure33, 0);
+        return BitConverter.ToDouble(this.rawMaintenanceRequirement, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure34;
-    internal double Measure34()
+    private byte[] rawMaintenanceRequirementChange;
+    internal double MaintenanceRequirementChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure34, 0);
+        return BitConverter.ToDouble(this.rawMaintenanceRequirementChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure35;
-    internal double Measure35()
+    private byte[] rawMaintenanceCallValue;
+    internal double MaintenanceCallValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure35, 0);
+        return BitConverter.ToDouble(this.rawMaintenanceCallValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure36;
-    internal double Measure36()
+    private byte[] rawMaintenanceCallValueChange;
+    internal double MaintenanceCallValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure36, 0);
+        return BitConverter.ToDouble(this.rawMaintenanceCallValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure37;
-    internal double Measure37()
+    private byte[] rawRegulationTCallValue;
+    internal double RegulationTCallValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure37, 0);
+        return BitConverter.ToDouble(this.rawRegulationTCallValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure38;
-    internal double Measure38()
+    private byte[] rawRegulationTCallValueChange;
+    internal double RegulationTCallValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure38, 0);
+        return BitConverter.ToDouble(this.rawRegulationTCallValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure39;
-    internal double Measure39()
+    private byte[] rawDayTradingCallValue;
+    internal double DayTradingCallValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure39, 0);
+        return BitConverter.ToDouble(this.rawDayTradingCallValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure40;
-    internal double Measure40()
+    private byte[] rawDayTradingCallValueChange;
+    internal double DayTradingCallValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure40, 0);
+        return BitConverter.ToDouble(this.rawDayTradingCallValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure41;
-    internal double Measure41()
+    private byte[] rawCashDebitCallValue;
+    internal double CashDebitCallValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure41, 0);
+        return BitConverter.ToDouble(this.rawCashDebitCallValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure42;
-    internal double Measure42()
+    private byte[] rawCashDebitCallValueChange;
+    internal double CashDebitCallValueChange()
     {
-        return BitConverter.ToDouble(this.rawMeasure42, 0);
+        return BitConverter.ToDouble(this.rawCashDebitCallValueChange, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure43;
-    internal double Measure43()
+    private byte[] rawCashForWithdrawal;
+    internal double CashForWithdrawal()
     {
-        return BitConverter.ToDouble(this.rawMeasure43, 0);
+        return BitConverter.ToDouble(this.rawCashForWithdrawal, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure44;
-    internal double Measure44()
+    private byte[] rawUnsettledCash;
+    internal double UnsettledCash()
     {
-        return BitConverter.ToDouble(this.rawMeasure44, 0);
+        return BitConverter.ToDouble(this.rawUnsettledCash, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure45;
-    internal double Measure45()
+    private byte[] rawNonMarginableFunds;
+    internal double NonMarginableFunds()
     {
-        return BitConverter.ToDouble(this.rawMeasure45, 0);
+        return BitConverter.ToDouble(this.rawNonMarginableFunds, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure46;
-    internal double Measure46()
+    private byte[] rawDayEquityCallValue;
+    internal double DayEquityCallValue()
     {
-        return BitConverter.ToDouble(this.rawMeasure46, 0);
+        return BitConverter.ToDouble(this.rawDayEquityCallValue, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure47;
-    internal double Measure47()
+    private byte[] rawOptionBuyingPower;
+    internal double OptionBuyingPower()
     {
-        return BitConverter.ToDouble(this.rawMeasure47, 0);
+        return BitConverter.ToDouble(this.rawOptionBuyingPower, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure48;
-    internal double Measure48()
+    private byte[] rawStockBuyingPower;
+    internal double StockBuyingPower()
     {
-        return BitConverter.ToDouble(this.rawMeasure48, 0);
+        return BitConverter.ToDouble(this.rawStockBuyingPower, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure49;
-    internal double Measure49()
+    private byte[] rawDayTradingBuyingPower;
+    internal double DayTradingBuyingPower()
     {
-        return BitConverter.ToDouble(this.rawMeasure49, 0);
+        return BitConverter.ToDouble(this.rawDayTradingBuyingPower, 0);
     }
     [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-    private byte[] rawMeasure50;
-    internal double Measure50()
+    private byte[] rawAvailableFundsForTrading;
+    internal double AvailableFundsForTrading()
     {
-        return BitConverter.ToDouble(this.rawMeasure50, 0);
+        return BitConverter.ToDouble(this.rawAvailableFundsForTrading, 0);
     }
     /// <summary>
     /// Last field. It takes 320 bytes, the largest single part of the 772-byte total.
     /// </summary>
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x140)]
-    internal string Notes;
+    internal string Reserved;
 }
