@@ -1725,13 +1725,13 @@ namespace DortaDor
             {
                 ContactRecord record = (ContactRecord)records[i];
                 PositionMessage position = new PositionMessage();
-                position.Account = record.FirstName;
-                position.Symbol = record.LastName;
+                position.Account = record.Account;
+                position.Symbol = record.Symbol;
                 position.PositionId = "";
-                position.OpenPrice = (float)record.ChunkTwoValue();
+                position.OpenPrice = (float)record.OpenPrice();
                 // Any side other than "LONG" is treated as a sell position.
                 position.OperationType = record.Side == "LONG" ? ORDER_BUY : ORDER_SELL;
-                position.Amount = position.OperationType == ORDER_BUY ? (float)record.ChunkThreeValue() : -(float)record.ChunkThreeValue();
+                position.Amount = position.OperationType == ORDER_BUY ? (float)record.Quantity() : -(float)record.Quantity();
                 position.CloseableShares = position.Amount;
                 result.Add(position);
             }

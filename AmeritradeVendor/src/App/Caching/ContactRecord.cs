@@ -11,9 +11,9 @@ namespace App.Caching
     internal partial struct ContactRecord
     {
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
-        internal string FirstName;
+        internal string Account;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
-        internal string LastName;
+        internal string Symbol;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
         internal string Address;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x40)]
@@ -36,9 +36,9 @@ namespace App.Caching
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=12)]
         internal string SecondKey;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-        private byte[] rawChunkTwo;
+        private byte[] rawOpenPrice;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
-        private byte[] rawChunkThree;
+        private byte[] rawQuantity;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=4)]
         internal string SuffixCode;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
@@ -46,7 +46,7 @@ namespace App.Caching
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x1c)]
         internal string Remark;
         /// <summary>
-        /// Byte count: names and address 96, Comment 64, KindCode 4, FirstKey 12, Index 4, four
+        /// Byte count: Account, Symbol and Address 96, Comment 64, KindCode 4, FirstKey 12, Index 4, four
         /// 8-byte chunks 32, SecondKey 12, SuffixCode 4, Remark 28. That gives 256, which is 0x100.
         /// </summary>
         internal static int Size()
@@ -62,13 +62,13 @@ namespace App.Caching
         {
             return BitConverter.ToDouble(this.rawChunkOne, 0);
         }
-        internal double ChunkTwoValue()
+        internal double OpenPrice()
         {
-            return BitConverter.ToDouble(this.rawChunkTwo, 0);
+            return BitConverter.ToDouble(this.rawOpenPrice, 0);
         }
-        internal double ChunkThreeValue()
+        internal double Quantity()
         {
-            return BitConverter.ToDouble(this.rawChunkThree, 0);
+            return BitConverter.ToDouble(this.rawQuantity, 0);
         }
         internal double ChunkFourValue()
         {
