@@ -2,20 +2,20 @@ using System;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Fixed native layout of one quote record from the vendor. Field order and every SizeConst set
+/// Fixed native layout of one order record from the vendor. Field order and every SizeConst set
 /// each field's offset, so any insertion, removal or resize moves every field after it.
 /// </summary>
 internal struct QuoteRecord {
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string Symbol;
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string Exchange;
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string Currency;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string Account;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string OrderNumber;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string BoundToOrderId;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string Isin;
     /// <summary>
     /// UnmanagedType.Bool marshals as a 4-byte integer, not 1 byte. Any nonzero value reads as
     /// true.
     /// </summary>
     [MarshalAs(UnmanagedType.Bool)] internal bool IsActive;
-    [MarshalAs(UnmanagedType.Bool)] internal bool IsTradable;
+    [MarshalAs(UnmanagedType.Bool)] internal bool IsReplaceable;
     [MarshalAs(UnmanagedType.Bool)] internal bool IsHalted;
     [MarshalAs(UnmanagedType.Bool)] internal bool IsDelisted;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string Venue;
@@ -36,9 +36,9 @@ internal struct QuoteRecord {
     /// ByValArray with SizeConst = 8 makes each one occupy exactly 8 inline bytes.
     /// </summary>
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] openBytes;
-    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] closeBytes;
-    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] highBytes;
-    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] lowBytes;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] orderQuantityBytes;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] priceBytes;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] stopPriceBytes;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string TradeFlag;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 12)] internal string TradeDate;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 12)] internal string TradeTime;
@@ -53,7 +53,7 @@ internal struct QuoteRecord {
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]internal string Attribute8;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]internal string Attribute9;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]internal string Attribute10;
-    internal int Depth;
+    internal int DisplayQuantity;
     internal int Rank;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] bidBytes;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] askBytes;
@@ -61,15 +61,15 @@ internal struct QuoteRecord {
     internal int Quantity;
     internal int Lot;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 8)] internal string Condition;
-    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] volumeBytes;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] sharesFilledBytes;
     /// <summary>
-    /// Trailing padding that pads the record out to the size Size() reports.
+    /// The order's symbol.
     /// </summary>
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string InstrumentName;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] internal string Symbol;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string Side;
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string OrderKind;
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string Duration;
-    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 8)] internal string RouteName;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string OrderType;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string TimeInForce;
+    [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 8)] internal string Route;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] private byte[] averageFillBytes;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)] internal string UpdateTime;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)] internal string Reserved;
@@ -84,11 +84,11 @@ internal struct QuoteRecord {
     /// to decode correctly.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName] internal double OpenPrice() { return BitConverter.ToDouble( openBytes, 0 ); }
-    [System.Runtime.CompilerServices.SpecialName] internal double ClosePrice() { return BitConverter.ToDouble( closeBytes, 0 ); }
-    [System.Runtime.CompilerServices.SpecialName] internal double HighPrice() { return BitConverter.ToDouble( highBytes, 0 ); }
-    [System.Runtime.CompilerServices.SpecialName] internal double LowPrice() { return BitConverter.ToDouble( lowBytes, 0 ); }
+    [System.Runtime.CompilerServices.SpecialName] internal double OrderQuantity() { return BitConverter.ToDouble( orderQuantityBytes, 0 ); }
+    [System.Runtime.CompilerServices.SpecialName] internal double Price() { return BitConverter.ToDouble( priceBytes, 0 ); }
+    [System.Runtime.CompilerServices.SpecialName] internal double StopPrice() { return BitConverter.ToDouble( stopPriceBytes, 0 ); }
     [System.Runtime.CompilerServices.SpecialName] internal double Bid() { return BitConverter.ToDouble( bidBytes, 0 ); }
     [System.Runtime.CompilerServices.SpecialName] internal double Ask() { return BitConverter.ToDouble( askBytes, 0 ); }
-    [System.Runtime.CompilerServices.SpecialName] internal double Volume() { return BitConverter.ToDouble( volumeBytes, 0 ); }
+    [System.Runtime.CompilerServices.SpecialName] internal double SharesFilled() { return BitConverter.ToDouble( sharesFilledBytes, 0 ); }
     [System.Runtime.CompilerServices.SpecialName] internal double AverageFillPrice() { return BitConverter.ToDouble( averageFillBytes, 0 ); }
 }

@@ -1777,23 +1777,23 @@ namespace DortaDor
                 foreach (QuoteRecord record in records)
                 {
                     OpenOrderMessage message = new OpenOrderMessage();
-                    message.Account = record.Symbol;
-                    message.OrderNumber = record.Exchange;
-                    message.Quantity = (float)record.ClosePrice();
-                    message.Symbol = record.InstrumentName;
+                    message.Account = record.Account;
+                    message.OrderNumber = record.OrderNumber;
+                    message.Quantity = (float)record.OrderQuantity();
+                    message.Symbol = record.Symbol;
                     message.BuySell = GetBuySell(record.Side);
-                    message.OrderType = GetOrdType(record.OrderKind);
-                    message.TimeInForce = GetTimeInForce(record.Duration);
-                    message.Route = record.RouteName;
-                    message.BoundToOrderId = record.Currency;
-                    // Stop orders report their stop level from LowPrice. All other types use
-                    // HighPrice.
-                    message.Price = message.OrderType == ORDER_ORDTYPE_STOP ? (float)record.LowPrice() : (float)record.HighPrice();
+                    message.OrderType = GetOrdType(record.OrderType);
+                    message.TimeInForce = GetTimeInForce(record.TimeInForce);
+                    message.Route = record.Route;
+                    message.BoundToOrderId = record.BoundToOrderId;
+                    // Stop orders report their stop level from StopPrice. All other types use
+                    // Price.
+                    message.Price = message.OrderType == ORDER_ORDTYPE_STOP ? (float)record.StopPrice() : (float)record.Price();
                     message.Active = record.IsActive;
-                    message.Replaceable = record.IsTradable;
-                    message.DisplayQuantity = record.Depth;
+                    message.Replaceable = record.IsReplaceable;
+                    message.DisplayQuantity = record.DisplayQuantity;
                     message.EverageFilledPrice = (float)record.AverageFillPrice();
-                    message.SharesFilled = (float)record.Volume();
+                    message.SharesFilled = (float)record.SharesFilled();
                     message.UTCDateTime = ParseDate(record.UpdateTime);
                     message.Time = message.UTCDateTime.ToString();
 
