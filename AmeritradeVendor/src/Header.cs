@@ -6,15 +6,15 @@ using System.Runtime.InteropServices;
 internal partial struct Header
 {
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
-    internal string Caption;
+    internal string AccountId;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x40)]
-    internal string Summary;
+    internal string UserId;
     [MarshalAs(UnmanagedType.Bool)]
-    internal bool IsEnabled;
+    internal bool Associated;
     [MarshalAs(UnmanagedType.Bool)]
-    internal bool IsDirty;
+    internal bool Unified;
     [MarshalAs(UnmanagedType.Bool)]
-    internal bool IsPinned;
+    internal bool Express;
     [MarshalAs(UnmanagedType.Bool)]
     internal bool Flag01;
     [MarshalAs(UnmanagedType.Bool)]
@@ -36,7 +36,7 @@ internal partial struct Header
     /// <summary>
     /// The only plain int here, placed between the flags. It adds 4 bytes at offset 144.
     /// </summary>
-    internal int Depth;
+    internal int Timeout;
     [MarshalAs(UnmanagedType.Bool)]
     internal bool Flag10;
     [MarshalAs(UnmanagedType.Bool)]
@@ -46,15 +46,15 @@ internal partial struct Header
     [MarshalAs(UnmanagedType.Bool)]
     internal bool Flag13;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=4)]
-    internal string Code;
+    internal string Professional;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=8)]
-    internal string Tag;
+    internal string OptTradingAuth;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x20)]
-    internal string Label;
+    internal string Customer;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x24)]
     internal string Identifier;
     /// <summary>
-    /// Byte count: text 32+64, twelve flags 48, Depth 4, four flags 16, then text 4+8+32+36. That
+    /// Byte count: text 32+64, twelve flags 48, Timeout 4, four flags 16, then text 4+8+32+36. That
     /// gives 244, which is 0xF4.
     /// </summary>
     internal static int Size()

@@ -759,8 +759,8 @@ namespace DortaDor
             {
                 // Only the first account in dictionary order supplies the user and pin values.
                 Header state = AccountStates[0];
-                parameters["user"] = state.Summary;
-                parameters["pin"] = state.Caption;
+                parameters["user"] = state.UserId;
+                parameters["pin"] = state.AccountId;
             }
             parameters["password"] = _password;
             return parameters;
@@ -1413,7 +1413,7 @@ namespace DortaDor
                 Block info = (Block)accountInfoObj;
                 string userId = info.Account;
                 // Only balance updates for accounts loaded by GetAccounts are forwarded. The Block
-                // Account is matched against the Caption key.
+                // Account is matched against the AccountId key.
                 if (accounts.ContainsKey(userId))
                 {
                     LORDATECAccountStatusMessage account = CreateAccountStatusMessage(accounts[userId], info);
@@ -1486,11 +1486,11 @@ namespace DortaDor
                         Marshal.FreeHGlobal(pTapiAccountUser);
 
                         LORDATECAccountStatusMessage accountStatus = CreateAccountStatusMessage(state, info);
-                        // The key is the state Caption. Dictionary.Add throws if two ids return
-                        // the same Caption, and the rest of the list is lost.
+                        // The key is the state AccountId. Dictionary.Add throws if two ids return
+                        // the same AccountId, and the rest of the list is lost.
                         lock (accounts)
                         {
-                            accounts.Add(state.Caption, state);
+                            accounts.Add(state.AccountId, state);
                         }
                         if (!list.Contains(accountStatus))
                         {
@@ -1520,18 +1520,18 @@ namespace DortaDor
 
         /// <summary>
         /// Copies the native account blocks into one status message. The customer name is the
-        /// Label, or the Summary when the Label is empty.
+        /// Customer, or the UserId when the Customer is empty.
         /// </summary>
         private static LORDATECAccountStatusMessage CreateAccountStatusMessage(Header state, Block info)
         {
             LORDATECAccountStatusMessage message = new LORDATECAccountStatusMessage();
-            if (String.IsNullOrEmpty(state.Label))
+            if (String.IsNullOrEmpty(state.Customer))
             {
-                message.BstrCustomer = state.Summary;
+                message.BstrCustomer = state.UserId;
             }
             else
             {
-                message.BstrCustomer = state.Label;
+                message.BstrCustomer = state.Customer;
             }
             message.Login = message.BstrCustomer;
             message.BstrAccount = info.Account;
@@ -1593,8 +1593,8 @@ namespace DortaDor
             message.UnsettledCash = info.UnsettledCash();
             message.AMEXDelayed = state.HasAmexDelayed;
             message.APEX = state.IsApex;
-            message.Associated = state.IsEnabled;
-            message.Express = state.IsPinned;
+            message.Associated = state.Associated;
+            message.Express = state.Express;
             message.Level1 = state.HasLevel1;
             message.Level2 = state.HasLevel2;
             message.MarginTrading = state.HasMarginTrading;
@@ -1606,10 +1606,10 @@ namespace DortaDor
             message.StkDirect = state.HasStkDirect;
             message.StockTrading = state.HasStockTrading;
             message.StreamingNews = state.HasStreamingNews;
-            message.Unified = state.IsDirty;
-            message.OptTradingAuth = state.Tag;
-            message.Professional = state.Code;
-            message.Timeout = state.Depth;
+            message.Unified = state.Unified;
+            message.OptTradingAuth = state.OptTradingAuth;
+            message.Professional = state.Professional;
+            message.Timeout = state.Timeout;
             return message;
         }
 
@@ -1630,9 +1630,9 @@ namespace DortaDor
                 }
                 foreach (Header state in states)
                 {
-                    TAPILibInvoke.RequestSubscribeSymbol(_session, state.Caption, "");
-                    TAPILibInvoke.RequestBalancesAndPositions(_session, state.Caption);
-                    TAPILibInvoke.RequestLastOrderStatus(_session, state.Caption);
+                    TAPILibInvoke.RequestSubscribeSymbol(_session, state.AccountId, "");
+                    TAPILibInvoke.RequestBalancesAndPositions(_session, state.AccountId);
+                    TAPILibInvoke.RequestLastOrderStatus(_session, state.AccountId);
                 }
             }
         }
