@@ -158,10 +158,10 @@ namespace DortaDor
         /// L1 message
         /// </summary>
         /// <param name="p"></param>
-        /// <param name="hash1"></param>
-        /// <param name="hash4"></param>
+        /// <param name="quote1Messages"></param>
+        /// <param name="quote4Messages"></param>
         /// <returns></returns>
-        public static unsafe QuoteMessage getL1Message(IntPtr p, Hashtable hash1, Hashtable hash4)
+        public static unsafe QuoteMessage getL1Message(IntPtr p, Hashtable quote1Messages, Hashtable quote4Messages)
         {
             try
             {
@@ -172,8 +172,8 @@ namespace DortaDor
                 Int64 Via = Utils.LongFromPointer(d, 40);
                 // The symbol takes the first 32 bytes and is the key into both caches.
                 String sym = Utils.StringFromPointer(d, 0, 32);
-                // A symbol found in hash4 is treated as an option quote and never reaches hash1.
-                Quote4Message t4 = hash4[sym] as Quote4Message;
+                // A symbol found in quote4Messages is treated as an option quote and never reaches quote1Messages.
+                Quote4Message t4 = quote4Messages[sym] as Quote4Message;
                 if (t4 != null)
                 {
                     if ((Have & 0x01) > 0)
@@ -267,13 +267,13 @@ namespace DortaDor
                     return t4;
                 }
 
-                // hash1 entries are created on first sight and updated in place, so each update
+                // quote1Messages entries are created on first sight and updated in place, so each update
                 // returns the same cached object for that symbol.
-                Quote1Message temp = (Quote1Message)hash1[sym];
+                Quote1Message temp = (Quote1Message)quote1Messages[sym];
                 if (temp == null)
                 {
                     temp = new Quote1Message();
-                    hash1[sym] = temp;
+                    quote1Messages[sym] = temp;
                     temp.Symbol = sym;
                 }
 
