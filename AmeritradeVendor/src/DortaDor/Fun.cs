@@ -235,8 +235,8 @@ namespace DortaDor
                     }
                     if ((Have & 0x40000) > 0 || (Have & 0x100000) > 0)
                     {
-                        Int32 temp1 = Utils.IntFromPointer(d, 160);
-                        Int32 temp2 = Utils.IntFromPointer(d, 168);
+                        Int32 exchangeTimeSecs = Utils.IntFromPointer(d, 160);
+                        Int32 downloadedTimeUs = Utils.IntFromPointer(d, 168);
                     }
                     // The option Greeks and open interest use the high bits of the mask, above bit
                     // 40.
@@ -338,8 +338,8 @@ namespace DortaDor
                 }
                 if ((Have & 0x40000) > 0 || (Have & 0x100000) > 0)
                 {
-                    Int32 temp1 = Utils.IntFromPointer(d, 160);//Exchange_TimeSecs
-                    Int32 temp2 = Utils.IntFromPointer(d, 168);//Downloaded_TimeUS
+                    Int32 exchangeTimeSecs = Utils.IntFromPointer(d, 160);//Exchange_TimeSecs
+                    Int32 downloadedTimeUs = Utils.IntFromPointer(d, 168);//Downloaded_TimeUS
                 }
                 return temp;
             }
