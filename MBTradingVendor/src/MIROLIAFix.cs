@@ -54,7 +54,7 @@ namespace DalriRia
 
     public class FixTrailerWriter
     {
-        public static int GetTrailerLegth()
+        public static int GetTrailerLength()
         {
             return new FixTag(10, "000").ToString().Length;
         }

@@ -113,7 +113,7 @@ namespace DalriRia
 
 		public int GetHistoryMessageLength(int bodyLength)
 		{
-			return Vendor.data.SessionClient.getHeaderLength() + bodyLength + FixTrailerWriter.GetTrailerLegth();
+			return Vendor.data.SessionClient.getHeaderLength() + bodyLength + FixTrailerWriter.GetTrailerLength();
 		}
 
 		private ArrayList ParseBaseIntervals(DataBuffer buffer, string symbol, int period)

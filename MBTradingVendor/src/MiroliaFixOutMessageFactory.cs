@@ -11,7 +11,7 @@ namespace DalriRia
 	*/
 	public class MiroliaFixOutMessageFactory
 	{
-		public static MIROLIAMessage GetFixHeartMeatMessage(string login)
+		public static MIROLIAMessage GetFixHeartbeatMessage(string login)
 		{
 			// Heartbeat carries only the login in tag 100, using message type '9'.
 			return MIROLIAMessage.Create('9', new object[]{"100",login});

@@ -103,7 +103,7 @@ namespace TTVendor
             FListeners = new List<com.bravoro.zendetro.message.IMessageListener>();
             FRandomizer = new Random();
             FGateways = new Dictionary<string, Gateway>();
-            FTimer = new Timer(SendPositipns, null, TIMER_SLEEP, TIMER_SLEEP);
+            FTimer = new Timer(SendPositions, null, TIMER_SLEEP, TIMER_SLEEP);
         }
 
         public override void  Dispose()
@@ -1474,7 +1474,7 @@ namespace TTVendor
             RequestPositions(mRequestPosition, 0);
         }
 
-        protected void SendPositipns(object state)
+        protected void SendPositions(object state)
         {
             if (FAllowSending)
             {
@@ -1628,7 +1628,7 @@ namespace TTVendor
         /// to positions that were recorded before their instrument was known, then republishes
         /// them.
         /// </summary>
-        protected void UpdatePositionMesages(QuickFix42.SecurityDefinition secDef)
+        protected void UpdatePositionMessages(QuickFix42.SecurityDefinition secDef)
         {
             lock (FPositions)
             {
@@ -1793,7 +1793,7 @@ namespace TTVendor
                     // Divides the gateway price by the instrument lot size once the instrument is
                     // known. For example, 5000 with a lot size of 50 gives 100. Positions whose
                     // instrument has not arrived yet are remembered in FixPositionsId and
-                    // corrected in UpdatePositionMesages.
+                    // corrected in UpdatePositionMessages.
                     pm.OpenPrice /= insMsg.LotSize;
                     return;
                 }
@@ -1840,7 +1840,7 @@ namespace TTVendor
                         FSubscrItem[key].newMessage(secDef, FITSContainer);
                 }
                 if (known)
-                    UpdatePositionMesages(secDef);
+                    UpdatePositionMessages(secDef);
             }
             else if (msg is QuickFix42.MarketDataIncrementalRefresh) // 35=X
             {
