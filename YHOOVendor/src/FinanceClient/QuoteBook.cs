@@ -136,26 +136,26 @@ namespace FinanceClient
             {
                 try
                 {
-                    var d = row[i].ToString().Replace("\"", "");
+                    var cell = row[i].ToString().Replace("\"", "");
                     // A column whose text matches the previous row is skipped entirely, so its
                     // handler runs only on a change; date and time columns always run.
-                    if (oldRespond[i] != d)
+                    if (oldRespond[i] != cell)
                     {
-                        oldRespond[i] = d;
+                        oldRespond[i] = cell;
                     }
                     else if (row.Table.Columns[i].Caption != "d1" && row.Table.Columns[i].Caption != "t1")
                     {
                         continue;
                     }
-                    var e = row.Table.Columns[i].Caption;
-                    switch (e)
+                    var caption = row.Table.Columns[i].Caption;
+                    switch (caption)
                     {
                         // Two column captions feed the same field, so whichever changed last wins.
                         case "b":
                         case "b3":
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var bid = Utils.ParseDouble(d);
+                            var bid = Utils.ParseDouble(cell);
                             if (quote1.Bid == bid)
                                 break;
                             quote1.Bid = (float)bid;
@@ -163,9 +163,9 @@ namespace FinanceClient
                             break;
                         case "a":
                         case "b2":
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var ask = Utils.ParseDouble(d);
+                            var ask = Utils.ParseDouble(cell);
                             if (quote1.Ask == ask)
                                 break;
                             quote1.Ask = (float)ask;
@@ -175,16 +175,16 @@ namespace FinanceClient
                         case "k2":
                             // The text looks like "1.25 - 0.8%"; it is split into net change and
                             // percent, and anything not giving exactly two parts is ignored.
-                            d = d.Replace(" - ", "|");
-                            var _ = d.Replace("%", "").Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-                            if (_.Length != 2)
+                            cell = cell.Replace(" - ", "|");
+                            var parts = cell.Replace("%", "").Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                            if (parts.Length != 2)
                                 break;
-                            var n = _[0];
-                            var o = _[1];
+                            var netChangeText = parts[0];
+                            var percentText = parts[1];
                             // An empty half keeps the stored value, so a partial update does not
                             // zero the other half.
-                            var netChange = IsEmptyValue(n) ? quote1.NetChange : Utils.ParseDouble(n);
-                            var netChangePercent = IsEmptyValue(o) ? quote1.NetChangePercent : Utils.ParseDouble(o);
+                            var netChange = IsEmptyValue(netChangeText) ? quote1.NetChange : Utils.ParseDouble(netChangeText);
+                            var netChangePercent = IsEmptyValue(percentText) ? quote1.NetChangePercent : Utils.ParseDouble(percentText);
                             if (netChange == quote1.NetChange && netChangePercent == quote1.NetChangePercent)
                                 break;
                             quote1.NetChange = (float)netChange;
@@ -192,18 +192,18 @@ namespace FinanceClient
                             isQuote = true;
                             break;
                         case "c6":
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var change = Utils.ParseDouble(d);
+                            var change = Utils.ParseDouble(cell);
                             if (change == quote1.Change)
                                 break;
                             quote1.Change = (float)change;
                             isQuote = true;
                             break;
                         case "l1": //trade
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var lastPice = Utils.ParseDouble(d);
+                            var lastPice = Utils.ParseDouble(cell);
                             // The trade record and the quote are compared separately, so either
                             // flag can be set without the other.
                             if (quote3.Price != lastPice)
@@ -217,10 +217,10 @@ namespace FinanceClient
                             isQuote = true;
                             break;
                         case "k3": //last size
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
                             int lastSize = 0;
-                            if (IsEmptyValue(d) || !Int32.TryParse(d, out lastSize))
+                            if (IsEmptyValue(cell) || !Int32.TryParse(cell, out lastSize))
                                 break;
                             if (quote3.Size != lastSize)
                             {
@@ -234,7 +234,7 @@ namespace FinanceClient
                             break;
                         case "a5":
                             int testAskSize;
-                            if (Int32.TryParse(d, out testAskSize) && quote1.AskSize != testAskSize)
+                            if (Int32.TryParse(cell, out testAskSize) && quote1.AskSize != testAskSize)
                             {
                                 quote1.AskSize = testAskSize;
                                 isQuote = true;
@@ -242,43 +242,43 @@ namespace FinanceClient
                             break;
                         case "b6":
                             int testBidSize;
-                            if (Int32.TryParse(d, out testBidSize) && quote1.BidSize != testBidSize)
+                            if (Int32.TryParse(cell, out testBidSize) && quote1.BidSize != testBidSize)
                             {
                                 quote1.BidSize = testBidSize;
                                 isQuote = true;
                             }
                             break;
                         case "o":
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var open = Utils.ParseDouble(d);
+                            var open = Utils.ParseDouble(cell);
                             if (quote1.Open == open)
                                 break;
                             quote1.Open = (float)open;
                             isQuote = true;
                             break;
                         case "h":
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var high = Utils.ParseDouble(d);
+                            var high = Utils.ParseDouble(cell);
                             if (quote1.High == high)
                                 break;
                             quote1.High = (float)high;
                             isQuote = true;
                             break;
                         case "g":
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var low = Utils.ParseDouble(d);
+                            var low = Utils.ParseDouble(cell);
                             if (quote1.Low == low)
                                 break;
                             quote1.Low = (float)low;
                             isQuote = true;
                             break;
                         case "p":
-                            if (IsEmptyValue(d))
+                            if (IsEmptyValue(cell))
                                 break;
-                            var prev = Utils.ParseDouble(d);
+                            var prev = Utils.ParseDouble(cell);
                             if (quote1.PrevClose == prev)
                                 break;
                             quote1.PrevClose = (float)prev;
@@ -290,9 +290,9 @@ namespace FinanceClient
                         // catch below.
                         case "d1": //date
                             {
-                                if (IsEmptyValue(d))
+                                if (IsEmptyValue(cell))
                                     break;
-                                var fd = d.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                                var fd = cell.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
                                 var month = 1;
                                 var day = 1;
                                 var year = 1900;
@@ -311,10 +311,10 @@ namespace FinanceClient
                         // Only hour, minute and second are added onto the date; for example
                         // 3/15/2013 with "4:00pm" gives 2013-03-15 16:00:00.
                         case "t1": //trade time
-                            if (!IsEmptyValue(d))
+                            if (!IsEmptyValue(cell))
                             {
                                 DateTime tt;
-                                if (DateTime.TryParse(d, out tt))
+                                if (DateTime.TryParse(cell, out tt))
                                 {
                                     var _t = time.AddHours(tt.Hour);
                                     time = _t.AddMinutes(tt.Minute).AddSeconds(tt.Second);
