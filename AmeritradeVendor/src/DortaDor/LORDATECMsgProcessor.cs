@@ -983,8 +983,7 @@ namespace DortaDor
                         }
                         string requestString = String.Format(cancelOrderTemplate, accNum, request);
                         string res = SendRequest(symb, requestString, SubmitOrderTypes.TDAPI_SUBMIT_Cancel);
-                        string ss = checkCancelOrder(res);
-                        return ss;
+                        return checkCancelOrder(res);
                     }
                     else
                     {

@@ -1281,8 +1281,7 @@ namespace IBVendor
 
 		public InstrumentMessage GetInstrumentMessage(string symbol)
 		{
-			InstrumentMessage im = m_its.GetInstrumentMessage(symbol);
-			return im;
+			return m_its.GetInstrumentMessage(symbol);
 		}
 
 		protected virtual IContract GetContract(AxTws conn, string symbol, int service, string route)

@@ -114,8 +114,7 @@ namespace FinanceClient
                     string key = result.Substring(strPos, crPos - strPos);
                     // TrimEnd with an empty array trims trailing white space, such as a leftover
                     // carriage return.
-                    string kk = key.TrimEnd(new char[]{});
-                    return kk;
+                    return key.TrimEnd(new char[]{});
                 }
 
             }

@@ -52,10 +52,9 @@ namespace YahooStocks
         /// </summary>
         private string GoogleGetDate(DateTime dt)
         {
-            string t = "{0}+{1}%2c+{2}";
-            string s = string.Format(t, dt.ToString("MMM", CultureInfo.CreateSpecificCulture("en-US")),
+            string format = "{0}+{1}%2c+{2}";
+            return string.Format(format, dt.ToString("MMM", CultureInfo.CreateSpecificCulture("en-US")),
                         dt.Day, dt.Year);
-            return s;
         }
 
         internal override DataTable GetHistory(string baseSymbol, ISymbolParser parser, DateTime startTime, DateTime endTime, Period period)
@@ -265,10 +264,9 @@ namespace YahooStocks
 	        }
 
             // create string from all values
-            string ret = price.Replace(",", "") + "," + open.Replace(",", "") + "," + high.Replace(",", "") + "," +
+            return price.Replace(",", "") + "," + open.Replace(",", "") + "," + high.Replace(",", "") + "," +
                     low.Replace(",", "") + "," + volume + "," +
                     afterHours.Replace(",", "") + "," + change.Replace(",", "") + "," + lastTradeDate + "," + lastTradeTime;
-            return ret;
         }
 
         /// <summary>
