@@ -179,22 +179,22 @@ namespace DalriRia
             }
             try
             {
-                foreach (object[] objArray in list)
+                foreach (object[] pendingCall in list)
                 {
-                    string methodName = (string) objArray[0];
+                    string methodName = (string) pendingCall[0];
                     switch (methodName)
                     {
                         case "_AdviseGroup":
-                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseGroupCallback(this._AdviseGroup), (object[]) objArray[1]);
+                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseGroupCallback(this._AdviseGroup), (object[]) pendingCall[1]);
                             break;
                         case "_Advise":
-                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseCallback(this._Advise), (object[]) objArray[1]);
+                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseCallback(this._Advise), (object[]) pendingCall[1]);
                             break;
                         case "_UnadviseGroup":
-                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseGroupCallback(this._UnadviseGroup), (object[]) objArray[1]);
+                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseGroupCallback(this._UnadviseGroup), (object[]) pendingCall[1]);
                             break;
                         case "_Unadvise":
-                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseCallback(this._Unadvise), (object[]) objArray[1]);
+                            com.bravoro.zendetro.BaseApplication.App.MainGUIInvoker.BeginInvoke(new AdviseCallback(this._Unadvise), (object[]) pendingCall[1]);
                             break;
                     }
                 }
@@ -225,9 +225,9 @@ namespace DalriRia
 
         protected virtual void BeginGetReportCallback(object state)
         {
-            object[] objArray = (object[]) state;
-            Hashtable pTable = (Hashtable) objArray[0];
-            ReportSreamCallback callback = (ReportSreamCallback) objArray[1];
+            object[] param = (object[]) state;
+            Hashtable pTable = (Hashtable) param[0];
+            ReportSreamCallback callback = (ReportSreamCallback) param[1];
             XmlDocument doc = this.GetReport(pTable);
             if (callback != null)
             {

@@ -155,8 +155,8 @@ namespace DDEVendor
       for(int i=0; i<symbols.Length; i++)
       {
         String symbol = symbols[i];
-        Object[] object1 = new Object[] {subSets[i]};
-        Subscribe(symbol, object1);
+        Object[] symbolServices = new Object[] {subSets[i]};
+        Subscribe(symbol, symbolServices);
       }
       return true;
     }
@@ -183,8 +183,8 @@ namespace DDEVendor
       for (int i = 0; i < symbols.Length; i++)
       {
         String symbol = symbols[i];
-        Object[] object1 = new Object[] {subSets[i]};
-        Unsubscribe(symbol, object1);
+        Object[] symbolServices = new Object[] {subSets[i]};
+        Unsubscribe(symbol, symbolServices);
       }
       return true;
     }

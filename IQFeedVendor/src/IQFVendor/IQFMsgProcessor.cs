@@ -1005,10 +1005,10 @@ namespace IQFVendor {
 
         protected virtual void BeginSubscribeCallback(object obj)
         {
-            object[] objArray = (object[]) obj;
-            string symbol = (string) objArray[0];
-            SubcribeCallbackDelegate callBack = (SubcribeCallbackDelegate) objArray[1];
-            object[] services = (object[]) objArray[2];
+            object[] param = (object[]) obj;
+            string symbol = (string) param[0];
+            SubcribeCallbackDelegate callBack = (SubcribeCallbackDelegate) param[1];
+            object[] services = (object[]) param[2];
             this.Subscribe(symbol, services);
             if (callBack != null)
             {
@@ -1042,10 +1042,10 @@ namespace IQFVendor {
 
         protected virtual void BeginUnsubscribeCallback(object obj)
         {
-            object[] objArray = (object[]) obj;
-            string symbol = (string) objArray[0];
-            object[] services = (object[]) objArray[2];
-            SubcribeCallbackDelegate callBack = (SubcribeCallbackDelegate) objArray[1];
+            object[] param = (object[]) obj;
+            string symbol = (string) param[0];
+            object[] services = (object[]) param[2];
+            SubcribeCallbackDelegate callBack = (SubcribeCallbackDelegate) param[1];
             this.Unsubscribe(symbol, services);
             if (callBack != null)
             {
@@ -1062,11 +1062,11 @@ namespace IQFVendor {
 
         protected virtual void BeginUnSubscribeGroupCallback(object state)
         {
-            object[] objArray = (object[]) state;
-            this.UnSubscribeGroup((string[]) objArray[0], (object[]) objArray[2]);
-            if (objArray[1] != null)
+            object[] param = (object[]) state;
+            this.UnSubscribeGroup((string[]) param[0], (object[]) param[2]);
+            if (param[1] != null)
             {
-                ((SubcribeGroupCallbackDelegate) objArray[1])((string[]) objArray[0], (object[]) objArray[2]);
+                ((SubcribeGroupCallbackDelegate) param[1])((string[]) param[0], (object[]) param[2]);
             }
         }
 
@@ -1081,24 +1081,24 @@ namespace IQFVendor {
         {
             // services[0] must be an int[] with at least one entry per symbol. Entry i is the
             // service for symbol i.
-            int[] numArray = (int[]) services[0];
+            int[] serviceFlags = (int[]) services[0];
             for (int i = 0; i < symbols.Length; i++)
             {
                 string symbol = symbols[i];
-                object[] services2 = new object[] { numArray[i] };
-                this.Subscribe(symbol, services2);
+                object[] symbolServices = new object[] { serviceFlags[i] };
+                this.Subscribe(symbol, symbolServices);
             }
             return true;
         }
 
         public bool UnSubscribeGroup(string[] symbols, object[] services)
         {
-            int[] numArray = (int[]) services[0];
+            int[] serviceFlags = (int[]) services[0];
             for (int i = 0; i < symbols.Length; i++)
             {
                 string symbol = symbols[i];
-                object[] services2 = new object[] { numArray[i] };
-                this.Unsubscribe(symbol, services2);
+                object[] symbolServices = new object[] { serviceFlags[i] };
+                this.Unsubscribe(symbol, symbolServices);
             }
             return true;
         }
@@ -1220,7 +1220,7 @@ namespace IQFVendor {
                 // row with empty fields can shift its columns or fall below seven and be dropped.
                 if (fields.Length >= 7)
                 {
-                    var numArray = new double[6];
+                    var data = new double[6];
                     DateTime time;
                     if ((fields[0] == "") || !DateTime.TryParse(fields[0], out time))
                     {
@@ -1229,34 +1229,34 @@ namespace IQFVendor {
                     // Bar times are shifted by the same fixed offset as quotes, so bars and ticks
                     // share one UTC scale. An unparsable or empty date falls back to the last
                     // server timestamp rather than dropping the row.
-                    numArray[0] = time.AddHours((double) -this._timeZone).Ticks;
+                    data[0] = time.AddHours((double) -this._timeZone).Ticks;
                     int volume;
                     // Period 0 is tick history. It fills only the slots at index 1 and 2 and the
                     // volume slot, leaving slots 3 and 4 at zero.
                     if (periodId == 0)
                     {
-                        numArray[1] = CommonLib.Utils.ParseDouble(fields[4]);
-                        numArray[2] = CommonLib.Utils.ParseDouble(fields[5]);
+                        data[1] = CommonLib.Utils.ParseDouble(fields[4]);
+                        data[2] = CommonLib.Utils.ParseDouble(fields[5]);
                         if ((fields[2] != "") && int.TryParse(fields[2], out volume))
                         {
-                            numArray[5] = volume;
+                            data[5] = volume;
                         }
                     }
                     else
                     {
-                        numArray[3] = CommonLib.Utils.ParseDouble(fields[1]);
-                        numArray[4] = CommonLib.Utils.ParseDouble(fields[2]);
-                        numArray[1] = CommonLib.Utils.ParseDouble(fields[3]);
-                        numArray[2] = CommonLib.Utils.ParseDouble(fields[4]);
+                        data[3] = CommonLib.Utils.ParseDouble(fields[1]);
+                        data[4] = CommonLib.Utils.ParseDouble(fields[2]);
+                        data[1] = CommonLib.Utils.ParseDouble(fields[3]);
+                        data[2] = CommonLib.Utils.ParseDouble(fields[4]);
                         // Intraday rows carry one more column before volume than daily, weekly or
                         // monthly rows, so volume is read from index 6 instead of 5.
                         var volumnString = Periods.IsIntraday(periodId) ? fields[6] : fields[5];
                         if ((volumnString != "") && int.TryParse(volumnString, out volume))
                         {
-                            numArray[5] = volume;
+                            data[5] = volume;
                         }
                     }
-                    var item = new BaseInterval(numArray, periodId, _timeZone);
+                    var item = new BaseInterval(data, periodId, _timeZone);
                     // Each row is inserted at the front, so the resulting list is in the reverse
                     // order of the feed's rows.
                     ar.Insert(0, item);
