@@ -30,7 +30,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 				// The pre-open notification goes out before the account is resolved and the order
 				// is sent. Moving it after the executor call would signal only after the request
 				// was already out.
-				strategy.zq(enumExportScriptName.BeforeOpenOrder);
+				strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// The order time is taken from DateTime.Now, which is local machine time, then
 				// converted with PTLSystem.Convert. The text argument is empty and the int
@@ -45,7 +45,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeModifyOrder);
+				strategy.raiseException(enumExportScriptName.BeforeModifyOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// The four arguments are unboxed as double and truncated the same way. The last
 				// long argument is fixed at 0.
@@ -59,7 +59,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeCancelOrder);
+				strategy.raiseException(enumExportScriptName.BeforeCancelOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// Only the first argument is read. Any extra elements are ignored.
 				account.DataCache.OrderExecutor.CancelMQL4Order(strategy, ((int)((double)(eSpecifyQTYInc[0]))), strategy.OrderStreamCallback);
@@ -72,7 +72,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeClosePosition);
+				strategy.raiseException(enumExportScriptName.BeforeClosePosition);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// Unlike the calls above, no OrderStreamCallback is passed here.
 				account.DataCache.OrderExecutor.CloseMQLPosition(strategy, ((int)((double)(eSpecifyQTYInc[0]))), (((double)(eSpecifyQTYInc[1]))), (((double)(eSpecifyQTYInc[2]))), ((int)((double)(eSpecifyQTYInc[3]))));
@@ -85,7 +85,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeClosePosition);
+				strategy.raiseException(enumExportScriptName.BeforeClosePosition);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// Quantity must arrive boxed as int and is then widened to double. A boxed double
 				// here throws InvalidCastException, the opposite of the MQL-style methods above.
@@ -102,7 +102,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeClosePosition);
+				strategy.raiseException(enumExportScriptName.BeforeClosePosition);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// The quantity is fixed at -1 rather than read from the arguments, so only the
 				// account id and the second string are used.
@@ -116,7 +116,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeModifyOrder);
+				strategy.raiseException(enumExportScriptName.BeforeModifyOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// Quantity and price come in as boxed int and are widened to double. Arguments 5
 				// and 6 must already be boxed doubles. The order id in argument 0 is passed on as
@@ -145,7 +145,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeCancelOrder);
+				strategy.raiseException(enumExportScriptName.BeforeCancelOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// Orders are cancelled for the strategy's AccountValue, filtered by the symbol in
 				// argument 0.
@@ -159,7 +159,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeCancelOrder);
+				strategy.raiseException(enumExportScriptName.BeforeCancelOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// Argument 0 is passed to the executor as is, with no cast, so its runtime type is
 				// up to the caller.
@@ -174,7 +174,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mf(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			// These open-order arguments are unboxed to their exact types (string, int, double,
 			// bool, long). A value boxed as any other numeric type throws InvalidCastException.
@@ -183,7 +183,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mg(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			// This overload also passes two longs from arguments 6 and 7. The shorter overload
 			// below omits them.
@@ -192,14 +192,14 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mh(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderVWAP(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((bool)(eSpecifyQTYInc[5]))));
 		}
 		private object mi(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			// Argument 6 is an extra int that the overload below omits.
 			return account.DataCache.OrderExecutor.OpenOrderPegged(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((int)(eSpecifyQTYInc[6]))));
@@ -207,28 +207,28 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mj(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderPegged(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))));
 		}
 		private object mk(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderTrailStop(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))));
 		}
 		private object ml(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderTrailStop(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))));
 		}
 		private object mm(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			// Argument 8 is an extra int that the overload below omits.
 			return account.DataCache.OrderExecutor.OpenOrderDiscret(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))), (((int)(eSpecifyQTYInc[8]))));
@@ -236,21 +236,21 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mn(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderDiscret(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))));
 		}
 		private object mo(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderReserve(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))), (((int)(eSpecifyQTYInc[8]))));
 		}
 		private object mp(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			// The element at index 7 is unboxed as int here, where the sibling reserve overload
 			// reads index 7 as double.
@@ -259,21 +259,21 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mq(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderStopTrailed(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))));
 		}
 		private object mr(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderStopTTO(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))));
 		}
 		private object mt(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			// Argument 7 must be a boxed long. The overload below stops after argument 6.
 			return account.DataCache.OrderExecutor.OpenOrderStopMarket(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((long)(eSpecifyQTYInc[7]))));
@@ -281,21 +281,21 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mu(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderStopMarket(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))));
 		}
 		private object mv(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderStopLimitTTO(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))));
 		}
 		private object mw(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			// The three stop-limit overloads differ only in the type of argument 8: double here,
 			// absent next, long in the last.
@@ -304,14 +304,14 @@ namespace  com.bravoro.zendetro.cash.indicators
 		private object mx(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderStopLimit(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))));
 		}
 		private object my(object[] eSpecifyQTYInc)
 		{
 			Strategy strategy = (object)this as Strategy;
-			strategy.zq(enumExportScriptName.BeforeOpenOrder);
+			strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 			Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 			return account.DataCache.OrderExecutor.OpenOrderStopLimit(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((double)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))), (((long)(eSpecifyQTYInc[8]))));
 		}
@@ -325,7 +325,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeOpenOrder);
+				strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// This overload passes a long from argument 8. The one below ends at argument 7.
 				return account.DataCache.OrderExecutor.OpenOrderMarket(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((int)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))), (((long)(eSpecifyQTYInc[8]))), strategy.OrderStreamCallback);
@@ -338,7 +338,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeOpenOrder);
+				strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				return account.DataCache.OrderExecutor.OpenOrderMarket(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((int)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))), strategy.OrderStreamCallback);
 			}
@@ -350,7 +350,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeOpenOrder);
+				strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				return account.DataCache.OrderExecutor.OpenOrderMarket(strategy, (string)(eSpecifyQTYInc[0]), (((int)(eSpecifyQTYInc[1]))), (string)(eSpecifyQTYInc[2]), (string)(eSpecifyQTYInc[3]), (((double)(eSpecifyQTYInc[4]))), (((int)(eSpecifyQTYInc[5]))), (((int)(eSpecifyQTYInc[6]))), (((double)(eSpecifyQTYInc[7]))), strategy.OrderStreamCallback);
 			}
@@ -362,7 +362,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			if (!(strategy.Busy))
 			{
 				strategy.ResetBusy();
-				strategy.zq(enumExportScriptName.BeforeOpenOrder);
+				strategy.raiseException(enumExportScriptName.BeforeOpenOrder);
 				Account account = strategy.AccountValue.DataCache.GetAccountById(strategy.Account);
 				// The limit open reads two doubles at indexes 4 and 5 before the int fields,
 				// unlike the market overloads.

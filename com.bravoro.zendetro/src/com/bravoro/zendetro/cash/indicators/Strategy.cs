@@ -278,7 +278,7 @@ namespace com.bravoro.zendetro.cash.indicators
         Invoke(name, (object[])args);
     }
 
-    internal void zq(enumExportScriptName scriptEvent)
+    internal void raiseException(enumExportScriptName scriptEvent)
     {
       raiseException(scriptEvent, new string[0]);
     }
