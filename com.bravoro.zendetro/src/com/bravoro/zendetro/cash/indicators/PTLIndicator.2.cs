@@ -393,7 +393,7 @@ namespace com.bravoro.zendetro.cash.indicators
             this.delegateTable["platform._mql4_iMFI.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.__iMFIBySymbol);
             this.delegateTable["platform._mql2_iMom.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMom);
             this.delegateTable["platform._mql2_iMomEx.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iMomEx);
-            this.delegateTable["platform._mql4_iMomentum.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nu);
+            this.delegateTable["platform._mql4_iMomentum.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IMomentum);
             // MQL2 scripts pass every number as a double. Each value is unboxed as double first
             // and then cast to int, which truncates toward zero: 14.0 becomes 14 and 2.9 becomes
             // 2. Unboxing a boxed int directly as double would throw, so the callers of this
@@ -410,51 +410,51 @@ namespace com.bravoro.zendetro.cash.indicators
                 double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { (object)(int)((double)args[0]) });
                 return ((object)result);
             });
-            this.delegateTable["platform._mql4_iOBV.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.ns);
-            this.delegateTable["platform._mql2_iOsMA.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nr);
-            this.delegateTable["platform._mql4_iOsMA.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nq);
-            this.delegateTable["platform._mql2_iRSI.Double.Double".GetHashCode()] = new InvokeDelegate(this.np);
-            this.delegateTable["platform._mql2_iRSIEx.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.no);
-            this.delegateTable["platform._mql2_iRVI.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nn);
-            this.delegateTable["platform._mql4_iRVI.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nm);
-            this.delegateTable["platform._mql2_iSAR.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nl);
-            this.delegateTable["platform._mql4_iSAR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.nk);
-            this.delegateTable["platform._mql2_iSTO.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.nj);
-            this.delegateTable["platform._mql4_iStochastic.String.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.ni);
-            this.delegateTable["platform._mql2_iWPR.Double.Double".GetHashCode()] = new InvokeDelegate(this.nh);
-            this.delegateTable["platform._mql4_iWPR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.ng);
+            this.delegateTable["platform._mql4_iOBV.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IOBV);
+            this.delegateTable["platform._mql2_iOsMA.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IOsMA);
+            this.delegateTable["platform._mql4_iOsMA.String.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IOsMA);
+            this.delegateTable["platform._mql2_iRSI.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IRSI);
+            this.delegateTable["platform._mql2_iRSIEx.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IRSIEx);
+            this.delegateTable["platform._mql2_iRVI.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IRVI);
+            this.delegateTable["platform._mql4_iRVI.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IRVI);
+            this.delegateTable["platform._mql2_iSAR.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ISAR);
+            this.delegateTable["platform._mql4_iSAR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ISAR);
+            this.delegateTable["platform._mql2_iSTO.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ISTO);
+            this.delegateTable["platform._mql4_iStochastic.String.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IStochastic);
+            this.delegateTable["platform._mql2_iWPR.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2IWPR);
+            this.delegateTable["platform._mql4_iWPR.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IWPR);
 
             // Custom Indicator
-            this.delegateTable["platform._mql4_iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.nf);
-            this.delegateTable["platform.iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.ne);
-            this.delegateTable["platform.iCustomOnArray.ref1.Double.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.nd);
+            this.delegateTable["platform._mql4_iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeMql4ICustom);
+            this.delegateTable["platform.iCustom.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeICustom);
+            this.delegateTable["platform.iCustomOnArray.ref1.Double.String.String.Int.Int.Int.OPEN_PARAMS".GetHashCode()] = new InvokeDelegate(this.InvokeICustomOnArray);
 
             // Order delegate
 
             // MQL 4
-            this.delegateTable["platform.OpenOrderLimit.String.Int.String.String.Double.Double.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.nc);
+            this.delegateTable["platform.OpenOrderLimit.String.Int.String.String.Double.Double.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderLimit);
             this.delegateTable["platform.OpenOrderLimit.String.Int.String.String.Double.Double.Int.Int.Double.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderLimitExpiring);
-            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.na);
-            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.mz);
-            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.my);
-            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mx);
-            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.mw);
-            this.delegateTable["platform.OpenOrderStopLimitTTO.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mv);
-            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.mu);
-            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.mt);
-            this.delegateTable["platform.OpenOrderStopTTO.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.mr);
-            this.delegateTable["platform.OpenOrderStopTrailed.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mq);
-            this.delegateTable["platform.OpenOrderReserveTTO.String.Int.String.String.Double.Int.Double.Int".GetHashCode()] = new InvokeDelegate(this.mp);
-            this.delegateTable["platform.OpenOrderReserve.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.mo);
-            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.mn);
-            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.mm);
-            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.mk);
-            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.ml);
-            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.mj);
-            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int.Int".GetHashCode()] = new InvokeDelegate(this.mi);
-            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean".GetHashCode()] = new InvokeDelegate(this.mh);
-            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean.DateTime.DateTime".GetHashCode()] = new InvokeDelegate(this.mg);
-            this.delegateTable["platform.OpenOrderStraddle.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.mf);
+            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderMarket);
+            this.delegateTable["platform.OpenOrderMarket.String.Int.String.String.Double.Int.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderMarketExpiring);
+            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimitExpiring);
+            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimit);
+            this.delegateTable["platform.OpenOrderStopLimit.String.Int.String.String.Double.Int.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimitEx);
+            this.delegateTable["platform.OpenOrderStopLimitTTO.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopLimitTTO);
+            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopMarket);
+            this.delegateTable["platform.OpenOrderStopMarket.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopMarketExpiring);
+            this.delegateTable["platform.OpenOrderStopTTO.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopTTO);
+            this.delegateTable["platform.OpenOrderStopTrailed.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStopTrailed);
+            this.delegateTable["platform.OpenOrderReserveTTO.String.Int.String.String.Double.Int.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderReserveTTO);
+            this.delegateTable["platform.OpenOrderReserve.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderReserve);
+            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderDiscret);
+            this.delegateTable["platform.OpenOrderDiscret.String.Int.String.String.Double.Int.Double.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderDiscretEx);
+            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderTrailStop);
+            this.delegateTable["platform.OpenOrderTrailStop.String.Int.String.String.Double.Int.Double.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderTrailStopExpiring);
+            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderPegged);
+            this.delegateTable["platform.OpenOrderPegged.String.Int.String.String.Double.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderPeggedEx);
+            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderVWAP);
+            this.delegateTable["platform.OpenOrderVWAP.String.Int.String.String.Double.Int.Boolean.DateTime.DateTime".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderVWAPWithTimes);
+            this.delegateTable["platform.OpenOrderStraddle.String.Int.String.String.Double.Int".GetHashCode()] = new InvokeDelegate(this.InvokeOpenOrderStraddle);
             // Raises the BeforeOpenOrder script event before the order goes to the executor, so
             // handlers of that event always run ahead of placement. The account is looked up by id
             // on every call rather than cached, so a change to the account value takes effect on
@@ -467,18 +467,18 @@ namespace com.bravoro.zendetro.cash.indicators
                 bool b = acc.DataCache.OrderExecutor.OpenOrderStrangle(stra, (string)args[0], (int)args[1], (string)args[2], (string)args[3], (double)args[4], (int)args[5]);
                 return (object)b;
             });
-            this.delegateTable["platform.CancelOrder.String".GetHashCode()] = new InvokeDelegate(this.md);
-            this.delegateTable["platform.CancelOrderBySymbol.String".GetHashCode()] = new InvokeDelegate(this.mc);
-            this.delegateTable["platform.CancelOrderByAccount.String".GetHashCode()] = new InvokeDelegate(this.mb);
-            this.delegateTable["platform.ChangeOrder.String.Int.Int.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.ma);
-            this.delegateTable["platform.ClosePosition.String.String".GetHashCode()] = new InvokeDelegate(this.ly);
-            this.delegateTable["platform.ClosePosition.String.String.Int".GetHashCode()] = new InvokeDelegate(this.lz);
+            this.delegateTable["platform.CancelOrder.String".GetHashCode()] = new InvokeDelegate(this.InvokeCancelOrder);
+            this.delegateTable["platform.CancelOrderBySymbol.String".GetHashCode()] = new InvokeDelegate(this.InvokeCancelOrderBySymbol);
+            this.delegateTable["platform.CancelOrderByAccount.String".GetHashCode()] = new InvokeDelegate(this.InvokeCancelOrderByAccount);
+            this.delegateTable["platform.ChangeOrder.String.Int.Int.Int.Int.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeChangeOrder);
+            this.delegateTable["platform.ClosePosition.String.String".GetHashCode()] = new InvokeDelegate(this.InvokeClosePosition);
+            this.delegateTable["platform.ClosePosition.String.String.Int".GetHashCode()] = new InvokeDelegate(this.InvokeClosePositionWithQuantity);
 
             // MQL 2
-            this.delegateTable["platform._mql2_CloseOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.lx);
-            this.delegateTable["platform._mql2_DeleteOrder.Double".GetHashCode()] = new InvokeDelegate(this.lw);
-            this.delegateTable["platform._mql2_ModifyOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.lv);
-            this.delegateTable["platform._mql2_SetOrder.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.lu);
+            this.delegateTable["platform._mql2_CloseOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2CloseOrder);
+            this.delegateTable["platform._mql2_DeleteOrder.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2DeleteOrder);
+            this.delegateTable["platform._mql2_ModifyOrder.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2ModifyOrder);
+            this.delegateTable["platform._mql2_SetOrder.Double.Double.Double.Double.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.InvokeMql2SetOrder);
 
             // MQL 2/4
             this.delegateTable["platform.GetInstrumentPoint.String".GetHashCode()] = new InvokeDelegate(this.MinDeltaBinding);
