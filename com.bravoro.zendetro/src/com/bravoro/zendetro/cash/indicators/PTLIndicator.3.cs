@@ -211,7 +211,7 @@ namespace com.bravoro.zendetro.cash.indicators
         /// </summary>
         public bool NeedRecalc
         {
-            get { return hg; }
+            get { return needsRecalc; }
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			}
 			// The flag is stored before the save, so NeedRecalc reflects this call even if saving
 			// throws.
-			hg = needRecalc;
+			needsRecalc = needRecalc;
 			ScriptPropertiesCache.GetInstance().SaveProperties(Name, properties);
 		}
 		
@@ -304,20 +304,20 @@ namespace com.bravoro.zendetro.cash.indicators
 		{
 			get
 			{
-				return hh;
+				return nextIndicator;
 			}
 		}
 
 		/// <summary>
 		/// Walks to the tail of the NextIndicator chain and appends there, so the cost grows with
-		/// the chain length. An indicator chained this way is reached only through hh.
+		/// the chain length. An indicator chained this way is reached only through nextIndicator.
 		/// </summary>
 		public void AddToEnd(PTLIndicator thail)
 		{
 			PTLIndicator p = this;
-			while (p.hh != null)
-				p = p.hh;
-			p.hh = thail;
+			while (p.nextIndicator != null)
+				p = p.nextIndicator;
+			p.nextIndicator = thail;
 		}
 
 		/// <summary>

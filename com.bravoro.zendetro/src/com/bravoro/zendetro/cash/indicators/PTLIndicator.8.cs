@@ -16,9 +16,9 @@ namespace com.bravoro.zendetro.cash.indicators
 	public partial class PTLIndicator
 	{
 		// Set by callBack when an edited input changed; read through NeedRecalc.
-		private bool hg;
+		private bool needsRecalc;
 		// The next indicator of the chain built by AddToEnd.
-		private PTLIndicator hh;
+		private PTLIndicator nextIndicator;
 		// Integer and double parameters that scripts store and read back by index.
 		private Hashtable gm = new Hashtable();
 		private Hashtable gn = new Hashtable();
