@@ -343,21 +343,21 @@ namespace com.bravoro.zendetro.cash.indicators
 		}
 		private object CallSetDoubleParameter(object[] args)
 		{
-			gn[(int)args[1]] = (double)args[0];
+			doubleParameters[(int)args[1]] = (double)args[0];
 			return null;
 		}
 		private object CallSetIntParameter(object[] args)
 		{
-			gm[(int)args[1]] = (int)args[0];
+			intParameters[(int)args[1]] = (int)args[0];
 			return null;
 		}
 		private object CallGetIntParameter(object[] args)
 		{
-			return gm[(int)args[0]];
+			return intParameters[(int)args[0]];
 		}
 		private object CallGetDoubleParameter(object[] args)
 		{
-			return gn[(int)args[0]];
+			return doubleParameters[(int)args[0]];
 		}
 		private object CallGetLineStyle(object[] args)
 		{

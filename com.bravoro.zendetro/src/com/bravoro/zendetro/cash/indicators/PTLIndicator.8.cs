@@ -20,8 +20,8 @@ namespace com.bravoro.zendetro.cash.indicators
 		// The next indicator of the chain built by AddToEnd.
 		private PTLIndicator nextIndicator;
 		// Integer and double parameters that scripts store and read back by index.
-		private Hashtable gm = new Hashtable();
-		private Hashtable gn = new Hashtable();
+		private Hashtable intParameters = new Hashtable();
+		private Hashtable doubleParameters = new Hashtable();
 		// Account values a script sets and reads back (set_platform.Balance, get_platform.Balance...).
 		private Hashtable accountValues = new Hashtable();
 		// Bar count at the script's last IndicatorCounted call.
