@@ -237,21 +237,21 @@ namespace com.bravoro.zendetro.cash.indicators
 		}
 		private object CallSetLineValueAtShift(object[] args)
 		{
-			this.hi((int)args[0], Data[0].Length - 1 - (int)args[1], (double)args[2]);
+			this.SetLineValue((int)args[0], Data[0].Length - 1 - (int)args[1], (double)args[2]);
 			return null;
 		}
 		private object CallSetLineValue(object[] args)
 		{
-			this.hi((int)args[0], Data[0].Length - 1, (double)args[1]);
+			this.SetLineValue((int)args[0], Data[0].Length - 1, (double)args[1]);
 			return null;
 		}
 		private object CallGetLineValueAtShift(object[] args)
 		{
-			return this.hi((int)args[0], Data[0].Length - 1 - (int)args[1]);
+			return this.GetLineValue((int)args[0], Data[0].Length - 1 - (int)args[1]);
 		}
 		private object CallGetLineValue(object[] args)
 		{
-			return this.hi((int)args[0], Data[0].Length - 1);
+			return this.GetLineValue((int)args[0], Data[0].Length - 1);
 		}
 		private object CallWait(object[] args)
 		{

@@ -61,13 +61,13 @@ namespace com.bravoro.zendetro.cash.indicators
 		}
 
 		/// <summary>Value of a line at an absolute bar index.</summary>
-		internal double hi(int line, int index)
+		internal double GetLineValue(int line, int index)
 		{
 			return this.Data[line][index];
 		}
 
 		/// <summary>Sets the value of a line at an absolute bar index.</summary>
-		internal void hi(int line, int index, double value)
+		internal void SetLineValue(int line, int index, double value)
 		{
 			this.Data[line][index] = value;
 		}
