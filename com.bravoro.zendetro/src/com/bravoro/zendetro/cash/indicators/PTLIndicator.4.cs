@@ -374,7 +374,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 		{
 			// Arguments 2 and 3 are skipped here. Source type 6 is passed and the whole argument
 			// array goes along as the parameter list.
-			double value = this.hi((IReferenceProxy)(args[0]), (int)0, (string)(args[1]), (((int)(args[4]))), (((int)(args[5]))), 6, args);
+			double value = this.iIndicatorEx((IReferenceProxy)(args[0]), (int)0, (string)(args[1]), (((int)(args[4]))), (((int)(args[5]))), 6, args);
 			return value;
 		}
 		private object InvokeICustom(object[] args)
@@ -386,7 +386,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 		{
 			// Source type 5 is used here, against 6 in the reference-proxy variant above. The full
 			// argument array is again forwarded as parameters.
-			double value = this.hi((string)(args[0]), (string)(args[1]), (((int)(args[2]))), (((int)(args[3]))), (((int)(args[4]))), 5, args);
+			double value = this.CalculateIndicator((string)(args[0]), (string)(args[1]), (((int)(args[2]))), (((int)(args[3]))), (((int)(args[4]))), 5, args);
 			return value;
 		}
 		private object InvokeMql4IWPR(object[] args)
@@ -405,7 +405,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			int sourceType = 0;
 			object[] parameters = new object[1];
 			parameters[0] = (((int)(args[2])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql2IWPR(object[] args)
@@ -420,7 +420,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			int sourceType = 0;
 			object[] parameters = new object[1];
 			parameters[0] = ((int)((double)(args[0])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql4IStochastic(object[] args)
@@ -437,7 +437,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			parameters[1] = (((int)(args[3])));
 			parameters[2] = (((int)(args[4])));
 			parameters[3] = (((int)(args[5])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql2ISTO(object[] args)
@@ -453,7 +453,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			parameters[1] = ((int)((double)(args[1])));
 			parameters[2] = ((int)((double)(args[2])));
 			parameters[3] = ((int)((double)(args[3])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql4ISAR(object[] args)
@@ -467,7 +467,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			object[] parameters = new object[2];
 			parameters[0] = ((double)((int)(args[2])));
 			parameters[1] = ((double)((int)(args[3])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql2ISAR(object[] args)
@@ -480,10 +480,10 @@ namespace  com.bravoro.zendetro.cash.indicators
 			int sourceType = 0;
 			object[] parameters = new object[2];
 			// Both SAR inputs are forwarded as boxed, without conversion, so their runtime type
-			// reaches hi unchanged. This differs from the int-converted SAR variant above.
+			// reaches CalculateIndicator unchanged. This differs from the int-converted SAR variant above.
 			parameters[0] = args[0];
 			parameters[1] = args[1];
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql4IRVI(object[] args)
@@ -496,7 +496,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			int sourceType = 0;
 			object[] parameters = new object[1];
 			parameters[0] = (((int)(args[2])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql2IRVI(object[] args)
@@ -509,7 +509,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			int sourceType = 0;
 			object[] parameters = new object[1];
 			parameters[0] = ((int)((double)(args[0])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql2IRSIEx(object[] args)
@@ -526,7 +526,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			parameters[0] = ((int)((double)(args[0])));
 			parameters[1] = ((int)((double)(args[1])));
 			parameters[2] = ((int)((double)(args[2])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql2IRSI(object[] args)
@@ -539,7 +539,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			int sourceType = 0;
 			object[] parameters = new object[1];
 			parameters[0] = ((int)((double)(args[0])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql4IOsMA(object[] args)
@@ -556,7 +556,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			parameters[1] = (((int)(args[3])));
 			parameters[2] = (((int)(args[4])));
 			parameters[3] = (((int)(args[5])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql2IOsMA(object[] args)
@@ -572,7 +572,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			parameters[1] = ((int)((double)(args[1])));
 			parameters[2] = ((int)((double)(args[2])));
 			parameters[3] = ((int)((double)(args[3])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql4IOBV(object[] args)
@@ -585,7 +585,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			int sourceType = 0;
 			object[] parameters = new object[1];
 			parameters[0] = (((int)(args[2])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 		private object InvokeMql4IMomentum(object[] args)
@@ -600,7 +600,7 @@ namespace  com.bravoro.zendetro.cash.indicators
 			object[] parameters = new object[2];
 			parameters[0] = (((int)(args[2])));
 			parameters[1] = (((int)(args[3])));
-			double value = this.hi(indicatorName, symbol, period, mode, shift, sourceType, parameters);
+			double value = this.CalculateIndicator(indicatorName, symbol, period, mode, shift, sourceType, parameters);
 			return value;
 		}
 	}

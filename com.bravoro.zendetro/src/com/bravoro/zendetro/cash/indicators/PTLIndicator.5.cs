@@ -44,7 +44,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // The engine receives folder first and parms[1] second. Arguments inside _parms are
              // matched by position, so their order must follow what the engine expects for iMomEx.
              object[] _parms = { folder, (int) (double) parms[1] };
-             _dbl = this.hi( _iMomEx, _symbol, _timeframe , _index, _averaging_period, _shift , _parms ) ;
+             _dbl = this.CalculateIndicator( _iMomEx, _symbol, _timeframe , _index, _averaging_period, _shift , _parms ) ;
              return _dbl;
         }
 
@@ -62,7 +62,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int folder = (int) (double) parms [0];
              double _dbl;
              object[] _parms = { folder };
-             _dbl = this.hi( _iMom, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
+             _dbl = this.CalculateIndicator( _iMom, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
              return _dbl;
         }
 
@@ -90,7 +90,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int folder = (int)parms[2];
              double _dbl;
              object[] _parms = { folder };
-             _dbl = this.hi(_iMFI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
+             _dbl = this.CalculateIndicator(_iMFI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
              return _dbl;
         }
 
@@ -108,7 +108,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int folder = (int) (double) parms [0];
              double _dbl;
              object[] _parms = { folder };
-             _dbl = this.hi( _iMFI, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
+             _dbl = this.CalculateIndicator( _iMFI, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
              return _dbl;
         }
 
@@ -129,7 +129,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              double _dbl;
              object[] _parms = {(int)(double)parms[0],(int)(double)parms[1],(int)(double)parms[2],(int)(double)parms[3]};
-             _dbl = this.hi(_iMACDEx, _symbol , _timeframe, _index , _averaging_period , _shift , _parms ) ;
+             _dbl = this.CalculateIndicator(_iMACDEx, _symbol , _timeframe, _index , _averaging_period , _shift , _parms ) ;
              return _dbl;
         }
 
@@ -148,7 +148,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              double _dbl;
              object[] _parms = {(int)parms[2],(int)parms[3],(int)parms[4],(int)parms[5]};
-             _dbl = this.hi( _iMACDEx, _symbol , _timeframe, _index , _averaging_period , _shift , _parms ) ;
+             _dbl = this.CalculateIndicator( _iMACDEx, _symbol , _timeframe, _index , _averaging_period , _shift , _parms ) ;
              return _dbl;
         }
 
@@ -165,7 +165,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              double _dbl;
              object[] _parms = { (int)(double)parms[0], (int)(double)parms[1], (int)(double)parms[2] };
-             _dbl = this.hi(_iMACD, _symbol , _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator(_iMACD, _symbol , _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -182,7 +182,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms [0], (int) (double) parms [1], (int) (double) parms [2], (int) (double) parms [3] };
              double _dbl;
-             _dbl = this.hi( _iMAEx, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
+             _dbl = this.CalculateIndicator( _iMAEx, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
              return _dbl;
         }
 
@@ -202,7 +202,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // the engine reads for each position.
              object[] _parms = { (int) parms [2], (int) parms [4], (int) parms [3], (int) parms [5] };
              double _dbl;
-             _dbl = this.hi( _iMAEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iMAEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -221,7 +221,7 @@ namespace com.bravoro.zendetro.cash.indicators {
 		      // dropped before the engine sees it.
 		      object[] _parms = { (int) (double) parms[0], (int) (double) parms[1] };
 
-		      double _dbl = this.hi(_iMA, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
+		      double _dbl = this.CalculateIndicator(_iMA, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
 		      return _dbl;
 	      }
 
@@ -240,7 +240,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) parms [2], (int) parms [3], (int) parms [4] };
              double _dbl;
-             _dbl = this.hi( _iIchimoku, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iIchimoku, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -257,7 +257,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms [0], (int) (double) parms [1], (int) (double) parms [2] };
              double _dbl;
-             _dbl = this.hi( _iIchimoku, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iIchimoku, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -276,7 +276,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) parms [2], (int) parms [3], (int) parms [4], (int) parms [5], (int) parms [6], (int) parms [7], (int) parms [8], (int) parms [9] };
              double _dbl;
-             _dbl = this.hi( _iGator, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iGator, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -293,7 +293,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms [0], (int) (double) parms [1], (int) (double) parms [2], (int) (double) parms [3], (int) (double) parms [4], (int) (double) parms [5], (int) (double) parms [6], (int) (double) parms [7] };
              double _dbl;
-             _dbl = this.hi( _iGator, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iGator, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -305,7 +305,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              double _dbl;
              // Fractals passes no extra settings. An empty _parms array is sent rather than null,
              // and slots 2 and 3 map straight to index and averaging period.
-             _dbl = this.hi( "iFractals", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, (int)parms[2], (int)parms[3], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iFractals", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, (int)parms[2], (int)parms[3], 0, new object[0] );
              return _dbl;
         }
 
@@ -317,7 +317,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              double _dbl;
              // Period is passed without the minus-one adjustment, because only script-supplied
              // timeframes are shifted.
-             _dbl = this.hi( "iFractals", Symbol, Period, (int) (double) parms[0], (int) (double) parms[1], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iFractals", Symbol, Period, (int) (double) parms[0], (int) (double) parms[1], 0, new object[0] );
              return _dbl;
         }
 
@@ -334,7 +334,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) parms [2], (int) parms [3], (int) parms [4] };
              double _dbl;
-             _dbl = this.hi( _iForce, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iForce, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -351,7 +351,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms [0], (int) (double) parms [1], (int) (double) parms [2] };
              double _dbl;
-             _dbl = this.hi( _iForce, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iForce, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -371,7 +371,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // truncated to int.
              object[] _parms = { (int) (double) parms [0], (int) (double) parms [1], parms [2], (int) (double) parms [3] };
              double _dbl;
-             _dbl = this.hi( _iEnvelopes, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iEnvelopes, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -388,7 +388,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) parms [2] };
              double _dbl;
-             _dbl = this.hi( _iDeMarker, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iDeMarker, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -405,7 +405,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms[0] };
              double _dbl;
-             _dbl = this.hi( _iDeMarker, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iDeMarker, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -422,7 +422,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms[0], (int) (double)parms[1] };
              double _dbl;
-             _dbl = this.hi( _iCCIEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iCCIEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -439,7 +439,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double)parms[0] };
              double _dbl;
-             _dbl = this.hi( _iCCI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iCCI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -451,7 +451,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              double _dbl;
              // BW MFI takes no settings. Index is fixed at 0, and the script's only numeric
              // argument fills the averaging-period slot.
-             _dbl = this.hi( "iBWMFI", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iBWMFI", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
              return _dbl;
         }
 
@@ -461,7 +461,7 @@ namespace com.bravoro.zendetro.cash.indicators {
         private object  __iBWMFI ( object [] parms )
         {
              double _dbl;
-             _dbl = this.hi( "iBWMFI", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iBWMFI", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
              return _dbl;
         }
 
@@ -479,7 +479,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              object[] _parms = { (int) parms [2], (int) parms [3] };
              double _dbl;
 
-             _dbl = this.hi( _iBullsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iBullsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -496,7 +496,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms [0], (int) (double) parms [1] };
              double _dbl;
-             _dbl = this.hi( _iBullsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iBullsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -513,7 +513,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) parms [2], (int) parms [3] };
              double _dbl;
-             _dbl = this.hi( _iBearsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iBearsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -530,7 +530,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms [0], (int) (double) parms [1] };
              double _dbl;
-             _dbl = this.hi( _iBearsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iBearsPower, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -548,7 +548,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              object[] _parms = { (int) parms [2], (int) parms [3], (int) parms [4], (int) parms [5] };
              double _dbl;
 
-             _dbl = this.hi( _iBands, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iBands, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -567,7 +567,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // slots are truncated to int.
              object[] _parms = { (int) (double) parms[0], parms [1], (int) (double) parms[2], (int) (double) parms[3] };
              double _dbl;
-             _dbl = this.hi( _iBands, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iBands, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -586,7 +586,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // supplied.
              object[] _parms = { (int) (double) parms[0], parms [1] };
              double _dbl;
-             _dbl = this.hi( _iBands, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iBands, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -604,7 +604,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              object[] _parms = { (int) parms [2] };
              double _dbl;
 
-             _dbl = this.hi( _iATR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iATR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -621,7 +621,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms[0] };
              double _dbl;
-             _dbl = this.hi( _iATR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iATR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -631,7 +631,7 @@ namespace com.bravoro.zendetro.cash.indicators {
         private object  __iAOBySymbol ( object [] parms )
         {
              double _dbl;
-             _dbl = this.hi( "iAO", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iAO", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
              return _dbl;
         }
 
@@ -641,7 +641,7 @@ namespace com.bravoro.zendetro.cash.indicators {
         private object  __iAO ( object [] parms )
         {
              double _dbl;
-             _dbl = this.hi( "iAO", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iAO", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
              return _dbl;
         }
 
@@ -658,7 +658,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) parms [2], (int) parms [3], (int) parms [4], (int) parms [5], (int) parms [6], (int) parms [7], (int) parms [8], (int) parms [9] };
              double _dbl;
-             _dbl = this.hi( _iAlligator, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
+             _dbl = this.CalculateIndicator( _iAlligator, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
              return _dbl;
         }
 
@@ -675,7 +675,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms[0], (int) (double) parms[1], (int) (double) parms[2], (int) (double) parms[3], (int) (double) parms[4], (int) (double) parms[5], (int) (double) parms[6], (int) (double) parms[7] };
              double _dbl;
-             _dbl = this.hi( _iAlligator, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iAlligator, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -692,7 +692,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) parms [2], (int) parms [3] };
              double _dbl;
-             _dbl = this.hi( _iADXEx, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
+             _dbl = this.CalculateIndicator( _iADXEx, _symbol, _timeframe, _index, _averaging_period, _shift , _parms ) ;
              return _dbl;
         }
 
@@ -709,7 +709,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms[0], (int) (double) parms[1] };
              double _dbl;
-             _dbl = this.hi( _iADXEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iADXEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -726,7 +726,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { (int) (double) parms[0] };
              double _dbl;
-             _dbl = this.hi( _iADX, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iADX, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -736,7 +736,7 @@ namespace com.bravoro.zendetro.cash.indicators {
         private object  __iADBySymbol ( object [] parms )
         {
              double _dbl;
-             _dbl = this.hi( "iAD", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iAD", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
              return _dbl;
         }
 
@@ -746,7 +746,7 @@ namespace com.bravoro.zendetro.cash.indicators {
         private object  __iAD ( object [] parms )
         {
              double _dbl;
-             _dbl = this.hi( "iAD", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iAD", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
              return _dbl;
         }
 
@@ -759,7 +759,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // The indicator name is passed as this exact string literal. The engine looks
              // indicators up by name, so the literal must match the name registered there
              // character for character.
-             _dbl = this.hi( "iAC", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iAC", (string)parms[0] == "" ? Symbol : (string)parms[0], (int)parms[1] == 0 ? Period : (int)parms[1] - 1, 0, (int)parms[2], 0, new object[0] );
              return _dbl;
         }
 
@@ -771,7 +771,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              double _dbl;
              // This call uses the current Symbol and Period. The BySymbol form above it differs
              // only in how symbol and timeframe are chosen.
-             _dbl = this.hi( "iAC", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
+             _dbl = this.CalculateIndicator( "iAC", Symbol, Period, 0, (int) (double) parms[0], 0, new object[0] );
              return _dbl;
         }
 
@@ -793,7 +793,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // the script supplied it.
              object[] _parms = { parms[0] };
              double _dbl;
-             _dbl = this.hi( _iWPR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iWPR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -812,7 +812,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // averaging period (slot 5) are unboxed to int.
              object[] _parms = { parms[0], parms[1], parms[2], parms[3] };
              double _dbl;
-             _dbl = this.hi( _iSTO, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iSTO, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -831,7 +831,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // unchanged.
              object[] _parms = { parms[0], parms[1]};
              double _dbl;
-             _dbl = this.hi( _iSAR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iSAR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -851,7 +851,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // order here is not contiguous.
              object[] _parms = { parms[0], parms[1], parms[3]};
              double _dbl;
-             _dbl = this.hi( _iSAR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iSAR, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -907,7 +907,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // while index and averaging period stay in slots 1 and 2.
              object[] _parms = { parms[0], parms[3] };
              double _dbl;
-             _dbl = this.hi( _RVI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _RVI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -923,7 +923,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // entry in _parms instead of two.
              object[] _parms = { parms[0] };
              double _dbl;
-             _dbl = this.hi( _RVI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _RVI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -940,7 +940,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // script call.
              object[] _parms = { parms[0], parms[1], parms[2], parms[5], parms[6] };
              double _dbl;
-             _dbl = this.hi( _iRSIEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iRSIEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -956,7 +956,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // settings.
              object[] _parms = { parms[0], parms[1], parms[2]};
              double _dbl;
-             _dbl = this.hi( _iRSIEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iRSIEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
         private object  __iRSIExt ( object [] parms )
@@ -971,7 +971,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // period.
              object[] _parms = { parms[0], parms[2]};
              double _dbl;
-             _dbl = this.hi( _iRSI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iRSI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
         private object  __iRSI ( object [] parms )
@@ -984,7 +984,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { parms[0] };
              double _dbl;
-             _dbl = this.hi( _iRSI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iRSI, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -999,7 +999,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              // All four settings are forwarded uncast, and slot 4 supplies the averaging period.
              object[] _parms = { parms[0], parms[1], parms[2], parms[3] };
              double _dbl;
-             _dbl = this.hi( _iOsMA, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iOsMA, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
 
@@ -1014,7 +1014,7 @@ namespace com.bravoro.zendetro.cash.indicators {
              int _shift = 0;
              object[] _parms = { parms[0] };
              double _dbl;
-             _dbl = this.hi( _iOBV, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
+             _dbl = this.CalculateIndicator( _iOBV, _symbol, _timeframe, _index, _averaging_period, _shift, _parms ) ;
              return _dbl;
         }
         #region added parms for iMom and iMomEx
@@ -1032,7 +1032,7 @@ namespace com.bravoro.zendetro.cash.indicators {
             int _averaging_period = (int)parms[2];
             int _shift = 0;
             object[] _parms = { parms[0], parms[1] };
-            double _dbl = this.hi(_iMomEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
+            double _dbl = this.CalculateIndicator(_iMomEx, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
             return _dbl;
         }
         private object __iMomRaw(object[] parms)
@@ -1046,7 +1046,7 @@ namespace com.bravoro.zendetro.cash.indicators {
             int _averaging_period = (int)parms[1];
             int _shift = 0;
             object[] _parms = { parms[0] };
-            double _dbl = this.hi(_iMom, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
+            double _dbl = this.CalculateIndicator(_iMom, _symbol, _timeframe, _index, _averaging_period, _shift, _parms);
             return _dbl;
         }
         #endregion

@@ -16,62 +16,62 @@ namespace com.bravoro.zendetro.cash.indicators
 		{
 			// In these indicator calls, the trailing script argument is the shift, and the leading
 			// ones are the indicator's own parameters in script order. Single-line indicators pass
-			// 0 as the fourth argument to hi.
-			double arg = this.hi("iMFI", Symbol, Period, 0, (int)args[1], 0, new object[] { args[0] });
+			// 0 as the fourth argument to CalculateIndicator.
+			double arg = this.CalculateIndicator("iMFI", Symbol, Period, 0, (int)args[1], 0, new object[] { args[0] });
 			return arg;
 		}
 		private object CallIMACD(object[] args)
 		{
-			// Multi-line indicators take the fourth hi argument from the script as well (args[3]
+			// Multi-line indicators take the fourth CalculateIndicator argument from the script as well (args[3]
 			// here), ahead of the shift.
-			double arg = this.hi("iMACD", Symbol, Period, (int)args[3], (int)args[4], 0, new object[] { args[0], args[1], args[2] });
+			double arg = this.CalculateIndicator("iMACD", Symbol, Period, (int)args[3], (int)args[4], 0, new object[] { args[0], args[1], args[2] });
 			return arg;
 		}
 		private object CallIMAEx(object[] args)
 		{
-			double arg = this.hi("iMAEx", Symbol, Period, 0, (int)args[4], 0, new object[] { args[0], args[1], args[2], args[3] });
+			double arg = this.CalculateIndicator("iMAEx", Symbol, Period, 0, (int)args[4], 0, new object[] { args[0], args[1], args[2], args[3] });
 			return arg;
 		}
 		private object CallIMA(object[] args)
 		{
-			double arg = this.hi("iMA", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1] });
+			double arg = this.CalculateIndicator("iMA", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1] });
 			return arg;
 		}
 		private object CallIIchimoku(object[] args)
 		{
-			double arg = this.hi("iIchimoku", Symbol, Period, (int)args[3], (int)args[4], 0, new object[] { args[0], args[1], args[2] });
+			double arg = this.CalculateIndicator("iIchimoku", Symbol, Period, (int)args[3], (int)args[4], 0, new object[] { args[0], args[1], args[2] });
 			return arg;
 		}
 		private object CallIGator(object[] args)
 		{
-			double arg = this.hi("iGator", Symbol, Period, (int)args[8], (int)args[9], 0, new object[] { args[0], args[1], args[2], args[3], args[4], args[5], args[6], args[7] });
+			double arg = this.CalculateIndicator("iGator", Symbol, Period, (int)args[8], (int)args[9], 0, new object[] { args[0], args[1], args[2], args[3], args[4], args[5], args[6], args[7] });
 			return arg;
 		}
 		private object CallIFractals(object[] args)
 		{
-			double arg = this.hi("iFractals", Symbol, Period, (int)args[0], (int)args[1], 0, new object[0]);
+			double arg = this.CalculateIndicator("iFractals", Symbol, Period, (int)args[0], (int)args[1], 0, new object[0]);
 			return arg;
 		}
 		private object CallIForce(object[] args)
 		{
-			double arg = this.hi("iForce", Symbol, Period, 0, (int)args[3], 0, new object[] { args[0], args[1], args[2] });
+			double arg = this.CalculateIndicator("iForce", Symbol, Period, 0, (int)args[3], 0, new object[] { args[0], args[1], args[2] });
 			return arg;
 		}
 		private object CallIEnvelopes(object[] args)
 		{
-			double arg = this.hi("iEnvelopes", Symbol, Period, (int)args[4], (int)args[5], 0, new object[] { args[0], args[1], args[2], args[3] });
+			double arg = this.CalculateIndicator("iEnvelopes", Symbol, Period, (int)args[4], (int)args[5], 0, new object[] { args[0], args[1], args[2], args[3] });
 			return arg;
 		}
 		private object CallIDeMarker(object[] args)
 		{
-			double arg = this.hi("iDeMarker", Symbol, Period, 0, (int)args[1], 0, new object[] { args[0] });
+			double arg = this.CalculateIndicator("iDeMarker", Symbol, Period, 0, (int)args[1], 0, new object[] { args[0] });
 			return arg;
 		}
 		private object CallICCIExWithPrice(object[] args)
 		{
 			// The price argument is sent after the period-style parameters even though the script
-			// passes it after the shift. The order of the array matters to hi.
-			double arg = this.hi("iCCIEx", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1], args[3] });
+			// passes it after the shift. The order of the array matters to CalculateIndicator.
+			double arg = this.CalculateIndicator("iCCIEx", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1], args[3] });
 			return arg;
 		}
 		private object CallICCIEx(object[] args)
@@ -82,7 +82,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			int shift = 0;
 			int shift2 = (int)args[2];
 			int index = 0;
-			double arg = this.hi(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[1] });
+			double arg = this.CalculateIndicator(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[1] });
 			return arg;
 		}
 		private object CallICCIWithPrice(object[] args)
@@ -95,7 +95,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			int index = 0;
 			// Script order is period, shift, price. The price is moved behind the period in the
 			// parameter array.
-			double arg = this.hi(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[2] });
+			double arg = this.CalculateIndicator(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[2] });
 			return arg;
 		}
 		private object CallICCI(object[] args)
@@ -106,34 +106,34 @@ namespace com.bravoro.zendetro.cash.indicators
 			int shift = 0;
 			int shift2 = (int)args[1];
 			int index = 0;
-			double arg = this.hi(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0] });
+			double arg = this.CalculateIndicator(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0] });
 			return arg;
 		}
 		private object CallIBWMFI(object[] args)
 		{
-			double arg = this.hi("iBWMFI", Symbol, Period, 0, (int)args[0], 0, new object[0]);
+			double arg = this.CalculateIndicator("iBWMFI", Symbol, Period, 0, (int)args[0], 0, new object[0]);
 			return arg;
 		}
 		private object CallIBullsPower(object[] args)
 		{
-			double arg = this.hi("iBullsPower", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1] });
+			double arg = this.CalculateIndicator("iBullsPower", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1] });
 			return arg;
 		}
 		private object CallIBearsPower(object[] args)
 		{
-			double arg = this.hi("iBearsPower", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1] });
+			double arg = this.CalculateIndicator("iBearsPower", Symbol, Period, 0, (int)args[2], 0, new object[] { args[0], args[1] });
 			return arg;
 		}
 		private object CallIBandsExFull(object[] args)
 		{
 			// The full variant appends args[6] and args[7] after the four basic parameters. This
 			// keeps the first four positions identical to CallIBandsEx.
-			double arg = this.hi("iBandsEx", Symbol, Period, (int)args[4], (int)args[5], 0, new object[] { args[0], args[1], args[2], args[3], args[6], args[7] });
+			double arg = this.CalculateIndicator("iBandsEx", Symbol, Period, (int)args[4], (int)args[5], 0, new object[] { args[0], args[1], args[2], args[3], args[6], args[7] });
 			return arg;
 		}
 		private object CallIBandsEx(object[] args)
 		{
-			double arg = this.hi("iBandsEx", Symbol, Period, (int)args[4], (int)args[5], 0, new object[] { args[0], args[1], args[2], args[3] });
+			double arg = this.CalculateIndicator("iBandsEx", Symbol, Period, (int)args[4], (int)args[5], 0, new object[] { args[0], args[1], args[2], args[3] });
 			return arg;
 		}
 		private object CallIBandsFull(object[] args)
@@ -144,7 +144,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			int shift = (int)args[2];
 			int shift2 = (int)args[3];
 			int index = 0;
-			double arg = this.hi(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[1], args[4], args[5] });
+			double arg = this.CalculateIndicator(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[1], args[4], args[5] });
 			return arg;
 		}
 		private object CallIBands(object[] args)
@@ -155,7 +155,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			int shift = (int)args[2];
 			int shift2 = (int)args[3];
 			int index = 0;
-			double arg = this.hi(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[1] });
+			double arg = this.CalculateIndicator(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[1] });
 			return arg;
 		}
 		private object CallIATRWithPrice(object[] args)
@@ -166,7 +166,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			int shift = 0;
 			int shift2 = (int)args[1];
 			int index = 0;
-			double arg = this.hi(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[2] });
+			double arg = this.CalculateIndicator(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0], args[2] });
 			return arg;
 		}
 		private object CallIATR(object[] args)
@@ -177,44 +177,44 @@ namespace com.bravoro.zendetro.cash.indicators
 			int shift = 0;
 			int shift2 = (int)args[1];
 			int index = 0;
-			double arg = this.hi(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0] });
+			double arg = this.CalculateIndicator(indicatorName, symbol, timeframe, shift, shift2, index, new object[] { args[0] });
 			return arg;
 		}
 		private object CallIAO(object[] args)
 		{
-			double arg = this.hi("iAO", Symbol, Period, 0, (int)args[0], 0, new object[0]);
+			double arg = this.CalculateIndicator("iAO", Symbol, Period, 0, (int)args[0], 0, new object[0]);
 			return arg;
 		}
 		private object CallIADXExFull(object[] args)
 		{
-			double arg = this.hi("iADXEx", Symbol, Period, (int)args[2], (int)args[3], 0, new object[] { args[0], args[1], args[4] });
+			double arg = this.CalculateIndicator("iADXEx", Symbol, Period, (int)args[2], (int)args[3], 0, new object[] { args[0], args[1], args[4] });
 			return arg;
 		}
 		private object CallIADXEx(object[] args)
 		{
-			double arg = this.hi("iADXEx", Symbol, Period, (int)args[2], (int)args[3], 0, new object[] { args[0], args[1] });
+			double arg = this.CalculateIndicator("iADXEx", Symbol, Period, (int)args[2], (int)args[3], 0, new object[] { args[0], args[1] });
 			return arg;
 		}
 		private object CallIADXWithPrice(object[] args)
 		{
 			// The same reordering applies: args[3], the price, goes to the end of the parameter
 			// array, after args[0].
-			double arg = this.hi("iADX", Symbol, Period, (int)args[1], (int)args[2], 0, new object[] { args[0], args[3] });
+			double arg = this.CalculateIndicator("iADX", Symbol, Period, (int)args[1], (int)args[2], 0, new object[] { args[0], args[3] });
 			return arg;
 		}
 		private object CallIADX(object[] args)
 		{
-			double arg = this.hi("iADX", Symbol, Period, (int)args[1], (int)args[2], 0, new object[] { args[0] });
+			double arg = this.CalculateIndicator("iADX", Symbol, Period, (int)args[1], (int)args[2], 0, new object[] { args[0] });
 			return arg;
 		}
 		private object CallIAD(object[] args)
 		{
-			double arg = this.hi("iAD", Symbol, Period, 0, (int)args[0], 0, new object[0]);
+			double arg = this.CalculateIndicator("iAD", Symbol, Period, 0, (int)args[0], 0, new object[0]);
 			return arg;
 		}
 		private object CallIAC(object[] args)
 		{
-			double arg = this.hi("iAC", Symbol, Period, 0, (int)args[0], 0, new object[0]);
+			double arg = this.CalculateIndicator("iAC", Symbol, Period, 0, (int)args[0], 0, new object[0]);
 			return arg;
 		}
 		private object CallSetPointAtShift(object[] args)
