@@ -194,7 +194,7 @@ namespace com.bravoro.zendetro  {
         }
 
         /// <summary>
-        /// Names used as they stand; aar subscribes and aas unsubscribes on a quote stream.
+        /// Queues quote subscriptions (Subscribe) and unsubscriptions (Unsubscribe) for a quote stream.
         /// </summary>
         private QuoteSubscriptionManager subscriptionHelper = new QuoteSubscriptionManager();
 
@@ -510,7 +510,7 @@ namespace com.bravoro.zendetro  {
                     }
                     else
                     {
-                        subscriptionHelper.aas(c.QuoteStream, symbol, services);
+                        subscriptionHelper.Unsubscribe(c.QuoteStream, symbol, services);
                     }
                 }
             }
@@ -541,7 +541,7 @@ namespace com.bravoro.zendetro  {
                     }
                     else
                     {
-                        subscriptionHelper.aar(c.QuoteStream, symbol, services);
+                        subscriptionHelper.Subscribe(c.QuoteStream, symbol, services);
                     }
                 }
             }

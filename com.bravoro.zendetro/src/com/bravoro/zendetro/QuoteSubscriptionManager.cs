@@ -7,20 +7,20 @@ namespace com.bravoro.zendetro
 {
     /// <summary>
     /// Collects the quote subscriptions and unsubscriptions the application asks for and sends
-    /// them to each quote stream as one group call on the next timer tick (aar/aas queue, the
+    /// them to each quote stream as one group call on the next timer tick (Subscribe/Unsubscribe queue, the
     /// timer flushes). A request cancels a pending opposite request for the same symbol and
     /// service on the same stream.
     /// </summary>
     partial class QuoteSubscriptionManager
     {
         /// <summary>Queues a subscription of each symbol to its service on the stream.</summary>
-        internal void aar(IQuoteStream stream, string[] symbols, int[] services)
+        internal void Subscribe(IQuoteStream stream, string[] symbols, int[] services)
         {
             Queue(stream, symbols, services, subscribeCollection, unsubscribeCollection);
         }
 
         /// <summary>Queues an unsubscription of each symbol from its service on the stream.</summary>
-        internal void aas(IQuoteStream stream, string[] symbols, int[] services)
+        internal void Unsubscribe(IQuoteStream stream, string[] symbols, int[] services)
         {
             Queue(stream, symbols, services, unsubscribeCollection, subscribeCollection);
         }
@@ -45,7 +45,7 @@ namespace com.bravoro.zendetro
         }
 
         /// <summary>Timer tick: sends what is pending, unsubscriptions first.</summary>
-        private void aar(object state)
+        private void OnTimerTick(object state)
         {
             if (!enabled)
                 return;

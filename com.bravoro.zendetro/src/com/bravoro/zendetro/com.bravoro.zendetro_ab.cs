@@ -26,7 +26,7 @@ namespace com.bravoro.zendetro
             unsubscribeCollection = new SubscriptionCollection( false );
             enabled = true;
 
-            timer = new System.Threading.Timer(new System.Threading.TimerCallback(aar), null, 0, TIMER_INTERVAL_MILLIS);
+            timer = new System.Threading.Timer(new System.Threading.TimerCallback(OnTimerTick), null, 0, TIMER_INTERVAL_MILLIS);
         }
 
         internal partial class SubscriptionCollection
