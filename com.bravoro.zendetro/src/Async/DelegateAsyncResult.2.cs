@@ -11,9 +11,9 @@ namespace Async
     /// <summary>
     /// Thread-pool entry (WaitCallback): runs the call.
     /// </summary>
-    internal void acv(object state)
+    internal void Run(object state)
     {
-      acv(method, args);
+      Run(method, args);
     }
 
     /// <summary>
@@ -21,7 +21,7 @@ namespace Async
     /// callback, on the user's form thread when a form was given. An exception of the call is kept
     /// and thrown again by EndInvoke.
     /// </summary>
-    internal void acv(Delegate method, object[] args)
+    internal void Run(Delegate method, object[] args)
     {
       try
       {
@@ -45,7 +45,7 @@ namespace Async
     /// <summary>
     /// The value the call returned (EndInvoke).
     /// </summary>
-    internal object acv()
+    internal object GetReturnValue()
     {
       if (this.exception != null)
         throw this.exception;

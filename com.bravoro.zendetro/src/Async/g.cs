@@ -110,7 +110,7 @@ namespace Async
     /// </summary>
     public IAsyncResult BeginInvoke(Delegate method, object[] args) {
       DelegateAsyncResult result = new DelegateAsyncResult(method, args, callBack, asyncState, this, control);
-      WaitCallback work = new WaitCallback(result.acv);
+      WaitCallback work = new WaitCallback(result.Run);
       ThreadPool.QueueUserWorkItem(work);
       return result;
     }
@@ -120,7 +120,7 @@ namespace Async
       // the calling thread until the handle is set.
       DelegateAsyncResult asyncResult = (DelegateAsyncResult)result;
       asyncResult.AsyncWaitHandle.WaitOne();
-      return asyncResult.acv();
+      return asyncResult.GetReturnValue();
     }
 
     /// <summary>

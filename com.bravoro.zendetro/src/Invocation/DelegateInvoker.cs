@@ -44,7 +44,7 @@ namespace Invocation
 
     public IAsyncResult BeginInvoke(Delegate method, object[] args) {
       asyncResult = new DelegateAsyncResult(method, args, callBack, asyncState, this, control);
-      invokeDelegate = new AsyncInvokeDelegate(asyncResult.acv);
+      invokeDelegate = new AsyncInvokeDelegate(asyncResult.Run);
       // The delegate's own BeginInvoke runs the call on a thread-pool thread without a completion
       // callback, with asyncState as its state.
       invokeDelegate.BeginInvoke(method, args, null, asyncState);
@@ -54,7 +54,7 @@ namespace Invocation
     public object EndInvoke(IAsyncResult result) {
       DelegateAsyncResult delegateResult = (DelegateAsyncResult)result;
       delegateResult.AsyncWaitHandle.WaitOne();
-      return delegateResult.acv();
+      return delegateResult.GetReturnValue();
     }
 
     public object Invoke(Delegate method, object[] args) {
