@@ -11,7 +11,7 @@ namespace com.bravoro.zendetro.export.Dde {
         }
 
         /// <summary>Registers a service so that connects to its name are accepted.</summary>
-        internal void bjh(DdeService service) {
+        internal void RegisterService(DdeService service) {
             serviceTable.Add(service, service);
         }
 

@@ -181,7 +181,7 @@ namespace com.bravoro.zendetro.export.Dde
 
 			// The instance id from the context must be obtained before any string handle or name
 			// registration, since both calls take it.
-			this.idInst = this.context.bjh();
+			this.idInst = this.context.GetInstanceId();
 
 			this.hszService = Ddeml.DdeCreateStringHandle(
 				this.idInst, this.service, 1004);
@@ -203,7 +203,7 @@ namespace com.bravoro.zendetro.export.Dde
                 throw new DdeException(sError);
             }
             // attach new service to context
-            this.context.bjh(this);
+            this.context.RegisterService(this);
             #endregion
         }
         /// <summary>
