@@ -263,18 +263,18 @@ namespace com.bravoro.zendetro.cash.indicators
             this.delegateTable["platform.iADXEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIADXExFull);
             // The ten ints are split by position. The first eight are passed as the indicator
             // parameter array. args[8] and args[9] go to CalculateIndicator as separate values in
-            // the num5 and num4 slots, and num6 is always 0. The symbol and period always come
+            // the line and index slots, and skipParams is always 0. The symbol and period always come
             // from this instance, so this overload cannot target another instrument. Reordering
             // the arguments changes which values land in those slots.
             this.delegateTable["platform.iAlligator.Int.Int.Int.Int.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(delegate(object[] args)
             {
-                string m2 = "iAlligator";
+                string indicatorName = "iAlligator";
                 string symbol = this.Symbol;
                 int period = this.Period;
-                int num5 = (int)args[8];
-                int num4 = (int)args[9];
-                int num6 = 0;
-                double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { args[0], args[1], args[2], args[3], args[4], args[5], args[6], args[7] });
+                int line = (int)args[8];
+                int index = (int)args[9];
+                int skipParams = 0;
+                double result = this.CalculateIndicator(indicatorName, symbol, period, line, index, skipParams, new object[] { args[0], args[1], args[2], args[3], args[4], args[5], args[6], args[7] });
                 return ((object)result);
             });
             this.delegateTable["platform.iAO.Int".GetHashCode()] = new InvokeDelegate(this.CallIAO);
@@ -301,17 +301,17 @@ namespace com.bravoro.zendetro.cash.indicators
             this.delegateTable["platform.iMAEx.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIMAEx);
             this.delegateTable["platform.iMACD.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIMACD);
             // Same split as iAlligator, for six ints. args[0] to args[3] are the parameters,
-            // args[4] and args[5] fill the num5 and num4 slots, and num6 is 0. The symbol and
+            // args[4] and args[5] fill the line and index slots, and skipParams is 0. The symbol and
             // period are this instance's own.
             this.delegateTable["platform.iMACDEx.Int.Int.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(delegate(object[] args)
             {
-                string m2 = "iMACDEx";
+                string indicatorName = "iMACDEx";
                 string symbol = this.Symbol;
                 int period = this.Period;
-                int num5 = (int)args[4];
-                int num4 = (int)args[5];
-                int num6 = 0;
-                double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { args[0], args[1], args[2], args[3] });
+                int line = (int)args[4];
+                int index = (int)args[5];
+                int skipParams = 0;
+                double result = this.CalculateIndicator(indicatorName, symbol, period, line, index, skipParams, new object[] { args[0], args[1], args[2], args[3] });
                 return ((object)result);
             });
             this.delegateTable["platform.iMFI.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallIMFI);
@@ -357,18 +357,18 @@ namespace com.bravoro.zendetro.cash.indicators
             // MQL4 form routed to the "iCCIEx" calculation. An empty symbol string means this
             // instance's symbol, and a timeframe of 0 means this instance's period. Any other
             // timeframe is passed on reduced by one, so 5 becomes 4. args[2] and args[3] are the
-            // parameters and args[4] fills the num4 slot, while num5 and num6 are 0. args[0] must
+            // parameters and args[4] fills the index slot, while line and skipParams are 0. args[0] must
             // be a string; comparing a null string to "" gives false, so null is passed on as the
             // symbol.
             this.delegateTable["platform._mql4_iCCI.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(delegate(object[] args)
             {
-                string m2 = "iCCIEx";
+                string indicatorName = "iCCIEx";
                 string symbol = (string)args[0] == "" ? this.Symbol : (string)args[0];
                 int period = (((int)args[1]) == 0) ? this.Period : (int)args[1] - 1;
-                int num5 = 0;
-                int num4 = (int)args[4];
-                int num6 = 0;
-                double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { (object)((int)args[2]), (object)((int)args[3]) });
+                int line = 0;
+                int index = (int)args[4];
+                int skipParams = 0;
+                double result = this.CalculateIndicator(indicatorName, symbol, period, line, index, skipParams, new object[] { (object)((int)args[2]), (object)((int)args[3]) });
                 return ((object)result);
             });
             this.delegateTable["platform._mql2_iCCIEx.Double.Double.Double".GetHashCode()] = new InvokeDelegate(this.__iCCIEx);
@@ -397,17 +397,17 @@ namespace com.bravoro.zendetro.cash.indicators
             // MQL2 scripts pass every number as a double. Each value is unboxed as double first
             // and then cast to int, which truncates toward zero: 14.0 becomes 14 and 2.9 becomes
             // 2. Unboxing a boxed int directly as double would throw, so the callers of this
-            // signature must box doubles. args[1] fills the num4 slot and args[0] is the single
+            // signature must box doubles. args[1] fills the index slot and args[0] is the single
             // parameter.
             this.delegateTable["platform._mql2_iOBV.Double.Double".GetHashCode()] = new InvokeDelegate(delegate(object[] args)
             {
-                string m2 = "iOBV";
+                string indicatorName = "iOBV";
                 string symbol = this.Symbol;
                 int period = this.Period;
-                int num5 = 0;
-                int num4 = (int)((double)args[1]);
-                int num6 = 0;
-                double result = this.CalculateIndicator(m2, symbol, period, num5, num4, num6, new object[] { (object)(int)((double)args[0]) });
+                int line = 0;
+                int index = (int)((double)args[1]);
+                int skipParams = 0;
+                double result = this.CalculateIndicator(indicatorName, symbol, period, line, index, skipParams, new object[] { (object)(int)((double)args[0]) });
                 return ((object)result);
             });
             this.delegateTable["platform._mql4_iOBV.String.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.InvokeMql4IOBV);

@@ -466,10 +466,10 @@ namespace com.bravoro.zendetro.cash.indicators
 		private object CallFindBarIndex(object[] args)
 		{
 			CashItem cashItem = Parent.Parent[(string)args[0], (int)args[1], Parent.IsCustom];
-			int num = cashItem.FindInterval((long)args[2]);
+			int barIndex = cashItem.FindInterval((long)args[2]);
 			// The exact bar at the requested time has no data. When args[3] is true, the caller
 			// wants an exact match only, so -1 is returned.
-			if (cashItem.IsEmpty(num))
+			if (cashItem.IsEmpty(barIndex))
 			{
 				if ((bool)args[3])
 				{
@@ -477,16 +477,16 @@ namespace com.bravoro.zendetro.cash.indicators
 				}
 				// This searches outward one step at a time for the nearest bar that has data. The
 				// bound on Count stops the loop when no bar on either side has data.
-				int num2 = 1;
-				while (cashItem.IsEmpty(num + num2) && cashItem.IsEmpty(num - num2) && num2 < cashItem.Count)
+				int distance = 1;
+				while (cashItem.IsEmpty(barIndex + distance) && cashItem.IsEmpty(barIndex - distance) && distance < cashItem.Count)
 				{
-					num2++;
+					distance++;
 				}
-				// When both neighbours at the same distance have data, the later bar (num + num2)
+				// When both neighbours at the same distance have data, the later bar (barIndex + distance)
 				// wins. If the search ran out, the earlier side is returned even if it is empty.
-				return cashItem.IsEmpty(num + num2) ? (num - num2) : (num + num2);
+				return cashItem.IsEmpty(barIndex + distance) ? (barIndex - distance) : (barIndex + distance);
 			}
-			return num;
+			return barIndex;
 		}
 		private object CallGetSymbolBarCount(object[] args)
 		{
