@@ -5,7 +5,7 @@ namespace c
 	/// <summary>
 	/// Inflate state holder; mode takes one of the METHOD..BAD state values declared below.
 	/// </summary>
-	internal sealed class ay
+	internal sealed class Inflate
 	{
 		#region Constants
 		private const Int32 MAX_WBITS		= 15;
