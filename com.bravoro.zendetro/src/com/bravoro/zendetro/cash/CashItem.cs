@@ -286,7 +286,7 @@ namespace com.bravoro.zendetro.cash
                     this.FExtendedToCollapsed.Clear();
                     this.FCollapsedToExtended.Clear();
                     this.chartIndexer.Clear();
-                    int num2 = 0;
+                    int collapsedIndex = 0;
                     // Walks the extended slots in order, so collapsed indices come out dense and
                     // increasing. ReindexChartIndexer is called after each bar and looks only at
                     // the last two bars.
@@ -294,9 +294,9 @@ namespace com.bravoro.zendetro.cash
                     {
                         if (history.ContainsKey(i))
                         {
-                            this.FNonEmptyCashArray.Add(num2++, history[i]);
-                            this.FExtendedToCollapsed[i] = num2 - 1;
-                            this.FCollapsedToExtended[num2 - 1] = i;
+                            this.FNonEmptyCashArray.Add(collapsedIndex++, history[i]);
+                            this.FExtendedToCollapsed[i] = collapsedIndex - 1;
+                            this.FCollapsedToExtended[collapsedIndex - 1] = i;
                             this.ReindexChartIndexer();
                         }
                     }
@@ -364,12 +364,12 @@ namespace com.bravoro.zendetro.cash
         /// </summary>
         private static int FindPeriodStart(HistoryWrapper history, int period, int fromIndex, bool showLocalTime, int serverOffset)
         {
-            int num = period / history[0].Period;
-            int num2 = fromIndex - num;
-            num2++;
-            if (num2 > 0)
+            int barsPerPeriod = period / history[0].Period;
+            int startIndex = fromIndex - barsPerPeriod;
+            startIndex++;
+            if (startIndex > 0)
             {
-                return num2;
+                return startIndex;
             }
             return 0;
         }
@@ -998,13 +998,13 @@ namespace com.bravoro.zendetro.cash
         {
             if ((to - from) == 0)
             {
-                long num = this.GetOpenTime(from);
-                long num2 = this.GetCloseTime(from);
-                if ((num == -1L) || (num2 == -1L))
+                long fromOpenTime = this.GetOpenTime(from);
+                long fromCloseTime = this.GetCloseTime(from);
+                if ((fromOpenTime == -1L) || (fromCloseTime == -1L))
                 {
                     return -1;
                 }
-                if ((time >= num) && (time < num2))
+                if ((time >= fromOpenTime) && (time < fromCloseTime))
                 {
                     return from;
                 }
@@ -1012,19 +1012,19 @@ namespace com.bravoro.zendetro.cash
             }
             if ((to - from) == 1)
             {
-                long num3 = this.GetOpenTime(from);
-                long num4 = this.GetCloseTime(from);
-                long num5 = this.GetOpenTime(to);
-                long num6 = this.GetCloseTime(to);
-                if (((num3 == -1L) || (num4 == -1L)) || ((num5 == -1L) || (num6 == -1L)))
+                long fromOpenTime = this.GetOpenTime(from);
+                long fromCloseTime = this.GetCloseTime(from);
+                long toOpenTime = this.GetOpenTime(to);
+                long toCloseTime = this.GetCloseTime(to);
+                if (((fromOpenTime == -1L) || (fromCloseTime == -1L)) || ((toOpenTime == -1L) || (toCloseTime == -1L)))
                 {
                     return -1;
                 }
-                if ((time >= num3) && (time < num4))
+                if ((time >= fromOpenTime) && (time < fromCloseTime))
                 {
                     return from;
                 }
-                if ((time >= num5) && (time < num6))
+                if ((time >= toOpenTime) && (time < toCloseTime))
                 {
                     return to;
                 }
@@ -1215,9 +1215,9 @@ namespace com.bravoro.zendetro.cash
             collapsedIndex += offset;
             if (this.FCollapsedToExtended.ContainsKey(collapsedIndex))
             {
-                int num2 = this.FCollapsedToExtended[collapsedIndex];
-                num2 -= offset;
-                return num2;
+                int extendedIndex = this.FCollapsedToExtended[collapsedIndex];
+                extendedIndex -= offset;
+                return extendedIndex;
             }
             return -1;
         }
@@ -1227,9 +1227,9 @@ namespace com.bravoro.zendetro.cash
             extendedIndex += offset;
             if (this.FExtendedToCollapsed.ContainsKey(extendedIndex))
             {
-                int num2 = this.FExtendedToCollapsed[extendedIndex];
-                num2 -= offset;
-                return num2;
+                int collapsedIndex = this.FExtendedToCollapsed[extendedIndex];
+                collapsedIndex -= offset;
+                return collapsedIndex;
             }
             return -1;
         }
