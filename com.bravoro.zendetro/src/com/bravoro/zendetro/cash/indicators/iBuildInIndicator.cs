@@ -59,7 +59,7 @@ namespace com.bravoro.zendetro.cash.indicators
         double[] values;
         private bool useval;
 
-        private ExceptionDelegate er = null;
+        private ExceptionDelegate onError = null;
 
         public event ExceptionDelegate OnError
         {
@@ -68,13 +68,13 @@ namespace com.bravoro.zendetro.cash.indicators
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add
             {
-                er += value;
+                onError += value;
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove
             {
-                er -= value;
+                onError -= value;
             }
         }
 
