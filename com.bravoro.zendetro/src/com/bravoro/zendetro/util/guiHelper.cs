@@ -159,7 +159,7 @@ namespace com.bravoro.zendetro.util {
         /// <summary>
         /// resource manager
         /// </summary>
-        private static ResourceManager afx = new ResourceManager("guiLayer.Strings",
+        private static ResourceManager resourceManager = new ResourceManager("guiLayer.Strings",
                                                                            typeof(guiHelper).Assembly);        
     }
 }
