@@ -831,7 +831,7 @@ namespace com.bravoro.zendetro.cash.indicators
             pTable["bstrMarket"] = route;
             pTable["dStrikePrice"] = (double)0;
             pTable["pAcc"] = account;
-            pTable["lExpMonth"] = (int)0;
+            pTable["lExpMonth"] = 0;
             pTable["lOrdType"] = OrderType.OT_MARKET;
             pTable["dPriceOther"] = (double)0;
             pTable["bstrPrefMMID"] = prefMMID;
@@ -840,8 +840,8 @@ namespace com.bravoro.zendetro.cash.indicators
             pTable["lDisplayQty"] = (int)100;
             pTable["bstrSymbol"] = symbol;
             pTable["lVolType"] = VolumeType.VCT_BASEUNIT;
-            pTable["lExpYear"] = (int)0;
-            pTable["lExpDay"] = (int)0;
+            pTable["lExpYear"] = 0;
+            pTable["lExpDay"] = 0;
             pTable["timeActivate"] = (long)0;
             pTable["dStopPrice"] = (double)0;
             pTable["lPriceVsSpeed"] = (int)5;
@@ -849,7 +849,7 @@ namespace com.bravoro.zendetro.cash.indicators
             pTable["timeExpire"] = (long)0;
             pTable["dPriceOther2"] = (double)0;
             pTable["lCapacity"] = Capacity.CT_AGENCY;
-            pTable["lCondType"] = (int)0;
+            pTable["lCondType"] = 0;
             return pTable;
         }
 
@@ -891,7 +891,7 @@ namespace com.bravoro.zendetro.cash.indicators
             pTable["bstrMarket"] = route;
             pTable["dStrikePrice"] = (double)0;
             pTable["pAcc"] = account;
-            pTable["lExpMonth"] = (int)0;
+            pTable["lExpMonth"] = 0;
             pTable["lOrdType"] = OrderType.OT_MANUAL;
             pTable["dPriceOther"] = (double)0;
             pTable["bstrPrefMMID"] = prefMMID;
@@ -900,8 +900,8 @@ namespace com.bravoro.zendetro.cash.indicators
             pTable["lDisplayQty"] = (int)100;
             pTable["bstrSymbol"] = symbol;
             pTable["lVolType"] = VolumeType.VCT_BASEUNIT;
-            pTable["lExpYear"] = (int)0;
-            pTable["lExpDay"] = (int)0;
+            pTable["lExpYear"] = 0;
+            pTable["lExpDay"] = 0;
             pTable["timeActivate"] = (long)time;
             pTable["dStopPrice"] = (double)0;
             pTable["lPriceVsSpeed"] = (int)5;
@@ -909,7 +909,7 @@ namespace com.bravoro.zendetro.cash.indicators
             pTable["timeExpire"] = (long)0;
             pTable["dPriceOther2"] = (double)0;
             pTable["lCapacity"] = Capacity.CT_AGENCY;
-            pTable["lCondType"] = (int)0;
+            pTable["lCondType"] = 0;
             pTable["bstrBoundTo"] = boundOrder;
 			return SubmitOrderData(pTable, callBack);
         }
@@ -921,7 +921,7 @@ namespace com.bravoro.zendetro.cash.indicators
             pTable["bstrMarket"] = route;
 			pTable["dStrikePrice"] = (double) 0;
             pTable["pAcc"] = account;
-			pTable["lExpMonth"] = (int) 0;
+			pTable["lExpMonth"] = 0;
             pTable["lOrdType"] = orderType;
             if (tpOffset > 0.0)
             {
@@ -965,8 +965,8 @@ namespace com.bravoro.zendetro.cash.indicators
 			pTable["lDisplayQty"] = (int) 100;
 			pTable["bstrSymbol"] = symbol;
 			pTable["lVolType"] = VolumeType.VCT_BASEUNIT;
-			pTable["lExpYear"] = (int) 0;
-			pTable["lExpDay"] = (int) 0;
+			pTable["lExpYear"] = 0;
+			pTable["lExpDay"] = 0;
 			pTable["timeActivate"] = (long) 0;
 			pTable["dStopPrice"] = stopPrice;
             if (slOffset > 0.0D)
@@ -1010,7 +1010,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			pTable["timeExpire"] = (long) 0;
 			pTable["dPriceOther2"] = (double) 0;
 			pTable["lCapacity"] = Capacity.CT_AGENCY;
-			pTable["lCondType"] = (int) 0;
+			pTable["lCondType"] = 0;
             pTable["bstrBoundTo"] = boundOrder;
 
             return pTable;
