@@ -170,7 +170,7 @@ namespace com.bravoro.zendetro.cash
                     int count = 0;
                     int basePeriod = this.Period;
                     int step = 1;
-                    int num5 = 0;
+                    int requestCount = 0;
                     System.EventHandler callback = null;
                     ReloadHistoryParams historyParams = null;
                     if (args[0] is ReloadHistoryParams)
@@ -188,25 +188,25 @@ namespace com.bravoro.zendetro.cash
                         }
                         callback = args[1] as System.EventHandler;
                     }
-                    num5 = count;
+                    requestCount = count;
                     // Translates the bar count into a base period and request size. A non-negative
                     // base requests count*factor bars merged in steps of factor. A negative base
                     // means tick bars: |base| ticks per bar are requested as period 0.
-                    Periods.GetBasePeriodExtended(basePeriod, ref basePeriod, ref num5, this.IsCustom);
+                    Periods.GetBasePeriodExtended(basePeriod, ref basePeriod, ref requestCount, this.IsCustom);
                     if (basePeriod >= 0)
                     {
-                        step = num5;
-                        num5 *= count;
+                        step = requestCount;
+                        requestCount *= count;
                     }
                     else
                     {
-                        num5 = count * System.Math.Abs(basePeriod);
+                        requestCount = count * System.Math.Abs(basePeriod);
                         step = System.Math.Abs(basePeriod);
                         basePeriod = 0;
                     }
                     bool prefereProviderLocalTime = false;
                     int serverCorrection = 0;
-                    this.Parent.CallOnReload(this.Symbol, basePeriod, this.ItemType, num5, 0L, ref data, ref prefereProviderLocalTime, ref serverCorrection, historyParams);
+                    this.Parent.CallOnReload(this.Symbol, basePeriod, this.ItemType, requestCount, 0L, ref data, ref prefereProviderLocalTime, ref serverCorrection, historyParams);
                     this.Reload(data, step, prefereProviderLocalTime, serverCorrection);
                     if (callback != null)
                     {
@@ -487,16 +487,16 @@ namespace com.bravoro.zendetro.cash
             wrapper.Period = period;
             AlignHistory(history, period, showLocalTime, serverOffset);
             int toIndex = history.Count - 1;
-            int num2 = history.Count - 1;
+            int blockStart = history.Count - 1;
             List<BaseInterval> list = new List<BaseInterval>();
             while (history.Count > 0)
             {
-                num2 = FindBlockStart(history, toIndex, period, showLocalTime, serverOffset);
-                if (num2 > toIndex)
+                blockStart = FindBlockStart(history, toIndex, period, showLocalTime, serverOffset);
+                if (blockStart > toIndex)
                 {
                     break;
                 }
-                List<BaseInterval> collection = MergeBlock(history, num2, toIndex, period, step);
+                List<BaseInterval> collection = MergeBlock(history, blockStart, toIndex, period, step);
                 if (collection.Count > 0)
                 {
                     DateTime time = collection[0].LeftTime;
@@ -513,7 +513,7 @@ namespace com.bravoro.zendetro.cash
                         list.InsertRange(0, collection);
                     }
                 }
-                toIndex = num2 - 1;
+                toIndex = blockStart - 1;
             }
             for (int i = 0; i < list.Count; i++)
             {
@@ -527,13 +527,13 @@ namespace com.bravoro.zendetro.cash
         private static BaseInterval MergeRange(HistoryWrapper history, int fromIndex, int toIndex, int period)
         {
             BaseInterval interval = history[fromIndex];
-            BaseInterval interval2 = new BaseInterval(interval);
-            interval2.SetNewPeriodBorder(period, interval.LeftTime);
+            BaseInterval merged = new BaseInterval(interval);
+            merged.SetNewPeriodBorder(period, interval.LeftTime);
             for (int i = fromIndex + 1; i < toIndex; i++)
             {
-                interval2.MergeWith(history[i]);
+                merged.MergeWith(history[i]);
             }
-            return interval2;
+            return merged;
         }
         /// <summary>
         /// Builds bars from the end in fixed chunks of period / basePeriod bars. The newest bar
@@ -557,34 +557,34 @@ namespace com.bravoro.zendetro.cash
                     BaseInterval interval3 = MergeRange(history, history.Count - 1, history.Count, period);
                     wrapper.Add(interval3);
                 }
-                int num2 = (history.Count - num) - 1;
-                int num3 = period / interval.Period;
-                num2 -= num3;
-                if (num2 < 0)
+                int startIndex = (history.Count - num) - 1;
+                int barsPerPeriod = period / interval.Period;
+                startIndex -= barsPerPeriod;
+                if (startIndex < 0)
                 {
-                    num2 = 0;
+                    startIndex = 0;
                 }
-                int fromIndex = num2;
+                int fromIndex = startIndex;
                 do
                 {
-                    int num5 = fromIndex + num3;
-                    if (num5 >= history.Count)
+                    int toIndex = fromIndex + barsPerPeriod;
+                    if (toIndex >= history.Count)
                     {
-                        num5 = history.Count - 1;
+                        toIndex = history.Count - 1;
                     }
-                    BaseInterval interval4 = MergeRange(history, fromIndex, num5, period);
+                    BaseInterval interval4 = MergeRange(history, fromIndex, toIndex, period);
                     wrapper.Insert(0, interval4);
-                    fromIndex -= num3;
+                    fromIndex -= barsPerPeriod;
                 }
                 while (fromIndex >= 0);
-                if ((fromIndex + num3) > 0)
+                if ((fromIndex + barsPerPeriod) > 0)
                 {
-                    int num4 = fromIndex + num3;
-                    if (num4 >= history.Count)
+                    int toIndex = fromIndex + barsPerPeriod;
+                    if (toIndex >= history.Count)
                     {
-                        num4 = history.Count - 1;
+                        toIndex = history.Count - 1;
                     }
-                    BaseInterval interval5 = MergeRange(history, 0, num4, period);
+                    BaseInterval interval5 = MergeRange(history, 0, toIndex, period);
                     wrapper.Insert(0, interval5);
                 }
             }
