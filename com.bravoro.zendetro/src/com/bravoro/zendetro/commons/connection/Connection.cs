@@ -371,12 +371,12 @@ namespace com.bravoro.zendetro.commons.connection
 		{
 			Hashtable result = new Hashtable();
 
-			foreach (XmlNode node1 in node.ChildNodes)
+			foreach (XmlNode groupNode in node.ChildNodes)
 			{
 				ArrayList values = new ArrayList();
-				foreach(XmlNode node2 in node1.ChildNodes)
-					values.Add(new DynProperty(node2));
-				result[node1.Attributes["name"].Value] = values;
+				foreach(XmlNode propertyNode in groupNode.ChildNodes)
+					values.Add(new DynProperty(propertyNode));
+				result[groupNode.Attributes["name"].Value] = values;
 			}
 
 			return result;
