@@ -141,7 +141,7 @@ namespace com.bravoro.zendetro
                     connNode.RemoveChild(oldNode);
 
                 // 2) get connection settings:
-                System.Xml.XmlNode node2 = PrepareXmlConnectionSettings(Utils.xmlConnectionSettings);
+                System.Xml.XmlNode settingsNode = PrepareXmlConnectionSettings(Utils.xmlConnectionSettings);
 
                 // 3) write connections and login settings to the settings file
                 string iniFileName = Environment.GetEnvironmentVariable("APPDATA") + "\\" + Const.defaultDirTrader + "\\" + com.bravoro.zendetro.util.XmlSaverLoader.FileNameWP;
@@ -172,20 +172,20 @@ namespace com.bravoro.zendetro
                  }
                     if (rootNode.ChildNodes[j].Name == "login")
                     {
-                        // A null node2 (no connection settings) throws here; the catch logs it and
+                        // A null settingsNode (no connection settings) throws here; the catch logs it and
                         // the file is not saved.
-                        rootNode.ChildNodes[j].InnerXml = node2.InnerXml;
+                        rootNode.ChildNodes[j].InnerXml = settingsNode.InnerXml;
                         int k;
-                        for (k=0; k<node2.Attributes.Count; k++)
+                        for (k=0; k<settingsNode.Attributes.Count; k++)
                         {
-                            // Only attributes the file already has are updated; new ones in node2
+                            // Only attributes the file already has are updated; new ones in settingsNode
                             // are not added.
                             if (
-                                rootNode.ChildNodes[j].Attributes[node2.Attributes[k].Name] != null
+                                rootNode.ChildNodes[j].Attributes[settingsNode.Attributes[k].Name] != null
                                )
                             {
-                                rootNode.ChildNodes[j].Attributes[node2.Attributes[k].Name].Value =
-                                    node2.Attributes[k].Value;
+                                rootNode.ChildNodes[j].Attributes[settingsNode.Attributes[k].Name].Value =
+                                    settingsNode.Attributes[k].Value;
                             }
                         }
                     }
