@@ -682,17 +682,17 @@ namespace com.bravoro.zendetro.cash
                 count = baseHistory.Count;
                 return dictionary;
             }
-            int num3 = ((BaseInterval)baseHistory[0]).Period;
+            int basePeriod = ((BaseInterval)baseHistory[0]).Period;
             count = 0;
             int i = 0;
             while (i < baseHistory.Count)
             {
                 BaseInterval interval = (BaseInterval)baseHistory[i];
-                BaseInterval interval2 = ((i + 1) < baseHistory.Count) ? ((BaseInterval)baseHistory[i + 1]) : null;
-                if (interval2 != null)
+                BaseInterval nextInterval = ((i + 1) < baseHistory.Count) ? ((BaseInterval)baseHistory[i + 1]) : null;
+                if (nextInterval != null)
                 {
                     DateTime time = interval.LeftTime;
-                    if (time.Ticks > interval2.LeftTime.Ticks)
+                    if (time.Ticks > nextInterval.LeftTime.Ticks)
                     {
                         // Entries are removed from the caller's list in place, and i is not
                         // advanced, so the new neighbour is rechecked against the same bar.
@@ -700,12 +700,12 @@ namespace com.bravoro.zendetro.cash
                         continue;
                     }
                 }
-                if (interval2 != null)
+                if (nextInterval != null)
                 {
                     DateTime time2 = interval.LeftTime;
-                    if ((time2.Ticks == interval2.LeftTime.Ticks) && (num3 != 0))
+                    if ((time2.Ticks == nextInterval.LeftTime.Ticks) && (basePeriod != 0))
                     {
-                        interval.MergeWith(interval2);
+                        interval.MergeWith(nextInterval);
                         baseHistory.RemoveAt(i + 1);
                         continue;
                     }
@@ -718,13 +718,13 @@ namespace com.bravoro.zendetro.cash
                 {
                     count++;
                 }
-                if (interval2 != null)
+                if (nextInterval != null)
                 {
                     DateTime time3 = interval.RightTime;
-                    if (time3.Ticks < interval2.LeftTime.Ticks)
+                    if (time3.Ticks < nextInterval.LeftTime.Ticks)
                     {
-                        int num5 = interval.CalculateNextInterv(interval2.LeftTime, serverOffset);
-                        count += num5;
+                        int gapCount = interval.CalculateNextInterv(nextInterval.LeftTime, serverOffset);
+                        count += gapCount;
                     }
                 }
                 i++;
