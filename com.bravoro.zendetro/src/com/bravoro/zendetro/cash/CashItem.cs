@@ -1172,26 +1172,26 @@ namespace com.bravoro.zendetro.cash
             if (this.FNonEmptyCashArray.Count >= 2)
             {
                 int key = this.FNonEmptyCashArray.Count + this.Offset;
-                int num2 = key - 1;
+                int previousKey = key - 1;
                 BaseInterval interval = this.FNonEmptyCashArray.ContainsKey(key) ? this.FNonEmptyCashArray[key] : null;
-                BaseInterval interval2 = this.FNonEmptyCashArray.ContainsKey(num2) ? this.FNonEmptyCashArray[num2] : null;
-                if ((interval != null) && (interval2 != null))
+                BaseInterval previousInterval = this.FNonEmptyCashArray.ContainsKey(previousKey) ? this.FNonEmptyCashArray[previousKey] : null;
+                if ((interval != null) && (previousInterval != null))
                 {
                     DateTime time = interval.LeftTime;
-                    if (time.Ticks != interval2.RightTime.Ticks)
+                    if (time.Ticks != previousInterval.RightTime.Ticks)
                     {
                         DateTime time2 = interval.LeftTime;
-                        long num3 = time2.Ticks - interval2.RightTime.Ticks;
+                        long gap = time2.Ticks - previousInterval.RightTime.Ticks;
                         // 600000000 ticks is one minute, so the gap is compared in minutes.
-                        num3 /= 600000000L;
-                        if (num3 < this.chartMaxHole)
+                        gap /= 600000000L;
+                        if (gap < this.chartMaxHole)
                         {
-                            int extendedIndex = this.GetExtendedIndex(num2);
-                            int num5 = this.GetExtendedIndex(key);
-                            for (int i = extendedIndex + 1; i <= num5; i++)
+                            int extendedIndex = this.GetExtendedIndex(previousKey);
+                            int lastExtendedIndex = this.GetExtendedIndex(key);
+                            for (int i = extendedIndex + 1; i <= lastExtendedIndex; i++)
                             {
-                                int num7 = this.chartIndexer.Count + this.Offset;
-                                this.chartIndexer.Add(num7, i);
+                                int chartIndex = this.chartIndexer.Count + this.Offset;
+                                this.chartIndexer.Add(chartIndex, i);
                             }
                         }
                         else
@@ -1205,8 +1205,8 @@ namespace com.bravoro.zendetro.cash
             else if (this.FNonEmptyCashArray.Count == 1)
             {
                 int extendedIndex = this.FNonEmptyCashArray.Count + this.Offset;
-                int num9 = this.chartIndexer.Count + this.Offset;
-                this.chartIndexer.Add(num9, this.GetExtendedIndex(extendedIndex));
+                int chartIndex = this.chartIndexer.Count + this.Offset;
+                this.chartIndexer.Add(chartIndex, this.GetExtendedIndex(extendedIndex));
             }
         }
         public int GetExtendedIndex(int collapsedIndex)
