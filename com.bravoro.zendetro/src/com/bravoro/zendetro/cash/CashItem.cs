@@ -1261,18 +1261,18 @@ namespace com.bravoro.zendetro.cash
             {
                 startIndex = this.Count - 1;
             }
-            double num = this[startIndex, soursePriceType];
+            double extremePrice = this[startIndex, soursePriceType];
             index = 0;
             for (int i = startIndex - 1; (i >= 0) && (i >= ((startIndex - 1) - maxBarsBack)); i--)
             {
-                double num3 = this[i, soursePriceType];
-                if (((priceType == PriceType.High) && (num3 > num)) || ((priceType == PriceType.Low) && (num3 < num)))
+                double price = this[i, soursePriceType];
+                if (((priceType == PriceType.High) && (price > extremePrice)) || ((priceType == PriceType.Low) && (price < extremePrice)))
                 {
-                    num = num3;
+                    extremePrice = price;
                     index = startIndex - i;
                 }
             }
-            return num;
+            return extremePrice;
         }
         public double FindPrice(PriceType priceType, long startTime, int maxBarsBack)
         {
@@ -1614,10 +1614,10 @@ namespace com.bravoro.zendetro.cash
         /// </summary>
         public double GetTrueRange(int index, FieldType fieldType)
         {
-            double num = this.GetPrice(index, PriceType.High, fieldType);
-            double num2 = this.GetPrice(index, PriceType.Low, fieldType);
+            double high = this.GetPrice(index, PriceType.High, fieldType);
+            double low = this.GetPrice(index, PriceType.Low, fieldType);
             double prevClose = (index > 0) ? this.GetPrice(index - 1, PriceType.Close, fieldType) : this.GetPrice(index, PriceType.Close, fieldType);
-            return this.Max3(num - num2, System.Math.Abs(prevClose - num), System.Math.Abs(prevClose - num2));
+            return this.Max3(high - low, System.Math.Abs(prevClose - high), System.Math.Abs(prevClose - low));
         }
         public double GetTrueRange(FieldType fieldType)
         {
@@ -1685,21 +1685,21 @@ namespace com.bravoro.zendetro.cash
         protected void CorrectSize()
         {
             int offset = this.Offset;
-            int num2 = offset - this.removedCount;
-            for (int i = 0; i < num2; i++)
+            int slotsToRemove = offset - this.removedCount;
+            for (int i = 0; i < slotsToRemove; i++)
             {
                 if (this.FCashArray.ContainsKey(this.removedCount))
                 {
                     this.FCashArray.Remove(this.removedCount);
-                    int num4 = this.FExtendedToCollapsed.ContainsKey(this.removedCount) ? this.FExtendedToCollapsed[this.removedCount] : -1;
+                    int collapsedIndex = this.FExtendedToCollapsed.ContainsKey(this.removedCount) ? this.FExtendedToCollapsed[this.removedCount] : -1;
                     this.FExtendedToCollapsed.Remove(this.removedCount);
-                    if (num4 != -1)
+                    if (collapsedIndex != -1)
                     {
-                        this.FCollapsedToExtended.Remove(num4);
+                        this.FCollapsedToExtended.Remove(collapsedIndex);
                     }
-                    if (this.FNonEmptyCashArray.ContainsKey(num4))
+                    if (this.FNonEmptyCashArray.ContainsKey(collapsedIndex))
                     {
-                        this.FNonEmptyCashArray.Remove(num4);
+                        this.FNonEmptyCashArray.Remove(collapsedIndex);
                     }
                 }
                 this.removedCount++;
