@@ -213,11 +213,11 @@ namespace com.bravoro.zendetro.cash
                         callback(this, new LoadedItemArgs(this));
                     }
                 }
-                System.Collections.ArrayList list2 = this.TakeQueuedCallbacks();
+                System.Collections.ArrayList queuedCallbacks = this.TakeQueuedCallbacks();
                 this.OnHistoryReload();
-                foreach (EventHandler handler2 in list2)
+                foreach (EventHandler handler in queuedCallbacks)
                 {
-                    handler2(this, new LoadedItemArgs(this));
+                    handler(this, new LoadedItemArgs(this));
                 }
                 if (this.Parent != null)
                 {
@@ -598,18 +598,18 @@ namespace com.bravoro.zendetro.cash
         private static BaseInterval MergeTicks(Dictionary<int, BaseInterval> history, ref int index, int tickCount)
         {
             BaseInterval interval = history[index];
-            BaseInterval interval2 = new BaseInterval(interval);
-            interval2.QuoteCounter = 1;
-            interval2.Period = -tickCount;
+            BaseInterval merged = new BaseInterval(interval);
+            merged.QuoteCounter = 1;
+            merged.Period = -tickCount;
             for (int i = 1; (i < tickCount) && (index > 0); i++)
             {
-                interval2.MergeWith(history[--index]);
-                interval2.QuoteCounter++;
+                merged.MergeWith(history[--index]);
+                merged.QuoteCounter++;
             }
-            BaseInterval interval3 = history[index];
-            interval2.SetNewBorders(interval3.LeftTime, interval.LeftTime);
-            interval2.InvertBar();
-            return interval2;
+            BaseInterval oldest = history[index];
+            merged.SetNewBorders(oldest.LeftTime, interval.LeftTime);
+            merged.InvertBar();
+            return merged;
         }
         /// <summary>
         /// Builds tick groups from the newest bar backwards and shifts earlier results up one key
