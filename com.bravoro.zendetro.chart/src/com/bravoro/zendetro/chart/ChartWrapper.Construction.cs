@@ -109,7 +109,7 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
             this.SetStyle(ControlStyles.UserPaint, true);
             this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
             this.SetStyle(ControlStyles.DoubleBuffer, true);
-            // This forces an extra paint when resizing the form to commpletely avoid flashing - Issue#5280
+            // This forces an extra paint when resizing the form to completely avoid flashing.
             this.SetStyle(ControlStyles.ResizeRedraw, true);
             // UpdateStyles applies the flags set above to the already created control.
             this.SetStyle(ControlStyles.UserMouse, true);
