@@ -27,8 +27,6 @@ namespace ChartElements
 
         public bool IsShown() { return visible; }
         public void IsShown(bool value) { visible = value; }
-        public bool hh() { return visible; }
-        public void hh(bool value) { visible = value; }
         public bool IsVisible() { return visible; }
         public bool GetVisible() { return visible; }
         public void SetVisible(bool value) { visible = value; }

@@ -54,7 +54,7 @@ namespace MarkerPresets
 				po[0] = 3;
 				po[1] = 10;
 				propertyList2.Add(new DynProperty("Point count", pointCount, 0, "General", po));
-				propertyList2.Add(new DynProperty("Visible", hh(), 4, "hidden"));
+				propertyList2.Add(new DynProperty("Visible", IsShown(), 4, "hidden"));
 
 				propertyList2.Add(new DynProperty("Draw background", drawBackground, 4, "appearance"));
 				propertyList2.Add(new DynProperty("Color of background", mq().ToArgb(), 2, "appearance"));
@@ -90,7 +90,7 @@ namespace MarkerPresets
 
 
 			propertyList2 = prop;
-			hh((bool) DynProperty.getPropValue(propertyList2, "Visible"));
+			IsShown((bool) DynProperty.getPropValue(propertyList2, "Visible"));
 			color2 = (int) DynProperty.getPropValue(propertyList2, "Color");
 			// The pen is rebuilt so the restored color takes effect.
 			pen = new Pen(Color.FromArgb(color2));

@@ -18,7 +18,7 @@ namespace App.Studies
 		{
 			if ((e.ClickedItem.Tag as string) == "hide")
 			{
-				hh(false);
+				IsShown(false);
 				if (chart2 != null)
 					chart2.Invalidate();
 			}

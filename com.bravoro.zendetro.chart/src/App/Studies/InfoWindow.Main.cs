@@ -94,7 +94,7 @@ namespace App.Studies
 					}
 					break;
 				case "hide":
-					hh(false);
+					IsShown(false);
 					break;
 				case "indicator":
 					SetIndicatorsVisible(!showIndicators);

@@ -10,8 +10,8 @@ namespace App.Studies.Stick
 
         public bool Visible
         {
-            get { return hh(); }
-            set { hh(value); }
+            get { return IsShown(); }
+            set { IsShown(value); }
         }
 
         /// <summary>Measures the text in the current font at the anchor point.</summary>

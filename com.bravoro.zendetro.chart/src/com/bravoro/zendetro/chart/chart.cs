@@ -324,7 +324,7 @@ namespace App.Studies {
 		list.Add(new DynProperty("infowindow_indicator_back_color",GetIndicatorBackColor().ToArgb(),DynProperty.typeColor,"colors_param"));
 		list.Add(new DynProperty("infowindow_indicator_fore_color",GetIndicatorForeColor().ToArgb(),DynProperty.typeColor,"colors_param"));
 		list.Add(new DynProperty("infowindow_transparent",IsTransparent(),DynProperty.typeBoolean,"colors_param"));
-		list.Add(new DynProperty("infowindow_visible",hh(),DynProperty.typeBoolean,"hidden"));
+		list.Add(new DynProperty("infowindow_visible",IsShown(),DynProperty.typeBoolean,"hidden"));
 		list.Add(new DynProperty("infowindow_indicators_visible",AreIndicatorsVisible(),DynProperty.typeBoolean,"hidden"));
 		list.Add(new DynProperty("infowindow_font",font,DynProperty.typeFont,"hidden"));
 		list.Add(new DynProperty("infowindow_fx",windowX,DynProperty.typeInt,"hidden"));
@@ -358,7 +358,7 @@ namespace App.Studies {
 			SetIndicatorBackColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList2,"infowindow_indicator_back_color")));
 			SetIndicatorForeColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList2,"infowindow_indicator_fore_color")));
 			SetTransparent((bool)DynProperty.getPropValue(propertyList2,"infowindow_transparent"));
-			this.hh((bool)DynProperty.getPropValue(propertyList2,"infowindow_visible"));
+			this.IsShown((bool)DynProperty.getPropValue(propertyList2,"infowindow_visible"));
 			SetIndicatorsVisible((bool)DynProperty.getPropValue(propertyList2,"infowindow_indicators_visible"));
 			// Position keys are optional: when they are missing, the current windowX and windowY
 			// are kept.
@@ -392,7 +392,7 @@ namespace Indicators {
 		/// replacing the previous list.
 		/// </summary>
 		public override System.Collections.ArrayList Properties{get{ propertyList2=ArrayList.Synchronized(new ArrayList());
-			propertyList2.Add(new DynProperty("Visible",hh(),DynProperty.typeBoolean,"hidden"));
+			propertyList2.Add(new DynProperty("Visible",IsShown(),DynProperty.typeBoolean,"hidden"));
 			propertyList2.Add(new DynProperty("Color",color2,DynProperty.typeColor,"appearance"));
 			propertyList2.Add(new DynProperty("Style",style,DynProperty.typeStyle,"appearance"));
 			propertyList2.Add(new DynProperty("Width",width,DynProperty.typeWidth,"appearance"));
@@ -435,7 +435,7 @@ namespace Indicators {
 			// not guarded, so a missing key there throws out of callBack before the points are
 			// restored.
 			try
-			{this.hh((Boolean)DynProperty.getPropValue(a,"Visible"));}
+			{this.IsShown((Boolean)DynProperty.getPropValue(a,"Visible"));}
 			catch{}
 			Boolean b=(Boolean)DynProperty.getPropValue(a,"Reverse");
 			width=(int)DynProperty.getPropValue(a,"Width");
