@@ -7,21 +7,21 @@ namespace MarkerPresets
 	/// <summary>A polygon (or, with two points, a rectangle) filled with its background colour.</summary>
 	internal partial class PointSeriesTool
 	{
-		public Color mq()
+		public Color GetBackgroundColor()
 		{
 			return backgroundColor;
 		}
 
-		public void mq(Color color)
+		public void SetBackgroundColor(Color color)
 		{
 			backgroundColor = color;
 			backgroundBrush = new SolidBrush(Color.FromArgb(80, color));
 		}
 
 		/// <summary>Rebuilds the fill from the restored colour after the points were read back.</summary>
-		private void __ndbc1b4c900ffe48d575b5da5()
+		private void RebuildFillAndPen()
 		{
-			mq(backgroundColor);
+			SetBackgroundColor(backgroundColor);
 			pen = new Pen(Color.FromArgb(color2), width);
 		}
 

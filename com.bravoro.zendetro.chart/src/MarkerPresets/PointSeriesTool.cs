@@ -36,7 +36,7 @@ namespace MarkerPresets
 			stickTo2 = stick;
 			selectedPoint = -1;
 			
-			mq(Color.Red);
+			SetBackgroundColor(Color.Red);
 		}
 
 
@@ -57,7 +57,7 @@ namespace MarkerPresets
 				propertyList2.Add(new DynProperty("Visible", IsShown(), 4, "hidden"));
 
 				propertyList2.Add(new DynProperty("Draw background", drawBackground, 4, "appearance"));
-				propertyList2.Add(new DynProperty("Color of background", mq().ToArgb(), 2, "appearance"));
+				propertyList2.Add(new DynProperty("Color of background", GetBackgroundColor().ToArgb(), 2, "appearance"));
 
 				propertyList2.Add(new DynProperty("Color", color2, 2, "appearance"));
 
@@ -97,7 +97,7 @@ namespace MarkerPresets
 
 			drawBackground = (bool) DynProperty.getPropValue(propertyList2, "Draw background");
 			int oc = (int) DynProperty.getPropValue(propertyList2, "Color of background");
-			mq(Color.FromArgb(oc));
+			SetBackgroundColor(Color.FromArgb(oc));
 
 			winNum2 = (int) DynProperty.getPropValue(propertyList2, "WinNum");
 			canDrag2 = (bool) DynProperty.getPropValue(propertyList2, "CanDr");
@@ -124,7 +124,7 @@ namespace MarkerPresets
 				}
 			}
 
-			__ndbc1b4c900ffe48d575b5da5();
+			RebuildFillAndPen();
 			// Redraws the chart with the restored state.
 			chart2.Refresh();
 		}
