@@ -116,9 +116,9 @@ namespace MarkerPresets
 				{
 					if (tmp == null)
 					{
-						tmp = App.Studies.ChartState.akv(chart2, points[i - 1][0], points[i - 1][1], winNum2, stickTo2);
+						tmp = App.Studies.ChartState.TimePriceToScreen(chart2, points[i - 1][0], points[i - 1][1], winNum2, stickTo2);
 					}
-					double[] m = App.Studies.ChartState.aku(chart2, (int) tmp[0], (int) (tmp[1] + tsize), winNum2, stickTo2);
+					double[] m = App.Studies.ChartState.ScreenToTimePrice(chart2, (int) tmp[0], (int) (tmp[1] + tsize), winNum2, stickTo2);
 					points[i][0] = m[0];
 					points[i][1] = m[1];
 				}

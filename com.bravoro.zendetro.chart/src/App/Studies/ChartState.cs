@@ -9,7 +9,7 @@ namespace App.Studies
     internal static class ChartState
     {
         /// <summary>(time, price) at the screen point x, y of window winNum.</summary>
-        public static double[] aku(ChartPanel chart, int x, int y, int winNum, int stick)
+        public static double[] ScreenToTimePrice(ChartPanel chart, int x, int y, int winNum, int stick)
         {
             ChartGrid grid = (ChartGrid)chart.ViewStates[winNum >= 0 && winNum < chart.ViewStates.Count ? winNum : 0];
             int index = chart.BarAt(x);
@@ -20,7 +20,7 @@ namespace App.Studies
         }
 
         /// <summary>Screen point (x, y) of the (time, price) point in window winNum.</summary>
-        public static double[] akv(ChartPanel chart, double time, double price, int winNum, int stick)
+        public static double[] TimePriceToScreen(ChartPanel chart, double time, double price, int winNum, int stick)
         {
             ChartGrid grid = (ChartGrid)chart.ViewStates[winNum >= 0 && winNum < chart.ViewStates.Count ? winNum : 0];
             int index = chart.GetCashItem() != null ? chart.GetCashItem().FindInterval((long)time) : 0;
