@@ -88,9 +88,6 @@ namespace com.bravoro.zendetro.chart
 			}
 		}
 
-		public int asr() { return firstIndex; }
-		public int ass() { return visibleIndex; }
-
 		public double GetMaxValue() { return maxY; }
 		public double GetMinValue() { return minY; }
 		public void SetMaxValue(double value) { MaxY = value; }
