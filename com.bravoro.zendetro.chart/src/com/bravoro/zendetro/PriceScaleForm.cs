@@ -77,15 +77,15 @@ namespace com.bravoro.zendetro
 			beginOfDayRadio.Text = chart.bso(RelativeCalculationType.BeginOfTheDay);
 			customDateRadio.Text = chart.bso(RelativeCalculationType.CustomDate);
 			customValueRadio.Text = chart.bso(RelativeCalculationType.CustomValue);
-			IInstrument tInstr = chart.DataCache.getInstrumentByName(chart.bgq());
+			IInstrument tInstr = chart.DataCache.getInstrumentByName(chart.GetSymbol());
 			// With no instrument found, the custom value keeps its designer precision, step and
 			// value.
 			if (tInstr != null)
 			{
-				int tDecimalPlaces = chart.DataCache.getPrecision(chart.bgq());
+				int tDecimalPlaces = chart.DataCache.getPrecision(chart.GetSymbol());
 				// Going through float makes the decimal conversion round to 7 significant digits,
 				// so a point of 0.0001 arrives as exactly 0.0001.
-				decimal tIncrement = (decimal) (float) chart.DataCache.getPoint(chart.bgq());
+				decimal tIncrement = (decimal) (float) chart.DataCache.getPoint(chart.GetSymbol());
 				// Seeds the custom value with the last bid, or 0 when no quote has arrived yet.
 				float tValue = chart.DataCache != null && (tInstr.LastQuote != null) ? tInstr.LastQuote.Bid : 0.0f;
 

@@ -291,7 +291,6 @@ namespace com.bravoro.zendetro.chart
         public string GetSymbolName() { return symbol; }
         public string GetMainSymbol() { return symbol; }
         public string GetInstrumentName() { return symbol; }
-        public string bgq() { return symbol; }
 
         public void SetInstrumentName(string name)
         {
