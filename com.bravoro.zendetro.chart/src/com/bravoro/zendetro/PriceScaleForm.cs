@@ -72,11 +72,11 @@ namespace com.bravoro.zendetro
 		{
 			chartPanel = chart;
 			Icon = com.bravoro.zendetro.util.Resources.getIcon("resources.panels.icons.charts.ico");
-			beginOfScreenRadio.Text = chart.bso(RelativeCalculationType.BeginOfTheScreen);
-			beginOfDataRadio.Text = chart.bso(RelativeCalculationType.BeginOfTheData);
-			beginOfDayRadio.Text = chart.bso(RelativeCalculationType.BeginOfTheDay);
-			customDateRadio.Text = chart.bso(RelativeCalculationType.CustomDate);
-			customValueRadio.Text = chart.bso(RelativeCalculationType.CustomValue);
+			beginOfScreenRadio.Text = chart.GetRelativeCalculationCaption(RelativeCalculationType.BeginOfTheScreen);
+			beginOfDataRadio.Text = chart.GetRelativeCalculationCaption(RelativeCalculationType.BeginOfTheData);
+			beginOfDayRadio.Text = chart.GetRelativeCalculationCaption(RelativeCalculationType.BeginOfTheDay);
+			customDateRadio.Text = chart.GetRelativeCalculationCaption(RelativeCalculationType.CustomDate);
+			customValueRadio.Text = chart.GetRelativeCalculationCaption(RelativeCalculationType.CustomValue);
 			IInstrument tInstr = chart.DataCache.getInstrumentByName(chart.GetSymbol());
 			// With no instrument found, the custom value keeps its designer precision, step and
 			// value.

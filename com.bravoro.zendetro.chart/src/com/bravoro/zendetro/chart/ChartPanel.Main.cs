@@ -369,7 +369,7 @@ namespace com.bravoro.zendetro.chart
             NeedsRedraw = true;
         }
 
-        public string bso(RelativeCalculationType type)
+        public string GetRelativeCalculationCaption(RelativeCalculationType type)
         {
             switch (type)
             {
@@ -381,7 +381,7 @@ namespace com.bravoro.zendetro.chart
             }
         }
 
-        public BaseDataCache bqr()
+        public BaseDataCache GetVendorDataCache()
         {
             return (item != null && item.Parent != null) ? DataCache.GetDataCache(item.Parent.VendorName) : null;
         }

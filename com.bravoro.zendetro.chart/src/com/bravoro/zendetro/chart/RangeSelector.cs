@@ -206,7 +206,7 @@ namespace com.bravoro.zendetro.chart
                     // The start date is the point at the window's end index minus its length, read
                     // from the first series as ticks.
                     DateTime time = new DateTime((long)data[0][this.chart.bgt() - this.chart.bgu()]);
-                    time = Utils.getLocalTime(time, BaseApplication.App.Settings, this.chart.ChartHost.Offline ? this.chart.DataCache.OfflineDataCache : this.chart.bqr());
+                    time = Utils.getLocalTime(time, BaseApplication.App.Settings, this.chart.ChartHost.Offline ? this.chart.DataCache.OfflineDataCache : this.chart.GetVendorDataCache());
                     String display_time = time.ToShortDateString() + " " + time.ToShortTimeString();
                     gr.DrawString(display_time, new System.Drawing.Font("Tahoma", 7, FontStyle.Regular), Brushes.Black, startLabel, stringFormat);
                 }
@@ -233,7 +233,7 @@ namespace com.bravoro.zendetro.chart
                     ChartResources.rp(gr, endLabel, 6, "", Color.White, Color.Yellow, Color.Yellow, Pens.DarkGray, false, null, null, false, false);
                     endLabel.Y = endLabel.Y + 1;
                     DateTime time = new DateTime((long)data[0][this.chart.bgt()]);
-                    time = Utils.getLocalTime(time, BaseApplication.App.Settings, this.chart.ChartHost.Offline ? this.chart.DataCache.OfflineDataCache : this.chart.bqr());
+                    time = Utils.getLocalTime(time, BaseApplication.App.Settings, this.chart.ChartHost.Offline ? this.chart.DataCache.OfflineDataCache : this.chart.GetVendorDataCache());
                     String display_time = time.ToShortDateString() + " " + time.ToShortTimeString();
                     gr.DrawString(display_time, new System.Drawing.Font("Tahoma", 7, FontStyle.Regular), Brushes.Black, endLabel, stringFormat);
                 }
