@@ -633,18 +633,18 @@ namespace com.bravoro.zendetro.chart
             return false;
         }
 
-        public int bgt() { return ViewStates.Count > 0 ? ((ChartGrid)ViewStates[0]).GetLastBar() : rangeEnd; }
+        public int GetLastBar() { return ViewStates.Count > 0 ? ((ChartGrid)ViewStates[0]).GetLastBar() : rangeEnd; }
 
-        public void bgt(int value)
+        public void SetLastBar(int value)
         {
             rangeEnd = value;
             if (ViewStates.Count > 0)
                 ((ChartGrid)ViewStates[0]).SetLastBar(value);
         }
 
-        public int bgu() { return ViewStates.Count > 0 ? ((ChartGrid)ViewStates[0]).GetVisibleBars() : rangeStart; }
+        public int GetVisibleBars() { return ViewStates.Count > 0 ? ((ChartGrid)ViewStates[0]).GetVisibleBars() : rangeStart; }
 
-        public void bgu(int value)
+        public void SetVisibleBars(int value)
         {
             rangeStart = value;
             if (ViewStates.Count > 0)

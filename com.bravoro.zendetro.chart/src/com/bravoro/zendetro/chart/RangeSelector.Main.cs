@@ -83,8 +83,8 @@ namespace com.bravoro.zendetro.chart
 		{
 			if (savedStart == -1)
 				return;
-			chart.bgt(savedEnd);
-			chart.bgu(savedStart);
+			chart.SetLastBar(savedEnd);
+			chart.SetVisibleBars(savedStart);
 			savedStart = -1;
 			savedEnd = -1;
 			chart.Refresh();

@@ -205,7 +205,7 @@ namespace com.bravoro.zendetro.chart
                     startLabel.Y = startLabel.Y + 1;
                     // The start date is the point at the window's end index minus its length, read
                     // from the first series as ticks.
-                    DateTime time = new DateTime((long)data[0][this.chart.bgt() - this.chart.bgu()]);
+                    DateTime time = new DateTime((long)data[0][this.chart.GetLastBar() - this.chart.GetVisibleBars()]);
                     time = Utils.getLocalTime(time, BaseApplication.App.Settings, this.chart.ChartHost.Offline ? this.chart.DataCache.OfflineDataCache : this.chart.GetVendorDataCache());
                     String display_time = time.ToShortDateString() + " " + time.ToShortTimeString();
                     gr.DrawString(display_time, new System.Drawing.Font("Tahoma", 7, FontStyle.Regular), Brushes.Black, startLabel, stringFormat);
@@ -232,7 +232,7 @@ namespace com.bravoro.zendetro.chart
                 {
                     ChartResources.rp(gr, endLabel, 6, "", Color.White, Color.Yellow, Color.Yellow, Pens.DarkGray, false, null, null, false, false);
                     endLabel.Y = endLabel.Y + 1;
-                    DateTime time = new DateTime((long)data[0][this.chart.bgt()]);
+                    DateTime time = new DateTime((long)data[0][this.chart.GetLastBar()]);
                     time = Utils.getLocalTime(time, BaseApplication.App.Settings, this.chart.ChartHost.Offline ? this.chart.DataCache.OfflineDataCache : this.chart.GetVendorDataCache());
                     String display_time = time.ToShortDateString() + " " + time.ToShortTimeString();
                     gr.DrawString(display_time, new System.Drawing.Font("Tahoma", 7, FontStyle.Regular), Brushes.Black, endLabel, stringFormat);
@@ -355,7 +355,7 @@ namespace com.bravoro.zendetro.chart
                         // window; otherwise the event still fires with unchanged values.
                         if (index >= SelectionEnd - SelectionLength + 5)
                         {
-                            SelectionLength = chart.bgu() + (index - SelectionEnd);
+                            SelectionLength = chart.GetVisibleBars() + (index - SelectionEnd);
                             SelectionEnd = index;
                         }
                         rangeChanged(this, null);
@@ -369,13 +369,13 @@ namespace com.bravoro.zendetro.chart
                     {
                         // Moving the body never lets the end fall below the current length, which
                         // would push the start below zero.
-                        if (index + dragOffset > chart.bgu())
+                        if (index + dragOffset > chart.GetVisibleBars())
                         {
                             SelectionEnd = index + dragOffset;
                         }
                         else
                         {
-                            SelectionEnd = chart.bgu();
+                            SelectionEnd = chart.GetVisibleBars();
                         }
                         if (SelectionEnd > data[0].Length - 1)
                         {
@@ -402,22 +402,22 @@ namespace com.bravoro.zendetro.chart
             {
                 // Double-clicking the left edge sets the window length to its end index, so the
                 // window reaches back to the first point.
-                chart.bgu(chart.bgt());
+                chart.SetVisibleBars(chart.GetLastBar());
                 chart.Refresh();
             }
             else if (rightBorderRect.Contains(e.Location))
             {
-                int length = chart.bgt() - chart.bgu();
+                int length = chart.GetLastBar() - chart.GetVisibleBars();
                 // Double-clicking the right edge jumps to the last point while keeping the current
                 // length.
-                chart.bgt(chart.GetMarketData()[0].Length);
-                chart.bgu(chart.bgt() - length);
+                chart.SetLastBar(chart.GetMarketData()[0].Length);
+                chart.SetVisibleBars(chart.GetLastBar() - length);
                 chart.Refresh();
             }
             else if (activeZoneRect.Contains(e.Location) && savedStart == -1)
             {
-                savedStart = chart.bgu();
-                savedEnd = chart.bgt();
+                savedStart = chart.GetVisibleBars();
+                savedEnd = chart.GetLastBar();
                 chart.FitToView();
                 chart.Refresh();
             }
