@@ -164,7 +164,7 @@ namespace com.bravoro.zendetro.chart
                 // the rounded shape, so its right corners fall outside the plot.
                 rightShade.Width = plotRect.Width - rightShade.X + horizontalMargin + 10;
                 rightShade.Height += 2 * verticalMargin - 2;
-                ChartResources.rp(gr, rightShade, 10, "", shadeBrush.Color, shadeBrush.Color, Color.White, new Pen(Color.FromArgb(78, 173, 223)), false, null, null, false, false);
+                ChartResources.fillRoundedRectangle(gr, rightShade, 10, "", shadeBrush.Color, shadeBrush.Color, Color.White, new Pen(Color.FromArgb(78, 173, 223)), false, null, null, false, false);
                 Rectangle leftShade = plotRect;
                 leftShade.Y = 1;
                 leftShade.Width = (int)(left - plotRect.X) + 10;
@@ -173,7 +173,7 @@ namespace com.bravoro.zendetro.chart
                 // shows.
                 leftShade.X -= 10;
                 ++leftShade.Width;
-                ChartResources.rp(gr, leftShade, 10, "", shadeBrush.Color, shadeBrush.Color, Color.White, new Pen(Color.FromArgb(78, 173, 223)), false, null, null, false, false);
+                ChartResources.fillRoundedRectangle(gr, leftShade, 10, "", shadeBrush.Color, shadeBrush.Color, Color.White, new Pen(Color.FromArgb(78, 173, 223)), false, null, null, false, false);
                 gr.DrawLine(new Pen(Color.FromArgb(78, 173, 223)), plotRect.Right - 1, 1, plotRect.Right - 1, plotRect.Bottom + verticalMargin);
                 // The border hit rectangle is centred on the window edge and is also what
                 // OnMouseDown tests against.
@@ -201,7 +201,7 @@ namespace com.bravoro.zendetro.chart
                 // permanently.
                 if (dragZone != DragZone.None || this.chart.ShowLabels)
                 {
-                    ChartResources.rp(gr, startLabel, 6, "", Color.White, Color.Yellow, Color.Yellow, Pens.DarkGray, false, null, null, false, false);
+                    ChartResources.fillRoundedRectangle(gr, startLabel, 6, "", Color.White, Color.Yellow, Color.Yellow, Pens.DarkGray, false, null, null, false, false);
                     startLabel.Y = startLabel.Y + 1;
                     // The start date is the point at the window's end index minus its length, read
                     // from the first series as ticks.
@@ -230,7 +230,7 @@ namespace com.bravoro.zendetro.chart
                 endLabel.Y = 6;
                 if (dragZone != DragZone.None || this.chart.ShowLabels)
                 {
-                    ChartResources.rp(gr, endLabel, 6, "", Color.White, Color.Yellow, Color.Yellow, Pens.DarkGray, false, null, null, false, false);
+                    ChartResources.fillRoundedRectangle(gr, endLabel, 6, "", Color.White, Color.Yellow, Color.Yellow, Pens.DarkGray, false, null, null, false, false);
                     endLabel.Y = endLabel.Y + 1;
                     DateTime time = new DateTime((long)data[0][this.chart.GetLastBar()]);
                     time = Utils.getLocalTime(time, BaseApplication.App.Settings, this.chart.ChartHost.Offline ? this.chart.DataCache.OfflineDataCache : this.chart.GetVendorDataCache());
