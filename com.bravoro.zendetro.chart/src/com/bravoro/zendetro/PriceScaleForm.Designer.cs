@@ -13,7 +13,7 @@ namespace com.bravoro.zendetro
 	/// </summary>
 	internal partial class PriceScaleForm
 	{
-		private void bot()
+		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
 			this.okButton = new Button();

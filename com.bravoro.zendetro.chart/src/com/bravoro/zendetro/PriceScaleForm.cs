@@ -57,7 +57,7 @@ namespace com.bravoro.zendetro
 		/// </summary>
 		private PriceScaleForm()
 		{
-			bot();
+			InitializeComponent();
 
 			Text = "Price scale settings";
 		}
