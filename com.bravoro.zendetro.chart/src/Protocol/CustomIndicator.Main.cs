@@ -20,37 +20,37 @@ namespace Protocol
 
 		public PTLIndicator Indicator
 		{
-			get { return _dcb; }
+			get { return scriptModule; }
 			set { setIndicator(value); }
 		}
 
 		public PTLIndicator Program
 		{
-			get { return _dcb; }
+			get { return scriptModule; }
 			set { setIndicator(value); }
 		}
 
 		public PTLIndicator MyTemplate
 		{
-			get { return _dcb; }
+			get { return scriptModule; }
 		}
 
-		public PTLIndicator GetIndicator() { return _dcb; }
-		public PTLIndicator GetProperties() { return _dcb; }
-		public PTLIndicator getIndicator() { return _dcb; }
+		public PTLIndicator GetIndicator() { return scriptModule; }
+		public PTLIndicator GetProperties() { return scriptModule; }
+		public PTLIndicator getIndicator() { return scriptModule; }
 
 		public void setIndicator(PTLIndicator value)
 		{
 			if (value == null)
 				return;
-			_dcb = value;
-			precision = _dcb.LinesCount;
-			SetData((IDoubleMatrix)_dcb);
+			scriptModule = value;
+			precision = scriptModule.LinesCount;
+			SetData((IDoubleMatrix)scriptModule);
 		}
 
 		public string Name
 		{
-			get { return _dcb != null ? _dcb.Name : ""; }
+			get { return scriptModule != null ? scriptModule.Name : ""; }
 		}
 
 		public int WindowIndex
@@ -60,7 +60,7 @@ namespace Protocol
 
 		public bool IsVisible
 		{
-			get { return !cz; }
+			get { return !hidden; }
 		}
 
 		/// <summary>The window of the indicator; above 0 for a script with a window of its own.</summary>
@@ -70,15 +70,15 @@ namespace Protocol
 			set { WindowNumber(value); }
 		}
 
-		public bool separated() { return _dcb != null && _dcb.SeparateWindow; }
+		public bool separated() { return scriptModule != null && scriptModule.SeparateWindow; }
 		public void setScript(bool value) { isScript = value; }
 
 		/// <summary>The values of every line of the script, one array per line.</summary>
 		public double[][] GetValuesSet()
 		{
-			int lines = _dcb != null ? _dcb.LinesCount : 0;
+			int lines = scriptModule != null ? scriptModule.LinesCount : 0;
 			double[][] result = new double[lines][];
-			IDoubleMatrix m = (IDoubleMatrix)_dcb;
+			IDoubleMatrix m = (IDoubleMatrix)scriptModule;
 			for (int i = 0; i < lines; i++)
 			{
 				IDoubleVector v = m[i];
@@ -92,7 +92,7 @@ namespace Protocol
 		/// <summary>The script's own properties (inputs and line styles).</summary>
 		public ICaller PropertySource()
 		{
-			return (ICaller)_dcb;
+			return (ICaller)scriptModule;
 		}
 	}
 }

@@ -15,8 +15,8 @@ namespace Protocol
 		/// <summary>
 		/// The script module being wrapped. It also serves as the data matrix given to SetData.
 		/// </summary>
-		private PTLIndicator _dcb;
-		private bool cz;
+		private PTLIndicator scriptModule;
+		private bool hidden;
 		public override System.Collections.ArrayList Properties
 		{
 			get
@@ -57,8 +57,8 @@ namespace Protocol
 				// run.
 				System.Console.WriteLine("CustomInd::callBack {0}", ex.Message);
 			}
-			if (_dcb.NeedRecalc)
-				_dcb.Refresh();
+			if (scriptModule.NeedRecalc)
+				scriptModule.Refresh();
 			ChartResources.Repaint(chart);
 		} // callBack()
 
@@ -66,18 +66,18 @@ namespace Protocol
 		public CustomIndicator (ChartPanel p, Processor indicatorModule, bool setParam)
 		{
 			chart = p;
-			_dcb = (PTLIndicator)indicatorModule;
+			scriptModule = (PTLIndicator)indicatorModule;
 			if (setParam)
 			{
-				_dcb.Symbol = p.GetSymbol();
-				_dcb.Period = p.GetPeriod();
+				scriptModule.Symbol = p.GetSymbol();
+				scriptModule.Period = p.GetPeriod();
 			}
 			
-			_dcb=(PTLIndicator)indicatorModule;
-			precision=_dcb.LinesCount;
-			SetData((IDoubleMatrix)_dcb);
+			scriptModule=(PTLIndicator)indicatorModule;
+			precision=scriptModule.LinesCount;
+			SetData((IDoubleMatrix)scriptModule);
 			// Scripts that ask for a separate window go to window 1, all others to window 0.
-			if (_dcb.SeparateWindow)
+			if (scriptModule.SeparateWindow)
 				WindowNumber(1);
 			else
 				WindowNumber(0);
