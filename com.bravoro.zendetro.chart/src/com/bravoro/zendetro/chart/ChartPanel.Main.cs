@@ -158,12 +158,6 @@ namespace com.bravoro.zendetro.chart
             return item;
         }
 
-        /// <summary>The market data the range selector and the tester's results work on.</summary>
-        public ChartDataMatrix getIf()
-        {
-            return marketDataExt;
-        }
-
         public bool IsLoaded
         {
             get { return isLoaded; }

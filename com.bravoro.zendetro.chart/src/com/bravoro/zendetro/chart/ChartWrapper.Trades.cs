@@ -366,7 +366,7 @@ namespace com.bravoro.zendetro.chart
             }
             if (chartState != null)
             {
-                chartState.SetData(chart.getIf());
+                chartState.SetData(chart.GetMarketData());
             }
         }
 
@@ -444,7 +444,7 @@ namespace com.bravoro.zendetro.chart
         /// <summary>
         /// Decides whether an order's symbol belongs to this chart. Data receives the matching
         /// ChartData only for an overlaid series (i &gt; 0). For the main series, or with no
-        /// getIf() data, it stays null.
+        /// GetMarketData() data, it stays null.
         /// </summary>
         private bool IsOrderOnChart(Order order, ref ChartData data)
         {
@@ -452,9 +452,9 @@ namespace com.bravoro.zendetro.chart
             {
                 return false;
             }
-            // With no getIf() data the symbol is compared with cashItem instead. A null cashItem
+            // With no GetMarketData() data the symbol is compared with cashItem instead. A null cashItem
             // means nothing is shown.
-            if (chart.getIf() == null)
+            if (chart.GetMarketData() == null)
             {
                 return cashItem != null && cashItem.Symbol == order.Symbol;
             }
@@ -872,17 +872,17 @@ namespace com.bravoro.zendetro.chart
         }
 
         /// <summary>
-        /// Creates the expert analyzer when it is missing, because both calls below need getIf() to
+        /// Creates the expert analyzer when it is missing, because both calls below need GetMarketData() to
         /// be non-null.
         /// </summary>
         public void SetDataForStrategyResult(System.Collections.Hashtable hash)
         {
-            if (chart.getIf() == null)
+            if (chart.GetMarketData() == null)
             {
                 chart.prepareExpertAnalyzer();
             }
-            chart.getIf().operateIndicatorRun(true);
-            chart.getIf().setCalcResult(hash);
+            chart.GetMarketData().operateIndicatorRun(true);
+            chart.GetMarketData().setCalcResult(hash);
             chart.Refresh();
         }
 
@@ -895,9 +895,9 @@ namespace com.bravoro.zendetro.chart
         public System.Drawing.Point MoveTo(int interval, bool allowRefresh)
         {
             int iter = 0;
-            // Index 2 of getIf() is read below as the price per bar, so its length is the valid
+            // Index 2 of GetMarketData() is read below as the price per bar, so its length is the valid
             // bar range.
-            if (interval < 0 || interval >= chart.getIf()[2].Length)
+            if (interval < 0 || interval >= chart.GetMarketData()[2].Length)
             {
                 return System.Drawing.Point.Empty;
             }
@@ -915,7 +915,7 @@ namespace com.bravoro.zendetro.chart
                 {
                     break;
                 }
-                double price = chart.getIf()[2][interval];
+                double price = chart.GetMarketData()[2][interval];
                 // Pixels per price unit. The usable height is the grid height minus the tick strip
                 // and three label heights, divided by the visible price span.
                 double multiplier = (float)(cc.GetHeight() - cc.TickLength - 3 * cc.LabelHeight) / (cc.GetMaxValue() - cc.GetMinValue());
