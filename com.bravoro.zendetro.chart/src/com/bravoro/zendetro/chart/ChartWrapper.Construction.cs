@@ -503,7 +503,7 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
         /// Handler for the alert manager's PaintBar event; sets or clears the color of the newest
         /// bar through chart.ColorByIndex.
         /// </summary>
-        private void SetBarColor(Color arg0)
+        private void SetBarColor(Color color)
         {
             // Without loaded data there is no bar to color, so the request is dropped.
             if (chart.GetCurrentData() == null)
@@ -515,13 +515,13 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
             i = chart.GetCurrentData()[0].Length - 1;
             // An empty Color means "clear": the entry for that bar is removed, and nothing happens
             // if it has none. Any other color adds or replaces the entry for that index.
-            if (arg0.IsEmpty)
+            if (color.IsEmpty)
             {
                 if (chart.ColorByIndex.ContainsKey(i))
                     chart.ColorByIndex.Remove(i);
             }
             else
-                chart.ColorByIndex[i] = arg0;
+                chart.ColorByIndex[i] = color;
         }
     }
 }

@@ -403,14 +403,14 @@ namespace com.bravoro.zendetro.chart
             toolStripContainer.TopToolStripPanel.ResumeLayout();
         }
 
-        private void OnToolbarMenuCheckedChanged(object obj1, EventArgs obj2)
+        private void OnToolbarMenuCheckedChanged(object sender, EventArgs e)
         {
-            if (obj1 is ToolStripMenuItem && ((ToolStripMenuItem) obj1).Tag is ToolStrip)
+            if (sender is ToolStripMenuItem && ((ToolStripMenuItem) sender).Tag is ToolStrip)
             {
-                ((ToolStrip) ((ToolStripMenuItem) obj1).Tag).Visible = ((ToolStripMenuItem) obj1).Checked; 
+                ((ToolStrip) ((ToolStripMenuItem) sender).Tag).Visible = ((ToolStripMenuItem) sender).Checked; 
                 // toolStripVisibility records what the user chose, apart from Control.Visible. The
                 // menu and the XML are built from this map.
-                toolStripVisibility[(ToolStrip) ((ToolStripMenuItem) obj1).Tag] = ((ToolStripMenuItem) obj1).Checked;
+                toolStripVisibility[(ToolStrip) ((ToolStripMenuItem) sender).Tag] = ((ToolStripMenuItem) sender).Checked;
             }
 
             // At least one toolbar must stay visible. If the user unchecks the last one, the Main
@@ -428,7 +428,7 @@ namespace com.bravoro.zendetro.chart
         /// The checks are refreshed from toolStripVisibility each time the menu opens, because the
         /// Main toolbar can be turned back on by code rather than by the menu.
         /// </summary>
-        private void OnToolbarMenuOpening(object obj1, System.ComponentModel.CancelEventArgs obj2)
+        private void OnToolbarMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             for (int i = 0; i < contextMenu.Items.Count; i++)
             {
