@@ -67,29 +67,29 @@ namespace com.bravoro.zendetro.chart
 			clientRectangle.Height = 60;
 			// Integer division before widening: a 200-pixel-wide control gives 14 per bar, not
 			// 14.29.
-			double num = clientRectangle.Width / 14;
+			double barWidth = clientRectangle.Width / 14;
 			// Vertical offset added to every price so candles clear the label at the top.
-			int num2 = 30;
-			int num3 = 10;
-			List<Point> list = new List<Point>();
+			int topOffset = 30;
+			int x = 10;
+			List<Point> linePoints = new List<Point>();
 			// The line series starts at the left edge, in the band 100 pixels below the candles.
-			list.Add(new Point(5, (100 + num2) + 20));
-			List<Point> list2 = new List<Point>();
+			linePoints.Add(new Point(5, (100 + topOffset) + 20));
+			List<Point> areaPoints = new List<Point>();
 			// The area series starts at the left edge, in the lowest band.
-			list2.Add(new Point(5, (180 + num2) + 20));
+			areaPoints.Add(new Point(5, (180 + topOffset) + 20));
 			for (int i = 0; i < this.bars.Count; i++)
 			{
-				graphics.DrawLine(new Pen(this.colors.lineColor), (int) (num3 + (num / 2)), (int) ((clientRectangle.Top + this.bars[i].high) + num2), (int) (num3 + (num / 2)), (int) ((clientRectangle.Top + this.bars[i].low) + num2));
+				graphics.DrawLine(new Pen(this.colors.lineColor), (int) (x + (barWidth / 2)), (int) ((clientRectangle.Top + this.bars[i].high) + topOffset), (int) (x + (barWidth / 2)), (int) ((clientRectangle.Top + this.bars[i].low) + topOffset));
 				Rectangle rect = new Rectangle();
-				rect.Width = (int) num;
+				rect.Width = (int) barWidth;
 				// Body height is the open-close gap, e.g. open 40, close 10 gives 30 pixels.
 				rect.Height = (int) Math.Abs((double) (this.bars[i].open - this.bars[i].close));
-				rect.X = num3;
+				rect.X = x;
 				// Body top is the smaller of open and close, so the rectangle never has negative
 				// height.
-				rect.Y = num2 + ((int) (clientRectangle.Top + ((this.bars[i].open < this.bars[i].close) ? this.bars[i].open : this.bars[i].close)));
-				list.Add(new Point((int) (num3 + num), (100 + num2) + ((int) (clientRectangle.Top + this.bars[i].close))));
-				list2.Add(new Point((int) (num3 + num), (160 + num2) + ((int) (clientRectangle.Top + this.bars[i].close))));
+				rect.Y = topOffset + ((int) (clientRectangle.Top + ((this.bars[i].open < this.bars[i].close) ? this.bars[i].open : this.bars[i].close)));
+				linePoints.Add(new Point((int) (x + barWidth), (100 + topOffset) + ((int) (clientRectangle.Top + this.bars[i].close))));
+				areaPoints.Add(new Point((int) (x + barWidth), (160 + topOffset) + ((int) (clientRectangle.Top + this.bars[i].close))));
 				// Prices map straight to pixels and y grows downward, so an "up" bar here has the
 				// lower value at the top.
 				if (this.bars[i].open < this.bars[i].close)
@@ -103,18 +103,18 @@ namespace com.bravoro.zendetro.chart
 				graphics.DrawRectangle(new Pen(this.colors.lineColor), rect);
 				// Volume bars rise from two pixels above the bottom; a volume of 25 draws 25
 				// pixels tall.
-				Rectangle rectangle2 = new Rectangle(num3 + 3, (ClientRectangle.Bottom - ((int) this.bars[i].volume)) - 2, (int) (num / 1.6), (int) this.bars[i].volume);
-				graphics.FillRectangle(new SolidBrush(this.colors.volumeColor), rectangle2);
-				graphics.DrawRectangle(new Pen(this.colors.volumeColor), rectangle2);
+				Rectangle volumeRect = new Rectangle(x + 3, (ClientRectangle.Bottom - ((int) this.bars[i].volume)) - 2, (int) (barWidth / 1.6), (int) this.bars[i].volume);
+				graphics.FillRectangle(new SolidBrush(this.colors.volumeColor), volumeRect);
+				graphics.DrawRectangle(new Pen(this.colors.volumeColor), volumeRect);
 				// Steps right by one bar width plus a 3-pixel gap.
-				num3 += (int) (num + 3);
+				x += (int) (barWidth + 3);
 			}
-			graphics.DrawLines(new Pen(this.colors.lineColor), list.ToArray());
+			graphics.DrawLines(new Pen(this.colors.lineColor), linePoints.ToArray());
 			// Adds two corners at y 260 so the area polygon closes along the bottom.
-			list2.Add(new Point(clientRectangle.Width, 260));
-			list2.Add(new Point(0, 260));
+			areaPoints.Add(new Point(clientRectangle.Width, 260));
+			areaPoints.Add(new Point(0, 260));
 			GraphicsPath path = new GraphicsPath();
-			path.AddLines(list2.ToArray());
+			path.AddLines(areaPoints.ToArray());
 			Region region = new Region(path);
 			graphics.FillRegion(new SolidBrush(this.colors.solidColor), region);
 			path.CloseFigure();
