@@ -83,7 +83,7 @@ namespace com.bravoro.zendetro.chart
 				Rectangle rect = new Rectangle();
 				rect.Width = (int) barWidth;
 				// Body height is the open-close gap, e.g. open 40, close 10 gives 30 pixels.
-				rect.Height = (int) Math.Abs((double) (this.bars[i].open - this.bars[i].close));
+				rect.Height = (int) Math.Abs(this.bars[i].open - this.bars[i].close);
 				rect.X = x;
 				// Body top is the smaller of open and close, so the rectangle never has negative
 				// height.
