@@ -57,7 +57,7 @@ namespace com.bravoro.zendetro.chart
         public SolidBrush LabelBrush = new SolidBrush(Color.Black);
 
 		public ChartPanel ChartPanel;
-		internal ArrayList arg;
+		internal ArrayList propertyList;
 
 		internal Color BackgroundBottomColor=Color.Black;  // backgr. bottom
 		internal Color BackgroundTopColor	=Color.Black;  // backgr. top
@@ -144,43 +144,43 @@ namespace com.bravoro.zendetro.chart
 
 		public virtual void callBack(ArrayList prop)
 		{
-			arg=prop;
+			propertyList=prop;
 			// Colours are stored as ARGB ints, so each one is rebuilt here with Color.FromArgb.
 			// Apart from the two guarded blocks, a missing key or a wrong type throws and stops
 			// the update partway.
-			BackgroundBottomColor=Color.FromArgb((int)(DynProperty.getPropValue(arg,"Backgr. bottom")));
-			BackgroundTopColor=Color.FromArgb((int)(DynProperty.getPropValue(arg,"Backgr. top")));
-			SyncWith=(int) DynProperty.getPropValue(arg,"Sync with");
-			GridStyle=(int)(DynProperty.getPropValue(arg,"Grid style"));
-			GridColor=Color.FromArgb((int)(DynProperty.getPropValue(arg,"Grid color")));
+			BackgroundBottomColor=Color.FromArgb((int)(DynProperty.getPropValue(propertyList,"Backgr. bottom")));
+			BackgroundTopColor=Color.FromArgb((int)(DynProperty.getPropValue(propertyList,"Backgr. top")));
+			SyncWith=(int) DynProperty.getPropValue(propertyList,"Sync with");
+			GridStyle=(int)(DynProperty.getPropValue(propertyList,"Grid style"));
+			GridColor=Color.FromArgb((int)(DynProperty.getPropValue(propertyList,"Grid color")));
 			// A missing or unreadable text colour leaves the current colour and brush unchanged
 			// instead of aborting the whole update.
 			try
 			{
-				TextColor=Color.FromArgb((int) (DynProperty.getPropValue(arg,"Text color")));
+				TextColor=Color.FromArgb((int) (DynProperty.getPropValue(propertyList,"Text color")));
 				TextBrush=new SolidBrush(TextColor);
 			}
 			catch{}
 			
-			GridVisible=(bool)DynProperty.getPropValue(arg,"Grid visible");
+			GridVisible=(bool)DynProperty.getPropValue(propertyList,"Grid visible");
 			// If the font cannot be read, the label font falls back to the 7-point default. In
 			// that case make_zoom_step_options is not rerun, because the exception skips the call.
 			try
 			{
-                LabelFont = (Font)DynProperty.getPropValue(arg, "Font");
+                LabelFont = (Font)DynProperty.getPropValue(propertyList, "Font");
                 make_zoom_step_options();
             }
             catch
             {
                 LabelFont = new Font("", 7f, FontStyle.Regular); 
             }
-			ShowLastPoint=(bool)DynProperty.getPropValue(arg,"showLastPoint");
+			ShowLastPoint=(bool)DynProperty.getPropValue(propertyList,"showLastPoint");
 
-			OriginX=(int) (DynProperty.getPropValue(arg,"x0"));
-			OriginY=(int) (DynProperty.getPropValue(arg,"y0"));
-			Height=(int)DynProperty.getPropValue(arg,"height");
-			Width=(int)(DynProperty.getPropValue(arg,"width"));
-			Name=(string)(DynProperty.getPropValue(arg,"name"));
+			OriginX=(int) (DynProperty.getPropValue(propertyList,"x0"));
+			OriginY=(int) (DynProperty.getPropValue(propertyList,"y0"));
+			Height=(int)DynProperty.getPropValue(propertyList,"height");
+			Width=(int)(DynProperty.getPropValue(propertyList,"width"));
+			Name=(string)(DynProperty.getPropValue(propertyList,"name"));
 			// Grid lines and ticks always follow the single "Grid visible" switch; they cannot be
 			// set apart through these settings.
 			GridLinesVisible=GridVisible;
@@ -192,12 +192,12 @@ namespace com.bravoro.zendetro.chart
                 // These keys hold the scroll and scale state. If any read or cast fails, the rest
                 // of the block is skipped, so values after the failing key keep their current
                 // settings.
-                VisibleIndex = (int)DynProperty.getPropValue(arg, "im");
-                FirstIndex = (int)DynProperty.getPropValue(arg, "i1");
-                AutoYScale = (bool)DynProperty.getPropValue(arg, "autoYScale");
-                MinY = (double)DynProperty.getPropValue(arg, "minFloatY");
-                MaxY = (double)DynProperty.getPropValue(arg, "maxFloatY");
-                StickToEnd = (bool)DynProperty.getPropValue(arg, "stickI1toEnd");
+                VisibleIndex = (int)DynProperty.getPropValue(propertyList, "im");
+                FirstIndex = (int)DynProperty.getPropValue(propertyList, "i1");
+                AutoYScale = (bool)DynProperty.getPropValue(propertyList, "autoYScale");
+                MinY = (double)DynProperty.getPropValue(propertyList, "minFloatY");
+                MaxY = (double)DynProperty.getPropValue(propertyList, "maxFloatY");
+                StickToEnd = (bool)DynProperty.getPropValue(propertyList, "stickI1toEnd");
             }
             catch
             {
@@ -210,8 +210,8 @@ namespace com.bravoro.zendetro.chart
 			if(HasVisibleIndex && ChartPanel!=null && ChartPanel.getGraph()[0] is BarSeries)
 			{
                 BarSeries pts = ChartPanel.getBarSeries();
-                pts?.callBack(arg);
-                ChartPanel.callBack(arg);
+                pts?.callBack(propertyList);
+                ChartPanel.callBack(propertyList);
             }
 			// The panel is refreshed after every update, whether or not the bar data was passed
 			// the new settings.
@@ -220,7 +220,7 @@ namespace com.bravoro.zendetro.chart
 		}
 
 		/// <summary>
-		/// Each read builds a new synchronized list, stores it in arg and returns it. The key
+		/// Each read builds a new synchronized list, stores it in propertyList and returns it. The key
 		/// strings must match the ones callBack reads, or the values will not survive a round trip.
 		/// Keys in the "hidden" group carry layout and scroll state rather than user-facing
 		/// settings.
@@ -229,32 +229,32 @@ namespace com.bravoro.zendetro.chart
 		{
 			get
 			{
-				arg=ArrayList.Synchronized(new ArrayList());
-				arg.Clear();
-				arg.Add(new DynProperty("Text color",TextColor.ToArgb(), 2,"appearance"));
-				arg.Add(new DynProperty("Grid color",gridColor.ToArgb(), 2,"appearance"));
-				arg.Add(new DynProperty("Backgr. bottom",BackgroundBottomColor.ToArgb(), 2,"appearance"));
-				arg.Add(new DynProperty("Backgr. top",BackgroundTopColor.ToArgb(), 2,"appearance"));
+				propertyList=ArrayList.Synchronized(new ArrayList());
+				propertyList.Clear();
+				propertyList.Add(new DynProperty("Text color",TextColor.ToArgb(), 2,"appearance"));
+				propertyList.Add(new DynProperty("Grid color",gridColor.ToArgb(), 2,"appearance"));
+				propertyList.Add(new DynProperty("Backgr. bottom",BackgroundBottomColor.ToArgb(), 2,"appearance"));
+				propertyList.Add(new DynProperty("Backgr. top",BackgroundTopColor.ToArgb(), 2,"appearance"));
                 // LabelFont is replaced with the default first so that the "Font" property never
                 // carries null.
                 if (LabelFont == null) LabelFont = new Font("", 7f, FontStyle.Regular);
-                arg.Add(new DynProperty("Font",LabelFont, 26,"appearance"));
-				arg.Add(new DynProperty("Grid style",GridStyle, 11,"appearance"));
-				arg.Add(new DynProperty("Grid visible",GridVisible, 4,"appearance"));
-				arg.Add(new DynProperty("Sync with",SyncWith, 0,"hidden"));
-				arg.Add(new DynProperty("x0",OriginX, 0,"hidden"));
-				arg.Add(new DynProperty("y0",OriginY, 0,"hidden"));
-				arg.Add(new DynProperty("height",Height, 0,"hidden"));
-				arg.Add(new DynProperty("width",Width, 0,"hidden"));
-				arg.Add(new DynProperty("name",Name, 3,"hidden"));
-				arg.Add(new DynProperty("showLastPoint",ShowLastPoint, 4,"hidden"));
-				arg.Add(new DynProperty("im",VisibleIndex, 0,"hidden"));
-				arg.Add(new DynProperty("i1",FirstIndex, 0,"hidden"));
-				arg.Add(new DynProperty("autoYScale", AutoYScale, 4, "hidden"));
-				arg.Add(new DynProperty("minFloatY", MinY, 1, "hidden"));
-				arg.Add(new DynProperty("maxFloatY", MaxY, 1, "hidden"));
-				arg.Add(new DynProperty("stickI1toEnd", StickToEnd, 4, "hidden"));
-				return arg;
+                propertyList.Add(new DynProperty("Font",LabelFont, 26,"appearance"));
+				propertyList.Add(new DynProperty("Grid style",GridStyle, 11,"appearance"));
+				propertyList.Add(new DynProperty("Grid visible",GridVisible, 4,"appearance"));
+				propertyList.Add(new DynProperty("Sync with",SyncWith, 0,"hidden"));
+				propertyList.Add(new DynProperty("x0",OriginX, 0,"hidden"));
+				propertyList.Add(new DynProperty("y0",OriginY, 0,"hidden"));
+				propertyList.Add(new DynProperty("height",Height, 0,"hidden"));
+				propertyList.Add(new DynProperty("width",Width, 0,"hidden"));
+				propertyList.Add(new DynProperty("name",Name, 3,"hidden"));
+				propertyList.Add(new DynProperty("showLastPoint",ShowLastPoint, 4,"hidden"));
+				propertyList.Add(new DynProperty("im",VisibleIndex, 0,"hidden"));
+				propertyList.Add(new DynProperty("i1",FirstIndex, 0,"hidden"));
+				propertyList.Add(new DynProperty("autoYScale", AutoYScale, 4, "hidden"));
+				propertyList.Add(new DynProperty("minFloatY", MinY, 1, "hidden"));
+				propertyList.Add(new DynProperty("maxFloatY", MaxY, 1, "hidden"));
+				propertyList.Add(new DynProperty("stickI1toEnd", StickToEnd, 4, "hidden"));
+				return propertyList;
 			}
 		}
 		/// <summary>
