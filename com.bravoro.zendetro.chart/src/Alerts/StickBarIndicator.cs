@@ -17,8 +17,8 @@ namespace Alerts
 			{
 				points[i] = new double[2];
 			}
-			stickTo2 = stick;
-			canDrag2 = true;
+			stickTo = stick;
+			canDrag = true;
 			selectedPoint = -1;
 		}
 	}

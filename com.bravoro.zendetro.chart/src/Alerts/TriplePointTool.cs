@@ -18,7 +18,7 @@ namespace Alerts
 			{
 				points[i] = new double[2];
 			}
-			stickTo2 = stick;
+			stickTo = stick;
 			isRay = true;
 			selectedPoint = -1;
 			

@@ -14,7 +14,7 @@ namespace Alerts
 			chart2 = p;
 			points = new double[1][];
 			points[0] = new double[2];
-			stickTo2 = stick;
+			stickTo = stick;
 			selectedPoint = -1;
 		}
 

@@ -53,7 +53,7 @@ namespace ChartElements
             if (chart2 == null || points == null || chart2.GetMarketData() == null || chart2.GetCashItem() == null)
                 return;
             int row;
-            switch (stickTo2)
+            switch (stickTo)
             {
                 case 0: row = 2; break;
                 case 1: row = 1; break;

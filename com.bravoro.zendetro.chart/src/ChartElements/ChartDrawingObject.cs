@@ -22,8 +22,8 @@ namespace ChartElements
         private double anchorX;
         private double anchorY;
         public ChartPanel chart2;
-        public int winNum2 = -1;
-        public int stickTo2;
+        public int winNum = -1;
+        public int stickTo;
         public int color2 = Color.Black.ToArgb();
         public int width = 1;
         public int style;
@@ -46,7 +46,7 @@ namespace ChartElements
         public int rayStyle;
         public string text2;
         public int offset;
-        public bool canDrag2;
+        public bool canDrag;
         public int group;
         public int weight = 1;
         public int tolerance = 5;
@@ -56,7 +56,7 @@ namespace ChartElements
         public ObjectTypes objectType = ~ObjectTypes.None;
         public double price;
         public double[] levels;
-        public ArrayList propertyList2;
+        public ArrayList propertyList;
         private string description;
 
 		public ChartDrawingObject()
@@ -72,28 +72,28 @@ namespace ChartElements
 		{
 			get
 			{
-				this.propertyList2 = ArrayList.Synchronized(new ArrayList());
-				this.propertyList2.Add(new DynProperty("Visible", this.IsShown(), 4, "hidden"));
-				this.propertyList2.Add(new DynProperty("Stick to", this.stickTo2, 14, "appearance"));
-				this.propertyList2.Add(new DynProperty("Color", this.color2, 2, "appearance"));
-				this.propertyList2.Add(new DynProperty("Style", this.style, 11, "appearance"));
-				this.propertyList2.Add(new DynProperty("Width", this.width, 12, "appearance"));
-				this.propertyList2.Add(new DynProperty("Is ray", this.isRay, 4, "appearance"));
-                this.propertyList2.Add(new DynProperty("Ray style", this.rayStyle, 11, "appearance"));
+				this.propertyList = ArrayList.Synchronized(new ArrayList());
+				this.propertyList.Add(new DynProperty("Visible", this.IsShown(), 4, "hidden"));
+				this.propertyList.Add(new DynProperty("Stick to", this.stickTo, 14, "appearance"));
+				this.propertyList.Add(new DynProperty("Color", this.color2, 2, "appearance"));
+				this.propertyList.Add(new DynProperty("Style", this.style, 11, "appearance"));
+				this.propertyList.Add(new DynProperty("Width", this.width, 12, "appearance"));
+				this.propertyList.Add(new DynProperty("Is ray", this.isRay, 4, "appearance"));
+                this.propertyList.Add(new DynProperty("Ray style", this.rayStyle, 11, "appearance"));
 				if (this is IAlertTool)
 				{
 					this.chart2.ChartHost.currentAlertToolId++;
 					((IAlertTool)this).ID = this.chart2.ChartHost.currentAlertToolId.ToString();
-                    this.propertyList2.Add(new DynProperty("AlertsRelation", ((IAlertTool)this).ID, 3, "hidden"));
+                    this.propertyList.Add(new DynProperty("AlertsRelation", ((IAlertTool)this).ID, 3, "hidden"));
 				}
-                this.propertyList2.Add(new DynProperty("WinNum", this.winNum2, 0, "hidden"));
-                this.propertyList2.Add(new DynProperty("CanDr", this.canDrag2, 4, "hidden"));
+                this.propertyList.Add(new DynProperty("WinNum", this.winNum, 0, "hidden"));
+                this.propertyList.Add(new DynProperty("CanDr", this.canDrag, 4, "hidden"));
 				// One X/Y pair per point; callBack reads back the same names, so the point count
 				// must not change between the two calls.
 				for (int i = 0; i < this.points.Length; i++)
 				{
-                    this.propertyList2.Add(new DynProperty("X" + i, this.points[i][0], 5, "hidden"));
-                    this.propertyList2.Add(new DynProperty("Y" + i, this.points[i][1], 1, "hidden"));
+                    this.propertyList.Add(new DynProperty("X" + i, this.points[i][0], 5, "hidden"));
+                    this.propertyList.Add(new DynProperty("Y" + i, this.points[i][1], 1, "hidden"));
 				}
 				try
 				{
@@ -101,14 +101,14 @@ namespace ChartElements
 					{
 						for (int j = 0; j < this.levels.Length; j++)
 						{
-                            this.propertyList2.Add(new DynProperty("Level" + j + "%", this.levels[j], 1, "General"));
+                            this.propertyList.Add(new DynProperty("Level" + j + "%", this.levels[j], 1, "General"));
 						}
 					}
 				}
 				catch
 				{
 				}
-				return this.propertyList2;
+				return this.propertyList;
 			}
 		}
 
@@ -119,30 +119,30 @@ namespace ChartElements
 		/// </summary>
 		public virtual void callBack(System.Collections.ArrayList prop)
 		{
-			this.propertyList2 = prop;
+			this.propertyList = prop;
 			try
 			{
-				this.IsShown((bool)DynProperty.getPropValue(this.propertyList2, "Visible"));
+				this.IsShown((bool)DynProperty.getPropValue(this.propertyList, "Visible"));
 			}
 			catch
 			{
 			}
 			// The pen is rebuilt from the new colour only; the width is not applied to it.
-			this.color2 = (int)DynProperty.getPropValue(this.propertyList2, "Color"); 
+			this.color2 = (int)DynProperty.getPropValue(this.propertyList, "Color"); 
             this.pen = new Pen(Color.FromArgb(this.color2));
-			this.style = (int)DynProperty.getPropValue(this.propertyList2, "Style");
-            this.width = (int)DynProperty.getPropValue(this.propertyList2, "Width");
+			this.style = (int)DynProperty.getPropValue(this.propertyList, "Style");
+            this.width = (int)DynProperty.getPropValue(this.propertyList, "Width");
 			try
 			{
-				this.stickTo2 = (int)DynProperty.getPropValue(this.propertyList2, "Stick to");
+				this.stickTo = (int)DynProperty.getPropValue(this.propertyList, "Stick to");
 			}
 			catch
 			{
 			}
 			try
 			{
-				this.isRay = (bool)DynProperty.getPropValue(this.propertyList2, "Is ray");
-                this.rayStyle = (int)DynProperty.getPropValue(this.propertyList2, "Ray style"); 
+				this.isRay = (bool)DynProperty.getPropValue(this.propertyList, "Is ray");
+                this.rayStyle = (int)DynProperty.getPropValue(this.propertyList, "Ray style"); 
 			}
 			catch
 			{
@@ -155,24 +155,24 @@ namespace ChartElements
 					{
 						// A failure part way through leaves earlier levels updated and later ones
 						// unchanged.
-						this.levels[i] = (double)DynProperty.getPropValue(this.propertyList2, "Level" + i + "%");
+						this.levels[i] = (double)DynProperty.getPropValue(this.propertyList, "Level" + i + "%");
 					}
 				}
 			}
 			catch
 			{
 			}
-            this.winNum2 = (int)DynProperty.getPropValue(propertyList2, "WinNum"); 
-			this.canDrag2 = (bool)DynProperty.getPropValue(this.propertyList2, "CanDr");
+            this.winNum = (int)DynProperty.getPropValue(propertyList, "WinNum"); 
+			this.canDrag = (bool)DynProperty.getPropValue(this.propertyList, "CanDr");
 			for (int j = 0; j < this.points.Length; j++)
 			{
-				this.points[j][0] = (double)DynProperty.getPropValue(this.propertyList2, "X" + j);
-				this.points[j][1] = (double)DynProperty.getPropValue(this.propertyList2, "Y" + j);
+				this.points[j][0] = (double)DynProperty.getPropValue(this.propertyList, "X" + j);
+				this.points[j][1] = (double)DynProperty.getPropValue(this.propertyList, "Y" + j);
 			}
 			if (this is IAlertTool)
 			{
 				// An empty or missing relation keeps the ID already on the tool.
-				string str = (string) DynProperty.getPropValue(this.propertyList2, "AlertsRelation", "");
+				string str = (string) DynProperty.getPropValue(this.propertyList, "AlertsRelation", "");
 				if (!string.IsNullOrEmpty(str))
 				{
 					((IAlertTool)this).ID = str;
@@ -191,7 +191,7 @@ namespace ChartElements
         {
             chart2 = null;
             pen = null;
-            propertyList2 = null;
+            propertyList = null;
         }
 	}
 }

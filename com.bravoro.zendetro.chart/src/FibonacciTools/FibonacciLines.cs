@@ -16,7 +16,7 @@ namespace FibonacciTools
                 points[i] = new double[2];
             }
 
-            stickTo2 = stick;
+            stickTo = stick;
             // The default levels are 61.8, 50 and 38.2 percent of the range between the two
             // points.
             levels = new double[3];

@@ -43,7 +43,7 @@ namespace Indicators
             this.pressed = false;
             this.hoverIndex = -1;
             this.chart2 = chart;
-            this.winNum2 = 0;
+            this.winNum = 0;
             // Empty points array, so the point loops in Properties and callBack emit and read no
             // X/Y entries.
             this.points = new double[0][];

@@ -15,7 +15,7 @@ namespace Indicators
 			{
 				points[i] = new double[2];
 			}
-			stickTo2 = stick;
+			stickTo = stick;
 			selectedPoint = -1;
 
 			

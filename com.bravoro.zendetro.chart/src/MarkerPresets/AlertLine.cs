@@ -25,7 +25,7 @@ namespace MarkerPresets
             {
                 points[i] = new double[2];
             }
-            stickTo2 = stick;
+            stickTo = stick;
             selectedPoint = -1;
         }
 
@@ -34,18 +34,18 @@ namespace MarkerPresets
             get
             {
                 // A new synchronized list is made on every read.
-                propertyList2 = ArrayList.Synchronized(new ArrayList());
-                propertyList2.Add(new DynProperty("Visible", GetVisible(), DynPropertyType.bool_0, "hidden"));
-                propertyList2.Add(new DynProperty("Stick to", stickTo2, DynPropertyType.stick_to, "appearance"));
-                propertyList2.Add(new DynProperty("Color", color2, DynPropertyType.color, "appearance"));
-                propertyList2.Add(new DynProperty("Style", style, DynPropertyType.pair_hm, "appearance"));
-                propertyList2.Add(new DynProperty("Width", width, DynPropertyType.line_width, "appearance"));
-                propertyList2.Add(new DynProperty("Is ray", isRay, DynPropertyType.bool_0, "hidden"));
-                propertyList2.Add(new DynProperty("Ray style", rayStyle, DynPropertyType.pair_hm, "hidden"));
-                propertyList2.Add(new DynProperty("WinNum", winNum2, DynPropertyType.integer, "hidden"));
-                propertyList2.Add(new DynProperty("CanDr", canDrag2, DynPropertyType.bool_0, "hidden"));
-                propertyList2.Add(new DynProperty("xText", xText, DynPropertyType.integer, "hidden"));
-                propertyList2.Add(new DynProperty("Y", points[0][1], DynPropertyType.real, "General"));
+                propertyList = ArrayList.Synchronized(new ArrayList());
+                propertyList.Add(new DynProperty("Visible", GetVisible(), DynPropertyType.bool_0, "hidden"));
+                propertyList.Add(new DynProperty("Stick to", stickTo, DynPropertyType.stick_to, "appearance"));
+                propertyList.Add(new DynProperty("Color", color2, DynPropertyType.color, "appearance"));
+                propertyList.Add(new DynProperty("Style", style, DynPropertyType.pair_hm, "appearance"));
+                propertyList.Add(new DynProperty("Width", width, DynPropertyType.line_width, "appearance"));
+                propertyList.Add(new DynProperty("Is ray", isRay, DynPropertyType.bool_0, "hidden"));
+                propertyList.Add(new DynProperty("Ray style", rayStyle, DynPropertyType.pair_hm, "hidden"));
+                propertyList.Add(new DynProperty("WinNum", winNum, DynPropertyType.integer, "hidden"));
+                propertyList.Add(new DynProperty("CanDr", canDrag, DynPropertyType.bool_0, "hidden"));
+                propertyList.Add(new DynProperty("xText", xText, DynPropertyType.integer, "hidden"));
+                propertyList.Add(new DynProperty("Y", points[0][1], DynPropertyType.real, "General"));
                 // A fresh counter value is used only when no ID is set yet, so
                 // later reads keep the same id.
                 if (string.IsNullOrEmpty(ID))
@@ -53,42 +53,42 @@ namespace MarkerPresets
                     chart2.ChartHost.currentAlertToolId++;
                     ID = chart2.ChartHost.currentAlertToolId.ToString();
                 }
-                propertyList2.Add(new DynProperty("AlertsRelation", ID, DynPropertyType.text, "hidden"));
-                return propertyList2;
+                propertyList.Add(new DynProperty("AlertsRelation", ID, DynPropertyType.text, "hidden"));
+                return propertyList;
             }
         }
 
         public override void callBack(ArrayList prop)
         {
-            propertyList2 = prop;
+            propertyList = prop;
             try
             {
                 // A missing or mistyped Visible entry is ignored and leaves visibility unchanged.
-                SetVisible((bool)DynProperty.getPropValue(propertyList2, "Visible"));
+                SetVisible((bool)DynProperty.getPropValue(propertyList, "Visible"));
             }
             catch
             {
             }
-            color2 = (int)DynProperty.getPropValue(propertyList2, "Color");
+            color2 = (int)DynProperty.getPropValue(propertyList, "Color");
             pen = new Pen(Color.FromArgb(color2));
-            style = (int)DynProperty.getPropValue(propertyList2, "Style");
-            width = (int)DynProperty.getPropValue(propertyList2, "Width");
-            stickTo2 = (int)DynProperty.getPropValue(propertyList2, "Stick to");
-            isRay = (bool)DynProperty.getPropValue(propertyList2, "Is ray");
-            rayStyle = (int)DynProperty.getPropValue(propertyList2, "Ray style");
-            winNum2 = (int)DynProperty.getPropValue(propertyList2, "WinNum");
-            canDrag2 = (bool)DynProperty.getPropValue(propertyList2, "CanDr");
+            style = (int)DynProperty.getPropValue(propertyList, "Style");
+            width = (int)DynProperty.getPropValue(propertyList, "Width");
+            stickTo = (int)DynProperty.getPropValue(propertyList, "Stick to");
+            isRay = (bool)DynProperty.getPropValue(propertyList, "Is ray");
+            rayStyle = (int)DynProperty.getPropValue(propertyList, "Ray style");
+            winNum = (int)DynProperty.getPropValue(propertyList, "WinNum");
+            canDrag = (bool)DynProperty.getPropValue(propertyList, "CanDr");
             // xText may be absent from the list; then the previous value, -1 by default, stays.
             try
             {
-                xText = (int)DynProperty.getPropValue(propertyList2, "xText");
+                xText = (int)DynProperty.getPropValue(propertyList, "xText");
             }
             catch
             {
             }
-            points[0][1] = (double)DynProperty.getPropValue(propertyList2, "Y");
+            points[0][1] = (double)DynProperty.getPropValue(propertyList, "Y");
             // An empty relation keeps the ID set when the properties were read.
-            string relation = (string)DynProperty.getPropValue(propertyList2, "AlertsRelation", "");
+            string relation = (string)DynProperty.getPropValue(propertyList, "AlertsRelation", "");
             if (!string.IsNullOrEmpty(relation))
             {
                 ID = relation;

@@ -18,7 +18,7 @@ namespace MarkerPresets {
 			for (int i = 0; i < 2; i++) {
 				points[i] = new double[2];
 			}
-			stickTo2 = stick;
+			stickTo = stick;
 			levels = new double[3];
 			levels[0] = 61.8;
 			levels[1] = 50d;
@@ -31,50 +31,50 @@ namespace MarkerPresets {
 			get {
 				// A new list is built on every read, and callBack keeps whichever list it
 				// receives.
-				propertyList2 = ArrayList.Synchronized(new ArrayList());
-				propertyList2.Add(new DynProperty("Visible", IsVisible(), DynProperty.BOOL, "hidden"));
-				propertyList2.Add(new DynProperty("Stick to", stickTo2, 14, "appearance"));
-				propertyList2.Add(new DynProperty("Color", color2, 2, "appearance"));
-				propertyList2.Add(new DynProperty("Style", style, 11, "appearance"));
-				propertyList2.Add(new DynProperty("Width", width, 12, "appearance"));
-				propertyList2.Add(new DynProperty("Show Full Arc", showFullArc, DynProperty.BOOL, "appearance"));
-				propertyList2.Add(new DynProperty("WinNum", winNum2, 0, "hidden"));
-				propertyList2.Add(new DynProperty("CanDr", canDrag2, DynProperty.BOOL, "hidden"));
+				propertyList = ArrayList.Synchronized(new ArrayList());
+				propertyList.Add(new DynProperty("Visible", IsVisible(), DynProperty.BOOL, "hidden"));
+				propertyList.Add(new DynProperty("Stick to", stickTo, 14, "appearance"));
+				propertyList.Add(new DynProperty("Color", color2, 2, "appearance"));
+				propertyList.Add(new DynProperty("Style", style, 11, "appearance"));
+				propertyList.Add(new DynProperty("Width", width, 12, "appearance"));
+				propertyList.Add(new DynProperty("Show Full Arc", showFullArc, DynProperty.BOOL, "appearance"));
+				propertyList.Add(new DynProperty("WinNum", winNum, 0, "hidden"));
+				propertyList.Add(new DynProperty("CanDr", canDrag, DynProperty.BOOL, "hidden"));
 				// Names like "X0", "Y1" and "Arc2%" are indexed, and callBack reads back exactly
 				// these names for every point and level.
 				for (int i = 0; i < points.Length; i++) {
-					propertyList2.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
-					propertyList2.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
+					propertyList.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
+					propertyList.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
 				}
 				for (int i = 0; i < levels.Length; i++) {
-					propertyList2.Add(new DynProperty("Arc" + i + "%", levels[i], 1, "General"));
+					propertyList.Add(new DynProperty("Arc" + i + "%", levels[i], 1, "General"));
 				}
-				return propertyList2;
+				return propertyList;
 			}
 		}
 
 		public override void callBack(ArrayList prop) {
-			propertyList2 = prop;
+			propertyList = prop;
 			// Only Visible may be missing. Every other value is cast directly, so a missing or
 			// wrong-typed entry throws.
 			try {
-				SetVisible((bool)DynProperty.getPropValue(propertyList2, "Visible"));
+				SetVisible((bool)DynProperty.getPropValue(propertyList, "Visible"));
 			} catch {
 			}
-			color2 = (int)DynProperty.getPropValue(propertyList2, "Color");
+			color2 = (int)DynProperty.getPropValue(propertyList, "Color");
 			pen = new Pen(Color.FromArgb(color2));
-			style = (int)DynProperty.getPropValue(propertyList2, "Style");
-			width = (int)DynProperty.getPropValue(propertyList2, "Width");
-			stickTo2 = (int)DynProperty.getPropValue(propertyList2, "Stick to");
-			showFullArc = (bool)DynProperty.getPropValue(propertyList2, "Show Full Arc");
+			style = (int)DynProperty.getPropValue(propertyList, "Style");
+			width = (int)DynProperty.getPropValue(propertyList, "Width");
+			stickTo = (int)DynProperty.getPropValue(propertyList, "Stick to");
+			showFullArc = (bool)DynProperty.getPropValue(propertyList, "Show Full Arc");
 			for (int i = 0; i < levels.Length; i++) {
-				levels[i] = (double)DynProperty.getPropValue(propertyList2, "Arc" + i + "%");
+				levels[i] = (double)DynProperty.getPropValue(propertyList, "Arc" + i + "%");
 			}
-			winNum2 = (int)DynProperty.getPropValue(propertyList2, "WinNum");
-			canDrag2 = (bool)DynProperty.getPropValue(propertyList2, "CanDr");
+			winNum = (int)DynProperty.getPropValue(propertyList, "WinNum");
+			canDrag = (bool)DynProperty.getPropValue(propertyList, "CanDr");
 			for (int i = 0; i < points.Length; i++) {
-				points[i][0] = (double)DynProperty.getPropValue(propertyList2, "X" + i);
-				points[i][1] = (double)DynProperty.getPropValue(propertyList2, "Y" + i);
+				points[i][0] = (double)DynProperty.getPropValue(propertyList, "X" + i);
+				points[i][1] = (double)DynProperty.getPropValue(propertyList, "Y" + i);
 			}
 			// Geometry is recomputed only after all values are applied, then the chart repaints.
 			UpdateDrawing();

@@ -33,7 +33,7 @@ namespace MarkerPresets
 			{
 				points[i] = new double[2];
 			}
-			stickTo2 = stick;
+			stickTo = stick;
 			selectedPoint = -1;
 			
 			SetBackgroundColor(Color.Red);
@@ -48,27 +48,27 @@ namespace MarkerPresets
 		{
 			get
 			{
-				propertyList2 = ArrayList.Synchronized(new ArrayList());
+				propertyList = ArrayList.Synchronized(new ArrayList());
 
 				object[] po = new object[2];
 				po[0] = 3;
 				po[1] = 10;
-				propertyList2.Add(new DynProperty("Point count", pointCount, 0, "General", po));
-				propertyList2.Add(new DynProperty("Visible", IsShown(), 4, "hidden"));
+				propertyList.Add(new DynProperty("Point count", pointCount, 0, "General", po));
+				propertyList.Add(new DynProperty("Visible", IsShown(), 4, "hidden"));
 
-				propertyList2.Add(new DynProperty("Draw background", drawBackground, 4, "appearance"));
-				propertyList2.Add(new DynProperty("Color of background", GetBackgroundColor().ToArgb(), 2, "appearance"));
+				propertyList.Add(new DynProperty("Draw background", drawBackground, 4, "appearance"));
+				propertyList.Add(new DynProperty("Color of background", GetBackgroundColor().ToArgb(), 2, "appearance"));
 
-				propertyList2.Add(new DynProperty("Color", color2, 2, "appearance"));
+				propertyList.Add(new DynProperty("Color", color2, 2, "appearance"));
 
-				propertyList2.Add(new DynProperty("WinNum", winNum2, 0, "hidden"));
-				propertyList2.Add(new DynProperty("CanDr", canDrag2, 4, "hidden"));
+				propertyList.Add(new DynProperty("WinNum", winNum, 0, "hidden"));
+				propertyList.Add(new DynProperty("CanDr", canDrag, 4, "hidden"));
 				for (int i = 0; i < points.Length; i++)
 				{
-					propertyList2.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
-					propertyList2.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
+					propertyList.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
+					propertyList.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
 				}
-				return propertyList2;
+				return propertyList;
 			}
 		}
 
@@ -79,8 +79,8 @@ namespace MarkerPresets
 		/// </summary>
 		public override void callBack(ArrayList prop)
 		{
-			propertyList2 = prop;
-			pointCount = (int) DynProperty.getPropValue(propertyList2, "Point count");
+			propertyList = prop;
+			pointCount = (int) DynProperty.getPropValue(propertyList, "Point count");
 
 			points = new double[pointCount][];
 			for (int i = 0; i < pointCount; i++)
@@ -89,18 +89,18 @@ namespace MarkerPresets
 			}
 
 
-			propertyList2 = prop;
-			IsShown((bool) DynProperty.getPropValue(propertyList2, "Visible"));
-			color2 = (int) DynProperty.getPropValue(propertyList2, "Color");
+			propertyList = prop;
+			IsShown((bool) DynProperty.getPropValue(propertyList, "Visible"));
+			color2 = (int) DynProperty.getPropValue(propertyList, "Color");
 			// The pen is rebuilt so the restored color takes effect.
 			pen = new Pen(Color.FromArgb(color2));
 
-			drawBackground = (bool) DynProperty.getPropValue(propertyList2, "Draw background");
-			int oc = (int) DynProperty.getPropValue(propertyList2, "Color of background");
+			drawBackground = (bool) DynProperty.getPropValue(propertyList, "Draw background");
+			int oc = (int) DynProperty.getPropValue(propertyList, "Color of background");
 			SetBackgroundColor(Color.FromArgb(oc));
 
-			winNum2 = (int) DynProperty.getPropValue(propertyList2, "WinNum");
-			canDrag2 = (bool) DynProperty.getPropValue(propertyList2, "CanDr");
+			winNum = (int) DynProperty.getPropValue(propertyList, "WinNum");
+			canDrag = (bool) DynProperty.getPropValue(propertyList, "CanDr");
 			double[] tmp = null;
 			int tsize = 10;
 			// When the count grew, the entries for the new points are missing and the lookup
@@ -109,16 +109,16 @@ namespace MarkerPresets
 			{
 				try
 				{
-					points[i][0] = (double) DynProperty.getPropValue(propertyList2, "X" + i);
-					points[i][1] = (double) DynProperty.getPropValue(propertyList2, "Y" + i);
+					points[i][0] = (double) DynProperty.getPropValue(propertyList, "X" + i);
+					points[i][1] = (double) DynProperty.getPropValue(propertyList, "Y" + i);
 				}
 				catch
 				{
 					if (tmp == null)
 					{
-						tmp = App.Studies.ChartState.TimePriceToScreen(chart2, points[i - 1][0], points[i - 1][1], winNum2, stickTo2);
+						tmp = App.Studies.ChartState.TimePriceToScreen(chart2, points[i - 1][0], points[i - 1][1], winNum, stickTo);
 					}
-					double[] m = App.Studies.ChartState.ScreenToTimePrice(chart2, (int) tmp[0], (int) (tmp[1] + tsize), winNum2, stickTo2);
+					double[] m = App.Studies.ChartState.ScreenToTimePrice(chart2, (int) tmp[0], (int) (tmp[1] + tsize), winNum, stickTo);
 					points[i][0] = m[0];
 					points[i][1] = m[1];
 				}

@@ -15,7 +15,7 @@ namespace MarkerPresets
         public SymbolMarkerPreset(ChartPanel chart, int stick)
         {
             chart2 = chart;
-            stickTo2 = stick;
+            stickTo = stick;
         }
 
         public void SetStyle(int style)

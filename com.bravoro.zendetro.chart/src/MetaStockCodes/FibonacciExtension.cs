@@ -13,7 +13,7 @@ namespace MetaStockCodes
 			for (int i=0;i<3;i++)
 				points[i]=new double[2];
 
-			stickTo2 = stick;
+			stickTo = stick;
 			isRay = true;
 			// Build up default levels.
 			levels = new double[7];

@@ -13,7 +13,7 @@ namespace Protocol
 			for (int i=0;i<2;i++)
 				points[i]=new double[2];
 
-			stickTo2 = stick;
+			stickTo = stick;
 			// Base level
 			levels = new double[10];
 			levels[0] = 0;	// 0.0 %

@@ -16,7 +16,7 @@ namespace App.Studies.Stick
 			{
 				points[i] = new double[2];
 			}
-			stickTo2 = stick;
+			stickTo = stick;
 			width = 4;
 			selectedPoint = -1;
 		}

@@ -22,7 +22,7 @@ namespace App.Studies.Stick
                 textBounds = Rectangle.Empty;
                 return;
             }
-            ChartGrid grid = (ChartGrid)chart2.ViewStates[winNum2 >= 0 && winNum2 < chart2.ViewStates.Count ? winNum2 : 0];
+            ChartGrid grid = (ChartGrid)chart2.ViewStates[winNum >= 0 && winNum < chart2.ViewStates.Count ? winNum : 0];
             Point p = ToScreen(chart2, grid, points[0]);
             Size size = System.Windows.Forms.TextRenderer.MeasureText(text2, font);
             textBounds = new Rectangle(p.X, p.Y - size.Height / 2, size.Width, size.Height);

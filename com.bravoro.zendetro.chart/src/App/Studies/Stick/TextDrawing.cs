@@ -23,7 +23,7 @@ namespace App.Studies.Stick
             {
                 points[i] = new double[2];
             }
-            stickTo2 = stick;
+            stickTo = stick;
             group = 8;
             width = 4;
             offset = 1;
@@ -38,46 +38,46 @@ namespace App.Studies.Stick
             {
                 // The list is rebuilt on every read, so stored references to an earlier list stop
                 // tracking the drawing.
-                propertyList2 = null;
-                propertyList2 = ArrayList.Synchronized(new ArrayList());
-                propertyList2.Add(new DynProperty("Visible", Visible, 4, "hidden"));
+                propertyList = null;
+                propertyList = ArrayList.Synchronized(new ArrayList());
+                propertyList.Add(new DynProperty("Visible", Visible, 4, "hidden"));
                 if (text2 != null)
                 {
                     // The Text entry is left out when text2 is null. callBack then reads Text as
                     // null.
-                    propertyList2.Add(new DynProperty("Text", text2, 3, "appearance"));
+                    propertyList.Add(new DynProperty("Text", text2, 3, "appearance"));
                 }
-                propertyList2.Add(new DynProperty("Color", color2, 2, "appearance"));
-                propertyList2.Add(new DynProperty("Stick to", stickTo2, 14, "appearance"));
-                propertyList2.Add(new DynProperty("Font", font, 26, "appearance"));
-                propertyList2.Add(new DynProperty("WinNum", winNum2, 0, "hidden"));
-                propertyList2.Add(new DynProperty("CanDr", canDrag2, 4, "hidden"));
-                propertyList2.Add(new DynProperty("X", points[0][0], 5, "hidden"));
-                propertyList2.Add(new DynProperty("Y", points[0][1], 1, "hidden"));
-                return propertyList2;
+                propertyList.Add(new DynProperty("Color", color2, 2, "appearance"));
+                propertyList.Add(new DynProperty("Stick to", stickTo, 14, "appearance"));
+                propertyList.Add(new DynProperty("Font", font, 26, "appearance"));
+                propertyList.Add(new DynProperty("WinNum", winNum, 0, "hidden"));
+                propertyList.Add(new DynProperty("CanDr", canDrag, 4, "hidden"));
+                propertyList.Add(new DynProperty("X", points[0][0], 5, "hidden"));
+                propertyList.Add(new DynProperty("Y", points[0][1], 1, "hidden"));
+                return propertyList;
             }
         }
 
         override public void callBack(ArrayList prop)
         {
-            propertyList2 = prop;
+            propertyList = prop;
             // Lists without a Visible entry keep the current visibility instead of failing.
             try
             {
-                Visible = (bool)DynProperty.getPropValue(propertyList2, "Visible");
+                Visible = (bool)DynProperty.getPropValue(propertyList, "Visible");
             }
             catch
             {
             }
             // All other entries are required. A missing entry or a wrong type throws here.
-            color2 = (int)DynProperty.getPropValue(propertyList2, "Color");
-            font = (Font)DynProperty.getPropValue(propertyList2, "Font");
-            stickTo2 = (int)DynProperty.getPropValue(propertyList2, "Stick to");
-            text2 = (string)DynProperty.getPropValue(propertyList2, "Text");
-            points[0][0] = (double)DynProperty.getPropValue(propertyList2, "X");
-            points[0][1] = (double)DynProperty.getPropValue(propertyList2, "Y");
-            winNum2 = (int)DynProperty.getPropValue(propertyList2, "WinNum");
-            canDrag2 = (bool)DynProperty.getPropValue(propertyList2, "CanDr");
+            color2 = (int)DynProperty.getPropValue(propertyList, "Color");
+            font = (Font)DynProperty.getPropValue(propertyList, "Font");
+            stickTo = (int)DynProperty.getPropValue(propertyList, "Stick to");
+            text2 = (string)DynProperty.getPropValue(propertyList, "Text");
+            points[0][0] = (double)DynProperty.getPropValue(propertyList, "X");
+            points[0][1] = (double)DynProperty.getPropValue(propertyList, "Y");
+            winNum = (int)DynProperty.getPropValue(propertyList, "WinNum");
+            canDrag = (bool)DynProperty.getPropValue(propertyList, "CanDr");
             // Bounds are recomputed before the refresh so that the repaint uses the new text and
             // font.
             UpdateTextBounds();

@@ -372,7 +372,7 @@ namespace com.bravoro.zendetro.chart
             UpdateStyles(); //Apply Styles
             SettingsSource = new InfoWindow(this);
 
-            SettingsSource.winNum2 = 0;
+            SettingsSource.winNum = 0;
             ScriptRunner = new StrategyTool(this);
 
             #region Context Menu

@@ -144,7 +144,7 @@ namespace com.bravoro.zendetro.chart
                 obj.points[i][0] = times[i];
                 obj.points[i][1] = prices[i];
             }
-            obj.winNum2 = window;
+            obj.winNum = window;
             obj.Description = "";
             objectNames.Add(name);
             namedObjects[name] = obj;

@@ -22,7 +22,7 @@ namespace com.bravoro.zendetro.chart
         {
             if (panel == null || Tool == null || Tool.points == null || panel.ViewStates.Count == 0)
                 return;
-            double[] p = App.Studies.ChartState.ScreenToTimePrice(panel, x, y, Tool.winNum2 < 0 ? 0 : Tool.winNum2, Tool.stickTo2);
+            double[] p = App.Studies.ChartState.ScreenToTimePrice(panel, x, y, Tool.winNum < 0 ? 0 : Tool.winNum, Tool.stickTo);
             int i = pointCount < Tool.points.Length ? pointCount : Tool.points.Length - 1;
             // The points still to come start where this one lies, so a part-placed tool draws in place.
             for (int j = i; j < Tool.points.Length; j++)

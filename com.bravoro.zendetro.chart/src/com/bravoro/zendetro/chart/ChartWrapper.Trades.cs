@@ -755,8 +755,8 @@ namespace com.bravoro.zendetro.chart
                     marker.points[0][1] = -1d;
                     marker.SetStyle(chart.PropertyProviderMain.GetEventStyle());
                     marker.caption = string.Concat(ev.action, "\n", ev.description);
-                    marker.winNum2 = 0;
-                    marker.stickTo2 = 1;
+                    marker.winNum = 0;
+                    marker.stickTo = 1;
                     chart.getDrawingObjects().Add(marker);
                     if (refresh)
                     {
@@ -797,8 +797,8 @@ namespace com.bravoro.zendetro.chart
                     marker.points[0][1] = news.ITradePrice;
                     marker.SetStyle(chart.PropertyProviderMain.GetNewsStyle());
                     marker.caption = news.ITradeDescription;
-                    marker.winNum2 = 0;
-                    marker.stickTo2 = 1;
+                    marker.winNum = 0;
+                    marker.stickTo = 1;
                     // NewsId and Id are joined with no separator.
                     marker.text2 = string.Concat(news.NewsId, news.Id);
                     chart.getDrawingObjects().Add(marker);

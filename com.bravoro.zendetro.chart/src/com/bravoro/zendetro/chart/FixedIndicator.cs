@@ -16,7 +16,7 @@ namespace com.bravoro.zendetro.chart
         {
             points = new double[1][];
             points[0] = new double[2];
-            stickTo2 = 4;
+            stickTo = 4;
         }
 
         /// <summary>Reloads the texts shown with the marker in the current language.</summary>

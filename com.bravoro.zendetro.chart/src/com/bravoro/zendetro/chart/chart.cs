@@ -352,14 +352,14 @@ namespace App.Studies {
 		/// </summary>
 		public override void callBack(ArrayList prop){
             try { 
-                propertyList2 = prop;
-			SetBackColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList2,"infowindow_back_color")));
-			SetForeColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList2,"infowindow_fore_color")));
-			SetIndicatorBackColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList2,"infowindow_indicator_back_color")));
-			SetIndicatorForeColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList2,"infowindow_indicator_fore_color")));
-			SetTransparent((bool)DynProperty.getPropValue(propertyList2,"infowindow_transparent"));
-			this.IsShown((bool)DynProperty.getPropValue(propertyList2,"infowindow_visible"));
-			SetIndicatorsVisible((bool)DynProperty.getPropValue(propertyList2,"infowindow_indicators_visible"));
+                propertyList = prop;
+			SetBackColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList,"infowindow_back_color")));
+			SetForeColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList,"infowindow_fore_color")));
+			SetIndicatorBackColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList,"infowindow_indicator_back_color")));
+			SetIndicatorForeColor(Color.FromArgb((int)DynProperty.getPropValue(propertyList,"infowindow_indicator_fore_color")));
+			SetTransparent((bool)DynProperty.getPropValue(propertyList,"infowindow_transparent"));
+			this.IsShown((bool)DynProperty.getPropValue(propertyList,"infowindow_visible"));
+			SetIndicatorsVisible((bool)DynProperty.getPropValue(propertyList,"infowindow_indicators_visible"));
 			// Position keys are optional: when they are missing, the current windowX and windowY
 			// are kept.
 			DynProperty dyn;
@@ -388,42 +388,42 @@ namespace Indicators {
 	using com.bravoro.zendetro.chart;
 	class StickLine:ChartElements.ChartDrawingObject {
 		/// <summary>
-		/// Builds a new synchronized list on each read and also stores it in propertyList2,
+		/// Builds a new synchronized list on each read and also stores it in propertyList,
 		/// replacing the previous list.
 		/// </summary>
-		public override System.Collections.ArrayList Properties{get{ propertyList2=ArrayList.Synchronized(new ArrayList());
-			propertyList2.Add(new DynProperty("Visible",IsShown(),DynProperty.typeBoolean,"hidden"));
-			propertyList2.Add(new DynProperty("Color",color2,DynProperty.typeColor,"appearance"));
-			propertyList2.Add(new DynProperty("Style",style,DynProperty.typeStyle,"appearance"));
-			propertyList2.Add(new DynProperty("Width",width,DynProperty.typeWidth,"appearance"));
-			propertyList2.Add(new DynProperty("K",price,DynProperty.typeFloat,"General"));
+		public override System.Collections.ArrayList Properties{get{ propertyList=ArrayList.Synchronized(new ArrayList());
+			propertyList.Add(new DynProperty("Visible",IsShown(),DynProperty.typeBoolean,"hidden"));
+			propertyList.Add(new DynProperty("Color",color2,DynProperty.typeColor,"appearance"));
+			propertyList.Add(new DynProperty("Style",style,DynProperty.typeStyle,"appearance"));
+			propertyList.Add(new DynProperty("Width",width,DynProperty.typeWidth,"appearance"));
+			propertyList.Add(new DynProperty("K",price,DynProperty.typeFloat,"General"));
 			// Only a weight of exactly 1 counts as not reversed. Any other value is saved as
 			// Reverse=true and comes back from callBack as -1.
 			if(weight==1)
 			{
-				propertyList2.Add(new DynProperty("Reverse",false,DynProperty.typeBoolean,"General"));
+				propertyList.Add(new DynProperty("Reverse",false,DynProperty.typeBoolean,"General"));
 			}
 			else
 			{
-				propertyList2.Add(new DynProperty("Reverse",true,DynProperty.typeBoolean,"General"));
+				propertyList.Add(new DynProperty("Reverse",true,DynProperty.typeBoolean,"General"));
 			}
-			propertyList2.Add(new DynProperty("WinNum",winNum2,DynProperty.typeInt,"hidden"));
-			propertyList2.Add(new DynProperty("CanDr",canDrag2,DynProperty.typeBoolean,"hidden"));
+			propertyList.Add(new DynProperty("WinNum",winNum,DynProperty.typeInt,"hidden"));
+			propertyList.Add(new DynProperty("CanDr",canDrag,DynProperty.typeBoolean,"hidden"));
 			// One X and Y pair per point, keyed X0, Y0, X1, Y1. callBack reads the same keys back
 			// for each index.
 			for(int u=0;u<points.Length;u++)
 			{
-				propertyList2.Add(new DynProperty("X"+u,points[u][0],DynProperty.typeDouble,"hidden"));
-				propertyList2.Add(new DynProperty("Y"+u,points[u][1],DynProperty.typeFloat,"hidden"));
+				propertyList.Add(new DynProperty("X"+u,points[u][0],DynProperty.typeDouble,"hidden"));
+				propertyList.Add(new DynProperty("Y"+u,points[u][1],DynProperty.typeFloat,"hidden"));
 			}
-			return propertyList2;}}
+			return propertyList;}}
 		public StickLine(ChartPanel p,int stick){
 			chart2=p;points=new double[2][];
 			for(int i=0;i<2;i++)
 			{
 				points[i]=new double[2];
 			}
-			stickTo2=stick;
+			stickTo=stick;
 			// Default K value used until callBack supplies a saved one.
 			price=1.618;
 			// Starts at -1.
@@ -454,8 +454,8 @@ namespace Indicators {
 			{
 				weight=1;
 			}
-  			winNum2=(int)DynProperty.getPropValue(a,"WinNum");
-			canDrag2=(bool)DynProperty.getPropValue(a,"CanDr");
+  			winNum=(int)DynProperty.getPropValue(a,"WinNum");
+			canDrag=(bool)DynProperty.getPropValue(a,"CanDr");
 			for(int i=0;i<points.Length;i++)
 			{
 				points[i][0]=(double)DynProperty.getPropValue(a,"X"+i);
