@@ -11,7 +11,7 @@ namespace Alerts
 		/// </summary>
 		public StickBarIndicator(ChartPanel p, int stick)
 		{
-			chart2 = p;
+			chartPanel = p;
 			points = new double[1][];
 			for (int i = 0; i < 1; i++)
 			{

@@ -12,7 +12,7 @@ namespace Alerts
 		/// </summary>
 		public TriplePointTool(com.bravoro.zendetro.chart.ChartPanel p, int stick)
 		{
-			chart2 = p;
+			chartPanel = p;
 			points = new double[3][];
 			for (int i = 0; i < 3; i++)
 			{

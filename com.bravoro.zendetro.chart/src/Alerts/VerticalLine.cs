@@ -11,7 +11,7 @@ namespace Alerts
 
 		public VerticalLine(ChartPanel p, int stick)
 		{
-			chart2 = p;
+			chartPanel = p;
 			points = new double[1][];
 			points[0] = new double[2];
 			stickTo = stick;

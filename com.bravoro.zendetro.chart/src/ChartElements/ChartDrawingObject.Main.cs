@@ -50,7 +50,7 @@ namespace ChartElements
         /// </summary>
         public void reStick()
         {
-            if (chart2 == null || points == null || chart2.GetMarketData() == null || chart2.GetCashItem() == null)
+            if (chartPanel == null || points == null || chartPanel.GetMarketData() == null || chartPanel.GetCashItem() == null)
                 return;
             int row;
             switch (stickTo)
@@ -63,9 +63,9 @@ namespace ChartElements
             }
             for (int i = 0; i < points.Length; i++)
             {
-                int index = chart2.GetCashItem().FindInterval((long)points[i][0]);
-                if (index >= 0 && index < chart2.GetCashItem().Count)
-                    points[i][1] = chart2.GetMarketData()[row][index];
+                int index = chartPanel.GetCashItem().FindInterval((long)points[i][0]);
+                if (index >= 0 && index < chartPanel.GetCashItem().Count)
+                    points[i][1] = chartPanel.GetMarketData()[row][index];
             }
         }
 

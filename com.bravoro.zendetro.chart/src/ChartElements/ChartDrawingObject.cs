@@ -21,7 +21,7 @@ namespace ChartElements
         public int selectedPoint;
         private double anchorX;
         private double anchorY;
-        public ChartPanel chart2;
+        public ChartPanel chartPanel;
         public int winNum = -1;
         public int stickTo;
         public int color2 = Color.Black.ToArgb();
@@ -82,8 +82,8 @@ namespace ChartElements
                 this.propertyList.Add(new DynProperty("Ray style", this.rayStyle, 11, "appearance"));
 				if (this is IAlertTool)
 				{
-					this.chart2.ChartHost.currentAlertToolId++;
-					((IAlertTool)this).ID = this.chart2.ChartHost.currentAlertToolId.ToString();
+					this.chartPanel.ChartHost.currentAlertToolId++;
+					((IAlertTool)this).ID = this.chartPanel.ChartHost.currentAlertToolId.ToString();
                     this.propertyList.Add(new DynProperty("AlertsRelation", ((IAlertTool)this).ID, 3, "hidden"));
 				}
                 this.propertyList.Add(new DynProperty("WinNum", this.winNum, 0, "hidden"));
@@ -181,7 +181,7 @@ namespace ChartElements
             // Runs after all values are copied so subclasses see the updated state, then the chart
             // repaints.
             OnPropertiesApplied();
-			this.chart2.Refresh();
+			this.chartPanel.Refresh();
 		}
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace ChartElements
         /// </summary>
         public void Dispose()
         {
-            chart2 = null;
+            chartPanel = null;
             pen = null;
             propertyList = null;
         }

@@ -9,7 +9,7 @@ namespace FibonacciTools
     {
         public FibonacciLines(ChartPanel p, int stick)
         {
-            chart2 = p;
+            chartPanel = p;
             points = new double[2][];
             for (int i = 0; i < 2; i++)
             {

@@ -19,7 +19,7 @@ namespace Indicators
 
 		public CrossHairSeries(ChartPanel p)
 		{
-			chart2 = p;
+			chartPanel = p;
 		}
 
 		public override void Paint(Graphics g, ChartPanel panel, ChartGrid grid)

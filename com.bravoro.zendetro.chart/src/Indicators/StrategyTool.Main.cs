@@ -15,28 +15,28 @@ namespace Indicators
         {
             if (e is CancelEventArgs)
             {
-                ((CancelEventArgs)e).Cancel = chart2 == null;
+                ((CancelEventArgs)e).Cancel = chartPanel == null;
                 return;
             }
             ToolStripItem item = sender as ToolStripItem;
-            if (item == null || !(item.Tag is int) || chart2 == null || chart2.ChartHost == null)
+            if (item == null || !(item.Tag is int) || chartPanel == null || chartPanel.ChartHost == null)
                 return;
             switch ((int)item.Tag)
             {
                 case 0:
-                    chart2.ChartHost.AskForScriptsLookupFunction(com.bravoro.zendetro.util.ScriptLookupMode.StrategyLookup);
+                    chartPanel.ChartHost.AskForScriptsLookupFunction(com.bravoro.zendetro.util.ScriptLookupMode.StrategyLookup);
                     break;
                 case 1:
-                    chart2.ChartHost.OnNeedRun();
+                    chartPanel.ChartHost.OnNeedRun();
                     break;
                 case 2:
-                    chart2.ChartHost.OnNeedStop();
+                    chartPanel.ChartHost.OnNeedStop();
                     break;
                 case 3:
-                    chart2.ChartHost.RemoveAllStrategies();
+                    chartPanel.ChartHost.RemoveAllStrategies();
                     break;
             }
-            chart2.Invalidate();
+            chartPanel.Invalidate();
         }
 
         /// <summary>Stops every strategy the panel shows.</summary>

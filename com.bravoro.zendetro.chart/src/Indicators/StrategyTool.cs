@@ -42,7 +42,7 @@ namespace Indicators
             this.hovered = false;
             this.pressed = false;
             this.hoverIndex = -1;
-            this.chart2 = chart;
+            this.chartPanel = chart;
             this.winNum = 0;
             // Empty points array, so the point loops in Properties and callBack emit and read no
             // X/Y entries.

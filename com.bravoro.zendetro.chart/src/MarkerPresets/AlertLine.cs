@@ -19,7 +19,7 @@ namespace MarkerPresets
         /// </summary>
         public AlertLine(ChartPanel p, int stick)
         {
-            chart2 = p;
+            chartPanel = p;
             points = new double[1][];
             for (int i = 0; i < 1; i++)
             {
@@ -50,8 +50,8 @@ namespace MarkerPresets
                 // later reads keep the same id.
                 if (string.IsNullOrEmpty(ID))
                 {
-                    chart2.ChartHost.currentAlertToolId++;
-                    ID = chart2.ChartHost.currentAlertToolId.ToString();
+                    chartPanel.ChartHost.currentAlertToolId++;
+                    ID = chartPanel.ChartHost.currentAlertToolId.ToString();
                 }
                 propertyList.Add(new DynProperty("AlertsRelation", ID, DynPropertyType.text, "hidden"));
                 return propertyList;
@@ -94,11 +94,11 @@ namespace MarkerPresets
                 ID = relation;
                 // A kept ID must not be handed out again to a line added later.
                 int id;
-                if (int.TryParse(relation, out id) && id > chart2.ChartHost.currentAlertToolId)
-                    chart2.ChartHost.currentAlertToolId = id;
+                if (int.TryParse(relation, out id) && id > chartPanel.ChartHost.currentAlertToolId)
+                    chartPanel.ChartHost.currentAlertToolId = id;
             }
             RecalculatePosition();
-            chart2.Refresh();
+            chartPanel.Refresh();
         }
 
         public string ID

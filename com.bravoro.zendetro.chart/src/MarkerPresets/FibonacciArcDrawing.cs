@@ -13,7 +13,7 @@ namespace MarkerPresets {
 		/// 38.2. selectedPoint -1 means no point is selected.
 		/// </summary>
 		public FibonacciArcDrawing(ChartPanel p, int stick) {
-			chart2 = p;
+			chartPanel = p;
 			points = new double[2][];
 			for (int i = 0; i < 2; i++) {
 				points[i] = new double[2];
@@ -78,7 +78,7 @@ namespace MarkerPresets {
 			}
 			// Geometry is recomputed only after all values are applied, then the chart repaints.
 			UpdateDrawing();
-			chart2.Refresh();
+			chartPanel.Refresh();
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace MarkerPresets
 		{
 			pointCount = pCount;
 
-			chart2 = p;
+			chartPanel = p;
 			points = new double[pointCount][];
 			for (int i = 0; i < pointCount; i++)
 			{
@@ -116,9 +116,9 @@ namespace MarkerPresets
 				{
 					if (tmp == null)
 					{
-						tmp = App.Studies.ChartState.TimePriceToScreen(chart2, points[i - 1][0], points[i - 1][1], winNum, stickTo);
+						tmp = App.Studies.ChartState.TimePriceToScreen(chartPanel, points[i - 1][0], points[i - 1][1], winNum, stickTo);
 					}
-					double[] m = App.Studies.ChartState.ScreenToTimePrice(chart2, (int) tmp[0], (int) (tmp[1] + tsize), winNum, stickTo);
+					double[] m = App.Studies.ChartState.ScreenToTimePrice(chartPanel, (int) tmp[0], (int) (tmp[1] + tsize), winNum, stickTo);
 					points[i][0] = m[0];
 					points[i][1] = m[1];
 				}
@@ -126,7 +126,7 @@ namespace MarkerPresets
 
 			RebuildFillAndPen();
 			// Redraws the chart with the restored state.
-			chart2.Refresh();
+			chartPanel.Refresh();
 		}
 	}
 }

@@ -8,9 +8,9 @@ namespace MarkerPresets
 		/// <summary>The price label stays inside the window: an unset or outside x goes to the right edge.</summary>
 		private void RecalculatePosition()
 		{
-			if (chart2 == null || chart2.ViewStates.Count == 0)
+			if (chartPanel == null || chartPanel.ViewStates.Count == 0)
 				return;
-			ChartGrid grid = (ChartGrid)chart2.ViewStates[0];
+			ChartGrid grid = (ChartGrid)chartPanel.ViewStates[0];
 			if (xText < 0 || xText > grid.Width)
 				xText = grid.Width - 60;
 		}

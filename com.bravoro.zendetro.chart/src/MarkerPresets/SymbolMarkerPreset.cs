@@ -14,7 +14,7 @@ namespace MarkerPresets
 
         public SymbolMarkerPreset(ChartPanel chart, int stick)
         {
-            chart2 = chart;
+            chartPanel = chart;
             stickTo = stick;
         }
 

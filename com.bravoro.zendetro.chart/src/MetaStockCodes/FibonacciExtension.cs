@@ -7,7 +7,7 @@ namespace MetaStockCodes
 	{
 		public FibonacciExtension (ChartPanel p, int stick)
 		{
-			chart2 = p;
+			chartPanel = p;
 			// Three anchor points, each held as a pair of doubles.
 			points = new double[3][];
 			for (int i=0;i<3;i++)

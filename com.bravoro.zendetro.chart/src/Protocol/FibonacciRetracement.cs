@@ -7,7 +7,7 @@ namespace Protocol
 	{			
 		public FibonacciRetracement (ChartPanel p, int stick)
 		{
-			chart2 = p;
+			chartPanel = p;
 			// Two anchor points, each held as a pair of doubles.
 			points = new double[2][];
 			for (int i=0;i<2;i++)

@@ -9,8 +9,8 @@ namespace App.Studies
 		private void SetUpIndType()
 		{
 			m_GetDateFromXtraIndType_Symbol.Clear();
-			if (chart2 != null && !string.IsNullOrEmpty(chart2.GetSymbol()))
-				m_GetDateFromXtraIndType_Symbol.Add(chart2.GetSymbol());
+			if (chartPanel != null && !string.IsNullOrEmpty(chartPanel.GetSymbol()))
+				m_GetDateFromXtraIndType_Symbol.Add(chartPanel.GetSymbol());
 		}
 
 		/// <summary>"hide" hides the legend.</summary>
@@ -19,8 +19,8 @@ namespace App.Studies
 			if ((e.ClickedItem.Tag as string) == "hide")
 			{
 				IsShown(false);
-				if (chart2 != null)
-					chart2.Invalidate();
+				if (chartPanel != null)
+					chartPanel.Invalidate();
 			}
 		}
 	}

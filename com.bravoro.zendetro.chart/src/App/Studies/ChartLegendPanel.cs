@@ -52,14 +52,14 @@ namespace App.Studies
 			// Legend labels stay on one line and are vertically centred in their row rectangle.
 			this.stf.FormatFlags = StringFormatFlags.NoWrap;
 			this.m_BitmapArrowUp = com.bravoro.zendetro.util.Resources.getBmp("resources.main.action_deleteBlend.gif");
-			chart2 = p;
+			chartPanel = p;
 
 			// With no view states the row height keeps its default of 40; otherwise it is the grid
 			// label height plus 3, e.g. 17 gives 20.
-			if (chart2.ViewStates.Count > 0)
+			if (chartPanel.ViewStates.Count > 0)
 			{
 				m_IntObjectHeight =
-					((ChartGrid)chart2.ViewStates[0]).LabelHeight + 3;
+					((ChartGrid)chartPanel.ViewStates[0]).LabelHeight + 3;
 			}
 			// The right-click menu has a single item, tagged "hide", so item_Click can tell it
 			// apart by its tag.

@@ -100,8 +100,8 @@ namespace App.Studies
 					SetIndicatorsVisible(!showIndicators);
 					break;
 			}
-			if (chart2 != null)
-				chart2.Invalidate();
+			if (chartPanel != null)
+				chartPanel.Invalidate();
 		}
 
 		/// <summary>The values of the bar under the cursor (the newest bar when none).</summary>

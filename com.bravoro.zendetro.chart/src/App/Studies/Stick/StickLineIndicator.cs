@@ -10,7 +10,7 @@ namespace App.Studies.Stick
 		/// </summary>
 		public StickLineIndicator(ChartPanel p, int stick)
 		{
-			chart2 = p;
+			chartPanel = p;
 			points = new double[1][];
 			for (int i = 0; i < 1; i++)
 			{

@@ -17,13 +17,13 @@ namespace App.Studies.Stick
         /// <summary>Measures the text in the current font at the anchor point.</summary>
         protected void UpdateTextBounds()
         {
-            if (chart2 == null || chart2.ViewStates.Count == 0 || string.IsNullOrEmpty(text2))
+            if (chartPanel == null || chartPanel.ViewStates.Count == 0 || string.IsNullOrEmpty(text2))
             {
                 textBounds = Rectangle.Empty;
                 return;
             }
-            ChartGrid grid = (ChartGrid)chart2.ViewStates[winNum >= 0 && winNum < chart2.ViewStates.Count ? winNum : 0];
-            Point p = ToScreen(chart2, grid, points[0]);
+            ChartGrid grid = (ChartGrid)chartPanel.ViewStates[winNum >= 0 && winNum < chartPanel.ViewStates.Count ? winNum : 0];
+            Point p = ToScreen(chartPanel, grid, points[0]);
             Size size = System.Windows.Forms.TextRenderer.MeasureText(text2, font);
             textBounds = new Rectangle(p.X, p.Y - size.Height / 2, size.Width, size.Height);
         }

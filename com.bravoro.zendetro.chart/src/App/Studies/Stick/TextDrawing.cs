@@ -16,7 +16,7 @@ namespace App.Studies.Stick
 
         public TextDrawing(ChartPanel p, int stick)
         {
-            chart2 = p;
+            chartPanel = p;
             // One anchor point, held as an x and y pair.
             points = new double[1][];
             for (int i = 0; i < 1; i++)
@@ -81,7 +81,7 @@ namespace App.Studies.Stick
             // Bounds are recomputed before the refresh so that the repaint uses the new text and
             // font.
             UpdateTextBounds();
-            chart2.Refresh();
+            chartPanel.Refresh();
         }
     }
 }

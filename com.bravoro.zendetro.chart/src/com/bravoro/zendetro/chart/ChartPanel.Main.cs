@@ -466,7 +466,7 @@ namespace com.bravoro.zendetro.chart
             directiveInProgress = state;
             if (state != null && state.Tool != null)
             {
-                state.Tool.chart2 = this;
+                state.Tool.chartPanel = this;
                 drawingObjects.Add(state.Tool);
             }
         }

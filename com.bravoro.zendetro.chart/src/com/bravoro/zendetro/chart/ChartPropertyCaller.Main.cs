@@ -69,14 +69,14 @@ namespace com.bravoro.zendetro.chart
         public void addTradeTool(TradeMarker marker)
         {
             removeTradeTool(marker.Key);
-            marker.chart2 = chart;
+            marker.chartPanel = chart;
             barToolsByKey[marker.Key] = marker;
             RefreshMarkers();
         }
 
         public void addClosedTradeTool(TradeMarker marker)
         {
-            marker.chart2 = chart;
+            marker.chartPanel = chart;
             secondaryBarTools[marker.Key + "#" + marker.CloseTime] = marker;
             RefreshMarkers();
         }

@@ -273,7 +273,7 @@ namespace App.Studies {
 		/// </summary>
 		public InfoWindow(ChartPanel p)
 		{
-			chart2=p;
+			chartPanel=p;
 			deleteIcon=Resources.getBmp("resources.main.action_deleteBlend.gif");
 			collapseIcon=Resources.getBmp("resources.main.chartIndCollapse.png");
 			expandIcon=Resources.getBmp("resources.main.chartIndExpand.png");
@@ -418,7 +418,7 @@ namespace Indicators {
 			}
 			return propertyList;}}
 		public StickLine(ChartPanel p,int stick){
-			chart2=p;points=new double[2][];
+			chartPanel=p;points=new double[2][];
 			for(int i=0;i<2;i++)
 			{
 				points[i]=new double[2];
@@ -466,7 +466,7 @@ namespace Indicators {
 			// saved coordinates. The panel is refreshed afterwards to show the result.
 			reStick();
 			Console.WriteLine("После метода reStick");
-			chart2.Refresh();
+			chartPanel.Refresh();
 		}
 	}
 }
