@@ -36,7 +36,6 @@ namespace Protocol
 		}
 
 		public PTLIndicator GetIndicator() { return scriptModule; }
-		public PTLIndicator GetProperties() { return scriptModule; }
 		public PTLIndicator getIndicator() { return scriptModule; }
 
 		public void setIndicator(PTLIndicator value)

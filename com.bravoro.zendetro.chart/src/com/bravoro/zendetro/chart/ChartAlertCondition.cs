@@ -415,9 +415,9 @@ namespace com.bravoro.zendetro.chart
 					outStr += String.Format("\n\tcurTime{0} = GetServerTime(Symbol);",  iteration  );
 					outStr += String.Format("\n\tcurPrice{0} = iCustom(\"{1}\",\"{2}\",{3},0,0);", 
 				                            iteration,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Name,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Symbol,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Period
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Name,
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Symbol,
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Period
 					);
 					
 					break;
@@ -496,9 +496,9 @@ namespace com.bravoro.zendetro.chart
 					
 				case AlertObjectType.Ind:
 					outStr = String.Format("iCustom(\"{0}\",\"{1}\",{2},0,0);",
-				                           ((CustomIndicator)(obj.Object)).GetProperties().Name,
-				                           ((CustomIndicator)(obj.Object)).GetProperties().Symbol,
-				                           ((CustomIndicator)(obj.Object)).GetProperties().Period
+				                           ((CustomIndicator)(obj.Object)).GetIndicator().Name,
+				                           ((CustomIndicator)(obj.Object)).GetIndicator().Symbol,
+				                           ((CustomIndicator)(obj.Object)).GetIndicator().Period
 					);
 					break;
 				
@@ -711,9 +711,9 @@ namespace com.bravoro.zendetro.chart
 					outStr += String.Format("\n\tcurTime{0} = TimeCurrent();",  iteration  );
 					outStr += String.Format("\n\tcurPrice{0} = iCustom(\"{1}\",\"{2}\",{3},0,0);", 
 				                            iteration,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Name,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Symbol,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Period
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Name,
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Symbol,
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Period
 					);
 					
 					break;
@@ -788,9 +788,9 @@ namespace com.bravoro.zendetro.chart
 					
 				case AlertObjectType.Ind:
 					outStr = String.Format("iCustom(\"{0}\",\"{1}\",{2},0,0);",
-				                           ((CustomIndicator)(obj.Object)).GetProperties().Name,
-				                           ((CustomIndicator)(obj.Object)).GetProperties().Symbol,
-				                           ((CustomIndicator)(obj.Object)).GetProperties().Period
+				                           ((CustomIndicator)(obj.Object)).GetIndicator().Name,
+				                           ((CustomIndicator)(obj.Object)).GetIndicator().Symbol,
+				                           ((CustomIndicator)(obj.Object)).GetIndicator().Period
 					);
 					break;
 				
@@ -990,9 +990,9 @@ namespace com.bravoro.zendetro.chart
 				case AlertObjectType.Ind:
 					outStr += "\nvalue6 = GetServerTime(Symbol);";
 					outStr += String.Format("\nvalue4 = iCustom(\"{0}\",\"{1}\",{2},0,0);",                            
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Name,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Symbol,
-				                            ((CustomIndicator)(obj.Object)).GetProperties().Period
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Name,
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Symbol,
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Period
 					);
 					break;
 					
