@@ -17,8 +17,8 @@ namespace Indicators
         public AngleIndicator(ChartPanel p) :base(p,4)
 		{
 			this.angle=0;
-			this.gf=true;
-			gv=0;
+			this.isRay=true;
+			rayStyle=0;
 		}
 
 		public override ArrayList Properties

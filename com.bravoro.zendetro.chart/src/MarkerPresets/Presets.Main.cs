@@ -36,23 +36,3 @@ namespace MarkerPresets
 		}
 	}
 }
-
-namespace Indicators
-{
-	internal partial class AngleIndicator
-	{
-		/// <summary>The line is drawn as a ray from its first point.</summary>
-		public bool gf
-		{
-			get { return isRay; }
-			set { isRay = value; }
-		}
-
-		/// <summary>The ray's style (solid by default).</summary>
-		public int gv
-		{
-			get { return rayStyle; }
-			set { rayStyle = value; }
-		}
-	}
-}
