@@ -32,8 +32,6 @@ namespace com.bravoro.zendetro.chart
         public bool VisualEvents { get { return showEvents; } }
         public bool VisualNews { get { return showNews; } }
         public bool VisualAlerts { get { return showAlerts; } }
-        public bool showPos { get { return showPositions; } }
-        public bool showCal { get { return showEvents; } }
 
         public int GetNewsStyle() { return newsCode; }
         public int GetEventStyle() { return eventsCode; }

@@ -450,13 +450,13 @@ namespace com.bravoro.zendetro.chart
         {
             ((ToolStripButton) GraphVisualTradingPanel.Items[
                 GraphVisualTradingPanel.Items.IndexOfKey("chart.view.showPositions")])
-                .Checked = chart.PropertyProviderMain.showPos;
+                .Checked = chart.PropertyProviderMain.ShowPositions;
             ((ToolStripButton) GraphVisualTradingPanel.Items[
                 GraphVisualTradingPanel.Items.IndexOfKey("chart.view.showOrders")])
                 .Checked = chart.PropertyProviderMain.showOrders;
             ((ToolStripButton) GraphVisualTradingPanel.Items[
                 GraphVisualTradingPanel.Items.IndexOfKey("chart.view.showEvents")])
-                .Checked = chart.PropertyProviderMain.showCal;
+                .Checked = chart.PropertyProviderMain.ShowEvents;
             ((ToolStripButton) GraphVisualTradingPanel.Items[
                 GraphVisualTradingPanel.Items.IndexOfKey("chart.view.showNews")])
                 .Checked = chart.PropertyProviderMain.showNews;
