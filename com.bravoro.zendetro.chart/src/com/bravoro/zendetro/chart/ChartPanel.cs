@@ -1049,7 +1049,7 @@ namespace com.bravoro.zendetro.chart
                 // length are removed from the grid height. The divisor is zero when visible bars
                 // equal the last bar; any exception that follows is swallowed by the catch below.
                 double step = (float)(grid.GetHeight() - grid.TickLength - 3 * grid.LabelHeight) / (grid.GetVisibleBars() - grid.GetLastBar());
-                double value = ProMath.getV(bottom, top, grid.GetVisibleBars(), grid.GetLastBar(), MousePosition.Y, step, grid.YZoom);
+                double value = ProMath.getValueAtY(bottom, top, grid.GetVisibleBars(), grid.GetLastBar(), MousePosition.Y, step, grid.YZoom);
                 PriceFormat = DataCache.formatPrice((float)value, GetCashItem());
                 RefreshCursorInfo();
                 // Cursor, drawing and order handling run only in a positive mouse mode. The price

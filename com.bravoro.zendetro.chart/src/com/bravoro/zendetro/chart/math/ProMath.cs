@@ -9,7 +9,7 @@ namespace com.bravoro.zendetro.chart.math
 	internal static class ProMath
 	{
 		/// <summary>The value at pixel row y.</summary>
-		public static double getV(double bottom, double top, double max, double min, double y, double step, double zoom)
+		public static double getValueAtY(double bottom, double top, double max, double min, double y, double step, double zoom)
 		{
 			if (step == 0 || zoom == 0)
 				return min;
