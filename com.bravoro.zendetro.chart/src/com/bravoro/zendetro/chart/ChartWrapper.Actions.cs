@@ -208,10 +208,10 @@ namespace com.bravoro.zendetro.chart
         public virtual void actionPerformedTool(object event_sender, EventArgs e)
         {
             ToolStripMenuItem item = (ToolStripMenuItem)event_sender;
-            // The first three entries of columnValues act on every drawing: delete, hide, show.
-            if (item.Text == (string)columnValues[0]) { chart.ClearIndicators(); return; }
-            if (item.Text == (string)columnValues[1]) { chart.HideOverlays(); return; }
-            if (item.Text == (string)columnValues[2]) { chart.ShowOverlays(); return; }
+            // The first three entries of toolMenuCaptions act on every drawing: delete, hide, show.
+            if (item.Text == (string)toolMenuCaptions[0]) { chart.ClearIndicators(); return; }
+            if (item.Text == (string)toolMenuCaptions[1]) { chart.HideOverlays(); return; }
+            if (item.Text == (string)toolMenuCaptions[2]) { chart.ShowOverlays(); return; }
             ChartDrawingObject line = ChartDrawingObject.FromName(chart, item.Text);
             if (line != null)
             {
@@ -661,17 +661,17 @@ namespace com.bravoro.zendetro.chart
                     }
                 }
             }
-            // The three bulk actions are told apart by caption through settingNames. The first
+            // The three bulk actions are told apart by caption through strategyActionCaptions. The first
             // re-adds every strategy on the chart, the second sets Enabled to 0, and the third
             // sets it to 2.
-            if (item.Text == settingNames[0])
+            if (item.Text == strategyActionCaptions[0])
             {
                 foreach (Strategy s in l)
                 {
                     BaseApplication.App.MultiDataCache.OnStrategyEdit(s, EditActions.Add);
                 }
             }
-            else if (item.Text == settingNames[1])
+            else if (item.Text == strategyActionCaptions[1])
             {
                 foreach (Strategy s in l)
                 {
@@ -679,7 +679,7 @@ namespace com.bravoro.zendetro.chart
                     BaseApplication.App.MultiDataCache.OnStrategyEdit(s, EditActions.Enable);
                 }
             }
-            else if (item.Text == settingNames[2])
+            else if (item.Text == strategyActionCaptions[2])
             {
                 foreach (Strategy s in l)
                 {

@@ -46,17 +46,17 @@ namespace com.bravoro.zendetro.chart
         /// Entry order must match what actionPerformedTool expects when it tells the clicked item
         /// apart, so add or reorder entries with care.
         /// </summary>
-        readonly object[] columnValues = new object[] { Resources.getResource("chart.tools.delete_all"), Resources.getResource("chart.tools.hideall"),
+        readonly object[] toolMenuCaptions = new object[] { Resources.getResource("chart.tools.delete_all"), Resources.getResource("chart.tools.hideall"),
 Resources.getResource("chart.tools.showall"), "-", new String[] { Resources.getResource("chart.tools.Line"), Resources.getResource("chart.tools.Line.Free_hand"), Resources.getResource("chart.tools.Line.StickToClose"), Resources.getResource("chart.tools.Line.StickToOpen"), Resources.getResource("chart.tools.Line.StickToHi"), Resources.getResource("chart.tools.Line.StickToLow")}, new String[] { Resources.getResource("chart.tools.Fibretr"), Resources.getResource("chart.tools.Fibretr.Free_hand"), Resources.getResource("chart.tools.Fibretr.StickToClose"), Resources.getResource("chart.tools.Fibretr.StickToOpen"), Resources.getResource("chart.tools.Fibretr.StickToHi"), Resources.getResource("chart.tools.Fibretr.StickToLow")}, new String[] { Resources.getResource("chart.tools.FibFan"), Resources.getResource("chart.tools.FibFan.Free_hand"), Resources.getResource("chart.tools.FibFan.StickToClose"), Resources.getResource("chart.tools.FibFan.StickToOpen"), Resources.getResource("chart.tools.FibFan.StickToHi"), Resources.getResource("chart.tools.FibFan.StickToLow")}, new String[] { Resources.getResource("chart.tools.FibArc"), Resources.getResource("chart.tools.FibArc.Free_hand"), Resources.getResource("chart.tools.FibArc.StickToClose"), Resources.getResource("chart.tools.FibArc.StickToOpen"), Resources.getResource("chart.tools.FibArc.StickToHi"), Resources.getResource("chart.tools.FibArc.StickToLow")}, new String[] { Resources.getResource("chart.tools.FibTga"), Resources.getResource("chart.tools.FibTga.Free_hand"), Resources.getResource("chart.tools.FibTga.StickToClose"), Resources.getResource("chart.tools.FibTga.StickToOpen"), Resources.getResource("chart.tools.FibTga.StickToHi"), Resources.getResource("chart.tools.FibTga.StickToLow")},
 Resources.getResource("chart.tools.FibSpiral"), Resources.getResource("chart.tools.FibTz"), Resources.getResource("chart.tools.FibPhiChannel"), Resources.getResource("chart.tools.AndrewPitchfork"), Resources.getResource("chart.tools.horizontal"),
 Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tools.Polygon"), Resources.getResource("chart.tools.Rectangle"), Resources.getResource("chart.tools.text"), Resources.getResource("chart.tools.symbol")
         };
-        readonly string[] tabNames = new string[] { Resources.getResource("chart.study.remove_all"), Resources.getResource("chart.study.hideall"), Resources.getResource("chart.study.showall") };
-        readonly string[] settingNames = new string[] { Resources.getResource("chart.study.remove_all"), Resources.getResource("chart.study.stop_all"), Resources.getResource("chart.study.run_all") };
-        readonly string[] settingValues = new string[] { Resources.getResource("popup.loadshem"), Resources.getResource("popup.saveshem"), "-", Resources.getResource("popup.loadshemdef"), Resources.getResource("popup.saveshemdef") };
-        readonly string[] keyNames = new string[] { Resources.getResource("chart.view.volume"), Resources.getResource("chart.tool.showind"), Resources.getResource("chart.view.show_cross"), Resources.getResource("chart.view.show_toolbars"), Resources.getResource("chart.view.barsToRight"), Resources.getResource("chart.view.show_set_zero"), Resources.getResource("chart.view.merge"), Resources.getResource("chart.view.periods"), Resources.getResource("refresh"), Resources.getResource("popup.settings")};
-        readonly string[] labelTexts = new string[] { Resources.getResource("chart.tool.line"), Resources.getResource("chart.tool.bar"), Resources.getResource("chart.tool.candle"), Resources.getResource("chart.tool.dot"), Resources.getResource("chart.tool.dotline"), Resources.getResource("chart.tool.forest"), Resources.getResource("chart.tool.solid") };
-        readonly string[] columnNames = new string[] { Resources.getResource("chart.view.setOrder"), Resources.getResource("chart.alert.title"), "-", Resources.getResource("chart.view.showPositions"), Resources.getResource("chart.view.showOrders"), Resources.getResource("chart.view.showEvents"), Resources.getResource("chart.view.showNews"), "-", Resources.getResource("chart.view.colors") };
+        readonly string[] studyActionCaptions = new string[] { Resources.getResource("chart.study.remove_all"), Resources.getResource("chart.study.hideall"), Resources.getResource("chart.study.showall") };
+        readonly string[] strategyActionCaptions = new string[] { Resources.getResource("chart.study.remove_all"), Resources.getResource("chart.study.stop_all"), Resources.getResource("chart.study.run_all") };
+        readonly string[] layoutMenuCaptions = new string[] { Resources.getResource("popup.loadshem"), Resources.getResource("popup.saveshem"), "-", Resources.getResource("popup.loadshemdef"), Resources.getResource("popup.saveshemdef") };
+        readonly string[] viewMenuCaptions = new string[] { Resources.getResource("chart.view.volume"), Resources.getResource("chart.tool.showind"), Resources.getResource("chart.view.show_cross"), Resources.getResource("chart.view.show_toolbars"), Resources.getResource("chart.view.barsToRight"), Resources.getResource("chart.view.show_set_zero"), Resources.getResource("chart.view.merge"), Resources.getResource("chart.view.periods"), Resources.getResource("refresh"), Resources.getResource("popup.settings")};
+        readonly string[] chartTypeCaptions = new string[] { Resources.getResource("chart.tool.line"), Resources.getResource("chart.tool.bar"), Resources.getResource("chart.tool.candle"), Resources.getResource("chart.tool.dot"), Resources.getResource("chart.tool.dotline"), Resources.getResource("chart.tool.forest"), Resources.getResource("chart.tool.solid") };
+        readonly string[] tradeMenuCaptions = new string[] { Resources.getResource("chart.view.setOrder"), Resources.getResource("chart.alert.title"), "-", Resources.getResource("chart.view.showPositions"), Resources.getResource("chart.view.showOrders"), Resources.getResource("chart.view.showEvents"), Resources.getResource("chart.view.showNews"), "-", Resources.getResource("chart.view.colors") };
         bool toolbarVisible = true;
         bool isSaving = true;
         IPanelContext panelContext;
@@ -131,16 +131,16 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
 
             intervalMenu = new ToolStripMenuItem();
             intervalMenu.Text = Resources.getResource("chart.head.charttype");
-            for (int i = 0; i < labelTexts.Length; i++)
+            for (int i = 0; i < chartTypeCaptions.Length; i++)
             {
-                if (labelTexts[i] == "-")
+                if (chartTypeCaptions[i] == "-")
                 {
                     intervalMenu.DropDownItems.Add(new ToolStripSeparator());
                 }
                 else
                 {
                     ToolStripMenuItem stone = new ToolStripMenuItem();
-                    stone.Text = labelTexts[i];
+                    stone.Text = chartTypeCaptions[i];
                     stone.Click += new System.EventHandler(actionPerformedChartType);
                     intervalMenu.DropDownItems.Add(stone);
                 }
@@ -155,12 +155,12 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
 
             ToolStripMenuItem toolPM = new ToolStripMenuItem();
             toolPM.Text = Resources.getResource("chart.head.line");
-            // Each entry of columnValues is either a string or a string array. A string becomes a
+            // Each entry of toolMenuCaptions is either a string or a string array. A string becomes a
             // plain item, or a separator if it is "-". For an array, element 0 is the submenu
             // caption and the rest are its items, which all share one handler.
-            for (int i = 0; i < columnValues.Length; i++)
+            for (int i = 0; i < toolMenuCaptions.Length; i++)
             {
-                object t = columnValues[i];
+                object t = toolMenuCaptions[i];
                 if (t is String)
                 {
                     String sv = (String) t;
@@ -274,22 +274,22 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
 
             objectMenuItem = new ToolStripMenuItem();
             objectMenuItem.Text = Resources.getResource("chart.view.trades");
-            for (int i = 0; i < columnNames.Length; i++)
+            for (int i = 0; i < tradeMenuCaptions.Length; i++)
             {
-                if (columnNames[i] == "-")
+                if (tradeMenuCaptions[i] == "-")
                 {
                     objectMenuItem.DropDownItems.Add(new ToolStripSeparator());
                 }
                 else
                 {
                     ToolStripMenuItem stone = new ToolStripMenuItem();
-                    stone.Text = columnNames[i];
+                    stone.Text = tradeMenuCaptions[i];
                     stone.Click += new System.EventHandler(actionPerformedTrade);
                     objectMenuItem.DropDownItems.Add(stone);
                 }
             }
             lockableMenu.Items.Add(objectMenuItem);
-            // setOrderItem is taken by position, so the first entry of columnNames must stay a
+            // setOrderItem is taken by position, so the first entry of tradeMenuCaptions must stay a
             // real item and not "-", or this cast fails.
             setOrderItem = (ToolStripMenuItem) objectMenuItem.DropDownItems[0];
 
@@ -323,16 +323,16 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
 
             drawMenuItem = new ToolStripMenuItem();
             drawMenuItem.Text = Resources.getResource("popup.view");
-            for (int i = 0; i < keyNames.Length; i++)
+            for (int i = 0; i < viewMenuCaptions.Length; i++)
             {
-                if (keyNames[i] == "-")
+                if (viewMenuCaptions[i] == "-")
                 {
                     drawMenuItem.DropDownItems.Add(new ToolStripSeparator());
                 }
                 else
                 {
                     ToolStripMenuItem stone = new ToolStripMenuItem();
-                    stone.Text = keyNames[i];
+                    stone.Text = viewMenuCaptions[i];
                     stone.Click += new System.EventHandler(actionPerformedView);
                     drawMenuItem.DropDownItems.Add(stone);
                 }
@@ -386,16 +386,16 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
 
             ToolStripMenuItem onLayoutMenuItem = new ToolStripMenuItem();
             onLayoutMenuItem.Text = Resources.getResource("popup.layout");
-            for (int i = 0; i < settingValues.Length; i++)
+            for (int i = 0; i < layoutMenuCaptions.Length; i++)
             {
-                if (settingValues[i] == "-")
+                if (layoutMenuCaptions[i] == "-")
                 {
                     onLayoutMenuItem.DropDownItems.Add(new ToolStripSeparator());
                 }
                 else
                 {
                     ToolStripMenuItem itmns = new ToolStripMenuItem();
-                    itmns.Text = (string) settingValues[i];
+                    itmns.Text = (string) layoutMenuCaptions[i];
                     itmns.Click += new System.EventHandler(actionPerformedSaveLoad);
                     onLayoutMenuItem.DropDownItems.Add(itmns);
                 }
