@@ -139,10 +139,10 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
                 }
                 else
                 {
-                    ToolStripMenuItem stone = new ToolStripMenuItem();
-                    stone.Text = chartTypeCaptions[i];
-                    stone.Click += new System.EventHandler(actionPerformedChartType);
-                    intervalMenu.DropDownItems.Add(stone);
+                    ToolStripMenuItem menuItem = new ToolStripMenuItem();
+                    menuItem.Text = chartTypeCaptions[i];
+                    menuItem.Click += new System.EventHandler(actionPerformedChartType);
+                    intervalMenu.DropDownItems.Add(menuItem);
                 }
             }
             lockableMenu.Items.Add(intervalMenu);
@@ -170,10 +170,10 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
                     }
                     else
                     {
-                        ToolStripMenuItem stone = new ToolStripMenuItem();
-                        stone.Text = sv;
-                        stone.Click += new System.EventHandler(actionPerformedTool);
-                        toolPM.DropDownItems.Add(stone);
+                        ToolStripMenuItem menuItem = new ToolStripMenuItem();
+                        menuItem.Text = sv;
+                        menuItem.Click += new System.EventHandler(actionPerformedTool);
+                        toolPM.DropDownItems.Add(menuItem);
                     }
                 }
                 else
@@ -282,10 +282,10 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
                 }
                 else
                 {
-                    ToolStripMenuItem stone = new ToolStripMenuItem();
-                    stone.Text = tradeMenuCaptions[i];
-                    stone.Click += new System.EventHandler(actionPerformedTrade);
-                    objectMenuItem.DropDownItems.Add(stone);
+                    ToolStripMenuItem menuItem = new ToolStripMenuItem();
+                    menuItem.Text = tradeMenuCaptions[i];
+                    menuItem.Click += new System.EventHandler(actionPerformedTrade);
+                    objectMenuItem.DropDownItems.Add(menuItem);
                 }
             }
             lockableMenu.Items.Add(objectMenuItem);
@@ -331,10 +331,10 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
                 }
                 else
                 {
-                    ToolStripMenuItem stone = new ToolStripMenuItem();
-                    stone.Text = viewMenuCaptions[i];
-                    stone.Click += new System.EventHandler(actionPerformedView);
-                    drawMenuItem.DropDownItems.Add(stone);
+                    ToolStripMenuItem menuItem = new ToolStripMenuItem();
+                    menuItem.Text = viewMenuCaptions[i];
+                    menuItem.Click += new System.EventHandler(actionPerformedView);
+                    drawMenuItem.DropDownItems.Add(menuItem);
                 }
             }
             lockableMenu.Items.Add(drawMenuItem);
@@ -394,10 +394,10 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
                 }
                 else
                 {
-                    ToolStripMenuItem itmns = new ToolStripMenuItem();
-                    itmns.Text = (string) layoutMenuCaptions[i];
-                    itmns.Click += new System.EventHandler(actionPerformedSaveLoad);
-                    onLayoutMenuItem.DropDownItems.Add(itmns);
+                    ToolStripMenuItem menuItem = new ToolStripMenuItem();
+                    menuItem.Text = (string) layoutMenuCaptions[i];
+                    menuItem.Click += new System.EventHandler(actionPerformedSaveLoad);
+                    onLayoutMenuItem.DropDownItems.Add(menuItem);
                 }
             }
             lockableMenu.Items.Add(onLayoutMenuItem);
