@@ -395,7 +395,7 @@ Resources.getResource("chart.tools.vertical"), Resources.getResource("chart.tool
                 else
                 {
                     ToolStripMenuItem menuItem = new ToolStripMenuItem();
-                    menuItem.Text = (string) layoutMenuCaptions[i];
+                    menuItem.Text = layoutMenuCaptions[i];
                     menuItem.Click += new System.EventHandler(actionPerformedSaveLoad);
                     onLayoutMenuItem.DropDownItems.Add(menuItem);
                 }

@@ -256,7 +256,7 @@ namespace com.bravoro.zendetro.chart
 		{
 			get
 			{
-				switch (((string) baseItemsCombobox.SelectedItem))
+				switch ((string) baseItemsCombobox.SelectedItem)
 				{
 					case "Ticks":
 						return - (int) valueNumeric.Value;
@@ -282,7 +282,7 @@ namespace com.bravoro.zendetro.chart
 		/// </summary>
 		private void baseItemsCombobox_SelectedIndexChanged(object a, System.EventArgs b)
 		{
-			switch (((string) baseItemsCombobox.SelectedItem))
+			switch ((string) baseItemsCombobox.SelectedItem)
 			{
 				case "Ticks":
 					valueNumeric.Minimum = new decimal(1);
