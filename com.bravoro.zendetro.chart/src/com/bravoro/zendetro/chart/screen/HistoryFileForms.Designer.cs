@@ -24,16 +24,16 @@ namespace com.bravoro.zendetro.chart.screen
 			this.btOK = new Button();
 			this.rbBefor = new RadioButton();
 			this.lbNa = new Label();
-			this.rbFirst = new RadioButton();
+			this.rbLocalTime = new RadioButton();
 			this.rbAfter = new RadioButton();
-			this.rbOmm = new RadioButton();
+			this.rbServerTime = new RadioButton();
 			this.cmbTime = new ComboBox();
-			this.lbMs = new Label();
+			this.lbTime = new Label();
 			this.cmbDate = new ComboBox();
 			this.cmbFieldSep = new ComboBox();
-			this.lbSep = new Label();
+			this.lbDate = new Label();
 			this.lbWhite = new Label();
-			this.cbSpace = new CheckBox();
+			this.cbHeader = new CheckBox();
 			this.TimeDiff = new GroupBox();
 			this.nudTime = new NumericUpDown();
 			this.lbHide = new LinkLabel();
@@ -42,7 +42,7 @@ namespace com.bravoro.zendetro.chart.screen
 			this.lbvalue = new Label();
 			this.listView1 = new ListView();
 			this.columnHeader1 = new ColumnHeader();
-			this.btnAdd = new Button();
+			this.btnUp = new Button();
 			this.edFieldSeparator = new TextBox();
 			this.lbFieldSeparator = new Label();
 			this.lbExample = new Label();
@@ -54,30 +54,30 @@ namespace com.bravoro.zendetro.chart.screen
 			this.cmbFieldSep.Items.AddRange(new object[] { ",", ";", "Tab", " " });
 			this.cmbFieldSep.SelectedIndex = 0;
 			this.edFieldSeparator.SetBounds(186, 8, 30, 20);
-			this.lbSep.SetBounds(8, 36, 90, 18);
-			this.lbSep.Text = Resources.getResource("export.date");
+			this.lbDate.SetBounds(8, 36, 90, 18);
+			this.lbDate.Text = Resources.getResource("export.date");
 			this.cmbDate.SetBounds(100, 34, 116, 20);
 			this.cmbDate.Items.AddRange(new object[] { "yyyy/MM/dd", "dd.MM.yyyy", "MM/dd/yyyy", "yyyyMMdd" });
 			this.cmbDate.SelectedIndex = 0;
-			this.lbMs.SetBounds(8, 62, 90, 18);
-			this.lbMs.Text = Resources.getResource("export.time");
+			this.lbTime.SetBounds(8, 62, 90, 18);
+			this.lbTime.Text = Resources.getResource("export.time");
 			this.cmbTime.SetBounds(100, 60, 116, 20);
 			this.cmbTime.Items.AddRange(new object[] { "HH:mm:ss", "HH:mm", "HHmmss" });
 			this.cmbTime.SelectedIndex = 0;
-			this.cbSpace.SetBounds(8, 88, 208, 18);
-			this.cbSpace.Text = Resources.getResource("export.header");
+			this.cbHeader.SetBounds(8, 88, 208, 18);
+			this.cbHeader.Text = Resources.getResource("export.header");
 			this.TimeDiff.SetBounds(8, 112, 208, 96);
 			this.TimeDiff.Text = Resources.getResource("export.timeshift");
-			this.rbFirst.SetBounds(8, 18, 90, 18);
-			this.rbFirst.Text = Resources.getResource("export.local");
-			this.rbOmm.SetBounds(8, 40, 90, 18);
-			this.rbOmm.Text = Resources.getResource("export.server");
+			this.rbLocalTime.SetBounds(8, 18, 90, 18);
+			this.rbLocalTime.Text = Resources.getResource("export.local");
+			this.rbServerTime.SetBounds(8, 40, 90, 18);
+			this.rbServerTime.Text = Resources.getResource("export.server");
 			this.rbBefor.SetBounds(104, 18, 90, 18);
 			this.rbAfter.SetBounds(104, 40, 90, 18);
 			this.nudTime.SetBounds(8, 64, 60, 20);
 			this.lbNa.SetBounds(72, 66, 120, 18);
 			this.lbWhite.SetBounds(0, 0, 0, 0);
-			this.TimeDiff.Controls.AddRange(new Control[] { this.rbFirst, this.rbOmm, this.rbBefor, this.rbAfter, this.nudTime, this.lbNa });
+			this.TimeDiff.Controls.AddRange(new Control[] { this.rbLocalTime, this.rbServerTime, this.rbBefor, this.rbAfter, this.nudTime, this.lbNa });
 			this.lbColumn.SetBounds(224, 10, 150, 18);
 			this.lbColumn.Text = Resources.getResource("export.columns");
 			this.listView1.SetBounds(224, 30, 150, 150);
@@ -85,9 +85,9 @@ namespace com.bravoro.zendetro.chart.screen
 			this.listView1.CheckBoxes = true;
 			this.columnHeader1.Width = 140;
 			this.listView1.Columns.Add(this.columnHeader1);
-			this.btnAdd.SetBounds(224, 184, 150, 23);
-			this.btnAdd.Text = Resources.getResource("export.up");
-			this.btnAdd.Click += new EventHandler(this.OnMoveUp);
+			this.btnUp.SetBounds(224, 184, 150, 23);
+			this.btnUp.Text = Resources.getResource("export.up");
+			this.btnUp.Click += new EventHandler(this.OnMoveUp);
 			this.lbvalue.SetBounds(8, 214, 366, 18);
 			this.lbExample.SetBounds(8, 234, 366, 18);
 			this.lbHide.SetBounds(0, 0, 0, 0);
@@ -102,7 +102,7 @@ namespace com.bravoro.zendetro.chart.screen
 			this.AcceptButton = this.btOK;
 			this.CancelButton = this.btCancel;
 			this.ClientSize = new Size(382, 288);
-			this.Controls.AddRange(new Control[] { this.lbFieldSeparator, this.cmbFieldSep, this.edFieldSeparator, this.lbSep, this.cmbDate, this.lbMs, this.cmbTime, this.cbSpace, this.TimeDiff, this.lbColumn, this.listView1, this.btnAdd, this.lbvalue, this.lbExample, this.btOK, this.btCancel });
+			this.Controls.AddRange(new Control[] { this.lbFieldSeparator, this.cmbFieldSep, this.edFieldSeparator, this.lbDate, this.cmbDate, this.lbTime, this.cmbTime, this.cbHeader, this.TimeDiff, this.lbColumn, this.listView1, this.btnUp, this.lbvalue, this.lbExample, this.btOK, this.btCancel });
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
@@ -114,14 +114,14 @@ namespace com.bravoro.zendetro.chart.screen
 
 		private void setNm(bool includeHeader)
 		{
-			cbSpace.Checked = includeHeader;
+			cbHeader.Checked = includeHeader;
 		}
 
 		/// <summary>Local or server time for the written times.</summary>
 		private void setBefAfter()
 		{
-			rbFirst.Checked = settings.UseLocalTime;
-			rbOmm.Checked = !settings.UseLocalTime;
+			rbLocalTime.Checked = settings.UseLocalTime;
+			rbServerTime.Checked = !settings.UseLocalTime;
 			rbBefor.Visible = rbAfter.Visible = false;
 		}
 
@@ -157,8 +157,8 @@ namespace com.bravoro.zendetro.chart.screen
 			settings.Separator = sep;
 			settings.DateFormat = cmbDate.Text;
 			settings.TimeFormat = cmbTime.Text;
-			settings.IncludeHeader = cbSpace.Checked;
-			settings.UseLocalTime = rbFirst.Checked;
+			settings.IncludeHeader = cbHeader.Checked;
+			settings.UseLocalTime = rbLocalTime.Checked;
 			settings.Columns = new List<PriceBarField>();
 			foreach (ListViewItem item in listView1.Items)
 				if (item.Checked)
