@@ -115,7 +115,7 @@ namespace com.bravoro.zendetro.chart.screen
 
             // These calls come last, after settings, the two maps, the labels' Tags and the
             // column list are all in place.
-            setNm(settings.IncludeHeader);
+            SetIncludeHeader(settings.IncludeHeader);
             Lb_DragDrop();
             setBefAfter();
         }

@@ -82,7 +82,7 @@ namespace com.bravoro.zendetro.chart.screen
             diBg2Name[PriceBarField.Volume]="Volume";
             // Unlike ColumnOrderForm, this constructor leaves settings.Columns as the caller
             // passed it.
-            this.setNm(settings.IncludeHeader);
+            this.SetIncludeHeader(settings.IncludeHeader);
             setBefAfter();
             initListView();
         }

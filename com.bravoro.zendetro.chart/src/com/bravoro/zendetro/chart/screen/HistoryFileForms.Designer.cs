@@ -112,7 +112,7 @@ namespace com.bravoro.zendetro.chart.screen
 			this.ResumeLayout(false);
 		}
 
-		private void setNm(bool includeHeader)
+		private void SetIncludeHeader(bool includeHeader)
 		{
 			cbHeader.Checked = includeHeader;
 		}
@@ -298,7 +298,7 @@ namespace com.bravoro.zendetro.chart.screen
 			this.ResumeLayout(false);
 		}
 
-		private void setNm(bool includeHeader)
+		private void SetIncludeHeader(bool includeHeader)
 		{
 			lbSep.Text = includeHeader ? Resources.getResource("export.header") : "";
 		}
