@@ -96,9 +96,9 @@ namespace com.bravoro.zendetro.chart.screen
             lbClose.Tag=4;
             lbOpen.Tag=5;
             for(int i=0;i<labs.Length;i++){
-                // Both events go to handlers named Lb_MouseDown, one for each delegate signature.
-                labs[i].MouseMove+=new MouseEventHandler(Lb_MouseDown);
-                labs[i].DragEnter+=new DragEventHandler(Lb_MouseDown);
+                // Moving the mouse with the left button down starts a drag; entering a label accepts it.
+                labs[i].MouseMove+=new MouseEventHandler(Lb_MouseMove);
+                labs[i].DragEnter+=new DragEventHandler(Lb_DragEnter);
                 labs[i].DragDrop+=new DragEventHandler(Lb_DragDrop);
             }
             // When the caller has no column order yet, the default one is used; it is set in the
@@ -116,7 +116,7 @@ namespace com.bravoro.zendetro.chart.screen
             // These calls come last, after settings, the two maps, the labels' Tags and the
             // column list are all in place.
             SetIncludeHeader(settings.IncludeHeader);
-            Lb_DragDrop();
+            ShowColumnOrder();
             setBefAfter();
         }
 	}

@@ -309,13 +309,13 @@ namespace com.bravoro.zendetro.chart.screen
 		}
 
 		/// <summary>Dragging a column label starts moving it.</summary>
-		private void Lb_MouseDown(object sender, MouseEventArgs e)
+		private void Lb_MouseMove(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
 				((Label)sender).DoDragDrop(((Label)sender).Text, DragDropEffects.Move);
 		}
 
-		private void Lb_MouseDown(object sender, DragEventArgs e)
+		private void Lb_DragEnter(object sender, DragEventArgs e)
 		{
 			e.Effect = e.Data.GetDataPresent(typeof(string)) ? DragDropEffects.Move : DragDropEffects.None;
 		}
@@ -332,11 +332,11 @@ namespace com.bravoro.zendetro.chart.screen
 			PriceBarField moved = diName2bg[name];
 			settings.Columns.Remove(moved);
 			settings.Columns.Insert(Math.Min(settings.Columns.IndexOf(diName2bg[target]) + 1, settings.Columns.Count), moved);
-			Lb_DragDrop();
+			ShowColumnOrder();
 		}
 
 		/// <summary>Shows the column order of the settings on the labels.</summary>
-		private void Lb_DragDrop()
+		private void ShowColumnOrder()
 		{
 			Label[] columns = new Label[] { lbDate, lbOpen, lbClose, lbHigh, lbLow, lbVolume };
 			for (int i = 0; i < columns.Length && i < settings.Columns.Count; i++)
@@ -346,7 +346,7 @@ namespace com.bravoro.zendetro.chart.screen
 		private void OnDefaultClick(object sender, EventArgs e)
 		{
 			settings.Columns = new ExportSettings().Columns;
-			Lb_DragDrop();
+			ShowColumnOrder();
 		}
 
 		/// <summary>Asks for the file and its columns, then replaces the chart's bars with the file's.</summary>
