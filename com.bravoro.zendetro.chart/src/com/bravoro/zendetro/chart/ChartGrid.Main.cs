@@ -39,10 +39,10 @@ namespace com.bravoro.zendetro.chart
 			set { visibleIndex = value; hasVisibleIndex = true; }
 		}
 
-		public int FirstIndex
+		public int LastBar
 		{
-			get { return firstIndex; }
-			set { firstIndex = value; }
+			get { return lastBar; }
+			set { lastBar = value; }
 		}
 
 		public bool HasVisibleIndex
@@ -62,8 +62,8 @@ namespace com.bravoro.zendetro.chart
 			set { maxY = value; FloatMaxY = value; }
 		}
 
-		public int GetLastBar() { return firstIndex; }
-		public void SetLastBar(int value) { firstIndex = value < 0 ? 0 : value; }
+		public int GetLastBar() { return lastBar; }
+		public void SetLastBar(int value) { lastBar = value < 0 ? 0 : value; }
 		public int GetVisibleBars() { return visibleIndex; }
 		public void SetVisibleBars(int value) { VisibleIndex = value < 1 ? 1 : value; }
 
@@ -77,12 +77,12 @@ namespace com.bravoro.zendetro.chart
 		/// The last bar shown; a value past the data is brought back to the newest bar on the
 		/// next paint, which then keeps to the end, while an earlier bar holds the view there.
 		/// </summary>
-		public int FirstVisibleBar
+		public int LastVisibleBar
 		{
-			get { return firstIndex; }
+			get { return lastBar; }
 			set
 			{
-				firstIndex = value;
+				lastBar = value;
 				if (ChartPanel != null && ChartPanel.GetMarketData() != null)
 					StickToEnd = value >= ChartPanel.GetMarketData()[0].Length - 1;
 			}

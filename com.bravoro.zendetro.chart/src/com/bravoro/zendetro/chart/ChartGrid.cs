@@ -13,7 +13,7 @@ namespace com.bravoro.zendetro.chart
 	internal partial class ChartGrid: ICaller, IDisposable
 	{
 		private int visibleIndex;
-		private int firstIndex;
+		private int lastBar;
 
 		public int OriginX = 0;   // left upper corner
 		public int OriginY = 0;
@@ -193,7 +193,7 @@ namespace com.bravoro.zendetro.chart
                 // of the block is skipped, so values after the failing key keep their current
                 // settings.
                 VisibleIndex = (int)DynProperty.getPropValue(propertyList, "im");
-                FirstIndex = (int)DynProperty.getPropValue(propertyList, "i1");
+                LastBar = (int)DynProperty.getPropValue(propertyList, "i1");
                 AutoYScale = (bool)DynProperty.getPropValue(propertyList, "autoYScale");
                 MinY = (double)DynProperty.getPropValue(propertyList, "minFloatY");
                 MaxY = (double)DynProperty.getPropValue(propertyList, "maxFloatY");
@@ -249,7 +249,7 @@ namespace com.bravoro.zendetro.chart
 				propertyList.Add(new DynProperty("name",Name, 3,"hidden"));
 				propertyList.Add(new DynProperty("showLastPoint",ShowLastPoint, 4,"hidden"));
 				propertyList.Add(new DynProperty("im",VisibleIndex, 0,"hidden"));
-				propertyList.Add(new DynProperty("i1",FirstIndex, 0,"hidden"));
+				propertyList.Add(new DynProperty("i1",LastBar, 0,"hidden"));
 				propertyList.Add(new DynProperty("autoYScale", AutoYScale, 4, "hidden"));
 				propertyList.Add(new DynProperty("minFloatY", MinY, 1, "hidden"));
 				propertyList.Add(new DynProperty("maxFloatY", MaxY, 1, "hidden"));

@@ -74,7 +74,7 @@ namespace com.bravoro.zendetro.chart
             {
                 maxRange = value;
                 if (ViewStates.Count > 0 && HasData())
-                    ((ChartGrid)ViewStates[0]).FirstVisibleBar = value;
+                    ((ChartGrid)ViewStates[0]).LastVisibleBar = value;
             }
         }
 

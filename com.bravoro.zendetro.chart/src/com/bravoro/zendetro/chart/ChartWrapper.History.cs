@@ -53,9 +53,9 @@ namespace com.bravoro.zendetro.chart {
 
 		int IGraphObjectProvider.WindowFirstVisibleBar() {
 			ChartGrid data = (ChartGrid) chart.ViewStates[0];
-			// FirstVisibleBar is used as the right-most visible bar, so the left edge is
-			// FirstVisibleBar - VisibleBars + 1. Example: 250 and 100 give 151.
-			return data.FirstVisibleBar - data.VisibleBars + 1;
+			// LastVisibleBar is used as the right-most visible bar, so the left edge is
+			// LastVisibleBar - VisibleBars + 1. Example: 250 and 100 give 151.
+			return data.LastVisibleBar - data.VisibleBars + 1;
 		}
 
 		int IGraphObjectProvider.WindowBarsTotal() {
@@ -94,7 +94,7 @@ namespace com.bravoro.zendetro.chart {
 
 		double IGraphObjectProvider.WindowPriceMin(int index) {
 			ChartGrid data = (ChartGrid) chart.ViewStates[index];
-			return data.FirstVisibleBar;
+			return data.LastVisibleBar;
 		}
 
 		void IGraphObjectProvider.WindowRedraw() {
@@ -368,7 +368,7 @@ namespace com.bravoro.zendetro.chart {
 								// visible window plus 10 still fits inside the loaded bars of the
 								// main item.
 								if ((data.VisibleBars + 10) < (this.chart.CashItem[0].Length)) {
-									data.FirstVisibleBar = data.FirstVisibleBar + 10;
+									data.LastVisibleBar = data.LastVisibleBar + 10;
 								}
 							}
 							this.chart.Refresh();
@@ -380,15 +380,15 @@ namespace com.bravoro.zendetro.chart {
 						if (!chart.MoveFiboHorizontal(true)) {
 							for (int i = 0; i < this.chart.ViewStates.Count; i++) {
 								ChartGrid data = (ChartGrid)this.chart.ViewStates[i];
-								// Lower bound for FirstVisibleBar. Example: Length 500,
+								// Lower bound for LastVisibleBar. Example: Length 500,
 								// AmountToLoad 300, VisibleBars 100 gives 300, so scrolling
 								// forward stops at bar 300; a negative result is raised to 0.
 								int temp = this.chart.CashItem[0].Length - this.chart.AmountToLoad + data.VisibleBars;
 								if (temp < 0) temp = 0;
-								if (data.FirstVisibleBar - 10 > temp) {
-									data.FirstVisibleBar = data.FirstVisibleBar - 10;
+								if (data.LastVisibleBar - 10 > temp) {
+									data.LastVisibleBar = data.LastVisibleBar - 10;
 								} else {
-									data.FirstVisibleBar = temp;
+									data.LastVisibleBar = temp;
 								}
 							}
 							this.chart.Refresh();
@@ -753,7 +753,7 @@ namespace com.bravoro.zendetro.chart {
 					ChartGrid data = (ChartGrid) chart.ViewStates[i];
 					// A very large value moves every grid to the newest bars; the chart is
 					// expected to bound it.
-					data.FirstVisibleBar = 9999999;
+					data.LastVisibleBar = 9999999;
 				}
 				chart.Refresh();
 			}
