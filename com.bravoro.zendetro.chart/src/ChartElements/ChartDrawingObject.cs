@@ -73,27 +73,27 @@ namespace ChartElements
 			get
 			{
 				this.propertyList = ArrayList.Synchronized(new ArrayList());
-				this.propertyList.Add(new DynProperty("Visible", this.IsShown(), 4, "hidden"));
-				this.propertyList.Add(new DynProperty("Stick to", this.stickTo, 14, "appearance"));
-				this.propertyList.Add(new DynProperty("Color", this.color2, 2, "appearance"));
-				this.propertyList.Add(new DynProperty("Style", this.style, 11, "appearance"));
-				this.propertyList.Add(new DynProperty("Width", this.width, 12, "appearance"));
-				this.propertyList.Add(new DynProperty("Is ray", this.isRay, 4, "appearance"));
-                this.propertyList.Add(new DynProperty("Ray style", this.rayStyle, 11, "appearance"));
+				this.propertyList.Add(new DynProperty("Visible", this.IsShown(), DynProperty.BOOLEAN, "hidden"));
+				this.propertyList.Add(new DynProperty("Stick to", this.stickTo, DynProperty.LINESTICK, "appearance"));
+				this.propertyList.Add(new DynProperty("Color", this.color2, DynProperty.COLOR, "appearance"));
+				this.propertyList.Add(new DynProperty("Style", this.style, DynProperty.CSSTYLE, "appearance"));
+				this.propertyList.Add(new DynProperty("Width", this.width, DynProperty.LINEWIDTH, "appearance"));
+				this.propertyList.Add(new DynProperty("Is ray", this.isRay, DynProperty.BOOLEAN, "appearance"));
+                this.propertyList.Add(new DynProperty("Ray style", this.rayStyle, DynProperty.CSSTYLE, "appearance"));
 				if (this is IAlertTool)
 				{
 					this.chartPanel.ChartHost.currentAlertToolId++;
 					((IAlertTool)this).ID = this.chartPanel.ChartHost.currentAlertToolId.ToString();
-                    this.propertyList.Add(new DynProperty("AlertsRelation", ((IAlertTool)this).ID, 3, "hidden"));
+                    this.propertyList.Add(new DynProperty("AlertsRelation", ((IAlertTool)this).ID, DynProperty.STRING, "hidden"));
 				}
-                this.propertyList.Add(new DynProperty("WinNum", this.winNum, 0, "hidden"));
-                this.propertyList.Add(new DynProperty("CanDr", this.canDrag, 4, "hidden"));
+                this.propertyList.Add(new DynProperty("WinNum", this.winNum, DynProperty.INTEGER, "hidden"));
+                this.propertyList.Add(new DynProperty("CanDr", this.canDrag, DynProperty.BOOLEAN, "hidden"));
 				// One X/Y pair per point; callBack reads back the same names, so the point count
 				// must not change between the two calls.
 				for (int i = 0; i < this.points.Length; i++)
 				{
-                    this.propertyList.Add(new DynProperty("X" + i, this.points[i][0], 5, "hidden"));
-                    this.propertyList.Add(new DynProperty("Y" + i, this.points[i][1], 1, "hidden"));
+                    this.propertyList.Add(new DynProperty("X" + i, this.points[i][0], DynProperty.DATETIME, "hidden"));
+                    this.propertyList.Add(new DynProperty("Y" + i, this.points[i][1], DynProperty.DOUBLE, "hidden"));
 				}
 				try
 				{
@@ -101,7 +101,7 @@ namespace ChartElements
 					{
 						for (int j = 0; j < this.levels.Length; j++)
 						{
-                            this.propertyList.Add(new DynProperty("Level" + j + "%", this.levels[j], 1, "General"));
+                            this.propertyList.Add(new DynProperty("Level" + j + "%", this.levels[j], DynProperty.DOUBLE, "General"));
 						}
 					}
 				}

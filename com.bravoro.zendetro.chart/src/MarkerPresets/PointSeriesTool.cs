@@ -53,20 +53,20 @@ namespace MarkerPresets
 				object[] po = new object[2];
 				po[0] = 3;
 				po[1] = 10;
-				propertyList.Add(new DynProperty("Point count", pointCount, 0, "General", po));
-				propertyList.Add(new DynProperty("Visible", IsShown(), 4, "hidden"));
+				propertyList.Add(new DynProperty("Point count", pointCount, DynProperty.INTEGER, "General", po));
+				propertyList.Add(new DynProperty("Visible", IsShown(), DynProperty.BOOLEAN, "hidden"));
 
-				propertyList.Add(new DynProperty("Draw background", drawBackground, 4, "appearance"));
-				propertyList.Add(new DynProperty("Color of background", GetBackgroundColor().ToArgb(), 2, "appearance"));
+				propertyList.Add(new DynProperty("Draw background", drawBackground, DynProperty.BOOLEAN, "appearance"));
+				propertyList.Add(new DynProperty("Color of background", GetBackgroundColor().ToArgb(), DynProperty.COLOR, "appearance"));
 
-				propertyList.Add(new DynProperty("Color", color2, 2, "appearance"));
+				propertyList.Add(new DynProperty("Color", color2, DynProperty.COLOR, "appearance"));
 
-				propertyList.Add(new DynProperty("WinNum", winNum, 0, "hidden"));
-				propertyList.Add(new DynProperty("CanDr", canDrag, 4, "hidden"));
+				propertyList.Add(new DynProperty("WinNum", winNum, DynProperty.INTEGER, "hidden"));
+				propertyList.Add(new DynProperty("CanDr", canDrag, DynProperty.BOOLEAN, "hidden"));
 				for (int i = 0; i < points.Length; i++)
 				{
-					propertyList.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
-					propertyList.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
+					propertyList.Add(new DynProperty("X" + i, points[i][0], DynProperty.DATETIME, "hidden"));
+					propertyList.Add(new DynProperty("Y" + i, points[i][1], DynProperty.DOUBLE, "hidden"));
 				}
 				return propertyList;
 			}
