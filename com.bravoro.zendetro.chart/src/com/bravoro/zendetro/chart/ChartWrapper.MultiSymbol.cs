@@ -416,20 +416,20 @@ namespace com.bravoro.zendetro.chart
             chart.loadAdditionalInfo();
             OnMultiSymbolChanged();
         }
-        private void OnDataLoadedEvent(object sender, EventArgs e1)
+        private void OnDataLoadedEvent(object sender, EventArgs args)
         {
-            LoadedItemArgs e = e1 as LoadedItemArgs;
+            LoadedItemArgs e = args as LoadedItemArgs;
             if (e != null && e.CashItem != null)
             {
                 // The load event can come from a background thread, so the handler is posted to
                 // the chart's UI thread.
                 if (chart.InvokeRequired)
                 {
-                    chart.BeginInvoke(new WaitCallback(OnDataLoaded), e1);
+                    chart.BeginInvoke(new WaitCallback(OnDataLoaded), args);
                 }
                 else
                 {
-                    OnDataLoaded(e1);
+                    OnDataLoaded(args);
                 }
             }
         }
