@@ -133,11 +133,6 @@ namespace com.bravoro.zendetro.chart
             set { SetCashItem(value); }
         }
 
-        public CashItem Mass
-        {
-            get { return item; }
-        }
-
         public CashItem MyInstrument
         {
             get { return item; }

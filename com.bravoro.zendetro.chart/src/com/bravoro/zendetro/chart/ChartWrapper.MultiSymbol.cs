@@ -97,13 +97,13 @@ namespace com.bravoro.zendetro.chart
         private void OnReloadClick(object sender, EventArgs e)
         {
             lastInstrumentName = currentSymbol;
-            ReloadHistory(currentSymbol, FPeriod, false, (chart.Mass != null) ? chart.Mass.IsCustom : false);
+            ReloadHistory(currentSymbol, FPeriod, false, (chart.CashItem != null) ? chart.CashItem.IsCustom : false);
             chart.Invalidate();
         }
         public void RefreshChart()
         {
             lastInstrumentName = currentSymbol;
-            ReloadHistory(currentSymbol, FPeriod, false, (chart.Mass != null) ? chart.Mass.IsCustom : false);
+            ReloadHistory(currentSymbol, FPeriod, false, (chart.CashItem != null) ? chart.CashItem.IsCustom : false);
             chart.Invalidate();
         }
         /// <summary>
@@ -236,7 +236,7 @@ namespace com.bravoro.zendetro.chart
             if (e.KeyCode == Keys.F5)
             {
                 // F5 reloads in the background, keeping the custom flag of the main series.
-                BeginReloadData((chart.Mass != null) ? chart.Mass.IsCustom : false);
+                BeginReloadData((chart.CashItem != null) ? chart.CashItem.IsCustom : false);
                 return;
             }
             if (e.KeyCode == Keys.Escape)
@@ -261,7 +261,7 @@ namespace com.bravoro.zendetro.chart
             chart.NewStrategyLabel = Resources.getResource("chart.newStrategy");
             chart.TicksUnit = Resources.getResource("chart.ticks");
             chart.BarsUnit = Resources.getResource("chart.bars");
-            if (chart.Mass != null)
+            if (chart.CashItem != null)
             {
                 chart.MainIndicator.RefreshLocalization();
             }
@@ -273,11 +273,11 @@ namespace com.bravoro.zendetro.chart
         /// </summary>
         private int GetBarsCount()
         {
-            if (chart.Mass == null || chart.Mass[0] == null)
+            if (chart.CashItem == null || chart.CashItem[0] == null)
             {
                 return Amount;
             }
-            int amount = chart.Mass[0].Length;
+            int amount = chart.CashItem[0].Length;
             if (amount < 0)
             {
                 amount = 0;
@@ -320,7 +320,7 @@ namespace com.bravoro.zendetro.chart
             }
             // The main symbol and symbols already shown as comparisons are rejected, so no series
             // is duplicated.
-            if (chart.Mass != null && chart.Mass.Symbol == symbol)
+            if (chart.CashItem != null && chart.CashItem.Symbol == symbol)
                 return;
             if (chart.getMultiCashItem(symbol) != null)
                 return;
@@ -373,7 +373,7 @@ namespace com.bravoro.zendetro.chart
             }
 
             // Unlike ApplySymbol, a symbol that is already a comparison is not rejected here.
-            if (chart.Mass != null && chart.Mass.Symbol == symbol)
+            if (chart.CashItem != null && chart.CashItem.Symbol == symbol)
                 return;
             int period = Period;
             if (symbol != null && symbol.Length > 0)
@@ -474,8 +474,8 @@ namespace com.bravoro.zendetro.chart
             chart.Period = Period;
             chart.Symbol = data.Symbol;
             currentSymbol = data.Symbol;
-            OnCashItemChanged(chart.Mass);
-            bool isCustom = (chart.Mass != null) ? chart.Mass.IsCustom : false;
+            OnCashItemChanged(chart.CashItem);
+            bool isCustom = (chart.CashItem != null) ? chart.CashItem.IsCustom : false;
             // chart.MainIndicator is dereferenced here without the null check used for isCustom above.
             for (int i = 0; i < chart.MainIndicator.Count; i++)
             {
@@ -508,7 +508,7 @@ namespace com.bravoro.zendetro.chart
         public ArrayList GetMainPriceInd()
         {
             ArrayList list = new ArrayList();
-            list.Add(chart.Mass[0]);
+            list.Add(chart.CashItem[0]);
             return list;
         }
         /// <summary>

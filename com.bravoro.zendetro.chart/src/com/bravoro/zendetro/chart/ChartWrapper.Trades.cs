@@ -460,7 +460,7 @@ namespace com.bravoro.zendetro.chart
             }
             // This symbol and the chart's own (not in getDataList) always count as on the chart
             // and leave data null.
-            if (order.Symbol == "TEST_INSTRUMENT" || order.Symbol == chart.Mass.Symbol)
+            if (order.Symbol == "TEST_INSTRUMENT" || order.Symbol == chart.CashItem.Symbol)
             {
                 return true;
             }
