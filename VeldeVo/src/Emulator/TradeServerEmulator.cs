@@ -472,30 +472,30 @@ namespace VeldeVo.Emulator
                             CancelOrder(obj, hashtable);
                         }
                         int num = (int)hashtable["lOrdType"];
-                        bool flag2 = (int)hashtable["lBuySell"] == 10000;
+                        bool flag2 = (int)hashtable["lBuySell"] == Const.VALUE_BUY;
                         bool flag3 = false;
                         switch (num)
                         {
-                            case 10030:
-                            case 10064:
+                            case Const.VALUE_LIMIT:
+                            case Const.VALUE_LIMIT_STOPMKT:
                                 {
                                     double num2 = (double)hashtable["dPrice"];
                                     hashtable["condition"] = "limit " + num2;
                                     flag3 = ((flag2 && quoteMessage.cAsk < num2) || (!flag2 && quoteMessage.cBid > num2));
                                     break;
                                 }
-                            case 10031:
+                            case Const.VALUE_MARKET:
                                 flag3 = true;
                                 break;
                             default:
                                 switch (num)
                                 {
-                                    case 10033:
+                                    case Const.VALUE_STOP_LIMIT:
                                         _ = (double)hashtable["dPrice"];
                                         break;
-                                    case 10065:
-                                    case 10073:
-                                    case 10032:
+                                    case Const.VALUE_STOP_TRAIL:
+                                    case Const.VALUE_STOP:
+                                    case Const.VALUE_STOP_MARKET:
                                         {
                                             double num3 = (double)hashtable["dPrice"];
                                             hashtable["condition"] = "stop " + num3;
@@ -503,8 +503,8 @@ namespace VeldeVo.Emulator
                                             flag3 = ((flag2 && quoteMessage.cAsk > num3) || (!flag2 && quoteMessage.cBid < num3));
                                             break;
                                         }
-                                    case 10071:
-                                    case 10072:
+                                    case Const.VALUE_SLTP_LIMIT:
+                                    case Const.VALUE_SLTP_STOP:
                                         {
                                             if (hashtable.ContainsKey("bstrBoundTo") && hashtable["bstrBoundTo"] != null)
                                             {
@@ -521,7 +521,7 @@ namespace VeldeVo.Emulator
                                                 if (hashtable2 != null)
                                                 {
                                                     double num4 = (double)hashtable2["dPrice"];
-                                                    string text = num == 10072 ? "slPrice" : "tpPrice";
+                                                    string text = num == Const.VALUE_SLTP_STOP ? "slPrice" : "tpPrice";
                                                     hashtable2[text] = Math.Abs(num4 - (double)hashtable["dPrice"]);
                                                 }
                                             }
@@ -571,7 +571,7 @@ namespace VeldeVo.Emulator
                     if (!(strA != symbol))
                     {
                         _ = (int)hashtable["lOrdType"];
-                        bool flag = (int)hashtable["lBuySell"] == 10000;
+                        bool flag = (int)hashtable["lBuySell"] == Const.VALUE_BUY;
                         double num = (double)hashtable["slPrice"];
                         double num2 = (double)hashtable["tpPrice"];
                         double num3 = (double)hashtable["dPrice"];
@@ -635,7 +635,7 @@ namespace VeldeVo.Emulator
             if (lastQuote != null)
             {
                 double num2 = (double)m["OrderOpenPrice"];
-                bool flag = (int)m["lBuySell"] == 10000;
+                bool flag = (int)m["lBuySell"] == Const.VALUE_BUY;
                 double num3 = flag ? lastQuote.cBid : lastQuote.cAsk;
                 double num4 = (double)m["lVolume"];
                 if (((byte)f & 1) == 1)
@@ -664,15 +664,15 @@ namespace VeldeVo.Emulator
             double num2 = 0.0;
             switch ((int)paramsTable["lBuySell"])
             {
-                case 10000:
+                case Const.VALUE_BUY:
                     empty = "buy";
                     num2 = lastQuote.cAsk;
                     break;
-                case 10001:
+                case Const.VALUE_SELL:
                     empty = "sell";
                     num2 = lastQuote.cBid;
                     break;
-                case 10002:
+                case Const.VALUE_SELLSHT:
                     empty = "sellshort";
                     num2 = lastQuote.cBid;
                     break;
@@ -715,11 +715,11 @@ namespace VeldeVo.Emulator
             int num2 = (int)hashtable["lBuySell"];
             switch (num2)
             {
-                case 10000:
+                case Const.VALUE_BUY:
                     num = lastQuote.cBid;
                     break;
-                case 10001:
-                case 10002:
+                case Const.VALUE_SELL:
+                case Const.VALUE_SELLSHT:
                     num = lastQuote.cAsk;
                     break;
             }
@@ -841,36 +841,36 @@ namespace VeldeVo.Emulator
             DateTime now = DateTime.Now;
             switch (num)
             {
-                case 10008:
+                case Const.VALUE_GTC:
                     now = DateTime.MaxValue;
                     break;
-                case 10009:
+                case Const.VALUE_DAYPLUS:
                     now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 20, 0, 0, 0);
                     if (DateTime.Now.Hour >= 20)
                     {
                         now = now.AddDays(1.0);
                     }
                     break;
-                case 10010:
+                case Const.VALUE_IOC:
                     now = now.AddMilliseconds(1.0);
                     break;
-                case 10011:
+                case Const.VALUE_DAY:
                     now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 16, 0, 0, 0);
                     if (DateTime.Now.Hour >= 16)
                     {
                         now = now.AddDays(1.0);
                     }
                     break;
-                case 10012:
+                case Const.VALUE_GTX:
                     now = DateTime.MaxValue;
                     break;
-                case 10013:
+                case Const.VALUE_DAYNB:
                     now = now.AddMinutes(4.0);
                     break;
             }
             paramsTable["cancelTime"] = now;
             paramsTable["OrderId"] = orderCounter;
-            if ((int)paramsTable["lOrdType"] != 10031)
+            if ((int)paramsTable["lOrdType"] != Const.VALUE_MARKET)
             {
                 SendMessage(27, paramsTable);
             }
@@ -1828,14 +1828,14 @@ namespace VeldeVo.Emulator
         {
             switch (orderType)
             {
-                case 10031:
+                case Const.VALUE_MARKET:
                     return "Market";
-                case 10030:
-                case 10064:
+                case Const.VALUE_LIMIT:
+                case Const.VALUE_LIMIT_STOPMKT:
                     return "Limit";
-                case 10032:
-                case 10065:
-                case 10073:
+                case Const.VALUE_STOP_MARKET:
+                case Const.VALUE_STOP_TRAIL:
+                case Const.VALUE_STOP:
                     return "Stop";
                 default:
                     return "";
@@ -1855,11 +1855,11 @@ namespace VeldeVo.Emulator
             {
                 switch (orderType)
                 {
-                    case 10030:
-                    case 10064:
-                    case 10032:
-                    case 10065:
-                    case 10073:
+                    case Const.VALUE_LIMIT:
+                    case Const.VALUE_LIMIT_STOPMKT:
+                    case Const.VALUE_STOP_MARKET:
+                    case Const.VALUE_STOP_TRAIL:
+                    case Const.VALUE_STOP:
                         return "Delayed " + GetOrderTypeStr(orderType) + " Order " + (orders.ContainsKey(strA) ? "Created" : "Removed");
                 }
             }
