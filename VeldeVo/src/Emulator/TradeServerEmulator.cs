@@ -535,7 +535,7 @@ namespace VeldeVo.Emulator
                         {
                             try
                             {
-                                SendMessage(20, hashtable);
+                                SendMessage(Message.CODE_ORDER_EXECUTE, hashtable);
                                 OpenPosition(hashtable, int.Parse(obj.ToString()));
                             }
                             finally
@@ -681,7 +681,7 @@ namespace VeldeVo.Emulator
             paramsTable["OrderOpenPrice"] = num2;
             paramsTable["OrderOpenTime"] = lastQuote.cTime.Ticks;
             positions.Add(Id, paramsTable);
-            SendMessage(17, paramsTable);
+            SendMessage(Message.CODE_OPENPOSITION, paramsTable);
             double num3 = ComputeEventTotalLoss(paramsTable);
             paramsTable["description"] = empty;
             paramsTable["descrid"] = Id.ToString();
@@ -737,8 +737,8 @@ namespace VeldeVo.Emulator
             balance.Add(user, "Comission (position " + positionId + ")", num4, currentAccount.getCash());
             double num5 = num3 + num4;
             hashtable["OrderProfit"] = num5;
-            SendMessage(18, hashtable);
-            SendMessage(106, hashtable);
+            SendMessage(Message.CODE_CLOSEPOSITION, hashtable);
+            SendMessage(Message.CODE_ORDER_HISTORY, hashtable);
             statistic.AddTrade(num2, num5, currentAccount.getLive());
             hashtable["description"] = "close";
             hashtable["descrid"] = positionId.ToString();
@@ -778,8 +778,8 @@ namespace VeldeVo.Emulator
                 deletedOrders[orderId] = orders[orderId];
                 orders.Remove(orderId);
                 BlockDataTransfer(false);
-                SendMessage(26, deletedOrders[orderId]);
-                SendMessage(106, deletedOrders[orderId]);
+                SendMessage(Message.CODE_CANCEL_ORDER, deletedOrders[orderId]);
+                SendMessage(Message.CODE_ORDER_HISTORY, deletedOrders[orderId]);
                 return orderId.ToString();
             }
             return "ORDER_DOES_NOT_EXISTS_";
@@ -872,12 +872,12 @@ namespace VeldeVo.Emulator
             paramsTable["OrderId"] = orderCounter;
             if ((int)paramsTable["lOrdType"] != Const.VALUE_MARKET)
             {
-                SendMessage(27, paramsTable);
+                SendMessage(Message.CODE_OPENORDER, paramsTable);
             }
             BlockDataTransfer(true);
             orders[orderCounter.ToString()] = paramsTable;
             ProccessOrdersOnQuote(symbol);
-            SendMessage(106, paramsTable);
+            SendMessage(Message.CODE_ORDER_HISTORY, paramsTable);
             BlockDataTransfer(false);
             return "<order-id>" + orderCounter.ToString() + "</order-id>";
         }
@@ -922,7 +922,7 @@ namespace VeldeVo.Emulator
                 hashtable["dPrice"] = parameters["dPrice"];
                 hashtable["lTif"] = parameters["lTif"];
                 hashtable["bstrBoundTo"] = parameters["bstrBoundTo"];
-                SendMessage(27, hashtable);
+                SendMessage(Message.CODE_OPENORDER, hashtable);
                 ProccessOrdersOnQuote(hashtable["bstrSymbol"].ToString());
             }
             BlockDataTransfer(false);
@@ -1648,22 +1648,22 @@ namespace VeldeVo.Emulator
             else
             {
                 instruments = Init();
-                SendMessage(31);
-                SendMessage(2);
+                SendMessage(Message.CODE_INSTRUMENT_TYPE);
+                SendMessage(Message.CODE_INSTRUMENT);
             }
-            SendMessage(44);
+            SendMessage(Message.CODE_ACCOUNTSTATUS);
             foreach (Hashtable hashtable in orders.Values)
             {
                 if (hashtable.ContainsKey("pAcc") && hashtable["pAcc"].ToString() == currentAccount.Key)
                 {
-                    SendMessage(27, hashtable);
+                    SendMessage(Message.CODE_OPENORDER, hashtable);
                 }
             }
             foreach (Hashtable hashtable2 in positions.Values)
             {
                 if (hashtable2.ContainsKey("pAcc") && hashtable2["pAcc"].ToString() == currentAccount.Key)
                 {
-                    SendMessage(17, hashtable2);
+                    SendMessage(Message.CODE_OPENPOSITION, hashtable2);
                 }
             }
             GetBalanceParams();
@@ -1876,7 +1876,7 @@ namespace VeldeVo.Emulator
             Message[] array = new Message[0];
             switch (wCommand)
             {
-                case 2:
+                case Message.CODE_INSTRUMENT:
                     if (instruments != null)
                     {
                         array = new Message[instruments.Count + 1];
@@ -1893,7 +1893,7 @@ namespace VeldeVo.Emulator
                         array[num++] = instrumentMessage;
                     }
                     break;
-                case 17:
+                case Message.CODE_OPENPOSITION:
                     {
                         if (!(data is Hashtable))
                         {
@@ -1927,7 +1927,7 @@ namespace VeldeVo.Emulator
                         };
                         break;
                     }
-                case 18:
+                case Message.CODE_CLOSEPOSITION:
                     {
                         if (!(data is Hashtable))
                         {
@@ -1945,7 +1945,7 @@ namespace VeldeVo.Emulator
                         };
                         break;
                     }
-                case 20:
+                case Message.CODE_ORDER_EXECUTE:
                     {
                         if (!(data is Hashtable))
                         {
@@ -1967,8 +1967,8 @@ namespace VeldeVo.Emulator
                         };
                         break;
                     }
-                case 26:
-                case 34:
+                case Message.CODE_CANCEL_ORDER:
+                case Message.CODE_REMOVE_ORDER:
                     {
                         if (!(data is Hashtable))
                         {
@@ -1976,7 +1976,7 @@ namespace VeldeVo.Emulator
                         }
                         Hashtable hashtable4 = (Hashtable)data;
                         OrderDialogMessage orderDialogMessage = new OrderDialogMessage();
-                        orderDialogMessage.Code = 26;
+                        orderDialogMessage.Code = Message.CODE_CANCEL_ORDER;
                         orderDialogMessage.DialogId = 19940501;
                         orderDialogMessage.OrderId = hashtable4["OrderId"].ToString();
                         orderDialogMessage.Price = Convert.ToSingle(hashtable4["dPrice"]);
@@ -1988,7 +1988,7 @@ namespace VeldeVo.Emulator
                         };
                         break;
                     }
-                case 27:
+                case Message.CODE_OPENORDER:
                     {
                         if (!(data is Hashtable))
                         {
@@ -2023,7 +2023,7 @@ namespace VeldeVo.Emulator
                         };
                         break;
                     }
-                case 31:
+                case Message.CODE_INSTRUMENT_TYPE:
                     {
                         Hashtable offlineInstrumentTypeMessages = ((BaseApplication)BaseApplication.TestApplication).MultiDataCache.OfflineInstrumentTypeMessages;
                         if (offlineInstrumentTypeMessages != null)
@@ -2037,7 +2037,7 @@ namespace VeldeVo.Emulator
                         }
                         break;
                     }
-                case 44:
+                case Message.CODE_ACCOUNTSTATUS:
                     {
                         array = new Message[]
                         {
@@ -2045,7 +2045,7 @@ namespace VeldeVo.Emulator
                         };
                         break;
                     }
-                case 106:
+                case Message.CODE_ORDER_HISTORY:
                     {
                         if (!(data is Hashtable))
                         {
