@@ -457,38 +457,38 @@ namespace VeldeVo.Emulator
         {
             object[] array = new object[orders.Count];
             orders.Keys.CopyTo(array, 0);
-            bool flag = false;
+            bool executed = false;
             QuoteMessage quoteMessage = GetLastQuote(symbol);
             if (quoteMessage != null)
             {
                 foreach (object obj in array)
                 {
                     Hashtable hashtable = (Hashtable)orders[obj];
-                    string strA = (string)hashtable["bstrSymbol"];
-                    if (!(strA != symbol))
+                    string orderSymbol = (string)hashtable["bstrSymbol"];
+                    if (!(orderSymbol != symbol))
                     {
                         if ((DateTime)hashtable["cancelTime"] < DateTime.Now)
                         {
                             CancelOrder(obj, hashtable);
                         }
-                        int num = (int)hashtable["lOrdType"];
-                        bool flag2 = (int)hashtable["lBuySell"] == Const.VALUE_BUY;
-                        bool flag3 = false;
-                        switch (num)
+                        int orderType = (int)hashtable["lOrdType"];
+                        bool isBuy = (int)hashtable["lBuySell"] == Const.VALUE_BUY;
+                        bool triggered = false;
+                        switch (orderType)
                         {
                             case Const.VALUE_LIMIT:
                             case Const.VALUE_LIMIT_STOPMKT:
                                 {
-                                    double num2 = (double)hashtable["dPrice"];
-                                    hashtable["condition"] = "limit " + num2;
-                                    flag3 = ((flag2 && quoteMessage.cAsk < num2) || (!flag2 && quoteMessage.cBid > num2));
+                                    double limitPrice = (double)hashtable["dPrice"];
+                                    hashtable["condition"] = "limit " + limitPrice;
+                                    triggered = ((isBuy && quoteMessage.cAsk < limitPrice) || (!isBuy && quoteMessage.cBid > limitPrice));
                                     break;
                                 }
                             case Const.VALUE_MARKET:
-                                flag3 = true;
+                                triggered = true;
                                 break;
                             default:
-                                switch (num)
+                                switch (orderType)
                                 {
                                     case Const.VALUE_STOP_LIMIT:
                                         _ = (double)hashtable["dPrice"];
@@ -497,10 +497,10 @@ namespace VeldeVo.Emulator
                                     case Const.VALUE_STOP:
                                     case Const.VALUE_STOP_MARKET:
                                         {
-                                            double num3 = (double)hashtable["dPrice"];
-                                            hashtable["condition"] = "stop " + num3;
+                                            double stopPrice = (double)hashtable["dPrice"];
+                                            hashtable["condition"] = "stop " + stopPrice;
                                             hashtable["Event"] = "Delayed order Stop created";
-                                            flag3 = ((flag2 && quoteMessage.cAsk > num3) || (!flag2 && quoteMessage.cBid < num3));
+                                            triggered = ((isBuy && quoteMessage.cAsk > stopPrice) || (!isBuy && quoteMessage.cBid < stopPrice));
                                             break;
                                         }
                                     case Const.VALUE_SLTP_LIMIT:
@@ -509,20 +509,20 @@ namespace VeldeVo.Emulator
                                             if (hashtable.ContainsKey("bstrBoundTo") && hashtable["bstrBoundTo"] != null)
                                             {
                                                 int key = int.Parse(hashtable["bstrBoundTo"].ToString());
-                                                Hashtable hashtable2 = null;
+                                                Hashtable boundTable = null;
                                                 if (orders.ContainsKey(key.ToString()))
                                                 {
-                                                    hashtable2 = (Hashtable)orders[key.ToString()];
+                                                    boundTable = (Hashtable)orders[key.ToString()];
                                                 }
                                                 else if (positions.ContainsKey(key))
                                                 {
-                                                    hashtable2 = (Hashtable)positions[key];
+                                                    boundTable = (Hashtable)positions[key];
                                                 }
-                                                if (hashtable2 != null)
+                                                if (boundTable != null)
                                                 {
-                                                    double num4 = (double)hashtable2["dPrice"];
-                                                    string text = num == Const.VALUE_SLTP_STOP ? "slPrice" : "tpPrice";
-                                                    hashtable2[text] = Math.Abs(num4 - (double)hashtable["dPrice"]);
+                                                    double boundPrice = (double)boundTable["dPrice"];
+                                                    string priceKey = orderType == Const.VALUE_SLTP_STOP ? "slPrice" : "tpPrice";
+                                                    boundTable[priceKey] = Math.Abs(boundPrice - (double)hashtable["dPrice"]);
                                                 }
                                             }
                                             orders.Remove(obj);
@@ -531,7 +531,7 @@ namespace VeldeVo.Emulator
                                 }
                                 break;
                         }
-                        if (flag3 && quoteMessage.cSize != 0 && double.Parse(hashtable["lVolume"].ToString()) != 0.0)
+                        if (triggered && quoteMessage.cSize != 0 && double.Parse(hashtable["lVolume"].ToString()) != 0.0)
                         {
                             try
                             {
@@ -541,12 +541,12 @@ namespace VeldeVo.Emulator
                             finally
                             {
                                 orders.Remove(obj);
-                                flag = true;
+                                executed = true;
                             }
                         }
                     }
                 }
-                if (flag)
+                if (executed)
                 {
                     AddEvent();
                     OnVendorMessage(AddBalanceInfo(null));
@@ -567,24 +567,24 @@ namespace VeldeVo.Emulator
                 foreach (object key in array)
                 {
                     Hashtable hashtable = (Hashtable)positions[key];
-                    string strA = (string)hashtable["bstrSymbol"];
-                    if (!(strA != symbol))
+                    string positionSymbol = (string)hashtable["bstrSymbol"];
+                    if (!(positionSymbol != symbol))
                     {
                         _ = (int)hashtable["lOrdType"];
-                        bool flag = (int)hashtable["lBuySell"] == Const.VALUE_BUY;
-                        double num = (double)hashtable["slPrice"];
-                        double num2 = (double)hashtable["tpPrice"];
-                        double num3 = (double)hashtable["dPrice"];
-                        bool flag2 = false;
-                        if (num > 0.0)
+                        bool isBuy = (int)hashtable["lBuySell"] == Const.VALUE_BUY;
+                        double stopLoss = (double)hashtable["slPrice"];
+                        double takeProfit = (double)hashtable["tpPrice"];
+                        double orderPrice = (double)hashtable["dPrice"];
+                        bool shouldClose = false;
+                        if (stopLoss > 0.0)
                         {
-                            flag2 = ((flag && quoteMessage.cAsk < num3 - num) || (!flag && quoteMessage.cBid > num3 + num));
+                            shouldClose = ((isBuy && quoteMessage.cAsk < orderPrice - stopLoss) || (!isBuy && quoteMessage.cBid > orderPrice + stopLoss));
                         }
-                        if (num2 > 0.0 && !flag2)
+                        if (takeProfit > 0.0 && !shouldClose)
                         {
-                            flag2 = ((flag && quoteMessage.cAsk > num3 + num2) || (!flag && quoteMessage.cBid < num3 - num2));
+                            shouldClose = ((isBuy && quoteMessage.cAsk > orderPrice + takeProfit) || (!isBuy && quoteMessage.cBid < orderPrice - takeProfit));
                         }
-                        if (flag2)
+                        if (shouldClose)
                         {
                             ClosePosition(hashtable, key);
                         }
@@ -629,65 +629,65 @@ namespace VeldeVo.Emulator
 
         private double ComputeProfit(Hashtable m, EventParams f)
         {
-            double num = 0.0;
-            string text = (string)m["bstrSymbol"];
-            QuoteMessage lastQuote = GetLastQuote(text);
+            double profit = 0.0;
+            string symbol = (string)m["bstrSymbol"];
+            QuoteMessage lastQuote = GetLastQuote(symbol);
             if (lastQuote != null)
             {
-                double num2 = (double)m["OrderOpenPrice"];
-                bool flag = (int)m["lBuySell"] == Const.VALUE_BUY;
-                double num3 = flag ? lastQuote.cBid : lastQuote.cAsk;
-                double num4 = (double)m["lVolume"];
+                double openPrice = (double)m["OrderOpenPrice"];
+                bool isBuy = (int)m["lBuySell"] == Const.VALUE_BUY;
+                double currentPrice = isBuy ? lastQuote.cBid : lastQuote.cAsk;
+                double volume = (double)m["lVolume"];
                 if (((byte)f & 1) == 1)
                 {
-                    num += ((flag ? (num3 - num2) : (num2 - num3)) * num4 * GetMultiplier(text));
+                    profit += ((isBuy ? (currentPrice - openPrice) : (openPrice - currentPrice)) * volume * GetMultiplier(symbol));
                 }
                 if (((byte)f & 2) == 2)
                 {
-                    num -= (currentAccount.isFixedCommission() ? currentAccount.getCommission() : (currentAccount.getCommission() * num4));
+                    profit -= (currentAccount.isFixedCommission() ? currentAccount.getCommission() : (currentAccount.getCommission() * volume));
                 }
             }
-            return num;
+            return profit;
         }
 
         private void OpenPosition(Hashtable paramsTable, int Id)
         {
-            string empty = "";
-            double num = double.Parse(paramsTable["lVolume"].ToString());
-            string text = paramsTable["bstrSymbol"].ToString();
-            paramsTable["OrderSymbol"] = text;
-            QuoteMessage lastQuote = GetLastQuote(text);
-            if (lastQuote.cSize == 0 || num == 0.0)
+            string description = "";
+            double volume = double.Parse(paramsTable["lVolume"].ToString());
+            string symbol = paramsTable["bstrSymbol"].ToString();
+            paramsTable["OrderSymbol"] = symbol;
+            QuoteMessage lastQuote = GetLastQuote(symbol);
+            if (lastQuote.cSize == 0 || volume == 0.0)
             {
                 return;
             }
-            double num2 = 0.0;
+            double openPrice = 0.0;
             switch ((int)paramsTable["lBuySell"])
             {
                 case Const.VALUE_BUY:
-                    empty = "buy";
-                    num2 = lastQuote.cAsk;
+                    description = "buy";
+                    openPrice = lastQuote.cAsk;
                     break;
                 case Const.VALUE_SELL:
-                    empty = "sell";
-                    num2 = lastQuote.cBid;
+                    description = "sell";
+                    openPrice = lastQuote.cBid;
                     break;
                 case Const.VALUE_SELLSHT:
-                    empty = "sellshort";
-                    num2 = lastQuote.cBid;
+                    description = "sellshort";
+                    openPrice = lastQuote.cBid;
                     break;
             }
-            num *= GetMultiplier(text);
-            paramsTable["OrderOpenPrice"] = num2;
+            volume *= GetMultiplier(symbol);
+            paramsTable["OrderOpenPrice"] = openPrice;
             paramsTable["OrderOpenTime"] = lastQuote.cTime.Ticks;
             positions.Add(Id, paramsTable);
             SendMessage(Message.CODE_OPENPOSITION, paramsTable);
-            double num3 = ComputeEventTotalLoss(paramsTable);
-            paramsTable["description"] = empty;
+            double profit = ComputeEventTotalLoss(paramsTable);
+            paramsTable["description"] = description;
             paramsTable["descrid"] = Id.ToString();
-            paramsTable["descrprice"] = string.Format("{0:F5}", num2);
+            paramsTable["descrprice"] = string.Format("{0:F5}", openPrice);
             paramsTable["startprice"] = null;
-            paramsTable["endprice"] = string.Format("{0:F5}", currentAccount.getLive() + num3);
+            paramsTable["endprice"] = string.Format("{0:F5}", currentAccount.getLive() + profit);
             paramsTable["descrtime"] = new DateTime((long)paramsTable["OrderOpenTime"]);
             Hashtable hashtable = new Hashtable();
             hashtable["positionchange"] = paramsTable;
@@ -711,44 +711,44 @@ namespace VeldeVo.Emulator
             {
                 return "VOLUME_IS_NULL_";
             }
-            double num = 0.0;
-            int num2 = (int)hashtable["lBuySell"];
-            switch (num2)
+            double closePrice = 0.0;
+            int buySell = (int)hashtable["lBuySell"];
+            switch (buySell)
             {
                 case Const.VALUE_BUY:
-                    num = lastQuote.cBid;
+                    closePrice = lastQuote.cBid;
                     break;
                 case Const.VALUE_SELL:
                 case Const.VALUE_SELLSHT:
-                    num = lastQuote.cAsk;
+                    closePrice = lastQuote.cAsk;
                     break;
             }
-            hashtable["OrderClosePrice"] = num;
+            hashtable["OrderClosePrice"] = closePrice;
             hashtable["OrderCloseTime"] = lastQuote.cTime.Ticks;
             _ = pMessage["lQuantity"] != null && (double)pMessage["lQuantity"] > -1.0 ? (double)pMessage["lQuantity"] : (double)hashtable["lVolume"];
             closedPositions[positionId] = hashtable;
             positions.Remove(positionId);
             result = positionId.ToString();
-            double num3 = ComputeProfit(hashtable, EventParams.Used);
-            currentAccount.setCash(currentAccount.getCash() + num3);
-            balance.Add(user, "Trading (position " + positionId + ")", num3, currentAccount.getCash());
-            double num4 = ComputeProfit(hashtable, EventParams.Commision);
-            currentAccount.setCash(currentAccount.getCash() + num4);
-            balance.Add(user, "Comission (position " + positionId + ")", num4, currentAccount.getCash());
-            double num5 = num3 + num4;
-            hashtable["OrderProfit"] = num5;
+            double tradingProfit = ComputeProfit(hashtable, EventParams.Used);
+            currentAccount.setCash(currentAccount.getCash() + tradingProfit);
+            balance.Add(user, "Trading (position " + positionId + ")", tradingProfit, currentAccount.getCash());
+            double commission = ComputeProfit(hashtable, EventParams.Commision);
+            currentAccount.setCash(currentAccount.getCash() + commission);
+            balance.Add(user, "Comission (position " + positionId + ")", commission, currentAccount.getCash());
+            double totalProfit = tradingProfit + commission;
+            hashtable["OrderProfit"] = totalProfit;
             SendMessage(Message.CODE_CLOSEPOSITION, hashtable);
             SendMessage(Message.CODE_ORDER_HISTORY, hashtable);
-            statistic.AddTrade(num2, num5, currentAccount.getLive());
+            statistic.AddTrade(buySell, totalProfit, currentAccount.getLive());
             hashtable["description"] = "close";
             hashtable["descrid"] = positionId.ToString();
-            hashtable["descrprice"] = string.Format("{0:F5}", num);
-            hashtable["startprice"] = string.Format("{0:F5}", num5);
+            hashtable["descrprice"] = string.Format("{0:F5}", closePrice);
+            hashtable["startprice"] = string.Format("{0:F5}", totalProfit);
             hashtable["endprice"] = string.Format("{0:F5}", currentAccount.getLive());
             hashtable["descrtime"] = new DateTime((long)hashtable["OrderCloseTime"]);
-            Hashtable hashtable2 = new Hashtable();
-            hashtable2["positionchange"] = hashtable;
-            OnVendorMessage(hashtable2);
+            Hashtable positionChange = new Hashtable();
+            positionChange["positionchange"] = hashtable;
+            OnVendorMessage(positionChange);
             return result;
         }
 
@@ -837,38 +837,38 @@ namespace VeldeVo.Emulator
             }
             string symbol = (string)paramsTable["bstrSymbol"];
             this.orderCounter++;
-            int num = (int)paramsTable["lTif"];
-            DateTime now = DateTime.Now;
-            switch (num)
+            int timeInForce = (int)paramsTable["lTif"];
+            DateTime cancelTime = DateTime.Now;
+            switch (timeInForce)
             {
                 case Const.VALUE_GTC:
-                    now = DateTime.MaxValue;
+                    cancelTime = DateTime.MaxValue;
                     break;
                 case Const.VALUE_DAYPLUS:
-                    now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 20, 0, 0, 0);
+                    cancelTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 20, 0, 0, 0);
                     if (DateTime.Now.Hour >= 20)
                     {
-                        now = now.AddDays(1.0);
+                        cancelTime = cancelTime.AddDays(1.0);
                     }
                     break;
                 case Const.VALUE_IOC:
-                    now = now.AddMilliseconds(1.0);
+                    cancelTime = cancelTime.AddMilliseconds(1.0);
                     break;
                 case Const.VALUE_DAY:
-                    now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 16, 0, 0, 0);
+                    cancelTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 16, 0, 0, 0);
                     if (DateTime.Now.Hour >= 16)
                     {
-                        now = now.AddDays(1.0);
+                        cancelTime = cancelTime.AddDays(1.0);
                     }
                     break;
                 case Const.VALUE_GTX:
-                    now = DateTime.MaxValue;
+                    cancelTime = DateTime.MaxValue;
                     break;
                 case Const.VALUE_DAYNB:
-                    now = now.AddMinutes(4.0);
+                    cancelTime = cancelTime.AddMinutes(4.0);
                     break;
             }
-            paramsTable["cancelTime"] = now;
+            paramsTable["cancelTime"] = cancelTime;
             paramsTable["OrderId"] = orderCounter;
             if ((int)paramsTable["lOrdType"] != Const.VALUE_MARKET)
             {
@@ -946,10 +946,10 @@ namespace VeldeVo.Emulator
             BlockDataTransfer(true);
             if (parameters.ContainsKey("posId"))
             {
-                int num = int.Parse(parameters["posId"].ToString());
-                if (positions.ContainsKey(num))
+                int positionId = int.Parse(parameters["posId"].ToString());
+                if (positions.ContainsKey(positionId))
                 {
-                    result = ClosePosition((Hashtable)positions[num], num);
+                    result = ClosePosition((Hashtable)positions[positionId], positionId);
                 }
             }
             else
@@ -958,20 +958,20 @@ namespace VeldeVo.Emulator
                 {
                     parameters["bstrSymbol"] = parameters["symbol"] = "TEST_INSTRUMENT";
                 }
-                bool flag = false;
+                bool closed = false;
                 object[] array = new object[positions.Count];
                 positions.Keys.CopyTo(array, 0);
-                string text = parameters["symbol"] != null ? parameters["symbol"].ToString() : parameters["bstrSymbol"].ToString();
-                string text2 = parameters["account"] != null ? parameters["account"].ToString() : parameters["pAcc"].ToString();
+                string symbol = parameters["symbol"] != null ? parameters["symbol"].ToString() : parameters["bstrSymbol"].ToString();
+                string account = parameters["account"] != null ? parameters["account"].ToString() : parameters["pAcc"].ToString();
                 foreach (object key in array)
                 {
-                    if (text == ((Hashtable)positions[key])["bstrSymbol"].ToString() && text2 == ((Hashtable)positions[key])["pAcc"].ToString())
+                    if (symbol == ((Hashtable)positions[key])["bstrSymbol"].ToString() && account == ((Hashtable)positions[key])["pAcc"].ToString())
                     {
                         result = ClosePosition(parameters, key);
-                        flag = !result.EndsWith("_");
+                        closed = !result.EndsWith("_");
                     }
                 }
-                result = (flag ? "<accepted/>" : "POSITION_WASNT_OPENED_");
+                result = (closed ? "<accepted/>" : "POSITION_WASNT_OPENED_");
             }
             BlockDataTransfer(false);
             return result;
@@ -999,12 +999,12 @@ namespace VeldeVo.Emulator
         /// </summary>
         public bool BeginPlaceOrder(Hashtable paramsTable, OrderStreamCallback callBack)
         {
-            string obj = PlaceOrder(paramsTable);
+            string result = PlaceOrder(paramsTable);
             if (callBack != null)
             {
-                callBack(obj);
+                callBack(result);
             }
-            return !obj.EndsWith("_");
+            return !result.EndsWith("_");
         }
 
         /// <summary>
@@ -1012,12 +1012,12 @@ namespace VeldeVo.Emulator
         /// </summary>
         public bool BeginCancelOrder(object orderId, Hashtable parameters, OrderStreamCallback callBack)
         {
-            string obj = CancelOrder(orderId, parameters);
+            string result = CancelOrder(orderId, parameters);
             if (callBack != null)
             {
-                callBack(obj);
+                callBack(result);
             }
-            return !obj.EndsWith("_");
+            return !result.EndsWith("_");
         }
 
         /// <summary>
@@ -1025,12 +1025,12 @@ namespace VeldeVo.Emulator
         /// </summary>
         public bool BeginReplaceOrder(object orderId, Hashtable parameters, OrderStreamCallback callBack)
         {
-            string obj = ReplaceOrder(orderId, parameters);
+            string result = ReplaceOrder(orderId, parameters);
             if (callBack != null)
             {
-                callBack(obj);
+                callBack(result);
             }
-            return !obj.EndsWith("_");
+            return !result.EndsWith("_");
         }
 
         /// <summary>
@@ -1038,12 +1038,12 @@ namespace VeldeVo.Emulator
         /// </summary>
         public bool BeginClosePosition(Hashtable parameters, OrderStreamCallback callBack)
         {
-            string obj = ClosePosition(parameters);
+            string result = ClosePosition(parameters);
             if (callBack != null)
             {
-                callBack(obj);
+                callBack(result);
             }
-            return !obj.EndsWith("_");
+            return !result.EndsWith("_");
         }
 
         /// <summary>
@@ -1168,18 +1168,18 @@ namespace VeldeVo.Emulator
             vendorSymbols = new Dictionary<string, List<string>>();
             if (offlineInstrumentMessages != null)
             {
-                foreach (string str in offlineInstrumentMessages.Keys)
+                foreach (string vendorSymbol in offlineInstrumentMessages.Keys)
                 {
-                    InstrumentMessage im = (InstrumentMessage)offlineInstrumentMessages[str];
-                    string text = MultiDataCache.RemoveVendorName(str);
-                    im.Name = text;
+                    InstrumentMessage im = (InstrumentMessage)offlineInstrumentMessages[vendorSymbol];
+                    string symbol = MultiDataCache.RemoveVendorName(vendorSymbol);
+                    im.Name = symbol;
                     im.VendorName = vendorName;
-                    hashtable[text] = im;
-                    if (!vendorSymbols.ContainsKey(text))
+                    hashtable[symbol] = im;
+                    if (!vendorSymbols.ContainsKey(symbol))
                     {
-                        vendorSymbols[text] = new List<string>();
+                        vendorSymbols[symbol] = new List<string>();
                     }
-                    vendorSymbols[text].Add(str);
+                    vendorSymbols[symbol].Add(vendorSymbol);
                 }
             }
             return hashtable;
@@ -1231,16 +1231,16 @@ namespace VeldeVo.Emulator
         /// </summary>
         protected virtual void CheckUser(Hashtable pTable)
         {
-            string obj = null;
+            string result = null;
             string userName = pTable.ContainsKey("user") ? pTable["user"].ToString() : "";
             if (GetUsers().ContainsKey(userName))
             {
                 CurrentAccount = GetUsers()[userName];
                 string accounts = "<accounts>" + currentAccount.getLogin() + "</accounts>";
                 string routes = "<routes>DEFAULT</routes>";
-                obj = accounts + routes + "<instruments></instruments><rules></rules><reports></reports>";
+                result = accounts + routes + "<instruments></instruments><rules></rules><reports></reports>";
             }
-            pTable["resultString"] = obj;
+            pTable["resultString"] = result;
         }
 
         /// <summary>
@@ -1248,14 +1248,14 @@ namespace VeldeVo.Emulator
         /// </summary>
         public void SendMessageToVendor(Hashtable message)
         {
-            string text = message.ContainsKey("msgId") ? (string)message["msgId"] : "";
-            if (text == "CHECK_USER")
+            string msgId = message.ContainsKey("msgId") ? (string)message["msgId"] : "";
+            if (msgId == "CHECK_USER")
             {
                 CheckUser(message);
                 OnVendorMessage(message);
                 return;
             }
-            if (text == "CHANGE_PASSWORD")
+            if (msgId == "CHANGE_PASSWORD")
             {
                 ChangePassword(message);
                 return;
@@ -1356,22 +1356,22 @@ namespace VeldeVo.Emulator
             if (quoteStream != null)
             {
                 Hashtable parameters = quoteStream.GetParameters();
-                foreach (object obj in parameters.Keys)
+                foreach (object key in parameters.Keys)
                 {
-                    if (!hashtable.ContainsKey(obj))
+                    if (!hashtable.ContainsKey(key))
                     {
-                        hashtable[obj] = parameters[obj];
+                        hashtable[key] = parameters[key];
                     }
                 }
             }
             if (historyStream != null && quoteStream != historyStream)
             {
-                Hashtable parameters2 = historyStream.GetParameters();
-                foreach (object obj2 in parameters2.Keys)
+                Hashtable historyParameters = historyStream.GetParameters();
+                foreach (object key in historyParameters.Keys)
                 {
-                    if (!hashtable.ContainsKey(obj2))
+                    if (!hashtable.ContainsKey(key))
                     {
-                        hashtable[obj2] = parameters2[obj2];
+                        hashtable[key] = historyParameters[key];
                     }
                 }
             }
@@ -1410,50 +1410,50 @@ namespace VeldeVo.Emulator
         /// </summary>
         public Hashtable GetLoginParameters(int mode)
         {
-            Hashtable hashtable = InitHash();
+            Hashtable loginParameters = InitHash();
             Hashtable parameters = GetParameters();
             TradeProcessor tradeProcessor = quoteStream as TradeProcessor;
-            Hashtable hashtable2 = tradeProcessor != null ? tradeProcessor.GetParameters() : new Hashtable();
-            Hashtable parameters2 = historyStream.GetParameters();
+            Hashtable tradeParameters = tradeProcessor != null ? tradeProcessor.GetParameters() : new Hashtable();
+            Hashtable historyParameters = historyStream.GetParameters();
             if (mode == 7 || mode == 2)
             {
-                foreach (object obj in hashtable2.Keys)
+                foreach (object key in tradeParameters.Keys)
                 {
-                    if (!parameters.ContainsKey(obj))
+                    if (!parameters.ContainsKey(key))
                     {
-                        parameters[obj] = hashtable2[obj];
+                        parameters[key] = tradeParameters[key];
                     }
                 }
-                foreach (object obj2 in parameters2.Keys)
+                foreach (object key in historyParameters.Keys)
                 {
-                    if (!parameters.ContainsKey(obj2))
+                    if (!parameters.ContainsKey(key))
                     {
-                        parameters[obj2] = parameters2[obj2];
+                        parameters[key] = historyParameters[key];
                     }
                 }
                 return parameters;
             }
             if (mode == 1)
             {
-                foreach (object obj3 in hashtable.Keys)
+                foreach (object key in loginParameters.Keys)
                 {
-                    if (!hashtable2.ContainsKey(obj3))
+                    if (!tradeParameters.ContainsKey(key))
                     {
-                        hashtable2[obj3] = hashtable[obj3];
+                        tradeParameters[key] = loginParameters[key];
                     }
                 }
-                return hashtable2;
+                return tradeParameters;
             }
             if (mode == 4)
             {
-                foreach (object obj4 in hashtable.Keys)
+                foreach (object key in loginParameters.Keys)
                 {
-                    if (!parameters2.ContainsKey(obj4))
+                    if (!historyParameters.ContainsKey(key))
                     {
-                        parameters2[obj4] = hashtable[obj4];
+                        historyParameters[key] = loginParameters[key];
                     }
                 }
-                return parameters2;
+                return historyParameters;
             }
             return null;
         }
@@ -1845,13 +1845,13 @@ namespace VeldeVo.Emulator
         private string GetEvBasedOnSuccess(Hashtable paramsTable)
         {
             int id = (int)paramsTable["OrderId"];
-            string strA = id.ToString();
+            string orderKey = id.ToString();
             int orderType = (int)paramsTable["lOrdType"];
             if (positions.ContainsKey(id) || closedPositions.ContainsKey(id))
             {
                 return "Position " + (positions.ContainsKey(id) ? "Opened" : "Closed") + " (" + GetOrderTypeStr(orderType) + ")";
             }
-            if (orders.ContainsKey(strA) || deletedOrders.ContainsKey(strA))
+            if (orders.ContainsKey(orderKey) || deletedOrders.ContainsKey(orderKey))
             {
                 switch (orderType)
                 {
@@ -1860,7 +1860,7 @@ namespace VeldeVo.Emulator
                     case Const.VALUE_STOP_MARKET:
                     case Const.VALUE_STOP_TRAIL:
                     case Const.VALUE_STOP:
-                        return "Delayed " + GetOrderTypeStr(orderType) + " Order " + (orders.ContainsKey(strA) ? "Created" : "Removed");
+                        return "Delayed " + GetOrderTypeStr(orderType) + " Order " + (orders.ContainsKey(orderKey) ? "Created" : "Removed");
                 }
             }
             return "";
@@ -1880,17 +1880,17 @@ namespace VeldeVo.Emulator
                     if (instruments != null)
                     {
                         array = new Message[instruments.Count + 1];
-                        int num = 0;
+                        int index = 0;
                         foreach (InstrumentMessage message in instruments.Values)
                         {
-                            array[num++] = message;
+                            array[index++] = message;
                         }
                         InstrumentMessage instrumentMessage = new InstrumentMessage();
                         instrumentMessage.Name = "TEST_INSTRUMENT";
                         instrumentMessage.TypeId = 1;
                         instrumentMessage.LotSize = 1;
                         instrumentMessage.Precision = 5;
-                        array[num++] = instrumentMessage;
+                        array[index++] = instrumentMessage;
                     }
                     break;
                 case Message.CODE_OPENPOSITION:
@@ -1899,14 +1899,14 @@ namespace VeldeVo.Emulator
                         {
                             return false;
                         }
-                        Hashtable hashtable = (Hashtable)data;
+                        Hashtable position = (Hashtable)data;
                         PositionMessage positionMessage = new PositionMessage();
-                        positionMessage.OperationType = (int)hashtable["lBuySell"];
-                        positionMessage.CloseableShares = positionMessage.Amount = (float)Convert.ToDouble(hashtable["lVolume"]);
-                        positionMessage.Symbol = (string)hashtable["bstrSymbol"];
-                        positionMessage.PositionId = hashtable["OrderId"].ToString();
-                        positionMessage.OpenPrice = (float)((double)hashtable["OrderOpenPrice"]);
-                        positionMessage.OpenTime = new DateTime((long)hashtable["OrderOpenTime"]);
+                        positionMessage.OperationType = (int)position["lBuySell"];
+                        positionMessage.CloseableShares = positionMessage.Amount = (float)Convert.ToDouble(position["lVolume"]);
+                        positionMessage.Symbol = (string)position["bstrSymbol"];
+                        positionMessage.PositionId = position["OrderId"].ToString();
+                        positionMessage.OpenPrice = (float)((double)position["OrderOpenPrice"]);
+                        positionMessage.OpenTime = new DateTime((long)position["OrderOpenTime"]);
                         positionMessage.CloseOrderId = "-1";
                         positionMessage.ClosePrice = -1f;
                         positionMessage.CloseTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
@@ -1914,11 +1914,11 @@ namespace VeldeVo.Emulator
                         positionMessage.StopLossLimit = 0f;
                         positionMessage.TakeProfitOrderId = "-1";
                         positionMessage.TakeProfitLimit = 0f;
-                        positionMessage.Account = hashtable["Account.AcctNumber"].ToString();
+                        positionMessage.Account = position["Account.AcctNumber"].ToString();
                         positionMessage.Swaps = 0f;
-                        if (hashtable.ContainsKey("comment"))
+                        if (position.ContainsKey("comment"))
                         {
-                            positionMessage.Comment = (string)hashtable["comment"];
+                            positionMessage.Comment = (string)position["comment"];
                         }
                         array = new Message[]
                         {
@@ -1933,11 +1933,11 @@ namespace VeldeVo.Emulator
                         {
                             return false;
                         }
-                        Hashtable hashtable2 = (Hashtable)data;
+                        Hashtable position = (Hashtable)data;
                         ClosePositionMessage closePositionMessage = new ClosePositionMessage();
-                        closePositionMessage.CloseOrderId = closePositionMessage.OpenOrderId = hashtable2["OrderId"].ToString();
-                        closePositionMessage.ClosePrice = (float)((double)hashtable2["OrderClosePrice"]);
-                        closePositionMessage.CloseTime = new DateTime((long)hashtable2["OrderCloseTime"]);
+                        closePositionMessage.CloseOrderId = closePositionMessage.OpenOrderId = position["OrderId"].ToString();
+                        closePositionMessage.ClosePrice = (float)((double)position["OrderClosePrice"]);
+                        closePositionMessage.CloseTime = new DateTime((long)position["OrderCloseTime"]);
                         array = new Message[]
                         {
                             closePositionMessage,
@@ -1951,15 +1951,15 @@ namespace VeldeVo.Emulator
                         {
                             return false;
                         }
-                        Hashtable hashtable5 = (Hashtable)data;
+                        Hashtable order = (Hashtable)data;
                         OrderExecuteMessage orderExecuteMessage = new OrderExecuteMessage();
-                        orderExecuteMessage.Account = hashtable5["pAcc"].ToString();
-                        string str = hashtable5.ContainsKey("bstrBoundTo") ? hashtable5["bstrBoundTo"].ToString() : "-1";
-                        orderExecuteMessage.BoundTo = ((str != "") ? str : "-1");
+                        orderExecuteMessage.Account = order["pAcc"].ToString();
+                        string boundTo = order.ContainsKey("bstrBoundTo") ? order["bstrBoundTo"].ToString() : "-1";
+                        orderExecuteMessage.BoundTo = ((boundTo != "") ? boundTo : "-1");
                         orderExecuteMessage.DialogId = 19940501;
-                        orderExecuteMessage.OrderId = hashtable5["OrderId"].ToString();
-                        orderExecuteMessage.OrderType = (int)hashtable5["lOrdType"];
-                        orderExecuteMessage.Price = Convert.ToSingle(hashtable5["dPrice"]);
+                        orderExecuteMessage.OrderId = order["OrderId"].ToString();
+                        orderExecuteMessage.OrderType = (int)order["lOrdType"];
+                        orderExecuteMessage.Price = Convert.ToSingle(order["dPrice"]);
                         orderExecuteMessage.Token = orderExecuteMessage.OrderId;
                         array = new Message[]
                         {
@@ -1974,14 +1974,14 @@ namespace VeldeVo.Emulator
                         {
                             return false;
                         }
-                        Hashtable hashtable4 = (Hashtable)data;
+                        Hashtable order = (Hashtable)data;
                         OrderDialogMessage orderDialogMessage = new OrderDialogMessage();
                         orderDialogMessage.Code = Message.CODE_CANCEL_ORDER;
                         orderDialogMessage.DialogId = 19940501;
-                        orderDialogMessage.OrderId = hashtable4["OrderId"].ToString();
-                        orderDialogMessage.Price = Convert.ToSingle(hashtable4["dPrice"]);
-                        orderDialogMessage.BoundToOrderId = (hashtable4.ContainsKey("bstrBoundTo") ? hashtable4["bstrBoundTo"].ToString() : "-1");
-                        orderDialogMessage.OrderType = (int)hashtable4["lOrdType"];
+                        orderDialogMessage.OrderId = order["OrderId"].ToString();
+                        orderDialogMessage.Price = Convert.ToSingle(order["dPrice"]);
+                        orderDialogMessage.BoundToOrderId = (order.ContainsKey("bstrBoundTo") ? order["bstrBoundTo"].ToString() : "-1");
+                        orderDialogMessage.OrderType = (int)order["lOrdType"];
                         array = new Message[]
                         {
                             orderDialogMessage
@@ -1994,27 +1994,27 @@ namespace VeldeVo.Emulator
                         {
                             return false;
                         }
-                        Hashtable hashtable3 = (Hashtable)data;
+                        Hashtable order = (Hashtable)data;
                         OpenOrderMessage openOrderMessage = new OpenOrderMessage();
-                        openOrderMessage.OrderNumber = hashtable3["OrderId"].ToString();
-                        openOrderMessage.OrderType = (int)hashtable3["lOrdType"];
-                        openOrderMessage.BuySell = (int)hashtable3["lBuySell"];
-                        openOrderMessage.Quantity = Convert.ToSingle(hashtable3["lVolume"]);
-                        openOrderMessage.Symbol = (string)hashtable3["bstrSymbol"];
-                        openOrderMessage.Price = Convert.ToSingle(hashtable3["dPrice"]);
-                        openOrderMessage.TimeInForce = (int)hashtable3["lTif"];
-                        openOrderMessage.BoundToOrderId = (hashtable3.ContainsKey("bstrBoundTo") ? hashtable3["bstrBoundTo"].ToString() : "-1");
+                        openOrderMessage.OrderNumber = order["OrderId"].ToString();
+                        openOrderMessage.OrderType = (int)order["lOrdType"];
+                        openOrderMessage.BuySell = (int)order["lBuySell"];
+                        openOrderMessage.Quantity = Convert.ToSingle(order["lVolume"]);
+                        openOrderMessage.Symbol = (string)order["bstrSymbol"];
+                        openOrderMessage.Price = Convert.ToSingle(order["dPrice"]);
+                        openOrderMessage.TimeInForce = (int)order["lTif"];
+                        openOrderMessage.BoundToOrderId = (order.ContainsKey("bstrBoundTo") ? order["bstrBoundTo"].ToString() : "-1");
                         QuoteMessage lastQuote = GetLastQuote(openOrderMessage.Symbol);
                         openOrderMessage.UTCDateTime = ((lastQuote != null) ? lastQuote.cTime : DateTime.Now);
-                        openOrderMessage.Account = hashtable3["Account.AcctNumber"].ToString();
+                        openOrderMessage.Account = order["Account.AcctNumber"].ToString();
                         openOrderMessage.Token = "-1";
-                        if (hashtable3.ContainsKey("comment"))
+                        if (order.ContainsKey("comment"))
                         {
-                            openOrderMessage.Comment = (string)hashtable3["comment"];
+                            openOrderMessage.Comment = (string)order["comment"];
                         }
-                        if (hashtable3.ContainsKey("orderGroupID"))
+                        if (order.ContainsKey("orderGroupID"))
                         {
-                            openOrderMessage.OrderGroupId = int.Parse(hashtable3["orderGroupID"].ToString());
+                            openOrderMessage.OrderGroupId = int.Parse(order["orderGroupID"].ToString());
                         }
                         openOrderMessage.Active = true;
                         array = new Message[]
@@ -2029,10 +2029,10 @@ namespace VeldeVo.Emulator
                         if (offlineInstrumentTypeMessages != null)
                         {
                             array = new Message[offlineInstrumentTypeMessages.Count];
-                            int num2 = 0;
-                            foreach (InstrumentTypeMessage message2 in offlineInstrumentTypeMessages.Values)
+                            int typeIndex = 0;
+                            foreach (InstrumentTypeMessage typeMessage in offlineInstrumentTypeMessages.Values)
                             {
-                                array[num2++] = message2;
+                                array[typeIndex++] = typeMessage;
                             }
                         }
                         break;
@@ -2051,22 +2051,22 @@ namespace VeldeVo.Emulator
                         {
                             return false;
                         }
-                        Hashtable hashtable6 = data as Hashtable;
+                        Hashtable order = data as Hashtable;
                         OrderHistoryMessage orderHistoryMessage = new OrderHistoryMessage();
-                        orderHistoryMessage.Account = hashtable6["Account.AcctNumber"].ToString();
+                        orderHistoryMessage.Account = order["Account.AcctNumber"].ToString();
                         orderHistoryMessage.TraderId = orderHistoryMessage.Account;
-                        orderHistoryMessage.BuySell = (int)hashtable6["lBuySell"];
+                        orderHistoryMessage.BuySell = (int)order["lBuySell"];
                         orderHistoryMessage.Date = DateTime.Now;
                         orderHistoryMessage.UTCDateTime = DateTime.UtcNow;
-                        orderHistoryMessage.DisplayQuantity = Convert.ToInt32(hashtable6["lVolume"]);
+                        orderHistoryMessage.DisplayQuantity = Convert.ToInt32(order["lVolume"]);
                         orderHistoryMessage.Quantity = (float)orderHistoryMessage.DisplayQuantity;
-                        orderHistoryMessage.Event = GetEvBasedOnSuccess(hashtable6);
-                        orderHistoryMessage.OrderNumber = hashtable6["OrderId"].ToString();
+                        orderHistoryMessage.Event = GetEvBasedOnSuccess(order);
+                        orderHistoryMessage.OrderNumber = order["OrderId"].ToString();
                         orderHistoryMessage.Token = orderHistoryMessage.OrderNumber;
-                        orderHistoryMessage.OrderType = (int)hashtable6["lOrdType"];
-                        orderHistoryMessage.Price = Convert.ToSingle(hashtable6["dPrice"]);
-                        orderHistoryMessage.Symbol = (string)hashtable6["bstrSymbol"];
-                        orderHistoryMessage.TimeInForce = (int)hashtable6["lTif"];
+                        orderHistoryMessage.OrderType = (int)order["lOrdType"];
+                        orderHistoryMessage.Price = Convert.ToSingle(order["dPrice"]);
+                        orderHistoryMessage.Symbol = (string)order["bstrSymbol"];
+                        orderHistoryMessage.TimeInForce = (int)order["lTif"];
                         array = new Message[]
                         {
                             orderHistoryMessage
