@@ -146,10 +146,10 @@ namespace VeldeVo
         {
             object[] args = (object[])param;
             Subscribe((string)args[0], (object[])args[2]);
-            var c = (SubcribeCallbackDelegate)args[1];
-            if (c != null)
+            var callBack = (SubcribeCallbackDelegate)args[1];
+            if (callBack != null)
             {
-                c((string)args[0], (object[])args[2]);
+                callBack((string)args[0], (object[])args[2]);
             }
         }
         public void BeginSubscribe(string symbol, SubcribeCallbackDelegate callBack, object[] services)
@@ -166,10 +166,10 @@ namespace VeldeVo
         {
             object[] args = (object[])param;
             SubscribeGroup((string[])args[0], (object[])args[2]);
-            var c = (SubcribeGroupCallbackDelegate)args[1];
-            if (c != null)
+            var callBack = (SubcribeGroupCallbackDelegate)args[1];
+            if (callBack != null)
             {
-                c((string[])args[0], (object[])args[2]);
+                callBack((string[])args[0], (object[])args[2]);
             }
         }
         public void BeginSubscribeGroup(string[] symbols, SubcribeGroupCallbackDelegate callBack, object[] services)
@@ -186,10 +186,10 @@ namespace VeldeVo
         {
             object[] args = (object[])param;
             Unsubscribe((string)args[0], (object[])args[2]);
-            var c = (SubcribeCallbackDelegate)args[1];
-            if (c != null)
+            var callBack = (SubcribeCallbackDelegate)args[1];
+            if (callBack != null)
             {
-                c((string)args[0], (object[])args[2]);
+                callBack((string)args[0], (object[])args[2]);
             }
         }
         public void BeginUnsubscribe(string symbol, SubcribeCallbackDelegate callBack, object[] services)
@@ -217,10 +217,10 @@ namespace VeldeVo
         {
             object[] args = (object[])param;
             UnSubscribeGroup((string[])args[0], (object[])args[2]);
-            var c = (SubcribeGroupCallbackDelegate)args[1];
-            if (c != null)
+            var callBack = (SubcribeGroupCallbackDelegate)args[1];
+            if (callBack != null)
             {
-                c((string[])args[0], (object[])args[2]);
+                callBack((string[])args[0], (object[])args[2]);
             }
         }
         public void UnBeginSubscribeGroup(string[] symbols, SubcribeGroupCallbackDelegate callBack, object[] services)

@@ -50,12 +50,12 @@ namespace VeldeVo.PT2.Processors
 				offset += 3;
 
 				int length = ((int)(data[offset++]));
-				System.String value_Renamed = "";
+				System.String text = "";
 				int i;
 
 			    for (i = 0; i < length; i++)
-					value_Renamed += (char) data[offset++];
-				msg.Symbol = value_Renamed;
+					text += (char) data[offset++];
+				msg.Symbol = text;
 
 				// Each four-byte number is copied in array order, so wire and machine byte order
 				// must agree.
@@ -133,16 +133,16 @@ namespace VeldeVo.PT2.Processors
 				msg.Open = valFloat;
 
 				length = ((int)(data[offset++]));
-				value_Renamed = "";
+				text = "";
 				for (i = 0; i < length; i++)
-					value_Renamed += (char) data[offset++];
-				msg.Market = value_Renamed;
+					text += (char) data[offset++];
+				msg.Market = text;
 
 				length = ((int)(data[offset++]));
-				value_Renamed = "";
+				text = "";
 				for (i = 0; i < length; i++)
-					value_Renamed += (char) data[offset++];
-				msg.Company = value_Renamed;
+					text += (char) data[offset++];
+				msg.Company = text;
 
 				for(i=0; i<4; i++)
 				{
@@ -176,10 +176,10 @@ namespace VeldeVo.PT2.Processors
 				// Underlier is the last field, again a one-byte length followed by single-byte
 				// characters.
 				length = ((int)(data[offset++]));
-				value_Renamed = "";
+				text = "";
 				for (i = 0; i < length; i++)
-					value_Renamed += (char) data[offset++];
-				msg.Underlier = value_Renamed;
+					text += (char) data[offset++];
+				msg.Underlier = text;
 			}
 
 			return new Message[]{msg};

@@ -42,17 +42,17 @@ namespace VeldeVo.PT2.Processors
 			// Strings are a one-byte length followed by that many bytes, each widened to a char,
 			// so a string holds at most 255 characters.
 			int length = ((int)(data[offset++]));
-			System.String value_Renamed = "";
+			System.String text = "";
 			int i;
 			for (i = 0; i < length; i++)
-				value_Renamed += (char) data[offset++];
-			msg.Symbol = value_Renamed;
+				text += (char) data[offset++];
+			msg.Symbol = text;
 
 			length = ((int)(data[offset++]));
-			value_Renamed = "";
+			text = "";
 			for (i = 0; i < length; i++)
-				value_Renamed += (char) data[offset++];
-			msg.Underlier = value_Renamed;
+				text += (char) data[offset++];
+			msg.Underlier = text;
 
 			unsafe
 			{

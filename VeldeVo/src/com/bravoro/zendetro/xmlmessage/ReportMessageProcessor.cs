@@ -87,16 +87,16 @@ namespace com.bravoro.zendetro.xmlmessage
         
            try
            {
-              foreach ( string[] array1 in xml.Data)
+              foreach ( string[] field in xml.Data)
               {
-                 String key = array1[0].ToString().ToLower();
+                 String key = field[0].ToString().ToLower();
 
                  try
                  {
 
                     if ( key.IndexOf( @"instrument" ) > -1 )
                     {
-                       m.Symbol = array1[1];
+                       m.Symbol = field[1];
                     }
                  }
                  catch ( Exception e )
@@ -104,53 +104,53 @@ namespace com.bravoro.zendetro.xmlmessage
                     Utils.log( " " + e.Message );
                  }
               }
-              foreach ( string[] array1 in xml.Data)
+              foreach ( string[] field in xml.Data)
               {
-                 String key = array1[0].ToString().ToLower();
+                 String key = field[0].ToString().ToLower();
 
                  try
                  {
 
                     if ( key.IndexOf( "account" ) > -1 )
                     {
-                       m.Account = array1[1];
-                       m.TraderId = array1[1];
+                       m.Account = field[1];
+                       m.TraderId = field[1];
                        
                     }
                     else if ( key.IndexOf( "user" ) > -1 && String.IsNullOrEmpty( m.Account) )
                     {
-                       m.Account = array1[1];
-                       m.TraderId = array1[1];
+                       m.Account = field[1];
+                       m.TraderId = field[1];
                     }
                     else if ( key.IndexOf( "number" ) > -1 )
                     {
-                       m.OrderNumber = array1[1].ToString();
+                       m.OrderNumber = field[1].ToString();
                        m.Token = m.OrderNumber + m.Token;
                     }
                     else if ( key.IndexOf( "price" ) > -1 )
                     {
                        float val = 0.0f;
-                       CommonLib.Utils.TryParseFloat( Convert.ToString( array1[1] ), ref val );
+                       CommonLib.Utils.TryParseFloat( Convert.ToString( field[1] ), ref val );
                        m.Price = val;
                     }
                     else if ( key.IndexOf( "instrument" ) > -1 )
                     {
-                       m.Symbol = array1[1];
+                       m.Symbol = field[1];
                     }
                     else if ( key.IndexOf( "amount" ) > -1 )
                     {
                        float val = 0.0f;
-                       CommonLib.Utils.TryParseFloat( Convert.ToString( array1[1] ), ref val );
+                       CommonLib.Utils.TryParseFloat( Convert.ToString( field[1] ), ref val );
                        m.Quantity = val;
                        m.DisplayQuantity = (int)val;
                     }
                     else if ( key.IndexOf( "operation" ) > -1 )
                     {
-                       m.BuySell = Const.getBuySell( array1[1]);
+                       m.BuySell = Const.getBuySell( field[1]);
                     }
                     else if ( key.IndexOf( "type" ) > -1 ) 
                     {
-                       m.OrderType = Const.getOrderTypeByName( array1[1] );
+                       m.OrderType = Const.getOrderTypeByName( field[1] );
                        m.Token =  m.Token + "#" + Const.getOrderTypeStr( m.OrderType);
                     }
                  }
