@@ -1905,7 +1905,7 @@ namespace VeldeVo.Emulator
                         positionMessage.CloseableShares = positionMessage.Amount = (float)Convert.ToDouble(position["lVolume"]);
                         positionMessage.Symbol = (string)position["bstrSymbol"];
                         positionMessage.PositionId = position["OrderId"].ToString();
-                        positionMessage.OpenPrice = (float)((double)position["OrderOpenPrice"]);
+                        positionMessage.OpenPrice = (float)(double)position["OrderOpenPrice"];
                         positionMessage.OpenTime = new DateTime((long)position["OrderOpenTime"]);
                         positionMessage.CloseOrderId = "-1";
                         positionMessage.ClosePrice = -1f;
@@ -1936,7 +1936,7 @@ namespace VeldeVo.Emulator
                         Hashtable position = (Hashtable)data;
                         ClosePositionMessage closePositionMessage = new ClosePositionMessage();
                         closePositionMessage.CloseOrderId = closePositionMessage.OpenOrderId = position["OrderId"].ToString();
-                        closePositionMessage.ClosePrice = (float)((double)position["OrderClosePrice"]);
+                        closePositionMessage.ClosePrice = (float)(double)position["OrderClosePrice"];
                         closePositionMessage.CloseTime = new DateTime((long)position["OrderCloseTime"]);
                         array = new Message[]
                         {

@@ -538,91 +538,91 @@ namespace VeldeVo.PT2.Components
 			// field unchanged.
 			try
 			{
-				setStartPrice(((double) DynProperty.getPropValue(props, "Start price")));
+				setStartPrice((double)DynProperty.getPropValue(props, "Start price"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setVolatility(((double)DynProperty.getPropValue(props, "Volatility")));
+				setVolatility((double)DynProperty.getPropValue(props, "Volatility"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setUpDeviation(((double)DynProperty.getPropValue(props, "Up Deviation")));
+				setUpDeviation((double)DynProperty.getPropValue(props, "Up Deviation"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setDownDeviation(((double)DynProperty.getPropValue(props, "Down Deviation")));
+				setDownDeviation((double)DynProperty.getPropValue(props, "Down Deviation"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setDelta(((double)DynProperty.getPropValue(props, "Delta")));
+				setDelta((double)DynProperty.getPropValue(props, "Delta"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setSpread(((int)DynProperty.getPropValue(props, "Spread")));
+				setSpread((int)DynProperty.getPropValue(props, "Spread"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setFixedSpread(((Boolean)DynProperty.getPropValue(props, "Fixed spread")));
+				setFixedSpread((Boolean)DynProperty.getPropValue(props, "Fixed spread"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setLotSize((int)(DynProperty.getPropValue(props, "Contract size")));
+				setLotSize((int)DynProperty.getPropValue(props, "Contract size"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setPointSize(((int)DynProperty.getPropValue(props, "Point size")));
+				setPointSize((int)DynProperty.getPropValue(props, "Point size"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setIntervalRatio(((double)DynProperty.getPropValue(props, "Interval")));
+				setIntervalRatio((double)DynProperty.getPropValue(props, "Interval"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setSizeRangeMin(((int)DynProperty.getPropValue(props, "Minimal size")));
+				setSizeRangeMin((int)DynProperty.getPropValue(props, "Minimal size"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setSizeRangeMax(((int)DynProperty.getPropValue(props, "Maximal size")));
+				setSizeRangeMax((int)DynProperty.getPropValue(props, "Maximal size"));
 			}
 			catch (Exception)
 			{
 			}
 			try
 			{
-				setTradeProbability(((double)DynProperty.getPropValue(props, "Trade probability")));
+				setTradeProbability((double)DynProperty.getPropValue(props, "Trade probability"));
 			}
 			catch (Exception)
 			{

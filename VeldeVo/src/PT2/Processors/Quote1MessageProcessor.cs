@@ -49,7 +49,7 @@ namespace VeldeVo.PT2.Processors
 				// The symbol's length byte follows a three-byte prefix that is skipped.
 				offset += 3;
 
-				int length = ((int)(data[offset++]));
+				int length = (int)data[offset++];
 				System.String text = "";
 				int i;
 
@@ -132,13 +132,13 @@ namespace VeldeVo.PT2.Processors
 				}
 				msg.Open = valFloat;
 
-				length = ((int)(data[offset++]));
+				length = (int)data[offset++];
 				text = "";
 				for (i = 0; i < length; i++)
 					text += (char) data[offset++];
 				msg.Market = text;
 
-				length = ((int)(data[offset++]));
+				length = (int)data[offset++];
 				text = "";
 				for (i = 0; i < length; i++)
 					text += (char) data[offset++];
@@ -175,7 +175,7 @@ namespace VeldeVo.PT2.Processors
 
 				// Underlier is the last field, again a one-byte length followed by single-byte
 				// characters.
-				length = ((int)(data[offset++]));
+				length = (int)data[offset++];
 				text = "";
 				for (i = 0; i < length; i++)
 					text += (char) data[offset++];

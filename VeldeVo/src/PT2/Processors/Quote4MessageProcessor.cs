@@ -41,14 +41,14 @@ namespace VeldeVo.PT2.Processors
 
 			// Strings are a one-byte length followed by that many bytes, each widened to a char,
 			// so a string holds at most 255 characters.
-			int length = ((int)(data[offset++]));
+			int length = (int)data[offset++];
 			System.String text = "";
 			int i;
 			for (i = 0; i < length; i++)
 				text += (char) data[offset++];
 			msg.Symbol = text;
 
-			length = ((int)(data[offset++]));
+			length = (int)data[offset++];
 			text = "";
 			for (i = 0; i < length; i++)
 				text += (char) data[offset++];
