@@ -96,7 +96,7 @@ namespace VeldeVo.Emulator.Reports
                         largestLoss = row.Profit;
                 }
 
-                if ( row.ExecutionPrice == 10000 )
+                if ( row.ExecutionPrice == Const.VALUE_BUY )
                     longs++;
 
                 else

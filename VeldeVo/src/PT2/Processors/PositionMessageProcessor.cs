@@ -183,11 +183,11 @@ namespace VeldeVo.PT2.Processors
 
 			if(message.Amount>0)
 			{
-				message.OperationType = 10000;
+				message.OperationType = Const.VALUE_BUY;
 			}
 			else if(message.Amount<0)
 			{
-				message.OperationType = 10001;
+				message.OperationType = Const.VALUE_SELL;
 			}
 
 			Message [] msgs = new Message[1];

@@ -41,9 +41,9 @@ namespace VeldeVo.FX.Processors.Dialog
 		{
 			switch(oper)
 			{
-				case 10001:
+				case Const.VALUE_SELL:
 					return OrderDialog.ORDER_SELL;
-				case 10000:
+				case Const.VALUE_BUY:
 					return OrderDialog.ORDER_BUY;
 			}
 			return -1;
@@ -52,9 +52,9 @@ namespace VeldeVo.FX.Processors.Dialog
 		public static int BuySellFromFXToStd(int oper)
 		{
 			if(oper==OrderDialog.ORDER_BUY)
-				return 10000;
+				return Const.VALUE_BUY;
 			else
-				return 10001;
+				return Const.VALUE_SELL;
 
 		}
 
@@ -64,11 +64,11 @@ namespace VeldeVo.FX.Processors.Dialog
 			{
 				case OrderDialog.ORDER_MARKET:
 				case OrderDialog.ORDER_MARKET-1:
-					return 10031;
+					return Const.VALUE_MARKET;
 				case OrderDialog.ORDER_STOP:
-					return 10073;
+					return Const.VALUE_STOP;
 				case OrderDialog.ORDER_LIMIT:
-					return 10030;
+					return Const.VALUE_LIMIT;
 			}
 			return -1;
 		}
@@ -78,11 +78,11 @@ namespace VeldeVo.FX.Processors.Dialog
 			switch(durat)
 			{
 				case OrderDialog.VALIDITY_DO:
-					return 10011;
+					return Const.VALUE_DAY;
 				case OrderDialog.VALIDITY_GTC:
-					return 10008;
+					return Const.VALUE_GTC;
 				case OrderDialog.VALIDITY_IOC:
-					return 10010;
+					return Const.VALUE_IOC;
 			}
 			return -1;
 		}
@@ -98,40 +98,40 @@ namespace VeldeVo.FX.Processors.Dialog
 
 		public virtual void SetOrderType(int orderType)
 		{
-			if(orderType==10031)
+			if(orderType==Const.VALUE_MARKET)
 			{
 				this.orderType=OrderDialog.ORDER_MARKET;
 				boundTo="-1";
 				sRevocable=OrderDialog.ORDER_IRREVOCABLE;
 				isManual=OrderDialog.ORDER_NOT_MANUAL;
 			}
-			else if(orderType==10030)
+			else if(orderType==Const.VALUE_LIMIT)
 			{
 				this.orderType=OrderDialog.ORDER_LIMIT;
 				sRevocable=OrderDialog.ORDER_REVOCABLE;
 				isManual=OrderDialog.ORDER_NOT_MANUAL;
 			}
-			else if(orderType==10073)
+			else if(orderType==Const.VALUE_STOP)
 			{
 				this.orderType=OrderDialog.ORDER_STOP;
 				sRevocable=OrderDialog.ORDER_REVOCABLE;
 				isManual=OrderDialog.ORDER_NOT_MANUAL;
 			}
-			else if(orderType==10070)
+			else if(orderType==Const.VALUE_MANUAL)
 			{
 				this.orderType=OrderDialog.ORDER_MARKET;
 				boundTo="-1";
 				sRevocable=OrderDialog.ORDER_REVOCABLE;
 				isManual=OrderDialog.ORDER_MANUAL;
 			}
-			else if(orderType==10071)
+			else if(orderType==Const.VALUE_SLTP_LIMIT)
 			{
 				this.orderType=OrderDialog.ORDER_LIMIT;
 				sRevocable=OrderDialog.ORDER_REVOCABLE;
 				isManual=OrderDialog.ORDER_NOT_MANUAL;
 				isSLTP=true;
 			}
-			else if(orderType==10072)
+			else if(orderType==Const.VALUE_SLTP_STOP)
 			{
 				this.orderType=OrderDialog.ORDER_STOP;
 				sRevocable=OrderDialog.ORDER_REVOCABLE;
@@ -156,11 +156,11 @@ namespace VeldeVo.FX.Processors.Dialog
 
 		public virtual void SetOperation(int operation)
 		{
-			if(operation==10000)
+			if(operation==Const.VALUE_BUY)
 			{
 				sOperation=OrderDialog.ORDER_BUY;
 			}
-			else if(operation==10001 || operation==10002)
+			else if(operation==Const.VALUE_SELL || operation==Const.VALUE_SELLSHT)
 			{
 				sOperation=OrderDialog.ORDER_SELL;
 			}
@@ -176,15 +176,15 @@ namespace VeldeVo.FX.Processors.Dialog
 
 		public virtual void SetDuration(int duration)
 		{
-			if(duration==10011)
+			if(duration==Const.VALUE_DAY)
 			{
 				sDuration=OrderDialog.VALIDITY_DO;
 			}
-			else if(duration==10008)
+			else if(duration==Const.VALUE_GTC)
 			{
 				sDuration=OrderDialog.VALIDITY_GTC;
 			}
-			else if(duration==10010)
+			else if(duration==Const.VALUE_IOC)
 			{
 				sDuration=OrderDialog.VALIDITY_IOC;
 			}

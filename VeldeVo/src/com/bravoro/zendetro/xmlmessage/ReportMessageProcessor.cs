@@ -83,7 +83,7 @@ namespace com.bravoro.zendetro.xmlmessage
         if (xml.Data != null)
         {
 
-           m.OrderType = 10031;
+           m.OrderType = Const.VALUE_MARKET;
         
            try
            {
