@@ -13,7 +13,7 @@ namespace VeldeVo.FX.Processors
 
       public override int MessageCode
       {
-         get { return 19; }
+         get { return Message.CODE_CONFIRM_ORDER_CREATE; }
       }
   }
 }

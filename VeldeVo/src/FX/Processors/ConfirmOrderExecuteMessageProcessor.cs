@@ -15,7 +15,7 @@ namespace VeldeVo.FX.Processors
 
         public override int MessageCode
         {
-            get { return 20; }
+            get { return com.bravoro.zendetro.message.Message.CODE_ORDER_EXECUTE; }
         }
 
         #endregion

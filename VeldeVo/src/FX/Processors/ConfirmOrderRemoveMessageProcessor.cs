@@ -16,7 +16,7 @@ namespace VeldeVo.FX.Processors
 		{
 			get
 			{
-				return 26;
+				return Message.CODE_CANCEL_ORDER;
 			}
 		}
 
@@ -27,7 +27,7 @@ namespace VeldeVo.FX.Processors
 				return base.processMessage(data);
 			}
 			com.bravoro.zendetro.message.OrderDialogMessage message = new com.bravoro.zendetro.message.OrderDialogMessage();
-			((com.bravoro.zendetro.message.Message) message).Code = 26;
+			((com.bravoro.zendetro.message.Message) message).Code = Message.CODE_CANCEL_ORDER;
 			message.DialogId = ConvertUtil.convertBytesToInt(data, FOffset);
 			message.OrderId = ConvertUtil.convertBytesToInt(data, 4 + FOffset).ToString();
 			message.Price = ConvertUtil.convertBytesToFloat(data, 8 + FOffset);

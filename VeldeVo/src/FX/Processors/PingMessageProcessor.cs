@@ -12,7 +12,7 @@ namespace VeldeVo.FX.Processors
         public override Message[] processMessage(byte[] message)
         {
             PingFxMessage pingMessage = new PingFxMessage();
-            ((Message)pingMessage).Code = 10;
+            ((Message)pingMessage).Code = Message.CODE_PING_FX;
             return new Message[] { pingMessage };
         }
     }

@@ -14,7 +14,7 @@ namespace VeldeVo.FX.Processors
         {
             get
             {
-                return 25;
+                return Message.CODE_POSTPONE_ORDER_EXECUTE;
             }
         }
     }

@@ -11,7 +11,7 @@ namespace VeldeVo.FX.Processors
 		{}
 		public override int MessageCode {
 			get {
-				return 23;
+				return com.bravoro.zendetro.message.Message.CODE_REFUSE_ORDER_CREATE;
 			}
 		}
 	}

@@ -8,6 +8,6 @@ namespace VeldeVo.FX.Processors
         {
         }
 
-        public override int MessageCode { get { return 24; } }
+        public override int MessageCode { get { return com.bravoro.zendetro.message.Message.CODE_REFUSE_ORDER_EXECUTE; } }
     }
 }

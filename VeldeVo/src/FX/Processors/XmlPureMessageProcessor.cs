@@ -19,7 +19,7 @@ namespace VeldeVo.FX.Processors
 		{
 			XMLMessage xmlMessage=new XMLMessage();
 			xmlMessage.XMLText=System.Text.Encoding.UTF8.GetString(message,4,message.Length-4);
-			xmlMessage.Code=3;
+			xmlMessage.Code=Message.CODE_XML;
 			return new Message[]{xmlMessage};
 		}
 		#endregion

@@ -11,7 +11,7 @@ namespace VeldeVo.PT2.Processors
         {
             get
             {
-                return 37;
+                return Message.CODE_CONFIRM_ORDER_EXECUTED;
             }
         }
     }

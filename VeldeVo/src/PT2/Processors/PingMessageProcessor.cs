@@ -26,7 +26,7 @@ namespace VeldeVo.PT2.Processors
 		{
 			PingMessage pingMessage = new PingMessage();
 
-			pingMessage.Code=255;
+			pingMessage.Code=Message.CODE_PING;
 			return  new Message[]{pingMessage};
 		}
 

@@ -58,9 +58,9 @@ namespace VeldeVo.FX.Processors.Dialog
                 Message response = FResponseMessage;
                 // Code 35 means refused, codes 26 or 20 mean accepted; anything else after the
                 // timeout reports a time out, all under error code 29.
-                if (response != null && response.Code == 35)
+                if (response != null && response.Code == Message.CODE_REFUSE_CANCEL_ORDER)
                     result = String.Format("<error code=\"29\">{0}</error>", "Refused");
-                else if (response != null && (response.Code == 26 || response.Code == 20))
+                else if (response != null && (response.Code == Message.CODE_CANCEL_ORDER || response.Code == Message.CODE_ORDER_EXECUTE))
                     result = "<error code=\"29\">Accepted</error>";
                 else
                     result = "<error code=\"29\">Time out.</error>";
