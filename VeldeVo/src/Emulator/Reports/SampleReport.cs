@@ -279,9 +279,9 @@ namespace VeldeVo.Emulator.Reports
             }
         }
 
-        public void AddRow(int execPrice, double balance, double avrg)
+        public void AddRow(int buySell, double balance, double profit)
         {
-            reportHistory.Add(new SampleReportRows(execPrice, balance, avrg));
+            reportHistory.Add(new SampleReportRows(buySell, balance, profit));
         }
     }
 }

@@ -12,12 +12,12 @@ namespace VeldeVo.Emulator.Reports
         internal readonly double Balance;
         internal readonly double Profit;
 
-        internal SampleReportRows(int execPrice, double balance, double avrg)
+        internal SampleReportRows(int buySell, double balance, double profit)
             : base(String.Empty, DateTime.Now)
         {
-            ExecutionPrice = execPrice;
+            ExecutionPrice = buySell;
             Balance = balance;
-            Profit = avrg;
+            Profit = profit;
         }
     }
 
