@@ -24,13 +24,13 @@ namespace Vendor
 				case "EMULATOR":
 					// The port picks the stream kind: 1 for quotes, 7 for orders and 4 for
 					// history.
-					Hashtable temp_ht = TradeServerEmulator.Instance.GetLoginParameters(port);
+					Hashtable parameters = TradeServerEmulator.Instance.GetLoginParameters(port);
 					// The address, password and SSL entries are removed, so the returned settings
 					// never carry them even though the emulator's table does.
-					temp_ht.Remove("address");
-					temp_ht.Remove("password");
-					temp_ht.Remove("useSSL");
-					return temp_ht;
+					parameters.Remove("address");
+					parameters.Remove("password");
+					parameters.Remove("useSSL");
+					return parameters;
 			}
 			return null;
 		}
