@@ -348,7 +348,7 @@ namespace VeldeVo
 
         public bool Connect(Hashtable parameters)
         {
-            bool flag = false;
+            bool started = false;
 
             lock (this)
             {
@@ -366,16 +366,16 @@ namespace VeldeVo
                     _continue = true;
                     thread.IsBackground = true;
                     thread.Start();
-                    flag = true;
+                    started = true;
                 }
             }
 
-            if ((flag) && (fConnected != null))
+            if ((started) && (fConnected != null))
             {
                 fConnected(this);
             }
 
-            return flag;
+            return started;
         }
 
         public bool Connected
@@ -385,7 +385,7 @@ namespace VeldeVo
 
         public void Disconnect()
         {
-            bool flag = false;
+            bool stopped = false;
 
             lock (this)
             {
@@ -393,11 +393,11 @@ namespace VeldeVo
                 {
                     IsContinue = false;
                     thread = null;
-                    flag = true;
+                    stopped = true;
                 }
             }
 
-            if ((flag) && (fDisconnect != null))
+            if ((stopped) && (fDisconnect != null))
             {
                 fDisconnect(this);
             }

@@ -19,12 +19,12 @@ namespace VeldeVo.FX.Processors
             offset++;
             message.BrokerPin = ConvertUtil.convertBytesToInt(data, offset).ToString();
             offset += 4;
-            int num = 0;
+            int instrumentId = 0;
             if (data.Length > offset + 1)
-                num = ConvertUtil.convertBytesToInt(data, offset);
+                instrumentId = ConvertUtil.convertBytesToInt(data, offset);
             else
-                num = data[offset];
-            message.Symbol = ((IMsgDecoder)ParentDecoder).GetSymbolById(num);
+                instrumentId = data[offset];
+            message.Symbol = ((IMsgDecoder)ParentDecoder).GetSymbolById(instrumentId);
             return new Message[] { message };
         }
     }
