@@ -517,18 +517,18 @@ namespace VeldeVo.PT2.Components
 		{
 			ArrayList props = new ArrayList();
 			props.Add(new DynProperty("Start price", (double) 1, PROP_DECIMAL, "General"));
-			props.Add(new DynProperty("Volatility", (double) 0.005, PROP_DECIMAL, "General"));
-			props.Add(new DynProperty("Up Deviation", (double) 2.5, PROP_DECIMAL, "General"));
-			props.Add(new DynProperty("Down Deviation", (double) 0.9999, PROP_DECIMAL, "General"));
-			props.Add(new DynProperty("Delta", (double) 0.0001, PROP_DECIMAL, "General"));
+			props.Add(new DynProperty("Volatility", 0.005, PROP_DECIMAL, "General"));
+			props.Add(new DynProperty("Up Deviation", 2.5, PROP_DECIMAL, "General"));
+			props.Add(new DynProperty("Down Deviation", 0.9999, PROP_DECIMAL, "General"));
+			props.Add(new DynProperty("Delta", 0.0001, PROP_DECIMAL, "General"));
 			props.Add(new DynProperty("Spread", 3, PROP_INT, "General"));
 			props.Add(new DynProperty("Fixed spread", false, PROP_BOOLEAN, "General"));
-			props.Add(new DynProperty("Contract size", (int) 1, PROP_INT, "General"));
-			props.Add(new DynProperty("Point size", (int) 4, PROP_INT, "General"));
+			props.Add(new DynProperty("Contract size", 1, PROP_INT, "General"));
+			props.Add(new DynProperty("Point size", 4, PROP_INT, "General"));
 			props.Add(new DynProperty("Interval", (double) 10, PROP_DECIMAL, "General"));
-			props.Add(new DynProperty("Minimal size", (int) 1, PROP_INT, "General"));
-			props.Add(new DynProperty("Maximal size", (int) 1000, PROP_INT, "General"));
-			props.Add(new DynProperty("Trade probability", (double) 0.5, PROP_DECIMAL, "General"));
+			props.Add(new DynProperty("Minimal size", 1, PROP_INT, "General"));
+			props.Add(new DynProperty("Maximal size", 1000, PROP_INT, "General"));
+			props.Add(new DynProperty("Trade probability", 0.5, PROP_DECIMAL, "General"));
 			return props;
 		}
 
