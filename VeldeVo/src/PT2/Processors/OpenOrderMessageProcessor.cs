@@ -22,238 +22,238 @@ namespace VeldeVo.PT2.Processors
         {
             com.bravoro.zendetro.message.OpenOrderMessage m_OpenOrderMessage= new com.bravoro.zendetro.message.OpenOrderMessage();
             int  count=0;
-            int length=3;
-            int length1=0;
+            int offset=3;
+            int length=0;
             String str="";
             //skip message id, message sequence number
-             length1 = buffer[length];
-                ++length;
+             length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.Account = str;
 
-            m_OpenOrderMessage.Acknowledged= !(buffer[length++] == 0);
+            m_OpenOrderMessage.Acknowledged= !(buffer[offset++] == 0);
 
-            int a=0;
+            int valInt=0;
             unsafe
             {
-                int* b=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)b) + count) = buffer[length++];
+                    *(((byte*)p_valInt) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.BuySell = a;
+            m_OpenOrderMessage.BuySell = valInt;
             unsafe
             {
-                int* b=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)b) + count) = buffer[length++];
+                    *(((byte*)p_valInt) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.Capacity = a;
-            length1 = buffer[length];
-                ++length;
+            m_OpenOrderMessage.Capacity = valInt;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.CurrentEvent = str;
-            length1 = buffer[length];
-                ++length;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.Date = str;
-            float f1=0;
+            float valFloat=0;
             unsafe
             {
-                float* f2=&f1;
+                float* p_valFloat=&valFloat;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)f2) + count) = buffer[length++];
+                    *(((byte*)p_valFloat) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.DiscPrice = f1;
+            m_OpenOrderMessage.DiscPrice = valFloat;
 
             unsafe
             {
-                int* b=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)b) + count) = buffer[length++];
+                    *(((byte*)p_valInt) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.DisplayQuantity = a;
+            m_OpenOrderMessage.DisplayQuantity = valInt;
             
-            length1 = buffer[length];
-                ++length;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.OrderNumber = str;
             unsafe
             {
-                int* b=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)b) + count) = buffer[length++];  
+                    *(((byte*)p_valInt) + count) = buffer[offset++];  
                 }
             }
-            m_OpenOrderMessage.OrderType = a;
-            length1 = buffer[length];
-                ++length;
+            m_OpenOrderMessage.OrderType = valInt;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.PrefMMID = str;
             unsafe
             {
-                float* f2=&f1;
+                float* p_valFloat=&valFloat;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)f2) + count) = buffer[length++];
+                    *(((byte*)p_valFloat) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.Price = f1;
+            m_OpenOrderMessage.Price = valFloat;
 
             unsafe
             {
-                int* b=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)b) + count) = buffer[length++];
+                    *(((byte*)p_valInt) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.Quantity= a;
+            m_OpenOrderMessage.Quantity= valInt;
             
-            length1 = buffer[length];
-                ++length;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.RemoteID = str;
-            m_OpenOrderMessage.Replaceable= !(buffer[length++] == 0);
-            length1 = buffer[length];
-                ++length;
+            m_OpenOrderMessage.Replaceable= !(buffer[offset++] == 0);
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));                    offset++;
                 }
             m_OpenOrderMessage.Route = str;
-            a=0;
+            valInt=0;
             
             unsafe
             {
-                int* ft=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)ft) + count) = buffer[length++];
+                    *(((byte*)p_valInt) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.SharesFilled = a;
-            a=0;
+            m_OpenOrderMessage.SharesFilled = valInt;
+            valInt=0;
             unsafe
             {
-                float* f2=&f1;
+                float* p_valFloat=&valFloat;
                 for (count = 0; count < 4; count++)
                 {
-                    *(((byte*)f2) + count) = buffer[length++];
+                    *(((byte*)p_valFloat) + count) = buffer[offset++];
                     
                 }
             }
-            m_OpenOrderMessage.StopLimit = f1;
-            length1 = buffer[length];
-                ++length;
+            m_OpenOrderMessage.StopLimit = valFloat;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.Symbol = str;
-            length1 = buffer[length];
-                ++length;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
             m_OpenOrderMessage.Time  = str;
             
-            long l1=0;
+            long valLong=0;
             unsafe
             {
-                long* l2=&l1;
+                long* p_valLong=&valLong;
                 for (count = 0; count < 8; count++)
                 {
-                    *(((byte*)l2) + count) = buffer[length++];
+                    *(((byte*)p_valLong) + count) = buffer[offset++];
                 }
             }
-            m_OpenOrderMessage.UTCDateTime = new DateTime(l1);
-            a=0;
+            m_OpenOrderMessage.UTCDateTime = new DateTime(valLong);
+            valInt=0;
             unsafe
             {
-                int* b=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++)
                 {
 
-                    *(((byte*)b) + count) = buffer[length++];
+                    *(((byte*)p_valInt) + count) = buffer[offset++];
 
                 }
             }
-            m_OpenOrderMessage.TimeInForce = a;
-            length1 = buffer[length];
-                ++length;
+            m_OpenOrderMessage.TimeInForce = valInt;
+            length = buffer[offset];
+                ++offset;
                 str = "";
-                for (count = 0; count < length1; count++)
+                for (count = 0; count < length; count++)
                 {
-                    str=str + ((char) (buffer[length] + '\0'));
-                    length++;
+                    str=str + ((char) (buffer[offset] + '\0'));
+                    offset++;
                 }
                 m_OpenOrderMessage.Token= str;
-            length1 = buffer[length];
-            ++length;
+            length = buffer[offset];
+            ++offset;
             str = "";
-            for (count = 0; count < length1; count++)
+            for (count = 0; count < length; count++)
             {
-                str=str + ((char) (buffer[length] + '\0'));
-                length++;
+                str=str + ((char) (buffer[offset] + '\0'));
+                offset++;
             }
             m_OpenOrderMessage.TraderID= str;
-            a=0;
+            valInt=0;
             unsafe
             {
-                int* b=&a;
+                int* p_valInt=&valInt;
                 for (count = 0; count < 4; count++) 
                 {
                 
-                    *(((byte*)b) + count) = buffer[length++];
+                    *(((byte*)p_valInt) + count) = buffer[offset++];
                 
                 }
             }
-            m_OpenOrderMessage.VolumeType= a;
+            m_OpenOrderMessage.VolumeType= valInt;
             m_OpenOrderMessage.Active = true;
             return new com.bravoro.zendetro.message.Message[]{m_OpenOrderMessage};
         }
