@@ -622,27 +622,27 @@ namespace VeldeVo.Emulator
             return result;
         }
 
-        private double ComputeEventTotalLoss(Hashtable m)
+        private double ComputeEventTotalLoss(Hashtable position)
         {
-            return ComputeProfit(m, EventParams.All);
+            return ComputeProfit(position, EventParams.All);
         }
 
-        private double ComputeProfit(Hashtable m, EventParams f)
+        private double ComputeProfit(Hashtable position, EventParams parts)
         {
             double profit = 0.0;
-            string symbol = (string)m["bstrSymbol"];
+            string symbol = (string)position["bstrSymbol"];
             QuoteMessage lastQuote = GetLastQuote(symbol);
             if (lastQuote != null)
             {
-                double openPrice = (double)m["OrderOpenPrice"];
-                bool isBuy = (int)m["lBuySell"] == Const.VALUE_BUY;
+                double openPrice = (double)position["OrderOpenPrice"];
+                bool isBuy = (int)position["lBuySell"] == Const.VALUE_BUY;
                 double currentPrice = isBuy ? lastQuote.cBid : lastQuote.cAsk;
-                double volume = (double)m["lVolume"];
-                if (((byte)f & 1) == 1)
+                double volume = (double)position["lVolume"];
+                if (((byte)parts & 1) == 1)
                 {
                     profit += ((isBuy ? (currentPrice - openPrice) : (openPrice - currentPrice)) * volume * GetMultiplier(symbol));
                 }
-                if (((byte)f & 2) == 2)
+                if (((byte)parts & 2) == 2)
                 {
                     profit -= (currentAccount.isFixedCommission() ? currentAccount.getCommission() : (currentAccount.getCommission() * volume));
                 }
