@@ -188,14 +188,14 @@ namespace VeldeVo.FX
             {
                 switch (msgs[mIx].Code)
                 {
-                    case 1:
-                    case 102:
-                    case 103:
-                    case 104:
+                    case Message.CODE_QUOTE:
+                    case Message.CODE_QUOTE2:
+                    case Message.CODE_QUOTE3:
+                    case Message.CODE_QUOTE4:
                         if ((Mode & 1) > 0)
                             NotifyListeners(msgs[mIx]);
                         break;
-                    case 2:
+                    case Message.CODE_INSTRUMENT:
                         String symbol = ((InstrumentMessage)msgs[mIx]).Name;
                         instruments[symbol] = msgs[mIx];
                         lock (pendingSubscriptions)
@@ -208,7 +208,7 @@ namespace VeldeVo.FX
                         if ((Mode & 2) > 0)
                             NotifyListeners(msgs[mIx]);
                         break;
-                    case 3:
+                    case Message.CODE_XML:
                         if ((Mode & 2) > 0)
                         {
                             ArrayList list = new ArrayList();
@@ -221,9 +221,9 @@ namespace VeldeVo.FX
                                 NotifyListeners(msgs[mIx]);
                         }
                         break;
-                    case 10:
+                    case Message.CODE_PING_FX:
                         break;
-                    case 255:
+                    case Message.CODE_PING:
                         HandleLogon((PingMessage)msgs[mIx]);
                         break;
                     default:
