@@ -103,38 +103,38 @@ namespace VeldeVo.PT2
               {
                  switch ( msgs[mIx].Code )
                  {
-                    case 1:
-                    case 102:
-                    case 103:
-                    case 104:
+                    case Message.CODE_QUOTE:
+                    case Message.CODE_QUOTE2:
+                    case Message.CODE_QUOTE3:
+                    case Message.CODE_QUOTE4:
                        {
                           if ( ( Mode & 1 ) > 0 )
                              NotifyListeners( msgs[mIx] );
                        }
                        break;
-                    case 2:
-                    case 4:
-                    case 6:
-                    case 7:
-                    case 16:
-                    case 17:
-                    case 20:
-                    case 21:
-                    case 27:
-                    case 31:
-                    case 34:
-                    case 36:
-                    case 37:
-                    case 41:
-                    case 44:
-                    case 105:
-                    case 106:
+                    case Message.CODE_INSTRUMENT:
+                    case Message.CODE_PRICEREQUEST:
+                    case Message.CODE_LOCKDIALOG:
+                    case Message.CODE_NEWDIALOGCREATED:
+                    case Message.CODE_CLOSEDIALOG:
+                    case Message.CODE_OPENPOSITION:
+                    case Message.CODE_ORDER_EXECUTE:
+                    case Message.CODE_LOCKUSER:
+                    case Message.CODE_OPENORDER:
+                    case Message.CODE_INSTRUMENT_TYPE:
+                    case Message.CODE_REMOVE_ORDER:
+                    case Message.CODE_ORDER_EXECUTE_REQUEST:
+                    case Message.CODE_CONFIRM_ORDER_EXECUTED:
+                    case Message.CODE_USER_GROUP:
+                    case Message.CODE_ACCOUNTSTATUS:
+                    case Message.CODE_ROUTE:
+                    case Message.CODE_ORDER_HISTORY:
                        {
                           if ( ( Mode & 2 ) > 0 )
                              NotifyListeners( msgs[mIx] );
                        }
                        break;
-                    case 3:
+                    case Message.CODE_XML:
                        {
                           if ( ( Mode & 2 ) > 0 )
                           {
@@ -151,7 +151,7 @@ namespace VeldeVo.PT2
                           }
                        }
                        break;
-                    case 255:
+                    case Message.CODE_PING:
                        {
                           HandleLogon( (PingMessage)msgs[ mIx ] );
                        }

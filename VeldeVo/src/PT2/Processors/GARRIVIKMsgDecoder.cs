@@ -12,29 +12,29 @@ namespace VeldeVo.PT2.Processors
         private Hashtable deffMessage = new Hashtable();
         public GARRIVIKMsgDecoder()
 		{
-			processors[255] = new PingMessageProcessor();
-			processors[1] = new Quote1MessageProcessor();
-			processors[102] = new Quote2MessageProcessor();
-			processors[103] = new Quote3MessageProcessor();
-			processors[104] = new Quote4MessageProcessor();
-			processors[2] = new InstrumentMessageProcessor();
-			processors[31] = new InstrumentTypeMessageProcessor();
-			processors[27] = new OpenOrderMessageProcessor();
-			processors[17] = new PositionMessageProcessor();
-			processors[41] = new UserGroupMessageProcessor();
-			processors[44] = new AccountStatusMessageProcessor();
-			processors[34] = new RemoveOrderMessageProcessor();
-			processors[105] = new RouteMessageProcessor();
-			processors[20] = new OrderExecuteMessageProcessor();
-			processors[21] = new LockUserMessageProcessor(null);
-			processors[6] = new DialogLockedMessageProcessor(null);
-			processors[16] = new DialogClosedMessageProcessor(null);
-			processors[7] = new DialogCreatedMessageProcessor(null);
-			processors[4] = new PriceRequestMessageProcessor(null);
-			processors[36] = new OrderExecuteRequestMessageProcessor(null);
-            processors[37] = new ConfirmOrderExecuteMessageProcessorPT2(null);
-			processors[106] = new OrderHistoryMessageProcessor();
-			processors[3] = new XmlPureMessageProcessor();
+			processors[Message.CODE_PING] = new PingMessageProcessor();
+			processors[Message.CODE_QUOTE] = new Quote1MessageProcessor();
+			processors[Message.CODE_QUOTE2] = new Quote2MessageProcessor();
+			processors[Message.CODE_QUOTE3] = new Quote3MessageProcessor();
+			processors[Message.CODE_QUOTE4] = new Quote4MessageProcessor();
+			processors[Message.CODE_INSTRUMENT] = new InstrumentMessageProcessor();
+			processors[Message.CODE_INSTRUMENT_TYPE] = new InstrumentTypeMessageProcessor();
+			processors[Message.CODE_OPENORDER] = new OpenOrderMessageProcessor();
+			processors[Message.CODE_OPENPOSITION] = new PositionMessageProcessor();
+			processors[Message.CODE_USER_GROUP] = new UserGroupMessageProcessor();
+			processors[Message.CODE_ACCOUNTSTATUS] = new AccountStatusMessageProcessor();
+			processors[Message.CODE_REMOVE_ORDER] = new RemoveOrderMessageProcessor();
+			processors[Message.CODE_ROUTE] = new RouteMessageProcessor();
+			processors[Message.CODE_ORDER_EXECUTE] = new OrderExecuteMessageProcessor();
+			processors[Message.CODE_LOCKUSER] = new LockUserMessageProcessor(null);
+			processors[Message.CODE_LOCKDIALOG] = new DialogLockedMessageProcessor(null);
+			processors[Message.CODE_CLOSEDIALOG] = new DialogClosedMessageProcessor(null);
+			processors[Message.CODE_NEWDIALOGCREATED] = new DialogCreatedMessageProcessor(null);
+			processors[Message.CODE_PRICEREQUEST] = new PriceRequestMessageProcessor(null);
+			processors[Message.CODE_ORDER_EXECUTE_REQUEST] = new OrderExecuteRequestMessageProcessor(null);
+            processors[Message.CODE_CONFIRM_ORDER_EXECUTED] = new ConfirmOrderExecuteMessageProcessorPT2(null);
+			processors[Message.CODE_ORDER_HISTORY] = new OrderHistoryMessageProcessor();
+			processors[Message.CODE_XML] = new XmlPureMessageProcessor();
 		}
 
         public Message[] Decode(byte[] msg)
