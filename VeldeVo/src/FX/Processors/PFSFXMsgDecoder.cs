@@ -19,47 +19,47 @@ namespace VeldeVo.FX.Processors
         public PFSFXMsgDecoder()
         {
            
-            typesMap[255] = new VeldeVo.PT2.Processors.PingMessageProcessor();
+            typesMap[Message.CODE_PING] = new VeldeVo.PT2.Processors.PingMessageProcessor();
 
-            typesMap[1] = new Quote1MessageProcessor(this);
+            typesMap[Message.CODE_QUOTE] = new Quote1MessageProcessor(this);
 
-            typesMap[102] = new VeldeVo.PT2.Processors.Quote2MessageProcessor();
-            typesMap[103] = new VeldeVo.PT2.Processors.Quote3MessageProcessor();
-            typesMap[104] = new VeldeVo.PT2.Processors.Quote4MessageProcessor();
+            typesMap[Message.CODE_QUOTE2] = new VeldeVo.PT2.Processors.Quote2MessageProcessor();
+            typesMap[Message.CODE_QUOTE3] = new VeldeVo.PT2.Processors.Quote3MessageProcessor();
+            typesMap[Message.CODE_QUOTE4] = new VeldeVo.PT2.Processors.Quote4MessageProcessor();
 
-            typesMap[31] = new InstrumentTypeMessageProcessor(this);
-            typesMap[2] = new InstrumentMessageProcessor(this);
+            typesMap[Message.CODE_INSTRUMENT_TYPE] = new InstrumentTypeMessageProcessor(this);
+            typesMap[Message.CODE_INSTRUMENT] = new InstrumentMessageProcessor(this);
             
-            typesMap[28] = new BalanceMessageProcessor(this);
-            typesMap[3] = new XmlPureMessageProcessor(this);
-            typesMap[27] = new OpenOrderMessageProcessor(this);
-            typesMap[17] = new PositionMessageProcessor(this);
-            typesMap[5] = new DialogProposePriceMessageProcessor(this);
+            typesMap[Message.CODE_BALANCE] = new BalanceMessageProcessor(this);
+            typesMap[Message.CODE_XML] = new XmlPureMessageProcessor(this);
+            typesMap[Message.CODE_OPENORDER] = new OpenOrderMessageProcessor(this);
+            typesMap[Message.CODE_OPENPOSITION] = new PositionMessageProcessor(this);
+            typesMap[Message.CODE_PROPOSEPRICE] = new DialogProposePriceMessageProcessor(this);
 
-            typesMap[20] = new ConfirmOrderExecuteMessageProcessor(this);
-            typesMap[25] = new PostponeOrderExecuteMessageProcessor(this);
-            typesMap[19] = new ConfirmOrderCreateMessageProcessor(this);
-            typesMap[26] = new ConfirmOrderRemoveMessageProcessor(this);
-            typesMap[24] = new RefuseOrderExecuteMessageProcessor(this);
-            typesMap[23] = new RefuseOrderCreateMessageProcessor(this);
-            typesMap[18] = new ClosePositionMessageProcessor(this);
+            typesMap[Message.CODE_ORDER_EXECUTE] = new ConfirmOrderExecuteMessageProcessor(this);
+            typesMap[Message.CODE_POSTPONE_ORDER_EXECUTE] = new PostponeOrderExecuteMessageProcessor(this);
+            typesMap[Message.CODE_CONFIRM_ORDER_CREATE] = new ConfirmOrderCreateMessageProcessor(this);
+            typesMap[Message.CODE_CANCEL_ORDER] = new ConfirmOrderRemoveMessageProcessor(this);
+            typesMap[Message.CODE_REFUSE_ORDER_EXECUTE] = new RefuseOrderExecuteMessageProcessor(this);
+            typesMap[Message.CODE_REFUSE_ORDER_CREATE] = new RefuseOrderCreateMessageProcessor(this);
+            typesMap[Message.CODE_CLOSEPOSITION] = new ClosePositionMessageProcessor(this);
 
-            typesMap[10] = new PingMessageProcessor(this);
-            typesMap[14] = new UserStatusMessageProcessor(this);
-            typesMap[33] = new ConnectionIdMessageProcessor(this);
-            typesMap[21] = new LockUserMessageProcessor(this); 
-            typesMap[7] = new DialogCreatedMessageProcessor(this);
-            typesMap[4] = new PriceRequestMessageProcessor(this);
-            typesMap[16] = new DialogClosedMessageProcessor(this);
-            typesMap[6] = new DialogLockedMessageProcessor(this);
-            typesMap[22] = new LockInstrumentMessageProcessor(this); 
-            typesMap[8] = new HoldInstrumentMessageProcessor(this);
-            typesMap[34] = new RemoveOrderMessageProcessor(this);
-            typesMap[35] = new RefuseOrderCancelMessageProcessor(this);
-            typesMap[36] = new OrderExecuteRequestMessageProcessor(this);
+            typesMap[Message.CODE_PING_FX] = new PingMessageProcessor(this);
+            typesMap[Message.CODE_USERSTATUS] = new UserStatusMessageProcessor(this);
+            typesMap[Message.CODE_CONNECTION_ID] = new ConnectionIdMessageProcessor(this);
+            typesMap[Message.CODE_LOCKUSER] = new LockUserMessageProcessor(this); 
+            typesMap[Message.CODE_NEWDIALOGCREATED] = new DialogCreatedMessageProcessor(this);
+            typesMap[Message.CODE_PRICEREQUEST] = new PriceRequestMessageProcessor(this);
+            typesMap[Message.CODE_CLOSEDIALOG] = new DialogClosedMessageProcessor(this);
+            typesMap[Message.CODE_LOCKDIALOG] = new DialogLockedMessageProcessor(this);
+            typesMap[Message.CODE_LOCKINSTRUMENT] = new LockInstrumentMessageProcessor(this); 
+            typesMap[Message.CODE_HOLDINSTRUMENT] = new HoldInstrumentMessageProcessor(this);
+            typesMap[Message.CODE_REMOVE_ORDER] = new RemoveOrderMessageProcessor(this);
+            typesMap[Message.CODE_REFUSE_CANCEL_ORDER] = new RefuseOrderCancelMessageProcessor(this);
+            typesMap[Message.CODE_ORDER_EXECUTE_REQUEST] = new OrderExecuteRequestMessageProcessor(this);
 
-            typesMap[105] = new VeldeVo.PT2.Processors.RouteMessageProcessor();
-            typesMap[41] = new VeldeVo.PT2.Processors.UserGroupMessageProcessor();
+            typesMap[Message.CODE_ROUTE] = new VeldeVo.PT2.Processors.RouteMessageProcessor();
+            typesMap[Message.CODE_USER_GROUP] = new VeldeVo.PT2.Processors.UserGroupMessageProcessor();
 
         }
 
