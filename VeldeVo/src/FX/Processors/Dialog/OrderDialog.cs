@@ -367,8 +367,8 @@ namespace VeldeVo.FX.Processors.Dialog
 				case MessageType.MSG_CODE_PLACED_ORDER:
 				case MessageType.MSG_CODE_PROPOSE_VOLUME_REMOVE:
 				case MessageType.MSG_CODE_PLACED_ORDER_REMOVE:
-				case 32:
-				case 33:
+				case MessageType.MSG_CODE_CONFIRM_DIALOG_CANCEL:
+				case Message.CODE_CONNECTION_ID:
 					break;
 
 			}
