@@ -137,9 +137,7 @@ namespace VeldeVo
                 return message;
             }
             
-            InstrumentMessage cachedMessage = fItsContainer.GetInstrumentMessage(symbol);
-            
-            return cachedMessage;
+            return fItsContainer.GetInstrumentMessage(symbol);
         }
 
         private void threadSubscribe(object param)

@@ -26,9 +26,7 @@ namespace com.bravoro.zendetro.client
                 if(iconStream == null)      return null;
 
                 // The stream is not disposed; the icon may still read from it.
-                Icon ic = new Icon(iconStream);
-
-                return ic;
+                return new Icon(iconStream);
             }
             catch (Exception e)
             {
@@ -52,9 +50,7 @@ namespace com.bravoro.zendetro.client
 			
                 if(iconStream == null)      return null;
 
-                Bitmap bmp = new Bitmap(iconStream);
-
-                return bmp;
+                return new Bitmap(iconStream);
             }
             catch (Exception e)
             {

@@ -104,8 +104,7 @@ namespace VeldeVo.Emulator
 
         private ArrayList LoadHistoryFromFile(System.IO.FileStream fs, int count, int type, long fromTime)
         {
-            ArrayList history = new ArrayList();
-            return history;
+            return new ArrayList();
         }
 
         private string GetTempFileName()

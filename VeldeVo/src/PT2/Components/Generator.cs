@@ -182,8 +182,7 @@ namespace VeldeVo.PT2.Components
 			// A new Random per call is seeded from the clock, so rapid calls can return identical
 			// values.
 			Random r = new Random();
-			double d = min + (max - min) * r.NextDouble();
-			return d;
+			return min + (max - min) * r.NextDouble();
 		}
 
 		private double randomizeSign()
