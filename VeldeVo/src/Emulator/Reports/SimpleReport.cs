@@ -16,13 +16,13 @@ namespace VeldeVo.Emulator.Reports
             internal readonly double Balance;
 
             /// <summary>
-            /// The type argument is stored as the position ID; the owner is always the demo user
+            /// The owner is always the demo user
             /// and the time is the moment of creation.
             /// </summary>
-            internal POSProfitReportItem(int type, double profit, double balance)
+            internal POSProfitReportItem(int positionId, double profit, double balance)
                 : base(com.bravoro.zendetro.TestApplication.DemoUser, DateTime.Now)
             {
-                PositionID = type;
+                PositionID = positionId;
                 Profit = profit;
                 Balance = balance;
             }
