@@ -705,11 +705,11 @@ namespace VeldeVo.Emulator
             QuoteMessage lastQuote = GetLastQuote((string)hashtable["bstrSymbol"]);
             if (lastQuote == null)
             {
-                return "NO_QUOTES_";
+                return VendorConstants.NoQuotes;
             }
             if (lastQuote.cSize == 0)
             {
-                return "VOLUME_IS_NULL_";
+                return VendorConstants.VolumeIsNull;
             }
             double closePrice = 0.0;
             int buySell = (int)hashtable["lBuySell"];
@@ -782,14 +782,14 @@ namespace VeldeVo.Emulator
                 SendMessage(Message.CODE_ORDER_HISTORY, deletedOrders[orderId]);
                 return orderId.ToString();
             }
-            return "ORDER_DOES_NOT_EXISTS_";
+            return VendorConstants.OrderDoesNotExists;
         }
 
         private string CancelOrder(com.bravoro.zendetro.cache.Account account, object symbol)
         {
             if (account == null)
             {
-                return "ORDER_DOES_NOT_EXISTS_";
+                return VendorConstants.OrderDoesNotExists;
             }
             BlockDataTransfer(true);
             bool flag = false;
@@ -814,7 +814,7 @@ namespace VeldeVo.Emulator
             BlockDataTransfer(false);
             if (!flag)
             {
-                return "ORDER_DOES_NOT_EXISTS_";
+                return VendorConstants.OrderDoesNotExists;
             }
             return "<accepted/>";
         }
@@ -930,7 +930,7 @@ namespace VeldeVo.Emulator
             {
                 return orderId.ToString();
             }
-            return "ORDER_DOES_NOT_EXISTS_";
+            return VendorConstants.OrderDoesNotExists;
         }
 
         /// <summary>
@@ -938,7 +938,7 @@ namespace VeldeVo.Emulator
         /// </summary>
         public string ClosePosition(Hashtable parameters)
         {
-            string result = "POSITION_WASNT_OPENED_";
+            string result = VendorConstants.PositionNotOpened;
             if (parameters == null)
             {
                 return result;
@@ -971,7 +971,7 @@ namespace VeldeVo.Emulator
                         closed = !result.EndsWith("_");
                     }
                 }
-                result = (closed ? "<accepted/>" : "POSITION_WASNT_OPENED_");
+                result = (closed ? "<accepted/>" : VendorConstants.PositionNotOpened);
             }
             BlockDataTransfer(false);
             return result;
