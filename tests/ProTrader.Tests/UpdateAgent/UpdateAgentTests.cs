@@ -9,7 +9,7 @@ using Xunit;
 namespace ProTrader.Tests.UpdateAgent
 {
     /// <summary>
-    /// Runs AutomaticUpdateAgent.exe the way the terminal does (NetTrader.3.cs) against the
+    /// Runs AutomaticUpdateAgent.exe the way the terminal does (NetTrader.Updates.cs) against the
     /// stand-in update server, in a temp program folder with its own config.xml and a temp home.
     /// </summary>
     public class UpdateAgentTests : IDisposable
