@@ -166,7 +166,7 @@ namespace com.bravoro.zendetro.gui.element
         descriptionLabel.Text = selectedActionObject().GetDescription();
         // Passing a null HotKeyCode here shows an empty combination; the help text then says
         // nothing is assigned.
-        hotkeyTextBox.gyc(selectedActionObject().HotKeyCode);
+        hotkeyTextBox.SetHotKeyCode(selectedActionObject().HotKeyCode);
 
         if (selectedActionObject().HotKeyCode == null)
         {
@@ -180,7 +180,7 @@ namespace com.bravoro.zendetro.gui.element
         // and clear handlers are not reached without an action.
         removeActionButton.Visible  = false;
         editActionButton.Visible    = false;
-        hotkeyTextBox.gyc((string)null);
+        hotkeyTextBox.SetHotKeyCode((string)null);
 
         hotkeyTextBox.Enabled = false;
         setButton.Enabled     = false;
@@ -195,9 +195,9 @@ namespace com.bravoro.zendetro.gui.element
     // Set button
     private void onSetHotKeyCommand(object _KeyDown, EventArgs e)
     {
-      // Set and clear act only when gyc() returns false; if it returns true the click does
+      // Set and clear act only when IsIncomplete() returns false; if it returns true the click does
       // nothing.
-      if (!hotkeyTextBox.gyc())
+      if (!hotkeyTextBox.IsIncomplete())
       {
         if (selectedActionObject() != null)
         {
@@ -218,13 +218,13 @@ namespace com.bravoro.zendetro.gui.element
     // Clear button
     private void onClearHotKeyCommand(object _KeyDown, EventArgs e)
     {
-      if (!hotkeyTextBox.gyc())
+      if (!hotkeyTextBox.IsIncomplete())
       {
         if (selectedActionObject() != null)
         {
           hotKeys_.ClearCombination(selectedActionObject());
           // The box is reset after the store is cleared, so it shows what is actually stored.
-          hotkeyTextBox.gyc((string)null);
+          hotkeyTextBox.SetHotKeyCode((string)null);
           helpLabel.Text = "Key combination not assigned!";
         }
       }

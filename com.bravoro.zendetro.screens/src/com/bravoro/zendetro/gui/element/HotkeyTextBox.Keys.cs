@@ -41,13 +41,13 @@ namespace com.bravoro.zendetro.gui.element
 		}
 
 		/// <summary>The name of the pressed key as it is shown and stored.</summary>
-		private static string StorePressedKey(KeyEventArgs e)
+		private static string PressedKeyName(KeyEventArgs e)
 		{
 			return e.KeyCode.ToString();
 		}
 
 		/// <summary>Shows a stored combination ("CTRL+F5"); null shows none.</summary>
-		public void gyc(string hotKeyCode)
+		public void SetHotKeyCode(string hotKeyCode)
 		{
 			_keyCode = Keys.None;
 			if (string.IsNullOrEmpty(hotKeyCode))
@@ -63,7 +63,7 @@ namespace com.bravoro.zendetro.gui.element
 		}
 
 		/// <summary>True while the box holds no complete combination (no regular key).</summary>
-		public bool gyc()
+		public bool IsIncomplete()
 		{
 			return _keyCode == Keys.None;
 		}

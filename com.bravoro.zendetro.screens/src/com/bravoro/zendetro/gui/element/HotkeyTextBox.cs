@@ -46,13 +46,13 @@ namespace com.bravoro.zendetro.gui.element
 					if(e.Control) s+="CTRL+";
 					if(e.Shift) s+="SHIFT+";
 					if(e.Alt) s+="ALT+";
-					s+=StorePressedKey(e);
+					s+=PressedKeyName(e);
 					_keyCode=e.KeyCode;
 				}
 				else
 				{
 					_keyCode = e.KeyCode;
-					s = StorePressedKey(e);
+					s = PressedKeyName(e);
 				}
 			}
 			else if(e.Control || e.Shift || e.Alt)
