@@ -38,7 +38,7 @@ namespace Testing
 		/// <summary>Raised when the script stops at a breakpoint (module and line).</summary>
 		public event DiagnosticErrorHandler BreakpointSet;
 
-		private void ipp()
+		private void Initialize()
 		{
 			variables = new Hashtable();
 			haltedStacks = new ArrayList();

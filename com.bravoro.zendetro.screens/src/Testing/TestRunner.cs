@@ -15,12 +15,12 @@ namespace Testing
         PTLRuntime.Processor processor;
 
         /// <summary>
-        /// ipp is called last, after the tester field has been set.
+        /// Initialize is called last, after the tester field has been set.
         /// </summary>
         internal TestRunner(Bootstrap.StartupController tester)
         {
             this.tester = tester;
-            ipp();
+            Initialize();
         }
     }
 }
