@@ -43,7 +43,7 @@ namespace com.bravoro.zendetro.gui.panel
 		}
 
 		/// <summary>Sets the row's symbol and the instrument used for formatting.</summary>
-		public void mp(string symbol)
+		public void SetSymbol(string symbol)
 		{
 			this.symbol = symbol;
 			this.instrument = (app != null && symbol != null) ? app.MultiDataCache.getInstrumentByName(symbol) : null;

@@ -13,14 +13,14 @@ namespace com.bravoro.zendetro.gui.panel
 	internal partial class QuoteRowItem
 	{
 		/// <summary>Sets the row's symbol and the instrument used for formatting.</summary>
-		public void me(string symbol)
+		public void SetSymbol(string symbol)
 		{
 			this.symbol = symbol;
 			this.instrument = (app != null && symbol != null) ? app.MultiDataCache.getInstrumentByName(symbol) : null;
 		}
 
 		/// <summary>Sets the row's prices and time from a quote.</summary>
-		public void me(double ask, double bid, DateTime time)
+		public void SetQuote(double ask, double bid, DateTime time)
 		{
 			this.ask = (float)ask;
 			this.bid = (float)bid;

@@ -736,13 +736,13 @@ QuoteRowItemBase rowItem=null;
 if(period == 0)
 {
 QuoteRowItem quoteItem=new QuoteRowItem(App);
-quoteItem.me(currentSymbol);
+quoteItem.SetSymbol(currentSymbol);
 rowItem=quoteItem;
 }
 else
 {
 QuoteRow quoteRow=new QuoteRow(App);
-quoteRow.mp(currentSymbol);
+quoteRow.SetSymbol(currentSymbol);
 rowItem=quoteRow;
 }
 rowItem.UpdateFromMatrix(cashItem,i);
@@ -809,8 +809,8 @@ quote
 return;
 }
 QuoteRowItem quoteItem=new QuoteRowItem(App);
-quoteItem.me(quote.Symbol);
-quoteItem.me(quote.Ask,quote.Bid,quote.cTime);
+quoteItem.SetSymbol(quote.Symbol);
+quoteItem.SetQuote(quote.Ask,quote.Bid,quote.cTime);
 quoteItem.market=quote.Market;
 list2.addItem(quoteItem);
 }
@@ -860,14 +860,14 @@ QuoteRowItemBase rowItem=null;
 if(period == 0)
 {
 QuoteRowItem quoteItem=new QuoteRowItem(App);
-quoteItem.me(currentSymbol);
+quoteItem.SetSymbol(currentSymbol);
 rowItem=quoteItem;
 quoteItem.market=quote.Market;
 }
 else
 {
 QuoteRow quoteRow=new QuoteRow(App);
-quoteRow.mp(currentSymbol);
+quoteRow.SetSymbol(currentSymbol);
 rowItem=quoteRow;
 }
 rowItem.BindCashItem(this.cashItem);
