@@ -121,7 +121,7 @@ namespace com.bravoro.zendetro.cache
                     case 1:
                     {
                         double num2 = 0.0;
-                        if (Helper.fq(xmlNode2.InnerText, out num2))
+                        if (Helper.TryParseDouble(xmlNode2.InnerText, out num2))
                         {
                             // Stored as float, so long decimals lose precision: "1234567.89"
                             // becomes 1234568; the label formats the double kept alongside.

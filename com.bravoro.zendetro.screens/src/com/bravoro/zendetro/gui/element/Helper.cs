@@ -10,7 +10,7 @@ namespace com.bravoro.zendetro.gui.element
         /// Parses a number written with '.' or ',' as decimal separator; false (and 0) when the
         /// text is not a number.
         /// </summary>
-        public static bool fq(string text, out double value)
+        public static bool TryParseDouble(string text, out double value)
         {
             value = 0;
             return text != null && CommonLib.Utils.TryParseDouble(text, ref value);
