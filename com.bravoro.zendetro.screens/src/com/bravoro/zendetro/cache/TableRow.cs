@@ -96,14 +96,14 @@ namespace com.bravoro.zendetro.cache
             // an index error.
             for (int i = 0; i < xmlNode.ChildNodes.Count; i++)
             {
-                var xmlNode2 = xmlNode.ChildNodes[i];
+                var cellNode = xmlNode.ChildNodes[i];
                 this.columnTypes[i] = types[i];
                 // The raw text is kept so the float label can reproduce the number of decimals the
                 // server sent.
-                this.rawTexts[i] = Resources.getReportString(xmlNode2.InnerText);
+                this.rawTexts[i] = Resources.getReportString(cellNode.InnerText);
                 this.links[i] = new Hashtable();
-                for (int index = 0; index < xmlNode2.Attributes.Count; ++index)
-                    this.links[i][xmlNode2.Attributes[index].Name] = xmlNode2.Attributes[index].Value;
+                for (int index = 0; index < cellNode.Attributes.Count; ++index)
+                    this.links[i][cellNode.Attributes[index].Name] = cellNode.Attributes[index].Value;
                 switch (types[i])
                 {
                     // Parse failures fall back to 0, so a bad integer cell sorts and displays as
@@ -111,7 +111,7 @@ namespace com.bravoro.zendetro.cache
                     case 0:
                         try
                         {
-                            this.values.Add(int.Parse(xmlNode2.InnerText));
+                            this.values.Add(int.Parse(cellNode.InnerText));
                         }
                         catch (Exception)
                         {
@@ -120,13 +120,13 @@ namespace com.bravoro.zendetro.cache
                         break;
                     case 1:
                     {
-                        double num2 = 0.0;
-                        if (Helper.TryParseDouble(xmlNode2.InnerText, out num2))
+                        double number = 0.0;
+                        if (Helper.TryParseDouble(cellNode.InnerText, out number))
                         {
                             // Stored as float, so long decimals lose precision: "1234567.89"
                             // becomes 1234568; the label formats the double kept alongside.
-                            this.values.Add((float) num2);
-                            this.floatValues[i] = num2;
+                            this.values.Add((float) number);
+                            this.floatValues[i] = number;
                         }
                         else
                         {
@@ -135,7 +135,7 @@ namespace com.bravoro.zendetro.cache
                         break;
                     }
                     case 2:
-                        this.values.Add(xmlNode2.InnerText);
+                        this.values.Add(cellNode.InnerText);
                         break;
                     case 3:
                         try
@@ -143,7 +143,7 @@ namespace com.bravoro.zendetro.cache
                             // The server sends "dd-MM-yyyy HH:mm:ss"; with ShowLocalTime the
                             // server offset in hours is subtracted and the result is converted to
                             // local time.
-                            var dateTime = DateTime.ParseExact(xmlNode2.InnerText, "dd-MM-yyyy HH:mm:ss",
+                            var dateTime = DateTime.ParseExact(cellNode.InnerText, "dd-MM-yyyy HH:mm:ss",
                                 System.Globalization.DateTimeFormatInfo.InvariantInfo);
                             dateTime = BaseApplication.App.Settings.ShowLocalTime
                                 ? dateTime
@@ -160,7 +160,7 @@ namespace com.bravoro.zendetro.cache
                         }
                         break;
                     case 4:
-                        this.values.Add(xmlNode2.InnerText);
+                        this.values.Add(cellNode.InnerText);
                         break;
                 }
             }
@@ -218,24 +218,24 @@ namespace com.bravoro.zendetro.cache
                 try
                 {
                     string text = this.rawTexts[column];
-                    int num = text.Length;
+                    int fractionStart = text.Length;
                     // LastIndexOf returns -1 when absent, so the +1 gives 0, and the > -1 checks
                     // always pass. Whichever separator comes last wins. Example: "12,345.678" has
-                    // the dot at 6, so num2 is 7 and the label gets 10 - 7 = 3 fraction digits.
-                    int num2 = text.LastIndexOf(".") + 1;
-                    int num3 = text.LastIndexOf(",") + 1;
-                    if (num2 > -1 && num2 > num3)
+                    // the dot at 6, so afterDot is 7 and the label gets 10 - 7 = 3 fraction digits.
+                    int afterDot = text.LastIndexOf(".") + 1;
+                    int afterComma = text.LastIndexOf(",") + 1;
+                    if (afterDot > -1 && afterDot > afterComma)
                     {
-                        num = num2;
+                        fractionStart = afterDot;
                     }
-                    else if (num3 > -1 && num3 > num2)
+                    else if (afterComma > -1 && afterComma > afterDot)
                     {
-                        num = num3;
+                        fractionStart = afterComma;
                     }
-                    // With no separator num stays at text.Length, giving zero fraction digits.
-                    int num4 = text.Length - num;
-                    decimalFormat.setMaximumFractionDigits(num4);
-                    decimalFormat.setMinimumFractionDigits(num4);
+                    // With no separator fractionStart stays at text.Length, giving zero fraction digits.
+                    int fractionDigits = text.Length - fractionStart;
+                    decimalFormat.setMaximumFractionDigits(fractionDigits);
+                    decimalFormat.setMinimumFractionDigits(fractionDigits);
                     result = decimalFormat.FormatDouble(this.floatValues[column]);
                 }
                 catch (Exception)
