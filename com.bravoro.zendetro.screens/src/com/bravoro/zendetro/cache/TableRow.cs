@@ -88,7 +88,7 @@ namespace com.bravoro.zendetro.cache
                     this.values.Add(text);
                     this.links[index] = new Hashtable();
                     this.rawTexts[index] = text;
-                    this.columnTypes[index] = 2;
+                    this.columnTypes[index] = TYPE_STRING;
                 }
                 return;
             }
@@ -108,7 +108,7 @@ namespace com.bravoro.zendetro.cache
                 {
                     // Parse failures fall back to 0, so a bad integer cell sorts and displays as
                     // zero.
-                    case 0:
+                    case TYPE_INTEGER:
                         try
                         {
                             this.values.Add(int.Parse(cellNode.InnerText));
@@ -118,7 +118,7 @@ namespace com.bravoro.zendetro.cache
                             this.values.Add(0);
                         }
                         break;
-                    case 1:
+                    case TYPE_FLOAT:
                     {
                         double number = 0.0;
                         if (Helper.TryParseDouble(cellNode.InnerText, out number))
@@ -134,10 +134,10 @@ namespace com.bravoro.zendetro.cache
                         }
                         break;
                     }
-                    case 2:
+                    case TYPE_STRING:
                         this.values.Add(cellNode.InnerText);
                         break;
-                    case 3:
+                    case TYPE_DATE:
                         try
                         {
                             // The server sends "dd-MM-yyyy HH:mm:ss"; with ShowLocalTime the
@@ -159,7 +159,7 @@ namespace com.bravoro.zendetro.cache
                             this.values.Add(new DateTime(1, 1, 1, 0, 0, 0, 0));
                         }
                         break;
-                    case 4:
+                    case TYPE_UNDEFINED:
                         this.values.Add(cellNode.InnerText);
                         break;
                 }
@@ -287,17 +287,17 @@ namespace com.bravoro.zendetro.cache
                 TableRow tableRow = (TableRow) obj;
                 switch (this.columnTypes[column])
                 {
-                    case 0:
+                    case TYPE_INTEGER:
                         // Integer subtraction can overflow for values of opposite sign near the
                         // int limits and flip the order.
                         return (int) this.values[column] - (int) tableRow.getValue(column, null);
-                    case 1:
+                    case TYPE_FLOAT:
                         return ((float) this.values[column]).CompareTo((float) tableRow.getValue(column, null));
-                    case 2:
+                    case TYPE_STRING:
                         return string.Compare((string) this.values[column], (string) tableRow.getValue(column, null));
-                    case 3:
+                    case TYPE_DATE:
                         return DateTime.Compare((DateTime) this.values[column], (DateTime) tableRow.getValue(column, null));
-                    case 4:
+                    case TYPE_UNDEFINED:
                         return string.Compare((string) this.values[column], (string) tableRow.getValue(column, null));
                 }
             }
