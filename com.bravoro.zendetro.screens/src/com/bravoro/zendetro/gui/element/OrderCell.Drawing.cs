@@ -25,7 +25,7 @@ namespace com.bravoro.zendetro.gui.element
         /// Runs the action of a clicked area (SetTP, SetSL, DelTP, DelSL, Modify, Cancel) on the
         /// tile's order, then redraws.
         /// </summary>
-        private void DrawToImageBack(string action)
+        private void RunAction(string action)
         {
             Order order = CellOrder;
             if (order != null)

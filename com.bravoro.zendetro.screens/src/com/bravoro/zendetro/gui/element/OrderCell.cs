@@ -177,34 +177,34 @@ namespace com.bravoro.zendetro.gui.element
             // the base class never sees it.
             if (takeProfitButtonRect.Contains(e.Location))
             {
-                DrawToImageBack("SetTP");
+                RunAction("SetTP");
                 return;
             }
             if (stopLossButtonRect.Contains(e.Location))
             {
-                DrawToImageBack("SetSL");
+                RunAction("SetSL");
                 return;
             }
             // Removing a level is offered only when that level is present, so a click on an empty
             // checkbox falls through to the following checks.
             if (hasTakeProfit && takeProfitCheckRect.Contains(e.Location))
             {
-                DrawToImageBack("DelTP");
+                RunAction("DelTP");
                 return;
             }
             if (hasStopLoss && stopLossCheckRect.Contains(e.Location))
             {
-                DrawToImageBack("DelSL");
+                RunAction("DelSL");
                 return;
             }
             if (modifyButtonRect.Contains(e.Location))
             {
-                DrawToImageBack("Modify");
+                RunAction("Modify");
                 return;
             }
             if (cancelButtonRect.Contains(e.Location))
             {
-                DrawToImageBack("Cancel");
+                RunAction("Cancel");
                 return;
             }
             base.OnMouseDown(e);
