@@ -39,7 +39,7 @@ namespace com.bravoro.zendetro.gui.element
         }
 
         /// <summary>Number of decimals the editor shows.</summary>
-        private void SLTPCell_CancelEdit(int decimalPlaces)
+        private void SetDecimalPlaces(int decimalPlaces)
         {
             decimals = decimalPlaces;
         }

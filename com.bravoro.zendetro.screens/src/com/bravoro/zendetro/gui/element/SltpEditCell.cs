@@ -75,7 +75,7 @@ namespace com.bravoro.zendetro.gui.element
             this.inc = inc;
             // The constructor passes the decimal places to this method instead of setting the
             // field directly.
-            SLTPCell_CancelEdit(decimalPlaces);
+            SetDecimalPlaces(decimalPlaces);
 
         }
         /// <summary>
