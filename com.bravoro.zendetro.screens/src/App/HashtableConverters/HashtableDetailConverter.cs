@@ -18,9 +18,9 @@ namespace App.HashtableConverters
         {
             if (value != null)
             {
-                Hashtable orderDic = (Hashtable)value;
+                Hashtable closePositions = (Hashtable)value;
                 
-                return GetDetail(orderDic);
+                return GetDetail(closePositions);
             }
             else
                 return "<None>";

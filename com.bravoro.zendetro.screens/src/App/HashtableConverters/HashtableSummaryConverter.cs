@@ -19,8 +19,8 @@ namespace App.HashtableConverters
         {
             if (value != null)
             {
-                Hashtable closePostion = (Hashtable)value;                
-                return GetSummary(closePostion);
+                Hashtable order = (Hashtable)value;                
+                return GetSummary(order);
             }
             else
                 return "<None>";
