@@ -207,7 +207,7 @@ namespace com.bravoro.zendetro.cache
 		/// <summary>
 		/// These fall back to the literal captions when resource lookup throws in the constructor.
 		/// </summary>
-		private string hpr="Buy",hps="Sell";
+		private string buyCaption="Buy",sellCaption="Sell";
 		protected Quote1Message lastQuote;
 		protected Quote3Message lastTrade;
 		public bool isUpdated;
@@ -240,8 +240,8 @@ namespace com.bravoro.zendetro.cache
 			TradeTrend = "";
 
 			try {
-				hpr=Resources.getResource("Buy");
-				hps = Resources.getResource("Sell");
+				buyCaption=Resources.getResource("Buy");
+				sellCaption = Resources.getResource("Sell");
 			} catch{}
 
 			if (dataCache != null) {
@@ -463,11 +463,11 @@ namespace com.bravoro.zendetro.cache
 					return StrikePrice;
 				case 37://Sell
 					if (instrument != null && instrument.IsTradable)
-						return hps;
+						return sellCaption;
 					return "";
 				case 38://Buy
 					if (instrument != null && instrument.IsTradable)
-						return hpr;
+						return buyCaption;
 					return "";
 				case 39://Descr
 					return instrument == null ? "" : instrument.getCompanyName();
