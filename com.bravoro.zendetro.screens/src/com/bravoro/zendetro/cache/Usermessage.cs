@@ -58,28 +58,28 @@ namespace com.bravoro.zendetro.cache
     {
       return sessionColums.Length;
     }
-    private TextMessage n;
+    private TextMessage message;
 
-    public Usermessage(TextMessage n, SessionSettings sesSett)
+    public Usermessage(TextMessage message, SessionSettings sesSett)
       : base(sesSett)
     {
       string vendorPrefix = "";
       // With several connections the vendor name is appended so ids and names from different
       // connections stay apart.
-      if (n.DataCache != null && n.DataCache.ParentMultiCache != null && !n.DataCache.ParentMultiCache.IsSingleConnection)
+      if (message.DataCache != null && message.DataCache.ParentMultiCache != null && !message.DataCache.ParentMultiCache.IsSingleConnection)
       {
-        vendorPrefix = "(" + n.DataCache.VendorName + ")";
+        vendorPrefix = "(" + message.DataCache.VendorName + ")";
       }
-      this.n = n;
-      this.id = n.Id + vendorPrefix;
+      this.message = message;
+      this.id = message.Id + vendorPrefix;
       String from = "";
       String target = "";
 
       // Pin "-1" means a broadcast, shown as "ALL"; a pin with no known user is shown as "dealer".
-      if (n.Pin != "-1")
+      if (message.Pin != "-1")
       {
         // With no DataCache the user is unknown, as in the vendor test above.
-        User user = n.DataCache != null ? n.DataCache.getUserById(n.Pin) : null;
+        User user = message.DataCache != null ? message.DataCache.getUserById(message.Pin) : null;
         if (user != null) from = user.FullLogin;
         else from = "dealer"+vendorPrefix;
       }
@@ -88,9 +88,9 @@ namespace com.bravoro.zendetro.cache
         from = "ALL"+vendorPrefix;
       }
 
-      if (n.TargetPin != "-1")
+      if (message.TargetPin != "-1")
       {
-        User user = n.DataCache != null ? n.DataCache.getUserById(n.TargetPin) : null;
+        User user = message.DataCache != null ? message.DataCache.getUserById(message.TargetPin) : null;
         if (user != null) target = user.FullLogin;
         else target = "dealer"+vendorPrefix;
       }
@@ -99,13 +99,13 @@ namespace com.bravoro.zendetro.cache
         target = "ALL"+vendorPrefix;
       }
 
-      this.received = n.Time;
+      this.received = message.Time;
       this.from = from;
       this.targetStr = target;
-      this.content = n.Text;
+      this.content = message.Text;
     }
     /// <summary>
-    /// Leaves n null, so column 0 of a row made this way throws in getColumnLabel and getValue.
+    /// Leaves message null, so column 0 of a row made this way throws in getColumnLabel and getValue.
     /// </summary>
     public Usermessage()
       : base(null)
@@ -150,7 +150,7 @@ namespace com.bravoro.zendetro.cache
       {
         // Column 0 shows the time converted by the session settings, while sorting uses the raw
         // received ticks.
-        case 0: return Utils.getLocalTime(received, sessionSettings, n.DataCache).ToString();
+        case 0: return Utils.getLocalTime(received, sessionSettings, message.DataCache).ToString();
         case 1: return from;
         case 2: return targetStr;
         case 3: return content;
@@ -168,7 +168,7 @@ namespace com.bravoro.zendetro.cache
     {
       switch (column)
       {
-        case 0: return Utils.getLocalTime(received, sessionSettings, n.DataCache);
+        case 0: return Utils.getLocalTime(received, sessionSettings, message.DataCache);
         case 1: return from;
         case 2: return targetStr;
         case 3: return content;
