@@ -119,7 +119,7 @@ namespace com.bravoro.zendetro.gui.element
         private string bidBoldPart = "";
         private string askSecondaryLeft = "";
         private string askSecondaryBigPart = "";
-        private string smth = "";
+        private string askBoldPart = "";
 
         private float bidLast;
         private float askLast;
@@ -839,7 +839,7 @@ namespace com.bravoro.zendetro.gui.element
             g.DrawString(askSecondaryLeft, this.bigPrice, arrowSolidBrush, rectsAsk[0], format);
             format.Alignment = StringAlignment.Center;
             g.DrawString(askSecondaryBigPart, this.smallFont, arrowSolidBrush, rectsAsk[1], format);
-            g.DrawString(smth, this.sell, arrowSolidBrush, rectsAsk[2], format);
+            g.DrawString(askBoldPart, this.sell, arrowSolidBrush, rectsAsk[2], format);
 
             if (localShowArrows)
             {
@@ -1058,7 +1058,7 @@ namespace com.bravoro.zendetro.gui.element
 
                 askSecondaryBigPart = strArray[1];
 
-                smth = strArray[2];
+                askBoldPart = strArray[2];
 
                 float fBias = priceShown;
                 if (fBias > bidLast) // (upInformer)
@@ -1135,7 +1135,7 @@ namespace com.bravoro.zendetro.gui.element
                     bidBoldPart = "";
                     askSecondaryLeft = "";
                     askSecondaryBigPart = "---";
-                    smth = "";
+                    askBoldPart = "";
                 }
                 else
                     if (!thisIsArtificialUpdateItem || bidBidBigPart != "---" || askSecondaryBigPart != "---")
@@ -1153,7 +1153,7 @@ namespace com.bravoro.zendetro.gui.element
 
                         askSecondaryBigPart = strArray[1];
 
-                        smth = strArray[2];
+                        askBoldPart = strArray[2];
                     }
 
                 float fBias = optionBid;
