@@ -171,8 +171,8 @@ namespace Alerts
             };
             m_commonOrderPanel.PopulateOrderDurations(durations);
             m_commonOrderPanel.PopulateOrderOperations(new string[] {
-                                                        Const.getBuySellStr(10000),
-                                                        Const.getBuySellStr(10001)
+                                                        Const.getBuySellStr(Const.VALUE_BUY),
+                                                        Const.getBuySellStr(Const.VALUE_SELL)
                                                     }
             );
             // Code 10031 is the one type OnApply lets through without a price.

@@ -92,8 +92,8 @@ namespace com.bravoro.zendetro.cache
                         order.Type == 10033 ||
                         order.Type == 10073;
                 case 4://SIDE
-                    variants = new string[] { Const.getBuySellStr(10000), 
-                        Const.getBuySellStr(10001) };
+                    variants = new string[] { Const.getBuySellStr(Const.VALUE_BUY), 
+                        Const.getBuySellStr(Const.VALUE_SELL) };
                     enableEditVariants = false;
                     dynPropType = 3;
                     dynPropVal = order.ActionStr;

@@ -76,7 +76,7 @@ namespace com.bravoro.zendetro.cache
 				{
 					// Operation 10000 (BUY) takes the ask price; every other operation takes the
 					// bid.
-					if (m_brokDialog.OperationType == 10000)
+					if (m_brokDialog.OperationType == Const.VALUE_BUY)
 						m_marketPrice = msg.Ask;
 					else
 						m_marketPrice = msg.Bid;
@@ -130,11 +130,11 @@ namespace com.bravoro.zendetro.cache
 					{
 						switch (m_brokDialog.OperationType)
 						{
-							case 10000:
+							case Const.VALUE_BUY:
 								return "BUY";
-							case 10001:
+							case Const.VALUE_SELL:
 								return "SELL";
-							case 10002:
+							case Const.VALUE_SELLSHT:
 								return "SELL SHORT";
 							default:
 								return "";

@@ -120,7 +120,7 @@ namespace com.bravoro.zendetro.cache
 					// negative unless the stored quantity is already negative. For example, a sell
 					// of 5 shows -5, and a sell stored as -5 stays -5.
 					int num = 1;
-					if (this.orderHistory.BuySell != 10000)
+					if (this.orderHistory.BuySell != Const.VALUE_BUY)
 					{
 						num = -1;
 					}

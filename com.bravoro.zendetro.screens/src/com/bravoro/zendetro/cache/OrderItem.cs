@@ -172,7 +172,7 @@ namespace com.bravoro.zendetro.cache
                     }
                     int sign = 1;
 
-                    if (order.BuySell != 10000)
+                    if (order.BuySell != Const.VALUE_BUY)
                     {
                         sign = -1;
                     }

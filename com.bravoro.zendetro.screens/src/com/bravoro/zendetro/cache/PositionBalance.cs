@@ -139,7 +139,7 @@ namespace com.bravoro.zendetro.cache
 				profit += p.getProfitValue(false);
 				exp+= p.getExpositionValue(false);
 				// A BuySell value of 10000 marks the buy side; every other value counts as sell.
-				if(((Order)p).BuySell == 10000)
+				if(((Order)p).BuySell == Const.VALUE_BUY)
 				{
 					this.buyPositions+= ((Order)p).Amount;
 					this.everbuyPositions += ((Order)p).Price * ((Order)p).Amount;
@@ -265,7 +265,7 @@ namespace com.bravoro.zendetro.cache
 					{
 						// Only pending orders that pass CheckOrderParent for this instrument
 						// count, and the active list is scanned again on every read of the cell.
-						if(((DataCacheBusinessObject)o).DataCache.CheckOrderParent(o) && o.BuySell == 10000 && o.Instrument.Name == this.instrument.Name)
+						if(((DataCacheBusinessObject)o).DataCache.CheckOrderParent(o) && o.BuySell == Const.VALUE_BUY && o.Instrument.Name == this.instrument.Name)
 						{
 							pendBuy += (float)o.Amount;
 						}
@@ -281,7 +281,7 @@ namespace com.bravoro.zendetro.cache
 					ArrayList orders2 = BaseApplication.App.MultiDataCache.ActiveOrdersList(true);
 					foreach (Order o in orders2)
 					{
-						if(((DataCacheBusinessObject)o).DataCache.CheckOrderParent(o) && o.BuySell != 10000 && o.Instrument.Name == this.instrument.Name)
+						if(((DataCacheBusinessObject)o).DataCache.CheckOrderParent(o) && o.BuySell != Const.VALUE_BUY && o.Instrument.Name == this.instrument.Name)
 						{
 							pendSell += (float)o.Amount;
 						}
@@ -291,7 +291,7 @@ namespace com.bravoro.zendetro.cache
 					else
 						return 0;
 				case 13:
-					float mm = ((IDataCacheBusinessObject)instrument).DataCache.getTotalMargin(this.SelectedUser == null? null : this.SelectedUser.Account,false,this.instrument.Name, 0f,10000,true);
+					float mm = ((IDataCacheBusinessObject)instrument).DataCache.getTotalMargin(this.SelectedUser == null? null : this.SelectedUser.Account,false,this.instrument.Name, 0f,Const.VALUE_BUY,true);
 					return mm;
 					
 			}

@@ -266,7 +266,7 @@ namespace com.bravoro.zendetro.cache
 				    // Sign of the shown quantity. It stays positive only when BuySell is 10000;
 				    // otherwise it is negated, unless Amount is already negative.
 				    int k = 1;
-                    if ( fPosOrder.BuySell != 10000 )
+                    if ( fPosOrder.BuySell != Const.VALUE_BUY )
                         k = -1;
                     // Avoids negating twice: with BuySell not 10000, Amount 5 shows -5 and Amount
                     // -5 also shows -5.

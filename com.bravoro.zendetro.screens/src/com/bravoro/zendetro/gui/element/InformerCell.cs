@@ -454,7 +454,7 @@ namespace com.bravoro.zendetro.gui.element
                 {
                     if (a.Button == MouseButtons.Left && !locked)
                     {
-                        this.submitOrder(10001);
+                        this.submitOrder(Const.VALUE_SELL);
                     }
                 };
 
@@ -481,7 +481,7 @@ namespace com.bravoro.zendetro.gui.element
                 {
                     if (a.Button == MouseButtons.Left && !locked)
                     {
-                        this.submitOrder(10000);
+                        this.submitOrder(Const.VALUE_BUY);
                     }
                 };
 

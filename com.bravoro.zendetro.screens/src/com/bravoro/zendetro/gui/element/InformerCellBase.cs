@@ -62,7 +62,7 @@ namespace com.bravoro.zendetro.gui.element
 
 			// 10001 is a sell, and a sell is priced at the Bid. Every other value (a buy) is priced
 			// at the Ask.
-			return m_lBuySell == 10001 ? infor.instrument.LastQuote.Bid : infor.instrument.LastQuote.Ask;
+			return m_lBuySell == Const.VALUE_SELL ? infor.instrument.LastQuote.Bid : infor.instrument.LastQuote.Ask;
 		}
 
 		/// <summary>

@@ -1509,13 +1509,13 @@ namespace com.bravoro.zendetro.gui.element
             {
                     case "Sell":
                         // 10001 and 10000 are passed straight to submitOrder for sell and buy.
-                        submitOrder(10001);
+                        submitOrder(Const.VALUE_SELL);
                         oneClickTrading = !Utils.confirmOrderCreate;
                         doReDraw = true;
                         Invalidate();
                         break;
                     case "Buy":
-                        submitOrder(10000);
+                        submitOrder(Const.VALUE_BUY);
                         oneClickTrading = !Utils.confirmOrderCreate;
                         doReDraw = true;
                         Invalidate();

@@ -678,11 +678,11 @@ namespace com.bravoro.zendetro.gui.panel
                 // order. The code 10001 takes the bid price and 10000 takes the ask.
                 if (side == (int)Keys.Up)
                 {
-                    h.Add("lBuySell", 10000);
+                    h.Add("lBuySell", Const.VALUE_BUY);
                 }
                 else if (side == (int)Keys.Left)
                 {
-                    h.Add("lBuySell", 10001);
+                    h.Add("lBuySell", Const.VALUE_SELL);
                 }
                 else return;
 
@@ -702,7 +702,7 @@ namespace com.bravoro.zendetro.gui.panel
                 else
                     h.Add("range", -2);
 
-                h.Add("dPrice", (double)(((int)h["lBuySell"] == 10001) ? Inforitem.instrument.LastQuote.Bid : Inforitem.instrument.LastQuote.Ask));
+                h.Add("dPrice", (double)(((int)h["lBuySell"] == Const.VALUE_SELL) ? Inforitem.instrument.LastQuote.Bid : Inforitem.instrument.LastQuote.Ask));
 
                 // The row's route is sent only when the instrument's data cache knows it.
                 // Otherwise the panel Route set in SubmitOrder applies.

@@ -342,7 +342,7 @@ namespace com.bravoro.zendetro.gui.panel
                     DataGridViewRow row = list2.rowItems[item.ItemId] as DataGridViewRow;
                     if (row != null)
                     {
-                        if (((Order)posB).BuySell == 10000)
+                        if (((Order)posB).BuySell == Const.VALUE_BUY)
                         {
                             row.Cells[col].Value = (double)msgB.Ask;
                             ((SltpEditCell)row.Cells[col]).SetRangeMin(0M);
@@ -355,7 +355,7 @@ namespace com.bravoro.zendetro.gui.panel
                                 ((SltpEditCell)row.Cells[col]).SetRangeMax(1000000M);
                             }
                         }
-                        if (((Order)posB).BuySell == 10001)
+                        if (((Order)posB).BuySell == Const.VALUE_SELL)
                         {
                             row.Cells[col].Value = (double)msgB.Bid;
                             if (((Order)posB).Instrument.LastQuote != null)
@@ -377,7 +377,7 @@ namespace com.bravoro.zendetro.gui.panel
                     DataGridViewRow rr = list2.rowItems[item.ItemId] as DataGridViewRow;
                     if (rr != null)
                     {
-                        if (((Order)posB).BuySell == 10001)
+                        if (((Order)posB).BuySell == Const.VALUE_SELL)
                         {
                             rr.Cells[col].Value = (double)msgB.Ask;
                             ((SltpEditCell)rr.Cells[col]).SetRangeMin(0M);
@@ -390,7 +390,7 @@ namespace com.bravoro.zendetro.gui.panel
                                 ((SltpEditCell)rr.Cells[col]).SetRangeMax(1000000M);
                             }
                         }
-                        if (((Order)posB).BuySell == 10000)
+                        if (((Order)posB).BuySell == Const.VALUE_BUY)
                         {
                             rr.Cells[col].Value = (double)msgB.Bid;
                             if (((Order)posB).Instrument.LastQuote != null)
@@ -557,12 +557,12 @@ namespace com.bravoro.zendetro.gui.panel
             if (order.Instrument.LastQuote != null)
             {
                 crossPriceOperation = order.Instrument.LastQuote.CrossPrice;
-                marketPrice = ((order.BuySell == 10000) ? order.Instrument.LastQuote.Ask : order.Instrument.LastQuote.Bid);
+                marketPrice = ((order.BuySell == Const.VALUE_BUY) ? order.Instrument.LastQuote.Ask : order.Instrument.LastQuote.Bid);
             }
             if (order is Position)
             {
                 double profit;
-                if (order.BuySell == 10000)
+                if (order.BuySell == Const.VALUE_BUY)
                 {
                     // The prices are subtracted as decimals, so float-to-double error does not
                     // show up in the small difference.
@@ -580,7 +580,7 @@ namespace com.bravoro.zendetro.gui.panel
                 return util.Resources.getResource(str, new string[] { type, order.OrderNumber, order.Instrument.formatPrice(newPrice), (profit > 0.0) ? util.Resources.getResource("sltp.profit") : util.Resources.getResource("sltp.loss"), order.Account.formatPrice(profit) });
             }
             double newProfit;
-            if (order.BuySell == 10000)
+            if (order.BuySell == Const.VALUE_BUY)
             {
                 newProfit = ((double)((decimal)newPrice - (decimal)order.Price)) * (order.UnitVolume * crossPriceOperation * order.Account.getCrossPrice());
             }

@@ -746,7 +746,7 @@ namespace com.bravoro.zendetro.gui.screen
 			Quote1Message qMessage = (Quote1Message)mess;
 			if (qMessage != null)
 			{
-				if (order.BuySell == 10000)
+				if (order.BuySell == Const.VALUE_BUY)
 				{
 					OpenPriceLabel.Text = " ASK : " + order.Instrument.formatPrice(qMessage.Ask);
 				}
@@ -768,7 +768,7 @@ namespace com.bravoro.zendetro.gui.screen
 			{
 				text = OpenPriceLabel.Text;
 			}
-			if (order.BuySell == 10000)
+			if (order.BuySell == Const.VALUE_BUY)
 			{
 				text = text.Replace(" ASK : ", "");
 			}
@@ -794,28 +794,28 @@ namespace com.bravoro.zendetro.gui.screen
 			{
 				if (ot == 10073)
 				{
-					if (order.BuySell == 10000)
+					if (order.BuySell == Const.VALUE_BUY)
 					{
 						if (price < quote.Ask)
 						{
 							errorMess = "Stop Buy order price should be more then Market Ask price";
 						}
 					}
-					else if (order.BuySell == 10001 && price > quote.Ask)
+					else if (order.BuySell == Const.VALUE_SELL && price > quote.Ask)
 					{
 						errorMess = "Stop Sell order price should be less then Market Bid price";
 					}
 				}
 				else if (ot == 10030)
 				{
-					if (order.BuySell == 10001)
+					if (order.BuySell == Const.VALUE_SELL)
 					{
 						if (price < quote.Bid)
 						{
 							errorMess = "Limit Sell order price should be more then Market Bid price";
 						}
 					}
-					else if (order.BuySell == 10000 && price > quote.Ask)
+					else if (order.BuySell == Const.VALUE_BUY && price > quote.Ask)
 					{
 						errorMess = "Limit Buy order price should be less then Market Ask price";
 					}
