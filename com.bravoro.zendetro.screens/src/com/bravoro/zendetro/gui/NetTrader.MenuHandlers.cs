@@ -38,11 +38,11 @@ namespace com.bravoro.zendetro.gui
             {
                 return superMenu;
             }
-            foreach (ToolStripItem item2 in superMenu.DropDownItems)
+            foreach (ToolStripItem child in superMenu.DropDownItems)
             {
-                if ((item2.Tag != null) && (item2.Tag.ToString() == tag))
+                if ((child.Tag != null) && (child.Tag.ToString() == tag))
                 {
-                    item = item2;
+                    item = child;
                     if (item != null)
                     {
                         return item;
@@ -51,9 +51,9 @@ namespace com.bravoro.zendetro.gui
                 }
                 // Only CustomToolStripMenuItem children are searched further, so submenus of other
                 // item types are skipped.
-                if (item2 is CustomToolStripMenuItem)
+                if (child is CustomToolStripMenuItem)
                 {
-                    item = this.getManuByTag((CustomToolStripMenuItem) item2, tag);
+                    item = this.getManuByTag((CustomToolStripMenuItem) child, tag);
                     if (item != null)
                     {
                         return item;
@@ -176,23 +176,23 @@ namespace com.bravoro.zendetro.gui
                     // Enumerates a clone so the walk is not affected by changes made to the live
                     // server property table meanwhile.
                     Hashtable hash = (Hashtable) App.MultiDataCache.ServerProperties.Clone();
-                    foreach (DictionaryEntry entry2 in hash)
+                    foreach (DictionaryEntry entry in hash)
                     {
-                        object o = DynProperty.getPropValue(list, (string) entry2.Key);
+                        object o = DynProperty.getPropValue(list, (string) entry.Key);
                         if (o is string)
                         {
-                            string str2 = (string) o;
-                            App.MultiDataCache.ServerProperties[entry2.Key] = str2;
+                            string text = (string) o;
+                            App.MultiDataCache.ServerProperties[entry.Key] = text;
                             continue;
                         }
                         if (o is bool)
                         {
-                            App.MultiDataCache.ServerProperties[entry2.Key] = o.ToString().ToLower();
+                            App.MultiDataCache.ServerProperties[entry.Key] = o.ToString().ToLower();
                             continue;
                         }
                         if (o is int)
                         {
-                            App.MultiDataCache.ServerProperties[entry2.Key] = o.ToString().ToLower();
+                            App.MultiDataCache.ServerProperties[entry.Key] = o.ToString().ToLower();
                         }
                     }
                     return;
@@ -472,16 +472,16 @@ namespace com.bravoro.zendetro.gui
             this.resortPanelsMenu();
             try
             {
-                int num3;
+                int index;
                 // Items added by an earlier call are removed and their click handlers detached
                 // first. This keeps repeated calls from stacking duplicate entries or duplicate
                 // handlers.
-                for (num3 = 0; num3 < this.pendingToolStripItems.Count; num3++)
+                for (index = 0; index < this.pendingToolStripItems.Count; index++)
                 {
-                    this.menuTools.DropDownItems.Remove(this.pendingToolStripItems[num3]);
-                    if (this.pendingToolStripItems[num3] is CustomToolStripMenuItem)
+                    this.menuTools.DropDownItems.Remove(this.pendingToolStripItems[index]);
+                    if (this.pendingToolStripItems[index] is CustomToolStripMenuItem)
                     {
-                        this.pendingToolStripItems[num3].Click -= new EventHandler(this.OnBrandingToolClick);
+                        this.pendingToolStripItems[index].Click -= new EventHandler(this.OnBrandingToolClick);
                     }
                 }
                 this.pendingToolStripItems.Clear();
@@ -497,9 +497,9 @@ namespace com.bravoro.zendetro.gui
                         // one entry. For example, "Help^page.htm" becomes "Help,page.htm", which
                         // is later split into the label "Help" and the tag "page.htm". Empty
                         // entries are dropped.
-                        foreach (string str3 in ruleStringValue.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries))
+                        foreach (string tool in ruleStringValue.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries))
                         {
-                            brandingTools.Add(str3.Replace("^", ","));
+                            brandingTools.Add(tool.Replace("^", ","));
                         }
                     }
                 }
@@ -515,9 +515,9 @@ namespace com.bravoro.zendetro.gui
                     this.pendingToolStripItems.Add(separator);
                     this.menuTools.DropDownItems.Add(separator);
                 }
-                for (num3 = 0; num3 < brandingTools.Count; num3++)
+                for (index = 0; index < brandingTools.Count; index++)
                 {
-                    string[] strArray = brandingTools[num3].Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
+                    string[] strArray = brandingTools[index].Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
                     // Entries that do not split into exactly a label and a link are skipped
                     // without notice.
                     if (strArray.Length == 2)
