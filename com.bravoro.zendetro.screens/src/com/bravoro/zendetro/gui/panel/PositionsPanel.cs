@@ -516,12 +516,12 @@ namespace com.bravoro.zendetro.gui.panel
                                         }
                                         break;
                                     }
-                                    bool flag2 = false;
+                                    bool confirmed = false;
                                     if ((newPrice != 0M) && (MessageBox.Show(MakeMessageForSLTP("TP", pos, (float)newPrice), "Confirmation", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK))
                                     {
-                                        flag2 = true;
+                                        confirmed = true;
                                     }
-                                    if (flag2)
+                                    if (confirmed)
                                     {
                                         if (pos.TPOrder != null)
                                         {
@@ -711,10 +711,10 @@ namespace com.bravoro.zendetro.gui.panel
 			bool selectionExist = false;
 
 			// Add to the list all positions that have amount != 0
-			ArrayList array1 = FApp.MultiDataCache.PositionsList;
-			for(int i1 = 0; i1 < array1.Count; i1++)
+			ArrayList positionList = FApp.MultiDataCache.PositionsList;
+			for(int i1 = 0; i1 < positionList.Count; i1++)
 			{
-				Position p = (Position) array1[i1];
+				Position p = (Position) positionList[i1];
                 // This is set for any cached position, including zero-amount ones that add no row.
                 // Rows[0] below then needs at least one non-zero position, or it throws.
                 selectionExist = true;
