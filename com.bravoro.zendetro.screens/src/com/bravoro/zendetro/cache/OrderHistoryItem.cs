@@ -102,9 +102,9 @@ namespace com.bravoro.zendetro.cache
 					else
 					{
 						// A linked copy is always shown as "Opened", whatever its stored event is.
-						String text2 = this.orderHistory.LinkToCopy != null ? "Opened" : this.orderHistory.Event.Replace("$Copy", "");
-						text2 = text2.Trim();
-						return Resources.getResource(text2);
+						String eventKey = this.orderHistory.LinkToCopy != null ? "Opened" : this.orderHistory.Event.Replace("$Copy", "");
+						eventKey = eventKey.Trim();
+						return Resources.getResource(eventKey);
 					}
 				case 4:
 					return Resources.getResource(this.orderHistory.Message);
@@ -249,28 +249,28 @@ namespace com.bravoro.zendetro.cache
 			// as this row's, or the casts throw. Passing null rules means getValue must not depend
 			// on rulesTable for sorted columns.
 			ITableItem tableItem = (ITableItem)obj;
-			System.Object @object = this.getValue(column, null);
-			System.Object object2 = tableItem.getValue(column, null);
-			if (@object is String)
+			System.Object ownValue = this.getValue(column, null);
+			System.Object otherValue = tableItem.getValue(column, null);
+			if (ownValue is String)
 			{
-				return ((String)@object).CompareTo((String)object2);
+				return ((String)ownValue).CompareTo((String)otherValue);
 			}
-			if (@object is int)
+			if (ownValue is int)
 			{
 				// Subtraction can overflow for widely separated int values and give the wrong
 				// sign.
-				return (int)@object - (int)object2;
+				return (int)ownValue - (int)otherValue;
 			}
-			if (@object is float)
+			if (ownValue is float)
 			{
 				// Float differences are scaled by 1000 before truncation, so values closer than
 				// 0.001 compare equal.
-				return (int)(((float)@object - (float)object2) * 1000f);
+				return (int)(((float)ownValue - (float)otherValue) * 1000f);
 			}
-			if (@object is DateTime)
+			if (ownValue is DateTime)
 			{
-				long otherTicks = ((DateTime)object2).Ticks;
-				long ownTicks = ((DateTime)@object).Ticks;
+				long otherTicks = ((DateTime)otherValue).Ticks;
+				long ownTicks = ((DateTime)ownValue).Ticks;
 				if (otherTicks > ownTicks)
 				{
 					return -1;
@@ -281,11 +281,11 @@ namespace com.bravoro.zendetro.cache
 				}
 				return 0;
 			}
-			if (@object is double)
+			if (ownValue is double)
 			{
-				return ((double)@object).CompareTo(Convert.ToDouble(object2));
+				return ((double)ownValue).CompareTo(Convert.ToDouble(otherValue));
 			}
-			return @object.ToString().CompareTo(object2.ToString());
+			return ownValue.ToString().CompareTo(otherValue.ToString());
 		}
 
 		private String[] headerValues = new String[] { "" };

@@ -663,41 +663,41 @@ namespace com.bravoro.zendetro.cache
         public virtual int compareTo(int column, object obj)
         {
             ITableItem item = (ITableItem)obj;
-            object obj2 = this.getValue(column, null);
-            object obj3 = item.getValue(column, null);
-            if (obj2 is string)
+            object ownValue = this.getValue(column, null);
+            object otherValue = item.getValue(column, null);
+            if (ownValue is string)
             {
-                return ((string)obj2).CompareTo((string)obj3);
+                return ((string)ownValue).CompareTo((string)otherValue);
             }
-            if (obj2 is int)
+            if (ownValue is int)
             {
                 // Int subtraction can overflow for values of opposite sign far apart and give the
                 // wrong sign.
-                return ((int)obj2 - (int)obj3);
+                return ((int)ownValue - (int)otherValue);
             }
-            if (obj2 is float)
+            if (ownValue is float)
             {
                 // Float differences are scaled by 1000 before truncation, so values closer than
                 // 0.001 compare equal. For example, 1.2345 against 1.2341 gives 0.
-                return (int)(((float)obj2 - (float)obj3) * 1000f);
+                return (int)(((float)ownValue - (float)otherValue) * 1000f);
             }
-            if (obj2 is DateTime)
+            if (ownValue is DateTime)
             {
-                long ticks = ((DateTime)obj3).Ticks;
-                long num2 = ((DateTime)obj2).Ticks;
+                long otherTicks = ((DateTime)otherValue).Ticks;
+                long ownTicks = ((DateTime)ownValue).Ticks;
                 // Earlier dates sort before later ones. Explicit -1, 0 or 1 avoids casting a long
                 // tick difference to int.
-                if (ticks > num2)
+                if (otherTicks > ownTicks)
                 {
                     return -1;
                 }
-                if (ticks < num2)
+                if (otherTicks < ownTicks)
                 {
                     return 1;
                 }
                 return 0;
             }
-            return obj2.ToString().CompareTo(obj3.ToString());
+            return ownValue.ToString().CompareTo(otherValue.ToString());
         }
 
         /// <summary>

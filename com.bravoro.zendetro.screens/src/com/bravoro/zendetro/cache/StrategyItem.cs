@@ -203,23 +203,23 @@ namespace com.bravoro.zendetro.cache
         public virtual int compareTo(int column, Object obj)
         {
             ITableItem item = (ITableItem)obj;
-            Object obj1 = getValue(column, null);
-            Object obj2 = item.getValue(column, null);
+            Object ownValue = getValue(column, null);
+            Object otherValue = item.getValue(column, null);
             // Если значение - текст
-            if (obj1 is String)
-                return ((String)obj1).CompareTo((String)obj2);
+            if (ownValue is String)
+                return ((String)ownValue).CompareTo((String)otherValue);
             // Если значение - число
-            if (obj1 is int)
-                return (((int)obj1) - (int)obj2);
+            if (ownValue is int)
+                return (((int)ownValue) - (int)otherValue);
             // Если значение - вещественное
-            if (obj1 is float)
-                return (int)((((float)obj1) - ((float)obj2)) * 1000);
+            if (ownValue is float)
+                return (int)((((float)ownValue) - ((float)otherValue)) * 1000);
             // Время и дата одна
-            if (obj1 is DateTime)
+            if (ownValue is DateTime)
             {
                 // A is taken from the other row, so the later time sorts after the earlier one.
-                long A = ((DateTime)obj2).Ticks;
-                long B = ((DateTime)obj1).Ticks;
+                long A = ((DateTime)otherValue).Ticks;
+                long B = ((DateTime)ownValue).Ticks;
                 if (A > B) return -1;
                 if (A < B) return 1;
                 return 0;
@@ -227,7 +227,7 @@ namespace com.bravoro.zendetro.cache
 
             // Any other type is ordered by its text, so numbers of other types sort as strings,
             // with "10" before "9".
-            return obj1.ToString().CompareTo(obj2.ToString());
+            return ownValue.ToString().CompareTo(otherValue.ToString());
         }
         #endregion
     }
