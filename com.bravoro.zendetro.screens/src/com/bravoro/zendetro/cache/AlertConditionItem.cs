@@ -88,13 +88,13 @@ namespace com.bravoro.zendetro.cache
 					return this.alertCondition.IndValue1 - this.alertCondition.IndValue2;
 				case 7:
 				{
-					double num = this.alertCondition.IndValue1;
-					double num2 = this.alertCondition.IndValue2;
+					double indValue1 = this.alertCondition.IndValue1;
+					double indValue2 = this.alertCondition.IndValue2;
 					// The percent difference is relative to the second value: 105 against 100
 					// gives 5. A zero or negative second value gives a fixed 100.
-					if (num2 > 0.0)
+					if (indValue2 > 0.0)
 					{
-						return (num - num2) / num2 * 100.0;
+						return (indValue1 - indValue2) / indValue2 * 100.0;
 					}
 					return 100.0;
 				}

@@ -576,9 +576,9 @@ namespace com.bravoro.zendetro.cache
 		/// </summary>
 		public int compareTo(int column, object obj)
 		{
-			ITableItem item2 = (ITableItem) obj;
+			ITableItem other = (ITableItem) obj;
 			object o1 = getValue(column, null);
-			object o2 = item2.getValue(column, null);
+			object o2 = other.getValue(column, null);
 
 			if (o1 is string)
 				return ((string) o1).CompareTo("" + o2);

@@ -961,33 +961,33 @@ namespace com.bravoro.zendetro.gui.element
 					if (_instrument.Text.Length != instr.Name.Length) normalize = true;
 
 					_instrument.Text = instr.Name;
-					string str  = instr.formatPrice(_ask);
-					string str2 = instr.formatPrice(_bid);
+					string askText  = instr.formatPrice(_ask);
+					string bidText = instr.formatPrice(_bid);
 				
 					// In option mode the prices set through SetOptionPrice replace the quote's
 					// formatted prices, always with four decimals. The split below still uses the
 					// instrument's precision.
 					if(optionMode) 
 					{
-						str2 = tempBid.ToString("f4");
-						str  = tempAsk.ToString("f4");
+						bidText = tempBid.ToString("f4");
+						askText  = tempAsk.ToString("f4");
 					}
 
 					//********bid ************
-					if (str2.Length > 2) 
+					if (bidText.Length > 2) 
 					{
 						string s1_, s2_, s3_; 
 						if (instr.getPrecision() % 2 == 0) 
 						{
-							s1_ = str2.Substring(0, str2.Length - 2);
-							s2_ = str2.Substring(str2.Length - 2);
+							s1_ = bidText.Substring(0, bidText.Length - 2);
+							s2_ = bidText.Substring(bidText.Length - 2);
 							s3_ = "";
 						}
 						else 
 						{
-							s1_ = str2.Substring(0, str2.Length - 3);
-							s2_ = str2.Substring(str2.Length - 3, 2);
-							s3_ = str2.Substring(str2.Length - 1, 1);
+							s1_ = bidText.Substring(0, bidText.Length - 3);
+							s2_ = bidText.Substring(bidText.Length - 3, 2);
+							s3_ = bidText.Substring(bidText.Length - 1, 1);
 						}
 						// A change in the length of any part means the label fonts were sized for
 						// different text, so the layout is redone. A change only in the digits
@@ -1002,20 +1002,20 @@ namespace com.bravoro.zendetro.gui.element
 					}
 				
 					//********ask pips************
-					if (str.Length > 2) 
+					if (askText.Length > 2) 
 					{
 						string s1_, s2_, s3_; 
 						if (instr.getPrecision() % 2 == 0) 
 						{
-							s1_ = str.Substring(0, str.Length - 2);
-							s2_ = str.Substring(str.Length - 2);
+							s1_ = askText.Substring(0, askText.Length - 2);
+							s2_ = askText.Substring(askText.Length - 2);
 							s3_ = "";
 						}
 						else 
 						{
-							s1_ = str.Substring(0, str.Length - 3);
-							s2_ = str.Substring(str.Length - 3, 2);
-							s3_ = str.Substring(str.Length - 1, 1);
+							s1_ = askText.Substring(0, askText.Length - 3);
+							s2_ = askText.Substring(askText.Length - 3, 2);
+							s3_ = askText.Substring(askText.Length - 1, 1);
 						}
 						if (s1_.Length != _askBig.Text.Length || 
 							s2_.Length != _askSmall.Text.Length ||

@@ -461,9 +461,9 @@ namespace com.bravoro.zendetro.gui.element
                 tempcol = item.GetColumnParams(i, null);
                 if (tempcol.Hidden)
                     continue;
-                ToolStripMenuItem item2 = new ToolStripMenuItem(tempcol.Label);
-                item2.Tag = i;
-                summaryItem.DropDownItems.Add(item2);
+                ToolStripMenuItem columnItem = new ToolStripMenuItem(tempcol.Label);
+                columnItem.Tag = i;
+                summaryItem.DropDownItems.Add(columnItem);
             }
             summaryItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(OnSummaryItemClicked);
             summaryItem.DropDownOpening += new EventHandler(OnSummaryitemOpen);

@@ -2094,19 +2094,19 @@ namespace com.bravoro.zendetro.gui.element
 								{
 									// In BigDataFlow mode a trimmed item is disposed and removed
 									// from every index: rows, rowsList and rowVisible.
-									ITableItem item1 = (ITableItem)rows[o.Tag];
-									if(item1 is IDisposable) 
+									ITableItem trimmedItem = (ITableItem)rows[o.Tag];
+									if(trimmedItem is IDisposable) 
 									{
-										((IDisposable)item1).Dispose();
+										((IDisposable)trimmedItem).Dispose();
 									}
 									lock(rows) {
 										rows.Remove(o.Tag);
 									}
-									if(item1 != null) {
+									if(trimmedItem != null) {
 										lock(rowsList) {
-											rowsList.Remove(item1);
+											rowsList.Remove(trimmedItem);
 										}
-										rowVisible.Remove(item1.ItemId);
+										rowVisible.Remove(trimmedItem.ItemId);
 									}
 								}
 								table.RemoveRow(o.Index);
