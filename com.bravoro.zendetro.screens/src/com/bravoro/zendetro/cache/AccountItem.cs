@@ -430,9 +430,9 @@ namespace com.bravoro.zendetro.cache
                     else
                         return "";
                 case 9:
-                    return this.currentAccount != null ? this.currentAccount.OpenOrdNumber : (int)0;
+                    return this.currentAccount != null ? this.currentAccount.OpenOrdNumber : 0;
                 case 10:
-                    return this.currentAccount != null ? this.currentAccount.OpenPosNumber : (int)0;
+                    return this.currentAccount != null ? this.currentAccount.OpenPosNumber : 0;
                 case 11:
                     return this.currentAccount != null ? this.currentAccount.MinMargin : (float)0;
                 case 12:

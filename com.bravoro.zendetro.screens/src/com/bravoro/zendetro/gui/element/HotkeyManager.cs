@@ -180,7 +180,7 @@ namespace com.bravoro.zendetro.gui.element
         // and clear handlers are not reached without an action.
         removeActionButton.Visible  = false;
         editActionButton.Visible    = false;
-        hotkeyTextBox.SetHotKeyCode((string)null);
+        hotkeyTextBox.SetHotKeyCode(null);
 
         hotkeyTextBox.Enabled = false;
         setButton.Enabled     = false;
@@ -224,7 +224,7 @@ namespace com.bravoro.zendetro.gui.element
         {
           hotKeys_.ClearCombination(selectedActionObject());
           // The box is reset after the store is cleared, so it shows what is actually stored.
-          hotkeyTextBox.SetHotKeyCode((string)null);
+          hotkeyTextBox.SetHotKeyCode(null);
           helpLabel.Text = "Key combination not assigned!";
         }
       }

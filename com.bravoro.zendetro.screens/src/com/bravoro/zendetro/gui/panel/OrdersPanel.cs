@@ -699,17 +699,17 @@ namespace com.bravoro.zendetro.gui.panel
                 else if (item is User)
                 {
                     User u = (User)item;
-                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, (string)u.Account.ToString()));
+                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, u.Account.ToString()));
                 }
                 else if (item is Account)
                 {
                     Account account = (Account)item;
-                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, (string)account.ToString()));
+                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, account.ToString()));
                 }
                 else if (item is AccountItem)
                 {
                     AccountItem ai = (AccountItem)item;
-                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, (string)ai.User.Account.ToString()));
+                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, ai.User.Account.ToString()));
                 }
                 else if (item is PositionItem)
                 {
@@ -721,7 +721,7 @@ namespace com.bravoro.zendetro.gui.panel
                 else if (item is AccountItem)
                 {
                     AccountItem ai = (AccountItem)item;
-                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, (string)ai.Account.ToString()));
+                    pf.Add(new NewComparer((int)TaskGUIAdapter.EOrderColumnNumbers.ACCOUNT, (int)TaskUIAdapter.FilterComparerFlags.Equal, ai.Account.ToString()));
                 }
                 else if (item is OrderItem)
                 {
