@@ -238,7 +238,7 @@ namespace Alerts
         /// Moves the quote subscription from the old symbol to the new one, then refreshes bind
         /// targets and amount limits.
         /// </summary>
-        private void OnSymbolChange(object _KeyDown, string newSymbol, string currentSymbol)
+        private void OnSymbolChange(object sender, string newSymbol, string currentSymbol)
         {
             RemoveQuoteListener(currentSymbol);
             if (newSymbol != null && newSymbol.Trim().Length > 0)
@@ -410,7 +410,7 @@ namespace Alerts
         }
 
         // validate order
-        private void OnApply(object _KeyDown, EventArgs e)
+        private void OnApply(object sender, EventArgs e)
         {
             System.Collections.Hashtable param = m_commonOrderPanel.GetParamTable();
             // Any non-market order needs a price; the unboxing cast assumes orderType is an int,

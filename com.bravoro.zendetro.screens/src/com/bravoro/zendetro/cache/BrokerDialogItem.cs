@@ -354,7 +354,7 @@ namespace com.bravoro.zendetro.cache
 		/// Dialog updates can come from a thread other than the UI thread; the edit-row refresh is
 		/// moved to the table's thread through BeginInvoke when needed.
 		/// </summary>
-		private void updateBrokDialog(object _KeyDown, EventArgs a)
+		private void updateBrokDialog(object sender, EventArgs a)
 		{
 			if (m_listener != null)
 			{
@@ -375,7 +375,7 @@ namespace com.bravoro.zendetro.cache
 		/// Moves the quote subscription from the old symbol to the new one; either may be null or
 		/// empty and is then skipped.
 		/// </summary>
-		private void updateBrokDialog(object _KeyDown, string newsymbol, string oldsymbol)
+		private void updateBrokDialog(object sender, string newsymbol, string oldsymbol)
 		{
 			if (oldsymbol != null && oldsymbol != "")
 				m_dataCache.QuoteController.removeListener(oldsymbol, this, 1);

@@ -65,7 +65,7 @@ namespace com.bravoro.zendetro.cache
 			}
 		}
 
-		private void  NewsChanged(object _KeyDown, System.EventArgs a)
+		private void  NewsChanged(object sender, System.EventArgs a)
 		{
 			fireUpdate();
 		}

@@ -210,16 +210,16 @@ namespace com.bravoro.zendetro.gui
 		/// Raises ClosingHandler with a fresh, uncancelled CancelEventArgs. The result is not read
 		/// back here.
 		/// </summary>
-		private void RaiseClosing(object _KeyDown, EventArgs a)
+		private void RaiseClosing(object sender, EventArgs a)
 		{
 			if (this.ClosingHandler != null)
 			{
 				CancelEventArgs e = new CancelEventArgs(false);
-				this.ClosingHandler(_KeyDown, e);
+				this.ClosingHandler(sender, e);
 			}
 		}
 
-		private void ShowAccountGroups(object _KeyDown, EventArgs a)
+		private void ShowAccountGroups(object sender, EventArgs a)
 		{
 			try
 			{
@@ -238,12 +238,12 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void ShowConnectionsManager(object _KeyDown, EventArgs a)
+		private void ShowConnectionsManager(object sender, EventArgs a)
 		{
 			new ConnectionsManager(this.App).ShowDialog();
 		}
 
-		private void AddRemotePanel(object _KeyDown, EventArgs a)
+		private void AddRemotePanel(object sender, EventArgs a)
 		{
 			if (TradePanel.TradePanelInstance != null)
 			{
@@ -251,7 +251,7 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void AddExporterPanel(object _KeyDown, EventArgs a)
+		private void AddExporterPanel(object sender, EventArgs a)
 		{
 			if (TradePanel.TradePanelInstance != null)
 			{
@@ -259,7 +259,7 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void ShowWithdrawal(object _KeyDown, EventArgs a)
+		private void ShowWithdrawal(object sender, EventArgs a)
 		{
 			if (Const.WithdrawUrl != null)
 			{

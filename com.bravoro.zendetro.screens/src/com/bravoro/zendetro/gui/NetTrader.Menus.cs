@@ -96,12 +96,12 @@ namespace com.bravoro.zendetro.gui
 		
 		#region "MainMenu Layout Handling"
 
-		private void OnActiveWorkSpaceAction(object _KeyDown, System.EventArgs a)
+		private void OnActiveWorkSpaceAction(object sender, System.EventArgs a)
 		{
 			CloseWorkSpace(ActiveWorkSpace);
 		}
 
-		private void OnSelectedTabAction(object _KeyDown, System.EventArgs a)
+		private void OnSelectedTabAction(object sender, System.EventArgs a)
 		{
 			ShowTabPageWindow(tabControl1.SelectedTab);
 		}
@@ -251,9 +251,9 @@ namespace com.bravoro.zendetro.gui
 		/// <summary>
 		/// Selects the panel corresponding to the clicked menu item.
 		/// </summary>
-		private void OnPanelMenuItemClick(object _KeyDown, System.EventArgs a)
+		private void OnPanelMenuItemClick(object sender, System.EventArgs a)
 		{
-			CustomToolStripMenuItem _sender = (CustomToolStripMenuItem)_KeyDown;
+			CustomToolStripMenuItem _sender = (CustomToolStripMenuItem)sender;
 
 			ApplicationPanelNew w = _sender.Tag as ApplicationPanelNew;
 			// Clicks are ignored until a trade panel instance exists; ActiveWorkSpace is assumed
@@ -266,9 +266,9 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void OnStyleMenuItemClick(object _KeyDown, System.EventArgs a)
+		private void OnStyleMenuItemClick(object sender, System.EventArgs a)
 		{
-			ToolStripItem _sender = _KeyDown as ToolStripItem;
+			ToolStripItem _sender = sender as ToolStripItem;
 			// A style change is applied only once a trade panel instance exists; the Tag holds the
 			// VisualStyle set by FillStylesMenu.
 			if(_sender != null && _sender.Tag != null && TradePanel.TradePanelInstance != null)

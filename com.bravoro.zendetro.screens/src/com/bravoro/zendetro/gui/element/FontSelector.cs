@@ -104,7 +104,7 @@ namespace com.bravoro.zendetro.gui.element
 		public event EventHandler ValueChanged;
 
 
-		void NameLabel_KeyDown(object _KeyDown, System.EventArgs e)
+		void NameLabel_KeyDown(object sender, System.EventArgs e)
 		{
 			FontDialog fontDialog = new FontDialog();
 			fontDialog.Font = NameLabel.Font;
@@ -116,9 +116,9 @@ namespace com.bravoro.zendetro.gui.element
 			}
 		}
 
-		void button1_KeyDown(object _KeyDown, System.EventArgs e)
+		void button1_KeyDown(object sender, System.EventArgs e)
 		{
-			NameLabel_KeyDown(_KeyDown, e);
+			NameLabel_KeyDown(sender, e);
 		}
 	}
 }

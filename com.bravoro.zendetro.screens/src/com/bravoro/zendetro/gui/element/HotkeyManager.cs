@@ -141,7 +141,7 @@ namespace com.bravoro.zendetro.gui.element
     }
     #endregion
 
-    private void onActionSelected(object _KeyDown, TreeViewEventArgs e)
+    private void onActionSelected(object sender, TreeViewEventArgs e)
     {
       if (selectedActionObject() != null)
       {
@@ -193,7 +193,7 @@ namespace com.bravoro.zendetro.gui.element
     #region Set, Clear Hotkeys...
 
     // Set button
-    private void onSetHotKeyCommand(object _KeyDown, EventArgs e)
+    private void onSetHotKeyCommand(object sender, EventArgs e)
     {
       // Set and clear act only when IsIncomplete() returns false; if it returns true the click does
       // nothing.
@@ -216,7 +216,7 @@ namespace com.bravoro.zendetro.gui.element
     }
 
     // Clear button
-    private void onClearHotKeyCommand(object _KeyDown, EventArgs e)
+    private void onClearHotKeyCommand(object sender, EventArgs e)
     {
       if (!hotkeyTextBox.IsIncomplete())
       {
@@ -236,7 +236,7 @@ namespace com.bravoro.zendetro.gui.element
 
     #region Action...
 
-    private void onAddAction(object _KeyDown, EventArgs e)
+    private void onAddAction(object sender, EventArgs e)
     {
       // A new action is added to the store first, then shown under the user group and selected,
       // which raises AfterSelect and updates the buttons.
@@ -258,7 +258,7 @@ namespace com.bravoro.zendetro.gui.element
     /// Also called from a double click with null arguments; the type check stops it for built-in
     /// actions and group nodes.
     /// </summary>
-    private void onSetActionParams(object _KeyDown, EventArgs e)
+    private void onSetActionParams(object sender, EventArgs e)
     {
       if ( (selectedActionObject() != null) && (selectedActionObject() is HotKeyAction_CreateOrder) )
       {
@@ -300,7 +300,7 @@ namespace com.bravoro.zendetro.gui.element
       }           
     }
 
-    private void onRemoveAction(object _KeyDown, EventArgs e)
+    private void onRemoveAction(object sender, EventArgs e)
     {
       if ( (selectedActionObject() != null) && 
            (selectedActionObject().GetID() == 100)
@@ -314,7 +314,7 @@ namespace com.bravoro.zendetro.gui.element
       }
     }
     #endregion Action...
-    private void onActionDoubleClick(object _KeyDown, TreeNodeMouseClickEventArgs e)
+    private void onActionDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
     {
       onSetActionParams(null,null);
     }

@@ -416,7 +416,7 @@ namespace com.bravoro.zendetro.gui.panel {
             list2.Resort();
         }
 
-        private void lockToolStripMenuItem_Click(object _KeyDown, EventArgs a) {
+        private void lockToolStripMenuItem_Click(object sender, EventArgs a) {
             lock_();
         }
 
@@ -472,7 +472,7 @@ namespace com.bravoro.zendetro.gui.panel {
             createOrder();
         }
 
-        private void removeAccount(object _KeyDown, EventArgs a) {
+        private void removeAccount(object sender, EventArgs a) {
             removeAccountClick();
         }
 
@@ -654,9 +654,9 @@ namespace com.bravoro.zendetro.gui.panel {
         #endregion
 
         void MenuItemAction(
-            object _KeyDown, EventArgs a) {
+            object sender, EventArgs a) {
             ToolStripMenuItem ti =
-                _KeyDown as
+                sender as
                 ToolStripMenuItem;
             if (item != null) {
                 String tag =
@@ -685,7 +685,7 @@ namespace com.bravoro.zendetro.gui.panel {
         }
 
         private void addBorkerClick(
-            object _KeyDown, EventArgs a) {
+            object sender, EventArgs a) {
             String indName =
                 ScriptsLookupPanel.ShowScriptsLookupModal(
                     ScriptLookupMode.Autobrokers);

@@ -139,9 +139,9 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void miAllSymbols_CheckedChanged(object _KeyDown, EventArgs e)
+        private void miAllSymbols_CheckedChanged(object sender, EventArgs e)
         {
-            ToolStripMenuItem m1 = (ToolStripMenuItem)_KeyDown;
+            ToolStripMenuItem m1 = (ToolStripMenuItem)sender;
             ShowAllSymbols = m1.Checked;
         }
 
@@ -881,9 +881,9 @@ namespace com.bravoro.zendetro.gui.panel
                 }
             }
         }
-        private void indicatorColorSchemeSelected(Object _KeyDown, EventArgs a)
+        private void indicatorColorSchemeSelected(Object sender, EventArgs a)
         {
-            ToolStripMenuItem selectedMenu = (ToolStripMenuItem)_KeyDown;
+            ToolStripMenuItem selectedMenu = (ToolStripMenuItem)sender;
             PTLIndicator ind = (PTLIndicator)selectedMenu.Tag;
             if (ind != null)
             {
@@ -894,9 +894,9 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void removeIndicatorSelected(Object _KeyDown, EventArgs a)
+        private void removeIndicatorSelected(Object sender, EventArgs a)
         {
-            ToolStripMenuItem selectedMenu = (ToolStripMenuItem)_KeyDown;
+            ToolStripMenuItem selectedMenu = (ToolStripMenuItem)sender;
             if (indicatorList.Count > 0)
             {
                 removeAllIndicators();
@@ -904,7 +904,7 @@ namespace com.bravoro.zendetro.gui.panel
             selectedMenu.Tag = "";
         }
 
-        private void list2_MouseClick(object _KeyDown, MouseEventArgs a)
+        private void list2_MouseClick(object sender, MouseEventArgs a)
         {
             DataGridView.HitTestInfo test = list2.table.HitTest(a.X, a.Y);
             if (test.Type == DataGridViewHitTestType.Cell)
@@ -955,7 +955,7 @@ namespace com.bravoro.zendetro.gui.panel
             return row.Index;
         }
 
-        private void list2_KeyDown(object _KeyDown, KeyEventArgs a)
+        private void list2_KeyDown(object sender, KeyEventArgs a)
         {
             if ((a.KeyCode == Keys.Delete) && (a.Modifiers == Keys.Control))
             {
@@ -963,7 +963,7 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void list2_MouseDoubleClick(object _KeyDown, MouseEventArgs a)
+        private void list2_MouseDoubleClick(object sender, MouseEventArgs a)
         {
 
             DataGridView.HitTestInfo test = list2.table.HitTest(a.X, a.Y);
@@ -1267,7 +1267,7 @@ namespace com.bravoro.zendetro.gui.panel
         /// </summary>
         /// <param name="_KeyDown"></param>
         /// <param name="a"></param>
-        private void ManualPricesAction(object _KeyDown, EventArgs a)
+        private void ManualPricesAction(object sender, EventArgs a)
         {
             // 選択アイテムからコントロールのアイテムを取得
             ArrayList vectorItems = this.list2.SelectedItems;
@@ -1627,7 +1627,7 @@ namespace com.bravoro.zendetro.gui.panel
         /// <summary>
         /// Add symbols chosen in the lookup
         /// </summary>
-        internal virtual void OnAddSymbolClick(object _KeyDown, EventArgs a)
+        internal virtual void OnAddSymbolClick(object sender, EventArgs a)
         {
             string symbol = InstrumentLookupPanel.ShowScriptsLookupModal(null, true);
 

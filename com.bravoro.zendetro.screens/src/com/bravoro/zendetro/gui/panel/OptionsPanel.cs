@@ -94,18 +94,18 @@ namespace com.bravoro.zendetro.gui.panel
 			}
 		}
 		
-		private void  miSHOW_PUTS_Click(System.Object _KeyDown, System.EventArgs a)
+		private void  miSHOW_PUTS_Click(System.Object sender, System.EventArgs a)
 		{
 			// The menu item toggles its own check mark, and the chain visibility follows that new
 			// state.
-			ToolStripMenuItem menuItem = (ToolStripMenuItem) _KeyDown;
+			ToolStripMenuItem menuItem = (ToolStripMenuItem) sender;
 			menuItem.Checked = !menuItem.Checked;
 			mgrChain.PutsVisible = menuItem.Checked;
 		}
 		
-		private void  miSHOW_CALLS_Click(System.Object _KeyDown, System.EventArgs a)
+		private void  miSHOW_CALLS_Click(System.Object sender, System.EventArgs a)
 		{
-			ToolStripMenuItem menuItem = (ToolStripMenuItem) _KeyDown;
+			ToolStripMenuItem menuItem = (ToolStripMenuItem) sender;
 			menuItem.Checked = !menuItem.Checked;
 			mgrChain.CallsVisible = menuItem.Checked;
 		}
@@ -218,7 +218,7 @@ namespace com.bravoro.zendetro.gui.panel
             Height = Height + 1;
 		}
 
-        private void wheel_event(Object _KeyDown, MouseEventArgs a)
+        private void wheel_event(Object sender, MouseEventArgs a)
         {
             // Each mouse-wheel notch reports a Delta of 120, so step is the notch count and
             // wheeling up (positive Delta) lowers the scroll value. Values outside 0..Maximum are
@@ -234,7 +234,7 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void vScrollBar1_Scroll(Object _KeyDown, ScrollEventArgs a)
+        private void vScrollBar1_Scroll(Object sender, ScrollEventArgs a)
         {
             this.mgrChain.SetScroll(this.scUpDown.Value);
         }
@@ -310,11 +310,11 @@ namespace com.bravoro.zendetro.gui.panel
             }
 		}
 		
-		private void  mgrChain_GridHeaderContextMenuClick(Object _KeyDown, System.EventArgs a)
+		private void  mgrChain_GridHeaderContextMenuClick(Object sender, System.EventArgs a)
 		{
             // The grid whose header was right-clicked is remembered so the next popup and the
             // column manager act on that grid.
-            this.headerGrid = (AdvancedDataGridView)_KeyDown;
+            this.headerGrid = (AdvancedDataGridView)sender;
 		}
 		
 		public override void  show_Popup(Object sender, System.EventArgs e)
@@ -331,7 +331,7 @@ namespace com.bravoro.zendetro.gui.panel
             this.popupMenu1.Show(Cursor.Position);
         }
         
-        private void  mgrChain_Click(Object _KeyDown, System.EventArgs a)
+        private void  mgrChain_Click(Object sender, System.EventArgs a)
 		{
 			this.showChart(null, null);
 		}
@@ -349,7 +349,7 @@ namespace com.bravoro.zendetro.gui.panel
 			return;
 		}
 		
-		private void  mgrChain_PriceClick(Object _KeyDown, System.EventArgs a)
+		private void  mgrChain_PriceClick(Object sender, System.EventArgs a)
 		{
 			PriceClickArgs pa = a as PriceClickArgs;
 			if (pa != null)

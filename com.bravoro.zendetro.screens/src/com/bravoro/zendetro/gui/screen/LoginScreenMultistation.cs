@@ -669,13 +669,13 @@ namespace com.bravoro.zendetro.gui.screen
 		/// <summary>
 		/// Set panal back to the state when connection hasn't been started
 		/// </summary>
-        private void connectionBefore(Object _KeyDown, EventArgs a)
+        private void connectionBefore(Object sender, EventArgs a)
         {
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(
                     new EventHandler(connectionBefore),
-                    new Object[] { _KeyDown, a }
+                    new Object[] { sender, a }
                     );
                 return;
             }
@@ -1404,18 +1404,18 @@ namespace com.bravoro.zendetro.gui.screen
         /// <summary>
         /// Proxy settings button clicked.
         /// </summary>
-        private void proxySettingsLinkLabel_Click(Object _KeyDown,
+        private void proxySettingsLinkLabel_Click(Object sender,
                                                   LinkLabelLinkClickedEventArgs a)
         {
             ProxySettingsScreen.ShowProxySettingsScreen();
         }
 
-        private void newConnectionImage_Click(object _KeyDown, EventArgs a)
+        private void newConnectionImage_Click(object sender, EventArgs a)
         {
             newConnectionLink_LinkClicked(null, null);
         }
 
-        private void newConnectionImage_MouseDown(object _KeyDown, EventArgs a)
+        private void newConnectionImage_MouseDown(object sender, EventArgs a)
         {
         }
 
@@ -1498,9 +1498,9 @@ namespace com.bravoro.zendetro.gui.screen
 			}
 		}
 
-        private void installationScreen_OnEndInstall(Object _KeyDown)
+        private void installationScreen_OnEndInstall(Object sender)
         {
-            Connection conn = (Connection)_KeyDown;
+            Connection conn = (Connection)sender;
 
             Thread thread = null;
             lock (connThreads)
@@ -1644,7 +1644,7 @@ namespace com.bravoro.zendetro.gui.screen
         /// <summary>
         /// Registration link click
         /// </summary>
-        private void registrationLink_LinkClicked(object _KeyDown, LinkLabelLinkClickedEventArgs a)
+        private void registrationLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs a)
         {
             try
             {
