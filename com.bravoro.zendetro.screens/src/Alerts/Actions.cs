@@ -844,19 +844,19 @@ namespace Alerts
         /// The callback can come from a non-UI thread. It re-posts itself to the main GUI thread
         /// before logging, unless no invoker is set.
         /// </summary>
-        private void receiveCancelAnswer(string _KeyDown)
+        private void receiveCancelAnswer(string reply)
         {
             if (BaseApplication.App.MainGUIInvoker != null && BaseApplication.App.MainGUIInvoker.InvokeRequired)
             {
-                BaseApplication.App.MainGUIInvoker.Invoke(new OrderStreamCallback(receiveCancelAnswer), new Object[] { _KeyDown });
+                BaseApplication.App.MainGUIInvoker.Invoke(new OrderStreamCallback(receiveCancelAnswer), new Object[] { reply });
                 return;
             }
 
             // A reply containing an "<error code" tag is logged with that error's text. Any other
             // non-null reply counts as success, and a null reply logs nothing.
-            if (_KeyDown != null)
-                if (_KeyDown.IndexOf("<error code") > -1)
-                    SendMessageToEventLog("Cancel order: " + Utils.getTagValue(_KeyDown, "error"));
+            if (reply != null)
+                if (reply.IndexOf("<error code") > -1)
+                    SendMessageToEventLog("Cancel order: " + Utils.getTagValue(reply, "error"));
                 else
                     SendMessageToEventLog("Order canceled successfully");
         }
@@ -967,16 +967,16 @@ namespace Alerts
         /// <summary>
         /// Forwards every non-null reply text to the event log unchanged, on the GUI thread.
         /// </summary>
-        private void receiveCancelAnswer(string _KeyDown)
+        private void receiveCancelAnswer(string reply)
         {
             if (BaseApplication.App.MainGUIInvoker != null && BaseApplication.App.MainGUIInvoker.InvokeRequired)
             {
-                BaseApplication.App.MainGUIInvoker.Invoke(new OrderStreamCallback(receiveCancelAnswer), new Object[] { _KeyDown });
+                BaseApplication.App.MainGUIInvoker.Invoke(new OrderStreamCallback(receiveCancelAnswer), new Object[] { reply });
                 return;
             }
 
-            if (_KeyDown != null)
-                SendMessageToEventLog(_KeyDown);
+            if (reply != null)
+                SendMessageToEventLog(reply);
         }
 
         public override void AntiRun(ITableItem item)

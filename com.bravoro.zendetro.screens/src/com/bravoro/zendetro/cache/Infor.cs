@@ -257,14 +257,14 @@ namespace com.bravoro.zendetro.cache
         /// <summary>
         /// The key map is rebuilt because indicator keys change when the symbol changes.
         /// </summary>
-        private void inforRenamed(string _KeyDown)
+        private void inforRenamed(string newName)
         {
             indicators.Clear();
             if (instrument == null)
                 return;
             foreach(PTLIndicator indicator in _indicators)
             {
-                instrument.DataCache.QuoteController.ReplaceIndicator(indicator, _KeyDown, indicator.Period,
+                instrument.DataCache.QuoteController.ReplaceIndicator(indicator, newName, indicator.Period,
                    false, false);
                 indicators[indicator.Key] = indicator;
             }

@@ -42,7 +42,7 @@ namespace com.bravoro.zendetro.gui.element
             remove { listQuote -= value; }
         }
 
-        private void Lookup_Resize(int _KeyDown)
+        private void Lookup_Resize(int width)
         {
         }
 

@@ -171,13 +171,13 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void addIndicator(PTLIndicator _KeyDown)
+        private void addIndicator(PTLIndicator indicator)
         {
-            indicatorList.Add(_KeyDown);
+            indicatorList.Add(indicator);
 
             foreach (Infor infItem in list2.rows.Values)
             {
-                infItem.AddIndicator(_KeyDown);
+                infItem.AddIndicator(indicator);
             }
 
             ArrayList additionalHeaders = new ArrayList();
@@ -196,13 +196,13 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void removeIndicator(PTLIndicator _KeyDown)
+        private void removeIndicator(PTLIndicator indicator)
         {
-            indicatorList.Remove(_KeyDown);
+            indicatorList.Remove(indicator);
 
             foreach (Infor infItem in list2.rows.Values)
             {
-                infItem.RemoveIndicator(_KeyDown);
+                infItem.RemoveIndicator(indicator);
             }
             ArrayList additionalHeaders = new ArrayList();
             ArrayList addNames = new ArrayList();
@@ -730,12 +730,12 @@ namespace com.bravoro.zendetro.gui.panel
         }
 
         /// <summary> Link Infor and some actions </summary>
-        private void newList_BeforeEditItem(ITableItem _KeyDown, int a, object b, int _KeyUp)
+        private void newList_BeforeEditItem(ITableItem item, int column, object value, int comboIndex)
         {
-            Infor currentItem = (Infor)_KeyDown;
+            Infor currentItem = (Infor)item;
             if (currentItem != null)
             {
-                switch (a)
+                switch (column)
                 {
                     case 0:
                         // Change instrument
@@ -743,47 +743,47 @@ namespace com.bravoro.zendetro.gui.panel
                         {
                             // While editing, the instrument cell shows "NAME:ROUTE" so the route
                             // can be changed in the same text.
-                            list2.SetSubItemProperty(_KeyDown, a, SelectedTableNew.PropertyCode.Value, currentItem.instrument.Name
+                            list2.SetSubItemProperty(item, column, SelectedTableNew.PropertyCode.Value, currentItem.instrument.Name
                             + (string.IsNullOrEmpty(currentItem.Route) ? "" : ":" + currentItem.Route));
                         }
                         else
                         {
-                            list2.SetSubItemProperty(_KeyDown, a, SelectedTableNew.PropertyCode.Value, "");
+                            list2.SetSubItemProperty(item, column, SelectedTableNew.PropertyCode.Value, "");
                         }
                         break;
                     case 25:
                         // comments
-                        list2.SetSubItemProperty(_KeyDown, a, SelectedTableNew.PropertyCode.Value, b.ToString());
+                        list2.SetSubItemProperty(item, column, SelectedTableNew.PropertyCode.Value, value.ToString());
                         break;
                     case 26:
                         // Basis
-                        list2.SetSubItemProperty(_KeyDown, a, SelectedTableNew.PropertyCode.Value, (double)System.Convert.ToDecimal(b.ToString()));
+                        list2.SetSubItemProperty(item, column, SelectedTableNew.PropertyCode.Value, (double)System.Convert.ToDecimal(value.ToString()));
                         break;
                     case 27:
                         // Quantity
-                        list2.SetSubItemProperty(_KeyDown, a, SelectedTableNew.PropertyCode.Value, (double)System.Convert.ToDecimal(b.ToString()));
+                        list2.SetSubItemProperty(item, column, SelectedTableNew.PropertyCode.Value, (double)System.Convert.ToDecimal(value.ToString()));
                         break;
                 }
             }
         }
 
         /// <summary> Link Infor and some actions </summary>
-        private void newList_AfterEditItem(ITableItem _KeyDown, int a, object b, int _KeyUp)
+        private void newList_AfterEditItem(ITableItem item, int column, object value, int comboIndex)
         {
-            Infor currentItem = (Infor)_KeyDown;
+            Infor currentItem = (Infor)item;
             if (currentItem != null)
             {
                 try
                 {
-                    switch (a)
+                    switch (column)
                     {
 
                         case 0:
                             // Change instrument
-                            if (b == null) b = "";
+                            if (value == null) value = "";
                             // The symbol is upper-cased, but the route is taken from the original
                             // text b, so the route keeps its case.
-                            string s = ((string)b).ToUpper();
+                            string s = ((string)value).ToUpper();
                             if (s.Trim().Length == 0)
                             {
                                 // Clearing the instrument text removes the row.
@@ -795,9 +795,9 @@ namespace com.bravoro.zendetro.gui.panel
                                 string newRoute = "";
 
 
-                                if (((string)b).Contains(":"))
+                                if (((string)value).Contains(":"))
                                 {
-                                    newRoute = Utils.ExcludeRoute((string)b);
+                                    newRoute = Utils.ExcludeRoute((string)value);
                                     // Everything up to the last ':' is the symbol.
                                     s = s.Substring(0, s.LastIndexOf(":"));
                                 }
@@ -854,12 +854,12 @@ namespace com.bravoro.zendetro.gui.panel
                             break;
                         case 25:
                             // comments
-                            currentItem.changeComment((string)b);
+                            currentItem.changeComment((string)value);
                             break;
 
                         case 26:
                             // Basis
-                            currentItem.changeBase((decimal)(double)b);
+                            currentItem.changeBase((decimal)(double)value);
                             break;
 
                         case 27:
@@ -869,7 +869,7 @@ namespace com.bravoro.zendetro.gui.panel
                                 // When quantities are not shown in lots, the entered amount is
                                 // divided by LotSize. For example, 200000 with LotSize 100000
                                 // stores 2.
-                                currentItem.changeQuantity(!FApp.Settings.ShowLots ? (double)b / currentItem.instrument.LotSize : (double)b);
+                                currentItem.changeQuantity(!FApp.Settings.ShowLots ? (double)value / currentItem.instrument.LotSize : (double)value);
                             }
 
                             break;
@@ -1265,7 +1265,7 @@ namespace com.bravoro.zendetro.gui.panel
         /// <summary> 
         /// 手動プライス管理
         /// </summary>
-        /// <param name="_KeyDown"></param>
+        /// <param name="sender"></param>
         /// <param name="a"></param>
         private void ManualPricesAction(object sender, EventArgs a)
         {
@@ -1385,20 +1385,20 @@ namespace com.bravoro.zendetro.gui.panel
         /// <summary>
         /// Recreate informer with new indicators
         /// </summary>
-        /// <param name="_KeyDown">Headers columns</param>
-        /// <param name="a">Names</param>
-        private void recreateInformer(ArrayList _KeyDown, ArrayList a, ArrayList b, ArrayList c)
+        /// <param name="headers">Headers columns</param>
+        /// <param name="names">Names</param>
+        private void recreateInformer(ArrayList headers, ArrayList names, ArrayList keys, ArrayList indexes)
         {
             // A new table is built with the extra columns. Rows, column visibility and grouping
             // are then copied from the old table before the old one is cleared, so the order of
             // these steps matters. Clearing first would leave nothing to copy.
-            SelectedTableNew tabl = _prepareTable(_KeyDown);
+            SelectedTableNew tabl = _prepareTable(headers);
             // These four lists stay index-aligned with each other. Entry k of each describes the
             // same extra column.
-            this.additionalHeaders = _KeyDown;
-            this.addNames = a;
-            this.addKeys = b;
-            this.addIndexes = c;
+            this.additionalHeaders = headers;
+            this.addNames = names;
+            this.addKeys = keys;
+            this.addIndexes = indexes;
 
             getData(list2, tabl);
             this.list2.clearAll();
@@ -1435,12 +1435,12 @@ namespace com.bravoro.zendetro.gui.panel
             get { return this.addIndexes; }
         }
 
-        private bool isHeadersValuesEqual(ArrayList _KeyDown)
+        private bool isHeadersValuesEqual(ArrayList headers)
         {
             // A different count always means a rebuild is needed. Otherwise both lists are copied
             // and sorted, so the same headers in a different order count as equal and do not
             // recreate the table.
-            if (additionalHeaders.Count != _KeyDown.Count) return false;
+            if (additionalHeaders.Count != headers.Count) return false;
 
             ArrayList newHeaders = new ArrayList();
             foreach (object item in additionalHeaders)
@@ -1449,7 +1449,7 @@ namespace com.bravoro.zendetro.gui.panel
             }
 
             ArrayList recievedHeaders = new ArrayList();
-            foreach (object item in _KeyDown)
+            foreach (object item in headers)
             {
                 recievedHeaders.Add(item);
             }
@@ -1645,11 +1645,11 @@ namespace com.bravoro.zendetro.gui.panel
         /// <summary>
         /// Add items to informer
         /// </summary>
-        /// <param name="_KeyDown">Script object</param>
+        /// <param name="instrument">Script object</param>
         /// <returns></returns>
-        internal void AddInstrumentRow(IInstrument _KeyDown)
+        internal void AddInstrumentRow(IInstrument instrument)
         {
-            Infor newInfor = new Infor(_KeyDown, this.FApp, this, this.FApp.Settings);
+            Infor newInfor = new Infor(instrument, this.FApp, this, this.FApp.Settings);
             list2.addItem(newInfor);
         }
 
@@ -1935,17 +1935,17 @@ namespace com.bravoro.zendetro.gui.panel
         {
             public List<string> symbolOrder;
 
-            public int Compare(Object _KeyDown, Object a)
+            public int Compare(Object x, Object y)
             {
-                if (!(_KeyDown is IInstrument) || !(a is IInstrument))
+                if (!(x is IInstrument) || !(y is IInstrument))
                 {
                     // Anything that is not an IInstrument compares equal, so ArrayList.Sort leaves
                     // such items in an unspecified order.
                     return 0;
                 }
 
-                int first = symbolOrder.IndexOf(((IInstrument)_KeyDown).Name);
-                int second = symbolOrder.IndexOf(((IInstrument)a).Name);
+                int first = symbolOrder.IndexOf(((IInstrument)x).Name);
+                int second = symbolOrder.IndexOf(((IInstrument)y).Name);
 
                 // Instruments not in the saved order get rank 100 and go after listed ones. With
                 // more than 100 saved symbols, an unlisted instrument can sort among listed ones.
@@ -1962,9 +1962,9 @@ namespace com.bravoro.zendetro.gui.panel
         private class TextComparer : IComparer
         {
 
-            public int Compare(Object _KeyDown, Object a)
+            public int Compare(Object x, Object y)
             {
-                return String.Compare(_KeyDown.ToString(), a.ToString());
+                return String.Compare(x.ToString(), y.ToString());
             }
         }
         #endregion

@@ -283,7 +283,7 @@ namespace com.bravoro.zendetro.gui.panel
 			base.destroy();
 		}
 		
-		private void  OnUpdateTable(Object _KeyDown, int valCallS, int valPutS)
+		private void  OnUpdateTable(Object sender, int valCallS, int valPutS)
 		{
 			// The scroll range follows whichever side has more rows, so a call count of 7 and a
 			// put count of 4 give numS 7 and Maximum 9.

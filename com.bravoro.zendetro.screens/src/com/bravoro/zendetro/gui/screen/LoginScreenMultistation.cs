@@ -691,13 +691,13 @@ namespace com.bravoro.zendetro.gui.screen
             }
         }
         
-        private void refreshState(Connection _KeyDown)
+        private void refreshState(Connection connection)
         {
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(
                     new ConnectionResultDelegate(refreshState),
-                    new Object[] { _KeyDown }
+                    new Object[] { connection }
                     );
                 return;
             }
@@ -706,26 +706,26 @@ namespace com.bravoro.zendetro.gui.screen
             {
                 // search connection panel
                 ConnectionPanelBase panel = activeConnectionsPanel.Controls[i] as ConnectionPanelBase;
-                if (panel != null && panel.Connection == _KeyDown)
+                if (panel != null && panel.Connection == connection)
                 {
                     panel.ConnectingNow = false;
 
                     // Change state
-                    if (_KeyDown.Connected != "connected.ok")
+                    if (connection.Connected != "connected.ok")
                     {
                         panel.errorMessage =
-                            com.bravoro.zendetro.util.Resources.getResource(_KeyDown.TradesLastError);
+                            com.bravoro.zendetro.util.Resources.getResource(connection.TradesLastError);
 
                         // An expired password opens the change-password dialog at once; the panel
                         // error is cleared only if the dialog ends with OK.
-                        if (_KeyDown.TradesLastError == "password.expired")
+                        if (connection.TradesLastError == "password.expired")
                         {
                             MessageBox.Show(
                             com.bravoro.zendetro.util.Resources.getResource("The password has been reset or expired and needs to be changed.")
-                            , com.bravoro.zendetro.util.Resources.getResource("Connection " + _KeyDown.Name)
+                            , com.bravoro.zendetro.util.Resources.getResource("Connection " + connection.Name)
                             , MessageBoxButtons.OK
                             );
-                            com.bravoro.zendetro.controls.screen.ChangePassScr1 changePassScreen = new com.bravoro.zendetro.controls.screen.ChangePassScr1(_KeyDown.GetOrderServerConnectParams(), _KeyDown.OrderStream);
+                            com.bravoro.zendetro.controls.screen.ChangePassScr1 changePassScreen = new com.bravoro.zendetro.controls.screen.ChangePassScr1(connection.GetOrderServerConnectParams(), connection.OrderStream);
                             if (changePassScreen.ShowDialog() == DialogResult.OK)
                             {
                                 panel.errorMessage = null;
@@ -742,16 +742,16 @@ namespace com.bravoro.zendetro.gui.screen
             }
 
             // remove connection from "Connections Array"
-            connectionsArray.Remove(_KeyDown);
+            connectionsArray.Remove(connection);
 
             
             Thread thread = null;
             // kill if thread running
             lock (connThreads)
             {
-                if (connThreads.ContainsKey(_KeyDown))
+                if (connThreads.ContainsKey(connection))
                 {
-                    thread = (Thread)connThreads[_KeyDown];
+                    thread = (Thread)connThreads[connection];
                 }
             }
             if (thread != null)
@@ -760,7 +760,7 @@ namespace com.bravoro.zendetro.gui.screen
                 thread = null;
                 lock (connThreads)
                 {
-                    connThreads.Remove(_KeyDown);
+                    connThreads.Remove(connection);
                 }
             }
             refreshState();
@@ -770,13 +770,13 @@ namespace com.bravoro.zendetro.gui.screen
 		/// <summary>
 		/// Update panel with current state
 		/// </summary>
-        private void connectionBefore(Connection _KeyDown)
+        private void connectionBefore(Connection connection)
 		{
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(
                     new ConnectionResultDelegate(connectionBefore),
-                    new Object[] { _KeyDown }
+                    new Object[] { connection }
                     );
                 return;
             }
@@ -785,7 +785,7 @@ namespace com.bravoro.zendetro.gui.screen
             {
                 // search connection panel
                 ConnectionPanelBase panel = activeConnectionsPanel.Controls[i] as ConnectionPanelBase;
-                if (panel != null && panel.Connection == _KeyDown)
+                if (panel != null && panel.Connection == connection)
                 {
                     panel.ConnectingNow = true;
                     panel.errorMessage = null;
@@ -922,10 +922,10 @@ namespace com.bravoro.zendetro.gui.screen
         /// <summary>
         /// Create new connection panel and initialize it.
         /// </summary>
-        /// <param name="_KeyDown">ConnectionInfo for OrderStream</param>
-        private ConnectionPanelBase CreateConnectionPanel(ConnectionInfo _KeyDown, Connection newConnection)
+        /// <param name="connectionInfo">ConnectionInfo for OrderStream</param>
+        private ConnectionPanelBase CreateConnectionPanel(ConnectionInfo connectionInfo, Connection newConnection)
         {
-            if (_KeyDown == null)
+            if (connectionInfo == null)
             {
                 return null;
             }
@@ -939,7 +939,7 @@ namespace com.bravoro.zendetro.gui.screen
             newConnection.QuotesUseLoginPwd = true;
             newConnection.HistoryUseLoginPwd = true;
             #endregion
-            ConnectionPanelBase panel = new ConnectionPanelBase(_KeyDown, newConnection);
+            ConnectionPanelBase panel = new ConnectionPanelBase(connectionInfo, newConnection);
 
 
 			// The hidden designer pictures only carry images; each panel takes its artwork from
@@ -1095,7 +1095,7 @@ namespace com.bravoro.zendetro.gui.screen
         /// <summary>
         /// Check connection check state
         /// </summary>
-        private void panelActiveChanged(ConnectionPanelBase _KeyDown)
+        private void panelActiveChanged(ConnectionPanelBase activePanel)
         {
             if (!_fillFConnectList) {
                 return;
@@ -1129,7 +1129,7 @@ namespace com.bravoro.zendetro.gui.screen
                         {
                             // Unchecks every panel except the one that changed, leaving at most
                             // one checked connection in one-connection mode.
-                            if (panel != _KeyDown)
+                            if (panel != activePanel)
                             {
                                 panel.Active = false;
                             }
@@ -1576,7 +1576,7 @@ namespace com.bravoro.zendetro.gui.screen
         /// if find return panel,
         /// else return null
         /// </summary>
-        private ConnectionPanelBase GetConnectionPanel(Connection _KeyDown)
+        private ConnectionPanelBase GetConnectionPanel(Connection connection)
         {
             for (int i = 0; i < this.activeConnectionsPanel.Controls.Count; i++)
             {
@@ -1584,7 +1584,7 @@ namespace com.bravoro.zendetro.gui.screen
                     this.activeConnectionsPanel.Controls[i] as ConnectionPanelBase;
                 if (panel != null)
                 {
-                    if (panel.Connection == _KeyDown)
+                    if (panel.Connection == connection)
                     {
                         return panel;
                     }
