@@ -46,7 +46,7 @@ namespace com.bravoro.zendetro.gui.element
 			this.NameLabel.TabIndex = 0;
 			this.NameLabel.Text = "gf ghfghf slfsjhd lfkjshd klfjhsdlkfjhskd";
 			this.NameLabel.TextAlign = ContentAlignment.MiddleLeft;
-			this.NameLabel.Click += new EventHandler(this.NameLabel_KeyDown);
+			this.NameLabel.Click += new EventHandler(this.NameLabel_Click);
 			// 
 			// button1
 			// 
@@ -60,7 +60,7 @@ namespace com.bravoro.zendetro.gui.element
 			this.button1.Size = new Size(18, 20);
 			this.button1.TabIndex = 2;
 			this.button1.UseVisualStyleBackColor = true;
-			this.button1.Click += new EventHandler(this.button1_KeyDown);
+			this.button1.Click += new EventHandler(this.button1_Click);
 			// 
 			// FontSelector
 			// 
@@ -104,7 +104,7 @@ namespace com.bravoro.zendetro.gui.element
 		public event EventHandler ValueChanged;
 
 
-		void NameLabel_KeyDown(object sender, System.EventArgs e)
+		void NameLabel_Click(object sender, System.EventArgs e)
 		{
 			FontDialog fontDialog = new FontDialog();
 			fontDialog.Font = NameLabel.Font;
@@ -116,9 +116,9 @@ namespace com.bravoro.zendetro.gui.element
 			}
 		}
 
-		void button1_KeyDown(object sender, System.EventArgs e)
+		void button1_Click(object sender, System.EventArgs e)
 		{
-			NameLabel_KeyDown(sender, e);
+			NameLabel_Click(sender, e);
 		}
 	}
 }

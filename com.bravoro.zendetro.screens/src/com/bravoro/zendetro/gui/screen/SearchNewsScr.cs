@@ -127,8 +127,8 @@ namespace com.bravoro.zendetro.gui.screen
 			this.Controls.Add(this.closeButton);
 
 			this.StartPosition = FormStartPosition.CenterScreen;
-			closeButton.Click  += new EventHandler(callClose_KeyDown);
-			searchButton.Click += new EventHandler(callSearch_KeyDown);
+			closeButton.Click  += new EventHandler(callClose_Click);
+			searchButton.Click += new EventHandler(callSearch_Click);
 		}
 
 		/// <summary>
@@ -188,12 +188,12 @@ namespace com.bravoro.zendetro.gui.screen
 			this.ResumeLayout(false);
 		}
 
-		private void callClose_KeyDown(object sender, System.EventArgs e)
+		private void callClose_Click(object sender, System.EventArgs e)
 		{
 			closeSearchWindow();
 		}
 
-		private void callSearch_KeyDown(Object sender, System.EventArgs e)
+		private void callSearch_Click(Object sender, System.EventArgs e)
 		{
 			// A new search thread starts on every click, so searches can overlap.
 			System.Threading.Thread searchThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.Run));
