@@ -327,7 +327,7 @@ namespace com.bravoro.zendetro.cache
                 currentAccount.Update -= new EventHandler(account_Update);
         }
 
-        private void account_Update(object sender, EventArgs a)
+        private void account_Update(object sender, EventArgs e)
         {
             // Every registered listener is told to refresh this row whenever the account reports
             // an update.

@@ -354,7 +354,7 @@ namespace com.bravoro.zendetro.cache
 		/// Dialog updates can come from a thread other than the UI thread; the edit-row refresh is
 		/// moved to the table's thread through BeginInvoke when needed.
 		/// </summary>
-		private void updateBrokDialog(object sender, EventArgs a)
+		private void updateBrokDialog(object sender, EventArgs e)
 		{
 			if (m_listener != null)
 			{

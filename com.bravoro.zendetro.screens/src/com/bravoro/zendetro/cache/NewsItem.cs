@@ -65,7 +65,7 @@ namespace com.bravoro.zendetro.cache
 			}
 		}
 
-		private void  NewsChanged(object sender, System.EventArgs a)
+		private void  NewsChanged(object sender, System.EventArgs e)
 		{
 			fireUpdate();
 		}

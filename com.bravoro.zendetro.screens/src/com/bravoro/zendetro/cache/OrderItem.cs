@@ -87,11 +87,11 @@ namespace com.bravoro.zendetro.cache
         /// form's thread so that listeners, which update controls, run there. BeginInvoke does not
         /// block the raising thread.
         /// </summary>
-        private void handleOrderChange(object sender, EventArgs a)
+        private void handleOrderChange(object sender, EventArgs e)
         {
             if (BaseApplication.App.FMainGUIInvoker != null && BaseApplication.App.FMainGUIInvoker.InvokeRequired)
             {
-                BaseApplication.App.FMainGUIInvoker.BeginInvoke(new EventHandler(handleOrderChange), new object[] { sender, a });
+                BaseApplication.App.FMainGUIInvoker.BeginInvoke(new EventHandler(handleOrderChange), new object[] { sender, e });
                 return;
             }
             this.fireUpdate();

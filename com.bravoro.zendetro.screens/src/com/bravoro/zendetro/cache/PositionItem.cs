@@ -68,7 +68,7 @@ namespace com.bravoro.zendetro.cache
         /// Position updates may arrive on a non-UI thread. Listeners must only be notified on the
         /// UI thread.
         /// </summary>
-        private void posOrder_Update(object sender, EventArgs a)
+        private void posOrder_Update(object sender, EventArgs e)
         {
             // If no invoker is registered, listeners are notified on whatever thread raised the
             // event.
@@ -77,7 +77,7 @@ namespace com.bravoro.zendetro.cache
                 // BeginInvoke re-enters this same handler on the UI thread, where InvokeRequired
                 // is false and fireUpdate runs. The call is queued, not waited on, so the position
                 // thread never blocks on the UI.
-                BaseApplication.App.FMainGUIInvoker.BeginInvoke(new EventHandler(posOrder_Update), new object[] { sender, a });
+                BaseApplication.App.FMainGUIInvoker.BeginInvoke(new EventHandler(posOrder_Update), new object[] { sender, e });
                 return;
             }
             fireUpdate();

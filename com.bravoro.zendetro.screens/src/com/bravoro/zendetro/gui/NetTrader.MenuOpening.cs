@@ -219,7 +219,7 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void ShowAccountGroups(object sender, EventArgs a)
+		private void ShowAccountGroups(object sender, EventArgs e)
 		{
 			try
 			{
@@ -238,12 +238,12 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void ShowConnectionsManager(object sender, EventArgs a)
+		private void ShowConnectionsManager(object sender, EventArgs e)
 		{
 			new ConnectionsManager(this.App).ShowDialog();
 		}
 
-		private void AddRemotePanel(object sender, EventArgs a)
+		private void AddRemotePanel(object sender, EventArgs e)
 		{
 			if (TradePanel.TradePanelInstance != null)
 			{
@@ -251,7 +251,7 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void AddExporterPanel(object sender, EventArgs a)
+		private void AddExporterPanel(object sender, EventArgs e)
 		{
 			if (TradePanel.TradePanelInstance != null)
 			{
@@ -259,7 +259,7 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void ShowWithdrawal(object sender, EventArgs a)
+		private void ShowWithdrawal(object sender, EventArgs e)
 		{
 			if (Const.WithdrawUrl != null)
 			{

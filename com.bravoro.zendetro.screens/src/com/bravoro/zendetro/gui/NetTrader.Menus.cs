@@ -96,12 +96,12 @@ namespace com.bravoro.zendetro.gui
 		
 		#region "MainMenu Layout Handling"
 
-		private void OnActiveWorkSpaceAction(object sender, System.EventArgs a)
+		private void OnActiveWorkSpaceAction(object sender, System.EventArgs e)
 		{
 			CloseWorkSpace(ActiveWorkSpace);
 		}
 
-		private void OnSelectedTabAction(object sender, System.EventArgs a)
+		private void OnSelectedTabAction(object sender, System.EventArgs e)
 		{
 			ShowTabPageWindow(tabControl1.SelectedTab);
 		}
@@ -251,7 +251,7 @@ namespace com.bravoro.zendetro.gui
 		/// <summary>
 		/// Selects the panel corresponding to the clicked menu item.
 		/// </summary>
-		private void OnPanelMenuItemClick(object sender, System.EventArgs a)
+		private void OnPanelMenuItemClick(object sender, System.EventArgs e)
 		{
 			CustomToolStripMenuItem _sender = (CustomToolStripMenuItem)sender;
 
@@ -266,7 +266,7 @@ namespace com.bravoro.zendetro.gui
 			}
 		}
 
-		private void OnStyleMenuItemClick(object sender, System.EventArgs a)
+		private void OnStyleMenuItemClick(object sender, System.EventArgs e)
 		{
 			ToolStripItem _sender = sender as ToolStripItem;
 			// A style change is applied only once a trade panel instance exists; the Tag holds the

@@ -41,23 +41,23 @@ namespace com.bravoro.zendetro.gui
 
         #region Magic commands
 
-        void OnRestoreWindowsClick(object sender, EventArgs a)
+        void OnRestoreWindowsClick(object sender, EventArgs e)
         {
             ActiveWorkSpace.restoreWindows();
         }
-        void OnCascadeWindowsClick(object sender, EventArgs a)
+        void OnCascadeWindowsClick(object sender, EventArgs e)
         {
             cascadeWin();
         }
-        void OnTileWindowsHorizontalClick(object sender, EventArgs a)
+        void OnTileWindowsHorizontalClick(object sender, EventArgs e)
         {
             tileWinHor();
         }
-        void OnTileWindowsVerticalClick(object sender, EventArgs a)
+        void OnTileWindowsVerticalClick(object sender, EventArgs e)
         {
             tileWinVert();
         }
-        void OnAddChartClick(object sender, EventArgs a)
+        void OnAddChartClick(object sender, EventArgs e)
         {
             com.bravoro.zendetro.controls.panels.TradePanel.TradePanelInstance.addChart(true);
         }

@@ -131,12 +131,12 @@ namespace com.bravoro.zendetro.gui.element
 			ok.Text = Resources.getResource("OK");
 			ok.Anchor = AnchorStyles.Right | AnchorStyles.Top;
 			ok.Location = new Point(dialogPanel.Width - 170, 4);
-			ok.Click += delegate(object s, EventArgs a) { OnDialogModeResult(DialogResult.OK); };
+			ok.Click += delegate(object s, EventArgs e) { OnDialogModeResult(DialogResult.OK); };
 			Button cancel = new Button();
 			cancel.Text = Resources.getResource("Cancel");
 			cancel.Anchor = AnchorStyles.Right | AnchorStyles.Top;
 			cancel.Location = new Point(dialogPanel.Width - 85, 4);
-			cancel.Click += delegate(object s, EventArgs a) { OnDialogModeResult(DialogResult.Cancel); };
+			cancel.Click += delegate(object s, EventArgs e) { OnDialogModeResult(DialogResult.Cancel); };
 			dialogPanel.Controls.Add(ok);
 			dialogPanel.Controls.Add(cancel);
 
@@ -215,7 +215,7 @@ namespace com.bravoro.zendetro.gui.element
 			groupsDataGridView.Columns.Add("value", Resources.getResource("lookup.value"));
 			groupsDataGridView.CellFormatting += new DataGridViewCellFormattingEventHandler(groupsDataGridView_CellFormatting);
 			groupsDataGridView.CellValueChanged += new DataGridViewCellEventHandler(groupsDataGridView_CellValueChanged);
-			groupsDataGridView.SelectionChanged += delegate(object s, EventArgs a) { UpdateToolbar(); };
+			groupsDataGridView.SelectionChanged += delegate(object s, EventArgs e) { UpdateToolbar(); };
 
 			assignAccountButton = new Button();
 			assignAccountButton.Text = "+";

@@ -429,11 +429,11 @@ namespace com.bravoro.zendetro.gui.element
                 rangeNumeric1.Visible = false;
             }
 
-            tableLayoutPanel2.MouseEnter += delegate(Object sender, EventArgs a)
+            tableLayoutPanel2.MouseEnter += delegate(Object sender, EventArgs e)
             {
                 this.tableLayoutPanel2.BackColor = activeColor;
             };
-            tableLayoutPanel2.MouseLeave += delegate(Object sender, EventArgs a)
+            tableLayoutPanel2.MouseLeave += delegate(Object sender, EventArgs e)
             {
                 this.tableLayoutPanel2.BackColor = Color.FromArgb(255, 255, 255);
             };
@@ -442,44 +442,44 @@ namespace com.bravoro.zendetro.gui.element
             // Nothing is submitted while the tile is locked.
             for (int i = 0; i < tableLayoutPanel2.Controls.Count; i++)
             {
-                tableLayoutPanel2.Controls[i].MouseEnter += delegate(Object sender, EventArgs a)
+                tableLayoutPanel2.Controls[i].MouseEnter += delegate(Object sender, EventArgs e)
                 {
                     this.tableLayoutPanel2.BackColor = activeColor;
                 };
-                tableLayoutPanel2.Controls[i].MouseLeave += delegate(Object sender, EventArgs a)
+                tableLayoutPanel2.Controls[i].MouseLeave += delegate(Object sender, EventArgs e)
                 {
                     this.tableLayoutPanel2.BackColor = Color.FromArgb(255, 255, 255);
                 };
-                tableLayoutPanel2.Controls[i].MouseDown += delegate(Object sender, MouseEventArgs a)
+                tableLayoutPanel2.Controls[i].MouseDown += delegate(Object sender, MouseEventArgs e)
                 {
-                    if (a.Button == MouseButtons.Left && !locked)
+                    if (e.Button == MouseButtons.Left && !locked)
                     {
                         this.submitOrder(Const.VALUE_SELL);
                     }
                 };
 
             }
-            tableLayoutPanel3.MouseEnter += delegate(Object sender, EventArgs a)
+            tableLayoutPanel3.MouseEnter += delegate(Object sender, EventArgs e)
             {
                 this.tableLayoutPanel3.BackColor = activeColor;
             };
-            tableLayoutPanel3.MouseLeave += delegate(Object sender, EventArgs a)
+            tableLayoutPanel3.MouseLeave += delegate(Object sender, EventArgs e)
             {
                 this.tableLayoutPanel3.BackColor = Color.FromArgb(255, 255, 255);
             };
             for (int i = 0; i < tableLayoutPanel3.Controls.Count; i++)
             {
-                tableLayoutPanel3.Controls[i].MouseEnter += delegate(Object sender, EventArgs a)
+                tableLayoutPanel3.Controls[i].MouseEnter += delegate(Object sender, EventArgs e)
                 {
                     this.tableLayoutPanel3.BackColor = activeColor;
                 };
-                tableLayoutPanel3.Controls[i].MouseLeave += delegate(Object sender, EventArgs a)
+                tableLayoutPanel3.Controls[i].MouseLeave += delegate(Object sender, EventArgs e)
                 {
                     this.tableLayoutPanel3.BackColor = Color.FromArgb(255, 255, 255);
                 };
-                tableLayoutPanel3.Controls[i].MouseDown += delegate(Object sender, MouseEventArgs a)
+                tableLayoutPanel3.Controls[i].MouseDown += delegate(Object sender, MouseEventArgs e)
                 {
-                    if (a.Button == MouseButtons.Left && !locked)
+                    if (e.Button == MouseButtons.Left && !locked)
                     {
                         this.submitOrder(Const.VALUE_BUY);
                     }
@@ -488,15 +488,15 @@ namespace com.bravoro.zendetro.gui.element
             }
             // Mouse events on the label are forwarded to the tile, so dragging the title moves the
             // cell.
-            instr.MouseDown += delegate(Object sender, MouseEventArgs a)
+            instr.MouseDown += delegate(Object sender, MouseEventArgs e)
             {
-                this.OnMouseDown(a);
+                this.OnMouseDown(e);
             };
-            instr.MouseMove += delegate(Object sender, MouseEventArgs a)
+            instr.MouseMove += delegate(Object sender, MouseEventArgs e)
             {
-                this.OnMouseMove(a);
+                this.OnMouseMove(e);
             };
-            instr.DoubleClick += delegate(Object sender, EventArgs a)
+            instr.DoubleClick += delegate(Object sender, EventArgs e)
             {
                 if (AllowEditing)
                 {
@@ -504,7 +504,7 @@ namespace com.bravoro.zendetro.gui.element
                 }
 
             };
-            closeButton.Click += delegate(Object sender, EventArgs a)
+            closeButton.Click += delegate(Object sender, EventArgs e)
             {
                 if (AllowEditing)
                 {
@@ -520,9 +520,9 @@ namespace com.bravoro.zendetro.gui.element
             // Exposes the designer control to the base class, which works through lotsChoice. This
             // must happen before fillLots and before any resize.
             this.lotsChoice = this.lotsChoice1;
-            this.lotsChoice1.ValueChanged += delegate(Object sender, EventArgs a)
+            this.lotsChoice1.ValueChanged += delegate(Object sender, EventArgs e)
             {
-                lotsChoice_ValueChanged(sender, a);
+                lotsChoice_ValueChanged(sender, e);
             };
 
             fillLots();
@@ -558,13 +558,13 @@ namespace com.bravoro.zendetro.gui.element
 
                 thisBoard.BackColor = instr.BackColor;
                 closeButton.Visible = false;
-                entry.KeyDown += delegate(Object sender, KeyEventArgs a)
+                entry.KeyDown += delegate(Object sender, KeyEventArgs e)
                 {
-                    if (a.KeyCode == Keys.Return)
+                    if (e.KeyCode == Keys.Return)
                     {
                         this.EndUsingInstrumTextBox(true, 13);
                     }
-                    else if (a.KeyCode == Keys.Escape)
+                    else if (e.KeyCode == Keys.Escape)
                     {
                         this.EndUsingInstrumTextBox(false, 27);
                     }
@@ -572,7 +572,7 @@ namespace com.bravoro.zendetro.gui.element
 
                 // Losing focus counts as cancel, so clicking elsewhere never applies a half-typed
                 // name.
-                entry.LostFocus += delegate(Object sender, EventArgs a)
+                entry.LostFocus += delegate(Object sender, EventArgs e)
                 {
                     this.EndUsingInstrumTextBox(false, 27);
                 };

@@ -31,15 +31,15 @@ namespace com.bravoro.zendetro.gui.element {
             cb.ItemHeight = 20;
         }
 
-        private void cb_DrawItem(object sender, DrawItemEventArgs a) {
+        private void cb_DrawItem(object sender, DrawItemEventArgs e) {
             // Index -1 means the combo has no item to draw, for example when it is empty.
-            if (a.Index == -1)
+            if (e.Index == -1)
                 return;
-            a.DrawBackground();
-            a.DrawFocusRectangle();
+            e.DrawBackground();
+            e.DrawFocusRectangle();
             // The drawn name comes from the item index, not the item value. The two are the same
             // only while Items stays 0..113 in order.
-            DrawEntry(a.Graphics, (int)Items[a.Index], a.Bounds, a.ForeColor, a.Index);
+            DrawEntry(e.Graphics, (int)Items[e.Index], e.Bounds, e.ForeColor, e.Index);
         }
 
         private void DrawEntry(Graphics graphics, int symbolIndex, Rectangle b, Color foreColor, int c) {

@@ -50,7 +50,7 @@ namespace com.bravoro.zendetro.gui.element
 		/// Toggling visibility off and on forces the tool strip to lay the item out again after the
 		/// lookup asks to resize.
 		/// </summary>
-		private void Lookup_Resize(object sender, EventArgs a)
+		private void Lookup_Resize(object sender, EventArgs e)
 		{
             // refreash compund
 			this.Visible = false;

@@ -249,7 +249,7 @@ namespace com.bravoro.zendetro.gui.panel {
         }
 
         private void list2_ItemMouseDoubleClick
-            (object sender, EventArgs a) {
+            (object sender, EventArgs e) {
             ArrayList items =
                 list2.SelectedItems;
             if (items.Count >= 1) {
@@ -416,7 +416,7 @@ namespace com.bravoro.zendetro.gui.panel {
             list2.Resort();
         }
 
-        private void lockToolStripMenuItem_Click(object sender, EventArgs a) {
+        private void lockToolStripMenuItem_Click(object sender, EventArgs e) {
             lock_();
         }
 
@@ -472,7 +472,7 @@ namespace com.bravoro.zendetro.gui.panel {
             createOrder();
         }
 
-        private void removeAccount(object sender, EventArgs a) {
+        private void removeAccount(object sender, EventArgs e) {
             removeAccountClick();
         }
 
@@ -654,7 +654,7 @@ namespace com.bravoro.zendetro.gui.panel {
         #endregion
 
         void MenuItemAction(
-            object sender, EventArgs a) {
+            object sender, EventArgs e) {
             ToolStripMenuItem ti =
                 sender as
                 ToolStripMenuItem;
@@ -685,7 +685,7 @@ namespace com.bravoro.zendetro.gui.panel {
         }
 
         private void addBorkerClick(
-            object sender, EventArgs a) {
+            object sender, EventArgs e) {
             String indName =
                 ScriptsLookupPanel.ShowScriptsLookupModal(
                     ScriptLookupMode.Autobrokers);

@@ -881,7 +881,7 @@ namespace com.bravoro.zendetro.gui.panel
                 }
             }
         }
-        private void indicatorColorSchemeSelected(Object sender, EventArgs a)
+        private void indicatorColorSchemeSelected(Object sender, EventArgs e)
         {
             ToolStripMenuItem selectedMenu = (ToolStripMenuItem)sender;
             PTLIndicator ind = (PTLIndicator)selectedMenu.Tag;
@@ -894,7 +894,7 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void removeIndicatorSelected(Object sender, EventArgs a)
+        private void removeIndicatorSelected(Object sender, EventArgs e)
         {
             ToolStripMenuItem selectedMenu = (ToolStripMenuItem)sender;
             if (indicatorList.Count > 0)
@@ -904,9 +904,9 @@ namespace com.bravoro.zendetro.gui.panel
             selectedMenu.Tag = "";
         }
 
-        private void list2_MouseClick(object sender, MouseEventArgs a)
+        private void list2_MouseClick(object sender, MouseEventArgs e)
         {
-            DataGridView.HitTestInfo test = list2.table.HitTest(a.X, a.Y);
+            DataGridView.HitTestInfo test = list2.table.HitTest(e.X, e.Y);
             if (test.Type == DataGridViewHitTestType.Cell)
             {
                 int col = test.ColumnIndex;
@@ -955,18 +955,18 @@ namespace com.bravoro.zendetro.gui.panel
             return row.Index;
         }
 
-        private void list2_KeyDown(object sender, KeyEventArgs a)
+        private void list2_KeyDown(object sender, KeyEventArgs e)
         {
-            if ((a.KeyCode == Keys.Delete) && (a.Modifiers == Keys.Control))
+            if ((e.KeyCode == Keys.Delete) && (e.Modifiers == Keys.Control))
             {
                 removeSymbol(null, null);
             }
         }
 
-        private void list2_MouseDoubleClick(object sender, MouseEventArgs a)
+        private void list2_MouseDoubleClick(object sender, MouseEventArgs e)
         {
 
-            DataGridView.HitTestInfo test = list2.table.HitTest(a.X, a.Y);
+            DataGridView.HitTestInfo test = list2.table.HitTest(e.X, e.Y);
             if (test.Type == DataGridViewHitTestType.Cell)
             {
                 Infor info = (Infor)list2.getItemById(list2.table.Rows[test.RowIndex].Tag + "");
@@ -1266,8 +1266,8 @@ namespace com.bravoro.zendetro.gui.panel
         /// 手動プライス管理
         /// </summary>
         /// <param name="sender"></param>
-        /// <param name="a"></param>
-        private void ManualPricesAction(object sender, EventArgs a)
+        /// <param name="e"></param>
+        private void ManualPricesAction(object sender, EventArgs e)
         {
             // 選択アイテムからコントロールのアイテムを取得
             ArrayList vectorItems = this.list2.SelectedItems;
@@ -1627,7 +1627,7 @@ namespace com.bravoro.zendetro.gui.panel
         /// <summary>
         /// Add symbols chosen in the lookup
         /// </summary>
-        internal virtual void OnAddSymbolClick(object sender, EventArgs a)
+        internal virtual void OnAddSymbolClick(object sender, EventArgs e)
         {
             string symbol = InstrumentLookupPanel.ShowScriptsLookupModal(null, true);
 

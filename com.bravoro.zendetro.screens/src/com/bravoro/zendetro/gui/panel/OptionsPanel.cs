@@ -94,7 +94,7 @@ namespace com.bravoro.zendetro.gui.panel
 			}
 		}
 		
-		private void  miSHOW_PUTS_Click(System.Object sender, System.EventArgs a)
+		private void  miSHOW_PUTS_Click(System.Object sender, System.EventArgs e)
 		{
 			// The menu item toggles its own check mark, and the chain visibility follows that new
 			// state.
@@ -103,7 +103,7 @@ namespace com.bravoro.zendetro.gui.panel
 			mgrChain.PutsVisible = menuItem.Checked;
 		}
 		
-		private void  miSHOW_CALLS_Click(System.Object sender, System.EventArgs a)
+		private void  miSHOW_CALLS_Click(System.Object sender, System.EventArgs e)
 		{
 			ToolStripMenuItem menuItem = (ToolStripMenuItem) sender;
 			menuItem.Checked = !menuItem.Checked;
@@ -218,12 +218,12 @@ namespace com.bravoro.zendetro.gui.panel
             Height = Height + 1;
 		}
 
-        private void wheel_event(Object sender, MouseEventArgs a)
+        private void wheel_event(Object sender, MouseEventArgs e)
         {
             // Each mouse-wheel notch reports a Delta of 120, so step is the notch count and
             // wheeling up (positive Delta) lowers the scroll value. Values outside 0..Maximum are
             // dropped rather than clamped, so a multi-notch wheel near an end does nothing.
-            int step = a.Delta / 120;
+            int step = e.Delta / 120;
             int newValue = scUpDown.Value - step;
             if (newValue > -1 && newValue <= scUpDown.Maximum)
             {
@@ -234,7 +234,7 @@ namespace com.bravoro.zendetro.gui.panel
             }
         }
 
-        private void vScrollBar1_Scroll(Object sender, ScrollEventArgs a)
+        private void vScrollBar1_Scroll(Object sender, ScrollEventArgs e)
         {
             this.mgrChain.SetScroll(this.scUpDown.Value);
         }
@@ -310,7 +310,7 @@ namespace com.bravoro.zendetro.gui.panel
             }
 		}
 		
-		private void  mgrChain_GridHeaderContextMenuClick(Object sender, System.EventArgs a)
+		private void  mgrChain_GridHeaderContextMenuClick(Object sender, System.EventArgs e)
 		{
             // The grid whose header was right-clicked is remembered so the next popup and the
             // column manager act on that grid.
@@ -331,7 +331,7 @@ namespace com.bravoro.zendetro.gui.panel
             this.popupMenu1.Show(Cursor.Position);
         }
         
-        private void  mgrChain_Click(Object sender, System.EventArgs a)
+        private void  mgrChain_Click(Object sender, System.EventArgs e)
 		{
 			this.showChart(null, null);
 		}
@@ -349,9 +349,9 @@ namespace com.bravoro.zendetro.gui.panel
 			return;
 		}
 		
-		private void  mgrChain_PriceClick(Object sender, System.EventArgs a)
+		private void  mgrChain_PriceClick(Object sender, System.EventArgs e)
 		{
-			PriceClickArgs pa = a as PriceClickArgs;
+			PriceClickArgs pa = e as PriceClickArgs;
 			if (pa != null)
 			{
 				// The bottom order-entry area is expanded first so the form being filled can be

@@ -494,7 +494,7 @@ namespace com.bravoro.zendetro.gui.screen
 				this.Close();
 		}
 
-		private void LoginScr_HelpRequested(object sender, HelpEventArgs a)
+		private void LoginScr_HelpRequested(object sender, HelpEventArgs e)
 		{
 			com.bravoro.zendetro.util.Utils.help(NetTrader.getInstance(), "loggin"); 
 		}
@@ -505,12 +505,12 @@ namespace com.bravoro.zendetro.gui.screen
 				this.LoginButton_Click(null, null);
 		}
 
-		private void AboutButton_Click(object sender, EventArgs a)
+		private void AboutButton_Click(object sender, EventArgs e)
 		{
 			AboutScr.AboutScrShow(Const.getAppName());
 		}
 
-		private void RegistrationLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs a)
+		private void RegistrationLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			Process myProcess = new Process();
 			if(Const.getRegistrationType() == "0")
@@ -529,7 +529,7 @@ namespace com.bravoro.zendetro.gui.screen
 			}
 		}
 
-		private void SetupButton_Click(object sender, EventArgs a)
+		private void SetupButton_Click(object sender, EventArgs e)
 		{
             ConnectionsManager cm = new ConnectionsManager(BaseApplication.App);
 			Hashtable ht = new Hashtable();
@@ -553,14 +553,14 @@ namespace com.bravoro.zendetro.gui.screen
 			}
 		}
 
-		private void ForgotPasswordLinkLabel_LinkClicked( object sender, LinkLabelLinkClickedEventArgs a)
+		private void ForgotPasswordLinkLabel_LinkClicked( object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			Process myProcess = new Process();
 			myProcess.StartInfo.FileName = Const.getForgotPwd();
 			myProcess.Start();
 		}
 
-        private void ConnectionsMenuButton_Click(object sender, EventArgs a)
+        private void ConnectionsMenuButton_Click(object sender, EventArgs e)
         {
             CustomToolStrip2 cm = new CustomToolStrip2();
             foreach(Connection c in BaseApplication.App.ConnectionList)

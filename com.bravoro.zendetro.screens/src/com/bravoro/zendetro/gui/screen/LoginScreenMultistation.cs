@@ -669,13 +669,13 @@ namespace com.bravoro.zendetro.gui.screen
 		/// <summary>
 		/// Set panal back to the state when connection hasn't been started
 		/// </summary>
-        private void connectionBefore(Object sender, EventArgs a)
+        private void connectionBefore(Object sender, EventArgs e)
         {
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(
                     new EventHandler(connectionBefore),
-                    new Object[] { sender, a }
+                    new Object[] { sender, e }
                     );
                 return;
             }
@@ -1405,17 +1405,17 @@ namespace com.bravoro.zendetro.gui.screen
         /// Proxy settings button clicked.
         /// </summary>
         private void proxySettingsLinkLabel_Click(Object sender,
-                                                  LinkLabelLinkClickedEventArgs a)
+                                                  LinkLabelLinkClickedEventArgs e)
         {
             ProxySettingsScreen.ShowProxySettingsScreen();
         }
 
-        private void newConnectionImage_Click(object sender, EventArgs a)
+        private void newConnectionImage_Click(object sender, EventArgs e)
         {
             newConnectionLink_LinkClicked(null, null);
         }
 
-        private void newConnectionImage_MouseDown(object sender, EventArgs a)
+        private void newConnectionImage_MouseDown(object sender, EventArgs e)
         {
         }
 

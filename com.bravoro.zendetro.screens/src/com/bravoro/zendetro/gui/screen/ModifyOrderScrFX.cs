@@ -761,7 +761,7 @@ namespace com.bravoro.zendetro.gui.screen
 		/// Takes the price back from the quote label by removing the same prefix newQuote wrote, so
 		/// both prefixes must stay in step with newQuote.
 		/// </summary>
-		private void SetMarketPriceButton_Click(object sender, EventArgs a)
+		private void SetMarketPriceButton_Click(object sender, EventArgs e)
 		{
 			string text = "";
 			lock (OpenPriceLabel)
@@ -783,7 +783,7 @@ namespace com.bravoro.zendetro.gui.screen
 			}
 		}
 
-		private void ModifyOrderButton(object sender, EventArgs a)
+		private void ModifyOrderButton(object sender, EventArgs e)
 		{
 			float price = (float)SetOpenPriceBox.Value;
 			price = order.Instrument.roundPrice(price);
@@ -847,7 +847,7 @@ namespace com.bravoro.zendetro.gui.screen
 		/// Removes the quote listener before hiding, so a closed dialog stops getting quote
 		/// updates; the form is only hidden, not disposed.
 		/// </summary>
-		private void CloseForm(object sender, EventArgs a)
+		private void CloseForm(object sender, EventArgs e)
 		{
 			lockControls();
 			removeQuoteListener();
@@ -864,7 +864,7 @@ namespace com.bravoro.zendetro.gui.screen
 			SetOpenPriceBox.Value = SetOpenPriceBox.Value;
 		}
 
-		private void DurationSelectedIndexChanged(object sender, EventArgs a)
+		private void DurationSelectedIndexChanged(object sender, EventArgs e)
 		{
 
 		}
