@@ -64,10 +64,10 @@ namespace com.bravoro.zendetro.gui.element
 		/// <summary>
 		/// Raises only when someone has subscribed; with no subscriber the change is dropped.
 		/// </summary>
-		private void FireListQuote(string a)
+		private void FireListQuote(string selectedItems)
 		{
             if (listQuote != null)
-                listQuote(a);
+                listQuote(selectedItems);
 		}
 
         public void AddItemsWithClear(object[] items, bool saveChoice, string defValue)

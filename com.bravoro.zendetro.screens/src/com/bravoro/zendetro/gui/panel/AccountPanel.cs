@@ -267,14 +267,14 @@ namespace com.bravoro.zendetro.gui.panel {
         }
 
         private void list2_ItemMouseDoubleClick
-            (ITableItem a) {
+            (ITableItem item) {
             sendMes(null, null);
         }
 
         private void list2_SelectedItemChanged(
-            ITableItem a) {
+            ITableItem item) {
             AccountItem ai =
-                a as AccountItem;
+                item as AccountItem;
             ArrayList items =
                 list2.SelectedItems;
             if (items.Count > 1) {

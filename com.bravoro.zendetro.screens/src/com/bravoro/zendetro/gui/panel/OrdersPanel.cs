@@ -763,7 +763,7 @@ namespace com.bravoro.zendetro.gui.panel
             base.changeAccount(newName, notifyLinkingPanels);
         }
 
-        private void setLastTotFoot(ITableItem a)
+        private void setLastTotFoot(ITableItem item)
         {
             removeSelOrder(null, null);
         }
