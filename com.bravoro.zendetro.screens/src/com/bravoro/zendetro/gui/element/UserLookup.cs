@@ -297,7 +297,7 @@ namespace com.bravoro.zendetro.gui.element {
             // empty.
             string login = SelectedItem;
             if (!string.IsNullOrEmpty(login))
-                ReportViewPanel.CommonInvoke(null, login);
+                ReportViewPanel.ShowReport(null, login);
         }
 
         private void OnMenuSendMessage(object sender, EventArgs e)

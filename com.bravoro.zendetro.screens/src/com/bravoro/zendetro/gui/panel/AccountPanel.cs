@@ -534,7 +534,7 @@ namespace com.bravoro.zendetro.gui.panel {
             if (logins.Length > 0)
                 logins =
                     logins.Substring(0, logins.Length - 1);
-            ReportViewPanel.sParams((AllowedReport) null, logins);
+            ReportViewPanel.ShowReport((AllowedReport) null, logins);
         }
 
         public void sendMes(
