@@ -943,7 +943,7 @@ namespace com.bravoro.zendetro.gui.panel
 		{
 			ArrayList SelItems = list2.SelectedItems;
 			foreach ( PositionItem item in SelItems ) {
-				ModifyOrderScreen.DelSLTPPrice( item.Position, 2 );
+				ModifyOrderScreen.DelSLTPPrice( item.Position, ModifyOrderScreen.SL );
 			}
 		}
 
@@ -951,7 +951,7 @@ namespace com.bravoro.zendetro.gui.panel
 		{
 			ArrayList SelItems = list2.SelectedItems;
 			foreach ( PositionItem item in SelItems ) {
-				ModifyOrderScreen.DelSLTPPrice( item.Position, 3 );
+				ModifyOrderScreen.DelSLTPPrice( item.Position, ModifyOrderScreen.TP );
 			}
 		}
 
