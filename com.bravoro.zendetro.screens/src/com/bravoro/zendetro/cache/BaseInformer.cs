@@ -629,12 +629,12 @@ namespace com.bravoro.zendetro.cache
 				case 16:
 				case 17:
 					
-					dynPropType = 54;
+					dynPropType = DynProperty.PRICE;
 					return false;
 				case 0:
 					//Instrument
 					dynPropVal = FInstrumentName;
-					dynPropType = 55;
+					dynPropType = DynProperty.INSTRUMENT;
 					// The instrument picker offers every instrument known to the application-wide
 					// multi-cache, not only those in this row's data cache.
 					variants = BaseApplication.App.MultiDataCache.getSortedInstrumNamesWithIndexes();
@@ -643,17 +643,17 @@ namespace com.bravoro.zendetro.cache
 				case 25:
 					//Comments
 					dynPropVal = Comments;
-					dynPropType = 3;
+					dynPropType = DynProperty.STRING;
 					return true;
 				case 26:
 					//Basis
 					dynPropVal = 0.0M;
-					dynPropType = 1;
+					dynPropType = DynProperty.DOUBLE;
 					return true;
 				case 27:
 					//Quantity
 					dynPropVal = Quantity;
-					dynPropType = 0;
+					dynPropType = DynProperty.INTEGER;
 					min = 0M;
 
 					if (instrument != null)

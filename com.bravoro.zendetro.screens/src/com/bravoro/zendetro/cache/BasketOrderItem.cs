@@ -63,17 +63,17 @@ namespace com.bravoro.zendetro.cache
                                 enableEditVariants = true;
                             }
                         }
-                        dynPropType = 3;
+                        dynPropType = DynProperty.STRING;
                         autoApply = false;
                         return true;
                     }//TICKER
                 case 1:
-                    dynPropType = 4;
+                    dynPropType = DynProperty.BOOLEAN;
                     dynPropVal = order.Active;
                     return true; //ACTIVE
                 case 2:
                     dynPropVal = ((order.Company != null) ? (object)(order.Company) : (object)(""));
-                    dynPropType = 3;
+                    dynPropType = DynProperty.STRING;
                     return false;//COMPANY
                 case 3:
                     dynPropVal = (Decimal)order.Price;//PRICE
@@ -85,7 +85,7 @@ namespace com.bravoro.zendetro.cache
                     max = new Decimal(1410065408, 2, 0, false, 1);
                     presicion = order.GetPrecision();
                     increment = (Decimal)order.GetIncrement();
-                    dynPropType = 1;
+                    dynPropType = DynProperty.DOUBLE;
                     // Price is editable only for the three order type codes listed. For any other
                     // type the cell is read-only.
                     return order.Type == 10030 ||
@@ -95,13 +95,13 @@ namespace com.bravoro.zendetro.cache
                     variants = new string[] { Const.getBuySellStr(Const.VALUE_BUY), 
                         Const.getBuySellStr(Const.VALUE_SELL) };
                     enableEditVariants = false;
-                    dynPropType = 3;
+                    dynPropType = DynProperty.STRING;
                     dynPropVal = order.ActionStr;
                     return true;
                 case 5: //S%
                     return false;
                 case 6: //TYPE
-                    dynPropType = 3;
+                    dynPropType = DynProperty.STRING;
                     dynPropVal = order.TypeStr;
                     variants = new String[] { Const.getOrderTypeStr(10030),
                                 Const.getOrderTypeStr(10073),
@@ -117,7 +117,7 @@ namespace com.bravoro.zendetro.cache
                 case 10://TOTAL
                     return false;
                 case 11://QTY
-                    dynPropType = 1;
+                    dynPropType = DynProperty.DOUBLE;
                     // With lots hidden, the editor shows units (lot size * quantity), which
                     // matches the QTY label below.
                     if (!this.sessionSettings.ShowLots && order.Instrument != null)
@@ -131,7 +131,7 @@ namespace com.bravoro.zendetro.cache
                     return false;
                 case 14:
                     dynPropVal = order.Locked;
-                    dynPropType = 4;
+                    dynPropType = DynProperty.BOOLEAN;
                     return true;
                 case 15:
                     isButton = true;

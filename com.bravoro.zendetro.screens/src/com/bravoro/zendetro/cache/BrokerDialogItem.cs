@@ -243,7 +243,7 @@ namespace com.bravoro.zendetro.cache
 				case 3:	// "route"
 					if (m_brokDialog != null)
 					{
-						dynPropType = 3;	// That is variants dynPropType;
+						dynPropType = DynProperty.STRING;	// That is variants dynPropType;
 						string currentRoute = m_brokDialog.BstrMarket;
 						// The variants are a copy of the cache's route list, so the Insert and
 						// Remove calls below do not change it.
@@ -277,7 +277,7 @@ namespace com.bravoro.zendetro.cache
 				case 6:	// "price"
 					if (m_brokDialog != null)
 					{
-						dynPropType = 1;	// That is decimal dynPropType;
+						dynPropType = DynProperty.DOUBLE;	// That is decimal dynPropType;
 						initValue = (decimal)m_brokDialog.Price;
 						if (m_brokDialog.Instrument != null)
 						{
@@ -303,7 +303,7 @@ namespace com.bravoro.zendetro.cache
 						// The editor starts at the order type the dialog holds; any type other
 						// than Limit starts at "Market".
 						initValue = (m_brokDialog.OrderType == 10030) ? "Limit" : "Market";
-						dynPropType = 3;	// That is variants dynPropType;
+						dynPropType = DynProperty.STRING;	// That is variants dynPropType;
                         // The order type can only be changed while State is 1, and the choice is
                         // limited to the two listed types.
                         if (m_brokDialog.State == 1)
@@ -326,7 +326,7 @@ namespace com.bravoro.zendetro.cache
 				case 10: // "refusereason"
 					if (m_brokDialog != null)
 					{
-						dynPropType = 3;	// That is variants dynPropType;
+						dynPropType = DynProperty.STRING;	// That is variants dynPropType;
 						initValue = m_brokDialog.RefuseReason;
 						// A free-text refuse reason is allowed as well as the preset list.
 						enableEditVariants = true;

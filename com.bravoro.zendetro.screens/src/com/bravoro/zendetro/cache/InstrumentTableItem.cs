@@ -152,7 +152,7 @@ namespace com.bravoro.zendetro.cache
 
                     RemotingObjects.InstrumentFormula ff = GetFormula(m_instrument);
                     initValue = (ff != null) ? ff.ToString() : "";
-                    dynPropType = 3;
+                    dynPropType = DynProperty.STRING;
 					return true;
 				case 2:
 					initValue = (double)m_instrument.Discount;
@@ -162,23 +162,23 @@ namespace com.bravoro.zendetro.cache
 					increment = m_instrument.DiscountIncrement;
 					max = m_instrument.DiscountMaximum;
 					min = m_instrument.DiscountMinimum;
-					dynPropType = 1; // decimal type;
+					dynPropType = DynProperty.DOUBLE; // decimal type;
 					return true;
 				case 3:
 					variants = m_instrument.AverageVariants;
-					dynPropType = 3;
+					dynPropType = DynProperty.STRING;
 					initValue = m_instrument.Average;
 					return true;
 				case 8:
 					initValue = (m_instrument.Holded != "");
-					dynPropType = 53; 
+					dynPropType = DynProperty.BOOLEAN_TEXT; 
 					return true;
 				case 9:
 					initValue = (m_instrument.Blocked != "");
-					dynPropType = 53; 
+					dynPropType = DynProperty.BOOLEAN_TEXT; 
 					return true;
 				case 10:
-					dynPropType = 53; 
+					dynPropType = DynProperty.BOOLEAN_TEXT; 
 					return true;
 				default:
 					return false;

@@ -164,7 +164,7 @@ namespace com.bravoro.zendetro.cache
 			// false, so no column is editable.
 			if (column == 7)
 			{
-				dynPropType = 54;
+				dynPropType = DynProperty.PRICE;
 			}
 			return false;
 		}

@@ -603,7 +603,7 @@ namespace com.bravoro.zendetro.cache
         {
             if (column == 8 || column == 6 || column == 7)
             {
-                dynPropType = 54;
+                dynPropType = DynProperty.PRICE;
             }
 
             if (column == 21 || column == 22)
@@ -634,7 +634,7 @@ namespace com.bravoro.zendetro.cache
                     }
                 }
 
-                dynPropType = 59;
+                dynPropType = DynProperty.DOUBLE_REMOVE;
                 min = 0;
 
                 if (order != null)

@@ -169,7 +169,7 @@ namespace com.bravoro.zendetro.cache
             // them.
             if (column == 43 || column == 17 || column == 19 || column == 23 || column == 26 || column == 11 || column == 14)  
             {
-                dynPropType = 54;
+                dynPropType = DynProperty.PRICE;
             }
             if ((column == 43) || (column == 44))
             {
@@ -203,7 +203,7 @@ namespace com.bravoro.zendetro.cache
                 // Editor bounds are 0 to 10000, stepped by the instrument's price increment and
                 // shown at its price precision. For example, precision 4 with increment 0.0001
                 // lets 1.2345 be entered one tick at a time.
-                dynPropType = 59;
+                dynPropType = DynProperty.DOUBLE_REMOVE;
                 min = new decimal(0);
                 if (fPosOrder != null)
                 {

@@ -271,7 +271,7 @@ namespace com.bravoro.zendetro.cache
         {
             if (this.links[column].Count > 0)
             {
-                dynPropType = 51;
+                dynPropType = DynProperty.LINK;
             }
             return false;
         }

@@ -148,7 +148,7 @@ namespace com.bravoro.zendetro.gui
                     // A failed parse throws and is swallowed, and control drops to the next type
                     // attempt. The continue is reached only on success.
                     flag = bool.Parse(script);
-                    list.Add(new DynProperty(name, flag, 4, "General"));
+                    list.Add(new DynProperty(name, flag, DynProperty.BOOLEAN, "General"));
                     continue;
                 }
                 catch
@@ -158,13 +158,13 @@ namespace com.bravoro.zendetro.gui
                 {
                     int num;
                     num = Convert.ToInt32(script);
-                    list.Add(new DynProperty(name, num, 0, "General"));
+                    list.Add(new DynProperty(name, num, DynProperty.INTEGER, "General"));
                     continue;
                 }
                 catch
                 {
                 }
-                list.Add(new DynProperty(name, script, 3, "General"));
+                list.Add(new DynProperty(name, script, DynProperty.STRING, "General"));
             }
             // A null result means the screen was cancelled, and then nothing further is done.
             ArrayList newProps = PropertySetupScreen.ShowPropScreen(list, null, Resources.getResource("Server"), false);

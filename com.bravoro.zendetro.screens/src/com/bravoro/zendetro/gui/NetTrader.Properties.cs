@@ -28,13 +28,13 @@ namespace com.bravoro.zendetro.gui
                 cachedProperties = new ArrayList();
 
                 DynProperty dynProp = new DynProperty("Language",
-                                                      Resources.locale, 25, "General");
+                                                      Resources.locale, DynProperty.LANGUAGE, "General");
                 dynProp.Important = true;
                 cachedProperties.Add(dynProp);
 
                 // The two localized labels are the choices for this type 60 property, listed in
                 // the order Offset, Absolute.
-                cachedProperties.Add(new DynProperty("sltpOffsetMode", Utils.sltpOffsetMode, 60, "General", new object[] { Resources.getResource("sltpOffsetMode.Offset"), Resources.getResource("sltpOffsetMode.Absolute") }));
+                cachedProperties.Add(new DynProperty("sltpOffsetMode", Utils.sltpOffsetMode, DynProperty.RADIO_BUTTON, "General", new object[] { Resources.getResource("sltpOffsetMode.Offset"), Resources.getResource("sltpOffsetMode.Absolute") }));
 
                 // Boolean settings use the FormArgsBooleans flag as their type code. Literal codes
                 // such as 25, 60, 127 and 27 select other editors for the same property class.
@@ -73,7 +73,7 @@ namespace com.bravoro.zendetro.gui
                 dynProp.SortIndex = 2;
                 cachedProperties.Add(dynProp);
                 // The password uses type 50, not the plain string flag used for the login.
-                dynProp = new DynProperty("smtpassword", Mailer.Password, 50, "Mail Server");
+                dynProp = new DynProperty("smtpassword", Mailer.Password, DynProperty.PASSWORD, "Mail Server");
                 dynProp.SortIndex = 3;
                 cachedProperties.Add(dynProp);
                 cachedProperties.Add(new DynProperty("smtpserver", Mailer.SmtpServer, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsStrs), "Mail Server"));
@@ -83,7 +83,7 @@ namespace com.bravoro.zendetro.gui
                 cachedProperties.Add(new DynProperty("smtpsendtimeout", Mailer.TimeOut, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsInts), "Mail Server"));
                 // The window state and the saved bounds are in the "hidden" group. They are stored
                 // with the other settings but never shown for editing.
-                cachedProperties.Add(new DynProperty("windowState", base.WindowState, 19, "hidden"));
+                cachedProperties.Add(new DynProperty("windowState", base.WindowState, DynProperty.WINDOWSTATE, "hidden"));
                 cachedProperties.Add(new DynProperty("x", savedLeft, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsInts), "hidden"));
                 cachedProperties.Add(new DynProperty("y", savedLocationY, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsInts), "hidden"));
                 cachedProperties.Add(new DynProperty("w", savedWidth, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsInts), "hidden"));
@@ -92,7 +92,7 @@ namespace com.bravoro.zendetro.gui
                 // The assigned "layout.specificWorkspace" is added directly after with the next
                 // sort index (102 after 101), so the two stay together in the "Layout Manager"
                 // group.
-                dynProp = new DynProperty("layout.loadType", Utils.loadType, 127, "Layout Manager", Utils.loadTypes);
+                dynProp = new DynProperty("layout.loadType", Utils.loadType, DynProperty.COMBOBOX_LOCALIZED, "Layout Manager", Utils.loadTypes);
                 dynProp.SortIndex = 101;
                 dynProp.Important = true;
                 dynProp.AssignedProperty.Add("layout.specificWorkspace");
@@ -100,7 +100,7 @@ namespace com.bravoro.zendetro.gui
                 // dynProp still refers to "layout.loadType" at this point, so this sets Important
                 // on that property again, not on "layout.specificWorkspace".
                 dynProp.Important = true;
-                dynProp = new DynProperty("layout.specificWorkspace", Utils.specificWorkspace, 17, "Layout Manager", new object[1] { FileTypesClassifier.all });
+                dynProp = new DynProperty("layout.specificWorkspace", Utils.specificWorkspace, DynProperty.FILENAME, "Layout Manager", new object[1] { FileTypesClassifier.all });
                 dynProp.SortIndex = 102;
                 cachedProperties.Add(dynProp);
 
@@ -117,7 +117,7 @@ namespace com.bravoro.zendetro.gui
                 cachedProperties.Add(new DynProperty("layout.openBothOptions", Utils.OpenBothOptions, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "Option Chain", "Panels Settings"));
                 cachedProperties.Add(new DynProperty("layout.showNewsContent", Utils.ShowNewsContent, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "News", "Panels Settings"));
                 cachedProperties.Add(new DynProperty("layout.defaultWrkDirecctory", Utils.defaultWrkDirecctory, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsPath), "Layout Manager"));
-                dynProp = new DynProperty("layout.newPanelState", Utils.newPanelState, 127, "Layout Manager", Utils.panelStates);
+                dynProp = new DynProperty("layout.newPanelState", Utils.newPanelState, DynProperty.COMBOBOX_LOCALIZED, "Layout Manager", Utils.panelStates);
                 dynProp.Important = true;
                 cachedProperties.Add(dynProp);
 
@@ -125,7 +125,7 @@ namespace com.bravoro.zendetro.gui
                 // An entry with an empty name and type 3 is added ahead of the properties that
                 // carry "Trading Defaults" as their second argument; the same pattern is used for
                 // "Instrument Types" and "Panels Settings".
-                cachedProperties.Add(new DynProperty("", "", 3, "Trading Defaults"));
+                cachedProperties.Add(new DynProperty("", "", DynProperty.STRING, "Trading Defaults"));
                 cachedProperties.Add(new DynProperty("oe.confirmOrderCreate", Utils.confirmOrderCreate, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "Order entry defaults", "Trading Defaults"));
                 cachedProperties.Add(new DynProperty("oe.confirmOrderCancel", Utils.confirmOrderCancel, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "Order entry defaults", "Trading Defaults"));
                 cachedProperties.Add(new DynProperty("oe.confirmOrderChange", Utils.confirmOrderChange, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "Order entry defaults", "Trading Defaults"));
@@ -133,7 +133,7 @@ namespace com.bravoro.zendetro.gui
 
                 cachedProperties.Add(new DynProperty("oe.warnOrdersOnExit", Utils.warnOrdersOnExit, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "Order entry defaults", "Trading Defaults"));
                 cachedProperties.Add(new DynProperty("oe.warnPositionsOnExit", Utils.warnPositionsOnExit, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "Order entry defaults", "Trading Defaults"));
-                cachedProperties.Add(new DynProperty("oe.showFullMarginInOE", Utils.showFullMarginInOE, 60, "Order Entry", "Panels Settings", new object[2] { Resources.getResource("oe.showFullMarginInOE.newAll"), Resources.getResource("oe.showFullMarginInOE.new") }));
+                cachedProperties.Add(new DynProperty("oe.showFullMarginInOE", Utils.showFullMarginInOE, DynProperty.RADIO_BUTTON, "Order Entry", "Panels Settings", new object[2] { Resources.getResource("oe.showFullMarginInOE.newAll"), Resources.getResource("oe.showFullMarginInOE.new") }));
                 cachedProperties.Add(new DynProperty("showCommissionsOE", Utils.showCommissionsOE, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "Order Entry", "Panels Settings"));
 
                 if (this.App.MultiDataCache.isAllowed("FUNCTION_LEVEL2", null))
@@ -149,17 +149,17 @@ namespace com.bravoro.zendetro.gui
                 {
                     accList[n] = accs[n] == null ? "" : accs[n].FullAccString;
                 }
-                cachedProperties.Add(new DynProperty("routing.account", Utils.defAccount, 27, "Order routing defaults", "Trading Defaults", accList));
+                cachedProperties.Add(new DynProperty("routing.account", Utils.defAccount, DynProperty.COMBOBOX, "Order routing defaults", "Trading Defaults", accList));
                 // In forex mode, order type and expiration go to the "hidden" group and do not
                 // appear under order routing defaults.
-                cachedProperties.Add(new DynProperty("routing.orderType", Utils.defOrderType, 27, App.MultiDataCache.isAllowed("FUNCTION_FOREX_MODE", null) ? "hidden" : "Order routing defaults", "Trading Defaults", Const.allTypesNames));
-                cachedProperties.Add(new DynProperty("routing.expiration", Utils.defExpiration, 27, App.MultiDataCache.isAllowed("FUNCTION_FOREX_MODE", null) ? "hidden" : "Order routing defaults", "Trading Defaults", Const.allTifsNames));
-                cachedProperties.Add(new DynProperty("routing.placement", Utils.defPlacementRoute, 27, "Order routing defaults", "Trading Defaults", App.MultiDataCache.RoutesArray));
-                cachedProperties.Add(new DynProperty("routing.closing", Utils.defClosingRoute, 27, "Order routing defaults", "Trading Defaults", App.MultiDataCache.RoutesArray));
+                cachedProperties.Add(new DynProperty("routing.orderType", Utils.defOrderType, DynProperty.COMBOBOX, App.MultiDataCache.isAllowed("FUNCTION_FOREX_MODE", null) ? "hidden" : "Order routing defaults", "Trading Defaults", Const.allTypesNames));
+                cachedProperties.Add(new DynProperty("routing.expiration", Utils.defExpiration, DynProperty.COMBOBOX, App.MultiDataCache.isAllowed("FUNCTION_FOREX_MODE", null) ? "hidden" : "Order routing defaults", "Trading Defaults", Const.allTifsNames));
+                cachedProperties.Add(new DynProperty("routing.placement", Utils.defPlacementRoute, DynProperty.COMBOBOX, "Order routing defaults", "Trading Defaults", App.MultiDataCache.RoutesArray));
+                cachedProperties.Add(new DynProperty("routing.closing", Utils.defClosingRoute, DynProperty.COMBOBOX, "Order routing defaults", "Trading Defaults", App.MultiDataCache.RoutesArray));
                 cachedProperties.Add(new DynProperty("saveloadOffline", Utils.saveloadOffline, (int)(DefaultableBasisPanel.DefaultFlags.FormArgsBooleans), "General"));
 
                 string typesCategory = "Instrument Types";
-                cachedProperties.Add(new DynProperty("", "", 3, typesCategory));
+                cachedProperties.Add(new DynProperty("", "", DynProperty.STRING, typesCategory));
                 // In forex mode, only the type whose name equals "forex" in lower case gets
                 // properties. Every other type is skipped with nothing added.
                 foreach (InstrumentTypeSettings ts in this.App.MultiDataCache.InstrumentTypesSettingsCollection)
@@ -169,7 +169,7 @@ namespace com.bravoro.zendetro.gui
                     // Property names are built as "instrType" + type name + suffix, so a type name
                     // identifies its own set of keys. Two types with the same name would produce
                     // duplicate keys.
-                    dynProp = new DynProperty("instrType" + ts.Name + "Qty", (double)ts.Qty, 1, ts.Name, typesCategory);
+                    dynProp = new DynProperty("instrType" + ts.Name + "Qty", (double)ts.Qty, DynProperty.DOUBLE, ts.Name, typesCategory);
                     // All quantity fields share the type's lot step, precision and minimum/maximum
                     // amounts. For example, a lot step of 0.01 with precision 2 makes the editor
                     // step 1.00 → 1.01.
@@ -186,7 +186,7 @@ namespace com.bravoro.zendetro.gui
 
                     // QtyShow is built with the same settings as the other quantities, but it is
                     // added only when forex mode is off.
-                    dynProp = new DynProperty("instrType" + ts.Name + "QtyShow", ts.QtyShow, 1, ts.Name, typesCategory);
+                    dynProp = new DynProperty("instrType" + ts.Name + "QtyShow", ts.QtyShow, DynProperty.DOUBLE, ts.Name, typesCategory);
                     dynProp.Increment = (double)ts.LotStep;
                     dynProp.DecimalPlaces = ts.GetAmountPrecision();
                     dynProp.Minimal = (double)ts.MinimalAmount;
@@ -194,7 +194,7 @@ namespace com.bravoro.zendetro.gui
                     dynProp.SortIndex = 3;
                     if (!App.MultiDataCache.isAllowed("FUNCTION_FOREX_MODE", null)) cachedProperties.Add(dynProp);
 
-                    dynProp = new DynProperty("instrType" + ts.Name + "QtyWarn", (double)ts.QtyWarn, 1, ts.Name, typesCategory);
+                    dynProp = new DynProperty("instrType" + ts.Name + "QtyWarn", (double)ts.QtyWarn, DynProperty.DOUBLE, ts.Name, typesCategory);
                     dynProp.Increment = (double)ts.LotStep;
                     dynProp.DecimalPlaces = ts.GetAmountPrecision();
                     dynProp.Minimal = (double)ts.MinimalAmount;
@@ -202,7 +202,7 @@ namespace com.bravoro.zendetro.gui
                     dynProp.SortIndex = 4;
                     cachedProperties.Add(dynProp);
 
-                    dynProp = new DynProperty("instrType" + ts.Name + "QtyInc", (double)ts.QtyInc, 1, ts.Name, typesCategory);
+                    dynProp = new DynProperty("instrType" + ts.Name + "QtyInc", (double)ts.QtyInc, DynProperty.DOUBLE, ts.Name, typesCategory);
                     dynProp.Increment = (double)ts.LotStep;
                     dynProp.DecimalPlaces = ts.GetAmountPrecision();
                     dynProp.Minimal = (double)ts.MinimalAmount;
@@ -211,15 +211,15 @@ namespace com.bravoro.zendetro.gui
                     cachedProperties.Add(dynProp);
 
 
-                    dynProp = new DynProperty("instrType" + ts.Name + "PriceInc", (int)ts.PriceIncKoef, 0, ts.Name, typesCategory);
+                    dynProp = new DynProperty("instrType" + ts.Name + "PriceInc", (int)ts.PriceIncKoef, DynProperty.INTEGER, ts.Name, typesCategory);
                     dynProp.SortIndex = 101;
                     cachedProperties.Add(dynProp);
 
-                    dynProp = new DynProperty("instrType" + ts.Name + "PriceIncCtrl", (int)ts.PriceIncCtrl, 0, ts.Name, typesCategory);
+                    dynProp = new DynProperty("instrType" + ts.Name + "PriceIncCtrl", (int)ts.PriceIncCtrl, DynProperty.INTEGER, ts.Name, typesCategory);
                     dynProp.SortIndex = 102;
                     cachedProperties.Add(dynProp);
 
-                    dynProp = new DynProperty("instrType" + ts.Name + "PriceIncAlt", (int)ts.PriceIncAlt, 0, ts.Name, typesCategory);
+                    dynProp = new DynProperty("instrType" + ts.Name + "PriceIncAlt", (int)ts.PriceIncAlt, DynProperty.INTEGER, ts.Name, typesCategory);
                     dynProp.SortIndex = 103;
                     cachedProperties.Add(dynProp);
 
@@ -228,14 +228,14 @@ namespace com.bravoro.zendetro.gui
                     bool base_sw = BaseApplication.App.MultiDataCache.isAllowed("FUNCTION_TRAILING_STOP", null);
                     string ts_sw = base_sw ? ts.Name : "hidden";
 
-                    cachedProperties.Add(new DynProperty("instrType" + ts.Name + "TrailOffset", ts.TrailOffset, 0, ts_sw, typesCategory));
+                    cachedProperties.Add(new DynProperty("instrType" + ts.Name + "TrailOffset", ts.TrailOffset, DynProperty.INTEGER, ts_sw, typesCategory));
                     // ts_sw is reused here and now depends on AllowTTOParam, not on the trailing
                     // stop permission.
                     ts_sw = ts.AllowTTOParam ? ts.Name : "hidden";
                     if (!App.MultiDataCache.isAllowed("FUNCTION_FOREX_MODE", null))
                     {
-                        cachedProperties.Add(new DynProperty("instrType" + ts.Name + "TTOUpperOffset", ts.TTOUpperOffset, 0, ts_sw, typesCategory));
-                        cachedProperties.Add(new DynProperty("instrType" + ts.Name + "TTOLowerOffset", ts.TTOLowerOffset, 0, ts_sw, typesCategory));
+                        cachedProperties.Add(new DynProperty("instrType" + ts.Name + "TTOUpperOffset", ts.TTOUpperOffset, DynProperty.INTEGER, ts_sw, typesCategory));
+                        cachedProperties.Add(new DynProperty("instrType" + ts.Name + "TTOLowerOffset", ts.TTOLowerOffset, DynProperty.INTEGER, ts_sw, typesCategory));
                     }
                     // Every type adds a property with the same name, "useDefaultQty", so the list
                     // can contain several entries with this name, one per type group. Each one is
@@ -285,7 +285,7 @@ namespace com.bravoro.zendetro.gui
                 }
 
 
-                cachedProperties.Add(new DynProperty("", "", 3, "Panels Settings"));
+                cachedProperties.Add(new DynProperty("", "", DynProperty.STRING, "Panels Settings"));
                 cachedProperties.Add(new DynProperty("autofillInstr", App.Settings.AutofillInformer,
                                        (int)DefaultableBasisPanel.DefaultFlags.FormArgsBooleans,
                                        "Watchlist / FX Board", "Panels Settings"));
@@ -296,8 +296,8 @@ namespace com.bravoro.zendetro.gui
 
 
                 cachedProperties.Add(new DynProperty("defaultChartBars", App.Settings.DefaultChartBars, (int)DefaultableBasisPanel.DefaultFlags.FormArgsInts, "Chart", "Panels Settings"));
-                cachedProperties.Add(new DynProperty("defaultChartPeriod", App.Settings.DefaultChartPeriod, 58, "Chart", "Panels Settings"));
-                cachedProperties.Add(new DynProperty("defaultChartType", App.Settings.DefaultChartType, 57, "Chart", "Panels Settings"));
+                cachedProperties.Add(new DynProperty("defaultChartPeriod", App.Settings.DefaultChartPeriod, DynProperty.CHARTPERIOD, "Chart", "Panels Settings"));
+                cachedProperties.Add(new DynProperty("defaultChartType", App.Settings.DefaultChartType, DynProperty.CHARTTYPE, "Chart", "Panels Settings"));
 
                 string[] oeApps = OETemplatesBasisPanel.GetAllowedOEScinNames();
 
@@ -308,13 +308,13 @@ namespace com.bravoro.zendetro.gui
                 if (this.App.Settings.DefaultExternalOEScin > 0 && oeApps != null)
                 {
                     cachedProperties.Add(new DynProperty("defaultInternalOEScin", (string)OETemplatesBasisPanel.OrderEntryTemplateIDToString((OrderEntryTemplatesID)App.Settings.DefaultInternalOEScin),
-    27, "hidden", "Panels Settings", oeApps));
+    DynProperty.COMBOBOX, "hidden", "Panels Settings", oeApps));
 
                     cachedProperties.Add(new DynProperty("defaultExternalOEScin", (string)OETemplatesBasisPanel.OrderEntryTemplateIDToString((OrderEntryTemplatesID)App.Settings.DefaultExternalOEScin),
-    27, "Order Entry", "Panels Settings", oeApps));
+    DynProperty.COMBOBOX, "Order Entry", "Panels Settings", oeApps));
                 }
 
-                cachedProperties.Add(new DynProperty("replaceLiveOrdersInOrderbook", App.Settings.ReplaceLiveOrdersInOrderbook, 60, "Order Book", "Panels Settings", new object[2] { Resources.getResource("replaceLiveOrdersInOrderbook.asHistory"), Resources.getResource("replaceLiveOrdersInOrderbook.asLastStatus") }));
+                cachedProperties.Add(new DynProperty("replaceLiveOrdersInOrderbook", App.Settings.ReplaceLiveOrdersInOrderbook, DynProperty.RADIO_BUTTON, "Order Book", "Panels Settings", new object[2] { Resources.getResource("replaceLiveOrdersInOrderbook.asHistory"), Resources.getResource("replaceLiveOrdersInOrderbook.asLastStatus") }));
 
                 cachedProperties.Add(new DynProperty("useExternalBrowser", App.Settings.UseExternalBrowser, (int)DefaultableBasisPanel.DefaultFlags.FormArgsBooleans, "Browser", "Panels Settings"));
 
@@ -362,7 +362,7 @@ namespace com.bravoro.zendetro.gui
                     {
                         cachedProperties.Add(new DynProperty("MainActiveLink",
                                                            (int)GroupsToolBarButton1.Tag,
-                                                           0, "hidden"));
+                                                           DynProperty.INTEGER, "hidden"));
                     }
                 }
                 catch { }

@@ -141,19 +141,19 @@ namespace com.bravoro.zendetro.gui
 				{
 					// Panel sizes are saved alongside the strip entries. ToolBarCallBack restores
 					// them only when the stored value is an int.
-					v.Add(new DynProperty("LeftPanel_Width", this.LeftStripPanel.Width, 0, "hidden"));
+					v.Add(new DynProperty("LeftPanel_Width", this.LeftStripPanel.Width, DynProperty.INTEGER, "hidden"));
 				}
 				if (this.RightStripPanel != null)
 				{
-					v.Add(new DynProperty("RightPanel_Width", this.RightStripPanel.Width, 0, "hidden"));
+					v.Add(new DynProperty("RightPanel_Width", this.RightStripPanel.Width, DynProperty.INTEGER, "hidden"));
 				}
 				if (this.TopStripPanel != null)
 				{
-					v.Add(new DynProperty("TopPanel_Height", this.TopStripPanel.Height, 0, "hidden"));
+					v.Add(new DynProperty("TopPanel_Height", this.TopStripPanel.Height, DynProperty.INTEGER, "hidden"));
 				}
 				if (this.BottomStripPanel != null)
 				{
-					v.Add(new DynProperty("BottomPanel_Height", this.BottomStripPanel.Height, 0, "hidden"));
+					v.Add(new DynProperty("BottomPanel_Height", this.BottomStripPanel.Height, DynProperty.INTEGER, "hidden"));
 				}
 				
 				for (int i = 0; i < this.controlsToToggle.Count; i++)
@@ -164,9 +164,9 @@ namespace com.bravoro.zendetro.gui
 					if (ts != null && ts.Tag!=null)
 					{
 						String toolBarName = ts.Tag.ToString();
-						v.Add(new DynProperty("toolBar_" + toolBarName + "_Visibility", ts.Visible, 4, "hidden"));
-						v.Add(new DynProperty("toolBar_" + toolBarName + "_tsX", ts.Location.X, 0, "hidden"));
-						v.Add(new DynProperty("toolBar_" + toolBarName + "_tsY", ts.Location.Y, 0, "hidden"));
+						v.Add(new DynProperty("toolBar_" + toolBarName + "_Visibility", ts.Visible, DynProperty.BOOLEAN, "hidden"));
+						v.Add(new DynProperty("toolBar_" + toolBarName + "_tsX", ts.Location.X, DynProperty.INTEGER, "hidden"));
+						v.Add(new DynProperty("toolBar_" + toolBarName + "_tsY", ts.Location.Y, DynProperty.INTEGER, "hidden"));
 						
 						if (controlsToToggle[i]  is CustomToolStrip)
 						{
@@ -176,7 +176,7 @@ namespace com.bravoro.zendetro.gui
 								// An AccessToolStripItem reports IsVisability and not Visible.
 								// Saving it this way keeps the user's choice apart from hiding for
 								// lack of access.
-								v.Add(new DynProperty("toolBarItem_" + item.Name + "_Visibility",item is AccessToolStripItem ? ((AccessToolStripItem) item).IsVisability : item.Visible , 4, "hidden"));
+								v.Add(new DynProperty("toolBarItem_" + item.Name + "_Visibility",item is AccessToolStripItem ? ((AccessToolStripItem) item).IsVisability : item.Visible , DynProperty.BOOLEAN, "hidden"));
 							}
 						}
 						
@@ -185,19 +185,19 @@ namespace com.bravoro.zendetro.gui
 						// entry and restores to "Top".
 						if (this.TopStripPanel != null && this.TopStripPanel.Contains(ts))
 						{
-							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Top", 3, "hidden"));
+							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Top", DynProperty.STRING, "hidden"));
 						}
 						else if (this.BottomStripPanel != null && this.BottomStripPanel.Contains(ts))
 						{
-							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Bottom", 3, "hidden"));
+							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Bottom", DynProperty.STRING, "hidden"));
 						}
 						else if (this.LeftStripPanel != null && this.LeftStripPanel.Contains(ts))
 						{
-							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Left", 3, "hidden"));
+							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Left", DynProperty.STRING, "hidden"));
 						}
 						else if (this.RightStripPanel != null && this.RightStripPanel.Contains(ts))
 						{
-							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Right", 3, "hidden"));
+							v.Add(new DynProperty("toolBar_" + toolBarName + "_DocStyle", "Right", DynProperty.STRING, "hidden"));
 						}
 					}
 				}

@@ -842,16 +842,16 @@ namespace com.bravoro.zendetro.gui
                 // without gaps. countCUR still counts every tab, so the loader may ask for more
                 // file entries than exist and stop with a logged exception.
                 XmlNode res = XmlSaverLoader.XMLCreator.CreateElement("workspaseMgr");
-                res.AppendChild(new DynProperty("countMAX", maxWorkspaceCount, 0, "hidden").ToXml());
+                res.AppendChild(new DynProperty("countMAX", maxWorkspaceCount, DynProperty.INTEGER, "hidden").ToXml());
                 // ActiveWorkSpace must be non-null here, otherwise reading the name throws.
-                res.AppendChild(new DynProperty("selectedWS", ActiveWorkSpace.Name, 3, "hidden").ToXml());
-                res.AppendChild(new DynProperty("countCUR", tabControl1.TabPages.Count, 0, "hidden").ToXml());
+                res.AppendChild(new DynProperty("selectedWS", ActiveWorkSpace.Name, DynProperty.STRING, "hidden").ToXml());
+                res.AppendChild(new DynProperty("countCUR", tabControl1.TabPages.Count, DynProperty.INTEGER, "hidden").ToXml());
                 int ind = 0;
                 foreach (TabPage tab in tabControl1.TabPages)
                 {
                     WorkSpace ws = (WorkSpace)tab.Tag;
                     if (ws.FileName != "")
-                        res.AppendChild(new DynProperty("file" + ind++, ws.FileName, 3, "hidden").ToXml());
+                        res.AppendChild(new DynProperty("file" + ind++, ws.FileName, DynProperty.STRING, "hidden").ToXml());
                 }
                 return res;
             }

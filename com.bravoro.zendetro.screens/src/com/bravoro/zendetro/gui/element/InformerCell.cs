@@ -840,8 +840,8 @@ namespace com.bravoro.zendetro.gui.element
             {
                 ArrayList list = base.Properties;
                 string graphCat = "Active board plugin (" + PluginName + ")";
-                list.Add(new DynProperty("PluginID", PluginID, 3, "hidden"));
-                list.Add(new DynProperty("Active Color", activeColor.ToArgb(), 2, graphCat));
+                list.Add(new DynProperty("PluginID", PluginID, DynProperty.STRING, "hidden"));
+                list.Add(new DynProperty("Active Color", activeColor.ToArgb(), DynProperty.COLOR, graphCat));
                 return list;
             }
         }

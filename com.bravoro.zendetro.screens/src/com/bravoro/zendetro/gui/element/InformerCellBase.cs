@@ -602,7 +602,7 @@ namespace com.bravoro.zendetro.gui.element
 				ArrayList ret = base.Properties;
 
 				// Offered in the General group with the choices "Bid/Ask" and "VWAP".
-				ret.Add(new DynProperty("cellscin.showBestBidAsk", FShowBestBidAsk, 60, "General", new object[] { "Bid/Ask", "VWAP" }));
+				ret.Add(new DynProperty("cellscin.showBestBidAsk", FShowBestBidAsk, DynProperty.RADIO_BUTTON, "General", new object[] { "Bid/Ask", "VWAP" }));
 
 				return ret;
 			}

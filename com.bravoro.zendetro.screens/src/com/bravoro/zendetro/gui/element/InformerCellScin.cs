@@ -1723,35 +1723,35 @@ namespace com.bravoro.zendetro.gui.element
             {
                 ArrayList arList = base.Properties;
 
-                arList.Add(new DynProperty("PluginID", PluginID, 3, "hidden"));
+                arList.Add(new DynProperty("PluginID", PluginID, DynProperty.STRING, "hidden"));
 
-                arList.Add(new DynProperty("cellscin.ShowTradingMode", ShowTradingMode, 4,
+                arList.Add(new DynProperty("cellscin.ShowTradingMode", ShowTradingMode, DynProperty.BOOLEAN,
                                                                    "General"));
-                arList.Add(new DynProperty("cellscin.ShowRange", ShowRange, 4,
+                arList.Add(new DynProperty("cellscin.ShowRange", ShowRange, DynProperty.BOOLEAN,
                                                                     "General"));
-                arList.Add(new DynProperty("cellscin.ShowChart", ShowChart, 4,
+                arList.Add(new DynProperty("cellscin.ShowChart", ShowChart, DynProperty.BOOLEAN,
                                                                     "General"));
-                arList.Add(new DynProperty("cellscin.ShowArrows", ShowArrows, 4,
+                arList.Add(new DynProperty("cellscin.ShowArrows", ShowArrows, DynProperty.BOOLEAN,
                                                                     "General"));
 
-                arList.Add(new DynProperty("cellscin.ShowDirectBidAskOrder", ShowDirectBidAskOrder, 60,
+                arList.Add(new DynProperty("cellscin.ShowDirectBidAskOrder", ShowDirectBidAskOrder, DynProperty.RADIO_BUTTON,
                                                                 "General", new object[] { "Sell/Buy", "Buy/Sell" }));
 
-                arList.Add(new DynProperty("cellscin.backGroundColor", BackGroundColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.backGroundColor", BackGroundColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
-                arList.Add(new DynProperty("cellscin.backGroundActiveColor", BackGroundActiveColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.backGroundActiveColor", BackGroundActiveColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
-                arList.Add(new DynProperty("cellscin.buyCellColor", BuyCellColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.buyCellColor", BuyCellColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
-                arList.Add(new DynProperty("cellscin.sellCellColor", SellCellColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.sellCellColor", SellCellColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
-                arList.Add(new DynProperty("cellscin.lockCellColor", LockCellColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.lockCellColor", LockCellColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
-                arList.Add(new DynProperty("cellscin.buyCellGradientColor", BuyCellGradientToColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.buyCellGradientColor", BuyCellGradientToColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
-                arList.Add(new DynProperty("cellscin.sellCellGradientColor", SellCellGradientToColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.sellCellGradientColor", SellCellGradientToColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
-                arList.Add(new DynProperty("cellscin.lockCellGradientColor", LockCellGradientToColor.ToArgb(), 2,
+                arList.Add(new DynProperty("cellscin.lockCellGradientColor", LockCellGradientToColor.ToArgb(), DynProperty.COLOR,
                                            "General"));
                 return arList;
             }

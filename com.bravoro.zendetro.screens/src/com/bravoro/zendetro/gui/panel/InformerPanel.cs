@@ -1091,13 +1091,13 @@ namespace com.bravoro.zendetro.gui.panel
                     }
                     else
                     {
-                        userInstruments.Add(new DynProperty("symbols", DEFAULT_SYMBOLS, 3, "hidden"));
+                        userInstruments.Add(new DynProperty("symbols", DEFAULT_SYMBOLS, DynProperty.STRING, "hidden"));
                     }
 
                 }
                 catch (Exception )
                 {
-                    userInstruments.Add(new DynProperty("symbols", DEFAULT_SYMBOLS, 3, "hidden"));
+                    userInstruments.Add(new DynProperty("symbols", DEFAULT_SYMBOLS, DynProperty.STRING, "hidden"));
                 }
 
 
@@ -1708,7 +1708,7 @@ namespace com.bravoro.zendetro.gui.panel
                         // Each indicator is saved as "__indicator__N" followed by its own
                         // properties renamed with the suffix "__additional__N". callBackIndicators
                         // reverses this using indicCount.
-                        data.Add(new DynProperty("__indicator__" + indCount, ind.Name, 3, "hidden"));
+                        data.Add(new DynProperty("__indicator__" + indCount, ind.Name, DynProperty.STRING, "hidden"));
                         ArrayList list = ind.Properties;
                         foreach (DynProperty prop in list)
                         {
@@ -1718,11 +1718,11 @@ namespace com.bravoro.zendetro.gui.panel
                         }
                         ++indCount;
                     }
-                    data.Add(new DynProperty("indicCount", indCount, 0, "hidden"));
+                    data.Add(new DynProperty("indicCount", indCount, DynProperty.INTEGER, "hidden"));
                     //. End Indicators
 
                     //. User Symbols
-                    data.Add(new DynProperty("ShowAllSymbols", showAllSymbols, 4, "hidden"));
+                    data.Add(new DynProperty("ShowAllSymbols", showAllSymbols, DynProperty.BOOLEAN, "hidden"));
 
                     //get symbols
                     string symbols = "";
@@ -1767,7 +1767,7 @@ namespace com.bravoro.zendetro.gui.panel
                         }
                         if (symbols.Length > 0)
                         {
-                            data.Add(new DynProperty("symbols", symbols, 3, "hidden"));
+                            data.Add(new DynProperty("symbols", symbols, DynProperty.STRING, "hidden"));
                         }
                     }
                     //. End User Symbols

@@ -628,13 +628,13 @@ namespace com.bravoro.zendetro.gui.panel
         {
             // Keys must match those read in setColors, or saved colours will not load back.
             ArrayList res = new ArrayList();
-            res.Add(new DynProperty("quotes.tair_color1", level2Grid.LayerColor1.ToArgb(), 2, group));
-            res.Add(new DynProperty("quotes.tair_color2", level2Grid.LayerColor2.ToArgb(), 2, group));
-            res.Add(new DynProperty("quotes.tair_color3", level2Grid.LayerColor3.ToArgb(), 2, group));
-            res.Add(new DynProperty("quotes.tair_color4", level2Grid.LayerColor4.ToArgb(), 2, group));
-            res.Add(new DynProperty("quotes.tair_color5", level2Grid.LayerColor5.ToArgb(), 2, group));
-            res.Add(new DynProperty("quotes.monitor_color1", level2Grid.MonitorColor1.ToArgb(), 2, group));
-            res.Add(new DynProperty("quotes.monitor_color2", level2Grid.MonitorColor2.ToArgb(), 2, group));
+            res.Add(new DynProperty("quotes.tair_color1", level2Grid.LayerColor1.ToArgb(), DynProperty.COLOR, group));
+            res.Add(new DynProperty("quotes.tair_color2", level2Grid.LayerColor2.ToArgb(), DynProperty.COLOR, group));
+            res.Add(new DynProperty("quotes.tair_color3", level2Grid.LayerColor3.ToArgb(), DynProperty.COLOR, group));
+            res.Add(new DynProperty("quotes.tair_color4", level2Grid.LayerColor4.ToArgb(), DynProperty.COLOR, group));
+            res.Add(new DynProperty("quotes.tair_color5", level2Grid.LayerColor5.ToArgb(), DynProperty.COLOR, group));
+            res.Add(new DynProperty("quotes.monitor_color1", level2Grid.MonitorColor1.ToArgb(), DynProperty.COLOR, group));
+            res.Add(new DynProperty("quotes.monitor_color2", level2Grid.MonitorColor2.ToArgb(), DynProperty.COLOR, group));
             return res;
         }
 

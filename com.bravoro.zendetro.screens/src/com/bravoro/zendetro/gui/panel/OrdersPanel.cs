@@ -606,7 +606,7 @@ namespace com.bravoro.zendetro.gui.panel
                 }
                 // Saved as a hidden property so that callBack can restore it. The key must match
                 // the one read there.
-                properties.Add(new DynProperty("show_sl_tp", showSLTP_value, 4, "hidden"));
+                properties.Add(new DynProperty("show_sl_tp", showSLTP_value, DynProperty.BOOLEAN, "hidden"));
                 return properties;
             }
             set

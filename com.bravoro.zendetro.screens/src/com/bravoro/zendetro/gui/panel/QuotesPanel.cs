@@ -473,7 +473,7 @@ if(propertyByName != null)
 // Any existing autoshrink entry is removed first so the list never holds two of them.
 properties.Remove(propertyByName);
 }
-properties.Add(new DynProperty("autoshrink",this.autoShrink,4,"hidden"));
+properties.Add(new DynProperty("autoshrink",this.autoShrink,DynProperty.BOOLEAN,"hidden"));
 propertyByName=DynProperty.getPropertyByName(properties,"panel name");
 if(propertyByName != null)
 {
@@ -486,7 +486,7 @@ foreach(IInstrument instrument in array)
 {
 arrayList.Add(instrument.Name);
 }
-properties.Add(new DynProperty("instrument",currentSymbol,27,"General",arrayList.ToArray()));
+properties.Add(new DynProperty("instrument",currentSymbol,DynProperty.COMBOBOX,"General",arrayList.ToArray()));
 arrayList.Clear();
 string[] periodNames=Periods.GetPeriodNames();
 string[] array2=periodNames;
@@ -498,8 +498,8 @@ arrayList.Add(text);
 }
 }
 string ticName=Periods.getTicName(period,false);
-properties.Add(new DynProperty("chart.head.timescale",ticName,27,"General",arrayList.ToArray()));
-properties.Add(new DynProperty("max rows in table",maxRows,0,"General"));
+properties.Add(new DynProperty("chart.head.timescale",ticName,DynProperty.COMBOBOX,"General",arrayList.ToArray()));
+properties.Add(new DynProperty("max rows in table",maxRows,DynProperty.INTEGER,"General"));
 return properties;
 }
 }

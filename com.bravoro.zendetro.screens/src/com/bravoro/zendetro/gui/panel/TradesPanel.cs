@@ -302,12 +302,12 @@ namespace com.bravoro.zendetro.gui.panel {
         public override ArrayList getColors(string group)
         {
             ArrayList resultRowColor = new ArrayList();
-            resultRowColor.Add(new DynProperty("cMIDLO", cMIDLO.ToArgb(), 2, group));
-            resultRowColor.Add(new DynProperty("cMIDHI", cMIDHI.ToArgb(), 2, group));
-            resultRowColor.Add(new DynProperty("cBIDLO", cBIDLO.ToArgb(), 2, group));
-            resultRowColor.Add(new DynProperty("cBID", cBID.ToArgb(), 2, group));
-            resultRowColor.Add(new DynProperty("cASKHI", cASKHI.ToArgb(), 2, group));
-            resultRowColor.Add(new DynProperty("cASK", cASK.ToArgb(), 2, group));
+            resultRowColor.Add(new DynProperty("cMIDLO", cMIDLO.ToArgb(), DynProperty.COLOR, group));
+            resultRowColor.Add(new DynProperty("cMIDHI", cMIDHI.ToArgb(), DynProperty.COLOR, group));
+            resultRowColor.Add(new DynProperty("cBIDLO", cBIDLO.ToArgb(), DynProperty.COLOR, group));
+            resultRowColor.Add(new DynProperty("cBID", cBID.ToArgb(), DynProperty.COLOR, group));
+            resultRowColor.Add(new DynProperty("cASKHI", cASKHI.ToArgb(), DynProperty.COLOR, group));
+            resultRowColor.Add(new DynProperty("cASK", cASK.ToArgb(), DynProperty.COLOR, group));
             return resultRowColor;
         }
 
@@ -424,7 +424,7 @@ namespace com.bravoro.zendetro.gui.panel {
             {
                 ArrayList res = base.Properties;
                 // This key must match the one read in callBack.
-                res.Add(new DynProperty("max rows in table", list2.rowsMax, 0, "General"));
+                res.Add(new DynProperty("max rows in table", list2.rowsMax, DynProperty.INTEGER, "General"));
                 return res;
             }
         }
