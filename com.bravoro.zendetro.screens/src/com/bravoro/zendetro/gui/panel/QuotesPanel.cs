@@ -291,10 +291,10 @@ internal void BuildTable(int ticType)
 {
 // The grid setting is carried over from the table being replaced; a fresh panel defaults to
 // showing it.
-bool flag=true;
+bool showGrid=true;
 if(list2 != null && list2.table != null)
 {
-flag=list2.table.ShowGrid;
+showGrid=list2.table.ShowGrid;
 }
 switch(ticType)
 {
@@ -421,7 +421,7 @@ list2.alerts.Add(alert);
 break;
 }
 list2.Dock=DockStyle.Fill;
-list2.table.ShowGrid=flag;
+list2.table.ShowGrid=showGrid;
 list2.table.AutoShrink=this.autoShrink;
 this.Controls.Add(list2);
 list2.BringToFront();
@@ -489,8 +489,7 @@ arrayList.Add(instrument.Name);
 properties.Add(new DynProperty("instrument",currentSymbol,DynProperty.COMBOBOX,"General",arrayList.ToArray()));
 arrayList.Clear();
 string[] periodNames=Periods.GetPeriodNames();
-string[] array2=periodNames;
-foreach(string text in array2)
+foreach(string text in periodNames)
 {
 if(text != "-")
 {
@@ -505,35 +504,35 @@ return properties;
 }
 public override void callBack(ArrayList properties)
 {
-int num=0;
+int maxRows=0;
 int timeType=0;
-string empty=null;
+string symbol=null;
 // A missing or mistyped property sends the panel to all-instruments mode with a row limit of 0.
 try
 {
-num=(int)DynProperty.getPropValue(properties,"max rows in table");
+maxRows=(int)DynProperty.getPropValue(properties,"max rows in table");
 string text=(string)DynProperty.getPropValue(properties,"chart.head.timescale");
 timeType=Periods.getTicByName(text,false);
-empty=(string)DynProperty.getPropValue(properties,"instrument");
+symbol=(string)DynProperty.getPropValue(properties,"instrument");
 }
 catch(Exception ex)
 {
 Utils.log("QuotePanel::callBack caused an exception. Message: " + ex.Message,new object[0]);
-num=0;
+maxRows=0;
 timeType=0;
-empty="ALL";
+symbol="ALL";
 }
 // Passing through Amount also pushes the limit to an existing table.
-Amount=num;
+Amount=maxRows;
 period=timeType;
-if(empty == "ALL")
+if(symbol == "ALL")
 {
 this.SetAllMode();
 }
 else
 {
 OnPeriodChanged(period);
-OnSymbolChanged(empty);
+OnSymbolChanged(symbol);
 }
 base.callBack(properties);
 // Read after base.callBack and outside the try, so a missing "autoshrink" entry throws here.
