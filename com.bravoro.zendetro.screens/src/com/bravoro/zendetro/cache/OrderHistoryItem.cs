@@ -119,23 +119,23 @@ namespace com.bravoro.zendetro.cache
 					// Quantity is signed by side: 10000 keeps it positive, any other side makes it
 					// negative unless the stored quantity is already negative. For example, a sell
 					// of 5 shows -5, and a sell stored as -5 stays -5.
-					int num = 1;
+					int sign = 1;
 					if (this.orderHistory.BuySell != Const.VALUE_BUY)
 					{
-						num = -1;
+						sign = -1;
 					}
-					if (this.orderHistory.Quantity < 0f && num < 0)
+					if (this.orderHistory.Quantity < 0f && sign < 0)
 					{
-						num = 1;
+						sign = 1;
 					}
 					// With lots enabled, the quantity is divided by the lot size, so 250 units at
 					// lot size 100 show as 2.5. Without lots, or with no instrument, the quantity
 					// is cast to int, which truncates any fraction.
 					if (!this.sessionSettings.ShowLots || this.orderHistory.Instrument == null)
 					{
-						return (int)this.orderHistory.Quantity * num;
+						return (int)this.orderHistory.Quantity * sign;
 					}
-					return (double)this.orderHistory.Quantity / (double)this.orderHistory.Instrument.LotSize * num;
+					return (double)this.orderHistory.Quantity / (double)this.orderHistory.Instrument.LotSize * sign;
 				}
 				case 9:
 					return this.orderHistory.Route;

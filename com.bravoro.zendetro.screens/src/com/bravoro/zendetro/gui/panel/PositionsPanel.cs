@@ -466,12 +466,12 @@ namespace com.bravoro.zendetro.gui.panel
                                         break;
 
                                     }
-                                    bool flag = false;
+                                    bool confirmed = false;
                                     if ((newPrice != 0M) && (MessageBox.Show(MakeMessageForSLTP("SL", pos, (float)newPrice), "Confirmation", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK))
                                     {
-                                        flag = true;
+                                        confirmed = true;
                                     }
-                                    if (flag)
+                                    if (confirmed)
                                     {
                                         // A new SL is not placed on top of the old one. The
                                         // existing order is cancelled first, and then the new

@@ -79,8 +79,7 @@ namespace com.bravoro.zendetro.gui.panel
 		public override string getColumnLabel(int column, Hashtable rt, out object o)
 		{
 			o = null;
-			int num = column;
-			switch (num)
+			switch (column)
 			{
 			case 0:
 				return symbol;
@@ -114,8 +113,7 @@ namespace com.bravoro.zendetro.gui.panel
 
 		public override object getValue(int column, Hashtable rt)
 		{
-			int num = column;
-			switch (num)
+			switch (column)
 			{
 			case 0:
 				return symbol;
