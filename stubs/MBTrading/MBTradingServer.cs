@@ -1,4 +1,4 @@
-// Stand-in for MB Trading's "MIROLIA Direct" servers (014 MBTradingVendor), all on 127.0.0.1:
+// Stand-in for MB Trading's "MIROLIA Direct" servers (MBTradingVendor), all on 127.0.0.1:
 // the permission server (MIROLIAPermissionServer), the quote server the permission server names
 // (MIROLIAMsgProcessor always uses its port 5020) and the history server (MIROLIAFixHistoryStream).
 // Started on its own: mono bin/MBTrading.exe USER PASSWORD [PERMISSION_PORT HISTORY_PORT] [SYMBOL=PRICE ...]

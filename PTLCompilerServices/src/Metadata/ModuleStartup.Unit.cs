@@ -49,7 +49,7 @@ namespace Metadata
 		internal void SetIndicatorOptions(Hashtable options) { _indicatorOptions = options ?? new Hashtable(); }
 		internal void SetName(string value) { _name = value ?? ""; }
 		/// <summary>
-		/// The type is written under its canonical name (the runtime and 006 read the raw text).
+		/// The type is written under its canonical name (the runtime and the core library read the raw text).
 		/// </summary>
 		internal void SetModuleType(string value)
 		{
@@ -101,7 +101,7 @@ namespace Metadata
 			AddElement(general, "password", SharedHelper.EncryptString(_password));
 			AddElement(general, "usePlatformExecution", _usePlatformExecution ? "true" : "false");
 			// The indicator options are elements named by their keys ("linesCount",
-			// "line1.Name"...), the names 006's IndicatorManager asks ProcManager.GetParameter for.
+			// "line1.Name"...), the names the core's IndicatorManager asks ProcManager.GetParameter for.
 			foreach (DictionaryEntry entry in _indicatorOptions)
 			{
 				AddElement(general, (string)entry.Key, entry.Value is bool ? ((bool)entry.Value ? "true" : "false") : entry.Value);

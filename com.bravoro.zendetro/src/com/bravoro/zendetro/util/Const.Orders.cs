@@ -3,7 +3,7 @@ using System;
 namespace com.bravoro.zendetro.util
 {
 	/// <summary>
-	/// The order types the common order panel (007) switches on, as getOrderTypeByName returns
+	/// The order types the common order panel of the screens library switches on, as getOrderTypeByName returns
 	/// them: market, limit, stop and the manual (dated) limit trade.
 	/// </summary>
 	public partial class Const

@@ -3,7 +3,7 @@ using System;
 namespace com.bravoro.zendetro.util
 {
 	/// <summary>
-	/// Constants the screens library (007) reads from Const: row column types, the user-price
+	/// Constants the screens library reads from Const: row column types, the user-price
 	/// spread modes and the line break used in messages.
 	/// </summary>
 	public partial class Const

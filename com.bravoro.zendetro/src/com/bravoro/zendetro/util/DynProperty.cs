@@ -23,7 +23,7 @@ namespace com.bravoro.zendetro.util
 		/// stops saved files from loading as that type.
 		/// </summary>
 		public const int UNKNOWN = -1;
-		// Names the chart library (005) uses for the type codes below.
+		// Names the chart library uses for the type codes below.
 		public const int typeInt = INTEGER, typeDouble = DOUBLE, typeFloat = DOUBLE, typeColor = COLOR, typeBoolean = BOOLEAN, BOOL = BOOLEAN, typeFont = FONT, typeStyle = CSSTYLE, typeWidth = LINEWIDTH;
 		public const int INTEGER = 0;
 		public const int DOUBLE = 1;
@@ -65,12 +65,12 @@ namespace com.bravoro.zendetro.util
 		public const int IND_PROPS = 62;
 		public const int ORDER_PROPS = 63;
 		public const int LONG = 64;
-		/// <summary>Type names some panels (007) pass: a hidden string setting.</summary>
+		/// <summary>Type names some screens panels pass: a hidden string setting.</summary>
 		public static class PropertyType
 		{
 			public const int HIDDEN = STRING;
 		}
-		/// <summary>Data type names some panels (007) pass.</summary>
+		/// <summary>Data type names some screens panels pass.</summary>
 		public enum eDataType
 		{
 			Logical = BOOLEAN

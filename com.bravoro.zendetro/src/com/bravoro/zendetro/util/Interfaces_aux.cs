@@ -53,7 +53,7 @@ namespace com.bravoro.zendetro.util
     {
         ftOthers,
         ftSounds,
-        // Names the screens library (007) uses.
+        // Names the screens library uses.
         all = ftOthers,
         wav = ftSounds,
         WAV = ftSounds
@@ -297,13 +297,13 @@ namespace com.bravoro.zendetro.util
         Indicator,
         Strategy,
         Autobrocker,
-        // Used by the chart library (005): script lookups and generated-script requests.
+        // Used by the chart library: script lookups and generated-script requests.
         AddToChart,
         StrategyLookup,
         UpdateChartOnly,
         CODE,
         ORDERS,
-        // Names the screens library (007) uses for the same modes.
+        // Names the screens library uses for the same modes.
         ScriptLookupUndefined = All,
         ScriptLookupIndicatorOnly = Indicator,
         ScriptLookupStrategyOnly = Strategy,
