@@ -29,7 +29,7 @@ namespace com.bravoro.zendetro.controls.panels{
 		/// the inherited header: the panel is 120 high and panel1 starts at y 17, so its height is
 		/// 120 - 17 = 103.
 		/// </summary>
-		private void ifm(){
+		private void InitializeComponent(){
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.routeButton = new System.Windows.Forms.Button();
 			this.accountCombobox = new System.Windows.Forms.ComboBox();
@@ -252,9 +252,9 @@ namespace com.bravoro.zendetro.controls.panels{
 
 		}
 		public BasketBottomPanel(){
-			ifm();
-			// ifm must run first because it creates every control these lines write to. The
-			// localized resource strings replace the designer texts set inside ifm.
+			InitializeComponent();
+			// InitializeComponent must run first because it creates every control these lines write to. The
+			// localized resource strings replace the designer texts set inside InitializeComponent.
 			submitButton.Text = Resources.getResource("BasketBottomPanel.submitButton");
 			label1.Text = Resources.getResource("BasketBottomPanel.label1");
 			maxBpCommitedLabel.Text = Resources.getResource("BasketBottomPanel.maxBpCommitedLabel");
