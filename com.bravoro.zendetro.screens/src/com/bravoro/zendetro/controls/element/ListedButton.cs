@@ -53,13 +53,13 @@ namespace com.bravoro.zendetro.controls.element
             item.Text = paketName;
             for (int i = 0; i < values.Length; i++)
             {
-                ToolStripMenuItem item2 = new ToolStripMenuItem();
+                ToolStripMenuItem subItem = new ToolStripMenuItem();
                 this.values.Add(values[i]);
                 this.valueNames.Add(names[i]);
-                item2.Text = popupNames[i];
-                item2.Tag = this.values.Count - 1;
-                item.DropDownItems.Add(item2);
-                item2.Click += new EventHandler(this.ListedButton_MenuClick);
+                subItem.Text = popupNames[i];
+                subItem.Tag = this.values.Count - 1;
+                item.DropDownItems.Add(subItem);
+                subItem.Click += new EventHandler(this.ListedButton_MenuClick);
             }
             this.ContextMenuStrip.Items.Add(new ToolStripSeparator());
             this.ContextMenuStrip.Items.Add(item);
@@ -110,10 +110,10 @@ namespace com.bravoro.zendetro.controls.element
                     {
                         for (int j = 0; j < item.DropDownItems.Count; j++)
                         {
-                            ToolStripMenuItem item2 = item.DropDownItems[j] as ToolStripMenuItem;
-                            if ((item2 != null) && (item2.Tag != null))
+                            ToolStripMenuItem subItem = item.DropDownItems[j] as ToolStripMenuItem;
+                            if ((subItem != null) && (subItem.Tag != null))
                             {
-                                item2.Checked = ((int) item2.Tag) == this.valueShow;
+                                subItem.Checked = ((int) subItem.Tag) == this.valueShow;
                             }
                         }
                     }

@@ -845,11 +845,11 @@ namespace com.bravoro.zendetro.controls.panels
 			setFilterMenu.DropDownItems.Add(item);
 			itemFilterNonSel = item;
 
-			ToolStripMenuItem item3 = new ToolStripMenuItem(Resources.getResource("popup.filter_showall"));
-			item3.Click += new System.EventHandler(this.showAll);
-			item3.Tag = "popup.filter_showall";
-			setFilterMenu.DropDownItems.Add(item3);
-			itemFilterShowAll = item3;
+			ToolStripMenuItem showAllItem = new ToolStripMenuItem(Resources.getResource("popup.filter_showall"));
+			showAllItem.Click += new System.EventHandler(this.showAll);
+			showAllItem.Tag = "popup.filter_showall";
+			setFilterMenu.DropDownItems.Add(showAllItem);
+			itemFilterShowAll = showAllItem;
 
 			filterComments = new ToolStripLabel(Resources.getResource("popup.filter_comment1") + "\n" + Resources.getResource("popup.filter_comment2"));
 			filterComments.TextAlign = ContentAlignment.MiddleLeft;
@@ -869,33 +869,33 @@ namespace com.bravoro.zendetro.controls.panels
 			item.Tag = "popup.find";
 			setFilterMenu.DropDownItems.Add(item);
 
-			ToolStripMenuItem item2 = new ToolStripMenuItem(Resources.getResource("popup.export"), GetImageList_ActionToolbar().Images[11]);
-			item2.Tag = "popup.export";
-            popupMenu1.Items.Add(item2);
+			ToolStripMenuItem exportItem = new ToolStripMenuItem(Resources.getResource("popup.export"), GetImageList_ActionToolbar().Images[11]);
+			exportItem.Tag = "popup.export";
+            popupMenu1.Items.Add(exportItem);
 
 			item = new ToolStripMenuItem(Resources.getResource("popup.printer"), GetImageList_ActionToolbar().Images[4], new System.EventHandler(this.clickPrint));
 			item.Tag = "popup.printer";
-			item2.DropDownItems.Add(item);
+			exportItem.DropDownItems.Add(item);
 
 			item = new ToolStripMenuItem(Resources.getResource("popup.excel"), GetImageList_ActionToolbar().Images[23], new System.EventHandler(this.clickExport));
 			item.Tag = "popup.excel";
-			item2.DropDownItems.Add(item);
+			exportItem.DropDownItems.Add(item);
 
 			item = new ToolStripMenuItem(Resources.getResource("popup.html"), null, new System.EventHandler(this.clickHTML));
 			item.Tag = "popup.html";
-			item2.DropDownItems.Add(item);
+			exportItem.DropDownItems.Add(item);
 
 			item = new ToolStripMenuItem(Resources.getResource("popup.clipboard"), GetImageList_ActionToolbar().Images[25], new System.EventHandler(this.copyToClipboard));
 			item.Tag = "popup.clipboard";
-			item2.DropDownItems.Add(item);
+			exportItem.DropDownItems.Add(item);
 
 			item = new ToolStripMenuItem(Resources.getResource("popup.makeshot"), GetImageList_ActionToolbar().Images[24], new EventHandler(makeShot));
 			item.Tag = "popup.makeshot";
-			item2.DropDownItems.Add(item);
+			exportItem.DropDownItems.Add(item);
 
 			item = new ToolStripMenuItem(Resources.getResource("popup.makeshot_email"), GetImageList_ActionToolbar().Images[27], new EventHandler(emailShot));
 			item.Tag = "popup.makeshot_email";
-			item2.DropDownItems.Add(item);
+			exportItem.DropDownItems.Add(item);
 
 			itemGroupBy = new ToolStripMenuItem(Resources.getResource("group_by"));
 			itemGroupBy.Tag = "popup.group_by";

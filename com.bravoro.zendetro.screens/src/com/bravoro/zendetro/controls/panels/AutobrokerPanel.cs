@@ -206,24 +206,24 @@ namespace com.bravoro.zendetro.controls.panels
 
         public override void jbInit()
         {
-            ToolStripMenuItem item1 = new ToolStripMenuItem(Resources.getResource("strateg.popup.setup"));
-            item1.Click += new EventHandler(this.AutobrokerPanel_MenuItemSettingsClick);
-            this.popupMenu1.Items.Add(item1);
-            ToolStripMenuItem item = new ToolStripMenuItem(Resources.getResource("strateg.popup.remove"));
-            item.Click += new EventHandler(this.AutobrokerPanel_MenuItemDeleteClick);
-            this.popupMenu1.Items.Add(item);
+            ToolStripMenuItem setupMenuItem = new ToolStripMenuItem(Resources.getResource("strateg.popup.setup"));
+            setupMenuItem.Click += new EventHandler(this.AutobrokerPanel_MenuItemSettingsClick);
+            this.popupMenu1.Items.Add(setupMenuItem);
+            ToolStripMenuItem removeMenuItem = new ToolStripMenuItem(Resources.getResource("strateg.popup.remove"));
+            removeMenuItem.Click += new EventHandler(this.AutobrokerPanel_MenuItemDeleteClick);
+            this.popupMenu1.Items.Add(removeMenuItem);
             this.addMenusToEnd(true);
             // A throwaway AutoBroker supplies the column layout, so column i matches
             // Properties[i]. It is disposed once the headers are built.
             com.bravoro.zendetro.cash.indicators.AutoBroker broker = new com.bravoro.zendetro.cash.indicators.AutoBroker();
-            AutoBrokerItem item2 = new AutoBrokerItem(broker);
-            string[] names = new string[item2.ColumnCount(null)];
-            string[] columnNames = new string[item2.ColumnCount(null)];
-            double[] columnSpecWidths = new double[item2.ColumnCount(null)];
-            int[] minWidths = new int[item2.ColumnCount(null)];
-            bool[] columnsVisibility = new bool[item2.ColumnCount(null)];
-            ArrayList properties = item2.AutoBroker.Properties;
-            for (int i = 0; i < item2.ColumnCount(null); i++)
+            AutoBrokerItem brokerItem = new AutoBrokerItem(broker);
+            string[] names = new string[brokerItem.ColumnCount(null)];
+            string[] columnNames = new string[brokerItem.ColumnCount(null)];
+            double[] columnSpecWidths = new double[brokerItem.ColumnCount(null)];
+            int[] minWidths = new int[brokerItem.ColumnCount(null)];
+            bool[] columnsVisibility = new bool[brokerItem.ColumnCount(null)];
+            ArrayList properties = brokerItem.AutoBroker.Properties;
+            for (int i = 0; i < brokerItem.ColumnCount(null); i++)
             {
                 DynProperty property = (DynProperty) properties[i];
                 names[i] = property.PropertyComment;
@@ -262,9 +262,9 @@ namespace com.bravoro.zendetro.controls.panels
 
         protected override void list1_DropOperation(object[] droppedItems)
         {
-            foreach (object obj2 in droppedItems)
+            foreach (object droppedItem in droppedItems)
             {
-                if (obj2 is AutoBrokerItem)
+                if (droppedItem is AutoBrokerItem)
                 {
                     // SwapRowData runs once per dropped AutoBrokerItem, at the cursor position.
                     // Other dropped objects are ignored.
@@ -309,11 +309,11 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 // Only the first "items" child is read.
                 XmlNode node = null;
-                foreach (XmlNode node2 in value.ChildNodes)
+                foreach (XmlNode child in value.ChildNodes)
                 {
-                    if (node2.Name == "items")
+                    if (child.Name == "items")
                     {
-                        node = node2;
+                        node = child;
                         break;
                     }
                 }
@@ -323,9 +323,9 @@ namespace com.bravoro.zendetro.controls.panels
                     // Settings without one leave the list untouched. Entries for which FromXml
                     // returns null are skipped.
                     this.FApp.MultiDataCache.OnAutoBrokersEdit(null, EditActions.Cleared);
-                    foreach (XmlNode node3 in node.ChildNodes)
+                    foreach (XmlNode brokerNode in node.ChildNodes)
                     {
-                        com.bravoro.zendetro.cash.indicators.AutoBroker autoBroker = com.bravoro.zendetro.cash.indicators.AutoBroker.FromXml(this.FApp, node3);
+                        com.bravoro.zendetro.cash.indicators.AutoBroker autoBroker = com.bravoro.zendetro.cash.indicators.AutoBroker.FromXml(this.FApp, brokerNode);
                         if (autoBroker != null)
                         {
                             this.FApp.MultiDataCache.OnAutoBrokersEdit(autoBroker, EditActions.Added);

@@ -349,8 +349,8 @@ namespace com.bravoro.zendetro.controls.panels
         /// </summary>
         public void PopulateBindTo(String[] bindOrders)
         {
-            String value1 = (String)buyBindCombobox.SelectedItem;
-            String value2 = (String)sellBindCombobox.SelectedItem;
+            String selectedBuyBind = (String)buyBindCombobox.SelectedItem;
+            String selectedSellBind = (String)sellBindCombobox.SelectedItem;
             buyBindCombobox.Items.Clear();
             buyBindCombobox.Items.Add("[----]");
             sellBindCombobox.Items.Clear();
@@ -361,17 +361,17 @@ namespace com.bravoro.zendetro.controls.panels
                 buyBindCombobox.Items.Add(bindOrder);
                 sellBindCombobox.Items.Add(bindOrder);
             }
-            if (value1 != null && buyBindCombobox.Items.Contains(value1))
+            if (selectedBuyBind != null && buyBindCombobox.Items.Contains(selectedBuyBind))
             {
-                buyBindCombobox.SelectedItem = value1;
+                buyBindCombobox.SelectedItem = selectedBuyBind;
             }
             else
             {
                 buyBindCombobox.SelectedIndex = 0;
             }
-            if (value2 != null && sellBindCombobox.Items.Contains(value2))
+            if (selectedSellBind != null && sellBindCombobox.Items.Contains(selectedSellBind))
             {
-                sellBindCombobox.SelectedItem = value2;
+                sellBindCombobox.SelectedItem = selectedSellBind;
             }
             else
             {

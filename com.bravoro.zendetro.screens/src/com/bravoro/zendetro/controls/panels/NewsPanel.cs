@@ -434,10 +434,10 @@ namespace com.bravoro.zendetro.controls.panels
                 System.Collections.IEnumerator iz = list2.SelectedItems.GetEnumerator();
                 while (iz.MoveNext())
                 {
-                    ITableItem item7 = (ITableItem)iz.Current;
-                    if (item7 != null)
+                    ITableItem selectedItem = (ITableItem)iz.Current;
+                    if (selectedItem != null)
                     {
-                        list2.removeItem(item7.ItemId);
+                        list2.removeItem(selectedItem.ItemId);
                     }
                 }
             }

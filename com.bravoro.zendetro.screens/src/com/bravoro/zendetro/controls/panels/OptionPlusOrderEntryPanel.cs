@@ -1937,7 +1937,7 @@ namespace com.bravoro.zendetro.controls.panels
             Quote4Message quote
             )
         {
-            int num =
+            int expiryKey =
                 GetKey(
                     quote.ExpMonth ,
                     quote.ExpYear ,
@@ -1946,7 +1946,7 @@ namespace com.bravoro.zendetro.controls.panels
             // A quote for an expiry or strike not yet listed adds it to the combo boxes. The lists
             // are re-sorted and the user's selection is kept.
             ExpirationDate expirationDate =
-                ((ExpirationDate) ExpiryDateTransformer[num]);
+                ((ExpirationDate) ExpiryDateTransformer[expiryKey]);
             if (expirationDate == null)
             {
                 expirationDate =
@@ -2348,7 +2348,7 @@ namespace com.bravoro.zendetro.controls.panels
                     null
                     )
                 {
-                    int num1 =
+                    int decimalPlaces =
                         Utils.GetDecimalPlaces(
                             (decimal) 
                                 selectedInstrument
@@ -2395,7 +2395,7 @@ namespace com.bravoro.zendetro.controls.panels
                     strikePriceNumeric.AltInc =
                         q3;
                     strikePriceNumeric.DecimalPlaces =
-                        num1;
+                        decimalPlaces;
                     Utils.SetNumericValue(
                         strikePriceNumeric ,
                         (decimal) price
@@ -2411,7 +2411,7 @@ namespace com.bravoro.zendetro.controls.panels
                     putStrikePriceNumeric.AltInc =
                         q3;
                     putStrikePriceNumeric.DecimalPlaces =
-                        num1;
+                        decimalPlaces;
                     updatingValues =
                         true;
                     Utils.SetNumericValue(
@@ -2429,7 +2429,7 @@ namespace com.bravoro.zendetro.controls.panels
                     callStrikePriceNumeric.AltInc =
                         q3;
                     callStrikePriceNumeric.DecimalPlaces =
-                        num1;
+                        decimalPlaces;
                     updatingValues =
                         true;
                     Utils.SetNumericValue(
@@ -2491,7 +2491,7 @@ namespace com.bravoro.zendetro.controls.panels
                         selectedInstrument.LotSizeOptions;
                 string textd =
                     selectedInstrument.ToString();
-                decimal num =
+                decimal minAmount =
                     (decimal) 
                         selectedInstrument
                             .DataCache.
@@ -2500,7 +2500,7 @@ namespace com.bravoro.zendetro.controls.panels
                                     BaseApplication
                                         .App.Settings
                                 );
-                decimal num3 = 
+                decimal maxAmount = 
                     (decimal) 
                         selectedInstrument
                             .DataCache.
@@ -2509,14 +2509,14 @@ namespace com.bravoro.zendetro.controls.panels
                                     BaseApplication
                                         .App.Settings
                                 );
-                decimal num4 =
+                decimal amountIncrement =
                     (decimal) 
                         selectedInstrument
                             .DataCache
                             .getAmountIncrement(
                                 textd
                             );
-                int num5 =
+                int amountPrecision =
                     selectedInstrument.
                     DataCache
                     .getAmountPrecision(
@@ -2524,14 +2524,14 @@ namespace com.bravoro.zendetro.controls.panels
                         BaseApplication.App
                         .Settings
                         );
-                decimal num2 =
+                decimal defaultAmount =
                     (decimal) 
                         selectedInstrument
                             .DataCache
                             .getDefaultAmount(
                                 textd
                             );
-                decimal num6 =
+                decimal amountRoundTo =
                     selectedInstrument
                         .DataCache
                         .getAmountRoundTo(
@@ -2543,25 +2543,25 @@ namespace com.bravoro.zendetro.controls.panels
                         .Settings.ShowLots
                     )
                 {
-                    num *= q;
-                    num3 *= q;
-                    num4 *= q;
-                    num2 *= q;
-                    num6 *= q;
+                    minAmount *= q;
+                    maxAmount *= q;
+                    amountIncrement *= q;
+                    defaultAmount *= q;
+                    amountRoundTo *= q;
                 }
                 numberContrNumeric.DecimalPlaces =
-                    num5;
+                    amountPrecision;
                 numberContrNumeric.Increment = 
-                    num4;
+                    amountIncrement;
                 numberContrNumeric.Maximum = 
-                    num3;
+                    maxAmount;
                 numberContrNumeric.Minimum = 
-                    num;
+                    minAmount;
                 numberContrNumeric.RoundToValue = 
-                    num6;
+                    amountRoundTo;
                 Utils.SetNumericValue(
                     numberContrNumeric ,
-                    num2
+                    defaultAmount
                 );
                 if (BaseApplication.App
                         .Settings.ShowLots
@@ -2577,18 +2577,18 @@ namespace com.bravoro.zendetro.controls.panels
                         null;
                 }
                 hedgeAmountNumeric.DecimalPlaces =
-                    num5;
+                    amountPrecision;
                 hedgeAmountNumeric.Increment =
-                    num4;
+                    amountIncrement;
                 hedgeAmountNumeric.Maximum = 
-                    num3;
+                    maxAmount;
                 hedgeAmountNumeric.Minimum = 
-                    num;
+                    minAmount;
                 hedgeAmountNumeric.RoundToValue = 
-                    num6;
+                    amountRoundTo;
                 Utils.SetNumericValue(
                     hedgeAmountNumeric ,
-                    num2
+                    defaultAmount
                 );
                 if (BaseApplication.App
                         .Settings.ShowLots

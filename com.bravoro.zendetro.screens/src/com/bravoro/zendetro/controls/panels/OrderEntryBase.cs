@@ -2150,10 +2150,10 @@ namespace com.bravoro.zendetro.controls.panels
             return controlsParams;
         }
 
-        private void getBuySellTexts(String symbol, String account, out String text1, out String text2)
+        private void getBuySellTexts(String symbol, String account, out String buyText, out String sellText)
         {
-            text1 = "Buy " + symbol;
-            text2 = "Short " + symbol;
+            buyText = "Buy " + symbol;
+            sellText = "Short " + symbol;
             if (baseDataCache != null)
             {
                 Position pos = null;
@@ -2172,19 +2172,19 @@ namespace com.bravoro.zendetro.controls.panels
                 if (pos == null) return;
                 if (pos.AmountExp1 < 0)
                 {
-                    text1 = "Buy " + Symbol;
-                    text2 = "Sell " + Symbol;
+                    buyText = "Buy " + Symbol;
+                    sellText = "Sell " + Symbol;
                 }
                 else if (pos.AmountExp1 > 0)
                 {
-                    text1 = "Buy " + Symbol;
-                    text2 = "Sell " + Symbol;
+                    buyText = "Buy " + Symbol;
+                    sellText = "Sell " + Symbol;
                 }
             }
             else if (multiDataCache != null)
             {
-                text1 = "Buy " + symbol;
-                text2 = "Sell " + symbol;
+                buyText = "Buy " + symbol;
+                sellText = "Sell " + symbol;
                 Position pos = null;
                 Account acc = multiDataCache.GetAccountById(account);
                 IInstrument instr = multiDataCache.getInstrumentByName(symbol);
@@ -2199,19 +2199,19 @@ namespace com.bravoro.zendetro.controls.panels
                 if (pos == null) return;
                 if (pos.AmountExp1 < 0)
                 {
-                    text1 = "Buy " + Symbol;
-                    text2 = "Sell " + Symbol;
+                    buyText = "Buy " + Symbol;
+                    sellText = "Sell " + Symbol;
                 }
                 else if (pos.AmountExp1 > 0)
                 {
-                    text1 = "Buy " + Symbol;
-                    text2 = "Sell " + Symbol;
+                    buyText = "Buy " + Symbol;
+                    sellText = "Sell " + Symbol;
                 }
             }
             else
             {
-                text1 = "";
-                text2 = "";
+                buyText = "";
+                sellText = "";
             }
         }
 

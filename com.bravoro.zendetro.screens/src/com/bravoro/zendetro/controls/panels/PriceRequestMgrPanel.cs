@@ -85,15 +85,15 @@ namespace com.bravoro.zendetro.controls.panels
 			this.list2.table.Visible=true;
 
 		
-			ToolStripMenuItem item2=new ToolStripMenuItem(Resources.getResource("ShowClosed"));
-			item2.Tag="PriceRequestPanel.refusereason";
-			item2.Click+=new EventHandler(showHideClosed);
+			ToolStripMenuItem showClosedItem=new ToolStripMenuItem(Resources.getResource("ShowClosed"));
+			showClosedItem.Tag="PriceRequestPanel.refusereason";
+			showClosedItem.Click+=new EventHandler(showHideClosed);
 
 
-			ToolStripMenuItem item1=this.GetMenuCommandById("popup.view");
+			ToolStripMenuItem viewMenu=this.GetMenuCommandById("popup.view");
 
-			if(item1!=null)
-				item1.DropDownItems.Insert(0,item2);
+			if(viewMenu!=null)
+				viewMenu.DropDownItems.Insert(0,showClosedItem);
 
 
 			
@@ -451,10 +451,10 @@ namespace com.bravoro.zendetro.controls.panels
 			base.preparePopup ();
 
 			// The ShowClosed menu entry is found by the tag it was given in jbInit.
-			ToolStripMenuItem item1=this.GetMenuCommandById("PriceRequestPanel.refusereason");
+			ToolStripMenuItem showClosedItem=this.GetMenuCommandById("PriceRequestPanel.refusereason");
 
-			if(item1!=null)
-				item1.Checked=this.ShowClosed;
+			if(showClosedItem!=null)
+				showClosedItem.Checked=this.ShowClosed;
 		}
 
 

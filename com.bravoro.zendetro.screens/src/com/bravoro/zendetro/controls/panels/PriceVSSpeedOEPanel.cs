@@ -104,9 +104,9 @@ namespace com.bravoro.zendetro.controls.panels
         public void PopulateOrderTypes()
         {
             orderTypeButtonList.Clear();
-            ArrayList list1 = new ArrayList();
-            ArrayList list2 = new ArrayList();
-            ArrayList list3 = new ArrayList();
+            ArrayList plusTypeNames = new ArrayList();
+            ArrayList plusTypeValues = new ArrayList();
+            ArrayList plusTypeFullNames = new ArrayList();
             for (int i = 0; i < Const.allTypes.Length; i++)
             {
                 int type = Const.allTypes[i];
@@ -119,24 +119,24 @@ namespace com.bravoro.zendetro.controls.panels
                     // stay index-aligned, so value, name and full name must be added together.
                     if (name.IndexOf('+') != -1)
                     {
-                        list1.Add(name);
-                        list2.Add(type);
-                        list3.Add(fullName);
+                        plusTypeNames.Add(name);
+                        plusTypeValues.Add(type);
+                        plusTypeFullNames.Add(fullName);
                     }
                     else
                         orderTypeButtonList.AddItem(type, name, fullName);
                 }
             }
-            if (list1.Count > 0)
+            if (plusTypeNames.Count > 0)
             {
-                string[] s1 = new string[list1.Count];
-                object[] s2 = new object[list2.Count];
-                string[] s3 = new string[list3.Count];
+                string[] s1 = new string[plusTypeNames.Count];
+                object[] s2 = new object[plusTypeValues.Count];
+                string[] s3 = new string[plusTypeFullNames.Count];
                 for (int i = 0; i < s1.Length; i++)
                 {
-                    s1[i] = (string)list1[i];
-                    s2[i] = list2[i];
-                    s3[i] = (string)list3[i];
+                    s1[i] = (string)plusTypeNames[i];
+                    s2[i] = plusTypeValues[i];
+                    s3[i] = (string)plusTypeFullNames[i];
                 }
                 // This grouped entry is added after all plain types, so SetFirstSelected below
                 // picks a plain type whenever at least one is allowed.

@@ -219,10 +219,10 @@ namespace com.bravoro.zendetro.controls.panels {
 
         public void PopulateOrderTypes() {
             orderTypeButtonList.Clear();
-            ArrayList arrayList1 = new ArrayList();
-            ArrayList arrayList2 = new ArrayList();
-            ArrayList arrayList3 = new ArrayList();
-            ArrayList arrayList4 = new ArrayList();
+            ArrayList plusTypeNames = new ArrayList();
+            ArrayList plusTypeValues = new ArrayList();
+            ArrayList plusTypeFullNames = new ArrayList();
+            ArrayList orderTypeItems = new ArrayList();
 
             // Types whose short name holds a '+' are collected into three parallel lists (name,
             // value, full name) and later added as one combined item; all others become separate
@@ -233,37 +233,37 @@ namespace com.bravoro.zendetro.controls.panels {
                 string orderTypeFullStr = Const.allTypesFullNames[i];
                 if (isAllowableOrdType(orderType)) {
                     if (orderTypeStr.IndexOf('+') != -1) {
-                        arrayList1.Add(orderTypeStr);
-                        arrayList2.Add(orderType);
-                        arrayList3.Add(orderTypeFullStr);
+                        plusTypeNames.Add(orderTypeStr);
+                        plusTypeValues.Add(orderType);
+                        plusTypeFullNames.Add(orderTypeFullStr);
                     } else {
-                        arrayList4.Add(new OrderTypeItem(orderType, orderTypeStr, orderTypeFullStr));
+                        orderTypeItems.Add(new OrderTypeItem(orderType, orderTypeStr, orderTypeFullStr));
                     }
                 }
             }
             // Sorted by GetOrderTypeSortIndex, not by value or name, so the button order follows
             // that index.
-            arrayList4.Sort(new OrderTypeComparer());
+            orderTypeItems.Sort(new OrderTypeComparer());
 
             // Counts how many of 10032 and 10030 are present; 10032 is counted after it is
             // replaced by 10073. With both present iMarket is 2, with one it is 1.
             int iMarket = 0;
             int i1;
-            for (i1 = 0; i1 < arrayList4.Count; i1++) {
-                if ((int)((OrderTypeItem)arrayList4[i1]).Value == 10032) {
-                    ((OrderTypeItem)arrayList4[i1]).Value = 10073;
-                    ((OrderTypeItem)arrayList4[i1]).Name = Const.getOrderTypeStr(10073);
-                    ((OrderTypeItem)arrayList4[i1]).FullName = Const.getOrderTypeStr(10073);
+            for (i1 = 0; i1 < orderTypeItems.Count; i1++) {
+                if ((int)((OrderTypeItem)orderTypeItems[i1]).Value == 10032) {
+                    ((OrderTypeItem)orderTypeItems[i1]).Value = 10073;
+                    ((OrderTypeItem)orderTypeItems[i1]).Name = Const.getOrderTypeStr(10073);
+                    ((OrderTypeItem)orderTypeItems[i1]).FullName = Const.getOrderTypeStr(10073);
                     iMarket++;
                 }//if
-                if ((int)((OrderTypeItem)arrayList4[i1]).Value == 10030) {
+                if ((int)((OrderTypeItem)orderTypeItems[i1]).Value == 10030) {
                     iMarket++;
                 }//if
                 // Item 10033 keeps its value but shows ocoTypeName;
                 // orderTypeButtonList_TextChanged relies on that exact text.
-                if ((int)((OrderTypeItem)arrayList4[i1]).Value == 10033) {
-                    ((OrderTypeItem)arrayList4[i1]).Name = ocoTypeName;
-                    ((OrderTypeItem)arrayList4[i1]).FullName = ocoTypeName;
+                if ((int)((OrderTypeItem)orderTypeItems[i1]).Value == 10033) {
+                    ((OrderTypeItem)orderTypeItems[i1]).Name = ocoTypeName;
+                    ((OrderTypeItem)orderTypeItems[i1]).FullName = ocoTypeName;
                 }//if
             }//for i
 
@@ -271,27 +271,27 @@ namespace com.bravoro.zendetro.controls.panels {
             // Item 10033 stays only when FUNCTION_BINDEDORDERS is allowed and both counted types
             // were present. Only the first 10033 is removed, then the loop stops.
             if (!isAllowedBersedOrder || iMarket < 2) {
-                for (int i = 0; i < arrayList4.Count; i++) {
-                    if ((int)((OrderTypeItem)arrayList4[i]).Value == 10033) {
-                        arrayList4.RemoveAt(i);
+                for (int i = 0; i < orderTypeItems.Count; i++) {
+                    if ((int)((OrderTypeItem)orderTypeItems[i]).Value == 10033) {
+                        orderTypeItems.RemoveAt(i);
                         break;
                     }
                 }//for i
             }
 
-            for (i1 = 0; i1 < arrayList4.Count; i1++) {
-                orderTypeButtonList.AddItem(((OrderTypeItem)arrayList4[i1]).Value, ((OrderTypeItem)arrayList4[i1]).Name, ((OrderTypeItem)arrayList4[i1]).FullName);
+            for (i1 = 0; i1 < orderTypeItems.Count; i1++) {
+                orderTypeButtonList.AddItem(((OrderTypeItem)orderTypeItems[i1]).Value, ((OrderTypeItem)orderTypeItems[i1]).Name, ((OrderTypeItem)orderTypeItems[i1]).FullName);
             }//for i
 
             // One extra item holds every '+' type; when none are allowed the item is not added.
-            if (arrayList1.Count > 0) {
-                string[] strOrderTypes = new string[arrayList1.Count];
-                object[] orderTypes = new object[arrayList2.Count];
-                string[] strFullnames = new string[arrayList3.Count];
+            if (plusTypeNames.Count > 0) {
+                string[] strOrderTypes = new string[plusTypeNames.Count];
+                object[] orderTypes = new object[plusTypeValues.Count];
+                string[] strFullnames = new string[plusTypeFullNames.Count];
                 for (int i = 0; i < strOrderTypes.Length; i++) {
-                    strOrderTypes[i] = (string)arrayList1[i];
-                    orderTypes[i] = arrayList2[i];
-                    strFullnames[i] = (string)arrayList3[i];
+                    strOrderTypes[i] = (string)plusTypeNames[i];
+                    orderTypes[i] = plusTypeValues[i];
+                    strFullnames[i] = (string)plusTypeFullNames[i];
                 }
                 orderTypeButtonList.AddItem("Plus (combination) orders", orderTypes, strOrderTypes, strFullnames);
             }

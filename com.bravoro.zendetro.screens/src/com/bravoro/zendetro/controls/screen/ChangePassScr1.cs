@@ -21,8 +21,8 @@ namespace com.bravoro.zendetro.controls.screen
             // The keys are written into connectParams itself, not a copy, so the new and old
             // passwords stay in the caller's table after the call.
             Hashtable hashtable = this.connectParams;
-            string text = (string) hashtable["password"];
-            if (this.OldPasswordTextBox.Text != text)
+            string currentPassword = (string) hashtable["password"];
+            if (this.OldPasswordTextBox.Text != currentPassword)
             {
                 MessageBox.Show(this, com.bravoro.zendetro.util.Resources.getResource("pwd.wrong_old"));
                 return;
@@ -44,8 +44,8 @@ namespace com.bravoro.zendetro.controls.screen
             if (this.orderStream != null)
             {
                 this.orderStream.SendMessageToVendor(hashtable);
-                string text2 = (string) hashtable["resultString"];
-                if (text2 != null && text2 == "accepted")
+                string resultString = (string) hashtable["resultString"];
+                if (resultString != null && resultString == "accepted")
                 {
                     MessageBox.Show(this, com.bravoro.zendetro.util.Resources.getResource("pwd.changed"));
                     // Unlike the base dialog, acceptance does not update the stored password or
@@ -54,7 +54,7 @@ namespace com.bravoro.zendetro.controls.screen
                 }
                 else
                 {
-                    MessageBox.Show(this, com.bravoro.zendetro.util.Resources.getResource(text2));
+                    MessageBox.Show(this, com.bravoro.zendetro.util.Resources.getResource(resultString));
                     return;
                 }
             }

@@ -1303,11 +1303,11 @@ namespace com.bravoro.zendetro.controls.screen
             Hashtable table = null;
             Button button = null;
             Label label = null;
-            TextBox text = null;
+            TextBox serverText = null;
             CheckBox check1 = null;
-            TextBox text2 = null;
+            TextBox loginText = null;
             Label label2 = null;
-            TextBox text3 = null;
+            TextBox passwordText = null;
             CheckBox ssl = null;
 
             if (combo == this.vendor)
@@ -1315,11 +1315,11 @@ namespace com.bravoro.zendetro.controls.screen
                 table = VendorServices.GetOrderLoginParameters((string) combo.SelectedItem);
                 button = orderSettingsButton;
                 label = urlLabel;
-                text = server;
+                serverText = server;
                 check1 = loginCheck1;
-                text2 = login;
+                loginText = login;
                 label2 = passLabel;
-                text3 = password;
+                passwordText = password;
                 ssl = this.ssl;
             }
             else if (combo == this.vendor2)
@@ -1327,11 +1327,11 @@ namespace com.bravoro.zendetro.controls.screen
                 table = VendorServices.GetQuoteLoginParameters((string) combo.SelectedItem);
                 button = quoteSettingsButton;
                 label = urlLabel2;
-                text = server2;
+                serverText = server2;
                 check1 = loginCheck2;
-                text2 = login2;
+                loginText = login2;
                 label2 = passLabel2;
-                text3 = password2;
+                passwordText = password2;
                 ssl = this.ssl2;
             }
             else if (combo == this.vendor3)
@@ -1339,11 +1339,11 @@ namespace com.bravoro.zendetro.controls.screen
                 table = VendorServices.GetHistoryLoginParameters((string) combo.SelectedItem);
                 button = historySettingsButton;
                 label = urlLabel3;
-                text = server3;
+                serverText = server3;
                 check1 = loginCheck3;
-                text2 = login3;
+                loginText = login3;
                 label2 = passLabel3;
-                text3 = password3;
+                passwordText = password3;
                 ssl = this.ssl3;
             }
             else
@@ -1360,22 +1360,22 @@ namespace com.bravoro.zendetro.controls.screen
                     {
                         // The URL box is reset to the vendor's default address. This raises
                         // TextChanged, which stores that address in the connection.
-                        text.Text = (string) table["address"];
-                        text.Enabled = table.ContainsKey("address");
+                        serverText.Text = (string) table["address"];
+                        serverText.Enabled = table.ContainsKey("address");
                     }
                     else
                     {
                         // Vendors without an "address" key get an empty, disabled URL.
-                        text.Text = "";
-                        text.Enabled = false;
+                        serverText.Text = "";
+                        serverText.Enabled = false;
                     }
-                    label.Enabled = text.Enabled;
+                    label.Enabled = serverText.Enabled;
                     check1.Enabled = table.ContainsKey("user");
                     // The login box is editable only when the vendor accepts a user and the login
                     // check is ticked.
-                    text2.Enabled = (check1.Enabled && check1.Checked);
-                    text3.Enabled = check1.Enabled && check1.Checked && table.ContainsKey("password");
-                    label2.Enabled = text3.Enabled;
+                    loginText.Enabled = (check1.Enabled && check1.Checked);
+                    passwordText.Enabled = check1.Enabled && check1.Checked && table.ContainsKey("password");
+                    label2.Enabled = passwordText.Enabled;
                     ssl.Enabled = table.ContainsKey("useSSL");
                     button.Visible = hasParameters(table);
                     // The vendor's table becomes the settings that button5_Click edits and
@@ -1388,11 +1388,11 @@ namespace com.bravoro.zendetro.controls.screen
                     // and a null settings table.
                     button.Visible = false;
                     label.Enabled = false;
-                    text.Enabled = false;
+                    serverText.Enabled = false;
                     check1.Enabled = false;
-                    text2.Enabled = false;
+                    loginText.Enabled = false;
                     label2.Enabled = false;
-                    text3.Enabled = false;
+                    passwordText.Enabled = false;
                     ssl.Enabled = false;
                     button.Tag = null;
                 }

@@ -143,8 +143,8 @@ namespace com.bravoro.zendetro.controls.builder.panels
         {
             if (column == 1)
             {
-                ReportResultItem item1 = item as ReportResultItem;
-                item1.Result.Title = o.ToString();
+                ReportResultItem resultItem = item as ReportResultItem;
+                resultItem.Result.Title = o.ToString();
                 list2.updateItemLight(item);
             }
         }
