@@ -135,7 +135,7 @@ public class CellScinManager : UserControl
           /// Also wired to clicks and double clicks on colorPreview, so the swatch works like the
           /// button. Color values are stored as ARGB ints; a non-int Value would throw on the cast.
           /// </summary>
-          private void  setColorButton_Click(object _KeyDown, System.EventArgs a)
+          private void  setColorButton_Click(object sender, System.EventArgs a)
           {
                DynProperty prop = colorsPropsCombo.SelectedItem as DynProperty;
                if (prop == null) return;
@@ -153,7 +153,7 @@ public class CellScinManager : UserControl
                }
           }
 
-          private void  colorsPropsCombo_SelectedIndexChanged(object _KeyDown, System.EventArgs a)
+          private void  colorsPropsCombo_SelectedIndexChanged(object sender, System.EventArgs a)
           {
                //show the color of the currently selected item
                DynProperty prop = colorsPropsCombo.SelectedItem as DynProperty;

@@ -297,12 +297,12 @@ namespace com.bravoro.zendetro.controls.panels {
     	/// <summary>
     	/// Wired to ValueChanged despite its name.
     	/// </summary>
-    	private void amountNumeric_KeyDown(object _KeyDown, EventArgs a) {
+    	private void amountNumeric_KeyDown(object sender, EventArgs a) {
     		OnPerformCalculate();
     		OnUpdateComment();
     	}
     
-    	private void numericUpDown1_ValueChanged(object _KeyDown, EventArgs a) {
+    	private void numericUpDown1_ValueChanged(object sender, EventArgs a) {
     		OnUpdateComment();
     		OnNeedSubscribe();
     		OnupdateErrors();
@@ -313,7 +313,7 @@ namespace com.bravoro.zendetro.controls.panels {
     	/// chosen value itself, so the value stays as it is. If
     	/// Monday is past MaxDate, the value is clamped to MaxDate.
     	/// </summary>
-    	private void OnCheckTime(object _KeyDown, EventArgs a) {
+    	private void OnCheckTime(object sender, EventArgs a) {
     		DateTime new_date = expDateTimePicker.Value;
     		if (expDateTimePicker.Value.DayOfWeek == DayOfWeek.Saturday) {
     			new_date = expDateTimePicker.Value.AddDays(2);
@@ -331,22 +331,22 @@ namespace com.bravoro.zendetro.controls.panels {
     		OnNeedSubscribe();
     	}
     
-    	private void marketRiseRadioButton_CheckedChanged(object _KeyDown, EventArgs a) {
+    	private void marketRiseRadioButton_CheckedChanged(object sender, EventArgs a) {
     		OnUpdateComment();
     		OnNeedSubscribe();
     		captionLabel.BackColor = InformerCellScin.BuyCellColor;
     	}
     
-    	private void marketFallRadioButton_CheckedChanged(object _KeyDown, EventArgs a) {
+    	private void marketFallRadioButton_CheckedChanged(object sender, EventArgs a) {
     		OnUpdateComment();
     		OnNeedSubscribe();
     		captionLabel.BackColor = InformerCellScin.SellCellColor;
     	}
     
-    	private void PlaceBetOrder(object _KeyDown, EventArgs a) {
+    	private void PlaceBetOrder(object sender, EventArgs a) {
     	}
     	
-    	private void tradeButton_Click(object _KeyDown, EventArgs a) {
+    	private void tradeButton_Click(object sender, EventArgs a) {
     		if (NeedTrade != null) {
     			NeedTrade();
     		}

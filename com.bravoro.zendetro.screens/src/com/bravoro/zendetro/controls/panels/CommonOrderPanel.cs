@@ -904,7 +904,7 @@ namespace com.bravoro.zendetro.controls.panels
             }
         }
 
-        private void placeOrderButton_Click(object _KeyDown, EventArgs a)
+        private void placeOrderButton_Click(object sender, EventArgs a)
         {
             OnPlaceOrder(GetParamTable());
         }
@@ -1061,7 +1061,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// <summary>
         /// The picker and the manual price can be edited only while manual trade is ticked.
         /// </summary>
-        private void dateOrderCheckBox_CheckedChanged(object _KeyDown, EventArgs a)
+        private void dateOrderCheckBox_CheckedChanged(object sender, EventArgs a)
         {
             this.dateOrderPicker.Enabled = this.dateOrderCheckBox.Checked;
             this.manualPriceLabel.Enabled = this.dateOrderCheckBox.Checked;
@@ -1100,7 +1100,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// <summary>
         /// Changing side swaps between bid and ask, so the last quote is replayed.
         /// </summary>
-        private void buySellCombobox_SelectedIndexChanged(object _KeyDown, EventArgs a)
+        private void buySellCombobox_SelectedIndexChanged(object sender, EventArgs a)
         {
             if (this.recordedQuote != null)
             {
@@ -1113,10 +1113,10 @@ namespace com.bravoro.zendetro.controls.panels
         /// binding, because the price comes from quotes. Types not listed here leave the controls
         /// as they were.
         /// </summary>
-        private void typeCombobox_SelectedIndexChanged(object _KeyDown, EventArgs a)
+        private void typeCombobox_SelectedIndexChanged(object sender, EventArgs a)
         {
-            ComboBox sender = (ComboBox)_KeyDown;
-            int ot = Const.getOrderTypeByName((string)sender.SelectedItem);
+            ComboBox combo = (ComboBox)sender;
+            int ot = Const.getOrderTypeByName((string)combo.SelectedItem);
             
             switch (ot)
             {
@@ -1166,14 +1166,14 @@ namespace com.bravoro.zendetro.controls.panels
         /// Also wired to priceLabel through Price_Click. The sender decides which numeric is
         /// filled, and any other sender does nothing.
         /// </summary>
-        private void manualPriceLabel_Click(object _KeyDown, EventArgs a)
+        private void manualPriceLabel_Click(object sender, EventArgs a)
         {
             PFNumeric numeric = null;
-            if (_KeyDown == this.manualPriceLabel)
+            if (sender == this.manualPriceLabel)
             {
                 numeric = this.manualPriceNumeric;
             }
-            else if (_KeyDown == this.priceLabel)
+            else if (sender == this.priceLabel)
             {
                 numeric = this.priceNumeric;
             }
@@ -1197,21 +1197,21 @@ namespace com.bravoro.zendetro.controls.panels
             }
         }
 
-        private void Price_Click(object _KeyDown, EventArgs a)
+        private void Price_Click(object sender, EventArgs a)
         {
-            this.manualPriceLabel_Click(_KeyDown, a);
+            this.manualPriceLabel_Click(sender, a);
         }
 
         /// <summary>
         /// Hooked to Click rather than CheckedChanged. The visibility setters call it directly to
         /// resynchronise the Enabled state.
         /// </summary>
-        private void tpCheckBox_Click(object _KeyDown, EventArgs a)
+        private void tpCheckBox_Click(object sender, EventArgs a)
         {
             this.tpNumeric.Enabled = this.tpCheckBox.Checked;
         }
 
-        private void slCheckBox_Click(object _KeyDown, EventArgs a)
+        private void slCheckBox_Click(object sender, EventArgs a)
         {
             this.slNumeric.Enabled = this.slCheckBox.Checked;
         }
@@ -1220,7 +1220,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// Items are stored as resource keys and translated only when drawn. The stored strings
         /// therefore stay the names that Const.getOrderTypeByName understands.
         /// </summary>
-        private void typeCombobox_DrawItem(object _KeyDown, DrawItemEventArgs a)
+        private void typeCombobox_DrawItem(object sender, DrawItemEventArgs a)
         {
             a.DrawBackground();
             a.DrawFocusRectangle();

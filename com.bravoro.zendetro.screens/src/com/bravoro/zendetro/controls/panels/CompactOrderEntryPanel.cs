@@ -981,7 +981,7 @@ namespace com.bravoro.zendetro.controls.panels
 		#endregion
         
         #region Event Handlers for custom controls
-        private void accountsCombo_SelectedIndexChanged(object _KeyDown, EventArgs a)
+        private void accountsCombo_SelectedIndexChanged(object sender, EventArgs a)
         {
             if (accountsCombo.SelectedIndex != -1)
             {
@@ -995,7 +995,7 @@ namespace com.bravoro.zendetro.controls.panels
             this.OnAccountChanged();
         }
 
-        private void symbolsCombo_SelectedIndexChanged(object _KeyDown, EventArgs a)
+        private void symbolsCombo_SelectedIndexChanged(object sender, EventArgs a)
         {
             if (symbolsCombo.SelectedIndex != -1)
             {
@@ -1010,7 +1010,7 @@ namespace com.bravoro.zendetro.controls.panels
             this.OnSymbolChanged();
         }
 
-        private void routeButtonList_TextChanged(object _KeyDown, EventArgs a)
+        private void routeButtonList_TextChanged(object sender, EventArgs a)
         {
             Route = routeButtonList.Text;
             PopulateOrderTypes();
@@ -1018,53 +1018,53 @@ namespace com.bravoro.zendetro.controls.panels
             this.OnRouteChanged();
         }
 
-        private void type_cb_SelectedIndexChanged(object _KeyDown, EventArgs a)
+        private void type_cb_SelectedIndexChanged(object sender, EventArgs a)
         {
             OrderType = Const.getOrderTypeByName(type_cb.Text);
             PopulateTifs();
             UpdateInterface(false, null);
         }
 
-        private void tifButtonList_TextChanged(object _KeyDown, EventArgs a)
+        private void tifButtonList_TextChanged(object sender, EventArgs a)
         {
             Duration = Const.getTIFId(tifButtonList.Text);
         }
 
-        private void timeTriggerCheckBox_CheckedChanged(object _KeyDown, EventArgs a)
+        private void timeTriggerCheckBox_CheckedChanged(object sender, EventArgs a)
         {
             activateComboBox.Enabled = timeTriggerCheckBox.Checked;
             activateTimePicker.Enabled = timeTriggerCheckBox.Checked;
             activateComboBox.SelectedIndex = 0;
         }
 
-        private void wvapActivateChechBox_CheckedChanged(object _KeyDown, EventArgs a)
+        private void wvapActivateChechBox_CheckedChanged(object sender, EventArgs a)
         {
             wvapActivatePicker.Enabled = wvapActivateChechBox.Checked;
         }
 
-        private void wvapExpireCheckBox_CheckedChanged(object _KeyDown, EventArgs a)
+        private void wvapExpireCheckBox_CheckedChanged(object sender, EventArgs a)
         {
             wvapExpirePicker.Enabled = wvapExpireCheckBox.Checked;
         }
 
-        private void clxButton_Click(object _KeyDown, EventArgs a)
+        private void clxButton_Click(object sender, EventArgs a)
         {
             ClosePositionForSymbol();
         }
 
-        private void buyButton_Click(object _KeyDown, EventArgs a)
+        private void buyButton_Click(object sender, EventArgs a)
         {
             Operation = 10000;
             SubmitOrder();
         }
 
-        private void sellButton_Click(object _KeyDown, EventArgs a)
+        private void sellButton_Click(object sender, EventArgs a)
         {
             Operation = 10001;
             SubmitOrder();
         }
 
-        private void symbolsCombo_KeyPress(object _KeyDown, KeyPressEventArgs a)
+        private void symbolsCombo_KeyPress(object sender, KeyPressEventArgs a)
         {
             if (a.KeyChar == '\r')
             {

@@ -614,11 +614,11 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 		}
 
-		private void SendQuote(object _KeyDown)
+		private void SendQuote(object message)
 		{
 			try
 			{
-				((IBaseStream)application.MultiDataCache.OrderStream( application.MultiDataCache.DCache.VendorName )).SendMessageToVendor( (System.Collections.Hashtable) _KeyDown );
+				((IBaseStream)application.MultiDataCache.OrderStream( application.MultiDataCache.DCache.VendorName )).SendMessageToVendor( (System.Collections.Hashtable) message );
 
 				// sendResult is written on the worker thread and read on the UI thread after
 				// ShowSendResult marshals over.
@@ -646,7 +646,7 @@ namespace com.bravoro.zendetro.controls.panels
 			messageLabel.Text = sendResult;
 		}
 		
-		private void sendButton_Click( object _KeyDown, System.EventArgs a)
+		private void sendButton_Click( object sender, System.EventArgs a)
 		{
 			messageLabel.Text = "Sending quote...";
 			// The panel stays disabled until ShowSendResult re-enables it on the UI thread after
@@ -683,13 +683,13 @@ namespace com.bravoro.zendetro.controls.panels
 
 		#endregion
 
-		private void cancelButton_Click(object _KeyDown, System.EventArgs a) 
+		private void cancelButton_Click(object sender, System.EventArgs a) 
 		{
 			if( onCancel != null )
 				onCancel( this, EventArgs.Empty );
 		}
 
-		private void quickPipsPanel1_Pips(object _KeyDown, int a) 
+		private void quickPipsPanel1_Pips(object sender, int a) 
 		{
 			// Bid and ask move by the same number of ticks. For example, a bid of 1.2500 with a
 			// tick of 0.0001 and a = -3 becomes 1.2497.
@@ -708,14 +708,14 @@ namespace com.bravoro.zendetro.controls.panels
 			sendButton_Click( this.sendButton, EventArgs.Empty );
 		}
 
-		private void setBidButton_Click( object _KeyDown, System.EventArgs a) 
+		private void setBidButton_Click( object sender, System.EventArgs a) 
 		{
 			// Copies the last received bid, not the cached instrument quote, into the editor.
 			Utils.SetNumericValue( bidNumeric, lastBid );
 			bidNumeric.Refresh();
 		}
 
-		private void setAskButton_Click( object _KeyDown, System.EventArgs a) 
+		private void setAskButton_Click( object sender, System.EventArgs a) 
 		{
 			Utils.SetNumericValue( askNumeric, lastAsk );
 			askNumeric.Refresh();

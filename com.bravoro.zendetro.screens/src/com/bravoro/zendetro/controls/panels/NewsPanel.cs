@@ -594,21 +594,21 @@ namespace com.bravoro.zendetro.controls.panels
         }
         #endregion
 
-        private void clickForOpenNews(object _KeyDown, EventArgs _event)
+        private void clickForOpenNews(object sender, EventArgs _event)
         {
             foreach (NewsItem itemsno in list2.SelectedItems)
             {
                 setNewsContent(itemsno.News, null);
             }
         }
-        private void clickForGetNewsContent(object _KeyDown, EventArgs _event)
+        private void clickForGetNewsContent(object sender, EventArgs _event)
         {
             foreach (NewsItem itemsno in list2.SelectedItems)
             {
                 getNewsContent(itemsno.News);
             }
         }
-        private void clickForCreateToday(object _KeyDown, EventArgs _event)
+        private void clickForCreateToday(object sender, EventArgs _event)
         {
             new CreateNewsScr(FApp);
         }

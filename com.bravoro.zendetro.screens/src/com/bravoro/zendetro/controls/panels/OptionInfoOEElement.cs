@@ -673,7 +673,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// Wired to both the collapser image and its label, so a click on either toggles the Greeks
         /// section.
         /// </summary>
-        private void ExpandCollapseRisk(object _KeyDown, EventArgs a)
+        private void ExpandCollapseRisk(object sender, EventArgs a)
         {
             AdvancedMode = !advancedMode;
 

@@ -340,7 +340,7 @@ namespace com.bravoro.zendetro.controls.panels
 		/// Insert, any existing row with the same Id is removed first so the strategy never appears
 		/// twice.
 		/// </summary>
-		void setup2 (object _KeyDown, EditActions action, object editeItem)
+		void setup2 (object sender, EditActions action, object editeItem)
 		{
 			Strategy strategy = (Strategy)editeItem;
 			switch (action)
@@ -386,7 +386,7 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 		}
 
-		void setupStrategy (object _KeyDown, EventArgs e)
+		void setupStrategy (object sender, EventArgs e)
 		{
 			// Setup and remove act only when exactly one row is selected. With several rows
 			// selected they do nothing.
@@ -400,7 +400,7 @@ namespace com.bravoro.zendetro.controls.panels
 				}
 			}
 		}
-		void removeStrategy (object _KeyDown, EventArgs e)
+		void removeStrategy (object sender, EventArgs e)
 		{
 			if (this.list2.SelectedItems.Count == 1)
 			{
@@ -409,7 +409,7 @@ namespace com.bravoro.zendetro.controls.panels
 			}
 		}
 
-		void addNewStrategy (object _KeyDown, EventArgs e)
+		void addNewStrategy (object sender, EventArgs e)
 		{
 			// A null result from the lookup dialog means no script was chosen, and nothing is
 			// added.

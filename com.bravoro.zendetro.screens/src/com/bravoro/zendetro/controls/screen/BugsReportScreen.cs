@@ -49,13 +49,13 @@ namespace com.bravoro.zendetro.controls.screen {
 			UpdatePictures();
 		}
 
-    private void cancelButton_Click(object _KeyDown, EventArgs a) {
+    private void cancelButton_Click(object sender, EventArgs a) {
 			tip.SetToolTip (okButton, "");
 			tip.SetToolTip (cancelButton, "");
 			this.Close();
 		}
 
-    private void okButton_Click(object _KeyDown, EventArgs a) {
+    private void okButton_Click(object sender, EventArgs a) {
 			tip.SetToolTip (okButton, "");
 			tip.SetToolTip (cancelButton, "");
 			// A report counts as empty only if all three slots and the comment are empty. A single
@@ -95,36 +95,36 @@ namespace com.bravoro.zendetro.controls.screen {
 		}
 
 		// клики из формы
-    private void commentText_KeyDown(object _KeyDown, KeyEventArgs a) {
+    private void commentText_KeyDown(object sender, KeyEventArgs a) {
 			if (a.KeyCode==Keys.Enter) commentText.Focus();
 		}
 
-    private void picture1Label_Click(object _KeyDown, EventArgs a) {
+    private void picture1Label_Click(object sender, EventArgs a) {
 			 activePictureBox = pictureBox1;
 			 TakeScreenshot();
 		}
 
-    private void picture2Label_Click(object _KeyDown, EventArgs a) {
+    private void picture2Label_Click(object sender, EventArgs a) {
 			 activePictureBox = pictureBox2;
 			 TakeScreenshot();
 		}
 
-    private void picture3Label_Click(object _KeyDown, EventArgs a) {
+    private void picture3Label_Click(object sender, EventArgs a) {
 			 activePictureBox = pictureBox3;
 			 TakeScreenshot();
 		}
 
-    private void clearPicture3_Click(object _KeyDown, EventArgs a) {
+    private void clearPicture3_Click(object sender, EventArgs a) {
 			pictureBox3.Image=null;
 			UpdatePictures();
 		}
 
-    private void clearPicture2_Click(object _KeyDown, EventArgs a) {
+    private void clearPicture2_Click(object sender, EventArgs a) {
 			 pictureBox2.Image=null;
 			 UpdatePictures();
 		}
 
-    private void clearPicture1_Click(object _KeyDown, EventArgs a) {
+    private void clearPicture1_Click(object sender, EventArgs a) {
 			 pictureBox1.Image=null;
 			 UpdatePictures();
 		}
@@ -132,7 +132,7 @@ namespace com.bravoro.zendetro.controls.screen {
     /// <summary>
     /// The case numbers follow the order of the items added in the constructor.
     /// </summary>
-    private void typeCombo_SelectedIndexChanged(object _KeyDown, EventArgs a) {
+    private void typeCombo_SelectedIndexChanged(object sender, EventArgs a) {
 			switch (typeCombo.SelectedIndex) {
 				case 0:
             // This chained assignment keeps the window title and the caption label the same.

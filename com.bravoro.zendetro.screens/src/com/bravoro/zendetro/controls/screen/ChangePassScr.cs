@@ -239,18 +239,18 @@ namespace com.bravoro.zendetro.controls.screen
             changePassScr.Show();
         }
 
-        private void OKButton_Click(object _KeyDown, EventArgs e)
+        private void OKButton_Click(object sender, EventArgs e)
         {
             this.changePwd();
         }
 
-        private void CancelButton2_Click(object _KeyDown, EventArgs e)
+        private void CancelButton2_Click(object sender, EventArgs e)
         {
             this.DialogResult = DialogResult.Cancel;
             base.Close();
         }
 
-        private void ChangePassScr_Load(object _KeyDown, EventArgs e)
+        private void ChangePassScr_Load(object sender, EventArgs e)
         {
         }
     }

@@ -80,7 +80,7 @@ namespace com.bravoro.zendetro.controls.screen
 			}
 		}
 		
-		private void  btnCLOSE_Activated(System.Object _KeyDown, System.EventArgs a)
+		private void  btnCLOSE_Activated(System.Object sender, System.EventArgs a)
 		{
 			this.Close();
 		}

@@ -158,12 +158,12 @@ namespace com.bravoro.zendetro.controls.screen
 			this.Hide();
 		}
 		
-		private void exit(Object _KeyDown, EventArgs a)
+		private void exit(Object sender, EventArgs a)
 		{
 			this.exit();
 		}
 		
-		private void createNews(Object _KeyDown, EventArgs a)
+		private void createNews(Object sender, EventArgs a)
 		{
 			this.createNews();
 		}

@@ -129,7 +129,7 @@ namespace com.bravoro.zendetro.controls.screen
 		#endregion
 
 		#region - Handles -
-		private void closeButton_Click(object _KeyDown, System.EventArgs e)
+		private void closeButton_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}

@@ -131,12 +131,12 @@ namespace com.bravoro.zendetro.controls.screen
             this.Text = Resources.getResource("fxboard.popup.add");
         }
 
-        private void cancelButton_Click(object _KeyDown, EventArgs e)
+        private void cancelButton_Click(object sender, EventArgs e)
         {
             base.Close();
         }
 
-        private void okButton_Click(object _KeyDown, EventArgs e)
+        private void okButton_Click(object sender, EventArgs e)
         {
             base.Close();
         }

@@ -233,16 +233,16 @@ namespace com.bravoro.zendetro.controls.screen
             f.Show();
         }
 		
-		private void button2_Click(object _KeyDown, System.EventArgs e)
+		private void button2_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}
 
-		private void filterCallback(string _KeyDown, ArrayList filteredValue, bool b, string val, string e)
+		private void filterCallback(string selectText, ArrayList filteredValue, bool b, string val, string e)
 		{
 		}
 
-        private void button1_Click(object _KeyDown, System.EventArgs e)
+        private void button1_Click(object sender, System.EventArgs e)
         {
             string selText = ReportComboBox.Text;
             // The table name is the text before the first space, e.g. "v_person (Persons)" gives
@@ -275,7 +275,7 @@ namespace com.bravoro.zendetro.controls.screen
             lastScr.filterCallback("  ClientID,ActualTime, decode(Sender, null, ' ', Sender) Sender, decode(Recipient, null, ' ', Recipient) Recipient, decode(Message, null, ' ', Message) Message, orderid, boundtoorderid from v_history ", fields, true, "Order details", " orderid=" + orderid + " or boundtoorderid=" + orderid);
         }
 
-        private void ReportComboBox_SelectedIndexChanged(object _KeyDown, System.EventArgs e)
+        private void ReportComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             filterScr = null;
         }

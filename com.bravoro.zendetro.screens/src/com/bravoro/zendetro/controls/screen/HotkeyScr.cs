@@ -572,7 +572,7 @@ namespace com.bravoro.zendetro.controls.screen
 		}
 		#endregion
 
-		private void onKeyDown (object _KeyDown, KeyEventArgs a) {
+		private void onKeyDown (object sender, KeyEventArgs a) {
            
 			// A combination is accepted only with at least one modifier. With a modifier alone,
 			// KeyValue is 16, 17 or 18, which is not above 20, so the previous combination stays.
@@ -595,45 +595,45 @@ namespace com.bravoro.zendetro.controls.screen
 			keystrokeTextBox.Text = keystrokeText;
 		}
 
-		private void onKeyPress (object _KeyDown, KeyPressEventArgs a) {
+		private void onKeyPress (object sender, KeyPressEventArgs a) {
 			keystrokeTextBox.Text = keystrokeText;
             System.Console.WriteLine(a.KeyChar);
 		}
 
-		private void onKeyDown (object _KeyDown, EventArgs a) {
+		private void onKeyDown (object sender, EventArgs a) {
             keystrokeTextBox.Text = keystrokeText;
 		}
 
-		private void onBuyCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onBuyCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(true);
 		}
 
 
-		private void onSellCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onSellCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(true);
 		}
 
-		private void onBidCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onBidCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(true);
 		}
 
-		private void onOfferCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onOfferCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(true);
 		}
 
-		private void onCancelOrdersCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onCancelOrdersCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(false);
 		}
 
-		private void onCancelAllOrdersCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onCancelAllOrdersCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(false);
 		}
 
-		private void onCloseOrderCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onCloseOrderCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(false);
 		}
 
-		private void onCloseAllCheckedChanged (object _KeyDown, EventArgs a) {
+		private void onCloseAllCheckedChanged (object sender, EventArgs a) {
 			enableOrderParams(false);
 		}
 
@@ -700,7 +700,7 @@ namespace com.bravoro.zendetro.controls.screen
 			
 		}
 
-		private void onOrderTypeSelectedIndexChanged(object _KeyDown, EventArgs a) {
+		private void onOrderTypeSelectedIndexChanged(object sender, EventArgs a) {
 
  
             // Index 0 is "Market", the first item added in initialize. A Market order enables bid,
@@ -717,26 +717,26 @@ namespace com.bravoro.zendetro.controls.screen
 
 
 
-		private void onRouteSelectedIndexChanged(object _KeyDown, EventArgs a) {
+		private void onRouteSelectedIndexChanged(object sender, EventArgs a) {
 			// The expiration list must be rebuilt before the description is updated, because the
 			// description reads the selected expiration.
 			setTif();
 			setDescription();
 		}
 
-		private void onQuantityValueChanged(object _KeyDown, EventArgs a) {
+		private void onQuantityValueChanged(object sender, EventArgs a) {
 			setDescription();
 		}
 
-		private void onExpirationSelectedIndexChanged(object _KeyDown, EventArgs a) {
+		private void onExpirationSelectedIndexChanged(object sender, EventArgs a) {
 			setDescription();
 		}
 
-		private void onVolTypeSelectedIndexChanged(object _KeyDown, EventArgs a) {
+		private void onVolTypeSelectedIndexChanged(object sender, EventArgs a) {
 			setDescription();
 		}
 
-		private void onPriceChanged(object _KeyDown, EventArgs a) {
+		private void onPriceChanged(object sender, EventArgs a) {
 			setDescription();
 		}
 
@@ -747,12 +747,12 @@ namespace com.bravoro.zendetro.controls.screen
 		/// radio buttons share a group, the other button's handler runs too, and whichever runs
 		/// last decides which control stays enabled.
 		/// </summary>
-		private void onKeyCheckedChanged (object _KeyDown, EventArgs a) {			
+		private void onKeyCheckedChanged (object sender, EventArgs a) {			
 			keystrokeTextBox.Enabled = true;
 			customAction.Enabled=false;
 		}
 
-		private void onOtherCheckedChanged (object _KeyDown, EventArgs a) {			
+		private void onOtherCheckedChanged (object sender, EventArgs a) {			
 			keystrokeTextBox.Enabled = false;
 			customAction.Enabled=true;
 		}        

@@ -56,12 +56,12 @@ namespace com.bravoro.zendetro.controls.builder.panels
 			module.AfterCompilation += new PTLCompilerServices.ProjectDescriptors.CompilationEventHandler( module_AfterCompilation );
 		}
 		
-		private void module_AfterCompilation( PTLCompilerServices.ProjectDescriptors.ProjectModule _KeyDown, PTLCompilerServices.ProjectDescriptors.CompilationEventArgs args )
+		private void module_AfterCompilation( PTLCompilerServices.ProjectDescriptors.ProjectModule sender, PTLCompilerServices.ProjectDescriptors.CompilationEventArgs args )
 		{
 			// The table is cleared on every compile, so at most one error row is ever listed and
 			// the failure text can say "1 error".
 			resetErrors();
-			string name = _KeyDown.Name;
+			string name = sender.Name;
 			if ( !args.Successful )
 			{
 				string errCode = args.ErrorText;

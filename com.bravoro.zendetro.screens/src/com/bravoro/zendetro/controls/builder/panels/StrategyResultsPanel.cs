@@ -37,7 +37,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
         /// Wired to ResultAdded, so any new result clears every stored result through ClearAll,
         /// leaving only the incoming one to be shown by the other handler.
         /// </summary>
-        void Results_NewResultAdded(object _KeyDown, SolutionEventArgs a)
+        void Results_NewResultAdded(object sender, SolutionEventArgs a)
         {
             clearAll_Click(null, null);
         }
@@ -105,7 +105,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             LinkingEnabled = false;
         }
         #region updating details table:
-        void list2_SelectedItemChanged(object _KeyDown, EventArgs a)
+        void list2_SelectedItemChanged(object sender, EventArgs a)
         {
             ITableItem selectedItem = list2.SelectedItem;
             list2_SelectedItemChanged(selectedItem);
@@ -139,7 +139,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
         /// Column 1 is the title column, the only one ReportResultItem marks editable; the edited
         /// value is written straight into the report's Title.
         /// </summary>
-        void list2_SelectedItemChanged(ITableItem item, int column, object o, int _KeyDown)
+        void list2_SelectedItemChanged(ITableItem item, int column, object o, int comboIndex)
         {
             if (column == 1)
             {
@@ -191,7 +191,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
         /// Only asks the results store to remove the item; list2 is updated later through the
         /// ResultRemoved callback.
         /// </summary>
-        void removeResult_Click(object _KeyDown, EventArgs a)
+        void removeResult_Click(object sender, EventArgs a)
         {
             if (list2 != null && list2.SelectedItem != null)
                 Builder.Instance.GetTester().GetResults().RemoveResult(list2.SelectedItem.ItemId);
@@ -201,7 +201,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
         /// Only asks the store to clear; list2 empties itself when the ResultsCleared callback
         /// fires.
         /// </summary>
-        void clearAll_Click(object _KeyDown, EventArgs a)
+        void clearAll_Click(object sender, EventArgs a)
         {
             Builder.Instance.GetTester().GetResults().ClearAll();
         }
