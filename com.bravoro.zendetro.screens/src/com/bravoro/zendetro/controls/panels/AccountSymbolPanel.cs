@@ -482,7 +482,7 @@ namespace com.bravoro.zendetro.controls.panels
 			if (e.KeyCode == Keys.Return)
 			{
                 // Typed symbols are upper-cased before they are matched or added.
-                string symbol = ((string) symbolCombobox.Text).ToUpper();
+                string symbol = symbolCombobox.Text.ToUpper();
 				if (symbol != null)
 				{
 					if (!symbolCombobox.Items.Contains(symbol))

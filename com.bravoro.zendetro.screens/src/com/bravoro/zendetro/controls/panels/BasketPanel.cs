@@ -535,7 +535,7 @@ namespace com.bravoro.zendetro.controls.panels
 						list2.SetSubItemProperty(bo, subID, SelectedTableNew.PropertyCode.DecimalPlaces, bo.BasketOrder.Instrument.DataCache.getAmountPrecision( bo.BasketOrder.Instrument.Name, FApp.Settings));
 						list2.SetSubItemProperty(bo, subID, SelectedTableNew.PropertyCode.Minimum, 0.0M);
 						list2.SetSubItemProperty(bo, subID, SelectedTableNew.PropertyCode.Maximum, (decimal)10000000.0);
-						list2.SetSubItemProperty(bo, subID, SelectedTableNew.PropertyCode.Increment, (decimal)(float)bo.BasketOrder.Instrument.DataCache.getAmountIncrement( bo.BasketOrder.Instrument.Name));
+						list2.SetSubItemProperty(bo, subID, SelectedTableNew.PropertyCode.Increment, (decimal)bo.BasketOrder.Instrument.DataCache.getAmountIncrement( bo.BasketOrder.Instrument.Name));
 						if( FApp.Settings.ShowLots)
 						{
 							list2.SetSubItemProperty(bo, subID, SelectedTableNew.PropertyCode.Value, (double)bo.BasketOrder.Quantity);

@@ -210,8 +210,8 @@ namespace com.bravoro.zendetro.controls.panels {
     					amountNumeric.Increment = (decimal)SelectedInstrument.LotSizeBets;
     					amountNumeric.DecimalPlaces = Utils.GetDecimalPlaces((decimal)SelectedInstrument.LotSizeBets, 6);
     					// Limits are narrowed through float before use as decimal.
-    					decimal min = (decimal)(float)BaseApplication.App.MultiDataCache.getMinAmount(SelectedInstrument.Name, BaseApplication.App.Settings);
-    					decimal max = (decimal)(float)BaseApplication.App.MultiDataCache.getMaxAmount(SelectedInstrument.Name, BaseApplication.App.Settings);
+    					decimal min = (decimal)BaseApplication.App.MultiDataCache.getMinAmount(SelectedInstrument.Name, BaseApplication.App.Settings);
+    					decimal max = (decimal)BaseApplication.App.MultiDataCache.getMaxAmount(SelectedInstrument.Name, BaseApplication.App.Settings);
     					// The win amount is never allowed below 1, whatever the cache returns.
     					if (min < 1) {
     						min = 1;

@@ -1084,11 +1084,11 @@ namespace com.bravoro.zendetro.controls.panels
                     Quote1Message m = (Quote1Message)message;
                     if (((string)this.buySellCombobox.SelectedItem).ToUpper() == "BUY")
                     {
-                        this.priceNumeric.Value = (decimal)(float)message.cBid;
+                        this.priceNumeric.Value = (decimal)message.cBid;
                     }
                     else
                     {
-                        this.priceNumeric.Value = (decimal)(float)message.cAsk;
+                        this.priceNumeric.Value = (decimal)message.cAsk;
                     }
                 }
             }
@@ -1187,11 +1187,11 @@ namespace com.bravoro.zendetro.controls.panels
                     // bid. Nothing happens until at least one quote has arrived.
                     if ((string)this.buySellCombobox.SelectedItem == "BUY")
                     {
-                        numeric.Value = (decimal)(float)recordedQuote.Ask;
+                        numeric.Value = (decimal)recordedQuote.Ask;
                     }
                     else
                     {
-                        numeric.Value = (decimal)(float)recordedQuote.Bid;
+                        numeric.Value = (decimal)recordedQuote.Bid;
                     }
                 }
             }

@@ -1016,7 +1016,7 @@ namespace com.bravoro.zendetro.controls.panels
 			// The delayed order takes its amount from the open-position cell, so that cell's
 			// amount, in lots or units as the ShowLots setting decides, is the quantity for
 			// pending orders too.
-			aOrderEntryBase.Amount = (double)(double)openPosPlacePanel_1.Amount;
+			aOrderEntryBase.Amount = (double)openPosPlacePanel_1.Amount;
 			aOrderEntryBase.Price = (double)properties["price"];
 			aOrderEntryBase.Route = "DEFAULT";
 			aOrderEntryBase.Account = clientCombobox.SelectedItem.ToString();

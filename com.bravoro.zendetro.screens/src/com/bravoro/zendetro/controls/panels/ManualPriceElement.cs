@@ -656,10 +656,10 @@ namespace com.bravoro.zendetro.controls.panels
 			System.Collections.Hashtable h = new System.Collections.Hashtable();
 			h["msgId"] = "ADD_NEW_QUOTE";
 			h["instrument"] = SelectedSymbol;
-			h["ask"] = (float) (float) askNumeric.Value;
-			h["bid"] = (float) (float) bidNumeric.Value;
-			h["asksize"] = (int) 1;
-			h["bidsize"] = (int) 1;
+			h["ask"] = (float) askNumeric.Value;
+			h["bid"] = (float) bidNumeric.Value;
+			h["asksize"] = 1;
+			h["bidsize"] = 1;
 			h["route"] = Route;
 			
 			// The vendor call runs off the UI thread. The hashtable is the only state handed to

@@ -314,7 +314,7 @@ namespace com.bravoro.zendetro.controls.panels
 				Instrument inst = ((InstrumentTableItem)(o)).getRow();
 				// The discount goes with the formula that is current at the time; the editor's
 				// double is turned into decimal for the server.
-				return (RemoteClient.SetDiscount(inst.Symbol, inst.CurrentFormula, (decimal)((double)o1), item.getRecalc()) == (int)Errors.ERROR_SUCCESS);
+				return (RemoteClient.SetDiscount(inst.Symbol, inst.CurrentFormula, (decimal)o1, item.getRecalc()) == (int)Errors.ERROR_SUCCESS);
 			}
 			return true;
 		}

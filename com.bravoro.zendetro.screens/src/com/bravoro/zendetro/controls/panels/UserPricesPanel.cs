@@ -48,7 +48,7 @@ namespace com.bravoro.zendetro.controls.panels
         {
             Icon = Resources.getIcon("resources.panels.icons.informers.ico");
             jbInit();
-            VisName = (String)Resources.getResource("User Prices");
+            VisName = Resources.getResource("User Prices");
         }
 
         /**
