@@ -31,7 +31,7 @@ namespace com.bravoro.zendetro.controls.panels
         private DateTime newsToShowTime;
         private int fnormalHeight = -1;
         private bool fnodraw;
-        private NewsRequest freq;
+        private NewsRequest newsRequest;
 
         public NewsPanel(BaseApplication app)
             : base(app)
@@ -77,11 +77,11 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 TopPanel.Text = Resources.getResource("news.title");
                 TopResizeEnabled = false;
-                freq = new NewsRequest(FApp.MultiDataCache);
-                freq.OnSetSize += new SizeChangeHandler(changeNewsPanelHeightManual);
-                freq.ReceiveNews += new ReceiveNewsHandler(this.addNews);
-                freq.SymbolChanged += new StringHandler(this.changeNewsPanelHeightManual);
-                AddTopPanel(freq);
+                newsRequest = new NewsRequest(FApp.MultiDataCache);
+                newsRequest.OnSetSize += new SizeChangeHandler(changeNewsPanelHeightManual);
+                newsRequest.ReceiveNews += new ReceiveNewsHandler(this.addNews);
+                newsRequest.SymbolChanged += new StringHandler(this.changeNewsPanelHeightManual);
+                AddTopPanel(newsRequest);
                 TopPanel.Height = 110;
                 TopPanel.OnExpand += new EventHandler(changeNewsPanelHeightManual);
                 TopPanel.OnCollapse += new EventHandler(changeNewsPanelHeightManual);
@@ -340,7 +340,7 @@ namespace com.bravoro.zendetro.controls.panels
 
             if (flagForcedToChange)
             {
-                if (!freq.CheckNews(rderEntryBase, false))
+                if (!newsRequest.CheckNews(rderEntryBase, false))
                 {
                     return;
                 }
@@ -493,8 +493,8 @@ namespace com.bravoro.zendetro.controls.panels
             }
             base.populate();
             list2.Resort();
-            if (freq != null)
-                freq.Populate();
+            if (newsRequest != null)
+                newsRequest.Populate();
             this.fchange = true;
         }
 
@@ -614,9 +614,9 @@ namespace com.bravoro.zendetro.controls.panels
         }
         public override void changeSymbol(string newName, bool notifyLinkingPanels)
         {
-            if (freq != null)
+            if (newsRequest != null)
             {
-                freq.SetSymbol(newName);
+                newsRequest.SetSymbol(newName);
             }
         }
     }

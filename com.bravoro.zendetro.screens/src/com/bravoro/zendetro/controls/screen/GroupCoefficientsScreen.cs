@@ -33,7 +33,7 @@ namespace com.bravoro.zendetro.controls.screen
 		private string[] symbols;
 		private MultiInstrument multiInstrument;
 		private string symbol = "";
-		private string add = "";
+		private string amountSuffix = "";
 		#endregion
 
 		#region Dispose
@@ -273,9 +273,9 @@ namespace com.bravoro.zendetro.controls.screen
 			decimal ModOfAmount = (decimal)(float)BaseApplication.App.MultiDataCache.getMinAmount(symbol, null);
 			decimal max = (decimal)(float)BaseApplication.App.MultiDataCache.getMaxAmount(symbol, null);
 
-			add = BaseApplication.App.Settings.ShowLots ? " lots" : "";
+			amountSuffix = BaseApplication.App.Settings.ShowLots ? " lots" : "";
 			baseAmountMessage.Text = (BaseApplication.App.Settings.ShowLots ? amount : amount * instrument.LotSize)
-				+ add;
+				+ amountSuffix;
 
 			List<AccountInfo> list = new List<AccountInfo>();
 			for (int i = 0; i < groups.Count; i++)
@@ -458,7 +458,7 @@ namespace com.bravoro.zendetro.controls.screen
 				}
 			}
 
-			totalAmountMessage.Text = result.ToString() + add;
+			totalAmountMessage.Text = result.ToString() + amountSuffix;
 		}
 
 		private void selectedOrdersTable_AfterEditItem(ITableItem item, int column, object val, int pos)

@@ -17,7 +17,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 {
     public class EditorsPanel : LinkingCompositPanel, IApplicationPanel2, IHotKeyPanel
     {
-        private Editor elm;               // главный экран для висуализации
+        private Editor editor;            // главный экран для висуализации
         private Solution solution;                 // разрабатываемое решение
         private ProjectModule module;              // редактируемый в данный момент модуль.
         private string originFileName;             // имя файла в том виде, как он записан в свойствах документа
@@ -27,8 +27,8 @@ namespace com.bravoro.zendetro.controls.builder.panels
         public string Symbol = "";
         public bool ExternalMode
         {
-            get { return elm.ExternalMode; }
-            set { elm.ExternalMode = value; }
+            get { return editor.ExternalMode; }
+            set { editor.ExternalMode = value; }
         }
 
         internal EditorMode Mode
@@ -55,7 +55,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
             {
                 module = value;
                 // если используем компилятор и модуль задан - тогда заполняем переменную с инструментом компиляции.
-                elm.SetProjectModule(module);
+                editor.SetProjectModule(module);
                 originFileName = module.FileName;
                 // The mode must be CODE before jbInit runs. jbInit builds the menu only once, from
                 // the mode it sees on its first call.
@@ -105,7 +105,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
                     mode = EditorMode.TEXT;
                     // если это не `пл-файл
                     // просто загружаем файл.
-                    elm.SetSourceFile(value);
+                    editor.SetSourceFile(value);
                 }
             }
             // This is reached with loaded false for a null path, a missing file, a language file
@@ -136,12 +136,12 @@ namespace com.bravoro.zendetro.controls.builder.panels
             TopPanelVisible = false;
             BottomPanelVisible = false;
             MainPanel.HeaderVisible = false;
-            elm = new Editor(this);
-            elm.Dock = DockStyle.Fill;
-            elm.AddChanged(new EventHandler(_updateLabel));
-            elm.OnExternalCommand+=new StringHandler(_OnExternalComnmand);
-            AddMainPanel(elm);
-            elm.BringToFront();
+            editor = new Editor(this);
+            editor.Dock = DockStyle.Fill;
+            editor.AddChanged(new EventHandler(_updateLabel));
+            editor.OnExternalCommand+=new StringHandler(_OnExternalComnmand);
+            AddMainPanel(editor);
+            editor.BringToFront();
             Icon = Resources.getIcon("resources.builder.icons.Program.ico");
             dockState = State.DockBottom;
             _floatState = false;
@@ -293,7 +293,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 
         public override void UpdateSettings(bool showLots)
         {
-            elm.UpdateSettings();
+            editor.UpdateSettings();
         }
 
         /// <summary>
@@ -302,17 +302,17 @@ namespace com.bravoro.zendetro.controls.builder.panels
         [Browsable(false)]
         internal Editor EditorText
         {
-            get { return elm; }
+            get { return editor; }
         }
 
         internal Editor GetEditor()
         {
-            return elm;
+            return editor;
         }
 
         internal Editor GetTextEditor()
         {
-            return elm;
+            return editor;
         }
 
         internal string GetFileName()
@@ -356,11 +356,11 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 }
                 el2.InnerText = relativePath;
                 el.AppendChild(el2);
-                System.Drawing.Point pnt = elm.CaretPosition;
+                System.Drawing.Point pnt = editor.CaretPosition;
                 el2 = XmlSaverLoader.XMLCreator.CreateElement("position");
                 // The format is line, then caret X and Y, joined by 'x'. For example, line 12 with
                 // the caret at (4, 7) is stored as "12x4x7".
-                el2.InnerText = elm.FirstVisibleLine + @"x" + pnt.X + @"x" + pnt.Y;
+                el2.InnerText = editor.FirstVisibleLine + @"x" + pnt.X + @"x" + pnt.Y;
                 el.AppendChild(el2);
                 return el;
             }
@@ -387,11 +387,11 @@ namespace com.bravoro.zendetro.controls.builder.panels
                         string[] sizeInfo = item.InnerText.Split(new char[] { 'x' });
                         // A position is applied only if the editor still exists and it has exactly
                         // three parts. Non-numeric parts make int.Parse throw.
-                        if ((sizeInfo.Length == 3) && (elm != null))
+                        if ((sizeInfo.Length == 3) && (editor != null))
                         {
-                            elm.GoToLine(int.Parse(sizeInfo[0]));
+                            editor.GoToLine(int.Parse(sizeInfo[0]));
                             Point pt = new Point(int.Parse(sizeInfo[1]), int.Parse(sizeInfo[2]));
-                            elm.SetCaretPosition(pt);
+                            editor.SetCaretPosition(pt);
                         }
                     }
                 }
@@ -442,18 +442,18 @@ namespace com.bravoro.zendetro.controls.builder.panels
             {
                 if (Module != null)
                     solution.RemoveModule(Module);
-                if (elm != null)
-                    elm.Release();
+                if (editor != null)
+                    editor.Release();
                 module = null;
                 solution = null;
             }
 
-            if (elm != null)
+            if (editor != null)
             {
                 // Detaches the label handler added in the constructor, so the freed editor no
                 // longer calls back into this panel.
-                elm.RemoveChanged(new EventHandler(_updateLabel));
-                elm = null;
+                editor.RemoveChanged(new EventHandler(_updateLabel));
+                editor = null;
             }
             base.destroy();
         }
@@ -484,7 +484,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
         /// </summary>
         private void _updateLabel(object _sender, EventArgs e)
         {
-            if (elm.IsChanged)
+            if (editor.IsChanged)
             {
                 // The Contains check stops a second marker being added on every change.
                 if (!VisName.Contains("*"))
@@ -502,7 +502,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 
         private void _wantGoto(string name, int line, int column)
         {
-            elm.GoToLineColumn(line, column);
+            editor.GoToLineColumn(line, column);
         }
 
         private void _changeCollapse(bool collapsed)
@@ -538,9 +538,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 case EditMenuCommand.NewBreakpoint :
                     return EditorText!=null;
                 case EditMenuCommand.ClearBreakpoints :
-                    // ClearBreakpoints uses elm directly. It is enabled only when at least one
+                    // ClearBreakpoints uses editor directly. It is enabled only when at least one
                     // breakpoint exists.
-                    return (elm != null) && (elm.BreakPointCount > 0);
+                    return (editor != null) && (editor.BreakPointCount > 0);
             }
             return false;
         }
@@ -553,7 +553,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 
         internal void ClearEditorState()
         {
-            elm.ClearBreakpoints();
+            editor.ClearBreakpoints();
         }
        
         void compileToolStripMenuItem_Click(object sender, EventArgs _e)
@@ -608,7 +608,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
                 compileToolStripMenuItem_Click(null, null);
                 return;
             }
-            elm.Save(false);
+            editor.Save(false);
         }
         public string PanelName
         {

@@ -74,7 +74,7 @@ namespace com.bravoro.zendetro.controls.table.setupscreen
 		public bool ApplyToAll = false;
 		private NodeInfo nodeInfo;
 		private HotkeyManager HKmanager;
-		private CellScinManager sp;
+		private CellScinManager cellScinManager;
 		private PropertyGroupItem selectedGroupItem;
 		public static LineStyles lineStyles;
 		private bool HaveChanges_;
@@ -486,21 +486,21 @@ namespace com.bravoro.zendetro.controls.table.setupscreen
             
 					// The cell editor is built once, from the first visit's set. Later visits only
 					// show it again, so its pending edits survive switching pages.
-					if (sp == null)
+					if (cellScinManager == null)
 					{
-						sp = new CellScinManager();
-						sp.Dock = DockStyle.Fill;
-						sp.FillSettings(curr_set);
-						AdvancedSetting.Controls.Add(sp);
+						cellScinManager = new CellScinManager();
+						cellScinManager.Dock = DockStyle.Fill;
+						cellScinManager.FillSettings(curr_set);
+						AdvancedSetting.Controls.Add(cellScinManager);
 					}
-					sp.Visible = true;
+					cellScinManager.Visible = true;
 				}
 				else if (nodeInfo.GroupName == "Hotkeys")
 				{
 					grid.Hide();
-					if (sp != null)
+					if (cellScinManager != null)
 					{
-						sp.Visible = false;
+						cellScinManager.Visible = false;
 					}
             
 					if (dynTable != null)
@@ -536,9 +536,9 @@ namespace com.bravoro.zendetro.controls.table.setupscreen
 						HKmanager.Visible = false;
 					}
             
-					if (sp != null)
+					if (cellScinManager != null)
 					{
-						sp.Visible = false;
+						cellScinManager.Visible = false;
 					}
             
 					if (grid != null)
@@ -2436,9 +2436,9 @@ namespace com.bravoro.zendetro.controls.table.setupscreen
 					return;
 				}
 			}
-			if (sp != null)
+			if (cellScinManager != null)
 			{
-				sp.CancelChanges();
+				cellScinManager.CancelChanges();
 			}
             
 			DialogResult = DialogResult.Cancel;
