@@ -237,10 +237,10 @@ namespace com.bravoro.zendetro.controls.panels
 		/// Rebuilds the menu and returns in tmpId the first entry that is not an ALL, LONGS or
 		/// SHORTS group, or an empty string if every entry is a group.
 		/// </summary>
-		void  SetContextMenu(string[] items,ContextMenuStrip rderEntryBase,ref string tmpId)
+		void  SetContextMenu(string[] items,ContextMenuStrip menu,ref string tmpId)
 		{
 			tmpId="";
-			rderEntryBase.Items.Clear();
+			menu.Items.Clear();
 			for(int i=0;i<items.Length;i++)
 			{
 				string s=items[i];
@@ -251,7 +251,7 @@ namespace com.bravoro.zendetro.controls.panels
 				ToolStripMenuItem  m = new ToolStripMenuItem(s);
 				// The handler is chosen by menu identity, so only sellMenu entries set the ask
 				// button; any other menu sets the bid button.
-				if(rderEntryBase == sellMenu)
+				if(menu == sellMenu)
 				{
 					m.Click += new System.EventHandler(MenuSelectClose_Click);
 				}
@@ -259,7 +259,7 @@ namespace com.bravoro.zendetro.controls.panels
 				{
 					m.Click += new System.EventHandler(MenuSelectBidClose_Click);
 				}
-				rderEntryBase.Items.Add(m);
+				menu.Items.Add(m);
 			}
 		}
 

@@ -48,7 +48,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// Handles a removed position: every exposition that holds its order number drops it and
         /// refreshes, so both currencies of a pair are updated.
         /// </summary>
-        private void list2_DropOperation(BaseDataCache source, Position rderEntryBase)
+        private void list2_DropOperation(BaseDataCache source, Position position)
         {
             if (!Utils.LoadCache) return;
             if (list2 == null || list2.table == null) return;
@@ -56,16 +56,16 @@ namespace com.bravoro.zendetro.controls.panels
             // thread and this pass returns.
             if (list2.table.InvokeRequired)
             {
-                list2.table.Invoke(new OnRemovePositionDelegate(list2_DropOperation), new object[]{source, rderEntryBase});
+                list2.table.Invoke(new OnRemovePositionDelegate(list2_DropOperation), new object[]{source, position});
                 return;
             }
             foreach (CurrencyExposition item in Expositions.Values)
             {
                 // Positions are matched by OrderNumber, so the position must be an Order or the
                 // cast throws.
-                if (item.positions.ContainsKey(((Order)rderEntryBase).OrderNumber))
+                if (item.positions.ContainsKey(((Order)position).OrderNumber))
                 {
-                    item.removePosition(rderEntryBase);
+                    item.removePosition(position);
                     item.fireUpdate();
                 }
             }
@@ -78,32 +78,32 @@ namespace com.bravoro.zendetro.controls.panels
         /// instrument, for example a pair with Exp1 and Exp2 adds to two rows. Options and
         /// positions rejected by isShown are skipped.
         /// </summary>
-        void initform(BaseDataCache source, Position rderEntryBase)
+        void initform(BaseDataCache source, Position position)
         {
             if (!Utils.LoadCache) return;
             if (list2 == null || list2.table == null) return;
             if (list2.table.InvokeRequired)
             {
-                list2.table.Invoke(new OnAddPositionDelegate(initform), new object[] { source, rderEntryBase});
+                list2.table.Invoke(new OnAddPositionDelegate(initform), new object[] { source, position});
                 return;
             }
-            if (isShown(rderEntryBase)&&!((Order)rderEntryBase).isOption())
+            if (isShown(position)&&!((Order)position).isOption())
             {
                 CurrencyExposition ex;
-                string c1 = ((Order)rderEntryBase).Instrument.Exp1;
-                string c2 = ((Order)rderEntryBase).Instrument.Exp2;
+                string c1 = ((Order)position).Instrument.Exp1;
+                string c2 = ((Order)position).Instrument.Exp2;
                 // An existing row is updated in place; a new currency creates a row and adds it to
                 // the table once.
                 if (Expositions.ContainsKey(c1))
                 {
                     ex = (CurrencyExposition)Expositions[c1];
-                    ex.addPosition(rderEntryBase);
+                    ex.addPosition(position);
                     ex.fireUpdate();
                 }
                 else
                 {
                     ex = new CurrencyExposition(c1);
-                    ex.addPosition(rderEntryBase);                    
+                    ex.addPosition(position);                    
                     Expositions[c1] = ex;
                     list2.addItem(ex);
 
@@ -111,13 +111,13 @@ namespace com.bravoro.zendetro.controls.panels
                 if (Expositions.ContainsKey(c2))
                 {
                     ex = (CurrencyExposition)Expositions[c2];
-                    ex.addPosition(rderEntryBase);
+                    ex.addPosition(position);
                     ex.fireUpdate();
                 }
                 else
                 {
                     ex = new CurrencyExposition(c2);
-                    ex.addPosition(rderEntryBase);
+                    ex.addPosition(position);
                     Expositions[c2] = ex;
                     list2.addItem(ex);
                 }

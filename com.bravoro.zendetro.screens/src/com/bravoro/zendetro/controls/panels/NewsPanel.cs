@@ -249,15 +249,15 @@ namespace com.bravoro.zendetro.controls.panels
         }
 
 
-        private void addNews(List<News> rderEntryBase)
+        private void addNews(List<News> newsList)
         {
             fchange = false;
             flagForcedToChange = true;
             list2.clearAll();
             list2.StartTransaction();
-            if (rderEntryBase != null)
+            if (newsList != null)
             {
-                foreach (News news in rderEntryBase)
+                foreach (News news in newsList)
                 {
                     list2.addItem(new NewsItem(news, FApp.Settings));
                 }
@@ -327,32 +327,32 @@ namespace com.bravoro.zendetro.controls.panels
             }
         }
 
-        private void addNewsItem(BaseDataCache _cache, News rderEntryBase)
+        private void addNewsItem(BaseDataCache _cache, News news)
         {
 
             if (list2 == null || list2.table == null)
                 return;
             if (list2.table.InvokeRequired)
             {
-                list2.table.BeginInvoke(new OnAddNewsDelegate(addNewsItem), new object[] { _cache, rderEntryBase });
+                list2.table.BeginInvoke(new OnAddNewsDelegate(addNewsItem), new object[] { _cache, news });
                 return;
             }
 
             if (flagForcedToChange)
             {
-                if (!newsRequest.CheckNews(rderEntryBase, false))
+                if (!newsRequest.CheckNews(news, false))
                 {
                     return;
                 }
             }
 
-            NewsItem newsItem = (NewsItem)list2.getItemById(rderEntryBase.NewsId);
+            NewsItem newsItem = (NewsItem)list2.getItemById(news.NewsId);
             if (newsItem != null)
             {
                 newsItem.Dispose();
                 list2.removeItem(newsItem.ItemId);
             }
-            list2.addItem(new NewsItem(rderEntryBase, FApp.Settings));
+            list2.addItem(new NewsItem(news, FApp.Settings));
         }
 
         public override System.Xml.XmlElement XmlSettings

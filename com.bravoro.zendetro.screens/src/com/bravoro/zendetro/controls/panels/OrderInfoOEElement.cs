@@ -171,7 +171,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// <summary>
         /// The argument is never read. It exists only so this method matches WaitCallback.
         /// </summary>
-        private void UpdateInfo(Object rderEntryBase) {
+        private void UpdateInfo(Object state) {
             if (!Utils.showCommissionsOE)
             {
                 this._labelComm.Hide();

@@ -587,13 +587,13 @@ namespace com.bravoro.zendetro.controls.screen {
     /// <summary>
     /// The argument is ignored. BeginInvoke queues the update without blocking the timer thread.
     /// </summary>
-    private void ShowStatus(object rderEntryBase) {
+    private void ShowStatus(object state) {
       if (this.statusBarControl1.InvokeRequired) {
         this.statusBarControl1.BeginInvoke(new System.Threading.TimerCallback(DisplayInvoke), new object[] { new object() });
       } else
         DisplayInvoke(new object());
     }
-    private void DisplayInvoke(object rderEntryBase) {
+    private void DisplayInvoke(object state) {
       // TryEnter skips a tick when an earlier update still holds the lock, so queued ticks cannot
       // pile up and block.
       if (System.Threading.Monitor.TryEnter(this)) {

@@ -545,9 +545,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
         /// Modules are read from _solution, not from the argument. The argument only sets the top
         /// node's tag.
         /// </summary>
-        private void addSolution(Solution rderEntryBase)
+        private void addSolution(Solution newSolution)
         {
-            if (rderEntryBase == null) return;
+            if (newSolution == null) return;
 
             string cs = "";
 
@@ -557,7 +557,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 
             solution.NodeFont = getTreeFont(FontRole.Solution);
 
-            solution.Tag = rderEntryBase;
+            solution.Tag = newSolution;
 
             foreach (ProjectModule st in _solution.ProjectModules)
             {

@@ -112,9 +112,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
             this.outputControl.Clear();
         }
 
-        private void AddLineToOutput(string rderEntryBase)
+        private void AddLineToOutput(string line)
         {
-            this.outputControl.AddLine(rderEntryBase);
+            this.outputControl.AddLine(line);
         }
 
         public string PanelName
