@@ -741,9 +741,9 @@ namespace com.bravoro.zendetro.controls.panels
                             // buyEnable and sellEnable record whether any matching record has the
                             // BuySell value that okButton_Click maps to BUY (10000) or to SELL
                             // (10001). A side with no records gets its checkbox disabled below.
-                            if (!buyEnable && pos.BuySell == 10000)
+                            if (!buyEnable && pos.BuySell == Const.VALUE_BUY)
                                 buyEnable = true;
-                            if (!sellEnable && pos.BuySell == 10001)
+                            if (!sellEnable && pos.BuySell == Const.VALUE_SELL)
                                 sellEnable = true;
                         }
                     }
@@ -757,9 +757,9 @@ namespace com.bravoro.zendetro.controls.panels
                     {
                         allRecords.Add(order);
 
-                        if (!buyEnable && order.BuySell == 10000)
+                        if (!buyEnable && order.BuySell == Const.VALUE_BUY)
                             buyEnable = true;
-                        if (!sellEnable && order.BuySell == 10001)
+                        if (!sellEnable && order.BuySell == Const.VALUE_SELL)
                             sellEnable = true;
                     }
                 }
@@ -843,9 +843,9 @@ namespace com.bravoro.zendetro.controls.panels
                     // when that side has no records or the panel is busy. An enabled but unticked
                     // checkbox hides that side. For example, with BUY enabled and unticked, only
                     // records whose BuySell is not 10000 pass.
-                    if (!buyCheckBox.Enabled || buyCheckBox.Checked || allRecords[i].BuySell != 10000)
+                    if (!buyCheckBox.Enabled || buyCheckBox.Checked || allRecords[i].BuySell != Const.VALUE_BUY)
 					{
-                        if (!sellCheckBox.Enabled || sellCheckBox.Checked || allRecords[i].BuySell != 10001)
+                        if (!sellCheckBox.Enabled || sellCheckBox.Checked || allRecords[i].BuySell != Const.VALUE_SELL)
 						{
                             // Each row wraps its record in a fresh CloseItem, and IsChecked starts
                             // true, so every listed row is ticked for closing until the user
@@ -877,11 +877,11 @@ namespace com.bravoro.zendetro.controls.panels
 				}
 				else if (buyCheckBox.Checked)
 				{
-					oper = 10000;
+					oper = Const.VALUE_BUY;
 				}
 				else if (sellCheckBox.Checked)
 				{
-					oper = 10001;
+					oper = Const.VALUE_SELL;
 				}
 				
 				hash = new Hashtable();
@@ -1064,12 +1064,12 @@ namespace com.bravoro.zendetro.controls.panels
 					{
 						// Only one-sided codes change the checkboxes. Any other code, such as -1
 						// for both, leaves them as they are.
-						if ((int)param["operation"] == 10000)
+						if ((int)param["operation"] == Const.VALUE_BUY)
 						{
 							sellCheckBox.Checked = false;
 							buyCheckBox.Checked = true;
 						}
-						else if ((int)param["operation"] == 10001)
+						else if ((int)param["operation"] == Const.VALUE_SELL)
 						{
 							buyCheckBox.Checked = false;
 							sellCheckBox.Checked = true;
@@ -1114,12 +1114,12 @@ namespace com.bravoro.zendetro.controls.panels
 				{
 					int buySell = (int)hash["lBuySell"];
 					
-					if (buySell == 10000)
+					if (buySell == Const.VALUE_BUY)
 					{
 						buyPosCount += 1;
 						buyPosSum += Math.Abs((float)((double)hash["lQuantity"]));
 					}
-					else if (buySell == 10001 || buySell == 10002)
+					else if (buySell == Const.VALUE_SELL || buySell == Const.VALUE_SELLSHT)
 					{
 						sellPosCount += 1;
 						sellPosSum += Math.Abs((float)((double)hash["lQuantity"]));

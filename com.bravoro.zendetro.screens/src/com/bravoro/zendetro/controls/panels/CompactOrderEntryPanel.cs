@@ -845,7 +845,7 @@ namespace com.bravoro.zendetro.controls.panels
 			
 			bool wev = this.wvapActivateChechBox.Checked;
 			
-			if (this.OrderType == 10063)
+			if (this.OrderType == Const.VALUE_VWAP)
 			{
 				if (wev)
 					TimeActivate = this.wvapActivatePicker.Value.Ticks;
@@ -868,8 +868,8 @@ namespace com.bravoro.zendetro.controls.panels
 				StopPrice = (double)priceNumeric.Value;
 			}
 			
-			if (OrderType == 10044 ||
-			    OrderType == 10043)
+			if (OrderType == Const.VALUE_RSV_DISC ||
+			    OrderType == Const.VALUE_DISCRETIONARY)
 			{
 				PriceOther = (double)discPriceNumeric.Value;
 			}
@@ -1054,13 +1054,13 @@ namespace com.bravoro.zendetro.controls.panels
 
         private void buyButton_Click(object sender, EventArgs a)
         {
-            Operation = 10000;
+            Operation = Const.VALUE_BUY;
             SubmitOrder();
         }
 
         private void sellButton_Click(object sender, EventArgs a)
         {
-            Operation = 10001;
+            Operation = Const.VALUE_SELL;
             SubmitOrder();
         }
 

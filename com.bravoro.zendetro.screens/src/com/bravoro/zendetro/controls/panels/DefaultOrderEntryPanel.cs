@@ -395,7 +395,7 @@ namespace com.bravoro.zendetro.controls.panels
 				ht.Add(OrderEntryBase.VALUE_ROUTE, args.Route);
 				// The hard-coded order type 10030 is passed on as is, together with the clicked
 				// price, amount and route.
-				ht.Add(OrderEntryBase.VALUE_ORDERTYPE, 10030);
+				ht.Add(OrderEntryBase.VALUE_ORDERTYPE, Const.VALUE_LIMIT);
 				orderParamsOE.SetParams(ht);
 			}
 		}

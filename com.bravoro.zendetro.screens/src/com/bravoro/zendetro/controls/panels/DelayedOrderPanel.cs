@@ -397,7 +397,7 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 // 10000 marks a buy and 10001 a sell; handlers tell the side apart only by this
                 // value.
-                paramsTable["operation"] = 10000;
+                paramsTable["operation"] = Const.VALUE_BUY;
                 durationComboboxObj = this.buyDurationCombobox;
                 orderTypeComboboxObj = this.buyOrderTypeCombobox;
                 priceNumericObj = this.buyNumeric;
@@ -405,7 +405,7 @@ namespace com.bravoro.zendetro.controls.panels
             }
             else if (source == this.sellButton)
             {
-                paramsTable["operation"] = 10001;
+                paramsTable["operation"] = Const.VALUE_SELL;
                 durationComboboxObj = this.sellDurationCombobox;
                 orderTypeComboboxObj = this.sellOrderTypeCombobox;
                 priceNumericObj = this.sellNumeric;

@@ -570,9 +570,9 @@ namespace com.bravoro.zendetro.controls.panels
 			string[] tifs  = new string[] {Const.getTIFStr(10008), Const.getTIFStr(10011) };
 			delayedOrderPanel.PopulateOrderDurations(tifs);
 
-			delayedOrderPanel.PopulateOrderTypes(new string[] {	Const.getOrderTypeStr(10030),
-																														Const.getOrderTypeStr(10073),
-																														Const.getOrderTypeStr(10031) });
+			delayedOrderPanel.PopulateOrderTypes(new string[] {	Const.getOrderTypeStr(Const.VALUE_LIMIT),
+																														Const.getOrderTypeStr(Const.VALUE_STOP),
+																														Const.getOrderTypeStr(Const.VALUE_MARKET) });
 			
 			PopulateSymbols(instrs);
 			Blotter_Populate();
@@ -945,7 +945,7 @@ namespace com.bravoro.zendetro.controls.panels
 				// side is 10000 for a positive amount and 10001 otherwise, the same codes as
 				// single closes. A false return is reported as a disconnect and the controls are
 				// unlocked again.
-				if(account.DataCache.OrderExecutor.CloseAllPositions( account, positionId.StartsWith("<by_symbol>") ? positionId.Replace("<by_symbol>", ""):null, amount > 0 ? 10000 : 10001, new OrderStreamCallback( this.PlaceOrder_LockControls ) ) )
+				if(account.DataCache.OrderExecutor.CloseAllPositions( account, positionId.StartsWith("<by_symbol>") ? positionId.Replace("<by_symbol>", ""):null, amount > 0 ? Const.VALUE_BUY : Const.VALUE_SELL, new OrderStreamCallback( this.PlaceOrder_LockControls ) ) )
 					return;
 				System.Windows.Forms.MessageBox.Show("Disconnected!");
 				BlockControl( true );
@@ -969,9 +969,9 @@ namespace com.bravoro.zendetro.controls.panels
 			// Buy and sell are coded as 10000 and 10001 by the sign of the amount; a zero amount
 			// is sent as 10001.
 			if (amount > 0) 
-				order["lBuySell"] = 10000;
+				order["lBuySell"] = Const.VALUE_BUY;
 			else
-				order["lBuySell"] = 10001;
+				order["lBuySell"] = Const.VALUE_SELL;
 
 			order["timeOut"] = 50000;
 			order["price"] = price;

@@ -184,11 +184,11 @@ namespace com.bravoro.zendetro.controls.panels
             string[] orderEntryOrderDurations = { Const.getTIFStr(10008), Const.getTIFStr(10011) };
             commonPanel.PopulateOrderDurations(orderEntryOrderDurations);
 
-            string[] orderEntryOrderOperations = { Const.getBuySellStr(10000), Const.getBuySellStr(10001) };
+            string[] orderEntryOrderOperations = { Const.getBuySellStr(Const.VALUE_BUY), Const.getBuySellStr(Const.VALUE_SELL) };
             commonPanel.PopulateOrderOperations(orderEntryOrderOperations);
 
-            string[] orderEntryOrderTypes = {Const.getOrderTypeStr(10030), Const.getOrderTypeStr(10073),
-                              Const.getOrderTypeStr(10031)};
+            string[] orderEntryOrderTypes = {Const.getOrderTypeStr(Const.VALUE_LIMIT), Const.getOrderTypeStr(Const.VALUE_STOP),
+                              Const.getOrderTypeStr(Const.VALUE_MARKET)};
             commonPanel.PopulateOrderTypes(orderEntryOrderTypes);
 
             // Manual date orders and manual close are shown only to users with both the
@@ -814,7 +814,7 @@ namespace com.bravoro.zendetro.controls.panels
             BoundOrder = (String)ht["boundOrder"];
             // For this order type, the price from the panel is replaced by the one returned from
             // GetPrice for the symbol and side.
-            if (OrderType == 10031)
+            if (OrderType == Const.VALUE_MARKET)
             {
                 Price = GetPrice(Symbol, Operation);
             }
@@ -854,7 +854,7 @@ namespace com.bravoro.zendetro.controls.panels
             try
             {
                 Route = (string)ht["route"];
-                OrderType = 10031;
+                OrderType = Const.VALUE_MARKET;
                 StrikePrice = (double)ht["strikePrice"];
                 Symbol = (string)ht["symbol"];
                 Amount = (double)ht["amount"];

@@ -1028,11 +1028,11 @@ newQuote.StrikePrice, optionExpDateCache.getDateData(), this);
             // The side comes from which button raised the click. The ask button and any other
             // sender take the second code.
             if (sender == bidMarketLabel)
-                paramsTable["operation"] = 10001;
+                paramsTable["operation"] = Const.VALUE_SELL;
             else
-                paramsTable["operation"] = 10000;
+                paramsTable["operation"] = Const.VALUE_BUY;
 
-            paramsTable["orderType"] = 10031;
+            paramsTable["orderType"] = Const.VALUE_MARKET;
             paramsTable["amount"] = (double)amountNumeric.Value;
             paramsTable["price"] = price;
             // Missing selections fall back to zero values, so the request always holds every key,

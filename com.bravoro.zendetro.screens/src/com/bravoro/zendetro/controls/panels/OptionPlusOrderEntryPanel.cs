@@ -113,12 +113,12 @@ namespace com.bravoro.zendetro.controls.panels
             callOperationComboBox.Items.Clear();
             callOperationComboBox.Items.Add(
                 Const.getBuySellStr(
-                    10000
+                    Const.VALUE_BUY
                 )
             );
             callOperationComboBox.Items.Add(
                 Const.getBuySellStr(
-                    10001
+                    Const.VALUE_SELL
                 )
             );
             callOperationComboBox.SelectedIndex=0;
@@ -126,12 +126,12 @@ namespace com.bravoro.zendetro.controls.panels
             putOperationComboBox.Items.Clear();
             putOperationComboBox.Items.Add(
                 Const.getBuySellStr(
-                    10000
+                    Const.VALUE_BUY
                 )
             );
             putOperationComboBox.Items.Add(
                 Const.getBuySellStr(
-                    10001
+                    Const.VALUE_SELL
                 )
             );
             putOperationComboBox.SelectedIndex = 0;
@@ -918,7 +918,7 @@ namespace com.bravoro.zendetro.controls.panels
             Route =
                 routesLookup.SelectedItems;
             OrderType =
-                10031;
+                Const.VALUE_MARKET;
             if (isDayOptionsUsed)
             {
                 if (contractType !=
@@ -1009,7 +1009,7 @@ namespace com.bravoro.zendetro.controls.panels
                 (contractType == ContractType.Single &&
                     typeConbobox.SelectedItem != null &&
                     ((OptionDescriptionItem) typeConbobox.SelectedItem).OptionCode == 0);
-            if (Operation == 10000)
+            if (Operation == Const.VALUE_BUY)
             {
                 Price =
                     (double)
@@ -1130,7 +1130,7 @@ namespace com.bravoro.zendetro.controls.panels
                         );
                     Price =
                         (double)
-                            (Operation == 10000 ? cashAsk : cashBid);
+                            (Operation == Const.VALUE_BUY ? cashAsk : cashBid);
                     PrepareData(
                         null ,
                         sessionSettings
@@ -1152,16 +1152,16 @@ namespace com.bravoro.zendetro.controls.panels
                     )
                 {
                     if (Operation ==
-                            10000
+                            Const.VALUE_BUY
                         )
                     {
                         Operation =
-                            10001;
+                            Const.VALUE_SELL;
                     }
                     else
                     {
                         Operation =
-                            10000;
+                            Const.VALUE_BUY;
                     }
                 }
                 if (isDayOptionsUsed)
@@ -1211,7 +1211,7 @@ namespace com.bravoro.zendetro.controls.panels
                     }
                 }
                 if (Operation ==
-                        10000
+                        Const.VALUE_BUY
                     )
                 {
                     Price =
@@ -2649,9 +2649,9 @@ namespace com.bravoro.zendetro.controls.panels
                 return;
             }
             bool putBuy =
-                Const.getBuySell(putOperationComboBox.SelectedItem.ToString()) == 10000;
+                Const.getBuySell(putOperationComboBox.SelectedItem.ToString()) == Const.VALUE_BUY;
             bool callBuy =
-                Const.getBuySell(callOperationComboBox.SelectedItem.ToString()) == 10000;
+                Const.getBuySell(callOperationComboBox.SelectedItem.ToString()) == Const.VALUE_BUY;
             if (putBuy)
             {
                 putQuoteLabel.Text = selectedInstrument.formatPrice(putBid);
@@ -2818,7 +2818,7 @@ namespace com.bravoro.zendetro.controls.panels
                                 Utils.showFullMarginInOE
                             );
                         // A sell hedge (10001) enters the value with negative margin.
-                        if (hedgeOperation == 10001)
+                        if (hedgeOperation == Const.VALUE_SELL)
                         {
                             margin *= -1f;
                         }

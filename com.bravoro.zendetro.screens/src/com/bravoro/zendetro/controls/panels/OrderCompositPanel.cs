@@ -293,8 +293,8 @@ namespace com.bravoro.zendetro.controls.panels
 			populateSymbols();
 
 			commonOrderPanel.PopulateOrderDurations(new string[] {Const.getTIFStr(10008), Const.getTIFStr(10011)});
-			commonOrderPanel.PopulateOrderOperations(new string[] {Const.getBuySellStr(10000), Const.getBuySellStr(10001)});
-			commonOrderPanel.PopulateOrderTypes(new string[] {Const.getOrderTypeStr(10030), Const.getOrderTypeStr(10073), Const.getOrderTypeStr(10031)});
+			commonOrderPanel.PopulateOrderOperations(new string[] {Const.getBuySellStr(Const.VALUE_BUY), Const.getBuySellStr(Const.VALUE_SELL)});
+			commonOrderPanel.PopulateOrderTypes(new string[] {Const.getOrderTypeStr(Const.VALUE_LIMIT), Const.getOrderTypeStr(Const.VALUE_STOP), Const.getOrderTypeStr(Const.VALUE_MARKET)});
 			restoreValues();
 			prevDisplayLots = this.FApp.Settings.ShowLots;
 			commonOrderPanel.DateOrderVisible = this.FApp.MultiDataCache.isAllowed("FUNCTION_MANUAL", null);
@@ -555,7 +555,7 @@ namespace com.bravoro.zendetro.controls.panels
 			oeb.BoundOrder = (string) ht["boundOrder"];
 			// For order type 10031 the price typed in the form is replaced by the price
 			// OrderEntryBase works out for the symbol and side.
-			if ( oeb.OrderType == 10031 )
+			if ( oeb.OrderType == Const.VALUE_MARKET )
 				oeb.Price = oeb.GetPrice(oeb.Symbol, oeb.Operation);
 
 			// Stop, take-profit and stop-loss values are optional in the form data; a missing key
@@ -693,7 +693,7 @@ namespace com.bravoro.zendetro.controls.panels
 				if ( account != null ) {
 					// When the executor accepts the request, the controls stay disabled until
 					// enableControls is called back; a false result re-enables them at once below.
-					if ( account.DataCache.OrderExecutor.CloseAllPositions(account, (_id.StartsWith("<by_symbol>")) ? _id.Replace("<by_symbol>","") : null, (_side > 0) ? 10000 : 10001, new OrderStreamCallback(enableControls))) {
+					if ( account.DataCache.OrderExecutor.CloseAllPositions(account, (_id.StartsWith("<by_symbol>")) ? _id.Replace("<by_symbol>","") : null, (_side > 0) ? Const.VALUE_BUY : Const.VALUE_SELL, new OrderStreamCallback(enableControls))) {
 						return;
 					}
 				}
@@ -716,9 +716,9 @@ namespace com.bravoro.zendetro.controls.panels
 				}
 			}
 			if (_side > 0) {
-				par["lBuySell"] = 10000;
+				par["lBuySell"] = Const.VALUE_BUY;
 			} else {
-				par["lBuySell"] = 10001;
+				par["lBuySell"] = Const.VALUE_SELL;
 			}
 			par["timeOut"] = 50000;
 			par["price"] = _price;

@@ -356,7 +356,7 @@ namespace com.bravoro.zendetro.controls.panels
             this.Price = 0.0;
             this.StopPrice = 0.0;
             this.Duration = (int)LTif.ORDER_TIF_IMMEDIATE;
-            this.OrderType = 10070;
+            this.OrderType = Const.VALUE_MANUAL;
             this.QtyShow = 100;
             this.Account = "";
             this.Route = "";
@@ -1243,7 +1243,7 @@ namespace com.bravoro.zendetro.controls.panels
 
 
                 if (OrderType == OrdType.WTS_ODT_MARKET ||
-                    OrderType == 10070)
+                    OrderType == Const.VALUE_MANUAL)
                 {
                     // _Mode is kept in a field because the status text is written later in
                     // OrderCallBack.
@@ -1943,7 +1943,7 @@ namespace com.bravoro.zendetro.controls.panels
 
                 // The VWAP panel is tied to the panel's stored order type, not to the OrderType
                 // argument.
-                if (this.lOrderType == 10063)
+                if (this.lOrderType == Const.VALUE_VWAP)
                 {
                     controlsParams[CONTROL_VWAP_PANEL].Allowed = true;
                 }

@@ -242,13 +242,13 @@ namespace com.bravoro.zendetro.controls.panels
             float marginLevel = MarginLevelShown(this.Account);
             // The ask-side column uses the 10000 argument and the bid-side column uses 10001. Keep
             // each pair matched with its A/B label.
-            float initAskF = (float)Account.DataCache.getTotalMargin(Account, true, Symbol.Name, (float)lots, 10000, Utils.showFullMarginInOE);
-            float initBidF = (float)Account.DataCache.getTotalMargin(Account, true, Symbol.Name, (float)lots, 10001, Utils.showFullMarginInOE);
+            float initAskF = (float)Account.DataCache.getTotalMargin(Account, true, Symbol.Name, (float)lots, Const.VALUE_BUY, Utils.showFullMarginInOE);
+            float initBidF = (float)Account.DataCache.getTotalMargin(Account, true, Symbol.Name, (float)lots, Const.VALUE_SELL, Utils.showFullMarginInOE);
             this._initMarginA.Text = Account.formatPrice((double)initAskF);
             this._initMarginB.Text = Account.formatPrice((double)initBidF);
 
-            float maintenceAskF = (float)Account.DataCache.getTotalMargin(Account, false, Symbol.Name, (float)lots, 10000, Utils.showFullMarginInOE);
-            float maintenceBidF = (float)Account.DataCache.getTotalMargin(Account, false, Symbol.Name, (float)lots, 10001, Utils.showFullMarginInOE);
+            float maintenceAskF = (float)Account.DataCache.getTotalMargin(Account, false, Symbol.Name, (float)lots, Const.VALUE_BUY, Utils.showFullMarginInOE);
+            float maintenceBidF = (float)Account.DataCache.getTotalMargin(Account, false, Symbol.Name, (float)lots, Const.VALUE_SELL, Utils.showFullMarginInOE);
             this._maintMarginA.Text = Account.formatPrice((double)maintenceAskF);
             this._maintMarginB.Text = Account.formatPrice((double)maintenceBidF);
 

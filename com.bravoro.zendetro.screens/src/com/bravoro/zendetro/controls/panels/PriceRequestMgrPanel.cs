@@ -420,8 +420,8 @@ namespace com.bravoro.zendetro.controls.panels
 							string val=(string)newValue;
 
 							// Any text other than "Market" or "Limit" leaves OrderType unchanged.
-							if(val=="Market") bditem.BrokerDialog.OrderType=10031;
-							if(val=="Limit")  bditem.BrokerDialog.OrderType=10030;
+							if(val=="Market") bditem.BrokerDialog.OrderType=Const.VALUE_MARKET;
+							if(val=="Limit")  bditem.BrokerDialog.OrderType=Const.VALUE_LIMIT;
 
 							this.list2.updateItem(item);
 							break;

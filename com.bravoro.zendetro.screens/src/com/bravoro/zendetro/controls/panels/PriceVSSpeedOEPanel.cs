@@ -349,7 +349,7 @@ namespace com.bravoro.zendetro.controls.panels
 
         private void buyButton_Click(object sender, EventArgs e)
         {
-            Operation = 10000;
+            Operation = Const.VALUE_BUY;
             SubmitOrder();
         }
 
@@ -360,10 +360,10 @@ namespace com.bravoro.zendetro.controls.panels
             // operation code.
             if (sellButton.Text.ToLower().IndexOf("short") > -1)
             {
-                Operation = 10002;
+                Operation = Const.VALUE_SELLSHT;
             }
             else
-                Operation = 10001;
+                Operation = Const.VALUE_SELL;
             SubmitOrder();
         }
         #endregion

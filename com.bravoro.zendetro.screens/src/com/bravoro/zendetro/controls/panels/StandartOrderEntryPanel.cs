@@ -433,7 +433,7 @@ namespace com.bravoro.zendetro.controls.panels {
             bool isVWAPEnabled = vwapActivateCheckBox.Checked;
             // Only for order type 10063 do the VWAP pickers override the activation and expiry
             // times.
-            if (OrderType == 10063) {
+            if (OrderType == Const.VALUE_VWAP) {
                 if (isVWAPEnabled) {
                     TimeActivate = vwapActivatePicker.Value.Ticks;
                 }
@@ -461,7 +461,7 @@ namespace com.bravoro.zendetro.controls.panels {
 
             // For 10044 and 10043 the extra price is the discount price; for every other type it
             // is the trailing offset.
-            if ((OrderType == 10044) || (OrderType == 10043)) {
+            if ((OrderType == Const.VALUE_RSV_DISC) || (OrderType == Const.VALUE_DISCRETIONARY)) {
                 PriceOther = (double)discPriceNumeric.Value;
             } else {
                 PriceOther = (double)trailOffsetNumeric.Value;
@@ -642,7 +642,7 @@ namespace com.bravoro.zendetro.controls.panels {
 
         private void buyButton_Click(object sender, EventArgs e) {
             // Operation must be set before SubmitOrder, which reads it through the base class.
-            Operation = 10000;
+            Operation = Const.VALUE_BUY;
             SubmitOrder();
         }
 
@@ -650,9 +650,9 @@ namespace com.bravoro.zendetro.controls.panels {
             // Any sell caption containing "short", in any case, sends 10002 instead of 10001, so
             // the caption from ApplyControlsParamsTable picks the operation.
             if (sellButton.Text.ToLower().IndexOf("short") > -1) {
-                Operation = 10002;
+                Operation = Const.VALUE_SELLSHT;
             } else {
-                Operation = 10001;
+                Operation = Const.VALUE_SELL;
             }
 
             SubmitOrder();

@@ -2146,7 +2146,7 @@ namespace com.bravoro.zendetro.controls.panels
         /// </summary>
         public virtual void ShowOrderModify(OrderHistory orderHistory)
         {
-            if (orderHistory.OrderType == 10071 || orderHistory.OrderType == 10072)
+            if (orderHistory.OrderType == Const.VALUE_SLTP_LIMIT || orderHistory.OrderType == Const.VALUE_SLTP_STOP)
             {
                 Order order = orderHistory.DataCache.getOrderById(orderHistory.OrderNumber);
                 if (order == null)

@@ -130,7 +130,7 @@ namespace com.bravoro.zendetro.controls.screen
 					partCloseNumeric.DecimalPlaces = maxdecPlaces;					
 				}
 
-				if (posId.BuySell == 10000)
+				if (posId.BuySell == Const.VALUE_BUY)
 				{					
 					label4.Text = Resources.getResource("Sell")+":";
 				}
@@ -484,7 +484,7 @@ namespace com.bravoro.zendetro.controls.screen
                     Quote4Message lom = posId.DataCache.ParentMultiCache.QCache.GetLastOption(instr.Name, posId.ExpMonth, posId.ExpYear, posId.ExpDay, posId.StrikePrice, posId.PutCall);
                     if (lom!=null)
 					{						
-							if ((int)hTable["lBuySell"]==10000)
+							if ((int)hTable["lBuySell"]==Const.VALUE_BUY)
 							{
                                 hTable["price"] = (double)lom.Ask;
 							}
@@ -496,7 +496,7 @@ namespace com.bravoro.zendetro.controls.screen
 				}
 				else if(instr!=null && instr.LastQuote!=null)
 				{
-					if((int)hTable["lBuySell"]==10000)
+					if((int)hTable["lBuySell"]==Const.VALUE_BUY)
 					{
 						hTable["price"] = (double)instr.LastQuote.Ask;
 					}

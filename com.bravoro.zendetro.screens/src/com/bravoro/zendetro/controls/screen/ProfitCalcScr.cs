@@ -60,8 +60,8 @@ namespace com.bravoro.zendetro.controls.screen
 			);
 
 			operatComboBox.Items.Clear();
-			operatComboBox.Items.Add(Const.getBuySellStr(10000));
-			operatComboBox.Items.Add(Const.getBuySellStr(10001));
+			operatComboBox.Items.Add(Const.getBuySellStr(Const.VALUE_BUY));
+			operatComboBox.Items.Add(Const.getBuySellStr(Const.VALUE_SELL));
 			// Buy is selected by default because it is added first.
 			operatComboBox.SelectedIndex = 0;
 		}
