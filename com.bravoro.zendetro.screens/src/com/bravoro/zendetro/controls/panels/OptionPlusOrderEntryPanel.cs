@@ -2355,23 +2355,23 @@ namespace com.bravoro.zendetro.controls.panels
                                     .StrikeIncrement ,
                             6
                         );
-                    decimal q =
+                    decimal strikeIncrement =
                         (decimal) 
                             selectedInstrument
                                 .StrikeIncrement;
-                    decimal q2 = 
+                    decimal ctrlIncrement = 
                         new decimal(0);
-                    decimal q3 =
+                    decimal altIncrement =
                         new decimal(0);
                     if (selectedInstrument != null)
                     {
-                        q2 = 
+                        ctrlIncrement = 
                             (decimal) selectedInstrument
                                 .MinDelta *
                                 selectedInstrument.
                                     getInstrumentTypeSttings()
                                     .PriceIncCtrl;
-                        q3 = 
+                        altIncrement = 
                             (decimal) selectedInstrument
                                 .MinDelta *
                                 selectedInstrument.
@@ -2387,13 +2387,13 @@ namespace com.bravoro.zendetro.controls.panels
                     updatingValues =
                         true;
                     strikePriceNumeric.Increment =
-                        q;
+                        strikeIncrement;
                     strikePriceNumeric.RoundToValue =
-                        q;
+                        strikeIncrement;
                     strikePriceNumeric.CtrlInc =
-                        q2;
+                        ctrlIncrement;
                     strikePriceNumeric.AltInc =
-                        q3;
+                        altIncrement;
                     strikePriceNumeric.DecimalPlaces =
                         decimalPlaces;
                     Utils.SetNumericValue(
@@ -2403,13 +2403,13 @@ namespace com.bravoro.zendetro.controls.panels
                     strikePriceNumeric
                         .RoundToIncrement();
                     putStrikePriceNumeric.Increment =
-                        q;
+                        strikeIncrement;
                     putStrikePriceNumeric.RoundToValue =
-                        q;
+                        strikeIncrement;
                     putStrikePriceNumeric.CtrlInc =
-                        q2;
+                        ctrlIncrement;
                     putStrikePriceNumeric.AltInc =
-                        q3;
+                        altIncrement;
                     putStrikePriceNumeric.DecimalPlaces =
                         decimalPlaces;
                     updatingValues =
@@ -2421,13 +2421,13 @@ namespace com.bravoro.zendetro.controls.panels
                     putStrikePriceNumeric
                         .RoundToIncrement();
                     callStrikePriceNumeric.Increment =
-                        q;
+                        strikeIncrement;
                     callStrikePriceNumeric.RoundToValue =
-                        q;
+                        strikeIncrement;
                     callStrikePriceNumeric.CtrlInc =
-                        q2;
+                        ctrlIncrement;
                     callStrikePriceNumeric.AltInc =
-                        q3;
+                        altIncrement;
                     callStrikePriceNumeric.DecimalPlaces =
                         decimalPlaces;
                     updatingValues =
@@ -2486,17 +2486,17 @@ namespace com.bravoro.zendetro.controls.panels
             }
             if (selectedInstrument != null)
             {
-                decimal q =
+                decimal lotSize =
                     (decimal) 
                         selectedInstrument.LotSizeOptions;
-                string textd =
+                string symbol =
                     selectedInstrument.ToString();
                 decimal minAmount =
                     (decimal) 
                         selectedInstrument
                             .DataCache.
                             getMinAmount(
-                                    textd ,
+                                    symbol ,
                                     BaseApplication
                                         .App.Settings
                                 );
@@ -2505,7 +2505,7 @@ namespace com.bravoro.zendetro.controls.panels
                         selectedInstrument
                             .DataCache.
                             getMaxAmount(
-                                    textd , 
+                                    symbol , 
                                     BaseApplication
                                         .App.Settings
                                 );
@@ -2514,13 +2514,13 @@ namespace com.bravoro.zendetro.controls.panels
                         selectedInstrument
                             .DataCache
                             .getAmountIncrement(
-                                textd
+                                symbol
                             );
                 int amountPrecision =
                     selectedInstrument.
                     DataCache
                     .getAmountPrecision(
-					    textd, 
+					    symbol, 
                         BaseApplication.App
                         .Settings
                         );
@@ -2529,13 +2529,13 @@ namespace com.bravoro.zendetro.controls.panels
                         selectedInstrument
                             .DataCache
                             .getDefaultAmount(
-                                textd
+                                symbol
                             );
                 decimal amountRoundTo =
                     selectedInstrument
                         .DataCache
                         .getAmountRoundTo(
-                            textd
+                            symbol
                         );
                 // Amount limits come in lots and are scaled by LotSizeOptions when units are
                 // displayed. Example: a minimum of 1 with lot size 100 becomes 100.
@@ -2543,11 +2543,11 @@ namespace com.bravoro.zendetro.controls.panels
                         .Settings.ShowLots
                     )
                 {
-                    minAmount *= q;
-                    maxAmount *= q;
-                    amountIncrement *= q;
-                    defaultAmount *= q;
-                    amountRoundTo *= q;
+                    minAmount *= lotSize;
+                    maxAmount *= lotSize;
+                    amountIncrement *= lotSize;
+                    defaultAmount *= lotSize;
+                    amountRoundTo *= lotSize;
                 }
                 numberContrNumeric.DecimalPlaces =
                     amountPrecision;
