@@ -145,13 +145,13 @@ namespace com.bravoro.zendetro.controls.panels
             // A non-empty LockedByLogin means the user was just locked. The user is added to each
             // row's combo in column 2. On unlock, the user is removed from every combo except one
             // where that user is the current value.
-            bool flag = user.LockedByLogin != "";
+            bool isLocked = user.LockedByLogin != "";
             foreach (System.Windows.Forms.DataGridViewRow row in this.list2.rowItems.Values)
             {
                 AdvancedDataGridViewComboBoxCell cell = row.Cells[2] as AdvancedDataGridViewComboBoxCell;
                 if (cell != null)
                 {
-                    if (flag)
+                    if (isLocked)
                     {
                         cell.AddItem(user.ToString());
                     }

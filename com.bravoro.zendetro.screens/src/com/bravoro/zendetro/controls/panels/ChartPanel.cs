@@ -1595,18 +1595,18 @@ namespace com.bravoro.zendetro.controls.panels
 			double price = (double)args[1];
 			// Distance the order moves, in price units. SL and TP are shifted by the same amount
 			// so they keep their offset from the order. Example: order at 1.2000 moved to 1.2050
-			// gives num = -0.0050, so an SL at 1.1950 becomes 1.1950 - (-0.0050) = 1.2000.
-			double num = order.Price - price;
+			// gives distance = -0.0050, so an SL at 1.1950 becomes 1.1950 - (-0.0050) = 1.2000.
+			double distance = order.Price - price;
 			// The order itself is replaced at the new price first. Its SL and TP are then re-saved
 			// relative to the new level.
 			order.DataCache.OrderExecutor.ReplaceOrder(order.OrderNumber, order.Instrument.Name, order.Amount, order.DisplayQuantity, order.OrderType, order.TimeInForce, price, order.StopLimit, order.BindTo, order.Account, order.BuySell, 0, "", "", null);
 			if (order.SLOrder != null)
 			{
-				ModifyOrderScreen.SaveSLTPPrice(order, (float)(order.SLOrder.Price - num), false, null);
+				ModifyOrderScreen.SaveSLTPPrice(order, (float)(order.SLOrder.Price - distance), false, null);
 			}
 			if (order.TPOrder != null)
 			{
-				ModifyOrderScreen.SaveSLTPPrice(order, (float)(order.TPOrder.Price - num), false, null);
+				ModifyOrderScreen.SaveSLTPPrice(order, (float)(order.TPOrder.Price - distance), false, null);
 			}
 		}
 
@@ -1614,8 +1614,8 @@ namespace com.bravoro.zendetro.controls.panels
 		{
 			object[] param = (object[])state;
 			Order order = (Order)param[0];
-			double num = (double)param[1];
-			ModifyOrderScreen.SaveSLTPPrice(order, (float)num, false, null);
+			double price = (double)param[1];
+			ModifyOrderScreen.SaveSLTPPrice(order, (float)price, false, null);
 		}
 		
 		/// <summary>

@@ -1011,11 +1011,11 @@ namespace com.bravoro.zendetro.controls.builder.panels
 			{
 				string word = GetWordAt();			
 				
-				object obj = m_trading.FindVariableByName(word);
+				object variable = m_trading.FindVariableByName(word);
 		
-				if (obj != null)
+				if (variable != null)
 				{
-					string val = m_trading.VariableAsString(obj);
+					string val = m_trading.VariableAsString(variable);
 
 					m_lastToolTip = word + " = " + val;
 				}
