@@ -1826,8 +1826,7 @@ namespace com.bravoro.zendetro.controls.panels
                     return "Orders was canceled successfully";
                 else
                 {
-                    string err = ResponseProcessor.getTagValue(xml, "error");
-                    return err;
+                    return ResponseProcessor.getTagValue(xml, "error");
                 }
             }
             else
