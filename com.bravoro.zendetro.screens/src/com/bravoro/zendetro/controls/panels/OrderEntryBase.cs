@@ -443,51 +443,51 @@ namespace com.bravoro.zendetro.controls.panels
             // Price of order
             switch (lOrdType)
             {
-                case 10050:
+                case Const.VALUE_LIMIT_TTO:
                     dPrice = m_dLimitPrice;
                     _Submit_TTO_order = true;
                     break;
 
-                case 10054:
-                case 10065:
-                case 10068:
+                case Const.VALUE_LIMIT_TRAIL:
+                case Const.VALUE_STOP_TRAIL:
+                case Const.VALUE_STOPLMT_TRAIL:
                     dPrice = m_dLimitPrice;
                     _Submit_VWAP_order = true;
                     break;
 
                 case OrdType.WTS_ODT_LIMIT:
-                case 10032:
-                case 10033:
-                case 10040:
-                case 10056:
-                case 10057:
+                case Const.VALUE_STOP_MARKET:
+                case Const.VALUE_STOP_LIMIT:
+                case Const.VALUE_RESERVE:
+                case Const.VALUE_LIMIT_OPEN:
+                case Const.VALUE_LIMIT_CLOSE:
                 case OrdType.WTS_ODT_TTO:
-                case 10063:
-                case 10064:
-                case 10066:
+                case Const.VALUE_VWAP:
+                case Const.VALUE_LIMIT_STOPMKT:
+                case Const.VALUE_RSV_PEGGED:
                     dPrice = m_dLimitPrice;
                     break;
 
-                case 10052:
-                case 10053:
-                case 10067:
+                case Const.VALUE_RSV_TTO:
+                case Const.VALUE_STOP_TTO:
+                case Const.VALUE_STOPLMT_TTO:
                     _Submit_TTO_order = true;
                     dPrice = m_dLimitPrice;
                     break;
 
                 case OrdType.WTS_ODT_MARKET:
-                case 10038:
-                case 10039:
-                case 10051:
-                case 10055:
+                case Const.VALUE_MARKET_OPEN:
+                case Const.VALUE_MARKET_CLOSE:
+                case Const.VALUE_MARKET_TTO:
+                case Const.VALUE_MARKET_TRAIL:
                     dPrice = m_dLimitPrice;
-                    _Submit_TTO_order = (lOrdType == 10051);
-                    _Submit_VWAP_order = (lOrdType == 10055);
+                    _Submit_TTO_order = (lOrdType == Const.VALUE_MARKET_TTO);
+                    _Submit_VWAP_order = (lOrdType == Const.VALUE_MARKET_TRAIL);
                     break;
 
-                case 10034:
-                case 10043:
-                case 10044:
+                case Const.VALUE_TRAILING_STOP:
+                case Const.VALUE_DISCRETIONARY:
+                case Const.VALUE_RSV_DISC:
                     dPrice = m_dLimitPrice;
                     dPriceOther = m_dTrailPriceOffset;
                     break;
@@ -509,14 +509,14 @@ namespace com.bravoro.zendetro.controls.panels
                     routeName = Const.MBTX_NAME;
                     break;
 
-                case 10035:
-                case 10036:
+                case Const.VALUE_COND_ORD_MKT:
+                case Const.VALUE_COND_ORD_LMT:
                     dPriceOther = m_dStopPrice;
                     dPrice = m_dLimitPrice;
                     break;
 
                 // This type keeps dPrice as set before the switch, which is Price cast to float.
-                case 10070:
+                case Const.VALUE_MANUAL:
                     break;
 
                 // A stop order is priced at its stop price.
@@ -691,9 +691,9 @@ namespace com.bravoro.zendetro.controls.panels
                 query[VALUE_DURATION] = Duration;
                 // Capacity and volume type are fixed codes for every order built here, not read
                 // from any panel setting.
-                query["lCapacity"] = 10020;
+                query["lCapacity"] = Const.VALUE_AGENCY;
                 query[VALUE_ORDERTYPE] = OrderType;
-                query["lVolType"] = 10042;
+                query["lVolType"] = Const.VALUE_NORMAL;
                 query[VALUE_QTYSHOW] = QtyShow;
                 query[VALUE_ACCOUNT] = account;
                 query[VALUE_ROUTE] = Route;
@@ -1647,23 +1647,23 @@ namespace com.bravoro.zendetro.controls.panels
                 {
                     switch (lOrdType)
                     {
-                        case 10040:
-                        case 10043:
-                        case 10044:
-                        case 10052:
+                        case Const.VALUE_RESERVE:
+                        case Const.VALUE_DISCRETIONARY:
+                        case Const.VALUE_RSV_DISC:
+                        case Const.VALUE_RSV_TTO:
                         case OrdType.WTS_ODT_TTO:
-                        case 10066:
+                        case Const.VALUE_RSV_PEGGED:
                             return false;
                     }
                 }
 
                 switch ((int)lOrdType)
                 {
-                    case 10038:
-                    case 10056:
+                    case Const.VALUE_MARKET_OPEN:
+                    case Const.VALUE_LIMIT_OPEN:
                         if (instr.isForexSymbol() || instr.isFutureSymbol()) return false;
                         break;
-                    case 10063:
+                    case Const.VALUE_VWAP:
                         // An empty market counts as allowed, so instruments with no quote yet are
                         // not excluded by this list.
                         if (market != "" &&
@@ -1674,8 +1674,8 @@ namespace com.bravoro.zendetro.controls.panels
                         ) return false;
                         break;
 
-                    case 10039:
-                    case 10057:
+                    case Const.VALUE_MARKET_CLOSE:
+                    case Const.VALUE_LIMIT_CLOSE:
 
                         if (market != "" &&
                                 market != "NYSE" &&
@@ -1685,8 +1685,8 @@ namespace com.bravoro.zendetro.controls.panels
                         ) return false;
                         break;
 
-                    case 10058:
-                    case 10059:
+                    case Const.VALUE_STRADDLE:
+                    case Const.VALUE_STRANGLE:
                         // These two types depend only on IsOption(), which is false in this base
                         // class; the route is not checked for them.
                         return IsOption();
