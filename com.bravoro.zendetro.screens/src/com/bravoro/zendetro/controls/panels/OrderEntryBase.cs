@@ -1657,7 +1657,7 @@ namespace com.bravoro.zendetro.controls.panels
                     }
                 }
 
-                switch ((int)lOrdType)
+                switch (lOrdType)
                 {
                     case Const.VALUE_MARKET_OPEN:
                     case Const.VALUE_LIMIT_OPEN:
