@@ -843,11 +843,11 @@ namespace com.bravoro.zendetro.controls.panels
 				TimeActivate = activateTimePicker.Value.Ticks;
 			}
 			
-			bool wev = this.wvapActivateChechBox.Checked;
+			bool isVWAPEnabled = this.wvapActivateChechBox.Checked;
 			
 			if (this.OrderType == Const.VALUE_VWAP)
 			{
-				if (wev)
+				if (isVWAPEnabled)
 					TimeActivate = this.wvapActivatePicker.Value.Ticks;
 				
 				if (this.wvapExpireCheckBox.Checked)
