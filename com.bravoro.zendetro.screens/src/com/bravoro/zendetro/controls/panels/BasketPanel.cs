@@ -810,7 +810,7 @@ namespace com.bravoro.zendetro.controls.panels
 		public void UpdateAll( Basket basket )
 		{
 			DecimalFormat df = new DecimalFormat();
-			decimal bp = (decimal)(double)basket.CurrentBP;
+			decimal bp = (decimal)basket.CurrentBP;
 			bool isNonZero = bp>0.0M;
 			// Maximum is lowered only after Value is brought down to it, so the NumericUpDown
 			// never holds a value above its Maximum.
