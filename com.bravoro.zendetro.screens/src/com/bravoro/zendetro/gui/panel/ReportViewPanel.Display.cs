@@ -148,18 +148,6 @@ namespace com.bravoro.zendetro.gui.panel
             panel.Show();
         }
 
-        /// <summary>Opens the report window for a user (login).</summary>
-        public static void CommonInvoke(AllowedReport report, string login)
-        {
-            ShowReport(report, login);
-        }
-
-        /// <summary>Opens the report window for the users (logins separated by ';').</summary>
-        public static void sParams(AllowedReport report, string logins)
-        {
-            ShowReport(report, logins);
-        }
-
         /// <summary>Writes the grid's visible columns and rows as an HTML table with the report style.</summary>
         public static void SaveToHtml(DataGridView table, string fileName, string title)
         {

@@ -50,16 +50,6 @@ namespace com.bravoro.zendetro.cash.indicators
 			return this.iIndicatorEx(symbol, indicatorName, period, line, index, skipParams, Params);
 		}
 
-		internal double hi(string indicatorName, string symbol, int period, int line, int index, int skipParams, object[] Params)
-		{
-			return this.CalculateIndicator(indicatorName, symbol, period, line, index, skipParams, Params);
-		}
-
-		internal double hi(IReferenceProxy array, int count, string indicatorName, int line, int index, int skipParams, object[] Params)
-		{
-			return this.iIndicatorEx(array, count, indicatorName, line, index, skipParams, Params);
-		}
-
 		/// <summary>Value of a line at an absolute bar index.</summary>
 		internal double GetLineValue(int line, int index)
 		{

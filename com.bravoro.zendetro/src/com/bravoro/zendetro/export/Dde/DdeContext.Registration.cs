@@ -6,10 +6,6 @@ namespace com.bravoro.zendetro.export.Dde {
             return instanceId;
         }
 
-        internal uint bjh() {
-            return GetInstanceId();
-        }
-
         /// <summary>Registers a service so that connects to its name are accepted.</summary>
         internal void RegisterService(DdeService service) {
             serviceTable.Add(service, service);
