@@ -29,16 +29,16 @@ namespace Alerts
                     prop.Group = "hidden";
                 }
                 // The corner index runs from 0 to 3. The key spelling must match callBack exactly.
-                prop = new DynProperty("Corener num", CornerNum, 0, "General");
+                prop = new DynProperty("Corener num", CornerNum, DynProperty.INTEGER, "General");
                 prop.Minimal = 0;
                 prop.Maximal = 3;
                 prop.Increment = 1;
                 a.Add(prop);
 
-                prop = new DynProperty("XDistance", XDistance, 0, "General");
+                prop = new DynProperty("XDistance", XDistance, DynProperty.INTEGER, "General");
                 a.Add(prop);
 
-                prop = new DynProperty("YDistance", YDistance, 0, "General");
+                prop = new DynProperty("YDistance", YDistance, DynProperty.INTEGER, "General");
                 a.Add(prop);
                 return a;
             }

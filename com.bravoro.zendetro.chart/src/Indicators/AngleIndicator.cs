@@ -26,7 +26,7 @@ namespace Indicators
 			get{
                 ArrayList pr=base.Properties;
                 // The name "Angle" must match the lookup in callBack.
-                DynProperty pro=   new DynProperty("Angle",angle,1,"General");
+                DynProperty pro=   new DynProperty("Angle",angle,DynProperty.DOUBLE,"General");
                 pro.DecimalPlaces=2;
                 pr.Add(pro);
                 return pr;

@@ -33,21 +33,21 @@ namespace MarkerPresets {
 				// receives.
 				propertyList = ArrayList.Synchronized(new ArrayList());
 				propertyList.Add(new DynProperty("Visible", IsVisible(), DynProperty.BOOL, "hidden"));
-				propertyList.Add(new DynProperty("Stick to", stickTo, 14, "appearance"));
-				propertyList.Add(new DynProperty("Color", color2, 2, "appearance"));
-				propertyList.Add(new DynProperty("Style", style, 11, "appearance"));
-				propertyList.Add(new DynProperty("Width", width, 12, "appearance"));
+				propertyList.Add(new DynProperty("Stick to", stickTo, DynProperty.LINESTICK, "appearance"));
+				propertyList.Add(new DynProperty("Color", color2, DynProperty.COLOR, "appearance"));
+				propertyList.Add(new DynProperty("Style", style, DynProperty.CSSTYLE, "appearance"));
+				propertyList.Add(new DynProperty("Width", width, DynProperty.LINEWIDTH, "appearance"));
 				propertyList.Add(new DynProperty("Show Full Arc", showFullArc, DynProperty.BOOL, "appearance"));
-				propertyList.Add(new DynProperty("WinNum", winNum, 0, "hidden"));
+				propertyList.Add(new DynProperty("WinNum", winNum, DynProperty.INTEGER, "hidden"));
 				propertyList.Add(new DynProperty("CanDr", canDrag, DynProperty.BOOL, "hidden"));
 				// Names like "X0", "Y1" and "Arc2%" are indexed, and callBack reads back exactly
 				// these names for every point and level.
 				for (int i = 0; i < points.Length; i++) {
-					propertyList.Add(new DynProperty("X" + i, points[i][0], 5, "hidden"));
-					propertyList.Add(new DynProperty("Y" + i, points[i][1], 1, "hidden"));
+					propertyList.Add(new DynProperty("X" + i, points[i][0], DynProperty.DATETIME, "hidden"));
+					propertyList.Add(new DynProperty("Y" + i, points[i][1], DynProperty.DOUBLE, "hidden"));
 				}
 				for (int i = 0; i < levels.Length; i++) {
-					propertyList.Add(new DynProperty("Arc" + i + "%", levels[i], 1, "General"));
+					propertyList.Add(new DynProperty("Arc" + i + "%", levels[i], DynProperty.DOUBLE, "General"));
 				}
 				return propertyList;
 			}

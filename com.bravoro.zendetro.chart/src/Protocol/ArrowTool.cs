@@ -44,7 +44,7 @@ namespace Protocol
 		/// <summary>
 		/// Gets and sets various tool properties.
 		/// </summary>
-		public override ArrayList Properties { get { ArrayList props = base.Properties; DynProperty textProp = DynProperty.getPropertyByName (props, "Text"); if (textProp != null) textProp.Group = "hidden"; propertyList.Add (new DynProperty ("ArrowCode", ArrowCode (), 0, "appearance")); return props; } }
+		public override ArrayList Properties { get { ArrayList props = base.Properties; DynProperty textProp = DynProperty.getPropertyByName (props, "Text"); if (textProp != null) textProp.Group = "hidden"; propertyList.Add (new DynProperty ("ArrowCode", ArrowCode (), DynProperty.INTEGER, "appearance")); return props; } }
 
 		#endregion Properties
 

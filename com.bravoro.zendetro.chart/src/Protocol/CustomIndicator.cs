@@ -22,7 +22,7 @@ namespace Protocol
 			get
 			{
 				ArrayList prop = PropertySource().Properties;
-				DynProperty winNum = new DynProperty("Win num", WindowNumber(), 0, "Parameters");
+				DynProperty winNum = new DynProperty("Win num", WindowNumber(), DynProperty.INTEGER, "Parameters");
 				winNum.Minimal = 0;
 				// The maximum is one past the last view state. Choosing it makes callBack open a
 				// new panel.
@@ -30,7 +30,7 @@ namespace Protocol
 				winNum.Increment = 1;
 				winNum.DecimalPlaces = 0;
 				prop.Add(winNum);
-				prop.Add(new DynProperty("Own scale", OwnScale(), 4, "hidden"));
+				prop.Add(new DynProperty("Own scale", OwnScale(), DynProperty.BOOLEAN, "hidden"));
 				return prop;
 			}//Properties
 		}//Properties

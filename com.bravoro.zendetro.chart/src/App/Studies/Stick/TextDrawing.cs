@@ -40,20 +40,20 @@ namespace App.Studies.Stick
                 // tracking the drawing.
                 propertyList = null;
                 propertyList = ArrayList.Synchronized(new ArrayList());
-                propertyList.Add(new DynProperty("Visible", Visible, 4, "hidden"));
+                propertyList.Add(new DynProperty("Visible", Visible, DynProperty.BOOLEAN, "hidden"));
                 if (text2 != null)
                 {
                     // The Text entry is left out when text2 is null. callBack then reads Text as
                     // null.
-                    propertyList.Add(new DynProperty("Text", text2, 3, "appearance"));
+                    propertyList.Add(new DynProperty("Text", text2, DynProperty.STRING, "appearance"));
                 }
-                propertyList.Add(new DynProperty("Color", color2, 2, "appearance"));
-                propertyList.Add(new DynProperty("Stick to", stickTo, 14, "appearance"));
-                propertyList.Add(new DynProperty("Font", font, 26, "appearance"));
-                propertyList.Add(new DynProperty("WinNum", winNum, 0, "hidden"));
-                propertyList.Add(new DynProperty("CanDr", canDrag, 4, "hidden"));
-                propertyList.Add(new DynProperty("X", points[0][0], 5, "hidden"));
-                propertyList.Add(new DynProperty("Y", points[0][1], 1, "hidden"));
+                propertyList.Add(new DynProperty("Color", color2, DynProperty.COLOR, "appearance"));
+                propertyList.Add(new DynProperty("Stick to", stickTo, DynProperty.LINESTICK, "appearance"));
+                propertyList.Add(new DynProperty("Font", font, DynProperty.FONT, "appearance"));
+                propertyList.Add(new DynProperty("WinNum", winNum, DynProperty.INTEGER, "hidden"));
+                propertyList.Add(new DynProperty("CanDr", canDrag, DynProperty.BOOLEAN, "hidden"));
+                propertyList.Add(new DynProperty("X", points[0][0], DynProperty.DATETIME, "hidden"));
+                propertyList.Add(new DynProperty("Y", points[0][1], DynProperty.DOUBLE, "hidden"));
                 return propertyList;
             }
         }

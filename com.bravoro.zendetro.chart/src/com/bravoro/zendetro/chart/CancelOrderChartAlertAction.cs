@@ -68,7 +68,7 @@ namespace com.bravoro.zendetro.chart
                     // The false argument asks for pending order IDs.
                     pos = alert.OnGetOrdersID(false);
                 }
-                DynProperty prop = new DynProperty("orderID", orderID, 27, "appearance", pos);
+                DynProperty prop = new DynProperty("orderID", orderID, DynProperty.COMBOBOX, "appearance", pos);
                 prop.PropertyComment = "Order Number";
                 a.Add(prop);
                 return a;

@@ -231,29 +231,29 @@ namespace com.bravoro.zendetro.chart
 			{
 				propertyList=ArrayList.Synchronized(new ArrayList());
 				propertyList.Clear();
-				propertyList.Add(new DynProperty("Text color",TextColor.ToArgb(), 2,"appearance"));
-				propertyList.Add(new DynProperty("Grid color",gridColor.ToArgb(), 2,"appearance"));
-				propertyList.Add(new DynProperty("Backgr. bottom",BackgroundBottomColor.ToArgb(), 2,"appearance"));
-				propertyList.Add(new DynProperty("Backgr. top",BackgroundTopColor.ToArgb(), 2,"appearance"));
+				propertyList.Add(new DynProperty("Text color",TextColor.ToArgb(), DynProperty.COLOR,"appearance"));
+				propertyList.Add(new DynProperty("Grid color",gridColor.ToArgb(), DynProperty.COLOR,"appearance"));
+				propertyList.Add(new DynProperty("Backgr. bottom",BackgroundBottomColor.ToArgb(), DynProperty.COLOR,"appearance"));
+				propertyList.Add(new DynProperty("Backgr. top",BackgroundTopColor.ToArgb(), DynProperty.COLOR,"appearance"));
                 // LabelFont is replaced with the default first so that the "Font" property never
                 // carries null.
                 if (LabelFont == null) LabelFont = new Font("", 7f, FontStyle.Regular);
-                propertyList.Add(new DynProperty("Font",LabelFont, 26,"appearance"));
-				propertyList.Add(new DynProperty("Grid style",GridStyle, 11,"appearance"));
-				propertyList.Add(new DynProperty("Grid visible",GridVisible, 4,"appearance"));
-				propertyList.Add(new DynProperty("Sync with",SyncWith, 0,"hidden"));
-				propertyList.Add(new DynProperty("x0",OriginX, 0,"hidden"));
-				propertyList.Add(new DynProperty("y0",OriginY, 0,"hidden"));
-				propertyList.Add(new DynProperty("height",Height, 0,"hidden"));
-				propertyList.Add(new DynProperty("width",Width, 0,"hidden"));
-				propertyList.Add(new DynProperty("name",Name, 3,"hidden"));
-				propertyList.Add(new DynProperty("showLastPoint",ShowLastPoint, 4,"hidden"));
-				propertyList.Add(new DynProperty("im",VisibleIndex, 0,"hidden"));
-				propertyList.Add(new DynProperty("i1",LastBar, 0,"hidden"));
-				propertyList.Add(new DynProperty("autoYScale", AutoYScale, 4, "hidden"));
-				propertyList.Add(new DynProperty("minFloatY", MinY, 1, "hidden"));
-				propertyList.Add(new DynProperty("maxFloatY", MaxY, 1, "hidden"));
-				propertyList.Add(new DynProperty("stickI1toEnd", StickToEnd, 4, "hidden"));
+                propertyList.Add(new DynProperty("Font",LabelFont, DynProperty.FONT,"appearance"));
+				propertyList.Add(new DynProperty("Grid style",GridStyle, DynProperty.CSSTYLE,"appearance"));
+				propertyList.Add(new DynProperty("Grid visible",GridVisible, DynProperty.BOOLEAN,"appearance"));
+				propertyList.Add(new DynProperty("Sync with",SyncWith, DynProperty.INTEGER,"hidden"));
+				propertyList.Add(new DynProperty("x0",OriginX, DynProperty.INTEGER,"hidden"));
+				propertyList.Add(new DynProperty("y0",OriginY, DynProperty.INTEGER,"hidden"));
+				propertyList.Add(new DynProperty("height",Height, DynProperty.INTEGER,"hidden"));
+				propertyList.Add(new DynProperty("width",Width, DynProperty.INTEGER,"hidden"));
+				propertyList.Add(new DynProperty("name",Name, DynProperty.STRING,"hidden"));
+				propertyList.Add(new DynProperty("showLastPoint",ShowLastPoint, DynProperty.BOOLEAN,"hidden"));
+				propertyList.Add(new DynProperty("im",VisibleIndex, DynProperty.INTEGER,"hidden"));
+				propertyList.Add(new DynProperty("i1",LastBar, DynProperty.INTEGER,"hidden"));
+				propertyList.Add(new DynProperty("autoYScale", AutoYScale, DynProperty.BOOLEAN, "hidden"));
+				propertyList.Add(new DynProperty("minFloatY", MinY, DynProperty.DOUBLE, "hidden"));
+				propertyList.Add(new DynProperty("maxFloatY", MaxY, DynProperty.DOUBLE, "hidden"));
+				propertyList.Add(new DynProperty("stickI1toEnd", StickToEnd, DynProperty.BOOLEAN, "hidden"));
 				return propertyList;
 			}
 		}

@@ -536,23 +536,23 @@ namespace com.bravoro.zendetro.chart
                 // A new list is built on every read, so the getter has side effects on
                 // PropertyList.
                 PropertyList = new ArrayList();
-                PropertyList.Add(new DynProperty(Resources.getResource("Panel Name"), this.Name, 3, "appearance"));
-                PropertyList.Add(new DynProperty("instrument", GetInstrumentName(), 3, "hidden"));
-                PropertyList.Add(new DynProperty("Amount", GetAmount(), 0, "hidden"));
-                PropertyList.Add(new DynProperty("show_volume", ShowVolume, 4, "hidden"));
-                PropertyList.Add(new DynProperty("bars_to_right", BarsToRight, 0, "hidden"));
-                PropertyList.Add(new DynProperty("show_set_zero", GetShowSetZero(), 4, "hidden"));
-                PropertyList.Add(new DynProperty("chart.view.font", SmallFont, 26, "hidden"));
-                PropertyList.Add(new DynProperty("show_cross", ShowCross, 4, "hidden"));
+                PropertyList.Add(new DynProperty(Resources.getResource("Panel Name"), this.Name, DynProperty.STRING, "appearance"));
+                PropertyList.Add(new DynProperty("instrument", GetInstrumentName(), DynProperty.STRING, "hidden"));
+                PropertyList.Add(new DynProperty("Amount", GetAmount(), DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("show_volume", ShowVolume, DynProperty.BOOLEAN, "hidden"));
+                PropertyList.Add(new DynProperty("bars_to_right", BarsToRight, DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("show_set_zero", GetShowSetZero(), DynProperty.BOOLEAN, "hidden"));
+                PropertyList.Add(new DynProperty("chart.view.font", SmallFont, DynProperty.FONT, "hidden"));
+                PropertyList.Add(new DynProperty("show_cross", ShowCross, DynProperty.BOOLEAN, "hidden"));
                 // The short keys i1, im, tic_type, gr_type and relative must match the names
                 // callBack reads back.
-                PropertyList.Add(new DynProperty("i1", GetInterval(), 0, "hidden"));
-                PropertyList.Add(new DynProperty("im", GetIntervalMode(), 0, "hidden"));
-                PropertyList.Add(new DynProperty("tic_type", GetTicType(), 0, "hidden"));
-                PropertyList.Add(new DynProperty("gr_type", GetChartType(), 0, "hidden"));
-                PropertyList.Add(new DynProperty("relative", (int)GraphType, 0, "hidden"));
-                PropertyList.Add(new DynProperty("relativeCalcType", (int)RelativeCalcType, 0, "hidden"));
-                PropertyList.Add(new DynProperty("relativeValue", RelativeValue, 1, "hidden"));
+                PropertyList.Add(new DynProperty("i1", GetInterval(), DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("im", GetIntervalMode(), DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("tic_type", GetTicType(), DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("gr_type", GetChartType(), DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("relative", (int)GraphType, DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("relativeCalcType", (int)RelativeCalcType, DynProperty.INTEGER, "hidden"));
+                PropertyList.Add(new DynProperty("relativeValue", RelativeValue, DynProperty.DOUBLE, "hidden"));
                 PropertyList.AddRange(PropertyProviderMain.Properties);
                 if (SettingsSource != null)
                 {

@@ -67,7 +67,7 @@ namespace com.bravoro.zendetro.chart
                     // The true argument asks for position IDs instead of pending order IDs.
                     pos = alert.OnGetOrdersID(true);
                 }
-                DynProperty prop = new DynProperty("orderID", orderID, 27, "appearance", pos);
+                DynProperty prop = new DynProperty("orderID", orderID, DynProperty.COMBOBOX, "appearance", pos);
                 prop.PropertyComment = "Position Number";
                 a.Add(prop);
                 return a;

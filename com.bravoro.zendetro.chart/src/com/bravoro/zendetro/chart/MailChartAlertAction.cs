@@ -90,15 +90,15 @@ namespace com.bravoro.zendetro.chart
 
                 // The text, subject and address are stored as fields of type 3, with the same keys
                 // that callBack reads back.
-                prop = new DynProperty("text", text, 3, "appearance");
+                prop = new DynProperty("text", text, DynProperty.STRING, "appearance");
                 prop.PropertyComment = "Text";
                 a.Add(prop);
 
-                prop = new DynProperty("subject", subj, 3, "appearance");
+                prop = new DynProperty("subject", subj, DynProperty.STRING, "appearance");
                 prop.PropertyComment = "Subject";
                 a.Add(prop);
 
-                prop = new DynProperty("email", emailto, 3, "appearance");
+                prop = new DynProperty("email", emailto, DynProperty.STRING, "appearance");
                 prop.PropertyComment = "Email address";
                 a.Add(prop);
                 return a;

@@ -31,7 +31,7 @@ namespace com.bravoro.zendetro.chart {
 			get {
 				ArrayList lst = base.Properties;
 
-				DynProperty p = new DynProperty("message", message, 3,"appearance");
+				DynProperty p = new DynProperty("message", message, DynProperty.STRING,"appearance");
 				p.PropertyComment = "Message";
 				lst.Add(p);
 

@@ -102,7 +102,7 @@ namespace com.bravoro.zendetro.chart
                 DynProperty prop = new DynProperty(
                     "orderProps",
                     orderParams,
-                    63,
+                    DynProperty.ORDER_PROPS,
                     "appearance");
                 prop.PropertyComment = "Order properties";
                 a.Add(prop);

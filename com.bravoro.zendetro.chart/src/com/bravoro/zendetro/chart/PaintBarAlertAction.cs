@@ -58,7 +58,7 @@ namespace com.bravoro.zendetro.chart
                 ArrayList a = base.Properties;
                 // The colour is stored as a packed ARGB integer so it round-trips through callBack
                 // and XML.
-                DynProperty prop = new DynProperty("color", color.ToArgb(), 2, "appearance");
+                DynProperty prop = new DynProperty("color", color.ToArgb(), DynProperty.COLOR, "appearance");
                 prop.PropertyComment = "Color";
                 a.Add(prop);
                 return a;

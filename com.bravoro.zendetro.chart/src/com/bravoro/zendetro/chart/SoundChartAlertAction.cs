@@ -41,7 +41,7 @@ namespace com.bravoro.zendetro.chart {
 			get {
 				ArrayList lst = base.Properties;
 				
-				DynProperty p = new DynProperty("path", soundPath, 17,"appearance");
+				DynProperty p = new DynProperty("path", soundPath, DynProperty.FILENAME,"appearance");
 				p.PropertyComment = "Path to file";
 				lst.Add(p);
 				
