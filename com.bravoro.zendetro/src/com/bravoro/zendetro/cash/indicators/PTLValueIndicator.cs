@@ -122,7 +122,7 @@ namespace com.bravoro.zendetro.cash.indicators
                 ArrayList arr = new ArrayList();
 
                 // Same key as read back in callBack, trailing space included.
-                DynProperty linesSegments = new DynProperty("Value ", value, 1, "appearance");
+                DynProperty linesSegments = new DynProperty("Value ", value, DynProperty.DOUBLE, "appearance");
                 arr.Add(linesSegments);
 
                 return arr;
