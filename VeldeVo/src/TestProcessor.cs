@@ -326,7 +326,7 @@ namespace VeldeVo
             parameters["IsNewBar"] = IsNewBar;
             // Exposes the schema choice with shemaTypes as the allowed values; SetParameters reads
             // the chosen text back from the same key.
-            parameters["Modelling shema"] = new DynProperty("Modelling shema", m_SchemaType, 27, "appearance",
+            parameters["Modelling shema"] = new DynProperty("Modelling shema", m_SchemaType, DynProperty.COMBOBOX, "appearance",
                                                             shemaTypes);
             return parameters;
         }

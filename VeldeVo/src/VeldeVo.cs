@@ -414,7 +414,7 @@ namespace VeldeVo
                 }
             }
 
-            results["instruments"] = new DynProperty("Instrument settings", temp, 52, "Instrument settings");
+            results["instruments"] = new DynProperty("Instrument settings", temp, DynProperty.HASHTABLE, "Instrument settings");
             return results;
         }
 

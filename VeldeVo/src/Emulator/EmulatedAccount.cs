@@ -70,27 +70,27 @@ namespace VeldeVo.Emulator.Accounts
 			{
 				System.Collections.ArrayList myList=new System.Collections.ArrayList();
 
-				DynProperty dp = new DynProperty(propertyNames[0], this.balance, 1, "appearance");
+				DynProperty dp = new DynProperty(propertyNames[0], this.balance, DynProperty.DOUBLE, "appearance");
 				dp.Increment = 1;
 				dp.DecimalPlaces = 2;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[2], this.commission, 1, "appearance");
+				dp = new DynProperty(propertyNames[2], this.commission, DynProperty.DOUBLE, "appearance");
 				dp.SortIndex=4;
 				dp.Increment = 1;
 				dp.DecimalPlaces = 2;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[3], !this.commissionByLot, 60, "appearance", new object[] {"Lot", "Deal"});
+				dp = new DynProperty(propertyNames[3], !this.commissionByLot, DynProperty.RADIO_BUTTON, "appearance", new object[] {"Lot", "Deal"});
 				dp.SortIndex=3;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[4], this.maxLossLevel, 0, "appearance");
+				dp = new DynProperty(propertyNames[4], this.maxLossLevel, DynProperty.INTEGER, "appearance");
 				dp.Minimal = 0;
 				dp.Maximal = 100;
 				myList.Add(dp);
 
-				myList.Add(new DynProperty("password", this.password, 3, "hidden"));
+				myList.Add(new DynProperty("password", this.password, DynProperty.STRING, "hidden"));
 
 				return myList;
 			}
@@ -101,22 +101,22 @@ namespace VeldeVo.Emulator.Accounts
 			{
 				System.Collections.ArrayList myList=new System.Collections.ArrayList();
 
-				DynProperty dp = new DynProperty(propertyNames[0], 10000.0d, 1, "appearance");
+				DynProperty dp = new DynProperty(propertyNames[0], 10000.0d, DynProperty.DOUBLE, "appearance");
 				dp.Increment = 1;
 				dp.DecimalPlaces = 2;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[2], 1.25d, 1, "appearance");
+				dp = new DynProperty(propertyNames[2], 1.25d, DynProperty.DOUBLE, "appearance");
 				dp.SortIndex=4;
 				dp.Increment = 1;
 				dp.DecimalPlaces = 2;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[3], false, 60, "appearance", new object[] {"Lot", "Deal"});
+				dp = new DynProperty(propertyNames[3], false, DynProperty.RADIO_BUTTON, "appearance", new object[] {"Lot", "Deal"});
 				dp.SortIndex=3;
 				myList.Add(dp);
 
-				dp = new DynProperty(propertyNames[4], 3, 0, "appearance");
+				dp = new DynProperty(propertyNames[4], 3, DynProperty.INTEGER, "appearance");
 				dp.Minimal = 0;
 				dp.Maximal = 100;
 				myList.Add(dp);

@@ -642,7 +642,7 @@ namespace VeldeVo.Emulator
             result["sessionId"] = "0";
             result["pin"] = 0;
             result["role"] = 0;
-            result[FVendorParameters[0]] = new DynProperty(FVendorParameters[0], FHistoryDir, 170, "History");
+            result[FVendorParameters[0]] = new DynProperty(FVendorParameters[0], FHistoryDir, DynProperty.FOLDERNAME, "History");
             return result;
         }
 

@@ -2188,15 +2188,15 @@ namespace VeldeVo.Emulator
             get
             {
                 ArrayList arrayList = new ArrayList();
-                arrayList.Add(new DynProperty(this.usersCategory, OnUserReload(), 52, this.usersCategory));
-                arrayList.Add(new DynProperty("closedPositions", Object2XML(closedPositions), 3, "hidden"));
-                arrayList.Add(new DynProperty("deletedOrders", Object2XML(deletedOrders), 3, "hidden"));
-                arrayList.Add(new DynProperty("orders", Object2XML(orders), 3, "hidden"));
-                arrayList.Add(new DynProperty("position", Object2XML(positions), 3, "hidden"));
-                arrayList.Add(new DynProperty("orderCounter", Object2XML(orderCounter), 3, "hidden"));
-                arrayList.Add(new DynProperty("statisticCollection", Object2XML(statistic.ReportHistory), 3, "hidden"));
-                arrayList.Add(new DynProperty("balanceReport", Object2XML(balance.ReportHistory), 3, "hidden"));
-                arrayList.Add(new DynProperty("formalDialogsReport", Object2XML(formal.ReportHistory), 3, "hidden"));
+                arrayList.Add(new DynProperty(this.usersCategory, OnUserReload(), DynProperty.HASHTABLE, this.usersCategory));
+                arrayList.Add(new DynProperty("closedPositions", Object2XML(closedPositions), DynProperty.STRING, "hidden"));
+                arrayList.Add(new DynProperty("deletedOrders", Object2XML(deletedOrders), DynProperty.STRING, "hidden"));
+                arrayList.Add(new DynProperty("orders", Object2XML(orders), DynProperty.STRING, "hidden"));
+                arrayList.Add(new DynProperty("position", Object2XML(positions), DynProperty.STRING, "hidden"));
+                arrayList.Add(new DynProperty("orderCounter", Object2XML(orderCounter), DynProperty.STRING, "hidden"));
+                arrayList.Add(new DynProperty("statisticCollection", Object2XML(statistic.ReportHistory), DynProperty.STRING, "hidden"));
+                arrayList.Add(new DynProperty("balanceReport", Object2XML(balance.ReportHistory), DynProperty.STRING, "hidden"));
+                arrayList.Add(new DynProperty("formalDialogsReport", Object2XML(formal.ReportHistory), DynProperty.STRING, "hidden"));
                 return arrayList;
             }
         }
