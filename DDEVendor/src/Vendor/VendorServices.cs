@@ -97,7 +97,7 @@ namespace Vendor
                 
                 Init["__INIT__"] = DynProps;
 
-                Hash["instruments"] = new com.bravoro.zendetro.util.DynProperty( "Instrument settings", Init, 52, "Instrument settings" );
+                Hash["instruments"] = new com.bravoro.zendetro.util.DynProperty( "Instrument settings", Init, com.bravoro.zendetro.util.DynProperty.HASHTABLE, "Instrument settings" );
             }
 
 			return Hash;

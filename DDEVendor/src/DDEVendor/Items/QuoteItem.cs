@@ -40,9 +40,9 @@ namespace DDEVendor.Items
       get
       {
         System.Collections.ArrayList result = new System.Collections.ArrayList();
-        result.Add(new DynProperty("Server", "EXCEL", 3, "General"));
-        result.Add(new DynProperty("Bid Cell", "[Workbook1.xls]Sheet1 R3C3", 61, "General"));
-        result.Add(new DynProperty("Ask Cell", "[Workbook1.xls]Sheet1 R3C4", 61, "General"));
+        result.Add(new DynProperty("Server", "EXCEL", DynProperty.STRING, "General"));
+        result.Add(new DynProperty("Bid Cell", "[Workbook1.xls]Sheet1 R3C3", DynProperty.EXCEL_CELL, "General"));
+        result.Add(new DynProperty("Ask Cell", "[Workbook1.xls]Sheet1 R3C4", DynProperty.EXCEL_CELL, "General"));
         return result;
       }
     }
