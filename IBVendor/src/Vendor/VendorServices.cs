@@ -54,7 +54,7 @@ namespace Vendor
                     // Default workstation endpoint; the terminal may let the user edit this entry.
                     result["address"] = "localhost:7496";
                     // Client Id starts at 0 and is limited to 0 through Int32.MaxValue.
-                    DynProperty ibClientId = new DynProperty("Client Id", 0, 0, "General");
+                    DynProperty ibClientId = new DynProperty("Client Id", 0, DynProperty.INTEGER, "General");
                     ibClientId.Minimal = 0;
                     ibClientId.Maximal = Int32.MaxValue;
                     ibClientId.SortIndex = 0;
