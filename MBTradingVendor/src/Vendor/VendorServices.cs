@@ -38,8 +38,8 @@ namespace Vendor
 
                     //These properties are not queried from individual vendors
                     //but simply from all vendors.
-                    ht["memId"] = new DynProperty("Member id", 425, 0, "General");
-                    ht["hostVersion"] = new DynProperty("Host version", "0", 3, "General");
+                    ht["memId"] = new DynProperty("Member id", 425, DynProperty.INTEGER, "General");
+                    ht["hostVersion"] = new DynProperty("Host version", "0", DynProperty.STRING, "General");
                     break;
                 case "MIROLIA SDK":
                     ht["user"] = "";
@@ -47,19 +47,19 @@ namespace Vendor
 
                     //These properties are not queried from individual vendors
                     //but simply from all vendors.
-                    ht["memId"] = new DynProperty("Member id", 425, 0, "General");
-                    ht["hostVersion"] = new DynProperty("Host version", "0", 3, "General");
+                    ht["memId"] = new DynProperty("Member id", 425, DynProperty.INTEGER, "General");
+                    ht["hostVersion"] = new DynProperty("Host version", "0", DynProperty.STRING, "General");
 
                     break;
                 case "MIROLIA II":
                     ht["user"] = "";
                     ht["password"] = "";
                     // Only the "MIROLIA II" quote login carries a password hash setting.
-                    ht["encryptPass"] = new DynProperty("Password hash", "MIROLIA_HASH", 3, "General");
+                    ht["encryptPass"] = new DynProperty("Password hash", "MIROLIA_HASH", DynProperty.STRING, "General");
                     //These properties are not queried from individual vendors
                     //but simply from all vendors.
-                    ht["memId"] = new DynProperty("Member id", 425, 0, "General");
-                    ht["hostVersion"] = new DynProperty("Host version", "0", 3, "General");
+                    ht["memId"] = new DynProperty("Member id", 425, DynProperty.INTEGER, "General");
+                    ht["hostVersion"] = new DynProperty("Host version", "0", DynProperty.STRING, "General");
                     break;
              }
 
@@ -85,11 +85,11 @@ namespace Vendor
 
                     //These properties are not queried from individual vendors
                     //but simply from all vendors.
-                    ht["memId"] = new DynProperty("Member id", 425, 0, "General");
-                    ht["hostVersion"] = new DynProperty("Host version", "0", 3, "General");
-                    ht["historyAddress"] = new DynProperty("History address", "203.0.113.20:1776", 3, "General");
-                    ht["historyLogin"] = new DynProperty("History login", "", 3, "General");
-                    ht["historyPassword"] = new DynProperty("History password", "", 50, "General");
+                    ht["memId"] = new DynProperty("Member id", 425, DynProperty.INTEGER, "General");
+                    ht["hostVersion"] = new DynProperty("Host version", "0", DynProperty.STRING, "General");
+                    ht["historyAddress"] = new DynProperty("History address", "203.0.113.20:1776", DynProperty.STRING, "General");
+                    ht["historyLogin"] = new DynProperty("History login", "", DynProperty.STRING, "General");
+                    ht["historyPassword"] = new DynProperty("History password", "", DynProperty.PASSWORD, "General");
                     break;
                 case "MIROLIA II":
                     ht["user"] = "";
@@ -97,17 +97,17 @@ namespace Vendor
                     
                     //These properties are not queried from individual vendors
                     //but simply from all vendors.
-                    ht["memId"] = new DynProperty("Member id", 425, 0, "General");
-                    ht["hostVersion"] = new DynProperty("Host version", "0", 3, "General");
+                    ht["memId"] = new DynProperty("Member id", 425, DynProperty.INTEGER, "General");
+                    ht["hostVersion"] = new DynProperty("Host version", "0", DynProperty.STRING, "General");
                     // The "MIROLIA II" order login also collects the quote and history
                     // credentials, because a single object serves all three streams.
-                    ht["quoteAddress"]=new DynProperty("Quote address","203.0.113.10:5030", 3, "General");
-                    ht["quoteLogin"] = new DynProperty("Quote login", "", 3, "General");
-                    ht["quotePassword"] = new DynProperty("Quote password", "", 50, "General");
-                    ht["quoteEncryptPass"] = new DynProperty("Quote password hash", "MIROLIA_HASH", 3, "General");
-                    ht["historyAddress"] = new DynProperty("History address", "203.0.113.20:1776", 3, "General");
-                    ht["historyLogin"] = new DynProperty("History login", "", 3, "General");
-                    ht["historyPassword"] = new DynProperty("History password", "", 50, "General");
+                    ht["quoteAddress"]=new DynProperty("Quote address","203.0.113.10:5030", DynProperty.STRING, "General");
+                    ht["quoteLogin"] = new DynProperty("Quote login", "", DynProperty.STRING, "General");
+                    ht["quotePassword"] = new DynProperty("Quote password", "", DynProperty.PASSWORD, "General");
+                    ht["quoteEncryptPass"] = new DynProperty("Quote password hash", "MIROLIA_HASH", DynProperty.STRING, "General");
+                    ht["historyAddress"] = new DynProperty("History address", "203.0.113.20:1776", DynProperty.STRING, "General");
+                    ht["historyLogin"] = new DynProperty("History login", "", DynProperty.STRING, "General");
+                    ht["historyPassword"] = new DynProperty("History password", "", DynProperty.PASSWORD, "General");
                     break;
             }
             return ht;
