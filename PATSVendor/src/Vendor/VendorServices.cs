@@ -37,15 +37,15 @@ namespace Vendor
             // table must handle both kinds.
             DynProperty dp;
 
-            dp=new DynProperty("Host", "203.0.113.85:3000", 3, "General");
+            dp=new DynProperty("Host", "203.0.113.85:3000", DynProperty.STRING, "General");
             p["Host"]=dp;
-            dp=new DynProperty("Price", "203.0.113.89:2000", 3, "General");
+            dp=new DynProperty("Price", "203.0.113.89:2000", DynProperty.STRING, "General");
             p["Price"]=dp;
-            dp=new DynProperty("Download trade data", true, 4, "General");
+            dp=new DynProperty("Download trade data", true, DynProperty.BOOLEAN, "General");
             // The key "Reset" differs from the label "Download trade data"; code looks up the key,
             // the user sees the label.
             p["Reset"]=dp;
-            dp=new DynProperty("Test mode", true, 4, "General");
+            dp=new DynProperty("Test mode", true, DynProperty.BOOLEAN, "General");
             p["TestMode"]=dp;
         
             return p;
