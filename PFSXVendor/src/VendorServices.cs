@@ -14,7 +14,7 @@ namespace Vendor {
 			hash["user"] = "";
 			hash["password"] = "";
 			hash["useSSL"] = false;
-			hash["hashed"] = new DynProperty("Hash password", "", 3, "hidden");
+			hash["hashed"] = new DynProperty("Hash password", "", DynProperty.STRING, "hidden");
 			
 			return hash;
 		}
@@ -27,7 +27,7 @@ namespace Vendor {
 			// Only the order connection carries the singleMode setting, which defaults to true.
 			hash["singleMode"] = true;
 			hash["useSSL"] = false;
-			hash["hashed"] = new DynProperty("Hash password", "", 3, "hidden");
+			hash["hashed"] = new DynProperty("Hash password", "", DynProperty.STRING, "hidden");
 			return hash;
 		}
 		
@@ -37,7 +37,7 @@ namespace Vendor {
 			hash["user"] = "";
 			hash["password"] = "";
 			hash["useSSL"] = false;
-			hash["hashed"] = new DynProperty("Hash password", "", 3, "hidden");
+			hash["hashed"] = new DynProperty("Hash password", "", DynProperty.STRING, "hidden");
 			return hash;
 		}
 		
