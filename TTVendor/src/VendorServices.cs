@@ -33,30 +33,30 @@ namespace Vendor
 			result["user"]="demo_user";
 			result["password"]="<password>";
 
-			var prop=new DynProperty("TargetCompId Orders Session","PSORDER",3,"General");
+			var prop=new DynProperty("TargetCompId Orders Session","PSORDER",DynProperty.STRING,"General");
 			result["OrderTargetCompId"]=prop;
 	    
 
-			prop=new DynProperty("TargetCompId Price Session","PSPRICE",3,"General");
+			prop=new DynProperty("TargetCompId Price Session","PSPRICE",DynProperty.STRING,"General");
 			result["PriceTargetCompId"]=prop;
 
 
-			prop=new DynProperty("Orders Session Address","203.0.113.60:10603",3,"General");
+			prop=new DynProperty("Orders Session Address","203.0.113.60:10603",DynProperty.STRING,"General");
 			result["Orders"]=prop;
 
 
-			prop=new DynProperty("Price Session Address","203.0.113.60:10604",3,"General");
+			prop=new DynProperty("Price Session Address","203.0.113.60:10604",DynProperty.STRING,"General");
 			result["Price"]=prop;
 
 		    // Variants lists the only values offered and EnableEditVariant=false blocks typing
 		    // others, so a new accepted value must be added to this array.
-		    prop = new DynProperty("Rule80A", "A", 27, "General");
+		    prop = new DynProperty("Rule80A", "A", DynProperty.COMBOBOX, "General");
 		    prop.Variants = new string[] {"A", "W", "E", "P", "0"};
 		    prop.EnableEditVariant = false;
 		    prop.IsEditable = true;
 		    result["Rule80A"] = prop;															
 
-		    prop = new DynProperty("CustomerOrFirm", "0", 27, "General");
+		    prop = new DynProperty("CustomerOrFirm", "0", DynProperty.COMBOBOX, "General");
 		    prop.Variants = new string[] { "0", "1", "2" };
 		    prop.EnableEditVariant = false;
 		    prop.IsEditable = true;
