@@ -24,7 +24,7 @@ namespace Vendor
         {
             Hashtable parameters = new Hashtable();
 
-            DynProperty delay = new DynProperty("Quotes Delay (in sec)", 30,  0, "General");
+            DynProperty delay = new DynProperty("Quotes Delay (in sec)", 30,  DynProperty.INTEGER, "General");
             delay.DecimalPlaces = 1;
             delay.Increment = 1.0;
             delay.Minimal = 1.0;
