@@ -1127,7 +1127,7 @@ namespace com.bravoro.zendetro.gui
 			this.menuWindows_restore.Name = "menuWindows_restore";
 			this.menuWindows_restore.Size = new System.Drawing.Size(224, 22);
 			this.menuWindows_restore.Text = "mainMenu.windows_restore";
-			this.menuWindows_restore.Click += new System.EventHandler(this.OnRestoreWindowsClick);
+			this.menuWindows_restore.Click += new System.EventHandler(this.OnRestoreWindowsClick2);
 			//
 			// menuWindows_cascade
 			//
@@ -1136,7 +1136,7 @@ namespace com.bravoro.zendetro.gui
 			this.menuWindows_cascade.Name = "menuWindows_cascade";
 			this.menuWindows_cascade.Size = new System.Drawing.Size(224, 22);
 			this.menuWindows_cascade.Text = "mainMenu.windows_cascade";
-			this.menuWindows_cascade.Click += new System.EventHandler(this.OnCascadeWindowsClick);
+			this.menuWindows_cascade.Click += new System.EventHandler(this.OnCascadeWindowsClick2);
 			//
 			// menuWindows_tilehor
 			//
@@ -1145,7 +1145,7 @@ namespace com.bravoro.zendetro.gui
 			this.menuWindows_tilehor.Name = "menuWindows_tilehor";
 			this.menuWindows_tilehor.Size = new System.Drawing.Size(224, 22);
 			this.menuWindows_tilehor.Text = "mainMenu.windows_tilehor";
-			this.menuWindows_tilehor.Click += new System.EventHandler(this.OnTileWindowsHorizontalClick);
+			this.menuWindows_tilehor.Click += new System.EventHandler(this.OnTileWindowsHorizontalClick2);
 			//
 			// menuWindows_tilevert
 			//
@@ -1154,7 +1154,7 @@ namespace com.bravoro.zendetro.gui
 			this.menuWindows_tilevert.Name = "menuWindows_tilevert";
 			this.menuWindows_tilevert.Size = new System.Drawing.Size(224, 22);
 			this.menuWindows_tilevert.Text = "mainMenu.windows_tilevert";
-			this.menuWindows_tilevert.Click += new System.EventHandler(this.OnTileWindowsVerticalClick);
+			this.menuWindows_tilevert.Click += new System.EventHandler(this.OnTileWindowsVerticalClick2);
 			//
 			// menuWindows_closeall
 			//
