@@ -107,13 +107,11 @@ namespace com.bravoro.zendetro.controls.panels
 		}
 
         /// <summary>
-        /// The account's margin level, or 100 when it is 0 or the levels are shown as balance.
+        /// The account's margin level (its getter reads a stored 0 as 100), or 100 when the levels are shown as balance.
         /// </summary>
         private static float MarginLevelShown(Account account)
         {
             float marginLevel = account.MarginLevel;
-            if (marginLevel == 0)
-                marginLevel = 100;
             if (Utils.showLevelsAsBalance)
             {
                 marginLevel = 100;
@@ -239,7 +237,6 @@ namespace com.bravoro.zendetro.controls.panels
             string accountNumber = this.Account.AcctNumber;
             string routeName = this.Route;
 
-            float marginLevel = MarginLevelShown(this.Account);
             // The ask-side column uses the 10000 argument and the bid-side column uses 10001. Keep
             // each pair matched with its A/B label.
             float initAskF = (float)Account.DataCache.getTotalMargin(Account, true, Symbol.Name, (float)lots, Const.VALUE_BUY, Utils.showFullMarginInOE);
