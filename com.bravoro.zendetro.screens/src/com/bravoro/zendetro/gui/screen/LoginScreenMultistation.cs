@@ -752,16 +752,13 @@ namespace com.bravoro.zendetro.gui.screen
                 if (connThreads.ContainsKey(connection))
                 {
                     thread = (Thread)connThreads[connection];
+                    connThreads.Remove(connection);
                 }
             }
             if (thread != null)
             {
                 thread.Abort();
                 thread = null;
-                lock (connThreads)
-                {
-                    connThreads.Remove(connection);
-                }
             }
             refreshState();
         }
