@@ -104,13 +104,7 @@ namespace com.bravoro.zendetro.chart.screen
             // When the caller has no column order yet, the default one is used; it is set in the
             // constructor, before the dialog is shown.
             if(settings.Columns==null||settings.Columns.Count==0){
-            settings.Columns=new List<PriceBarField>();
-            settings.Columns.Add(PriceBarField.Date);
-            settings.Columns.Add(PriceBarField.Open);
-            settings.Columns.Add(PriceBarField.Close);
-            settings.Columns.Add(PriceBarField.Low);
-            settings.Columns.Add(PriceBarField.High);
-            settings.Columns.Add(PriceBarField.Volume);
+            settings.Columns=new ExportSettings().Columns;
             }
 
             // These calls come last, after settings, the two maps, the labels' Tags and the
