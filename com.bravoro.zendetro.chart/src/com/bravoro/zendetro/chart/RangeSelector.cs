@@ -93,7 +93,7 @@ namespace com.bravoro.zendetro.chart
                 // The visible window is read from the first view state on every paint, so the
                 // highlight follows the chart rather than the Selection fields.
                 int lastVisible = ((ChartGrid)chart.ViewStates[0]).GetLastBar();
-                int firstVisible = ((ChartGrid)chart.ViewStates[0]).GetLastBar() - ((ChartGrid)chart.ViewStates[0]).GetVisibleBars();
+                int firstVisible = lastVisible - ((ChartGrid)chart.ViewStates[0]).GetVisibleBars();
                 // Clamped so that a window wider than the data still starts the highlight at the
                 // first point.
                 if (firstVisible < 0)
