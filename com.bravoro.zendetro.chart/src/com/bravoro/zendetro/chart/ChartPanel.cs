@@ -748,15 +748,15 @@ namespace com.bravoro.zendetro.chart
             // Inverse of UpdateScrollBar: the scroll value is the first visible bar, so last =
             // value + visible - 1.
             grid.SetLastBar(Scroller.Value + grid.GetVisibleBars() - 1);
-            if (grid.GetLastBar() > GetMarketData()[0].Length - 1)
-            {
-                grid.SetLastBar(GetMarketData()[0].Length - 1);
-            }
             // The last bar is never less than the visible count minus one (nor past the data end),
             // so the window cannot start before bar 0.
             if (grid.GetLastBar() < grid.GetVisibleBars() - 1)
             {
-                grid.SetLastBar(Math.Min(grid.GetVisibleBars() - 1, GetMarketData()[0].Length - 1));
+                grid.SetLastBar(grid.GetVisibleBars() - 1);
+            }
+            if (grid.GetLastBar() > GetMarketData()[0].Length - 1)
+            {
+                grid.SetLastBar(GetMarketData()[0].Length - 1);
             }
             // StickToEnd is set only when the window reaches the newest bar, so new data keeps
             // scrolling into view.
