@@ -354,8 +354,7 @@ namespace VeldeVo.PT2
         {
             RequestState req = ( RequestState ) state;
             CallOnMsgSndRcv( MessageType.Request );
-            DialogHolder holder = DialogHolder;
-            req.result__ = holder != null ? SendRequest( holder, req.query_, holder.TimeOut) : null;
+            req.result__ = SendXmlMessage( req.query_ );
             CallOnMsgSndRcv( MessageType.Response );
             //call callback function
             if ( req.callback_ != null )
