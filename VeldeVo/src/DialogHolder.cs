@@ -524,7 +524,6 @@ namespace VeldeVo
                     {
                     }
                 }
-                resultStream.Close();
             }
 
             failReason = "connect.connection.login.error";
