@@ -31,7 +31,7 @@ internal struct TableGroup
     internal TableInfo[] SixthRow;
     /// <summary>
     /// The 44-byte prefix is Reference 16, Ordinal 4, Alias 12 and Group 12. It is padded to 48, so
-    /// that the 60 entries of TableInfo.Size() (32) are aligned to 8: 48 + 60 × 32 = 1968 bytes.
+    /// that the 60 TableInfo entries (12 text bytes, 8 value bytes, 4 padding, 8 Timestamp = 32) are aligned to 8: 48 + 60 × 32 = 1968 bytes.
     /// </summary>
     internal static int Size()
     {
