@@ -181,14 +181,10 @@ internal class IQFNetStream : NetworkStream {
 		for(int i = 0; i < bStream.Length; i++) {
 			char c = bStream[i];
 			if(c == '\n') {
-				if(msg.Length > 0) {
-					// plus new line symbol
-					base.CutData(msg.Length + 1);
-					if(processor != null) {
-						processor.Push(msg);
-					}
-				} else {
-					base.CutData(1);
+				// plus new line symbol
+				base.CutData(msg.Length + 1);
+				if(msg.Length > 0 && processor != null) {
+					processor.Push(msg);
 				}
 				msg = new StringBuilder(bStream.Length);
 			} else {
