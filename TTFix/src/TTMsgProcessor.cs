@@ -1832,39 +1832,29 @@ namespace TTVendor
                 // that were never subscribed are ignored.
                 string type = msg.getString(167);
                 string key = GetKey(symbol, type);
-                bool known;
-                lock (FSubscrItem)
+                if (FSubscrItem.ContainsKey(key))
                 {
-                    known = FSubscrItem.ContainsKey(key);
-                    if (known)
-                        FSubscrItem[key].newMessage(secDef, FITSContainer);
-                }
-                if (known)
+                    FSubscrItem[key].newMessage(secDef, FITSContainer);
                     UpdatePositionMessages(secDef);
+                }
             }
             else if (msg is QuickFix42.MarketDataIncrementalRefresh) // 35=X
             {
                 Instrument ins = new Instrument((QuickFix42.MarketDataIncrementalRefresh)msg);
                 string key = GetKey(ins.Name, ins.SecType);
-                lock (FSubscrItem)
-                {
-                    if (FSubscrItem.ContainsKey(key))
-                        FSubscrItem[key].newQuote(msg);
-                }
+                if (FSubscrItem.ContainsKey(key))
+                    FSubscrItem[key].newQuote(msg);
             }
             else if (msg is QuickFix42.MarketDataSnapshotFullRefresh) // 35=W
             {
                 Instrument ins = new Instrument((QuickFix42.MarketDataSnapshotFullRefresh)msg);
                 string key = GetKey(ins.Name, ins.SecType);
-                lock (FSubscrItem)
+                if (FSubscrItem.ContainsKey(key))
                 {
-                    if (FSubscrItem.ContainsKey(key))
-                    {
-                        if (this.Connected)
-                            FSubscrItem[key].newQuote(msg);
-                        else
-                            FSubscrItem[key].newQuote(msg);
-                    }
+                    if (this.Connected)
+                        FSubscrItem[key].newQuote(msg);
+                    else
+                        FSubscrItem[key].newQuote(msg);
                 }
             }
             else if (msg is QuickFix42.MarketDataRequestReject

@@ -853,14 +853,8 @@ namespace Integral
             {                  
                 // Snapshots for symbols without a subscription are dropped.
                 string symbol = msg.getString(Tags.Symbol);             
-                TTVendor.QuoteItem item = null;
-                lock (FSubscrItem)
-                {
-                    if (FSubscrItem.ContainsKey(symbol))
-                        item = FSubscrItem[symbol];
-                }
-                if (item != null)
-                    item.newQuote(msg);          
+                if (FSubscrItem.ContainsKey(symbol))
+                    FSubscrItem[symbol].newQuote(msg);          
             }
             else if (type == "8")//Execution report
             {
