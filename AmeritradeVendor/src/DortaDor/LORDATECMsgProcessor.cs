@@ -1425,9 +1425,12 @@ namespace DortaDor
         {
             get
             {
-                Header[] rezult = new Header[accounts.Count];
-                accounts.Values.CopyTo(rezult, 0);
-                return rezult;
+                lock (accounts)
+                {
+                    Header[] rezult = new Header[accounts.Count];
+                    accounts.Values.CopyTo(rezult, 0);
+                    return rezult;
+                }
             }
         }
 
@@ -1622,12 +1625,7 @@ namespace DortaDor
             {
                 // Each pass re-requests symbols, balances and positions, and the last order status
                 // per account. The results come back through the registered callbacks.
-                Header[] states;
-                lock (accounts)
-                {
-                    states = AccountStates;
-                }
-                foreach (Header state in states)
+                foreach (Header state in AccountStates)
                 {
                     TAPILibInvoke.RequestSubscribeSymbol(_session, state.AccountId, "");
                     TAPILibInvoke.RequestBalancesAndPositions(_session, state.AccountId);
