@@ -273,6 +273,17 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void CustomPeriodSwitchedFromTicksToHoursStartsAtOneHour()
+        {
+            using (ExcPeriodScr dialog = new ExcPeriodScr(-25, null))
+            {
+                System.Windows.Forms.ComboBox units = (System.Windows.Forms.ComboBox)typeof(ExcPeriodScr).GetField("baseItemsCombobox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                units.SelectedItem = "Hours";
+                Assert.Equal(60, dialog.Period);
+            }
+        }
+
+        [Fact]
         public void OrderActionSavedWithoutItsOptionalPricesIsSavedAgain()
         {
             BaseApplication app;

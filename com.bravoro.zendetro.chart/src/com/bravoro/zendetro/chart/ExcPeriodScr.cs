@@ -302,9 +302,9 @@ namespace com.bravoro.zendetro.chart
 
 				case "Hours":
 					valueNumeric.Minimum = new decimal(1);
+					valueNumeric.Increment = new decimal(0.5);
 					valueNumeric.Value = valueNumeric.Minimum;
 					valueNumeric.Maximum = new decimal(24 * 7);
-					valueNumeric.Increment = new decimal(0.5);
 					valueNumeric.DecimalPlaces = 1;
 					break;
 
