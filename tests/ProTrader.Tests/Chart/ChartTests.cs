@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using com.bravoro.zendetro;
@@ -32,9 +33,12 @@ namespace ProTrader.Tests.Chart
         private class ChartApp : BaseApplication
         {
             public readonly IHistoryStream History = new BarHistory();
+            /// <summary>"symbol period route" of each history request.</summary>
+            public readonly System.Collections.Generic.List<string> Requests = new System.Collections.Generic.List<string>();
 
             protected override void FMultiCache_OnReload(IQuoteListenerController quoteController, string symbol, int period, int itemType, int count, long from, ref ArrayList data, ref bool showLocalTime, ref int serverOffset, ReloadHistoryParams historyParams)
             {
+                lock (Requests) Requests.Add(symbol + " " + period + " " + historyParams.route);
                 data = History.GetHistory(symbol, itemType, period, count, from, historyParams);
                 showLocalTime = false;
                 serverOffset = 0;
@@ -270,6 +274,25 @@ namespace ProTrader.Tests.Chart
             alerts.RestoreRelation();
 
             Assert.Same(indicator, alerts.Alerts[0].ConditionsList[0].Conditions[0].Object1.Object);
+        }
+
+        [Fact]
+        public void EachSeriesIsLoadedFromItsOwnRouteAfterThePeriodChanges()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            System.Collections.Generic.List<string> requests = ((ChartApp)app).Requests;
+            wrapper.Symbol = Symbol + ":R0";
+            wrapper.AddMultiSymbol("GBP/USD:R1", false);
+            wrapper.AddMultiSymbol("USD/JPY:R2", false);
+
+            wrapper.Period = Periods.MIN5;
+            string[] expected = { "EUR/USD 5 R0", "GBP/USD 5 R1", "USD/JPY 5 R2" };
+            for (int i = 0; i < 100 && !Array.TrueForAll(expected, r => { lock (requests) return requests.Contains(r); }); i++)
+                Thread.Sleep(50);
+            lock (requests)
+                Assert.Equal(expected, requests.FindAll(r => r.Contains(" 5 ")).Distinct().OrderBy(r => r));
         }
 
         [Fact]

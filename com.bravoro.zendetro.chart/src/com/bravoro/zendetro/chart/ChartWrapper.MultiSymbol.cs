@@ -357,19 +357,20 @@ namespace com.bravoro.zendetro.chart
             OnMultiSymbolChanged();
         }
         /// <summary>
-        /// The route part of the input is stored in the chartName field and becomes the title of
-        /// the new series, overwriting any earlier value.
+        /// The route part of the input becomes the title of the new series; the main symbol's
+        /// route in chartName is left as it is.
         /// </summary>
         public void AddMultiSymbol(string symbol, bool index)
         {
+            string route;
             if (symbol.Contains(":"))
             {
-                chartName = Utils.ExcludeRoute(symbol);
+                route = Utils.ExcludeRoute(symbol);
                 symbol = symbol.Substring(0, symbol.LastIndexOf(":"));
             }
             else
             {
-                chartName = "";
+                route = "";
             }
 
             // Unlike ApplySymbol, a symbol that is already a comparison is not rejected here.
@@ -383,7 +384,7 @@ namespace com.bravoro.zendetro.chart
                 chart.Period = period;
                 ReloadHistoryParams parameters = new ReloadHistoryParams();
                 parameters.userPin = dataCache.ActiveUser != null ? dataCache.ActiveUser.Pin : "";
-                parameters.route = chartName;
+                parameters.route = route;
                 CashItem cashItem = dataCache.BeginGetDataNew(symbol, period, amount, null, false, false, isBackground, parameters);
                 int subscriptionType = GetBarTypeForSymbol(symbol);
                 dataCache.addListener(symbol, this, subscriptionType);
@@ -392,7 +393,7 @@ namespace com.bravoro.zendetro.chart
                 ChartData chartData = chart.getMultiCashItem(cashItem);
                 if (chartData != null)
                 {
-                    chartData.Title = chartName;
+                    chartData.Title = route;
                     chartData.IsVisible = index;
                     chartData.DoAfterLoad();
                 }
@@ -435,7 +436,7 @@ namespace com.bravoro.zendetro.chart
         }
         /// <summary>
         /// Re-requests every plain comparison series for the current period. Multi-symbol items are
-        /// skipped, and every series uses the route held in chartName.
+        /// skipped, and each series uses its own route, held in its title.
         /// </summary>
         public void UpdateMultiSymbols()
         {
@@ -452,7 +453,7 @@ namespace com.bravoro.zendetro.chart
                     int amount = GetBarsCount();
                     ReloadHistoryParams parameters = new ReloadHistoryParams();
                     parameters.userPin = dataCache.ActiveUser != null ? dataCache.ActiveUser.Pin : "";
-                    parameters.route = chartName;
+                    parameters.route = entry.Value.Title;
                     // The series is marked inactive until its new data arrives.
                     entry.Value.IsActive = false;
                     CashItem cashItem = dataCache.BeginGetDataNew(symbol, period, amount, null, false, false, isBackground, parameters);
