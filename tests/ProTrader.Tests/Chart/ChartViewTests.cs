@@ -111,6 +111,17 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void ScriptReadsThePriceScaleOfTheWindow()
+        {
+            Open();
+            com.bravoro.zendetro.util.IGraphObjectProvider provider = wrapper;
+            Assert.Equal(grid.GetMaxValue(), provider.WindowPriceMax(0));
+            Assert.Equal(grid.GetMinValue(), provider.WindowPriceMin(0));
+            Assert.InRange(provider.WindowPriceMax(0), 1.25, 1.3);
+            Assert.InRange(provider.WindowPriceMin(0), 1.1, 1.249);
+        }
+
+        [Fact]
         public void WheelScrollsWithAJustPlacedToolSelected()
         {
             Open();

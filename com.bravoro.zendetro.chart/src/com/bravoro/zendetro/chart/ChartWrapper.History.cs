@@ -89,12 +89,12 @@ namespace com.bravoro.zendetro.chart {
 
 		double IGraphObjectProvider.WindowPriceMax(int index) {
 			ChartGrid data = (ChartGrid) chart.ViewStates[index];
-			return data.VisibleBars;
+			return data.MaxY;
 		}
 
 		double IGraphObjectProvider.WindowPriceMin(int index) {
 			ChartGrid data = (ChartGrid) chart.ViewStates[index];
-			return data.LastVisibleBar;
+			return data.MinY;
 		}
 
 		void IGraphObjectProvider.WindowRedraw() {
