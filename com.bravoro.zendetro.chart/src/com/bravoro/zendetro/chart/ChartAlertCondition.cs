@@ -149,9 +149,9 @@ namespace com.bravoro.zendetro.chart
 		public bool Check (long time)
 		{
 			// A pending relation, for example one loaded from XML, must be resolved through the
-			// alert first. If the alert supplies an object, this call is skipped and the relation
-			// stays set, so it is resolved again on the next call. If the alert supplies nothing,
-			// the relation is dropped.
+			// alert first. The alert clears the relation's AlertObject once it has supplied the
+			// object; the relation is then dropped and the condition is evaluated. While the object
+			// is still missing, this call is skipped and the relation is resolved again next time.
 			if (Object1.relation != null)
 			{
 				alert.OnNeedObject( Object1.relation );
