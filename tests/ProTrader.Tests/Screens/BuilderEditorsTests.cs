@@ -144,6 +144,40 @@ namespace ProTrader.Tests.Screens
             Assert.EndsWith("</metadata>\nglobal int n = 0;\nfunction void OnQuote() entry\n{\n//  n = n + 1;\n};\n", File.ReadAllText(file).Replace("\r\n", "\n"));
         }
 
+        private class FindOptions : IFindOptions
+        {
+            public bool MatchCase { get { return true; } }
+            public bool WholeWord { get; set; }
+            public bool SearchUp { get { return true; } }
+            public bool SelectionOnly { get { return false; } }
+            public FindPlaces FindPlace { get { return FindPlaces.CurrentDocument; } }
+            public bool Replacing { get { return false; } }
+            public bool FindAll { get; set; }
+        }
+
+        /// <summary>
+        /// Find upward, repeated from the end of the document: every occurrence is found, also one
+        /// that lies right before the last hit, as plain text and as a whole word.
+        /// </summary>
+        [Fact]
+        public void SearchUpFindsEveryOccurrence()
+        {
+            string file = Path.Combine(root, "Find.ptl");
+            File.WriteAllText(file, "abab ab ab\n");
+            Solution solution;
+            Editor editor = (Editor)Call(Open(file, out solution), "GetEditor");
+            foreach (bool wholeWord in new[] { false, true })
+            {
+                FindOptions options = new FindOptions { WholeWord = wholeWord };
+                editor.ResetCurrentSearchIndex(options);
+                List<int> found = new List<int>();
+                for (int position; (position = editor.Search("ab", options, true)) != -1 && found.Count < 5; )
+                    found.Add(position);
+                int at = editor.SourceText.IndexOf("abab ab ab");
+                Assert.Equal(wholeWord ? new[] { at + 8, at + 5 } : new[] { at + 8, at + 5, at + 2, at }, found);
+            }
+        }
+
         /// <summary>
         /// The debugger: a breakpoint set in the editor (New Breakpoint), a build, and a run through
         /// the debugging controller stops at that line with the variables of that point; Run goes on.

@@ -1145,9 +1145,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
 
 			if (result > -1) 
 			{
-				// Searching up moves the index before the match. Searching down moves it past the
-				// end of the match, so the same hit is not found again.
-				if (options.SearchUp) currentSearchIndex = result - what.Length;
+				// Searching up moves the index to the start of the match. Searching down moves it
+				// past the end of the match, so the same hit is not found again.
+				if (options.SearchUp) currentSearchIndex = result;
 				else currentSearchIndex = result + what.Length;
 			}
 
@@ -1205,9 +1205,9 @@ namespace com.bravoro.zendetro.controls.builder.panels
 			}
 			else
 			{
-				// LastIndexOf scans backward from index 'to' across to-from+1 characters, which
-				// covers [from, to].
-				if (options.SearchUp) return all.LastIndexOf(what, to, to - from + 1, options.MatchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
+				// LastIndexOf scans backward from index to-1 across to-from characters, which
+				// covers [from, to), as the whole-word branch does.
+				if (options.SearchUp) return to == 0 ? -1 : all.LastIndexOf(what, to - 1, to - from, options.MatchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
 				return all.IndexOf(what, from, to - from, options.MatchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
 			}
 		}
