@@ -228,6 +228,9 @@ namespace com.bravoro.zendetro.controls.panels
         private Dictionary<string, OptionSeries> recoverSubscribe = new Dictionary<string, OptionSeries>();
         private Dictionary<string, OptionSeries> subscribeCurr = new Dictionary<string, OptionSeries>();
         private Dictionary<string, OptionSeries> subscribeTmp = new Dictionary<string, OptionSeries>();
+        // Guards the two request dictionaries and needCancelSubscribtion between the UI thread
+        // and the timer thread.
+        private readonly object subscribeLock = new object();
 
         private int lineHeight = 180;
         private DateTime dayDateExp = DateTime.Now;
@@ -535,18 +538,21 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 if (account != null && symbol != null && symbol.Length > 0)
                 {
-                    if (!needCancelSubscribtion)
+                    lock (subscribeLock)
                     {
-                        // The key is built from the series saved by the last
-                        // SubscribeDayOptionPrice, so it matches that subscription even if the
-                        // controls have changed since.
-                        subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
-                    }
-                    else
-                    {
-                        subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
+                        if (!needCancelSubscribtion)
+                        {
+                            // The key is built from the series saved by the last
+                            // SubscribeDayOptionPrice, so it matches that subscription even if the
+                            // controls have changed since.
+                            subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
+                        }
+                        else
+                        {
+                            subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
+                        }
                     }
                 }
                 return;
@@ -555,16 +561,19 @@ namespace com.bravoro.zendetro.controls.panels
             {
                 if (account != null && symbol != null && symbol.Length > 0)
                 {
-                    if (!needCancelSubscribtion)
+                    lock (subscribeLock)
                     {
-                        subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
-                    }
-                    else
-                    {
+                        if (!needCancelSubscribtion)
+                        {
+                            subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
+                        }
+                        else
+                        {
 
-                        subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
+                            subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, false);
+                        }
                     }
                 }
             }
@@ -600,15 +609,18 @@ namespace com.bravoro.zendetro.controls.panels
                     dayOptionPrice = betsPanel.StrikePrice;
                     dayDateType = betsPanel.OptCode;
 
-                    if (!needCancelSubscribtion)
+                    lock (subscribeLock)
                     {
-                        subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, true);
-                    }
-                    else
-                    {
-                        subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, true);
+                        if (!needCancelSubscribtion)
+                        {
+                            subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, true);
+                        }
+                        else
+                        {
+                            subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, dayDateExp, (double)dayOptionPrice, dayDateType, true);
+                        }
                     }
                 }
 
@@ -625,15 +637,18 @@ namespace com.bravoro.zendetro.controls.panels
                     // Assumes typeConbobox always has a selection; Reinitialize selects index 0.
                     dayDateType = ((OptionDescriptionItem)typeConbobox.SelectedItem).OptionCode;
 
-                    if (!needCancelSubscribtion)
+                    lock (subscribeLock)
                     {
-                        subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, expiryDateDateTimePicker.Value, (double)strikePriceNumeric.Value, ((OptionDescriptionItem)typeConbobox.SelectedItem).OptionCode, true);
-                    }
-                    else
-                    {
-                        subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
-                            = new OptionSeries(symbol, expiryDateDateTimePicker.Value, (double)strikePriceNumeric.Value, ((OptionDescriptionItem)typeConbobox.SelectedItem).OptionCode, true);
+                        if (!needCancelSubscribtion)
+                        {
+                            subscribeCurr[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, expiryDateDateTimePicker.Value, (double)strikePriceNumeric.Value, ((OptionDescriptionItem)typeConbobox.SelectedItem).OptionCode, true);
+                        }
+                        else
+                        {
+                            subscribeTmp[QuoteCache.GetOptionKey(symbol, 8, 99, dayDateExp, dayOptionPrice.ToString("f4"), dayDateType)]
+                                = new OptionSeries(symbol, expiryDateDateTimePicker.Value, (double)strikePriceNumeric.Value, ((OptionDescriptionItem)typeConbobox.SelectedItem).OptionCode, true);
+                        }
                     }
                 }
             }
@@ -1179,22 +1194,25 @@ namespace com.bravoro.zendetro.controls.panels
         {
             try
             {
-                // Requests queued while the previous pass was running are folded in first; for a
-                // key present in both, the later enabled flag wins.
-                if (subscribeTmp.Count > 0)
+                lock (subscribeLock)
                 {
-                    foreach (KeyValuePair<string, OptionSeries> ent in subscribeTmp)
+                    // Requests queued while the previous pass was running are folded in first;
+                    // for a key present in both, the later enabled flag wins.
+                    if (subscribeTmp.Count > 0)
                     {
-                        if (subscribeCurr.ContainsKey(ent.Key)) subscribeCurr[ent.Key].IsEnabled = ent.Value.IsEnabled;
-                        else subscribeCurr.Add(ent.Key, ent.Value);
+                        foreach (KeyValuePair<string, OptionSeries> ent in subscribeTmp)
+                        {
+                            if (subscribeCurr.ContainsKey(ent.Key)) subscribeCurr[ent.Key].IsEnabled = ent.Value.IsEnabled;
+                            else subscribeCurr.Add(ent.Key, ent.Value);
+                        }
                     }
-                }
-                subscribeTmp.Clear();
+                    subscribeTmp.Clear();
 
-                // While this flag is set, Subscribe/UnsubscribeDayOptionPrice write to
-                // subscribeTmp instead of subscribeCurr, so the dictionary being enumerated below
-                // is not modified mid-loop.
-                needCancelSubscribtion = true;
+                    // While this flag is set, Subscribe/UnsubscribeDayOptionPrice write to
+                    // subscribeTmp instead of subscribeCurr, so the dictionary being enumerated
+                    // below is not modified mid-loop.
+                    needCancelSubscribtion = true;
+                }
 
                 foreach (KeyValuePair<string, OptionSeries> ent in subscribeCurr)
                 {
@@ -1223,8 +1241,11 @@ namespace com.bravoro.zendetro.controls.panels
                 }
                 // Every request has now been applied, so the pending set is emptied; the next
                 // timer tick starts from recoverSubscribe alone.
-                subscribeCurr.Clear();
-                needCancelSubscribtion = false;
+                lock (subscribeLock)
+                {
+                    subscribeCurr.Clear();
+                    needCancelSubscribtion = false;
+                }
             }
             catch
             {
