@@ -168,6 +168,28 @@ namespace ProTrader.Tests.Core
             Assert.Equal(0, added);
             Assert.Empty(multi.PositionsList);
         }
+
+        [Fact]
+        public void OrdersOnASymbolTheCacheDoesNotKnowYetAreKept()
+        {
+            MultiDataCache multi = IntegralThenFeed();
+            AccountAndSymbol(multi);
+            // One keyed by its order number, one by its token.
+            foreach (string token in new[] { "-1", "T2" })
+            {
+                OpenOrderMessage order = new OpenOrderMessage();
+                order.OrderNumber = "O" + token;
+                order.Token = token;
+                order.Symbol = "NEW";
+                order.Account = "trader1";
+                order.Quantity = 1;
+                order.Price = 10;
+                order.BuySell = 10000;
+                order.Active = true;
+                multi.newMessage(Feed, order);
+            }
+            Assert.Equal(2, multi.OrdersList.Count);
+        }
     }
 }
 

@@ -541,14 +541,15 @@ namespace com.bravoro.zendetro.cache {
         public Order(BaseDataCache dataCache, com.bravoro.zendetro.message.IQuoteListenerController quoteController, com.bravoro.zendetro.message.OpenOrderMessage orderMess):base(dataCache) {
             FQuoteController = quoteController;
             InitByMessage(orderMess);
-            // Throws if the message symbol is not in the cache, because fInstrument is used
-            // without a null check.
+            // A symbol the cache does not know leaves the order without listeners and quotes.
+            if (fInstrument != null) {
             FQuoteController.addListener(fInstrument.Name, this, 1);
 			FQuoteController.addListener(fInstrument.Name, this, 8);
 			com.bravoro.zendetro.message.Quote1Message quote1 = fInstrument.LastQuote;
 			if(quote1 != null) {
 				newQuote(quote1);
 			}
+            }
         }
 
         public Order(BaseDataCache dataCache, com.bravoro.zendetro.message.IQuoteListenerController quoteController, 
@@ -573,13 +574,14 @@ namespace com.bravoro.zendetro.cache {
             this.ExpDay = ExpDay;
             this.PutCall = PutCall;
             this.StrikePrice = StrikePrice;
-            // UnitVolume and LastQuote use fInstrument before the null check below, so an unknown
-            // symbol throws here first.
+            // A symbol the cache does not know leaves the order without UnitVolume and quotes.
+            if (fInstrument != null) {
             fUnitVolume = (int)(Math.Round((double)(Amount * fInstrument.getLotSize(isOption(), PutCall))));
 			com.bravoro.zendetro.message.Quote1Message quote1 = fInstrument.LastQuote;
 			if(quote1 != null) {
 				newQuote(quote1);
 			}
+            }
             if(fInstrument != null && fInstrument.Name != null && FQuoteController != null) {
                 quoteController.addListener(fInstrument.Name, this, 1);
                 // Options with a full expiry day use the quote cache's day-option subscription
