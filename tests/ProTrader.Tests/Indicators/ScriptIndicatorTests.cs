@@ -31,6 +31,37 @@ namespace ProTrader.Tests.Indicators
   <runtimeOptions arraybase='0' />
 </module>";
 
+        // OnQuote() { LineYFactor[0] = 2.5; } through the platform execution.
+        const string YFactorModule = @"<module>
+  <generalInfo><projectName>YF</projectName><projectType>Indicator</projectType><usePlatformExecution>true</usePlatformExecution></generalInfo>
+  <dataSegment />
+  <codeSegment codeSegmentName='YF.OnQuote'>
+    <codeItem order='0' opCode='1' op1='0' type1='Int' />
+    <codeItem order='1' opCode='1' op1='2.5' type1='Double' />
+    <codeItem order='2' opCode='1545' op1='set_platform.LineYFactor.Int.Double' op2='False' type2='Boolean' op3='2' type3='Int' />
+    <codeItem order='3' opCode='1540' op1='False' type1='Boolean' op2='0' type2='Int' />
+  </codeSegment>
+  <entryPoints>
+    <entryPoint funcName='OnQuote' segment='YF.OnQuote' offset='0' retValue='Void' />
+  </entryPoints>
+  <runtimeOptions arraybase='0' />
+</module>";
+
+        [Fact]
+        public void ScriptSetsTheYFactorOfItsLine()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(YFactorModule);
+            Processor proc = new PTLIndicator();
+            Assert.Equal(ProcessorCreationCodes.CreatedOK, Processor.CreateFromXml("YF.xml", doc, ref proc));
+            PTLIndicator indicator = (PTLIndicator)proc;
+            indicator.LinesCount = 1;
+
+            indicator.Invoke("OnQuote");
+
+            Assert.Equal(2.5, indicator.PriceMultiplier[0]);
+        }
+
         [Fact]
         public void ScriptOnQuoteWritesItsLineFromTheBarCloses()
         {

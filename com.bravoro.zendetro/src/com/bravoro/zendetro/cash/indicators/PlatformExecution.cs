@@ -661,7 +661,7 @@ namespace com.bravoro.zendetro.cash.indicators
         [XMLDescriptorAttribute(@"<variable name=""LineYFactor"" set=""True"" type=""Double"" size=""1"" />")]
         private Object setLineYFactor(Object[] args)
         {
-            this.indicator.PriceMultiplier[(Int32)args[0]] = (Int32)args[1];
+            this.indicator.PriceMultiplier[(Int32)args[0]] = (Double)args[1];
             return null;
         }
 
