@@ -142,6 +142,7 @@ namespace VELBERELRemoteClientSide
 
             if(re == RESULT_OK)
             {
+                OnQuote += quoteEvent;
                 OnNotify += notifyEvent;
             }
 
