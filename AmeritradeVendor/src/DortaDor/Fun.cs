@@ -110,8 +110,9 @@ namespace DortaDor
                 byte* p = (byte*)Bids.ToPointer();
                 DateTime date = DateTime.Now;
                 // The midnight base comes from the local clock when the buffer is read, not from
-                // the feed.
-                DateTime today = new DateTime(date.Year, date.Month, date.Day);
+                // the feed. It is marked UTC so that GetEstTime shifts the New York time by the
+                // Eastern offset alone, not first by this machine's own zone.
+                DateTime today = new DateTime(date.Year, date.Month, date.Day, 0, 0, 0, DateTimeKind.Utc);
                 for (int i = 0; i < numBids; i++)
                 {
                     int offset = 20 * i;
