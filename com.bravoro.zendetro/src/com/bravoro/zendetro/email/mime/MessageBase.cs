@@ -113,8 +113,8 @@ namespace com.bravoro.zendetro.email.mime {
 			String boundary = null;
 			bool multipart = false;
 			int startPart = - 1;
-			// Only a multipart message gets boundary lines. Otherwise startPart is -1, which is
-			// set but never used.
+			// Only a multipart message gets boundary lines. Otherwise startPart stays -1, the
+			// index of the body part, so the loop below starts with the body.
 			if (ContentType != null && ContentType.MediaType == MimeMediaType.Multipart)
 			{
 				multipart = true;
