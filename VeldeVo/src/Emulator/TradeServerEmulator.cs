@@ -225,7 +225,33 @@ namespace VeldeVo.Emulator
             mminstream.Write(matches, 0, matches.Length);
             mminstream.Position = 0;
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new StateBinder();
             return binaryFormatter.Deserialize(mminstream);
+        }
+
+        /// <summary>
+        /// Lets the saved state bring back only what Object2XML writes: the emulator's own types, tables,
+        /// lists and arrays of them, and plain values; any other type is refused.
+        /// </summary>
+        private class StateBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !Allowed(type))
+                    throw new SerializationException("Type not allowed in the saved state: " + typeName);
+                return type;
+            }
+
+            private static bool Allowed(Type type)
+            {
+                if (type.IsArray)
+                    return Allowed(type.GetElementType());
+                if (type.IsGenericType)
+                    return type.GetGenericTypeDefinition() == typeof(List<>) && Allowed(type.GetGenericArguments()[0]);
+                return type.Assembly == typeof(TradeServerEmulator).Assembly || type.IsPrimitive || type.IsEnum || type == typeof(string)
+                    || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Hashtable) || type == typeof(ArrayList);
+            }
         }
 
         /// <summary>

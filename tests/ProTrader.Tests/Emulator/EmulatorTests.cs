@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Xml;
 using com.bravoro.zendetro;
@@ -185,6 +186,38 @@ namespace ProTrader.Tests.Emulator
             string reply = null;
             Assert.False(Emulator.BeginCancelOrder("999999", null, r => reply = r));
             Assert.Equal("ORDER_DOES_NOT_EXISTS_", reply);
+        }
+
+        static Hashtable SavedOrders(TradeServerEmulator emulator)
+        {
+            string saved = (string)DynProperty.getPropertyByName(emulator.Properties, "orders").Value;
+            return (Hashtable)new BinaryFormatter().Deserialize(new MemoryStream(Convert.FromBase64String(saved)));
+        }
+
+        /// <summary>Saved orders read back as saved; saved orders holding a type the emulator never saves are refused.</summary>
+        [Fact]
+        public void SavedOrders_ReadBack_AndAForeignTypeIsRefused()
+        {
+            TradeServerEmulator emulator = (TradeServerEmulator)Emulator;
+            SetPrice(1.0);
+            string id = Id(Emulator.PlaceOrder(Order(10030, 0.5, 0.0)));
+            try
+            {
+                DynProperty saved = DynProperty.getPropertyByName(emulator.Properties, "orders");
+                Func<Hashtable, ArrayList> orders = table =>
+                {
+                    MemoryStream data = new MemoryStream();
+                    new BinaryFormatter().Serialize(data, table);
+                    return new ArrayList { new DynProperty("orders", Convert.ToBase64String(data.ToArray()), DynProperty.STRING, "hidden") };
+                };
+                emulator.callBack(orders(new Hashtable { { id, new Uri("http://localhost/") } }));
+                Assert.IsType<Hashtable>(SavedOrders(emulator)[id]);
+                emulator.callBack(orders(new Hashtable()));
+                Assert.Empty(SavedOrders(emulator));
+                emulator.callBack(new ArrayList { saved });
+                Assert.Equal(0.5, (double)((Hashtable)SavedOrders(emulator)[id])["dPrice"]);
+            }
+            finally { Emulator.CancelOrder(id, null); }
         }
 
         [Fact]
