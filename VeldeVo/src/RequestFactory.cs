@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Security;
 using com.bravoro.zendetro.util;
 
 namespace VeldeVo
@@ -25,7 +26,7 @@ namespace VeldeVo
 		/// Create XML request for send to vendor.
 		/// </summary>    
 		/// <param name="request">XML template for request.</param>
-		/// <param name="parameters">Parameters for request message.</param>
+		/// <param name="parameters">Parameters for request message, escaped as XML text; a Markup goes in as it is.</param>
 		/// <returns>XML request.</returns>
 		public virtual string GetRequest(string request, params object[] parameters)
 		{
@@ -51,13 +52,23 @@ namespace VeldeVo
 					}
                     else
                     {
-                        temp = parameters[i].ToString();
+                        temp = parameters[i] is Markup ? parameters[i].ToString() : SecurityElement.Escape(parameters[i].ToString());
                     }
             
 					request = request.Replace("{" + i + "}", temp);
 				}
 			return request;
 		}
+
+        /// <summary>
+        /// XML that a caller builds, escaping its own values, for a request parameter.
+        /// </summary>
+        public class Markup
+        {
+            private readonly String xml;
+            public Markup(String xml) { this.xml = xml; }
+            public override String ToString() { return xml; }
+        }
 
         public virtual string GetRequest(string request, ArrayList parameters)
         {

@@ -202,7 +202,7 @@ namespace VeldeVo.FX
                             if (pendingSubscriptions.ContainsKey(symbol) && DialogHolder != null)
                             {
                                 BeginSendXmlMessage(RequestFactoryFX.Instance.GetRequest(RequestFactory.REQUEST_INSTRUMENTGROUP_SUBSCRIBE, DialogHolder.SessionId,
-                                    "<instrumentid>" + FMsgDecoder.GetIdBySymbol(symbol) + "</instrumentid>", pendingSubscriptions[symbol]), null);
+                                    new RequestFactory.Markup("<instrumentid>" + FMsgDecoder.GetIdBySymbol(symbol) + "</instrumentid>"), pendingSubscriptions[symbol]), null);
                                 pendingSubscriptions.Remove(symbol);
                             }
                         if ((Mode & 2) > 0)
@@ -750,7 +750,7 @@ namespace VeldeVo.FX
                 if (ids == null || ids.Length == 0)
                     continue;
                 String request = RequestFactoryFX.Instance.GetRequest(subscribe ? RequestFactory.REQUEST_INSTRUMENTGROUP_SUBSCRIBE : RequestFactory.REQUEST_INSTRUMENTGROUP_UNSUBSCRIBE,
-                    holder.SessionId, ids, group.Key);
+                    holder.SessionId, new RequestFactory.Markup(ids), group.Key);
                 CallOnMsgSndRcv(MessageType.Request);
                 String answer = SendRequest(holder, request, holder.TimeOut);
                 CallOnMsgSndRcv(MessageType.Response);

@@ -121,6 +121,30 @@ namespace ProTrader.Tests.PFSXVendor
             }
         }
 
+        /// <summary>A password and the comments of an order and of its cancel, with quotes, "&amp;" and "&lt;", reach the server as typed.</summary>
+        [Fact]
+        public void QuotesAndMarkupInAPasswordOrACommentAreSentAsText()
+        {
+            const string password = "p&ss<word";
+            using (FXServer.FXServer quoted = new FXServer.FXServer(0, "trader", password))
+            {
+                IOrderStream orders = VendorServices.GetOrderStream(Vendor);
+                Hashtable login = Login(VendorServices.GetOrderLoginParameters(Vendor), password);
+                login["address"] = quoted.Address;
+                Assert.True(orders.Connect(login));
+                try
+                {
+                    Hashtable order = new Hashtable { { "bstrSymbol", "EUR/USD" }, { "lBuySell", 10000 }, { "lVolume", 10000.0 }, { "dPrice", 1.20 },
+                                                      { "lOrdType", 10030 }, { "lTif", 10008 }, { "comment", "buy at \"1.20\" & <support>" } };
+                    string limitId = System.Text.RegularExpressions.Regex.Match(Bounded(() => orders.PlaceOrder(order)), "<order-id>(\\d+)</order-id>").Groups[1].Value;
+                    Assert.NotEqual("", limitId);
+                    Assert.Equal("<error code=\"29\">Accepted</error>", Bounded(() => orders.CancelOrder(limitId,
+                        new Hashtable { { "symbol", "EUR/USD" }, { "comment", "price < \"1.25\" & falling" } })));
+                }
+                finally { orders.Disconnect(); }
+            }
+        }
+
         [Fact]
         public void HourBarsOldestFirst()
         {
