@@ -121,7 +121,7 @@ namespace ProTrader.Tests.PFSXVendor
             }
         }
 
-        /// <summary>A password and the comments of an order and of its cancel, with quotes, "&amp;" and "&lt;", reach the server as typed.</summary>
+        /// <summary>A password, and the comments and sender name of an order and of its cancel, with quotes, "&amp;" and "&lt;", reach the server as typed.</summary>
         [Fact]
         public void QuotesAndMarkupInAPasswordOrACommentAreSentAsText()
         {
@@ -135,11 +135,11 @@ namespace ProTrader.Tests.PFSXVendor
                 try
                 {
                     Hashtable order = new Hashtable { { "bstrSymbol", "EUR/USD" }, { "lBuySell", 10000 }, { "lVolume", 10000.0 }, { "dPrice", 1.20 },
-                                                      { "lOrdType", 10030 }, { "lTif", 10008 }, { "comment", "buy at \"1.20\" & <support>" } };
+                                                      { "lOrdType", 10030 }, { "lTif", 10008 }, { "comment", "buy at \"1.20\" & <support>" }, { "fromName", "Smith & Co" } };
                     string limitId = System.Text.RegularExpressions.Regex.Match(Bounded(() => orders.PlaceOrder(order)), "<order-id>(\\d+)</order-id>").Groups[1].Value;
                     Assert.NotEqual("", limitId);
                     Assert.Equal("<error code=\"29\">Accepted</error>", Bounded(() => orders.CancelOrder(limitId,
-                        new Hashtable { { "symbol", "EUR/USD" }, { "comment", "price < \"1.25\" & falling" } })));
+                        new Hashtable { { "symbol", "EUR/USD" }, { "comment", "price < \"1.25\" & falling" }, { "fromName", "Smith & Co" } })));
                 }
                 finally { orders.Disconnect(); }
             }

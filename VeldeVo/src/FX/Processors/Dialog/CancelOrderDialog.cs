@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.message.dialog;
 
@@ -38,7 +39,7 @@ namespace VeldeVo.FX.Processors.Dialog
             {
                 request = RequestFactoryFX.Instance.GetRequest(RequestFactoryFX.REQUEST_REMOVE_ORDER_TRADER, SessionId, DialogId, OrderId, Comments);
                 if(FromName != null && FromName.Length > 0)
-                    request = request.Replace("<garrivik-request", String.Format("<garrivik-request fromName=\"{0}\"", FromName));
+                    request = request.Replace("<garrivik-request", String.Format("<garrivik-request fromName=\"{0}\"", SecurityElement.Escape(FromName)));
             }
             else if(Role == 2)
                 request = RequestFactoryFX.Instance.GetRequest(RequestFactoryFX.REQUEST_REMOVE_ORDER_DEALER, SessionId, OrderId, Comments);

@@ -5,6 +5,7 @@ using com.bravoro.zendetro.message;
 
 using VeldeVo;
 using System.Collections;
+using System.Security;
 
 namespace VeldeVo.FX.Processors.Dialog
 {
@@ -67,7 +68,7 @@ namespace VeldeVo.FX.Processors.Dialog
 
 				if(FromName!=null && FromName.Length>0)
 				{
-					request=request.Replace("<garrivik-request",string.Format("<garrivik-request fromName=\"{0}\"",FromName));
+					request=request.Replace("<garrivik-request",string.Format("<garrivik-request fromName=\"{0}\"",SecurityElement.Escape(FromName)));
 
 				}
 			}

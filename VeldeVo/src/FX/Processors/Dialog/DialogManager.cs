@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Security;
 using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
@@ -155,7 +156,7 @@ namespace VeldeVo.FX.Processors.Dialog
 				String request = RequestFactoryFX.Instance.GetRequest(RequestFactoryFX.REQUEST_DIALOG_CREATE, dialog.SessionId, dialog.InstrumentId);
 				if (fromName != null && fromName.Length > 0)
 				{
-					request = request.Replace("<garrivik-request",String.Format("<garrivik-request fromName=\"{0}\"", fromName));
+					request = request.Replace("<garrivik-request",String.Format("<garrivik-request fromName=\"{0}\"", SecurityElement.Escape(fromName)));
 				}
 				Console.WriteLine("Open dialog request for instrument: " + dialog.InstrumentId);
 				if (orderStream != null)
@@ -193,7 +194,7 @@ namespace VeldeVo.FX.Processors.Dialog
 				
 				if (fromName != null && fromName.Length > 0)
 				{
-					request = request.Replace("<garrivik-request",String.Format("<garrivik-request fromName=\"{0}\"", fromName));
+					request = request.Replace("<garrivik-request",String.Format("<garrivik-request fromName=\"{0}\"", SecurityElement.Escape(fromName)));
 				}
 				
 				Console.WriteLine("Dialog dispose request for dialog: " + dialog.DialogId);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Security;
 using System.Threading;
 using VeldeVo.FX.Processors.Dialog;
 using com.bravoro.zendetro.message;
@@ -75,7 +76,7 @@ namespace VeldeVo.FX.Processors.Dialog
 				{
 					// Injects the fromName attribute into the root element by plain text
 					// replacement of the opening tag.
-					toSend = toSend.Replace("<garrivik-request",String.Format("<garrivik-request fromName=\"{0}\"", FromName));
+					toSend = toSend.Replace("<garrivik-request",String.Format("<garrivik-request fromName=\"{0}\"", SecurityElement.Escape(FromName)));
 				}
 			}
             else if (Role == DEALER_ROLE)
