@@ -97,19 +97,18 @@ namespace VeldeVo.FX.Processors.Dialog
 			base.SendRequest();
 			string request=null;
 			string orderIds = this.printOrderIds();
-			string comments = Comments;
 			if(Role == 0 || (this.FromName!=null && this.FromName.Length>0))
 			{
 				//Send request for the Trader
 				if(orderIds!="")//mutual close
 				{
 					request = RequestFactoryFX.Instance.GetRequest(RequestFactoryFX.REQUEST_MUTUAL_CLOSE_TRADER,SessionId,
-						DialogId,InstrumentId,0,1,new RequestFactory.Markup(orderIds),comments,Duration);
+						DialogId,InstrumentId,0,1,new RequestFactory.Markup(orderIds),Comments,Duration);
 				}
 				else// close one position
 				{
 					request = RequestFactoryFX.Instance.GetRequest(RequestFactoryFX.REQUEST_CLOSE_POSITION_TRADER,
-						SessionId,DialogId,OrderType,Revocable,Price,Amount,this.posid,comments,Duration);
+						SessionId,DialogId,OrderType,Revocable,Price,Amount,this.posid,Comments,Duration);
 				}
 				if(this.FromName!=null && this.FromName.Length>0)
 					request = request.Replace("<garrivik-request","<garrivik-request fromName=\""+SecurityElement.Escape(FromName)+"\"");
@@ -119,12 +118,12 @@ namespace VeldeVo.FX.Processors.Dialog
 				if(orderIds!="")//mutual close
 				{
 					request = RequestFactoryFX.Instance.GetRequest(RequestFactoryFX.REQUEST_MUTUAL_CLOSE_DEALER,
-						SessionId,InstrumentId,UserPin,new RequestFactory.Markup(orderIds),comments,Duration);
+						SessionId,InstrumentId,UserPin,new RequestFactory.Markup(orderIds),Comments,Duration);
 				}
 				else// close one position
 				{
 					request = RequestFactoryFX.Instance.GetRequest(RequestFactoryFX.REQUEST_CLOSE_POSITION_DEALER,
-						SessionId,UserPin,Price,Amount,this.posid,comments,IsManual,Duration,this.manualdate);
+						SessionId,UserPin,Price,Amount,this.posid,Comments,IsManual,Duration,this.manualdate);
 				}
 			}
 			if(request!=null)
