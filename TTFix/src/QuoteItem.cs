@@ -234,8 +234,8 @@ namespace TTVendor
                     }
                     insMsg.PointSize = (float)pt;
                     string ptstr = pt.ToString();
-                    // String.Remove returns a new string and the result is discarded here, so
-                    // ptstr is left unchanged by these trims.
+                    // String.Remove returns a new string. Its result is discarded in the "01"
+                    // branch, so that trim leaves ptstr unchanged; the trailing nines are cut off.
                     if (ptstr.EndsWith("01"))
                     {
                         ptstr.Remove(ptstr.Length - 1, 1);
@@ -248,7 +248,7 @@ namespace TTVendor
                     {
                         while (ptstr.EndsWith("9"))
                         {
-                            ptstr.Remove(ptstr.Length - 1, 1);
+                            ptstr = ptstr.Remove(ptstr.Length - 1, 1);
                         }
                     }
                     // The count subtracts the two characters of the leading "0." of a fractional

@@ -190,6 +190,27 @@ namespace ProTrader.Tests.FixVendors
         }
 
         [Fact]
+        public void TTTickSizeEndingInNinesGivesTheInstrumentsPrecision()
+        {
+            // A tick as the gateway may send it, a float's digits: 0.0099999 for 0.01.
+            QuickFix42.SecurityDefinition def = new QuickFix42.SecurityDefinition();
+            def.setString(55, "DEF");
+            def.setString(48, "ID-DEF");
+            def.setString(207, "XCHG");
+            def.setString(167, "CS");
+            def.setString(16452, "0.0099999");
+            def.setString(16454, "1");
+            TTVendor.QuoteItem item = new TTVendor.QuoteItem();
+            InstrumentMessage instrument = null;
+            item.MessageRecieve += (sender, m) => instrument = m as InstrumentMessage ?? instrument;
+            Thread definition = new Thread(() => item.newMessage(def, new com.bravoro.zendetro.cache.BaseITSContainer(VendorServices.GetQuoteStream("TT"))));
+            definition.IsBackground = true;
+            definition.Start();
+            Assert.True(definition.Join(5000), "the definition was not done");
+            Assert.Equal(2, instrument.Precision);
+        }
+
+        [Fact]
         public void HotspotQuote()
         {
             IQuoteStream stream = VendorServices.GetQuoteStream("Hotspot FXi");
