@@ -258,7 +258,9 @@ namespace IBVendor
 		void g_conn_permId(object sender, _DTwsEvents_permIdEvent e)
 		{
 			m_PermId = e.permId;
-			m_routeId = e.id;
+			// e.id is the order the permanent id belongs to, already placed; the route id stays above it.
+			if (e.id >= m_routeId)
+				m_routeId = e.id + 1;
 			MessageSndRcv(MessageType.OUTGOING);
 		}
 

@@ -128,6 +128,15 @@ namespace ProTrader.Tests.IBVendor
                 Assert.NotNull(Received<PositionMessage>(p => p.OpenOrderId == open.Token && p.Amount == 10));
                 Assert.NotNull(Received<RemoveOrderMessage>(r => r.Token == open.Token));
 
+                // The workstation reports the order's permanent id; the next order still takes a new id.
+                AxTws tws = (AxTws)stream.GetType().GetField("g_conn", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                _DTwsEvents_permIdEventHandler permId = (_DTwsEvents_permIdEventHandler)typeof(AxTws).GetField("permId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tws);
+                ManualResetEvent reported = new ManualResetEvent(false);
+                Action report = () => { permId(tws, new _DTwsEvents_permIdEvent(int.Parse(open.Token), 900001)); reported.Set(); };
+                typeof(AxTws).GetMethod("Post", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tws, new object[] { report });
+                Assert.True(reported.WaitOne(5000));
+                Assert.DoesNotContain("token=\"" + open.Token + "\"", conn.OrderStream.PlaceOrder(order));
+
                 // An order for a symbol the processor does not know is refused at once.
                 order["bstrSymbol"] = "NOSUCH";
                 Assert.Contains("Unknown symbol", conn.OrderStream.PlaceOrder(order));
