@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
 using PTLCompilerServices.ProjectDescriptors.Interfaces;
@@ -78,6 +79,20 @@ namespace ProTrader.Tests.PTLCompiler
             CompilationEventArgs result = Compile(ProgramLanguage.MQL4, "MqlBad", "int start()\n{\n  double b = Bid;\n  b = Nothing;\n  return (0);\n}\n");
             Assert.Equal("UnknownIdentifier", result.ErrorText);
             Assert.Equal(3, result.LineNumber);
+        }
+
+        [Fact]
+        public void TypeConversionsConvertTheValueToAnIntFirst()
+        {
+            // {0} is the value converted: a Boolean becomes an int and the int a time; of a pair listed twice the last one counts.
+            Type type = typeof(Solution).Assembly.GetType("Metadata.LanguageConverter");
+            MethodInfo convert = type.GetMethod("Convert", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (ProgramLanguage language in new[] { ProgramLanguage.MQL4, ProgramLanguage.CSharp })
+            {
+                object converter = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { language }, null);
+                Assert.Equal("IntToTime(BooleanToInt(x))", convert.Invoke(converter, new object[] { "x", "Boolean", "DateTime" }));
+                Assert.Equal("IntToColor(TimeToInt(x))", convert.Invoke(converter, new object[] { "x", "DateTime", "Color" }));
+            }
         }
     }
 }
