@@ -99,5 +99,19 @@ namespace ProTrader.Tests.BuilderJobs
                 Assert.Equal(comment, doc.GetElementsByTagName("projectComments")[0].InnerText);
             }
         }
+
+        [Fact]
+        public void APackWithABrokenPartIsReportedAndKept()
+        {
+            // The second part was cut short: the pack is not taken as unpacked and stays for the next start.
+            byte[] parts = System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><module><generalInfo><projectName>Alpha</projectName></generalInfo></module>"
+                                                              + "<?xml version=\"1.0\"?><module><generalInfo><projectName>Beta</projectName>");
+            string pack = Path.Combine(root, "cut.pack");
+            File.WriteAllBytes(pack, SharedHelper.EncryptString(parts));
+
+            Solution solution = new Solution(new Settings { Root = root }, new CreateProjectScreen(null));
+            Assert.False(solution.UnPackFiles(pack, true));
+            Assert.True(File.Exists(pack));
+        }
     }
 }

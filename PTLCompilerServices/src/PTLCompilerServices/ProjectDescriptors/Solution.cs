@@ -491,10 +491,11 @@ namespace PTLCompilerServices.ProjectDescriptors {
           }
         }
         catch (Exception){
+          return false;
         }
 
-        // The handled part is removed whether or not it was saved, so the loop always moves
-        // forward and ends when the text is used up.
+        // The handled part is removed, so the loop always moves forward and ends when the text
+        // is used up.
         encrStr = encrStr.Remove(0, i);
         if (encrStr.Length <=0){
           break;
@@ -512,8 +513,8 @@ namespace PTLCompilerServices.ProjectDescriptors {
         catch (Exception){
         }
       }
-      // True only means the pack file could be read and decrypted; individual modules may still
-      // have been skipped.
+      // True means every part was read and written; a module whose name is not a plain file name
+      // is still skipped.
       return true;
     }
 
@@ -531,8 +532,8 @@ namespace PTLCompilerServices.ProjectDescriptors {
       m_evaluator = new Evaluator(this);
 
       // Every *.pack file under Packages is unpacked at startup and then deleted, so each package
-      // is unpacked only once. A missing Packages directory makes GetFiles throw from the
-      // constructor.
+      // is unpacked only once; a pack with a part that cannot be read or written is kept. A missing
+      // Packages directory makes GetFiles throw from the constructor.
       string[] files = Directory.GetFiles(settings.GetRealPath("[%PROGRAM%]\\Packages\\"), "*.pack", SearchOption.AllDirectories);
       foreach (string packFile in files) {
         UnPackFiles(packFile, true);
