@@ -9,7 +9,8 @@ namespace DortaDor
     {
         /// <summary>
         /// Both DST bounds are computed once, from the year of the first time passed in, and then
-        /// reused by every later call.
+        /// reused by every later call. They are dates of the New York clock, as the times compared
+        /// with them are, whatever this machine's zone.
         /// </summary>
         private static DateTime? dstStart;
         private static DateTime? dstEnd;
@@ -24,12 +25,12 @@ namespace DortaDor
         }
 
         /// <summary>
-        /// Applies the same DST window as GetEstTime but subtracts the hours: -4 in summer, -5 in
-        /// winter.
+        /// Takes the time as the New York clock reads it, whatever its kind, and adds the hours of
+        /// the same DST window as GetEstTime: 4 in summer, 5 in winter.
         /// </summary>
         public static DateTime EasternToUtc(DateTime time)
         {
-            return Shift(time, -4, -5);
+            return Shift(DateTime.SpecifyKind(time, DateTimeKind.Utc), 4, 5);
         }
 
         private static DateTime Shift(DateTime time, double summerHours, double winterHours)
@@ -48,7 +49,7 @@ namespace DortaDor
                     }
                     day = day.AddDays(1);
                 }
-                dstStart = day.ToUniversalTime();
+                dstStart = DateTime.SpecifyKind(day, DateTimeKind.Utc);
             }
             if (dstEnd == null)
             {
@@ -64,7 +65,7 @@ namespace DortaDor
                     }
                     day = day.AddDays(1);
                 }
-                dstEnd = day.ToUniversalTime();
+                dstEnd = DateTime.SpecifyKind(day, DateTimeKind.Utc);
             }
             time = time.ToUniversalTime();
             // Both bounds are exclusive, so a time that equals a bound gets the winter offset.
