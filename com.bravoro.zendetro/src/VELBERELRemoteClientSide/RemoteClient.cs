@@ -312,10 +312,17 @@ namespace VELBERELRemoteClientSide
             do
             {
                 quote = 0;
+                int got = 0;
 
                 try
                 {
-                    quote = quoteSocket.Receive(array);
+                    // A record may come in several pieces; it is read until full or the peer closes.
+                    do
+                    {
+                        quote = quoteSocket.Receive(array, got, array.Length - got, System.Net.Sockets.SocketFlags.None);
+                        got += quote;
+                    }
+                    while (quote != 0 && got < array.Length);
                 }
                 catch
                 {
@@ -328,7 +335,7 @@ namespace VELBERELRemoteClientSide
                 long time = 0;
                 string name = "";
 
-                if (array.Length == 100 && quoteHandler != null)
+                if (got == array.Length && quoteHandler != null)
                 {
                     Deserialize(array, out name, out bid, out ask, out last, out time);
 

@@ -1,6 +1,11 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
 using System.Threading;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.cache;
@@ -8,6 +13,7 @@ using com.bravoro.zendetro.commons.connection;
 using com.bravoro.zendetro.controls.panels;
 using com.bravoro.zendetro.message;
 using com.bravoro.zendetro.util;
+using VELBERELRemoteClientSide;
 using Xunit;
 
 namespace ProTrader.Tests.Core
@@ -189,6 +195,47 @@ namespace ProTrader.Tests.Core
                 multi.newMessage(Feed, order);
             }
             Assert.Equal(2, multi.OrdersList.Count);
+        }
+
+        [Fact]
+        public void RemoteQuoteSplitAcrossTwoReadsArrivesOnceAndWhole()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            List<string> quotes = new List<string>();
+            ManualResetEvent closed = new ManualResetEvent(false);
+            RemotingObjects.QuoteEvent handler = (name, bid, ask, last, time) =>
+            {
+                if (name == "@@FINALIZE!") closed.Set(); else lock (quotes) quotes.Add(name + "@" + time);
+            };
+            RemoteClient.OnQuote += handler;
+            try
+            {
+                // The quote socket as ConnectQuoteSocket leaves it, read by its receive loop.
+                Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                client.Connect((IPEndPoint)listener.LocalEndpoint);
+                typeof(RemoteClient).GetField("quoteSocket", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, client);
+                MethodInfo receive = typeof(RemoteClient).GetMethod("ReceiveQuotes", BindingFlags.NonPublic | BindingFlags.Static);
+                new Thread(() => receive.Invoke(null, null)).Start();
+                // One 100-byte record (time at 49, symbol at 57) sent in two pieces, then the server closes.
+                byte[] record = new byte[100];
+                BitConverter.GetBytes(42L).CopyTo(record, 49);
+                Encoding.UTF8.GetBytes("EURUSD").CopyTo(record, 57);
+                using (Socket server = listener.AcceptSocket())
+                {
+                    server.Send(record, 0, 60, SocketFlags.None);
+                    Thread.Sleep(300);
+                    server.Send(record, 60, 40, SocketFlags.None);
+                    Thread.Sleep(300);
+                }
+                Assert.True(closed.WaitOne(5000));
+                Assert.Equal(new[] { "EURUSD@42" }, quotes);
+            }
+            finally
+            {
+                RemoteClient.OnQuote -= handler;
+                listener.Stop();
+            }
         }
     }
 }
