@@ -198,6 +198,21 @@ namespace ProTrader.Tests.Core
         }
 
         [Fact]
+        public void CommissionPlanFromTheFeedKeepsEachLevelAndRemovesOneById()
+        {
+            // Plan 9107 with a per-lot level for instrument type 1 and a per-order level for type 2.
+            CommisionPlan.Commissions = "9107&Std&1+0+1+1+1+1+0+0&2+1+5+5+5+5+0+0";
+            CommisionPlan plan = (CommisionPlan)CommisionPlan.CommisionPlans[9107];
+
+            Assert.Equal(2, plan.getAllCommissionLevels().Count);
+            CommisionLevel perLot = plan.getCommisionLevelByInstrTypeId(1);
+            Assert.Same(perLot, plan.removeCommisionLevel(perLot));
+            Assert.Null(plan.getCommisionLevelByInstrTypeId(1));
+            Assert.NotNull(plan.getCommisionLevelByInstrTypeId(2));
+            Assert.Single(plan.getAllCommissionLevels());
+        }
+
+        [Fact]
         public void RemoteQuoteSplitAcrossTwoReadsArrivesOnceAndWhole()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);

@@ -58,6 +58,8 @@ namespace com.bravoro.zendetro.cache
 									continue;								
 
 								commLevel.setInstrTypeId(planId);
+								// The feed gives a level no id of its own; its instrument type is its key in the plan.
+								commLevel.setId(planId);
 
 								// A bad or missing field from here through the max drops only this
 								// level.
@@ -155,8 +157,8 @@ namespace com.bravoro.zendetro.cache
 		/// </summary>
 		public void addCommisionLevel(CommisionLevel commLevel)
 		{
-			// Levels are keyed by id and by instrument type; the parser never sets the id, so
-			// every parsed level has id 0 and the later one wins in that table.
+			// Levels are keyed by id and by instrument type; the parser gives a level its
+			// instrument type id as its id.
 			this.commisionLevelsById[commLevel.getId()] = commLevel;
 			this.commisionLevelsByInstrTypeId[commLevel.getInstrTypeId()] = commLevel;
 		}
