@@ -176,6 +176,29 @@ namespace ProTrader.Tests.Core
         }
 
         [Fact]
+        public void TicketPositionUpdatedToAPutOptionTakesTheOptionLot()
+        {
+            MultiDataCache multi = IntegralThenFeed();
+            AccountAndSymbol(multi);
+            InstrumentMessage im = new InstrumentMessage();
+            im.Name = "OPT";
+            im.LotSize = 1;
+            im.LotSizeOptions = 100;
+            multi.newMessage(Feed, im);
+            PositionMessage position = TicketPosition(2);
+            position.Symbol = "OPT";
+            multi.newMessage(Feed, position);
+
+            position = TicketPosition(2);
+            position.Symbol = "OPT";
+            position.StrikePrice = 50;
+            position.PutCall = (int)PutOrCall.PutOpt;
+            multi.newMessage(Feed, position);
+
+            Assert.Equal(200, ((Position)multi.PositionsList[0]).UnitVolume);
+        }
+
+        [Fact]
         public void OrdersOnASymbolTheCacheDoesNotKnowYetAreKept()
         {
             MultiDataCache multi = IntegralThenFeed();

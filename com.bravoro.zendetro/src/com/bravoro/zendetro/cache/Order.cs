@@ -615,14 +615,13 @@ namespace com.bravoro.zendetro.cache {
             fAmount = posMsg.Amount;
             fPrice = posMsg.OpenPrice;
 			BuySell = posMsg.OperationType;
-            // Uses the old PutCall and strike, which are only updated below, and throws when the
-            // new symbol is unknown.
-            fUnitVolume = (int)(Math.Round((double)(Amount * fInstrument.getLotSize(isOption(), PutCall))));
             ExpYear = posMsg.ExpYear;
             ExpMonth = posMsg.ExpMonth;
             ExpDay = posMsg.ExpDay;
             PutCall = posMsg.PutCall;
             StrikePrice = posMsg.StrikePrice;
+            // Uses the message's PutCall and strike; throws when the new symbol is unknown.
+            fUnitVolume = (int)(Math.Round((double)(Amount * fInstrument.getLotSize(isOption(), PutCall))));
 
             // The stop-loss moves only for a positive limit; zero leaves it unchanged.
             if(fSLOrder != null && posMsg.StopLossLimit > 0)
