@@ -87,5 +87,29 @@ namespace ProTrader.Tests.Indicators
             Assert.Equal(4.0, indicator.Data[0][1], 9);
             Assert.Equal(6.5, indicator.Data[0][2], 9);
         }
+
+        [Fact]
+        public void ScriptReadsTheWeightedPriceArray()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(Module);
+            Processor proc = new PTLIndicator();
+            Assert.Equal(ProcessorCreationCodes.CreatedOK, Processor.CreateFromXml("Dbl.xml", doc, ref proc));
+            PTLIndicator indicator = (PTLIndicator)proc;
+            indicator.LinesCount = 1;
+
+            CashItem item = new CashItem("EURUSD", 1, 1, null, false);
+            item.AddInd(indicator);
+            ArrayList data = new ArrayList();
+            DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
+            double[] closes = { 1.5, 2, 3.25 };
+            // High two above and low one below the close: weighted (high + low + 2 * close) / 4 = close + 0.25.
+            for (int i = 0; i < closes.Length; i++)
+                data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + 2, closes[i] - 1, 10 }, 1, 0));
+            item.Reload(data, 1, false, 0);
+
+            // The platform property Weighted[] as a script reads it.
+            Assert.Equal(new double[] { 1.75, 2.25, 3.5 }, (double[])indicator.GetProperty(proc, "platform.Weighted[]"));
+        }
     }
 }

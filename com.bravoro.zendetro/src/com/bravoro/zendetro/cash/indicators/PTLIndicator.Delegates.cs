@@ -155,7 +155,7 @@ namespace com.bravoro.zendetro.cash.indicators
             this.delegateTable["get_platform.Medium[]".GetHashCode()] = new InvokeDelegate(this.InvokeGetMediumArray);
             this.delegateTable["get_platform.Open[]".GetHashCode()] = new InvokeDelegate(this.InvokeGetOpenArray);
             this.delegateTable["get_platform.Typical[]".GetHashCode()] = new InvokeDelegate(this.InvokeGetTypicalArray);
-            this.delegateTable["get_platform.Weihgted[]".GetHashCode()] = new InvokeDelegate(this.InvokeGetWeightedArray);
+            this.delegateTable["get_platform.Weighted[]".GetHashCode()] = new InvokeDelegate(this.InvokeGetWeightedArray);
 
             // The overloads are told apart only by the type list in the key, so the order of these
             // lines does not matter. Changing a handler's parameter count without changing its key
