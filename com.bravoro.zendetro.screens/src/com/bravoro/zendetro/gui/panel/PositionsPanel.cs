@@ -715,11 +715,10 @@ namespace com.bravoro.zendetro.gui.panel
 			for(int i1 = 0; i1 < positionList.Count; i1++)
 			{
 				Position p = (Position) positionList[i1];
-                // This is set for any cached position, including zero-amount ones that add no row.
-                // Rows[0] below then needs at least one non-zero position, or it throws.
-                selectionExist = true;
 				if (p.Amount != 0)
 				{
+                    // Set only for a position that adds a row, so Rows[0] below is one of them.
+                    selectionExist = true;
                     PositionItem pi = new PositionItem(FApp.MultiDataCache, p, FApp.Settings);
 					list2.addItem(pi);
 				}
