@@ -48,6 +48,31 @@ namespace ProTrader.Tests.Programs
             }
         }
 
+        /// <summary>
+        /// An Average column grouped by account, then symbol: one account's subgroups of one row (10) and of three
+        /// rows (2 each), each subgroup totalled before its parent. The account's total is the average of its four rows.
+        /// </summary>
+        [Fact]
+        public void AverageOfAGroupIsTheAverageOfAllItsRows()
+        {
+            using (AdvancedDataGridView grid = new AdvancedDataGridView { AllowUserToAddRows = false })
+            {
+                grid.Columns.Add(new AdvancedDataGridViewTextBoxColumn("", "", AdvancedDataGridViewTextBoxColumnSortRule.None));
+                grid.Columns.Add(new AdvancedDataGridViewTextBoxColumn("", "", AdvancedDataGridViewTextBoxColumnSortRule.None));
+                grid.Columns.Add(new AdvancedDataGridViewTextBoxColumn("", "", AdvancedDataGridViewTextBoxColumnSortRule.Numeric) { TotalType = AdvancedDataGridViewTextBoxColumnTotalType.Average });
+                grid.Rows.Add("A", "EUR/USD", 10.0);
+                for (int i = 0; i < 3; i++)
+                    grid.Rows.Add("A", "GBP/USD", 2.0);
+                grid.groupsInfo.GroupIndex[0] = 0;
+                grid.groupsInfo.GroupIndex[1] = 1;
+                grid.RegroupRows();
+                for (int i = grid.groupedRows.Count - 1; i >= 0; i--)
+                    grid.groupedRows[i].RecalcTotals();
+                GroupDataGridViewRow account = grid.groupedRows.Single(g => g.groupLevel == 0);
+                Assert.Equal(4.0, ((TagInfo)account.Cells[2].Tag).GroupTotalValue);
+            }
+        }
+
         /// <summary>Three grouping levels: a collapsed subgroup, its parent collapsed and opened again. The subgroup's own subgroup header stays hidden.</summary>
         [Fact]
         public void ReopenedGroupKeepsTheHeadersUnderACollapsedSubgroupHidden()

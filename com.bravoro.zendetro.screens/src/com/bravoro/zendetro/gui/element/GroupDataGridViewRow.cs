@@ -84,9 +84,10 @@ namespace com.bravoro.zendetro.gui.element
                     {
                         // A nested group contributes its own computed total instead of its cell
                         // value. Subgroups must therefore be recalculated before their parent, or
-                        // the parent sums stale values.
+                        // the parent sums stale values. An Average subgroup's total is its mean, so
+                        // it is taken once for each of its data rows.
                         if (assignRows[a] is GroupDataGridViewRow)
-                            v = ((TagInfo)assignRows[a].Cells[columnIndex].Tag).GroupTotalValue;
+                            v = ((TagInfo)assignRows[a].Cells[columnIndex].Tag).GroupTotalValue * (col.TotalType == AdvancedDataGridViewTextBoxColumnTotalType.Average ? ((GroupDataGridViewRow)assignRows[a]).DataRowsCount : 1);
                         else
                             v = assignRows[a].Cells[columnIndex].Value;
                         // Only double, float and int values are summed. One value of any other
@@ -100,10 +101,11 @@ namespace com.bravoro.zendetro.gui.element
                         else
                             return "";
                     }
-                    // For an Average total, an empty group divides 0 by 0. This gives NaN, which
-                    // the formatting below turns into text.
+                    // An Average total divides by the data rows of the group and its subgroups. For
+                    // an empty group this divides 0 by 0. This gives NaN, which the formatting below
+                    // turns into text.
                     if (((AdvancedDataGridViewTextBoxColumn)this.DataGridView.Columns[columnIndex]).TotalType == AdvancedDataGridViewTextBoxColumnTotalType.Average)
-                        total = total / assignRows.Count;
+                        total = total / DataRowsCount;
 
                     System.Globalization.NumberFormatInfo nfi = new System.Globalization.NumberFormatInfo();
                     // Whole totals show no decimals and others show two, with a space as group
@@ -145,6 +147,20 @@ namespace com.bravoro.zendetro.gui.element
 		public int GetAssignRowsCount
 		{
 			get { return assignRows.Count; }
+		}
+
+		/// <summary>
+		/// The number of data rows in the group, those of its subgroups included.
+		/// </summary>
+		public int DataRowsCount
+		{
+			get
+			{
+				int count = 0;
+				foreach (DataGridViewRow row in assignRows)
+					count += row is GroupDataGridViewRow ? ((GroupDataGridViewRow)row).DataRowsCount : 1;
+				return count;
+			}
 		}
 
         public void AddRow(DataGridViewRow row)
