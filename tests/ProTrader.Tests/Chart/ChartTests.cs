@@ -166,6 +166,45 @@ namespace ProTrader.Tests.Chart
             Assert.Equal("above 1.26", Assert.Single(context.Messages));
         }
 
+        [Fact]
+        public void CrossAboveAlertFiresWhenThePriceRisesThroughALineAndCrossBeloveWhenItFalls()
+        {
+            BaseApplication app;
+            IMessageListener feed;
+            ChartWrapper wrapper = OpenChart(out app, out feed);
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+            wrapper.addLinesTool("chart.tools.horizontal");
+            MarkerPresets.AlertLine line = Assert.IsType<MarkerPresets.AlertLine>(chart.GetDrawingObjects()[chart.GetDrawingObjects().Count - 1]);
+            line.points[0][0] = Start.Ticks;
+            line.points[0][1] = 1.245;
+            ChartAlertCondition above = CrossAlert(wrapper, line, ChartAlertConditionType.CrossAbove, "up");
+            CrossAlert(wrapper, line, ChartAlertConditionType.CrossBelove, "down");
+
+            DateTime t = Start.AddMinutes(49);
+            Quote(feed, t.AddSeconds(10), 1.24f, () => Math.Abs(wrapper.CashItem.GetClose(49) - 1.24) < 1e-4);
+            Quote(feed, t.AddSeconds(20), 1.241f, () => above.LastState == 0);
+            Assert.Empty(context.Messages);
+            Quote(feed, t.AddSeconds(30), 1.25f, () => context.Messages.Count > 0);
+            Assert.Equal("up", Assert.Single(context.Messages));
+            Quote(feed, t.AddSeconds(40), 1.24f, () => context.Messages.Count > 1);
+            Assert.Equal(new[] { "up", "down" }, context.Messages);
+        }
+
+        /// <summary>An enabled alert with a message action: the chart's price crosses the line in the given way.</summary>
+        private static ChartAlertCondition CrossAlert(ChartWrapper wrapper, object line, ChartAlertConditionType type, string message)
+        {
+            ChartAlert alert = wrapper.chartAlertManager.CreateDefaultAlert();
+            ChartAlertCondition condition = alert.ConditionsList[0].Conditions[0];
+            condition.ConditionType = type;
+            condition.Object1.SetObject(new AlertObjectDrop(wrapper.CashItem));
+            condition.Object2.SetObject(new AlertObjectDrop(line));
+            MessageChartAlertAction action = new MessageChartAlertAction();
+            action.Message = message;
+            alert.AddAction(action);
+            alert.Enabled = true;
+            return condition;
+        }
+
         /// <summary>The compiled script of the indicator tests (line 0 = Close * 2), in a window of its own.</summary>
         internal static PTLIndicator Script()
         {

@@ -228,7 +228,7 @@ namespace com.bravoro.zendetro.chart
 						// Direction is judged only by whether the first object's own value fell or
 						// rose between the two points. The second object's slope is not
 						// considered.
-						if (point1.lastPrice > point1.price)
+						if (point1.lastPrice < point1.price)
 						{
 							isChecked = true;
 						}
@@ -237,7 +237,7 @@ namespace com.bravoro.zendetro.chart
 				case ChartAlertConditionType.CrossBelove:
 					if (result_2lines.typeResult == CrossState.ctInBounds)
 					{
-						if (point1.lastPrice < point1.price)
+						if (point1.lastPrice > point1.price)
 						{
 							isChecked = true;
 						}
