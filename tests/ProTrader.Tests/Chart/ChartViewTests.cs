@@ -122,6 +122,19 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void LineConnectedWithSaveKeepsTheViewsFractionalTopPrice()
+        {
+            Open();
+            int first = chart.Scroller.Value;
+            double top = grid.GetMaxValue();
+            int count = chart.GetDrawingObjects().Count;
+            wrapper.ConnectLine(5, 45, Color.Red, 0, true);
+            Assert.Equal(count + 1, chart.GetDrawingObjects().Count);
+            Assert.Equal(first, chart.Scroller.Value);
+            Assert.Equal(top, grid.GetMaxValue());
+        }
+
+        [Fact]
         public void WheelScrollsWithAJustPlacedToolSelected()
         {
             Open();

@@ -859,7 +859,7 @@ namespace com.bravoro.zendetro.chart
         /// Restores the view that ConnectLine saved before MoveTo scrolled it. When save is false
         /// the scrolled position is kept and the chart is only redrawn.
         /// </summary>
-        private void ScrollToBar(int firstBar, int firstPrice, bool save)
+        private void ScrollToBar(int firstBar, double firstPrice, bool save)
         {
             if (save)
             {
@@ -985,7 +985,7 @@ namespace com.bravoro.zendetro.chart
             // Scroll position and top price are read before MoveTo, because MoveTo scrolls and
             // rescales the view to reach each bar.
             int firstBar = scrollBar.Value;
-            int firstPrice = (int)((ChartGrid)chart.ViewStates[0]).GetMaxValue();
+            double firstPrice = ((ChartGrid)chart.ViewStates[0]).GetMaxValue();
             Point pt = MoveTo(fromInterval, !save);
             chart.getDirectiveInProgress().AddPoint(pt.X, pt.Y);
             Point pt1 = MoveTo(toInterval, !save);
