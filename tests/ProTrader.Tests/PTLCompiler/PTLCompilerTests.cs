@@ -210,6 +210,8 @@ namespace ProTrader.Tests.PTLCompiler
                 // The price crossing a line, with a sound played once.
                 SoundChartAlertAction sound = new SoundChartAlertAction { SoundPath = "alert.wav", DisableAfterRun = true };
                 CompileAlert("PtlCross", ProgramLanguage.PTL, Alert(sound, ChartAlertConditionType.Cross, Price(), Line(1.25)).ToScript());
+                // A cross in the second list keeps its own last values.
+                CompileAlert("PtlCross1", ProgramLanguage.PTL, Alert(sound, ChartAlertConditionType.More, Line(1.5), Line(1.25), ChartAlertConditionType.Cross, Price(), Line(1.25)).ToScript());
 
                 // One line above another: the message goes out through the platform's Alert.
                 MessageChartAlertAction message = new MessageChartAlertAction { Message = "line above" };
@@ -242,6 +244,9 @@ namespace ProTrader.Tests.PTLCompiler
                 ChartAlert alert = Alert(new SoundChartAlertAction { SoundPath = "alert.wav", DisableAfterRun = true },
                     ChartAlertConditionType.Cross, Price(), Line(1.25), ChartAlertConditionType.Less, Price(), time);
                 CompileAlert("MqlAlert", ProgramLanguage.MQL4, alert.ToScriptMQL());
+                // With the lists the other way round, the cross is the second condition.
+                alert.ConditionsList.Reverse();
+                CompileAlert("MqlAlert1", ProgramLanguage.MQL4, alert.ToScriptMQL());
             });
         }
 

@@ -611,14 +611,14 @@ namespace com.bravoro.zendetro.chart
 			// The -1.0 initial value of the globals marks the first run. That run only stores
 			// values, just as Check skips its first call. A real price of exactly -1.0 would look
 			// like a first run.
-			crossResult += "\n\tif (IsEqual(lastPrice1_Condition0, -1.0))";
+			crossResult += "\n\tif (IsEqual(lastPrice1_"+conditionName+", -1.0))";
 			crossResult += "\n\t\t{";
 			crossResult += "\n\t\t// ...but remember values to have next two points";
-			crossResult += "\n\t\tlastPrice1_Condition0 = curPrice1;";
-			crossResult += "\n\t\tlastPrice2_Condition0 = curPrice2;";
+			crossResult += "\n\t\tlastPrice1_"+conditionName+" = curPrice1;";
+			crossResult += "\n\t\tlastPrice2_"+conditionName+" = curPrice2;";
 			crossResult += "\n";
-			crossResult += "\n\t\tlastTime1_Condition0 = curTime1;";
-			crossResult += "\n\t\tlastTime2_Condition0 = curTime2;";
+			crossResult += "\n\t\tlastTime1_"+conditionName+" = curTime1;";
+			crossResult += "\n\t\tlastTime2_"+conditionName+" = curTime2;";
 			crossResult += "\n";
 			crossResult += "\n\t\treturn false;";
 			crossResult += "\n\t};";
@@ -634,9 +634,9 @@ namespace com.bravoro.zendetro.chart
 			crossResult += "\n\t// Calculate cross point";
 			crossResult += "\n\tcrossResult = CrossLine(";
 			crossResult += "\n\t// first object line";
-			crossResult += "\n\tIntToDouble(DateTimeToInt(lastTime1_Condition0)), lastPrice1_Condition0, IntToDouble(DateTimeToInt(curTime1)), curPrice1,";
+			crossResult += "\n\tIntToDouble(DateTimeToInt(lastTime1_"+conditionName+")), lastPrice1_"+conditionName+", IntToDouble(DateTimeToInt(curTime1)), curPrice1,";
 			crossResult += "\n\t// second object line";
-			crossResult += "\n\tIntToDouble(DateTimeToInt(lastTime2_Condition0)), lastPrice2_Condition0, IntToDouble(DateTimeToInt(curTime2)), curPrice2,";
+			crossResult += "\n\tIntToDouble(DateTimeToInt(lastTime2_"+conditionName+")), lastPrice2_"+conditionName+", IntToDouble(DateTimeToInt(curTime2)), curPrice2,";
 			crossResult += "\n\tref crossX,";
 			crossResult += "\n\tref crossY);";
 			crossResult += "\n";
@@ -674,9 +674,8 @@ namespace com.bravoro.zendetro.chart
 			crossResult += "\n};";
 			crossResult += "\n";
 			crossResult += "\n// ";			 
-			// The global names are built from conditionName, but the first-run block and the
-			// CrossLine arguments refer to the fixed name Condition0. The two agree only when
-			// conditionName is "Condition0".
+			// The globals are named after conditionName, so each condition keeps its own last
+			// values.
 			crossResult += "\nglobal double lastPrice1_"+conditionName+"=-1.0;";
 			crossResult += "\nglobal double lastPrice2_"+conditionName+"=-1.0;";
 			crossResult += "\nglobal datetime lastTime1_"+conditionName+";";
@@ -895,14 +894,14 @@ namespace com.bravoro.zendetro.chart
 			crossResult += getScriptValueListMQL ( Object2, 2, conditionName);
 			crossResult += "\n\t";
 			crossResult += "\n\t// It is first comparing - skip (we have only one point)";
-			crossResult += "\n\tif (lastPrice1_Condition0 == -1.0)";
+			crossResult += "\n\tif (lastPrice1_"+conditionName+" == -1.0)";
 			crossResult += "\n\t\t{";
 			crossResult += "\n\t\t// ...but remember values to have next two points";
-			crossResult += "\n\t\tlastPrice1_Condition0 = curPrice1;";
-			crossResult += "\n\t\tlastPrice2_Condition0 = curPrice2;";
+			crossResult += "\n\t\tlastPrice1_"+conditionName+" = curPrice1;";
+			crossResult += "\n\t\tlastPrice2_"+conditionName+" = curPrice2;";
 			crossResult += "\n";
-			crossResult += "\n\t\tlastTime1_Condition0 = curTime1;";
-			crossResult += "\n\t\tlastTime2_Condition0 = curTime2;";
+			crossResult += "\n\t\tlastTime1_"+conditionName+" = curTime1;";
+			crossResult += "\n\t\tlastTime2_"+conditionName+" = curTime2;";
 			crossResult += "\n";
 			crossResult += "\n\t\treturn (false);";
 			crossResult += "\n\t};";
@@ -918,9 +917,9 @@ namespace com.bravoro.zendetro.chart
 			crossResult += "\n\t// Calculate cross point";
 			crossResult += "\n\tcrossResult = CrossLine(";
 			crossResult += "\n\t// first object line";
-			crossResult += "\n\tlastTime1_Condition0, lastPrice1_Condition0, curTime1, curPrice1,";
+			crossResult += "\n\tlastTime1_"+conditionName+", lastPrice1_"+conditionName+", curTime1, curPrice1,";
 			crossResult += "\n\t// second object line";
-			crossResult += "\n\tlastTime2_Condition0, lastPrice2_Condition0, curTime2, curPrice2,";
+			crossResult += "\n\tlastTime2_"+conditionName+", lastPrice2_"+conditionName+", curTime2, curPrice2,";
 			crossResult += "\n\tcrossX,";
 			crossResult += "\n\tcrossY);";
 			crossResult += "\n";
