@@ -215,22 +215,51 @@ namespace ProTrader.Tests.PTLCompiler
 
                 // One line above another: the message goes out through the platform's Alert.
                 MessageChartAlertAction message = new MessageChartAlertAction { Message = "line above" };
-                ProjectModule module = CompileAlert("PtlMore", ProgramLanguage.PTL, Alert(message, ChartAlertConditionType.More, Line(1.5), Line(1.25)).ToScript());
-                string shown = null;
-                PlatformExecution.AlertDelegate onAlert = delegate(BaseApplication app, string text) { if (text == "line above") shown = text; };
-                PlatformExecution.AlertEvent += onAlert;
-                try
-                {
-                    Processor proc = new PlatformProcessor();
-                    Assert.Equal(ProcessorCreationCodes.NO_ERRORS, Processor.CreateFromXml(null, module.XmlModule, ref proc));
-                    proc.Invoke("OnQuote");
-                }
-                finally
-                {
-                    PlatformExecution.AlertEvent -= onAlert;
-                }
-                Assert.Equal("line above", shown);
+                Assert.Equal("line above", RunAlert("PtlMore", ProgramLanguage.PTL, Alert(message, ChartAlertConditionType.More, Line(1.5), Line(1.25))));
             });
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task ChartAlertScriptsHoldEveryConditionOfEachList()
+        {
+            await Task.Run(() =>
+            {
+                // (1.5 > 1.25 and 1.5 < 1.25) or 1.0 > 1.25 holds no list; with 1.4 > 1.25 instead
+                // of the "less", the first list holds. The same in PTL, MQL and EL.
+                foreach (ProgramLanguage language in new[] { ProgramLanguage.PTL, ProgramLanguage.MQL4, ProgramLanguage.EL })
+                foreach (ChartAlertConditionType second in new[] { ChartAlertConditionType.Less, ChartAlertConditionType.More })
+                {
+                    ChartAlert alert = Alert(new MessageChartAlertAction { Message = "line above" },
+                        ChartAlertConditionType.More, Line(1.5), Line(1.25), ChartAlertConditionType.More, Line(1.0), Line(1.25));
+                    ChartAlertCondition condition = new ChartAlertCondition(alert);
+                    condition.ConditionType = second;
+                    condition.Object1.SetObject(new AlertObjectDrop(Line(second == ChartAlertConditionType.Less ? 1.5 : 1.4)));
+                    condition.Object2.SetObject(new AlertObjectDrop(Line(1.25)));
+                    alert.ConditionsList[0].Conditions.Add(condition);
+                    Assert.Equal(second == ChartAlertConditionType.More ? "line above" : null, RunAlert("Lists" + language + second, language, alert));
+                }
+            });
+        }
+
+        /// <summary>Compiles the alert's script in the language, runs its OnQuote once and returns the text the alert showed.</summary>
+        private string RunAlert(string name, ProgramLanguage language, ChartAlert alert)
+        {
+            string source = language == ProgramLanguage.PTL ? alert.ToScript() : language == ProgramLanguage.MQL4 ? alert.ToScriptMQL() : alert.ToScriptEL();
+            ProjectModule module = CompileAlert(name, language, source);
+            string shown = null;
+            PlatformExecution.AlertDelegate onAlert = delegate(BaseApplication app, string text) { if (text == "line above") shown = text; };
+            PlatformExecution.AlertEvent += onAlert;
+            try
+            {
+                Processor proc = new PlatformProcessor();
+                Assert.Equal(ProcessorCreationCodes.NO_ERRORS, Processor.CreateFromXml(null, module.XmlModule, ref proc));
+                proc.Invoke("OnQuote");
+            }
+            finally
+            {
+                PlatformExecution.AlertEvent -= onAlert;
+            }
+            return shown;
         }
 
         [Fact(Timeout = 60000)]

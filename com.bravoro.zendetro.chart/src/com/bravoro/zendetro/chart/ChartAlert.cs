@@ -263,37 +263,43 @@ namespace com.bravoro.zendetro.chart
 
             bool haveCross = false;
 
-            // With several lists, each list is represented only by its first condition, and the
-            // function is named after the list index. For example, lists 0 and 2 give
-            // Condition0()||Condition2().
+            // With several lists, the conditions of each list are joined with " && " in brackets,
+            // and each function is named after its list and its place in the list. For example,
+            // lists 0 (two conditions) and 2 give (Condition0_0() && Condition0_1())||(Condition2_0()).
             if (ConditionsList.Count > 1)
             {
                 // if we have few conditions lists - use OR between them!
                 separate = "||";
-                // select first conditions
                 for (int i = 0; i < ConditionsList.Count; i++)
                 {
                     // Empty lists are skipped. If the last list is empty, the previous entry keeps
                     // a trailing "||" in the condition.
                     if (ConditionsList[i].Conditions.Count > 0)
                     {
-                        func = "Condition" + i.ToString() + "()";
+                        scriptNC += "(";
+                        for (int j = 0; j < ConditionsList[i].Conditions.Count; j++)
+                        {
+                            func = "Condition" + i.ToString() + "_" + j.ToString() + "()";
 
-                        // The condition's ToString text becomes a comment above its generated
-                        // function.
-                        scripts += "\n\n//\n// " + ConditionsList[i].Conditions[0].ToString() + " \n//\n";
-                        scripts += "function bool " + func +
-                            ConditionsList[i].Conditions[0].ToScript("Condition" + i.ToString());
+                            // The condition's ToString text becomes a comment above its generated
+                            // function.
+                            scripts += "\n\n//\n// " + ConditionsList[i].Conditions[j].ToString() + " \n//\n";
+                            scripts += "function bool " + func +
+                                ConditionsList[i].Conditions[j].ToScript("Condition" + i.ToString() + "_" + j.ToString());
 
-                        // if we have cross - needs to use line crossing function
-                        if (ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Cross ||
-                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Custom ||
-                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossAbove ||
-                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossBelove)
-                            haveCross = true;
+                            // if we have cross - needs to use line crossing function
+                            if (ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.Cross ||
+                                ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.Custom ||
+                                ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.CrossAbove ||
+                                ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.CrossBelove)
+                                haveCross = true;
 
-                        // This call matches the function name declared above, "Condition" + i.
-                        scriptNC += func;
+                            // This call matches the function name declared above.
+                            scriptNC += func;
+                            if (j != ConditionsList[i].Conditions.Count - 1)
+                                scriptNC += " && ";
+                        }
+                        scriptNC += ")";
                         if (i != ConditionsList.Count - 1)
                             scriptNC += separate;
                     }
@@ -453,27 +459,34 @@ namespace com.bravoro.zendetro.chart
             {
                 // if we have few conditions lists - use OR between them!
                 separate = "||";
-                // select first conditions
+                // the conditions of a list are joined with AND
                 for (int i = 0; i < ConditionsList.Count; i++)
                 {
                     if (ConditionsList[i].Conditions.Count > 0)
                     {
-                        func = "Condition" + i.ToString() + "()";
+                        scriptNC += "(";
+                        for (int j = 0; j < ConditionsList[i].Conditions.Count; j++)
+                        {
+                            func = "Condition" + i.ToString() + "_" + j.ToString() + "()";
 
-                        scripts += "\n\n//\n// " + ConditionsList[i].Conditions[0].ToString() + " \n//\n";
-                        // ToScriptMQL takes scriptNC by reference, so a condition can add text to
-                        // the script that is still being built.
-                        scripts += "bool " + func +
-                            ConditionsList[i].Conditions[0].ToScriptMQL("Condition" + i.ToString(), ref scriptNC);
+                            scripts += "\n\n//\n// " + ConditionsList[i].Conditions[j].ToString() + " \n//\n";
+                            // ToScriptMQL takes scriptNC by reference, so a condition can add text to
+                            // the script that is still being built.
+                            scripts += "bool " + func +
+                                ConditionsList[i].Conditions[j].ToScriptMQL("Condition" + i.ToString() + "_" + j.ToString(), ref scriptNC);
 
-                        // if we have cross - needs to use line crossing function
-                        if (ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Cross ||
-                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.Custom ||
-                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossAbove ||
-                            ConditionsList[i].Conditions[0].ConditionType == ChartAlertConditionType.CrossBelove)
-                            haveCross = true;
+                            // if we have cross - needs to use line crossing function
+                            if (ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.Cross ||
+                                ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.Custom ||
+                                ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.CrossAbove ||
+                                ConditionsList[i].Conditions[j].ConditionType == ChartAlertConditionType.CrossBelove)
+                                haveCross = true;
 
-                        scriptNC += func;
+                            scriptNC += func;
+                            if (j != ConditionsList[i].Conditions.Count - 1)
+                                scriptNC += " && ";
+                        }
+                        scriptNC += ")";
                         if (i != ConditionsList.Count - 1)
                             scriptNC += separate;
                     }
@@ -627,8 +640,7 @@ namespace com.bravoro.zendetro.chart
             scriptNC = scriptVars + scriptNC;
 
             // Here every condition in every list is emitted, numbered by one running counter
-            // across all lists. The OR branch below refers to them by list index, so the two
-            // numberings line up only for the first condition of each list.
+            // across all lists. The OR branch below counts them again in the same order.
             int vars=0;
             for (int i = 0; i < ConditionsList.Count; i++)
             {
@@ -653,13 +665,19 @@ namespace com.bravoro.zendetro.chart
             {
                 // if we have few conditions lists - use OR between them!
                 separate = " or ";
-                // select first conditions
+                // the conditions of a list are joined with AND
+                vars = 0;
                 for (int i = 0; i < ConditionsList.Count; i++)
                     if (ConditionsList[i].Conditions.Count > 0)
                     {
-                        // The variable is named by list index, like the function names in the
-                        // other two builders.
-                        scriptNC += "Condition" + i.ToString();
+                        scriptNC += "(";
+                        for (int j = 0; j < ConditionsList[i].Conditions.Count; j++)
+                        {
+                            scriptNC += "Condition" + (vars++).ToString();
+                            if (j != ConditionsList[i].Conditions.Count - 1)
+                                scriptNC += " and ";
+                        }
+                        scriptNC += ")";
                         if (i != ConditionsList.Count - 1)
                             scriptNC += separate;
                     }
