@@ -122,6 +122,19 @@ namespace ProTrader.Tests.Chart
         }
 
         [Fact]
+        public void ConnectedLineJoinsTheClosesOfItsTwoBars()
+        {
+            Open();
+            int count = chart.GetDrawingObjects().Count;
+            wrapper.ConnectLine(5, 45, Color.Red, 0, false);
+            global::Indicators.TrendLine line = Assert.IsType<global::Indicators.TrendLine>(chart.GetDrawingObjects()[count]);
+            Assert.Equal(ChartTests.Start.AddMinutes(5).Ticks, line.points[0][0]);
+            Assert.Equal(1.205, line.points[0][1], 3);
+            Assert.Equal(ChartTests.Start.AddMinutes(45).Ticks, line.points[1][0]);
+            Assert.Equal(1.245, line.points[1][1], 3);
+        }
+
+        [Fact]
         public void LineConnectedWithSaveKeepsTheViewsFractionalTopPrice()
         {
             Open();

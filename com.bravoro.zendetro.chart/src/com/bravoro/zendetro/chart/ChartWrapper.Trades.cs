@@ -926,9 +926,9 @@ namespace com.bravoro.zendetro.chart
                 {
                     return MoveTo(interval + 1, allowRefresh);
                 }                
-                screen_y = (int)(cc.OriginY + cc.GetHeight() - cc.TickLength - cc.LabelHeight - a + 1);
+                screen_y = cc.YOf(price);
 
-                screen_x = (int)(cc.OriginX + cc.Width - cc.PlotHeight - (cc.GetMinValue() - interval + 1) * cc.FloatMaxY);
+                screen_x = chart.XOf(interval);
 
                 if (screen_x < leftMargin || screen_x >= rightMargin)
                 {
