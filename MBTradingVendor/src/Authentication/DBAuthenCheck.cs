@@ -245,32 +245,32 @@ namespace DalriRia.Authentication
                 {
                     RemakeConnection();
                 }
-            }
 
-            string affDom = "";
-            if (doproclogin(login, password, ref affDom, routeList, true))
-            {
-                ArrayList retAccts = getAccountList(login);
-
-                if (retAccts != null)
+                string affDom = "";
+                if (doproclogin(login, password, ref affDom, routeList, true))
                 {
-                    string _accountList = "<accounts>";
-                    for (int i = 0; i < retAccts.Count; i++)
+                    ArrayList retAccts = getAccountList(login);
+
+                    if (retAccts != null)
                     {
-                        string acct = retAccts[i].ToString();
-
-                        // accountList must not be null here, otherwise this throws.
-                        if (accountList.Contains(acct))
+                        string _accountList = "<accounts>";
+                        for (int i = 0; i < retAccts.Count; i++)
                         {
-                            _accountList += (acct + ",");
+                            string acct = retAccts[i].ToString();
+
+                            // accountList must not be null here, otherwise this throws.
+                            if (accountList.Contains(acct))
+                            {
+                                _accountList += (acct + ",");
+                            }
                         }
+
+                        return _accountList + "</accounts><routes>" + affDom + "</routes>";
                     }
-
-                    return _accountList + "</accounts><routes>" + affDom + "</routes>";
                 }
-            }
 
-            return null;
+                return null;
+            }
         }
 
         /// <summary>
@@ -285,29 +285,29 @@ namespace DalriRia.Authentication
                 {
                     RemakeConnection();
                 }
-            }
 
-            string affDom = "";
-            if (doproclogin(login, password, ref affDom, null, false))
-            {
-                ArrayList retAccts = getAccountList(login);
-
-                if (retAccts != null)
+                string affDom = "";
+                if (doproclogin(login, password, ref affDom, null, false))
                 {
-                    // When there are no routes this produces "</>".
-                    affDom = "<" + affDom.Replace(",", "/><") + "/>";
-                    string _accountList = "<AcctMRU>";
-                    for (int i = 0; i < retAccts.Count; i++)
+                    ArrayList retAccts = getAccountList(login);
+
+                    if (retAccts != null)
                     {
-                        string acct = retAccts[i].ToString();
-                        _accountList += (acct + ",");
+                        // When there are no routes this produces "</>".
+                        affDom = "<" + affDom.Replace(",", "/><") + "/>";
+                        string _accountList = "<AcctMRU>";
+                        for (int i = 0; i < retAccts.Count; i++)
+                        {
+                            string acct = retAccts[i].ToString();
+                            _accountList += (acct + ",");
+                        }
+
+                        return _accountList + "</AcctMRU><MiroliaRoutes>" + affDom + "</MiroliaRoutes>";
                     }
-
-                    return _accountList + "</AcctMRU><MiroliaRoutes>" + affDom + "</MiroliaRoutes>";
                 }
-            }
 
-            return null;
+                return null;
+            }
         }
 
         #endregion
