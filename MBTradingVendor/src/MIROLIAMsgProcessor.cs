@@ -1406,17 +1406,17 @@ namespace DalriRia
         }
 
         ArrayList m_Messages = new ArrayList();
-        ArrayList m_Listeners1 = new ArrayList();
         /// <summary>
-        /// The listener list is copied under the lock into a shared buffer, and the listeners are
-        /// called outside the lock, so a listener may add or remove listeners during delivery.
+        /// The listener list is copied under the lock into a buffer of this call's own, and the
+        /// listeners are called outside the lock, so a listener may add or remove listeners during
+        /// delivery, and the permission server's and the quote thread's messages do not share it.
         /// </summary>
         void OnMessage(Message m)
         {
             CallOnMsgSndRcv(MessageType.IN_MESSAGE); // set sinal_in on the toolbar
+            ArrayList m_Listeners1 = new ArrayList();
             lock (m_Messages)
             {
-                m_Listeners1.Clear();
                 foreach (Object o in m_Messages)
                     m_Listeners1.Add(o);
             }

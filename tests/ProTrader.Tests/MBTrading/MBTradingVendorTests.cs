@@ -95,6 +95,36 @@ namespace ProTrader.Tests.MBTrading
             Assert.Equal(TimeSpan.FromMinutes(5), bars[1].LeftTime - bars[0].LeftTime);
         }
 
+        class Gate : IMessageListener
+        {
+            internal Message Held;
+            internal readonly ManualResetEvent Entered = new ManualResetEvent(false), Release = new ManualResetEvent(false);
+            public void newMessage(Message message) { if (message == Held) { Entered.Set(); Release.WaitOne(10000); } }
+        }
+
+        [Fact]
+        public void DirectListenersGetAQuoteWhileTheForexListIsPublishedFromTheOtherThread()
+        {
+            // The quote thread is inside a listener when the permission server's thread publishes an instrument.
+            DalriRia.MIROLIAMsgProcessor processor = new DalriRia.MIROLIAMsgProcessor("t");
+            System.Reflection.MethodInfo publish = typeof(DalriRia.MIROLIAMsgProcessor).GetMethod("OnMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Quote1Message quote = new Quote1Message { Symbol = "IBM" }, instrument = new Quote1Message { Symbol = "EUR/USD" };
+            Gate gate = new Gate { Held = quote };
+            processor.AddListener(gate);
+            processor.AddListener(this);
+            Exception failure = null;
+            Thread quoteThread = new Thread(() => { try { publish.Invoke(processor, new object[] { quote }); } catch (Exception e) { failure = e; } });
+            quoteThread.Start();
+            Assert.True(gate.Entered.WaitOne(10000));
+            publish.Invoke(processor, new object[] { instrument });
+            gate.Release.Set();
+            quoteThread.Join();
+            processor.Dispose();
+            Assert.Null(failure);
+            Assert.Contains(quote, messages);
+            Assert.Contains(instrument, messages);
+        }
+
         [Fact]
         public void DirectWrongPasswordIsRefusedWithThePermissionServersReason()
         {
