@@ -393,11 +393,7 @@ namespace DalriRia
 		public const string BOOK_MESSAGE			    = "9995";
 		public const string BOOK_EVENT				    = "9996";
 		public const string DAILY_CHANGE			    = "9997";
-		/// <summary>
-		/// MMID_NAME reuses the quote tag QTE_MMID ("2016"), not a 99xx number. The MMID name and
-		/// the quote MMID share one entry.
-		/// </summary>
-		public const string MMID_NAME				    = QTE_MMID;
+		public const string MMID_NAME				    = "9998";
 		public const string NOTES				        = "9999";
 
 

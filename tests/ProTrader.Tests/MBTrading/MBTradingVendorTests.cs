@@ -95,6 +95,15 @@ namespace ProTrader.Tests.MBTrading
             Assert.Equal(TimeSpan.FromMinutes(5), bars[1].LeftTime - bars[0].LeftTime);
         }
 
+        [Fact]
+        public void AMessageCarriesTheMmidNameBesideTheQuoteMmid()
+        {
+            DalriRia.MIROLIAMessage sent = DalriRia.MIROLIAMessage.Create('2', DalriRia.MIROLIATags.QTE_MMID, "ARCA", DalriRia.MIROLIATags.MMID_NAME, "Archipelago");
+            DalriRia.MIROLIAMessage read = DalriRia.MIROLIAMessage.Create(new System.Text.StringBuilder(sent.ToString().TrimEnd('\n')));
+            Assert.Equal("ARCA", read[DalriRia.MIROLIATags.QTE_MMID]);
+            Assert.Equal("Archipelago", read[DalriRia.MIROLIATags.MMID_NAME]);
+        }
+
         class Gate : IMessageListener
         {
             internal Message Held;
