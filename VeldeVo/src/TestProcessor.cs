@@ -267,13 +267,13 @@ namespace VeldeVo
                 }
             }        
             
-            // Ask and bid sum all the price types, but price keeps only the last one while still
-            // being divided by the divisor.
+            // Ask, bid and price each sum all the price types, and the sums are divided by the
+            // divisor.
             for(int i = 0; i < prlen; i++)
             {
                 ask += (float)interval[(PriceType)schema[i], FieldType.ftClose];
                 bid += (float)interval[(PriceType)schema[i], FieldType.ftOpen];
-                price = (float)interval[(PriceType)schema[i], FieldType.ftHigh];
+                price += (float)interval[(PriceType)schema[i], FieldType.ftHigh];
             }
 
             return GenerateQuote(interval, symbol, type, ask /divisor, bid / divisor, price / divisor, quoteTime, quoteVolume,

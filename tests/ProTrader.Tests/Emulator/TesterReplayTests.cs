@@ -91,6 +91,16 @@ namespace ProTrader.Tests.Emulator
         }
 
         [Fact]
+        public void TheHalfwaySchemaReplaysTheLastPriceBetweenTheBarsPrices()
+        {
+            // The tester's "O OH/2 H HL/2 L LC/2 C" modelling schema on a bar with open 1.0, close 1.2, high 1.4 and low 0.8.
+            BaseInterval bar = new BaseInterval(new double[] { DateTime.Today.AddHours(10).Ticks, 1.0, 1.2, 1.4, 0.8, 70 }, 1, 0);
+            MethodInfo generate = typeof(VeldeVo.Emulator.TradeServerEmulator).Assembly.GetType("VeldeVo.TestProcessor").GetMethod("GenerateQuotes");
+            QuoteMessage[] quotes = (QuoteMessage[])generate.Invoke(null, new object[] { bar, "TEST_INSTRUMENT", 1, "O OH/2 H HL/2 L LC/2 C" });
+            Assert.Equal(new[] { 1.0, 1.2, 1.4, 1.1, 0.8, 1.0, 1.2 }, quotes.Select(q => Math.Round(((Quote1Message)q).LastPice, 3)));
+        }
+
+        [Fact]
         public void StrategyGetsTheReplayedBarsAsQuotesAndItsMarketOrderFills()
         {
             AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
