@@ -140,22 +140,7 @@ namespace ProTrader.Tests.Chart
             BaseApplication app;
             IMessageListener feed;
             ChartWrapper wrapper = OpenChart(out app, out feed);
-            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
-
-            wrapper.addLinesTool("chart.tools.horizontal");
-            MarkerPresets.AlertLine line = Assert.IsType<MarkerPresets.AlertLine>(chart.GetDrawingObjects()[chart.GetDrawingObjects().Count - 1]);
-            line.points[0][0] = Start.Ticks;
-            line.points[0][1] = 1.26;
-
-            ChartAlert alert = wrapper.chartAlertManager.CreateDefaultAlert();
-            ChartAlertCondition condition = alert.ConditionsList[0].Conditions[0];
-            condition.ConditionType = ChartAlertConditionType.More;
-            condition.Object1.SetObject(new AlertObjectDrop(wrapper.CashItem));
-            condition.Object2.SetObject(new AlertObjectDrop(line));
-            MessageChartAlertAction action = new MessageChartAlertAction();
-            action.Message = "above 1.26";
-            alert.AddAction(action);
-            alert.Enabled = true;
+            ChartAlertCondition condition = MessageAlert(wrapper, HorizontalLine(wrapper, 1.26), ChartAlertConditionType.More, "above 1.26");
 
             Quote(feed, Start.AddMinutes(49).AddSeconds(10), 1.25f, () => Math.Abs(wrapper.CashItem.GetClose(49) - 1.25) < 1e-4);
             Quote(feed, Start.AddMinutes(49).AddSeconds(20), 1.25f, () => condition.LastState == 0);
@@ -172,13 +157,9 @@ namespace ProTrader.Tests.Chart
             BaseApplication app;
             IMessageListener feed;
             ChartWrapper wrapper = OpenChart(out app, out feed);
-            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
-            wrapper.addLinesTool("chart.tools.horizontal");
-            MarkerPresets.AlertLine line = Assert.IsType<MarkerPresets.AlertLine>(chart.GetDrawingObjects()[chart.GetDrawingObjects().Count - 1]);
-            line.points[0][0] = Start.Ticks;
-            line.points[0][1] = 1.245;
-            ChartAlertCondition above = CrossAlert(wrapper, line, ChartAlertConditionType.CrossAbove, "up");
-            CrossAlert(wrapper, line, ChartAlertConditionType.CrossBelove, "down");
+            MarkerPresets.AlertLine line = HorizontalLine(wrapper, 1.245);
+            ChartAlertCondition above = MessageAlert(wrapper, line, ChartAlertConditionType.CrossAbove, "up");
+            MessageAlert(wrapper, line, ChartAlertConditionType.CrossBelove, "down");
 
             DateTime t = Start.AddMinutes(49);
             Quote(feed, t.AddSeconds(10), 1.24f, () => Math.Abs(wrapper.CashItem.GetClose(49) - 1.24) < 1e-4);
@@ -190,8 +171,19 @@ namespace ProTrader.Tests.Chart
             Assert.Equal(new[] { "up", "down" }, context.Messages);
         }
 
-        /// <summary>An enabled alert with a message action: the chart's price crosses the line in the given way.</summary>
-        private static ChartAlertCondition CrossAlert(ChartWrapper wrapper, object line, ChartAlertConditionType type, string message)
+        /// <summary>A horizontal line drawn with the chart's line tool at the given price.</summary>
+        private static MarkerPresets.AlertLine HorizontalLine(ChartWrapper wrapper, double price)
+        {
+            ChartPanel chart = (ChartPanel)wrapper.GetProChart();
+            wrapper.addLinesTool("chart.tools.horizontal");
+            MarkerPresets.AlertLine line = Assert.IsType<MarkerPresets.AlertLine>(chart.GetDrawingObjects()[chart.GetDrawingObjects().Count - 1]);
+            line.points[0][0] = Start.Ticks;
+            line.points[0][1] = price;
+            return line;
+        }
+
+        /// <summary>An enabled alert with a message action: the chart's price stands to the line in the given way.</summary>
+        private static ChartAlertCondition MessageAlert(ChartWrapper wrapper, object line, ChartAlertConditionType type, string message)
         {
             ChartAlert alert = wrapper.chartAlertManager.CreateDefaultAlert();
             ChartAlertCondition condition = alert.ConditionsList[0].Conditions[0];

@@ -65,22 +65,8 @@ namespace ProTrader.Tests.Indicators
         [Fact]
         public void ScriptOnQuoteWritesItsLineFromTheBarCloses()
         {
-            XmlDocument doc = new XmlDocument();
-            doc.LoadXml(Module);
-            Processor proc = new PTLIndicator();
-            Assert.Equal(ProcessorCreationCodes.CreatedOK, Processor.CreateFromXml("Dbl.xml", doc, ref proc));
-            PTLIndicator indicator = (PTLIndicator)proc;
-            indicator.LinesCount = 1;
-
-            CashItem item = new CashItem("EURUSD", 1, 1, null, false);
-            item.AddInd(indicator);
-            ArrayList data = new ArrayList();
-            DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
-            double[] closes = { 1.5, 2, 3.25 };
-            for (int i = 0; i < closes.Length; i++)
-                data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + 1, closes[i] - 1, 10 }, 1, 0));
             // Loading history refreshes the indicator: one OnQuote run of the script per bar.
-            item.Reload(data, 1, false, 0);
+            PTLIndicator indicator = ScriptOnBars(1);
 
             Assert.Equal(3, indicator.Count);
             Assert.Equal(3.0, indicator.Data[0][0], 9);
@@ -90,6 +76,19 @@ namespace ProTrader.Tests.Indicators
 
         [Fact]
         public void ScriptReadsTheWeightedPriceArray()
+        {
+            // High two above and low one below the close: weighted (high + low + 2 * close) / 4 = close + 0.25.
+            PTLIndicator indicator = ScriptOnBars(2);
+
+            // The platform property Weighted[] as a script reads it.
+            Assert.Equal(new double[] { 1.75, 2.25, 3.5 }, (double[])indicator.GetProperty(indicator, "platform.Weighted[]"));
+        }
+
+        /// <summary>
+        /// The compiled Module with one line, on a series of three one-minute bars closing at 1.5, 2 and 3.25, each
+        /// bar's high highAbove over its close and its low one under it.
+        /// </summary>
+        static PTLIndicator ScriptOnBars(double highAbove)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(Module);
@@ -103,13 +102,10 @@ namespace ProTrader.Tests.Indicators
             ArrayList data = new ArrayList();
             DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
             double[] closes = { 1.5, 2, 3.25 };
-            // High two above and low one below the close: weighted (high + low + 2 * close) / 4 = close + 0.25.
             for (int i = 0; i < closes.Length; i++)
-                data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + 2, closes[i] - 1, 10 }, 1, 0));
+                data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, closes[i], closes[i], closes[i] + highAbove, closes[i] - 1, 10 }, 1, 0));
             item.Reload(data, 1, false, 0);
-
-            // The platform property Weighted[] as a script reads it.
-            Assert.Equal(new double[] { 1.75, 2.25, 3.5 }, (double[])indicator.GetProperty(proc, "platform.Weighted[]"));
+            return indicator;
         }
     }
 }
