@@ -8,9 +8,9 @@ namespace DortaDor
     internal class EasternTimeConverter
     {
         /// <summary>
-        /// Both DST bounds are computed once, from the year of the first time passed in, and then
-        /// reused by every later call. They are dates of the New York clock, as the times compared
-        /// with them are, whatever this machine's zone.
+        /// Both DST bounds are computed from the year of the time passed in, and reused by later
+        /// calls until a time of another year comes in. They are dates of the New York clock, as
+        /// the times compared with them are, whatever this machine's zone.
         /// </summary>
         private static DateTime? dstStart;
         private static DateTime? dstEnd;
@@ -35,7 +35,7 @@ namespace DortaDor
 
         private static DateTime Shift(DateTime time, double summerHours, double winterHours)
         {
-            if (dstStart == null)
+            if (dstStart == null || dstStart.Value.Year != time.Year)
             {
                 DateTime day = new DateTime(time.Year, 3, 1);
                 int sundays = 0;
@@ -51,7 +51,7 @@ namespace DortaDor
                 }
                 dstStart = DateTime.SpecifyKind(day, DateTimeKind.Utc);
             }
-            if (dstEnd == null)
+            if (dstEnd == null || dstEnd.Value.Year != time.Year)
             {
                 DateTime day = new DateTime(time.Year, 11, 1);
                 int saturdays = 0;

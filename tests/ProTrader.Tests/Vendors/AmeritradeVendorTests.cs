@@ -140,13 +140,15 @@ namespace ProTrader.Tests.Vendors
         public void NewYorkTimesTurnIntoUtc()
         {
             System.Reflection.MethodInfo toUtc = Type.GetType("DortaDor.EasternTimeConverter, AmeritradeVendor").GetMethod("EasternToUtc");
-            int year = DateTime.UtcNow.Year; // the summer window is worked out from the first year converted
+            int year = DateTime.UtcNow.Year;
             DateTime monday = new DateTime(year, 3, 9); // the Monday after the clocks go forward
             while (monday.DayOfWeek != DayOfWeek.Monday)
                 monday = monday.AddDays(1);
             Assert.Equal(new DateTime(year, 7, 1, 14, 0, 0), toUtc.Invoke(null, new object[] { new DateTime(year, 7, 1, 10, 0, 0) }));
             Assert.Equal(new DateTime(year, 1, 15, 15, 0, 0), toUtc.Invoke(null, new object[] { new DateTime(year, 1, 15, 10, 0, 0) }));
             Assert.Equal(monday.AddHours(9), toUtc.Invoke(null, new object[] { monday.AddHours(5) }));
+            // a summer time of another year has that year's summer window
+            Assert.Equal(new DateTime(year - 1, 7, 1, 14, 0, 0), toUtc.Invoke(null, new object[] { new DateTime(year - 1, 7, 1, 10, 0, 0) }));
         }
 
         [Fact]
