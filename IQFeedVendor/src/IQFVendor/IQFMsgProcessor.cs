@@ -276,9 +276,14 @@ namespace IQFVendor {
             string[] strs = strMsg.ToString().Split(new char[] { ',' });
             // Field 1 is the symbol. Updates for symbols with no QuoteBuilder are dropped.
             var word = strs[1];
-            if (_symbolsTable.ContainsKey(word))
+            QuoteBuilder builder;
+            lock (_symbolsTable)
             {
-                _symbolsTable[word].parseSummaryMessage(strs);
+                _symbolsTable.TryGetValue(word, out builder);
+            }
+            if (builder != null)
+            {
+                builder.parseSummaryMessage(strs);
             }
         }
 
@@ -286,9 +291,14 @@ namespace IQFVendor {
         {
             var strs = strMsg.ToString().Split(new char[] { ',' });
             var symbol = strs[1];
-            if (_symbolsTable.ContainsKey(symbol))
+            QuoteBuilder builder;
+            lock (_symbolsTable)
             {
-                _symbolsTable[symbol].ApplySummaryFields(strs);
+                _symbolsTable.TryGetValue(symbol, out builder);
+            }
+            if (builder != null)
+            {
+                builder.ApplySummaryFields(strs);
             }
         }
 
@@ -296,9 +306,14 @@ namespace IQFVendor {
         {
             var strs = strMsg.ToString().Split(new char[] { ',' });
             var symbol = strs[1];
-            if (_symbolsTable.ContainsKey(symbol))
+            QuoteBuilder builder;
+            lock (_symbolsTable)
             {
-                _symbolsTable[symbol].ApplyDepthFields(strs);
+                _symbolsTable.TryGetValue(symbol, out builder);
+            }
+            if (builder != null)
+            {
+                builder.ApplyDepthFields(strs);
             }
         }
 
@@ -509,7 +524,10 @@ namespace IQFVendor {
                         // Each contract is subscribed as service 8 before Init. The subscription
                         // creates the QuoteBuilder that the next line indexes.
                         this.SubscribeInternal(symbol, 8);
-                        this._symbolsTable[symbol].setOptionParams(underlier, time.Month, time.Year, ptype, strikePrice);
+                        lock (this._symbolsTable)
+                        {
+                            this._symbolsTable[symbol].setOptionParams(underlier, time.Month, time.Year, ptype, strikePrice);
+                        }
 
                         if (!_optionChains.ContainsKey(underlier))
                         {
@@ -822,7 +840,10 @@ namespace IQFVendor {
             
             // Translated forex names are mapped back, so listeners see the symbol they subscribed
             // with. For example, "TEURUSD" is reported as "EUR/USD".
-            qm.Symbol = _tempSymbolsTable.ContainsKey(qm.Symbol) ? _tempSymbolsTable[qm.Symbol] : qm.Symbol;
+            lock (_tempSymbolsTable)
+            {
+                qm.Symbol = _tempSymbolsTable.ContainsKey(qm.Symbol) ? _tempSymbolsTable[qm.Symbol] : qm.Symbol;
+            }
 
             NotifyListeners(qm);
         }
@@ -892,17 +913,17 @@ namespace IQFVendor {
 
         private bool SubscribeInternal(string symbol, int service)
         {
-            if (!this._symbolsTable.ContainsKey(symbol))
+            QuoteBuilder sym0;
+            lock (this._symbolsTable)
             {
-                var sym = new QuoteBuilder(symbol);
-                sym.addDataListener(new DataHandler(this.OnQuote));
-                lock (this._symbolsTable)
+                if (!this._symbolsTable.ContainsKey(symbol))
                 {
+                    var sym = new QuoteBuilder(symbol);
+                    sym.addDataListener(new DataHandler(this.OnQuote));
                     this._symbolsTable[symbol] = sym;
                 }
+                sym0 = this._symbolsTable[symbol];
             }
-
-            QuoteBuilder sym0 = this._symbolsTable[symbol];
             lock (this)
             {
                 // The subscribe command is sent only when this call actually switches the leg from
@@ -953,9 +974,13 @@ namespace IQFVendor {
 
         private bool UnsubscribeInternal(string symbol, int service)
         {
-            if (this._symbolsTable.ContainsKey(symbol))
+            QuoteBuilder sym;
+            lock (this._symbolsTable)
             {
-                QuoteBuilder sym = this._symbolsTable[symbol];
+                this._symbolsTable.TryGetValue(symbol, out sym);
+            }
+            if (sym != null)
+            {
                 // The remove command is sent only if a leg was actually deactivated. The builder
                 // is dropped once no legs remain, even when nothing was sent.
                 bool deactivated = sym.IsLegActive(service) ? sym.DeactivateLeg(service) : false;
