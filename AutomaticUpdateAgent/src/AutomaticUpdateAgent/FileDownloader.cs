@@ -270,6 +270,9 @@ namespace AutomaticUpdateAgent
                         {
                             if (interruptDownloading == true)
                             {
+                                responceStream.Close();
+                                fStream.Flush();
+                                fStream.Close();
                                 return false;
                             }
 
@@ -442,6 +445,9 @@ namespace AutomaticUpdateAgent
                         {
                             if (interruptDownloading == true)
                             {
+                                responceStream.Close();
+                                fStream.Flush();
+                                fStream.Close();
                                 return false;
                             }
 

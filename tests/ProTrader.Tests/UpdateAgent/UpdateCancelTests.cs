@@ -18,7 +18,7 @@ namespace ProTrader.Tests.UpdateAgent
     /// that has stopped sending ends the download with the agent's cancel code; a server that stops
     /// during a download brings the error box on the window's thread, and its Cancel ends the download
     /// with the agent's own code; a download resumed after the box's Retry that loses its server again
-    /// is resumed again and ends whole.
+    /// is resumed again and ends whole; a download interrupted while bytes come in closes its file.
     /// </summary>
     public class UpdateCancelTests : IDisposable
     {
@@ -104,6 +104,17 @@ namespace ProTrader.Tests.UpdateAgent
                 Assert.False(form.Visible);
                 Assert.Equal(ErrorCodes.ERR_INSTALLATION_INTERRUPTED, form.Result);
             }
+        }
+
+        [Fact]
+        public void AnInterruptedDownloadLetsGoOfItsFile()
+        {
+            Manager();
+            FileDownloader downloader = new FileDownloader();
+            downloader.OnProgress = delegate { downloader.Interrupt(); }; // Cancel while bytes come in
+            string tmp = Path.Combine(appData, "big.bin");
+            Assert.False(downloader.DownLoad("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/", "big.bin", tmp));
+            new FileStream(tmp, FileMode.Create, FileAccess.Write, FileShare.None).Close(); // the next try writes it again
         }
 
         /// <summary>Runs the download window until it closes, answering the first error box with the given button.</summary>
