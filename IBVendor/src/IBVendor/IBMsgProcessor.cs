@@ -1962,7 +1962,7 @@ namespace IBVendor
 				}
 				else if (lOrdType == (int)OrderTypeIds.OTID_STOP_MARKET)
 				{
-					orderData.orderType = "MKTCLS";
+					orderData.orderType = "STP";
 					orderData.auxPrice = dStopPrice;
 				}
 				else if (lOrdType == (int)OrderTypeIds.OTID_LIMIT)

@@ -137,6 +137,12 @@ namespace ProTrader.Tests.IBVendor
                 Assert.True(reported.WaitOne(5000));
                 Assert.DoesNotContain("token=\"" + open.Token + "\"", conn.OrderStream.PlaceOrder(order));
 
+                // A stop-market sell goes to the workstation as a stop order at its stop price.
+                Hashtable stop = new Hashtable { { "bstrSymbol", "ABC" }, { "lBuySell", 10001 }, { "lVolume", 10 },
+                    { "lOrdType", 10032 }, { "dStopPrice", 90.0 }, { "lTif", 10011 }, { "pAcc", account } };
+                string placed = conn.OrderStream.PlaceOrder(stop);
+                Assert.NotNull(Received<OpenOrderMessage>(o => placed.Contains("token=\"" + o.Token + "\"") && o.OrderType == 10073 && o.StopLimit == 90));
+
                 // An order for a symbol the processor does not know is refused at once.
                 order["bstrSymbol"] = "NOSUCH";
                 Assert.Contains("Unknown symbol", conn.OrderStream.PlaceOrder(order));
