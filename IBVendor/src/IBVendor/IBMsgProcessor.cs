@@ -1499,7 +1499,8 @@ namespace IBVendor
 					case (int)IMarketDataType.QUOTE1:
 					case (int)IMarketDataType.QUOTE3:
 					case (int)IDS_MarketDataType.OPTION:
-						if (!marketData.IsSubscribed(1) || !marketData.IsSubscribed(4) || !marketData.IsSubscribed(8))
+						// The shared stream is cancelled only when no other of services 1, 4 and 8 still uses it.
+						if ((service == 1 || !marketData.IsSubscribed(1)) && (service == 4 || !marketData.IsSubscribed(4)) && (service == 8 || !marketData.IsSubscribed(8)))
 						{
 							g_conn.cancelMktData(marketData.TickerId);
 							MessageSndRcv(MessageType.INCOMING);

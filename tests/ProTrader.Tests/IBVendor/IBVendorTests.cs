@@ -106,6 +106,12 @@ namespace ProTrader.Tests.IBVendor
                 Quote1Message quote = WaitFor(() => abc.LastQuote != null && abc.LastQuote.Ask > 0 ? abc.LastQuote : null);
                 Assert.NotNull(quote);
                 Assert.True(quote.Bid > 0 && quote.Bid < quote.Ask);
+                // Trades (service 4) share the symbol's stream, which goes on when the quotes are dropped.
+                Assert.True(conn.QuoteStream.Subscribe("ABC", new object[] { 4 }));
+                Assert.NotNull(Received<Quote3Message>(q => q.Symbol == "ABC"));
+                conn.QuoteStream.Unsubscribe("ABC", new object[] { 1 });
+                lock (messages) messages.Clear();
+                Assert.NotNull(Received<Quote3Message>(q => q.Symbol == "ABC"));
 
                 // Twelve 5-minute bars: the request covers 60 minutes.
                 ArrayList bars = conn.HistoryStream.GetHistory("ABC", 0, 5, 12, 0, null);
