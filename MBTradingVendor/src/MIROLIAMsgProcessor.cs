@@ -516,6 +516,7 @@ namespace DalriRia
                 if (OnConnect != null)
                     OnConnect(this);
                 Logger.log("Reconnect(object state) After OnConnect event. ");
+                StartTimer();
             }
         }
 

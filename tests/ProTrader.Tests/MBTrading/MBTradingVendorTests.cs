@@ -81,6 +81,18 @@ namespace ProTrader.Tests.MBTrading
                 Quote2Message[] depth = Wait(() => { lock (messages) { Quote2Message[] rows = messages.OfType<Quote2Message>().Where(m => m.Symbol == "IBM").ToArray(); return rows.Length >= 4 ? rows : null; } });
                 Assert.Contains(depth, m => m.Side == 2 && m.MMID == "ARCA");
                 Assert.Contains(depth, m => m.Side == 1 && m.MMID == "INET:NSDQ" && !m.Closed);
+
+                // The heartbeat watchdog finds the feed silent: its thread ends and the reconnect it queues logs on
+                // again; the new session is watched too.
+                System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                System.Reflection.FieldInfo timer = typeof(DalriRia.MIROLIAMsgProcessor).GetField("m_TimerThread", flags);
+                Thread watchdog = Wait(() => (Thread)timer.GetValue(quotes));
+                watchdog.Interrupt();
+                Assert.True(watchdog.Join(5000));
+                lock (messages) messages.Clear();
+                typeof(DalriRia.MIROLIAMsgProcessor).GetMethod("ReconnectByHeatbeat", flags).Invoke(quotes, new object[] { null });
+                Assert.NotNull(Quote("IBM"));
+                Assert.NotNull(Wait(() => (Thread)timer.GetValue(quotes)));
             }
             finally { quotes.Disconnect(); }
 
