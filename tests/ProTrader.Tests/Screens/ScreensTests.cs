@@ -274,6 +274,30 @@ namespace ProTrader.Tests.Screens
         }
 
         [Fact]
+        public void OptionMarketOrderThatCannotBePlacedSaysSo()
+        {
+            Branding.Load();
+            System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (OldStyleOrderEntryPanel orderEntry = new OldStyleOrderEntryPanel(BaseApplication.App.MultiDataCache, BaseApplication.App.Settings))
+            {
+                object options = typeof(OldStyleOrderEntryPanel).GetField("optionMarketPanel", any).GetValue(orderEntry);
+                bool told = false;
+                System.Windows.Forms.Timer look = new System.Windows.Forms.Timer();
+                look.Interval = 100;
+                look.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms)
+                        if (box is com.bravoro.zendetro.controls.element.AdvancedMessageBox) { told = true; look.Stop(); box.Close(); return; }
+                };
+                look.Start();
+                // The option panel's ask is pressed before an option type is chosen.
+                options.GetType().GetMethod("marketButton_Click", any).Invoke(options, new object[] { null, 1.25d });
+                look.Dispose();
+                Assert.True(told);
+            }
+        }
+
+        [Fact]
         public void DoubleClickOnAConfirmationsCaptionKeepsItsTitle()
         {
             System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;

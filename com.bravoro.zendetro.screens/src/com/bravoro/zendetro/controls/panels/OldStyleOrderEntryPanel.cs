@@ -871,7 +871,10 @@ namespace com.bravoro.zendetro.controls.panels
                     SubmitOrder();
                 }
             }
-            catch { }
+            catch
+            {
+                element.AdvancedMessageBox.ShowMessage(Resources.getResource("illegalOrderParameters"), Resources.getResource("tradeOperationError"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
         }
     }
 }
