@@ -298,6 +298,47 @@ namespace ProTrader.Tests.Screens
         }
 
         [Fact]
+        public void ClosedBetsSectionDropsItsDayOptionSubscription()
+        {
+            BaseApplication app = BaseApplication.App;
+            MultiDataCache cache = app.MultiDataCache;
+            Connection connection = ActiveConnection("BETS");
+            InstrumentMessage instrument = new InstrumentMessage();
+            instrument.Name = "GBP/USD";
+            instrument.AllowOptions = true;
+            cache.newMessage(connection.Name, instrument);
+            AccountStatusMessage status = new AccountStatusMessage();
+            status.BstrAccount = "bets";
+            cache.newMessage(connection.Name, status);
+            Quote1Message quote = new Quote1Message("GBP/USD");
+            quote.Bid = 1.25f;
+            quote.Ask = 1.25f;
+            cache.newMessage(connection.Name, quote);
+            int subscribed = 0, unsubscribed = 0;
+            OnQuoteSubscribeDelegate subscribe = (sender, symbols, services, extendedParams) => { if (extendedParams != null && extendedParams.Length > 0) subscribed++; };
+            OnQuoteSubscribeDelegate unsubscribe = (sender, symbols, services, extendedParams) => { if (extendedParams != null && extendedParams.Length > 0) unsubscribed++; };
+            cache.OnSubscribe += subscribe;
+            cache.OnUnsubscribe += unsubscribe;
+
+            // The order entry's options section in bets mode on GBP/USD, then its panel is closed.
+            using (OptionParamsOEElement options = new OptionParamsOEElement(cache, app.Settings))
+            {
+                options.SelectedAccount = cache.GetAccountById("bets");
+                options.SelectedInstrument = cache.getInstrumentByName("GBP/USD");
+                options.BetsMode = true;
+                for (int i = 0; i < 40 && subscribed == 0; i++)
+                    Thread.Sleep(50);
+                options.Destroy();
+                for (int i = 0; i < 40 && unsubscribed == 0; i++)
+                    Thread.Sleep(50);
+            }
+            cache.OnSubscribe -= subscribe;
+            cache.OnUnsubscribe -= unsubscribe;
+            Assert.Equal(1, subscribed);
+            Assert.Equal(1, unsubscribed);
+        }
+
+        [Fact]
         public void DoubleClickOnAConfirmationsCaptionKeepsItsTitle()
         {
             System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;

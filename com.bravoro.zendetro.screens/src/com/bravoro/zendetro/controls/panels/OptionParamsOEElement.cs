@@ -1084,6 +1084,10 @@ namespace com.bravoro.zendetro.controls.panels
         {
             base.Destroy();
             UnsubscribeDayOptionPrice(Symbol);
+            // No later change arms the timer, so the queued unsubscribe is applied here and the
+            // timer released.
+            priceLoadTimer.Dispose();
+            UpdatePriceControls(null);
 
             if (cell != null && cell is Cell) ((Cell)cell).Destroy();
         }
@@ -1185,7 +1189,8 @@ namespace com.bravoro.zendetro.controls.panels
 
         /// <summary>
         /// Timer callback, run on a thread-pool thread about 700 ms after the last
-        /// UpdateDayOptionBounds or instrument change. It merges the pending requests into
+        /// UpdateDayOptionBounds or instrument change, and once more by Destroy on the UI thread
+        /// after the timer is released. It merges the pending requests into
         /// subscribeCurr, then compares each with recoverSubscribe so a series is subscribed or
         /// unsubscribed only when its enabled state actually flips. Any exception is swallowed and
         /// needCancelSubscribtion is always reset in finally.
