@@ -365,6 +365,30 @@ namespace ProTrader.Tests.Chart
             Assert.Equal(Symbol, restored.XmlSettings.GetAttribute("Symbol"));
             Assert.False(restored.XmlSettings.HasAttribute("StopLoss"));
         }
+
+        [Fact]
+        public void OrderActionSavedUnderACommaCultureLoadsUnderAnother()
+        {
+            Hashtable order = new Hashtable();
+            order[OrderChartAlertAction.VALUE_ACCOUNT] = "demo";
+            order[OrderChartAlertAction.VALUE_SYMBOL] = Symbol;
+            order[OrderChartAlertAction.VALUE_ROUTE] = "";
+            order[OrderChartAlertAction.VALUE_OPERATION] = order[OrderChartAlertAction.VALUE_DURATION] = order[OrderChartAlertAction.VALUE_ORDERTYPE] = 1;
+            order[OrderChartAlertAction.VALUE_AMOUNT] = 1.5;
+            order[OrderChartAlertAction.VALUE_PRICE] = 1.25;
+            order[OrderChartAlertAction.VALUE_BOUNDORDER] = "";
+            OrderChartAlertAction action = new OrderChartAlertAction { ParamTable = order };
+            System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            System.Xml.XmlElement saved;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { saved = action.XmlSettings; }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            try { action.XmlSettings = saved; }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(1.5, (double)action.ParamTable[OrderChartAlertAction.VALUE_AMOUNT]);
+            Assert.Equal(1.25, (double)action.ParamTable[OrderChartAlertAction.VALUE_PRICE]);
+        }
     }
 
     /// <summary>The screen around a chart (the screens library's chart panel in the program), reduced to what the chart asks.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Xml;
 using com.bravoro.zendetro.util;
 
@@ -256,19 +257,19 @@ namespace com.bravoro.zendetro.chart
                     node.SetAttribute("Operation", ((int)orderParams[VALUE_OPERATION]).ToString());
                     node.SetAttribute("Duration", ((int)orderParams[VALUE_DURATION]).ToString());
                     node.SetAttribute("OrderType", ((int)orderParams[VALUE_ORDERTYPE]).ToString());
-                    node.SetAttribute("Amount", ((double)orderParams[VALUE_AMOUNT]).ToString());
-                    node.SetAttribute("Price", ((double)orderParams[VALUE_PRICE]).ToString());
+                    node.SetAttribute("Amount", ((double)orderParams[VALUE_AMOUNT]).ToString(CultureInfo.InvariantCulture));
+                    node.SetAttribute("Price", ((double)orderParams[VALUE_PRICE]).ToString(CultureInfo.InvariantCulture));
                     node.SetAttribute("BoundOrder", (string)orderParams[VALUE_BOUNDORDER]);
                     if (orderParams[VALUE_STOPPRICE] != null)
-                        node.SetAttribute("StopPrice", ((double)orderParams[VALUE_STOPPRICE]).ToString());
+                        node.SetAttribute("StopPrice", ((double)orderParams[VALUE_STOPPRICE]).ToString(CultureInfo.InvariantCulture));
                     // This uses ToString rather than a cast, so a null confirm message is left out
                     // of the element.
                     if (orderParams[VALUE_CONFIRMMESSAGE] != null)
                         node.SetAttribute("ConfirmMessage", orderParams[VALUE_CONFIRMMESSAGE].ToString());
                     if (orderParams[VALUE_STOPLOSS] != null)
-                        node.SetAttribute("StopLoss", ((double) orderParams[VALUE_STOPLOSS]).ToString());
+                        node.SetAttribute("StopLoss", ((double) orderParams[VALUE_STOPLOSS]).ToString(CultureInfo.InvariantCulture));
                     if (orderParams[VALUE_TAKEPROFIT] != null)
-                        node.SetAttribute("TakeProfit", ((double) orderParams[VALUE_TAKEPROFIT]).ToString());
+                        node.SetAttribute("TakeProfit", ((double) orderParams[VALUE_TAKEPROFIT]).ToString(CultureInfo.InvariantCulture));
                 }
                 return node;
             }
@@ -295,16 +296,16 @@ namespace com.bravoro.zendetro.chart
                     orderParams[VALUE_OPERATION] = int.Parse(value.Attributes["Operation"].Value);
                     orderParams[VALUE_DURATION] = int.Parse(value.Attributes["Duration"].Value);
                     orderParams[VALUE_ORDERTYPE] = int.Parse(value.Attributes["OrderType"].Value);
-                    // Numbers are parsed with the current culture, the same culture used when they
-                    // were written with ToString.
-                    orderParams[VALUE_AMOUNT] = double.Parse(value.Attributes["Amount"].Value);
-                    orderParams[VALUE_PRICE] = double.Parse(value.Attributes["Price"].Value);
+                    // Numbers are written with a point whatever the culture; a comma from an
+                    // older save is read as the point.
+                    orderParams[VALUE_AMOUNT] = double.Parse(value.Attributes["Amount"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
+                    orderParams[VALUE_PRICE] = double.Parse(value.Attributes["Price"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
                     orderParams[VALUE_BOUNDORDER] = (string)value.Attributes["BoundOrder"].Value;
                     // These attributes are optional, so elements saved without them still load,
                     // but the keys stay absent.
                     if (value.HasAttribute("StopPrice"))
                     {
-                        orderParams[VALUE_STOPPRICE] = double.Parse(value.Attributes["StopPrice"].Value);
+                        orderParams[VALUE_STOPPRICE] = double.Parse(value.Attributes["StopPrice"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
                     }
                     if (value.HasAttribute("ConfirmMessage"))
                     {
@@ -312,11 +313,11 @@ namespace com.bravoro.zendetro.chart
                     }
                     if (value.HasAttribute("StopLoss"))
                     {
-                        orderParams[VALUE_STOPLOSS] = double.Parse(value.Attributes["StopLoss"].Value);
+                        orderParams[VALUE_STOPLOSS] = double.Parse(value.Attributes["StopLoss"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
                     }
                     if (value.HasAttribute("TakeProfit"))
                     {
-                        orderParams[VALUE_TAKEPROFIT] = double.Parse(value.Attributes["TakeProfit"].Value);
+                        orderParams[VALUE_TAKEPROFIT] = double.Parse(value.Attributes["TakeProfit"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
                     }
                 }
             }
