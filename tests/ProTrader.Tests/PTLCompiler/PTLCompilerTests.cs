@@ -273,9 +273,10 @@ namespace ProTrader.Tests.PTLCompiler
                 ChartAlert alert = Alert(new SoundChartAlertAction { SoundPath = "alert.wav", DisableAfterRun = true },
                     ChartAlertConditionType.Cross, Price(), Line(1.25), ChartAlertConditionType.Less, Price(), time);
                 CompileAlert("MqlAlert", ProgramLanguage.MQL4, alert.ToScriptMQL());
-                // With the lists the other way round, the cross is the second condition.
+                // With the lists the other way round, the cross is the second condition; its last
+                // price starts at -1, the mark of the first quote, which only keeps the values.
                 alert.ConditionsList.Reverse();
-                CompileAlert("MqlAlert1", ProgramLanguage.MQL4, alert.ToScriptMQL());
+                Assert.Contains("lastPrice1_Condition1_0\" dataType=\"Double\" value=\"-1\"", CompileAlert("MqlAlert1", ProgramLanguage.MQL4, alert.ToScriptMQL()).XmlModule.OuterXml);
             });
         }
 

@@ -806,8 +806,8 @@ namespace com.bravoro.zendetro.chart
 		
 		/// <summary>
 		/// Produces the MQL-style version. The global declarations are prepended to scriptBody
-		/// through the ref argument rather than returned. They carry no -1.0 initializer, unlike
-		/// the globals of the first dialect.
+		/// through the ref argument rather than returned. As in the first dialect, the last prices
+		/// start at -1.0, which marks the first run.
 		/// </summary>
 		public string ToScriptMQL(string conditionName, ref string scriptBody)
 		{
@@ -955,8 +955,8 @@ namespace com.bravoro.zendetro.chart
 			crossResult += "\n};";
 			string globals = "\n"; 
 			globals += "\n// ";			 
-			globals += "\ndouble lastPrice1_"+conditionName+";";
-			globals += "\ndouble lastPrice2_"+conditionName+";";
+			globals += "\ndouble lastPrice1_"+conditionName+"=-1.0;";
+			globals += "\ndouble lastPrice2_"+conditionName+"=-1.0;";
 			globals += "\ndatetime lastTime1_"+conditionName+";";
 			globals += "\ndatetime lastTime2_"+conditionName+";";
 			
