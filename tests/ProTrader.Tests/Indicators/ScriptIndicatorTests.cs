@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Xml;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
+using com.bravoro.zendetro.util;
 using PTLRuntime;
 using PTLRuntime.Shared;
 using Xunit;
@@ -82,6 +85,30 @@ namespace ProTrader.Tests.Indicators
 
             // The platform property Weighted[] as a script reads it.
             Assert.Equal(new double[] { 1.75, 2.25, 3.5 }, (double[])indicator.GetProperty(indicator, "platform.Weighted[]"));
+        }
+
+        /// <summary>A chart whose lines answer ObjectGetShiftByValue with bar 3 for the price 1.25 only.</summary>
+        class ShiftChart : RealProxy
+        {
+            public ShiftChart() : base(typeof(IChartProvider)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                return new ReturnMessage((double)call.Args[1] == 1.25 ? 3 : -1, null, 0, null, call);
+            }
+        }
+
+        [Fact]
+        public void ScriptFindsTheBarOfAPriceOnALine()
+        {
+            PTLIndicator indicator = new PTLIndicator();
+            indicator.MainChart = (IChartProvider)new ShiftChart().GetTransparentProxy();
+            object[] args = { "line", 1.25 };
+
+            // Through the platform functions and through the MQL entry point.
+            Assert.Equal(3, new PlatformExecution().Invoke(indicator, "platform.ObjectGetShiftByValue.String.Double", args));
+            Assert.Equal(3, indicator.Invoke(indicator, "platform._mql4_ObjectGetShiftByValue.String.Double", args));
         }
 
         /// <summary>

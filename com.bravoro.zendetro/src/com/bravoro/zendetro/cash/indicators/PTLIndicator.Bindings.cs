@@ -673,7 +673,7 @@ namespace com.bravoro.zendetro.cash.indicators
 			if(SupportedCharts.Count > 0)
 				return ((IGraphObjectProvider)SupportedCharts[0]).ObjectGetShiftByValue(
 				                                                         (string)args[0],
-				                                                         (int)args[1]);
+				                                                         (double)args[1]);
 			else
 				return null;
 		}

@@ -1143,7 +1143,7 @@ namespace com.bravoro.zendetro.cash.indicators
         {
             if (this.indicator.SupportedCharts.Count > 0)
             {
-                return this.indicator.SupportedCharts[0].ObjectGetShiftByValue((String)args[0], (Int32)args[1]);
+                return this.indicator.SupportedCharts[0].ObjectGetShiftByValue((String)args[0], (Double)args[1]);
             }
             return null;
         }
