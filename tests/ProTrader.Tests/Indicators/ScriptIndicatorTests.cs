@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Xml;
+using com.bravoro.zendetro;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
 using com.bravoro.zendetro.util;
@@ -85,6 +86,27 @@ namespace ProTrader.Tests.Indicators
 
             // The platform property Weighted[] as a script reads it.
             Assert.Equal(new double[] { 1.75, 2.25, 3.5 }, (double[])indicator.GetProperty(indicator, "platform.Weighted[]"));
+        }
+
+        [Fact]
+        public void ScriptFindsTheBarOfATime()
+        {
+            PTLIndicator indicator = ScriptOnBars(1);
+            using (MultiDataCache cache = new MultiDataCache())
+            {
+                cache.AddCache("Q");
+                // Three one-minute GBPUSD bars from 10:00, found through the quote cache as a script finds them.
+                CashItem series = cache.GetQuoteCache("Q")["GBPUSD", 1, false];
+                ArrayList data = new ArrayList();
+                DateTime start = new DateTime(2024, 1, 2, 10, 0, 0);
+                for (int i = 0; i < 3; i++)
+                    data.Add(new BaseInterval(new double[] { start.AddMinutes(i).Ticks, 1, 1, 2, 0.5, 10 }, 1, 0));
+                series.Reload(data, 1, false, 0);
+                indicator.Parent = series;
+
+                // iBarShift(symbol, period, time, exact) as a script calls it.
+                Assert.Equal(1, indicator.Invoke(indicator, "platform.iBarShift.String.Int.DateTime.Boolean", new object[] { "GBPUSD", 1, start.AddMinutes(1).Ticks, true }));
+            }
         }
 
         /// <summary>A chart whose lines answer ObjectGetShiftByValue with bar 3 for the price 1.25 only.</summary>

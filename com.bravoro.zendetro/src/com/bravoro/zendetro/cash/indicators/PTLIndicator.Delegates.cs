@@ -186,7 +186,7 @@ namespace com.bravoro.zendetro.cash.indicators
             // them.
             this.delegateTable["platform._mql4_IndicatorCounted".GetHashCode()] = new InvokeDelegate(this.InvokeIndicatorCounted);
             this.delegateTable["platform.BarsCount.String.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolBarCount);
-            this.delegateTable["platform.iBarShift.String.Int.DateTime.Bool".GetHashCode()] = new InvokeDelegate(this.CallFindBarIndex);
+            this.delegateTable["platform.iBarShift.String.Int.DateTime.Boolean".GetHashCode()] = new InvokeDelegate(this.CallFindBarIndex);
             this.delegateTable["platform._mql4_iHighest.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallFindHighestIndex);
             this.delegateTable["platform._mql4_iLowest.String.Int.Int.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallFindLowestIndex);
             this.delegateTable["platform._mql4_iClose.String.Int.Int".GetHashCode()] = new InvokeDelegate(this.CallGetSymbolClose);
