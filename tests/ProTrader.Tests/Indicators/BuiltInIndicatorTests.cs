@@ -67,5 +67,18 @@ namespace ProTrader.Tests.Indicators
             // Closes 9 5 3 around their average 17/3: mean deviation 20/9, so (9 - 17/3) / (0.015 * 20/9) = 100.
             Assert.Equal(100.0, cci.GetValue(0), 9);
         }
+
+        [Fact]
+        public void ParabolicStopMovesOncePerBarWhateverTheQuotes()
+        {
+            // Step 0.02, maximum 0.2: "iSAR" with its two arguments.
+            iBuildInIndicator sar = (iBuildInIndicator)iBuildInIndicator.CreateIndicator("iSAR", 0, new object[] { 0.02, 0.2 });
+            Load(sar, new double[] { 2, 3, 4, 5, 6, 7 });
+            double stop = sar.GetValue(0);
+
+            // A second quote on the last bar at the same prices.
+            sar.OnQuote(true);
+            Assert.Equal(stop, sar.GetValue(0), 9);
+        }
     }
 }

@@ -42,6 +42,13 @@ namespace com.bravoro.zendetro.cash.indicators
         /// above any real price.
         /// </summary>
         private double fmaxx = 1e8, r = 0;
+        /// <summary>
+        /// The running values as the previous bar closed them; each quote of the current bar
+        /// starts again from these, so the stop and sac advance once per bar.
+        /// </summary>
+        private int barN = 1;
+        private double barSsar = 0, barSac = 0, barFmaxx = 1e8, barR = 0;
+        private bool barFirst = true;
 
         public iSAR(double step, double maximum, double koefX)
             : base(1)
@@ -82,8 +89,14 @@ namespace com.bravoro.zendetro.cash.indicators
             fmaxx = 1e8;
             base.Refresh(count);
         }
+        public override void NextBar(bool callBound)
+        {
+            barN = n; barSsar = ssar; barSac = sac; barFirst = first; barFmaxx = fmaxx; barR = r;
+            base.NextBar(callBound);
+        }
 		public override void OnQuote(bool callBound)
         {
+            n = barN; ssar = barSsar; sac = barSac; first = barFirst; fmaxx = barFmaxx; r = barR;
             // The first bar with a positive low seeds the stop; bars with no low are skipped until
             // one comes.
             if (first)
