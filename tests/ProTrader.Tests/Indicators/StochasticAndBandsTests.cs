@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Reflection;
 using com.bravoro.zendetro.cash;
 using com.bravoro.zendetro.cash.indicators;
 using Xunit;
@@ -49,6 +50,18 @@ namespace ProTrader.Tests.Indicators
             Assert.Equal(5.0, bands.GetValue(0, 0), 9);
             Assert.Equal(5.0 + width, bands.GetValue(1, 0), 9);
             Assert.Equal(5.0 - width, bands.GetValue(2, 0), 9);
+        }
+
+        [Fact]
+        public void StandardDeviationOnAnArrayIsTakenAroundTheArraysAverage()
+        {
+            // Period 3, simple average, close prices: "iStdDev", here on an array a script hands over.
+            iBuildInIndicator sd = (iBuildInIndicator)iBuildInIndicator.CreateIndicator("iStdDev", 0, new object[] { 3, 0, (int)PriceType.Close });
+            LoadBars(sd);
+            typeof(iBuildInIndicator).GetMethod("UpdateSrc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sd, new object[] { new double[] { 10, 10, 10, 11, 12, 13 } });
+            sd.Refresh(6);
+
+            Assert.Equal(Math.Sqrt(2.0 / 3), sd.GetValue(0), 9);   // 11 12 13 around their average 12
         }
     }
 }

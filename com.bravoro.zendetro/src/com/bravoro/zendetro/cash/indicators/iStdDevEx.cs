@@ -55,9 +55,12 @@ namespace com.bravoro.zendetro.cash.indicators
 
         override public void Refresh(int count) {
 
-            // The average is rebuilt so that it recomputes from the start with the current parent.
+            // The average is rebuilt so that it recomputes from the start with the current parent
+            // and, on an array, the same array.
             fMa = new iMAEx(fMaPeriod, fMAMethod, 0, this.PriceType);
             fMa.Parent = Parent;
+            if (UseCalcOnArray)
+                fMa.SetValues(GetValues());
 
             base.Refresh(count);
         }
