@@ -368,9 +368,9 @@ namespace VELBERELRemoteClientSide
         {
             try
             {
-                quoteSocket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.Unspecified, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
-
                 System.Net.IPAddress ip = System.Net.Dns.Resolve(address).AddressList[0];
+
+                quoteSocket = new System.Net.Sockets.Socket(ip.AddressFamily, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
 
                 System.Net.IPEndPoint ipEp = new System.Net.IPEndPoint(ip, port);
 

@@ -275,6 +275,24 @@ namespace ProTrader.Tests.Core
                 listener.Stop();
             }
         }
+
+        [Fact]
+        public void RemoteQuoteSocketConnectsToAnIPv4Address()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                Assert.True(RemoteClient.ConnectQuoteSocket("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port));
+            }
+            finally
+            {
+                RemoteClient.DisconnectQuoteSocker();
+                Thread receiving = (Thread)typeof(RemoteClient).GetField("receiveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                if (receiving != null) receiving.Join(5000);
+                listener.Stop();
+            }
+        }
     }
 }
 
