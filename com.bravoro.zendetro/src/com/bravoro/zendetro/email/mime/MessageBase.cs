@@ -108,8 +108,6 @@ namespace com.bravoro.zendetro.email.mime {
 		{
 			MemoryStream outs = new MemoryStream(); // encoded data mime-encoded
 			
-			byte[] tmp = System.Text.Encoding.ASCII.GetBytes(MessageHeaders.ToString());
-			outs.Write(tmp,0,tmp.Length);
 			String boundary = null;
 			bool multipart = false;
 			int startPart = - 1;
@@ -125,12 +123,13 @@ namespace com.bravoro.zendetro.email.mime {
 				if (boundary == null)
 				{
 					// The boundary is made from the current tick count in hex and stored back into
-					// the header. The headers have already been written above, so the new boundary
-					// is missing from this output.
+					// the header, which is written below.
 					boundary = "cpSphere@" + Convert.ToString(System.DateTime.Now.Ticks, 16);
 					ContentType.Boundary = boundary;
 				}
 			}
+			byte[] tmp = System.Text.Encoding.ASCII.GetBytes(MessageHeaders.ToString());
+			outs.Write(tmp,0,tmp.Length);
 			for (int i = startPart; i < MessageParts.Count; i++)
 			{
 				if (multipart)

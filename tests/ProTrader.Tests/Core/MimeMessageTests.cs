@@ -1,0 +1,27 @@
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using com.bravoro.zendetro.email.mime;
+using com.bravoro.zendetro.email.mime.headers;
+using Xunit;
+
+namespace ProTrader.Tests.Core
+{
+    /// <summary>
+    /// The core's mail classes: address headers read back, messages written as text.
+    /// </summary>
+    public class MimeMessageTests
+    {
+        [Fact]
+        public void AMultipartMessageDeclaresTheBoundaryItsPartsUse()
+        {
+            Message msg = new Message();
+            msg.ContentType.MediaType = MimeMediaType.Multipart;
+            msg.Parts.Add().BodyStream = new MemoryStream(Encoding.ASCII.GetBytes("hello"));
+            string text = msg.ToString();
+            Assert.Contains("boundary=\"" + msg.ContentType.Boundary + "\"", text);
+            Assert.Contains("\r\n--" + msg.ContentType.Boundary + "\r\n", text);
+        }
+    }
+}
