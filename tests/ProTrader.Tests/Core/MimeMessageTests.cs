@@ -23,5 +23,15 @@ namespace ProTrader.Tests.Core
             Assert.Contains("boundary=\"" + msg.ContentType.Boundary + "\"", text);
             Assert.Contains("\r\n--" + msg.ContentType.Boundary + "\r\n", text);
         }
+
+        [Fact]
+        public void APartWithoutABodyIsWrittenOnce()
+        {
+            Message msg = new Message();
+            msg.ContentType.MediaType = MimeMediaType.Multipart;
+            msg.ContentType.Boundary = "b1";
+            msg.Parts.Add().ContentDescription = "no body";
+            Assert.Single(Regex.Matches(msg.ToString(), "no body"));
+        }
     }
 }

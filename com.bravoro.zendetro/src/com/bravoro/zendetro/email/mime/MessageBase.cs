@@ -152,10 +152,11 @@ namespace com.bravoro.zendetro.email.mime {
 				outs.WriteByte(Convert.ToByte('\r'));
 				outs.WriteByte(Convert.ToByte('\n'));
 				
-				// If a part has no body, tmp still holds the bytes written last, the part's
-				// headers, so they are written a second time.
+				// A part with no body is written with an empty one.
 				if (MessageParts[i].body != null)
 					tmp = MessageBase.Encode(MessageParts[i].ContentTransferEncoding, MessageParts[i].body);
+				else
+					tmp = null;
 					
 				if (tmp != null)
 				{
