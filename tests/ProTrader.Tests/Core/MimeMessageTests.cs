@@ -33,5 +33,23 @@ namespace ProTrader.Tests.Core
             msg.Parts.Add().ContentDescription = "no body";
             Assert.Single(Regex.Matches(msg.ToString(), "no body"));
         }
+
+        static EmailListHeader Parsed(string body)
+        {
+            EmailListHeader header = new EmailListHeader("To");
+            typeof(Header).GetMethod("SetHeaderBody", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { body });
+            header.Parse();
+            return header;
+        }
+
+        [Fact]
+        public void AQuotedNameWithACommaStaysOneAddress()
+        {
+            EmailListHeader to = Parsed("\"Doe, John\" <john@example.com>, jane@example.com");
+            Assert.Equal(2, to.EmailAddresses.Count);
+            Assert.Equal("Doe, John", to.EmailAddresses[0].Name.Trim());
+            Assert.Equal("john@example.com", to.EmailAddresses[0].Email);
+            Assert.Equal("jane@example.com", to.EmailAddresses[1].Email);
+        }
     }
 }

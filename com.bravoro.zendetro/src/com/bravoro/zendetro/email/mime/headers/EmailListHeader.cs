@@ -1,4 +1,5 @@
  using System;
+using System.Text.RegularExpressions;
 
 namespace com.bravoro.zendetro.email.mime.headers
 {
@@ -38,9 +39,8 @@ namespace com.bravoro.zendetro.email.mime.headers
 		}
 
 public override void Parse(){
-	// Splitting on the separator alone also splits a separator that appears inside a quoted
-	// display name.
-	string[] addrList = HeaderBody.Split(new char[] { Message.AddressSeparator });
+	// A separator counts only outside quotes, so a quoted display name may hold one.
+	string[] addrList = Regex.Split(HeaderBody, Regex.Escape(Message.AddressSeparator.ToString()) + "(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 	
 	foreach( string addr in addrList ){
 		EmailAddress email = new EmailAddress();
