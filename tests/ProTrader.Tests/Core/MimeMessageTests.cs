@@ -51,5 +51,13 @@ namespace ProTrader.Tests.Core
             Assert.Equal("john@example.com", to.EmailAddresses[0].Email);
             Assert.Equal("jane@example.com", to.EmailAddresses[1].Email);
         }
+
+        [Fact]
+        public void ACommentAfterAnAddressIsNotPartOfIt()
+        {
+            EmailListHeader to = Parsed("jane@example.com (Jane)");
+            Assert.Equal("jane@example.com", to.EmailAddresses[0].Email);
+            Assert.Equal("Jane", to.EmailAddresses[0].Comments);
+        }
     }
 }

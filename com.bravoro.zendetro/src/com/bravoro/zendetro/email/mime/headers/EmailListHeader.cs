@@ -50,9 +50,7 @@ public override void Parse(){
 		email.Comments = Parser.ExtractComments(ref working);
 		if(email.Comments != null)
 			email.Comments = Header.Decode(email.Comments);
-		// This unquotes the raw addr and not working, so the comment removal just above has no
-		// effect on the name and address.
-		working = Parser.Unquote(addr).Trim();
+		working = Parser.Unquote(working).Trim();
 		string[] addrArgs = working.Split("<".ToCharArray());
 		
 		if(addrArgs.Length > 1){
