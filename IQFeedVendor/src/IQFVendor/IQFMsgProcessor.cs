@@ -276,11 +276,7 @@ namespace IQFVendor {
             string[] strs = strMsg.ToString().Split(new char[] { ',' });
             // Field 1 is the symbol. Updates for symbols with no QuoteBuilder are dropped.
             var word = strs[1];
-            QuoteBuilder builder;
-            lock (_symbolsTable)
-            {
-                _symbolsTable.TryGetValue(word, out builder);
-            }
+            QuoteBuilder builder = FindBuilder(word);
             if (builder != null)
             {
                 builder.parseSummaryMessage(strs);
@@ -291,11 +287,7 @@ namespace IQFVendor {
         {
             var strs = strMsg.ToString().Split(new char[] { ',' });
             var symbol = strs[1];
-            QuoteBuilder builder;
-            lock (_symbolsTable)
-            {
-                _symbolsTable.TryGetValue(symbol, out builder);
-            }
+            QuoteBuilder builder = FindBuilder(symbol);
             if (builder != null)
             {
                 builder.ApplySummaryFields(strs);
@@ -306,11 +298,7 @@ namespace IQFVendor {
         {
             var strs = strMsg.ToString().Split(new char[] { ',' });
             var symbol = strs[1];
-            QuoteBuilder builder;
-            lock (_symbolsTable)
-            {
-                _symbolsTable.TryGetValue(symbol, out builder);
-            }
+            QuoteBuilder builder = FindBuilder(symbol);
             if (builder != null)
             {
                 builder.ApplyDepthFields(strs);
@@ -972,13 +960,23 @@ namespace IQFVendor {
             return this.SubscribeInternal(symbol, service);
         }
 
-        private bool UnsubscribeInternal(string symbol, int service)
+        /// <summary>
+        /// The symbol's QuoteBuilder, or null, looked up under the table's lock; the caller uses it
+        /// after the lock is let go.
+        /// </summary>
+        private QuoteBuilder FindBuilder(string symbol)
         {
-            QuoteBuilder sym;
+            QuoteBuilder builder;
             lock (this._symbolsTable)
             {
-                this._symbolsTable.TryGetValue(symbol, out sym);
+                this._symbolsTable.TryGetValue(symbol, out builder);
             }
+            return builder;
+        }
+
+        private bool UnsubscribeInternal(string symbol, int service)
+        {
+            QuoteBuilder sym = FindBuilder(symbol);
             if (sym != null)
             {
                 // The remove command is sent only if a leg was actually deactivated. The builder
