@@ -44,6 +44,24 @@ namespace ProTrader.Tests.Screens
             return connection;
         }
 
+        /// <summary>Adds an active connection whose cache holds the symbol, priced at 1.25, and the account.</summary>
+        private static void AddPricedConnection(string name, string symbol, bool allowOptions, string account)
+        {
+            MultiDataCache cache = BaseApplication.App.MultiDataCache;
+            ActiveConnection(name);
+            InstrumentMessage instrument = new InstrumentMessage();
+            instrument.Name = symbol;
+            instrument.AllowOptions = allowOptions;
+            cache.newMessage(name, instrument);
+            AccountStatusMessage status = new AccountStatusMessage();
+            status.BstrAccount = account;
+            cache.newMessage(name, status);
+            Quote1Message quote = new Quote1Message(symbol);
+            quote.Bid = 1.25f;
+            quote.Ask = 1.25f;
+            cache.newMessage(name, quote);
+        }
+
         private static TableRow Row(string symbol, string price)
         {
             XmlDocument doc = new XmlDocument();
@@ -247,17 +265,7 @@ namespace ProTrader.Tests.Screens
         {
             BaseApplication app = BaseApplication.App;
             MultiDataCache cache = app.MultiDataCache;
-            Connection connection = ActiveConnection("NOMINAL");
-            InstrumentMessage instrument = new InstrumentMessage();
-            instrument.Name = "EUR/USD";
-            cache.newMessage(connection.Name, instrument);
-            AccountStatusMessage status = new AccountStatusMessage();
-            status.BstrAccount = "nominal";
-            cache.newMessage(connection.Name, status);
-            Quote1Message quote = new Quote1Message("EUR/USD");
-            quote.Bid = 1.25f;
-            quote.Ask = 1.25f;
-            cache.newMessage(connection.Name, quote);
+            AddPricedConnection("NOMINAL", "EUR/USD", false, "nominal");
             Account account = cache.GetAccountById("nominal");
 
             // The market order section without a hosted cell: the user types 2 into its quantity box.
@@ -302,18 +310,7 @@ namespace ProTrader.Tests.Screens
         {
             BaseApplication app = BaseApplication.App;
             MultiDataCache cache = app.MultiDataCache;
-            Connection connection = ActiveConnection("BETS");
-            InstrumentMessage instrument = new InstrumentMessage();
-            instrument.Name = "GBP/USD";
-            instrument.AllowOptions = true;
-            cache.newMessage(connection.Name, instrument);
-            AccountStatusMessage status = new AccountStatusMessage();
-            status.BstrAccount = "bets";
-            cache.newMessage(connection.Name, status);
-            Quote1Message quote = new Quote1Message("GBP/USD");
-            quote.Bid = 1.25f;
-            quote.Ask = 1.25f;
-            cache.newMessage(connection.Name, quote);
+            AddPricedConnection("BETS", "GBP/USD", true, "bets");
             int subscribed = 0, unsubscribed = 0;
             OnQuoteSubscribeDelegate subscribe = (sender, symbols, services, extendedParams) => { if (extendedParams != null && extendedParams.Length > 0) subscribed++; };
             OnQuoteSubscribeDelegate unsubscribe = (sender, symbols, services, extendedParams) => { if (extendedParams != null && extendedParams.Length > 0) unsubscribed++; };
