@@ -53,10 +53,10 @@ namespace DortaDor
             }
             if (dstEnd == null || dstEnd.Value.Year != time.Year)
             {
-                DateTime day = new DateTime(time.Year, 11, 1);
+                DateTime day = new DateTime(time.Year, 10, 31);
                 int saturdays = 0;
-                // The loop stops right after the first Saturday of November, so day ends on the
-                // following day.
+                // The loop stops right after the first Saturday from October 31 on, so day ends on
+                // the following day, the first Sunday of November.
                 while (saturdays < 1)
                 {
                     if (day.DayOfWeek == DayOfWeek.Saturday)

@@ -149,6 +149,8 @@ namespace ProTrader.Tests.Vendors
             Assert.Equal(monday.AddHours(9), toUtc.Invoke(null, new object[] { monday.AddHours(5) }));
             // a summer time of another year has that year's summer window
             Assert.Equal(new DateTime(year - 1, 7, 1, 14, 0, 0), toUtc.Invoke(null, new object[] { new DateTime(year - 1, 7, 1, 10, 0, 0) }));
+            // November 1 2020 was the Sunday the clocks went back: the week after it is winter
+            Assert.Equal(new DateTime(2020, 11, 3, 15, 0, 0), toUtc.Invoke(null, new object[] { new DateTime(2020, 11, 3, 10, 0, 0) }));
         }
 
         [Fact]
