@@ -351,9 +351,9 @@ namespace IQFVendor {
             }
             try
             {
-                // The stamp is expected as yyyyMMdd followed by HHmmss, and is treated as local
-                // time before conversion to UTC. Any parse failure falls back to the last server
-                // timestamp.
+                // The stamp is expected as yyyyMMdd followed by HHmmss, on the server's clock, and
+                // is shifted to UTC by the server offset as quotes are. Any parse failure falls
+                // back to the last server timestamp.
                 string date = strs[4];
                 int year = int.Parse(date.Substring(0, 4));
                 int month = int.Parse(date.Substring(4, 2));
@@ -362,11 +362,11 @@ namespace IQFVendor {
                 int hour = int.Parse(date.Substring(0, 2));
                 int minute = int.Parse(date.Substring(2, 2));
                 int second = int.Parse(date.Substring(4));
-                btm.Utcdatetime = new DateTime(year, month, day, hour, minute, second).ToUniversalTime().Ticks;
+                btm.Utcdatetime = new DateTime(year, month, day, hour, minute, second).AddHours((double) -this._timeZone).Ticks;
             }
             catch (Exception)
             {
-                btm.Utcdatetime = this._timeStamp.Ticks;
+                btm.Utcdatetime = GetCurrentTime().Ticks;
             }
             string request = string.Format("NN:{0}:{1}:{2};", strs[2], strs[1], "");
             // The story body is fetched synchronously on this worker thread under lockObj, so it

@@ -24,9 +24,10 @@ namespace ProTrader.Tests.IQFeed
     /// to the IQConnect stand-in on 127.0.0.1 (its IQ32.dll calls go to the libIQ32.so stand-in).
     /// </summary>
     [Collection("VendorServices")]
-    public class IQFeedVendorTests : IQuoteListener, IDisposable
+    public class IQFeedVendorTests : IQuoteListener, IMessageListener, IDisposable
     {
         readonly List<QuoteMessage> quotes = new List<QuoteMessage>();
+        com.bravoro.zendetro.xmlmessage.NewsMessage news;
         readonly IQConnectServer server = new IQConnectServer(0, 0, 0, 0, "demo", "secret");
         readonly BaseApplication app;
         readonly Connection conn;
@@ -71,6 +72,7 @@ namespace ProTrader.Tests.IQFeed
         }
 
         void IQuoteListener.newQuote(QuoteMessage message) { lock (quotes) quotes.Add(message); }
+        void IMessageListener.newMessage(Message message) { news = message as com.bravoro.zendetro.xmlmessage.NewsMessage ?? news; }
 
         static T Wait<T>(Func<T> get) where T : class
         {
@@ -160,6 +162,21 @@ namespace ProTrader.Tests.IQFeed
             // The feed closes a connection on its closing command.
             level1.Write("x\r\n");
             Assert.NotNull(Wait(() => { lock (quotes) return dropped ? quotes.OfType<Quote1Message>().FirstOrDefault() : null; }));
+        }
+
+        [Fact]
+        public void ANewsStampIsReadOnTheFeedServersClock()
+        {
+            using (IQFVendor.IQFMsgProcessor feed = new IQFVendor.IQFMsgProcessor("news", 0))
+            {
+                feed.AddListener(this);
+                BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                // A feed server five hours behind UTC, whatever this machine's zone.
+                string serverNow = DateTime.UtcNow.AddHours(-5).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                feed.GetType().GetMethod("ParseTimeMessage", flags).Invoke(feed, new object[] { new System.Text.StringBuilder("T," + serverNow) });
+                feed.GetType().GetMethod("ProcessNewsMessage", flags).Invoke(feed, new object[] { "N,DTN,7,IBM:,20261217 093000,IBM beats" });
+                Assert.Equal(new DateTime(2026, 12, 17, 14, 30, 0).Ticks, news.Utcdatetime);
+            }
         }
 
         [Fact]
