@@ -68,7 +68,7 @@ namespace AutomaticUpdateAgent
         {
             get
             {
-                if (FProxyAddress != null && FProxyPort != null)
+                if (!String.IsNullOrEmpty(FProxyAddress) && FProxyPort != null)
                 {
                     return FProxyAddress + ":" + FProxyPort;
                 }

@@ -72,6 +72,9 @@ namespace ProTrader.Tests.UpdateAgent
         [Fact]
         public void CheckUpdateReportsTheUpdateAndUpdateDownloadsIt()
         {
+            // A proxy switched on with no address set goes through the system's default proxy.
+            Directory.CreateDirectory(Path.Combine(appData, AppName));
+            File.WriteAllText(Path.Combine(appData, AppName, "proxy.ini"), "<user proxyserver=\"\" proxyport=\"0\" proxyUser=\"\" proxyPassword=\"\" proxyenabled=\"True\" authorizationType=\"False\"/>");
             // The terminal takes any positive code as "update available" (on Unix always 1).
             int check = RunAgent("checkUpdate");
             Assert.True(check > 0, "exit code " + check);
