@@ -131,7 +131,7 @@ namespace ProTrader.Tests.BuilderDebug
             /// <summary>
             /// A new project's file opened again from the explorer (slashes), and another file
             /// opened with backslashes, then with slashes: the files the editors and the recent
-            /// files name.
+            /// files name, and whether the closed editor of the other file still hears the debugger.
             /// </summary>
             public string[] OpenTwice()
             {
@@ -145,8 +145,12 @@ namespace ProTrader.Tests.BuilderDebug
                         names.Add(Path.GetFileName(((string)Call(panel, "GetFileName")).Replace('\\', '/')));
                 object settings = builder.GetType().GetProperty("BuilderSettings", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(builder, null);
                 string recent = string.Join(";", (string[])settings.GetType().GetProperty("WorkingFilesNames", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(settings, null));
+                EditorsPanel other = ((IEnumerable)Call(builder, "GetPanelsByMode", "BUILDEREDITORSPANEL")).Cast<EditorsPanel>().Last(p => Call(p, "GetFileName") != null);
+                object closed = Call(other, "GetEditor");
+                other.destroy();
+                object debug = Call(builder, "TotalData").GetType().GetProperty("DebugData").GetValue(Call(builder, "TotalData"), null);
                 Directory.Delete(root, true);
-                return new[] { string.Join(";", names.ToArray()), recent };
+                return new[] { string.Join(";", names.ToArray()), recent, ((Delegate)Field(debug, "Clear")).GetInvocationList().Any(d => d.Target == closed).ToString() };
             }
         }
 
@@ -198,6 +202,7 @@ namespace ProTrader.Tests.BuilderDebug
             string[] state = InBuilder(p => p.OpenTwice());
             Assert.Equal("Opened.ptl;Other.ptl", state[0]);
             Assert.Equal(1, state[1].Split(';').Count(n => n.EndsWith("Other.ptl")));
+            Assert.Equal("False", state[2]);
         }
     }
 }

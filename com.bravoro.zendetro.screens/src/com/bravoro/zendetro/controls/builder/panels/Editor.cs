@@ -407,6 +407,10 @@ namespace com.bravoro.zendetro.controls.builder.panels
 				Builder.Instance.TotalData().BreakpointReached -= new ScriptWarningHandler(Breakpoint_Link);
 				Builder.Instance.TotalData().BreakpointReset -= new EventHandler(Breakpoint_Reset);
 				Builder.Instance.TotalData().BreakpointSet -= new DiagnosticErrorHandler(Breakpoint_Set);
+				if (Builder.Instance.TotalData().DebugData != null)
+				{
+					Builder.Instance.TotalData().DebugData.Clear -= new SimpleHandler(Breakpoint_Clear);
+				}
 			}
 			m_projectModule = null;
 			m_parent = null;
