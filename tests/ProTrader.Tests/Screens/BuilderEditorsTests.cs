@@ -2,12 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using com.bravoro.zendetro;
 using com.bravoro.zendetro.controls.builder.panels;
 using com.bravoro.zendetro.controls.builder.screens;
 using com.bravoro.zendetro.gui.element;
+using ICSharpCode.TextEditor.Document;
 using PTLCompilerServices.Languages;
 using PTLCompilerServices.ProjectDescriptors;
 using PTLCompilerServices.ProjectDescriptors.Interfaces;
@@ -176,6 +178,27 @@ namespace ProTrader.Tests.Screens
                 int at = editor.SourceText.IndexOf("abab ab ab");
                 Assert.Equal(wholeWord ? new[] { at + 8, at + 5 } : new[] { at + 8, at + 5, at + 2, at }, found);
             }
+        }
+
+        /// <summary>
+        /// Breakpoints on lines 1 and 12 while the debugger stops on the other one: each keeps the
+        /// length of its own line.
+        /// </summary>
+        [Fact]
+        public void StopLineLeavesOtherBreakpointsTheirLines()
+        {
+            string file = Path.Combine(root, "Stop.ptl");
+            File.WriteAllText(file, "a\nb\nc\nd\ne\nf\ng\nh\ni\nj\nk\nl\nmmmm\n");
+            Solution solution;
+            object editor = Call(Open(file, out solution), "GetEditor");
+            Call(editor, "RemoveIconBarBreakPointStopLine", 12); // the debugger stops on line 12
+            Call(editor, "AddIconBarBreakPointStopLine", 1);
+            Assert.Equal(new[] { 1 }, ((Hashtable)Field(editor, "hashTable")).Values.Cast<TextMarker>().Select(m => m.Length));
+            Call(editor, "ClearStopLine");
+            Call(editor, "AddIconBarBreakPointStopLine", 12);
+            Call(editor, "RemoveIconBarBreakPointStopLine", 1); // then on line 1, and goes on
+            Call(editor, "ClearStopLine");
+            Assert.Equal(new[] { 1, 4 }, ((Hashtable)Field(editor, "hashTable")).Values.Cast<TextMarker>().Select(m => m.Length).OrderBy(l => l));
         }
 
         /// <summary>

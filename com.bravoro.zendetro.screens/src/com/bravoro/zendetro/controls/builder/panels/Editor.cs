@@ -692,7 +692,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 				{
 					// When the debugger is already stopped on this line, the breakpoint gets zero
 					// length so the yellow stop-line block stays visible instead of the brown one.
-					if (mm.ToolTip.StartsWith("stopline #" + line_number)) m.Length = 0;
+					if (mm.ToolTip == "stopline #" + line_number) m.Length = 0;
 				}
 			}
 
@@ -812,9 +812,7 @@ namespace com.bravoro.zendetro.controls.builder.panels
 			}
 			foreach(TextMarker m in this.MarkerStrategy.TextMarker)
 			{
-				// StartsWith matches by prefix, so line 1 also matches breakpoints on lines 10 to
-				// 19. Each of those has its length set from line 1's segment.
-				if (m.ToolTip.StartsWith("breakpoint #" + line))
+				if (m.ToolTip == "breakpoint #" + line)
 				{
 					m.Length = textEditorControl1.Document.LineSegmentCollection[line].Length;
 				}
