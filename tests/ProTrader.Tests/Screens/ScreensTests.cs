@@ -336,6 +336,20 @@ namespace ProTrader.Tests.Screens
         }
 
         [Fact]
+        public void WeekdayExpiryPickedADayAfterOpeningIsKept()
+        {
+            System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (OptionParamsOEElement options = new OptionParamsOEElement(BaseApplication.App.MultiDataCache, BaseApplication.App.Settings))
+            {
+                DateTimePicker picker = (DateTimePicker)typeof(OptionParamsOEElement).GetField("expiryDateDateTimePicker", any).GetValue(options);
+                picker.MinDate = DateTime.Now.AddDays(-1); // as set when the order entry opened two days ago
+                DateTime wednesday = DateTime.Today.AddDays(7 + ((int)DayOfWeek.Wednesday - (int)DateTime.Today.DayOfWeek + 7) % 7);
+                picker.Value = wednesday;
+                Assert.Equal(wednesday, picker.Value);
+            }
+        }
+
+        [Fact]
         public void DoubleClickOnAConfirmationsCaptionKeepsItsTitle()
         {
             System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;

@@ -1162,13 +1162,13 @@ namespace com.bravoro.zendetro.controls.panels
 
         /// <summary>
         /// Weekend picks move forward to Monday (Saturday +2, Sunday +1). A Monday past MaxDate is
-        /// clamped to MaxDate. On a weekday nva stays DateTime.Now, which lies before MinDate, so
-        /// the value is left unchanged.
+        /// clamped to MaxDate. On a weekday nva stays the picked date, so the value is left
+        /// unchanged.
         /// </summary>
         private void dayOptionDatePicker_ValueChanged(object sender, EventArgs e)
         {
             suppress = true;
-            DateTime nva = DateTime.Now;
+            DateTime nva = expiryDateDateTimePicker.Value;
 
             // Check day
             DateTime nvv = expiryDateDateTimePicker.Value;
