@@ -25,6 +25,7 @@ namespace TTVendor
         public QuoteItem()
         {
             _secDefCache = new Dictionary<string, SecurityDefinition>();
+            _mdReqIds = new Dictionary<string, string>();
             _instrumentMsgCache = new Dictionary<string, InstrumentMessage>();
             FSubscrServices = new List<int>();
             Fq1Msg = new Quote1Message();
@@ -79,6 +80,10 @@ namespace TTVendor
         /// Subscribe and Unsubscribe.
         /// </summary>
         private readonly Dictionary<string, SecurityDefinition> _secDefCache;
+        /// <summary>
+        /// The MDReqID of each SecurityID's last subscribe, which its disable request names.
+        /// </summary>
+        private readonly Dictionary<string, string> _mdReqIds;
         /// <summary>
         /// Keyed by display name, so futures of different maturities get separate entries because
         /// GetSymbol appends the maturity.
@@ -360,9 +365,14 @@ namespace TTVendor
                 sym.setField(new QuickFix.MaturityMonthYear(s.getString(Tags.MaturityMonthYear)));
             }
             msg.addGroup(sym);
-            msg.setString(Tags.MDReqID, GetNextId().ToString());
+            string security_id = s.getString(Tags.SecurityID);
+            if (subscribe || !_mdReqIds.ContainsKey(security_id))
+            {
+                _mdReqIds[security_id] = GetNextId().ToString();
+            }
+            msg.setString(Tags.MDReqID, _mdReqIds[security_id]);
             // SubscriptionRequestType 1 requests a snapshot plus updates, and 2 disables the
-            // previous request.
+            // previous request, named by its MDReqID.
             msg.setString(Tags.SubscriptionRequestType, subscribe ? "1" : "2");
             msg.setString(Tags.MarketDepth, "0");
             msg.setString(Tags.MDUpdateType, "1");

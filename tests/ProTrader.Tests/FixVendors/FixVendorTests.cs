@@ -203,11 +203,18 @@ namespace ProTrader.Tests.FixVendors
             TTVendor.QuoteItem item = new TTVendor.QuoteItem();
             InstrumentMessage instrument = null;
             item.MessageRecieve += (sender, m) => instrument = m as InstrumentMessage ?? instrument;
+            List<QuickFix.Message> requests = new List<QuickFix.Message>();
+            item.MessageSend += (sender, m) => requests.Add(m);
+            item.Subscribe(1);
             Thread definition = new Thread(() => item.newMessage(def, new com.bravoro.zendetro.cache.BaseITSContainer(VendorServices.GetQuoteStream("TT"))));
             definition.IsBackground = true;
             definition.Start();
             Assert.True(definition.Join(5000), "the definition was not done");
             Assert.Equal(2, instrument.Precision);
+            // The last service's leaving disables the feed by the request id that started it.
+            item.Unsubscribe(1);
+            Assert.Equal(new[] { "1", "2" }, requests.ConvertAll(r => r.getString(263)));
+            Assert.Equal(requests[0].getString(262), requests[1].getString(262));
         }
 
         [Fact]
