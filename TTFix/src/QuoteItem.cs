@@ -96,8 +96,8 @@ namespace TTVendor
         protected readonly List<int> FSubscrServices;
         protected readonly Quote1Message Fq1Msg;
         /// <summary>
-        /// Depth entries that arrive while no service 2 subscriber exists are kept here and
-        /// replayed when service 2 subscribes. Nothing in this class clears the list.
+        /// The latest depth entry of each level and side that arrives while no service 2
+        /// subscriber exists is kept here and replayed when service 2 subscribes.
         /// </summary>
         protected readonly List<Quote2Message> Fq2MsgCache;
         protected readonly Quote3Message Fq3Msg;
@@ -526,6 +526,8 @@ namespace TTVendor
                 }
                 else
                 {
+                    // Only the latest entry of each level and side is kept for the replay.
+                    Fq2MsgCache.RemoveAll(m => m.MMID == q2Msg.MMID && m.Side == q2Msg.Side);
                     Fq2MsgCache.Add(q2Msg);
                 }
             }

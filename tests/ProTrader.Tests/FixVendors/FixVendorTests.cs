@@ -144,6 +144,10 @@ namespace ProTrader.Tests.FixVendors
                 Assert.Equal(quote.Bid + 0.25f, quote.Ask);
                 // The counterparty streams the moving price while subscribed.
                 Assert.NotNull(listener.WaitFor<Quote1Message>(q => q.Symbol == "ABC" && q.Bid != quote.Bid));
+                // A depth window opened now is given the book's one bid level, not every snapshot's.
+                lock (listener.Messages) listener.Messages.Clear();
+                stream.Subscribe("ABC", new object[] { 2 });
+                lock (listener.Messages) Assert.Single(listener.Messages.FindAll(m => m is Quote2Message && ((Quote2Message)m).Side == 1));
 
                 Hashtable order = new Hashtable();
                 order["bstrSymbol"] = "ABC";
