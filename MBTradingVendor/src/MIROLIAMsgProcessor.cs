@@ -405,10 +405,10 @@ namespace DalriRia
             m_PermissionServer.ClosePermissionServer();
             StopTimer();
 
-            m_FundamentalSubscriptions.Clear();
-            m_QuoteTwoSubscriptions.Clear();
-            m_QuoteFourSubscriptions.Clear();
-            m_QuoteThreeSubscriptions.Clear();
+            lock (m_FundamentalSubscriptions) m_FundamentalSubscriptions.Clear();
+            lock (m_QuoteTwoSubscriptions) m_QuoteTwoSubscriptions.Clear();
+            lock (m_QuoteFourSubscriptions) m_QuoteFourSubscriptions.Clear();
+            lock (m_QuoteThreeSubscriptions) m_QuoteThreeSubscriptions.Clear();
             lock (m_NetStream)
             {
                 m_State = STATE_CLOSED;
@@ -451,28 +451,40 @@ namespace DalriRia
                     // Each table keeps its symbol keys but has its cached quote objects replaced
                     // by null. OnQuoteOne sees null and treats the next update for each symbol as
                     // a first-time message again.
-                    al.AddRange(m_FundamentalSubscriptions.Keys);
-                    m_FundamentalSubscriptions.Clear();
-                    foreach (object key in al)
-                        m_FundamentalSubscriptions[key] = null;
+                    lock (m_FundamentalSubscriptions)
+                    {
+                        al.AddRange(m_FundamentalSubscriptions.Keys);
+                        m_FundamentalSubscriptions.Clear();
+                        foreach (object key in al)
+                            m_FundamentalSubscriptions[key] = null;
+                    }
 
                     al.Clear();
-                    al.AddRange(m_QuoteTwoSubscriptions.Keys);
-                    m_QuoteTwoSubscriptions.Clear();
-                    foreach (object key in al)
-                        m_QuoteTwoSubscriptions[key] = null;
+                    lock (m_QuoteTwoSubscriptions)
+                    {
+                        al.AddRange(m_QuoteTwoSubscriptions.Keys);
+                        m_QuoteTwoSubscriptions.Clear();
+                        foreach (object key in al)
+                            m_QuoteTwoSubscriptions[key] = null;
+                    }
 
                     al.Clear();
-                    al.AddRange(m_QuoteFourSubscriptions.Keys);
-                    m_QuoteFourSubscriptions.Clear();
-                    foreach (object key in al)
-                        m_QuoteFourSubscriptions[key] = null;
+                    lock (m_QuoteFourSubscriptions)
+                    {
+                        al.AddRange(m_QuoteFourSubscriptions.Keys);
+                        m_QuoteFourSubscriptions.Clear();
+                        foreach (object key in al)
+                            m_QuoteFourSubscriptions[key] = null;
+                    }
 
                     al.Clear();
-                    al.AddRange(m_QuoteThreeSubscriptions.Keys);
-                    m_QuoteThreeSubscriptions.Clear();
-                    foreach (object key in al)
-                        m_QuoteThreeSubscriptions[key] = null;
+                    lock (m_QuoteThreeSubscriptions)
+                    {
+                        al.AddRange(m_QuoteThreeSubscriptions.Keys);
+                        m_QuoteThreeSubscriptions.Clear();
+                        foreach (object key in al)
+                            m_QuoteThreeSubscriptions[key] = null;
+                    }
 
                     Logger.log("Reconnect(object state) Connecting... ");
                     // Reconnects to the address and port kept by the stream from the last Connect,
