@@ -141,6 +141,8 @@ namespace ProTrader.Tests.Chart
             IMessageListener feed;
             ChartWrapper wrapper = OpenChart(out app, out feed);
             ChartAlertCondition condition = MessageAlert(wrapper, HorizontalLine(wrapper, 1.26), ChartAlertConditionType.More, "above 1.26");
+            // A second, empty list does not hold.
+            condition.alert.ConditionsList.Add(new ChartAlertConditionList(condition.alert));
 
             Quote(feed, Start.AddMinutes(49).AddSeconds(10), 1.25f, () => Math.Abs(wrapper.CashItem.GetClose(49) - 1.25) < 1e-4);
             Quote(feed, Start.AddMinutes(49).AddSeconds(20), 1.25f, () => condition.LastState == 0);

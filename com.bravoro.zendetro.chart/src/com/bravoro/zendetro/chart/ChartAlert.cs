@@ -203,8 +203,8 @@ namespace com.bravoro.zendetro.chart
             // check conditions...
             for (int i = 0; i < ConditionsList.Count; i++)
             {
-                // An empty list leaves flg true, so it counts as satisfied here.
-                flg = true;
+                // An empty list is not satisfied, as in the scripts, which leave it out.
+                flg = ConditionsList[i].Conditions.Count > 0;
                 for (int j = 0; j < ConditionsList[i].Conditions.Count; j++)
                 {
                     ChartAlertCondition con = ConditionsList[i].Conditions[j];
