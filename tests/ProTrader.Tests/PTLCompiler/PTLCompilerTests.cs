@@ -225,7 +225,8 @@ namespace ProTrader.Tests.PTLCompiler
             await Task.Run(() =>
             {
                 // (1.5 > 1.25 and 1.5 < 1.25) or 1.0 > 1.25 holds no list; with 1.4 > 1.25 instead
-                // of the "less", the first list holds. The same in PTL, MQL and EL.
+                // of the "less", the first list holds. The same in PTL, MQL and EL, with an empty
+                // last list left out.
                 foreach (ProgramLanguage language in new[] { ProgramLanguage.PTL, ProgramLanguage.MQL4, ProgramLanguage.EL })
                 foreach (ChartAlertConditionType second in new[] { ChartAlertConditionType.Less, ChartAlertConditionType.More })
                 {
@@ -236,6 +237,7 @@ namespace ProTrader.Tests.PTLCompiler
                     condition.Object1.SetObject(new AlertObjectDrop(Line(second == ChartAlertConditionType.Less ? 1.5 : 1.4)));
                     condition.Object2.SetObject(new AlertObjectDrop(Line(1.25)));
                     alert.ConditionsList[0].Conditions.Add(condition);
+                    alert.ConditionsList.Add(new ChartAlertConditionList(alert));
                     Assert.Equal(second == ChartAlertConditionType.More ? "line above" : null, RunAlert("Lists" + language + second, language, alert));
                 }
             });

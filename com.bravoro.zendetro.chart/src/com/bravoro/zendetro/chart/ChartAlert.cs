@@ -272,8 +272,8 @@ namespace com.bravoro.zendetro.chart
                 separate = "||";
                 for (int i = 0; i < ConditionsList.Count; i++)
                 {
-                    // Empty lists are skipped. If the last list is empty, the previous entry keeps
-                    // a trailing "||" in the condition.
+                    // Empty lists are skipped. If the last list is empty, the "||" left after the
+                    // previous entry is taken off below.
                     if (ConditionsList[i].Conditions.Count > 0)
                     {
                         scriptNC += "(";
@@ -304,6 +304,8 @@ namespace com.bravoro.zendetro.chart
                             scriptNC += separate;
                     }
                 }
+                if (scriptNC.EndsWith(separate))
+                    scriptNC = scriptNC.Remove(scriptNC.Length - separate.Length, separate.Length);
             }
             else
             {
@@ -491,6 +493,8 @@ namespace com.bravoro.zendetro.chart
                             scriptNC += separate;
                     }
                 }
+                if (scriptNC.EndsWith(separate))
+                    scriptNC = scriptNC.Remove(scriptNC.Length - separate.Length, separate.Length);
             }
             else
             {
@@ -681,6 +685,8 @@ namespace com.bravoro.zendetro.chart
                         if (i != ConditionsList.Count - 1)
                             scriptNC += separate;
                     }
+                if (scriptNC.EndsWith(separate))
+                    scriptNC = scriptNC.Remove(scriptNC.Length - separate.Length, separate.Length);
             }
             else
             {
