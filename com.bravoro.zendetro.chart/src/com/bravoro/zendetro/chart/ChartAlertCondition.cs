@@ -968,10 +968,11 @@ namespace com.bravoro.zendetro.chart
 		
 		
 		/// <summary>
-		/// Emits the assignments of the EL dialect into shared numbered variables. Each object's
-		/// current time and price go into value6 and value4, and each line object's fixed ends go
-		/// into value7 and value5. The iteration and conditionName arguments are not used. Both
-		/// objects write the same variables, so the second call overwrites the first.
+		/// Emits the assignments of the EL dialect into numbered variables, offset by iteration (0
+		/// for the first object, 1 for the second). An object's current time and price go into
+		/// value6 and value4 (value7 and value5 for the second object), and a line object's fixed
+		/// end into its last time and price, value2 and value0 (value3 and value1), as the cross
+		/// script reads them. The conditionName argument is not used.
 		/// </summary>
 		private string getScriptValueListEL(AlertObject obj, int iteration, string conditionName )
 		{
@@ -979,56 +980,66 @@ namespace com.bravoro.zendetro.chart
 			switch ( obj.ObjectType )
 			{
 				case AlertObjectType.Instrument:
-					outStr += "\nvalue6 = GetServerTime(Symbol);";
-					outStr += String.Format("\nvalue4 = GetPrice(\"{0}\",{1},0,1,GetFieldType(\"{0}\",{1}));",
+					outStr += String.Format("\nvalue{0} = GetServerTime(Symbol);", 6 + iteration);
+					outStr += String.Format("\nvalue{2} = GetPrice(\"{0}\",{1},0,1,GetFieldType(\"{0}\",{1}));",
 				                            ((CashItem)(obj.Object)).Symbol,
-				                            ((CashItem)(obj.Object)).Period
+				                            ((CashItem)(obj.Object)).Period,
+				                            4 + iteration
 					);
 					break;
 					
 				case AlertObjectType.Ind:
-					outStr += "\nvalue6 = GetServerTime(Symbol);";
-					outStr += String.Format("\nvalue4 = iCustom(\"{0}\",\"{1}\",{2},0,0);",                            
+					outStr += String.Format("\nvalue{0} = GetServerTime(Symbol);", 6 + iteration);
+					outStr += String.Format("\nvalue{3} = iCustom(\"{0}\",\"{1}\",{2},0,0);",                            
 				                            ((CustomIndicator)(obj.Object)).GetIndicator().Name,
 				                            ((CustomIndicator)(obj.Object)).GetIndicator().Symbol,
-				                            ((CustomIndicator)(obj.Object)).GetIndicator().Period
+				                            ((CustomIndicator)(obj.Object)).GetIndicator().Period,
+				                            4 + iteration
 					);
 					break;
 					
 				case AlertObjectType.HorLine:
-					outStr += "\nvalue6 = D'2010.01.01 00:00:00';";
-					outStr += String.Format("\nvalue4 = {0};", 
-				                            ((AlertLine)(obj.Object)).points[0][1].ToString().Replace(',', '.')
+					outStr += String.Format("\nvalue{0} = D'2010.01.01 00:00:00';", 6 + iteration);
+					outStr += String.Format("\nvalue{1} = {0};", 
+				                            ((AlertLine)(obj.Object)).points[0][1].ToString().Replace(',', '.'),
+				                            4 + iteration
 					);
-					outStr += "\nvalue7 = D'0001.01.01 00:00:00';";
-					outStr += String.Format("\nvalue5 = {0};",
-				                            ((AlertLine)(obj.Object)).points[0][1].ToString().Replace(',', '.')
+					outStr += String.Format("\nvalue{0} = D'0001.01.01 00:00:00';", 2 + iteration);
+					outStr += String.Format("\nvalue{1} = {0};",
+				                            ((AlertLine)(obj.Object)).points[0][1].ToString().Replace(',', '.'),
+				                            iteration
 					);
 					break;
 				
 				case AlertObjectType.VertLine:					
-					outStr += String.Format("\nvalue6 = D'{0}';",  
-					                        (new DateTime((long)((VerticalLine)(obj.Object)).points[0][0])).ToString("yyyy.MM.dd HH:mm:ss")
+					outStr += String.Format("\nvalue{1} = D'{0}';",  
+					                        (new DateTime((long)((VerticalLine)(obj.Object)).points[0][0])).ToString("yyyy.MM.dd HH:mm:ss"),
+					                        6 + iteration
 					);
-					outStr += "\nvalue4 = 0.0;";
-					outStr += String.Format("\nvalue7 = D'{0}';",
-					                        (new DateTime((long)((VerticalLine)(obj.Object)).points[0][0])).ToString("yyyy.MM.dd HH:mm:ss")
+					outStr += String.Format("\nvalue{0} = 0.0;", 4 + iteration);
+					outStr += String.Format("\nvalue{1} = D'{0}';",
+					                        (new DateTime((long)((VerticalLine)(obj.Object)).points[0][0])).ToString("yyyy.MM.dd HH:mm:ss"),
+					                        2 + iteration
 					);
-					outStr += "\nvalue5 = 1000000.0;";					
+					outStr += String.Format("\nvalue{0} = 1000000.0;", iteration);					
 					break;
 					
 				case AlertObjectType.Line:
-					outStr += String.Format("\nvalue6 = D'{0}';", 
-					                        (new DateTime((long)((TrendLine)(obj.Object)).points[0][0])).ToString("yyyy.MM.dd HH:mm:ss")
+					outStr += String.Format("\nvalue{1} = D'{0}';", 
+					                        (new DateTime((long)((TrendLine)(obj.Object)).points[0][0])).ToString("yyyy.MM.dd HH:mm:ss"),
+					                        6 + iteration
 					);
-					outStr += String.Format("\nvalue4 = {0};",  
-				                            ((TrendLine)(obj.Object)).points[0][1].ToString().Replace(',', '.')
+					outStr += String.Format("\nvalue{1} = {0};",  
+				                            ((TrendLine)(obj.Object)).points[0][1].ToString().Replace(',', '.'),
+				                            4 + iteration
 					);					
-					outStr += String.Format("\nvalue7 = D'{0}';",
-					                        (new DateTime((long)((TrendLine)(obj.Object)).points[1][0])).ToString("yyyy.MM.dd HH:mm:ss")
+					outStr += String.Format("\nvalue{1} = D'{0}';",
+					                        (new DateTime((long)((TrendLine)(obj.Object)).points[1][0])).ToString("yyyy.MM.dd HH:mm:ss"),
+					                        2 + iteration
 					);
-					outStr += String.Format("\nvalue5 = {0};",
-				                            ((TrendLine)(obj.Object)).points[1][1].ToString().Replace(',', '.')
+					outStr += String.Format("\nvalue{1} = {0};",
+				                            ((TrendLine)(obj.Object)).points[1][1].ToString().Replace(',', '.'),
+				                            iteration
 					);
 					break;				
 			}			
@@ -1123,7 +1134,7 @@ namespace com.bravoro.zendetro.chart
 			crossResult += getScriptValueListEL ( Object1, 0, conditionName );
 			crossResult += "\n";
 			crossResult += "\n{ Second line points }";
-			crossResult += getScriptValueListEL ( Object2, 4, conditionName);
+			crossResult += getScriptValueListEL ( Object2, 1, conditionName);
 			crossResult += "\n";
 			crossResult += "\n{ It is first comparing - skip (we have only one point) }";
 			crossResult += "\nif (value0 = -1) then";
