@@ -1169,21 +1169,20 @@ namespace com.bravoro.zendetro.chart
 			switch (conditionType)
 			{
 				case ChartAlertConditionType.Cross:
-					// The test reads crossResult, but CrossLine's result is stored in value8.
-					// Cross uses "=", while the other two kinds use "==".
-					crossResult += "\n\tif (crossResult = 3) then";
+					// The test reads value8, where CrossLine's result is stored.
+					crossResult += "\n\tif (value8 = 3) then";
 					crossResult += "\n\t\t"+conditionName+" = true";
 					crossResult += "\n\telse";
 					crossResult += "\n\t\t"+conditionName+" = false";
 					break;
 				case ChartAlertConditionType.CrossAbove:
-					crossResult += "\n\tif (crossResult == 3) then";
+					crossResult += "\n\tif (value8 = 3) then";
 					crossResult += "\n\t\t"+conditionName+" = true";
 					crossResult += "\n\telse";
 					crossResult += "\n\t\t"+conditionName+" = false";
 					break;
 				case ChartAlertConditionType.CrossBelove:
-					crossResult += "\n\tif (crossResult == 3) then";
+					crossResult += "\n\tif (value8 = 3) then";
 					crossResult += "\n\t\t"+conditionName+" = true";
 					crossResult += "\n\telse";
 					crossResult += "\n\t\t"+conditionName+" = false";
