@@ -58,6 +58,12 @@ namespace ProTrader.Tests.Core
             EmailListHeader to = Parsed("jane@example.com (Jane)");
             Assert.Equal("jane@example.com", to.EmailAddresses[0].Email);
             Assert.Equal("Jane", to.EmailAddresses[0].Comments);
+
+            // A header made from its name and body is read and written the same way.
+            EmailListHeader cc = (EmailListHeader)System.Activator.CreateInstance(typeof(EmailListHeader),
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { "Cc", "jane@example.com" }, null);
+            cc.Parse();
+            Assert.Contains("jane@example.com", cc.ToString());
         }
     }
 }

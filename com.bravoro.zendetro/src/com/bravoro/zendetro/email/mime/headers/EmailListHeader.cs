@@ -14,16 +14,12 @@ namespace com.bravoro.zendetro.email.mime.headers
 			m_addresses = new EmailAddressCollection();
 		}
 
-		/// <summary>
-		/// This constructor leaves m_addresses null, so Parse or ToString throws until
-		/// EmailAddresses is set.
-		/// </summary>
 		internal EmailListHeader ( string headerName, string headerBody ) :
 
 	base (headerName,headerBody)
 
 {
-
+			m_addresses = new EmailAddressCollection();
 		}
 
 		public EmailListHeader ( string headerName, EmailAddressCollection headerValue ) :
