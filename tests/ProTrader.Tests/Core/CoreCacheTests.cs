@@ -221,6 +221,29 @@ namespace ProTrader.Tests.Core
         }
 
         [Fact]
+        public void RemovedOrderNoLongerListensForQuotes()
+        {
+            MultiDataCache multi = IntegralThenFeed();
+            AccountAndSymbol(multi);
+            OpenOrderMessage order = new OpenOrderMessage();
+            order.OrderNumber = "O1";
+            order.Token = "T1";
+            order.Symbol = "ABC";
+            order.Account = "trader1";
+            order.Quantity = 1;
+            order.Active = true;
+            multi.newMessage(Feed, order);
+            RemoveOrderMessage remove = new RemoveOrderMessage();
+            remove.Token = "T1";
+            remove.DialogId = -1;
+            multi.newMessage(Feed, remove);
+
+            MethodInfo listened = typeof(QuoteCache).GetMethod("HasSubscribers", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (int service in new[] { Quote1Message.Service, Quote4Message.Service })
+                Assert.False((bool)listened.Invoke(multi.GetQuoteCache(Feed), new object[] { "ABC", service }));
+        }
+
+        [Fact]
         public void CommissionPlanFromTheFeedKeepsEachLevelAndRemovesOneById()
         {
             // Plan 9107 with a per-lot level for instrument type 1 and a per-order level for type 2.

@@ -597,8 +597,7 @@ namespace com.bravoro.zendetro.cache {
         public virtual void ModifyPosition(com.bravoro.zendetro.message.PositionMessage posMsg){
             if(fInstrument != null)
             {
-                // Unlike Dispose, this always removes both listener types, whether or not the
-                // order is an option.
+                // Both listener types are removed, whether or not the order is an option.
                 FQuoteController.removeListener(fInstrument.Name, this, 1);
                 FQuoteController.removeListener(fInstrument.Name, this, 8);
             }
@@ -629,17 +628,15 @@ namespace com.bravoro.zendetro.cache {
         }
 
         public override void Dispose(){
-			// Releases quote subscriptions in the same way the field constructor made them; type 8
-			// is removed only for options without an expiry day.
+			// Releases both listener types, which the message constructor, ModifyPosition and the
+			// Instrument setter always add, and the field constructor's day-option subscription.
 			if(FQuoteController != null && fInstrument != null && fInstrument.Name != null) {                
                 FQuoteController.removeListener(fInstrument.Name, this, 1);
+                FQuoteController.removeListener(fInstrument.Name, this, 8);
                 if (isOption() && ExpDay != 0)
                 {
                     ((QuoteCache)(this.FDataCache.QuoteController)).UnsubscribeDayOption(this, Symbol, new DateTime(this.ExpYear, this.ExpMonth, this.ExpDay), (decimal)this.StrikePrice, this.PutCall);
                     return;
-                }
-                if (isOption()){
-                    FQuoteController.removeListener(fInstrument.Name, this, 8);
                 }
             }
         }
