@@ -93,6 +93,8 @@ namespace VELBERELRemoteClientSide
             }
             catch
             {
+                if (System.Array.IndexOf(System.Runtime.Remoting.Channels.ChannelServices.RegisteredChannels, channel) >= 0)
+                    System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
                 return RESULT_CONNECT_ERR;
             }
 
@@ -100,6 +102,8 @@ namespace VELBERELRemoteClientSide
 
             if(!ConnectQuoteSocket(urlInfo[0], 14000))
             {
+               DisconnectLogin();
+               System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
                return RESULT_CONNECT_ERR;
             }
 

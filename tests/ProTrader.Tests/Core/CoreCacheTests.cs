@@ -5,6 +5,10 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters;
 using System.Text;
 using System.Threading;
 using com.bravoro.zendetro;
@@ -314,6 +318,38 @@ namespace ProTrader.Tests.Core
                 Thread receiving = (Thread)typeof(RemoteClient).GetField("receiveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
                 if (receiving != null) receiving.Join(5000);
                 listener.Stop();
+            }
+        }
+
+        /// <summary>The remote price server's login service: every login gets Token.</summary>
+        public class RemoteLogin : MarshalByRefObject, RemotingObjects.ILogin
+        {
+            public long Token;
+            public long Login(string login, string password, RemotingObjects.QuoteEvent quote, RemotingObjects.NotifyEvent notify) { return Token; }
+        }
+
+        [Fact]
+        public void RemoteConnectThatFailsLeavesNothingOpen()
+        {
+            TcpChannel server = new TcpChannel(new Hashtable { { "name", "server" }, { "port", 0 } }, null,
+                new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
+            ChannelServices.RegisterChannel(server, false);
+            RemoteLogin login = new RemoteLogin();
+            RemotingServices.Marshal(login, "VELBERELRemoteControl/Quotes");
+            string url = "127.0.0.1:" + new Uri(((ChannelDataStore)server.ChannelData).ChannelUris[0]).Port;
+            try
+            {
+                // No server at the address, then a good login with nothing at the quote port.
+                Assert.Equal(RemoteClient.RESULT_CONNECT_ERR, RemoteClient.Connect("u", "p", "127.0.0.1:1"));
+                Assert.Null(ChannelServices.GetChannel("tcp"));
+                login.Token = 7;
+                Assert.Equal(RemoteClient.RESULT_CONNECT_ERR, RemoteClient.Connect("u", "p", url));
+                Assert.Null(ChannelServices.GetChannel("tcp"));
+            }
+            finally
+            {
+                RemotingServices.Disconnect(login);
+                ChannelServices.UnregisterChannel(server);
             }
         }
     }
