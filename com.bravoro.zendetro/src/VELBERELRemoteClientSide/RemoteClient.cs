@@ -116,6 +116,8 @@ namespace VELBERELRemoteClientSide
                 catch
                 {
                     DisconnectLogin();
+                    DisconnectQuoteSocker();
+                    System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
 
                     return RESULT_CONNECT_ERR;
                 }
@@ -123,6 +125,8 @@ namespace VELBERELRemoteClientSide
             else
             {
                 DisconnectLogin();
+                DisconnectQuoteSocker();
+                System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
                 return RESULT_AUTHENT_ERR;
             }
 

@@ -337,6 +337,7 @@ namespace ProTrader.Tests.Core
             RemoteLogin login = new RemoteLogin();
             RemotingServices.Marshal(login, "VELBERELRemoteControl/Quotes");
             string url = "127.0.0.1:" + new Uri(((ChannelDataStore)server.ChannelData).ChannelUris[0]).Port;
+            TcpListener quotes = new TcpListener(IPAddress.Loopback, 14000);
             try
             {
                 // No server at the address, then a good login with nothing at the quote port.
@@ -345,9 +346,21 @@ namespace ProTrader.Tests.Core
                 login.Token = 7;
                 Assert.Equal(RemoteClient.RESULT_CONNECT_ERR, RemoteClient.Connect("u", "p", url));
                 Assert.Null(ChannelServices.GetChannel("tcp"));
+
+                // A refused login closes the quote socket it opened.
+                quotes.Start();
+                login.Token = 0;
+                Assert.Equal(RemoteClient.RESULT_AUTHENT_ERR, RemoteClient.Connect("u", "p", url));
+                Assert.Null(ChannelServices.GetChannel("tcp"));
+                using (Socket quote = quotes.AcceptSocket())
+                {
+                    quote.ReceiveTimeout = 5000;
+                    Assert.Equal(0, quote.Receive(new byte[1]));
+                }
             }
             finally
             {
+                quotes.Stop();
                 RemotingServices.Disconnect(login);
                 ChannelServices.UnregisterChannel(server);
             }
