@@ -2324,7 +2324,8 @@ namespace IBVendor
 			// the shared map from request id to builder.
 			IntervalBuilder historyReqCtx = new IntervalBuilder(period, m_timeZoneDeltaLocal, m_timeZoneDeltaUTC);
 
-			lock (m_marketData)
+			// The same lock as the subscriptions, which add to the same tables on the form thread.
+			lock (this)
 			{
 				string forDate = this.ConvertStartDateToString(from);
 				string stepDate = this.GetDurationString(period, count);
