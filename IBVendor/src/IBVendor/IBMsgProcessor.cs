@@ -453,6 +453,8 @@ namespace IBVendor
 				g_conn.reqAllOpenOrders();
 				MessageSndRcv(MessageType.INCOMING);
 
+				// All executions come again, so the running amounts start afresh.
+				m_symbolsAmount.Clear();
 				g_conn.reqExecutions();
 				MessageSndRcv(MessageType.INCOMING);
 

@@ -149,6 +149,13 @@ namespace ProTrader.Tests.IBVendor
                 string placed = conn.OrderStream.PlaceOrder(stop);
                 Assert.NotNull(Received<OpenOrderMessage>(o => placed.Contains("token=\"" + o.Token + "\"") && o.OrderType == 10073 && o.StopLimit == 90));
 
+                // A second account's first value reloads the executions; the amounts are counted afresh.
+                lock (messages) messages.Clear();
+                _DTwsEvents_updateAccountValueEventHandler value = (_DTwsEvents_updateAccountValueEventHandler)typeof(AxTws).GetField("updateAccountValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tws);
+                Action second = () => value(tws, new _DTwsEvents_updateAccountValueEvent("NetLiquidation", "5000.00", "USD", "DU100002"));
+                typeof(AxTws).GetMethod("Post", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tws, new object[] { second });
+                Assert.Equal(10, Received<PositionMessage>(p => p.OpenOrderId == open.Token).Amount);
+
                 // An order for a symbol the processor does not know is refused at once.
                 order["bstrSymbol"] = "NOSUCH";
                 Assert.Contains("Unknown symbol", conn.OrderStream.PlaceOrder(order));
