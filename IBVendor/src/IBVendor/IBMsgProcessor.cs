@@ -667,7 +667,8 @@ namespace IBVendor
 					accountStatusMessage.StockMarketValue = (double)Utils.ParseFloat(e.value);
 					break;
 				case "Cushion":
-					accountStatusMessage.Cushion = int.Parse(e.value);
+					// A fraction of the net liquidation (0.95); the whole-number field holds it in percent.
+					accountStatusMessage.Cushion = (int)Math.Round(Utils.ParseFloat(e.value) * 100);
 					break;
 				case "NetLiquidationC":
 					accountStatusMessage.NetLiquidationC = (double)Utils.ParseFloat(e.value);

@@ -155,6 +155,10 @@ namespace ProTrader.Tests.IBVendor
                 Action second = () => value(tws, new _DTwsEvents_updateAccountValueEvent("NetLiquidation", "5000.00", "USD", "DU100002"));
                 typeof(AxTws).GetMethod("Post", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tws, new object[] { second });
                 Assert.Equal(10, Received<PositionMessage>(p => p.OpenOrderId == open.Token).Amount);
+                // The cushion comes as a fraction; the account holds it in whole percent.
+                Action cushion = () => value(tws, new _DTwsEvents_updateAccountValueEvent("Cushion", "0.952", "", AxTws.AccountName));
+                typeof(AxTws).GetMethod("Post", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tws, new object[] { cushion });
+                Assert.NotNull(Received<IBAccountStatusMessage>(a => a.Cushion == 95));
 
                 // An order for a symbol the processor does not know is refused at once.
                 order["bstrSymbol"] = "NOSUCH";
