@@ -17,6 +17,7 @@ namespace TTVendor
     internal class HotspotQuoteItem : QuoteItem
     {
         string FSymbol;
+        string FMDReqID;
         FileStream fs;
 
         internal HotspotQuoteItem(string symbol)
@@ -136,7 +137,7 @@ namespace TTVendor
         /// <summary>
         /// Sends a single-symbol MarketDataRequest for full-book snapshots (depth 0) of entry types
         /// 0, 1, 2, 4 and 5. SubscriptionRequestType is 1 to subscribe and 2 to unsubscribe. Every
-        /// call gets a new MDReqID.
+        /// subscribe gets a new MDReqID, which the unsubscribe names again.
         /// </summary>
         void setSubscribe(bool subscribe)
         {
@@ -144,7 +145,9 @@ namespace TTVendor
             LMarket.setInt(QuickFix.Fields.Tags.NoRelatedSym, 1);
             QuickFix42.MarketDataRequest.NoRelatedSym symbol = new QuickFix42.MarketDataRequest.NoRelatedSym();
             symbol.setField(new QuickFix.StringField(QuickFix.Fields.Tags.Symbol, FSymbol));
-            symbol.setField(new QuickFix.StringField(QuickFix.Fields.Tags.MDReqID, QuoteItem.GetNextId().ToString())); 
+            if (subscribe || FMDReqID == null)
+                FMDReqID = QuoteItem.GetNextId().ToString();
+            symbol.setField(new QuickFix.StringField(QuickFix.Fields.Tags.MDReqID, FMDReqID)); 
             symbol.setField(new QuickFix.CharField(QuickFix.Fields.Tags.SubscriptionRequestType, subscribe?(char)'1':(char)'2'));
             symbol.setField(new QuickFix.IntField(QuickFix.Fields.Tags.MarketDepth, 0));
             char[] entry = { '0', '1', '2', '4', '5' };

@@ -241,6 +241,14 @@ namespace ProTrader.Tests.FixVendors
                 // The bid entry (type 0) is the bid, the offer one pip above it the ask.
                 Assert.InRange(quote.Bid, 1.2f, 1.4f);
                 Assert.Equal(quote.Bid + 0.0001, quote.Ask, 5);
+                // The last service's leaving disables the feed by the request id that started it.
+                TTVendor.QuoteItem item = (TTVendor.QuoteItem)Activator.CreateInstance(typeof(HotSpotFXVendor.Instrument).Assembly.GetType("TTVendor.HotspotQuoteItem"),
+                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { "EUR/USD" }, null);
+                List<QuickFix.Message> requests = new List<QuickFix.Message>();
+                item.MessageSend += (sender, m) => requests.Add(m);
+                item.Subscribe(1);
+                item.Unsubscribe(1);
+                Assert.Equal(requests[0].getGroup(1, new QuickFix.Group(146, 55)).getString(262), requests[1].getGroup(1, new QuickFix.Group(146, 55)).getString(262));
             }
             finally
             {
