@@ -103,8 +103,8 @@ namespace TTVendor
                 }
                 Fq2Msg.cTime = Fq2Msg.Time = quote.getHeader().getUtcTimeStamp(QuickFix.Fields.Tags.SendingTime);
 
-                // Without a Streaming subscriber, rows are cached so they can be replayed when
-                // Streaming is subscribed. The cache is never cleared here.
+                // Without a Streaming subscriber, each level's latest row on each side is cached so
+                // it can be replayed when Streaming is subscribed.
                 if (FSubscrServices.Contains((int)com.bravoro.zendetro.commons.connection.QuoteStreamServices.Streaming))
                 {
                     Quote2Message LQ2 = new Quote2Message();
@@ -112,7 +112,10 @@ namespace TTVendor
                     OnMessageRecieve(LQ2);
                 }
                 else
+                {
+                    Fq2MsgCache.RemoveAll(m => m.MMID == Fq2Msg.MMID && m.Side == Fq2Msg.Side);
                     Fq2MsgCache.Add(Fq2Msg);
+                }
             }
             this.Fq1Msg.Market = this.Fq3Msg.Exchange = FInst.Exchange;
             this.Fq3Msg.UTCTime = this.Fq1Msg.cTime = this.Fq1Msg.Date = quote.getHeader().getUtcTimeStamp(QuickFix.Fields.Tags.SendingTime);

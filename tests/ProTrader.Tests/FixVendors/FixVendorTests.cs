@@ -249,6 +249,11 @@ namespace ProTrader.Tests.FixVendors
                 item.Subscribe(1);
                 item.Unsubscribe(1);
                 Assert.Equal(requests[0].getGroup(1, new QuickFix.Group(146, 55)).getString(262), requests[1].getGroup(1, new QuickFix.Group(146, 55)).getString(262));
+                // Rows kept while no row (service 2) subscriber exists are each level's latest: a bid and an offer.
+                Thread.Sleep(1100);
+                lock (listener.Messages) listener.Messages.Clear();
+                stream.Subscribe("EUR/USD", new object[] { 2 });
+                lock (listener.Messages) Assert.Equal(2, listener.Messages.FindAll(m => m is Quote2Message).Count);
             }
             finally
             {
