@@ -109,8 +109,8 @@ class IntegralQuoteItem : TTVendor.QuoteItem
                 }
             }
 
-            // While nobody is subscribed to depth, levels are collected so they can be replayed
-            // when a depth subscription starts.
+            // While nobody is subscribed to depth, each level's latest entry on each side is kept
+            // so it can be replayed when a depth subscription starts.
             if (FSubscrServices.Contains(2))
             {
                 Quote2Message cacheMsg = new Quote2Message();
@@ -131,6 +131,7 @@ class IntegralQuoteItem : TTVendor.QuoteItem
             {
                 Quote2Message cacheMsg = new Quote2Message();
                 msg.CopyMessageTo(cacheMsg);
+                Fq2MsgCache.RemoveAll(m => m.MMID == cacheMsg.MMID && m.Side == cacheMsg.Side);
                 Fq2MsgCache.Add(cacheMsg);
             }
         }

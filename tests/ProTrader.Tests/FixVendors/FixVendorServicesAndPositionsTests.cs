@@ -167,6 +167,11 @@ namespace ProTrader.Tests.FixVendors
                 stream.Unsubscribe("EUR/USD", new object[] { 2 });
                 lock (_messages) _messages.Clear();
                 Assert.NotNull(WaitFor<Quote1Message>(q => q.Symbol == "EUR/USD"));
+                // Depth kept while no depth subscriber exists is each level's latest: a bid and an offer.
+                Thread.Sleep(1100);
+                lock (_messages) _messages.Clear();
+                stream.Subscribe("EUR/USD", new object[] { 2 });
+                lock (_messages) Assert.Equal(2, _messages.OfType<Quote2Message>().Count());
             }
             finally { stream.Disconnect(); }
         }
