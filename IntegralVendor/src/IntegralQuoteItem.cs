@@ -131,8 +131,7 @@ class IntegralQuoteItem : TTVendor.QuoteItem
             {
                 Quote2Message cacheMsg = new Quote2Message();
                 msg.CopyMessageTo(cacheMsg);
-                Fq2MsgCache.RemoveAll(m => m.MMID == cacheMsg.MMID && m.Side == cacheMsg.Side);
-                Fq2MsgCache.Add(cacheMsg);
+                CacheDepth(cacheMsg);
             }
         }
 

@@ -76,6 +76,16 @@ namespace TTVendor
         }
 
         /// <summary>
+        /// Keeps msg for the replay to a later depth subscriber, as the latest entry of its level
+        /// and side.
+        /// </summary>
+        protected void CacheDepth(Quote2Message msg)
+        {
+            Fq2MsgCache.RemoveAll(m => m.MMID == msg.MMID && m.Side == msg.Side);
+            Fq2MsgCache.Add(msg);
+        }
+
+        /// <summary>
         /// Keyed by SecurityID. Locking this dictionary also guards the subscription list in
         /// Subscribe and Unsubscribe.
         /// </summary>
@@ -526,9 +536,7 @@ namespace TTVendor
                 }
                 else
                 {
-                    // Only the latest entry of each level and side is kept for the replay.
-                    Fq2MsgCache.RemoveAll(m => m.MMID == q2Msg.MMID && m.Side == q2Msg.Side);
-                    Fq2MsgCache.Add(q2Msg);
+                    CacheDepth(q2Msg);
                 }
             }
             Fq1Msg.Market = Fq3Msg.Exchange = ins.Exchange;

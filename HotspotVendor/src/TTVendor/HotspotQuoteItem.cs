@@ -112,10 +112,7 @@ namespace TTVendor
                     OnMessageRecieve(LQ2);
                 }
                 else
-                {
-                    Fq2MsgCache.RemoveAll(m => m.MMID == Fq2Msg.MMID && m.Side == Fq2Msg.Side);
-                    Fq2MsgCache.Add(Fq2Msg);
-                }
+                    CacheDepth(Fq2Msg);
             }
             this.Fq1Msg.Market = this.Fq3Msg.Exchange = FInst.Exchange;
             this.Fq3Msg.UTCTime = this.Fq1Msg.cTime = this.Fq1Msg.Date = quote.getHeader().getUtcTimeStamp(QuickFix.Fields.Tags.SendingTime);
